@@ -1,0 +1,7 @@
+using System;
+
+namespace OcularisNet.Messages.VideoWall.Client
+{
+    [Serializable]
+    public class ClientWelcome : VideoWallMessage{ }
+}

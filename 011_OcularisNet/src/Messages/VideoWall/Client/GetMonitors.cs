@@ -1,0 +1,8 @@
+using System;
+
+namespace OcularisNet.Messages.VideoWall.Client
+{
+    [Serializable]
+    public class GetMonitors : VideoWallClientMessage
+    { }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace OcularisNet.Messages.VideoWall
+{
+    [Serializable]
+    public class JoinSiteResponse : VideoWallResponse
+    {}
+}

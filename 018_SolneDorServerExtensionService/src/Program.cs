@@ -1,0 +1,45 @@
+using System.Configuration.Install;
+using System.IO;
+using System.ServiceProcess;
+using System.Reflection;
+using System.ComponentModel;
+using SolneDor.Base;
+
+namespace SolneDor.ServerExtensionService
+{
+    public static class Program
+    {
+        /// <summary>
+        /// The main entry point for the application.
+        /// </summary>
+        public static void Main()
+        {
+            string currentDir = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
+            LoggerFactory.InitFromFileOrDefault(new FileInfo($"{currentDir}\\..\\conf\\va.log4net.xml").FullName, $"{currentDir}\\..\\log\\VA_Service.log");
+
+            System.ServiceProcess.ServiceBase.Run(new System.ServiceProcess.ServiceBase[] {new SolneDorExtensionService()});
+        }
+    }
+
+    /// <summary>
+    /// The installer registers the service as VMS_VA under LocalSystem with automatic start. The
+    /// ServiceName set inside the service class does not change this registration.
+    /// </summary>
+    [RunInstaller(true)]
+    public class WinRunInstaller : System.Configuration.Install.Installer
+    {
+        public WinRunInstaller()
+        {
+            ServiceInstaller serviceInstaller = new ServiceInstaller();
+            ServiceProcessInstaller processInstaller = new ServiceProcessInstaller();
+
+            processInstaller.Account = System.ServiceProcess.ServiceAccount.LocalSystem;
+            serviceInstaller.ServiceName = "VMS_VA";
+            serviceInstaller.StartType = ServiceStartMode.Automatic;
+            serviceInstaller.Description = "SolneDor Video Analytics Service";
+
+            Installers.Add(serviceInstaller);
+            Installers.Add(processInstaller);
+        }
+    }
+}

@@ -1,0 +1,25 @@
+namespace Ocularis
+{
+    /// <summary>
+    /// Structure that represents a codec
+    /// </summary>
+    public class Codecs
+    {
+        /// <summary>
+        /// Different Audio Codecs
+        /// </summary>
+        public enum AudioCodec
+        {
+            /// <summary>
+            /// Values are positional from 0, so reordering changes the stored numbers.
+            /// </summary>
+            PCM16kb,
+            PCM32kb,
+            G711,
+            G721a,
+            G721u
+        };
+
+    };
+
+}

@@ -1,0 +1,9 @@
+using OcularisNet.Messages.VideoWall;
+
+namespace Ocularis
+{
+    /// <summary>
+    /// Handler for IVideoWallClient.OnPanelReceived.
+    /// </summary>
+    public delegate void PanelReceived(VideoWallPanel pan);
+}

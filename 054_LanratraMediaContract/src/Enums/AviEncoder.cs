@@ -1,0 +1,34 @@
+using System.ComponentModel;
+
+namespace Lanratra.Media.Contract.Enums
+{
+    /// <summary>
+    /// All available encoders.
+    /// </summary>
+    public enum AviEncoder
+    {
+        /// <summary>
+        /// Description holds the encoder's display name, so renaming a member does not change the
+        /// name it is shown or looked up by.
+        /// </summary>
+        [Description("")]
+        NONE,
+        [Description("DV Video Encoder")]
+        DV_ENCODER,
+        [Description("Xvid MPEG-4 Codec")]
+        XVID_ENCODER,
+        [Description("MJPEG Compressor")]
+        MJPEG_COMPRESSOR,
+        [Description("Cinepak Codec by Radius")]
+        CINEPAK,
+        [Description("Microsoft Video 1")]
+        MICROSOFT_V1,
+        [Description("ffdshow Video Codec")]
+        FFD_SHOW,
+        [Description("Lanratra Encoder")]
+        LANRATRA_ENCODER,
+        [Description("Uncompressed")]
+        UNCOMPRESSED,
+
+    }
+}

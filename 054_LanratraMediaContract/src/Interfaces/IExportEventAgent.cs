@@ -1,0 +1,10 @@
+namespace Lanratra.Media.Contract.Interfaces
+{
+    public interface IExportEventAgent
+    {
+        /// <summary>
+        /// Takes one export event per announcement.
+        /// </summary>
+        void AnnounceExport(IExportEvent exportEvent);
+    }
+}

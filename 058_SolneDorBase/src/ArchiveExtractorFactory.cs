@@ -1,0 +1,21 @@
+using System.IO.Abstractions;
+
+namespace SolneDor.Base
+{
+    /// <summary>
+    /// The default extractor works through the injected file system. The SharpZipLib variant uses
+    /// System.IO directly.
+    /// </summary>
+    public static class ArchiveExtractorFactory
+    {
+        public static IArchiveExtractor CreateDefaultExtractor(IFileSystem fileSystem)
+        {
+            return new ArchiveExtractorSharpCompress(fileSystem);
+        }
+
+        public static IArchiveExtractor CreateSharpZipLibExtractor()
+        {
+            return new ArchiveExtractorSharpZipLib();
+        }
+    }
+}

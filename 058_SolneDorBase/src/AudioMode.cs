@@ -1,0 +1,9 @@
+namespace SolneDor.Base
+{
+	public enum AudioMode
+    {
+		None,
+		Mixed,
+        Pure,
+    }
+}

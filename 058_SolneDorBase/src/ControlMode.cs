@@ -1,0 +1,15 @@
+namespace SolneDor.Base
+{
+	public enum ControlMode
+	{
+		Unknown,
+		VIDEOWALL,
+		VOIP,
+		BUTTONS,
+		PHONE,
+		PTZ,
+		PATROLS,
+		ALARMLIST,
+		SYSTEMLIST,
+	}
+}

@@ -1,0 +1,12 @@
+namespace SolneDor.Base.ManufacturerInfos
+{
+    /// <summary>
+    /// Lower value means tried sooner: HIGH is 0. EXCLUDE is the highest value.
+    /// </summary>
+    enum Priority
+    {
+        HIGH = 0,
+        NORMAL = 1,
+        EXCLUDE = 2,
+    }
+}

@@ -1,0 +1,12 @@
+using System.Threading;
+
+namespace SolneDor.Base
+{
+    public class ThreadUtils
+    {
+        public static void SleepAfterCreateNewEntity()
+        {
+            Thread.Sleep(500);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SolneDor.Base
+{
+    /// <summary>Defines VcaRuleBaseAppears.</summary>
+    public class VcaRuleBaseAppears : VcaRuleBase
+    {
+    }
+}

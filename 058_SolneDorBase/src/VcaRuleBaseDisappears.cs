@@ -1,0 +1,7 @@
+namespace SolneDor.Base
+{
+    /// <summary>Defines VcaRuleBaseDisappears.</summary>
+    public class VcaRuleBaseDisappears : VcaRuleBase
+    {
+    }
+}

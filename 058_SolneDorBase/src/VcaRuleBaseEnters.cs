@@ -1,0 +1,7 @@
+namespace SolneDor.Base
+{
+    /// <summary>Defines VcaRuleBaseEnters.</summary>
+    public class VcaRuleBaseEnters : VcaRuleBase
+    {
+    }
+}

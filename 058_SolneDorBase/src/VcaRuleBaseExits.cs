@@ -1,0 +1,7 @@
+namespace SolneDor.Base
+{
+    /// <summary>Defines VcaRuleBaseExits.</summary>
+    public class VcaRuleBaseExits : VcaRuleBase
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace SolneDor.Base
+{
+    /// <summary>Defines VcaRuleBaseInside.</summary>
+    public class VcaRuleBaseInside : VcaRuleBase
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace SolneDor.Base
+{
+    /// <summary>Defines VcaRuleBaseTakenAway.</summary>
+    public class VcaRuleBaseTakenAway : VcaRuleBase
+    {
+    }
+}

@@ -1,0 +1,24 @@
+namespace SolneDor.Base
+{
+    /// <summary>Defines VcaSceneChangeTypes.</summary>
+    public enum VcaSceneChangeTypes
+    {
+        /// <summary>The lights on.</summary>
+        LIGHT_ON = 0,
+
+        /// <summary>The lights off.</summary>
+        LIGHT_OFF = 1 << 0,
+
+        /// <summary>The lights on or off.</summary>
+        LIGHT_ON_OR_OFF = 1 << 1,
+
+        /// <summary>The other events.</summary>
+        UNKNOWN_EVENT = 1 << 2,
+
+        /// <summary>VCA_SCENE_CHANGE_TAMPERING</summary>
+        TAMPERING = 1 << 3,
+
+        /// <summary>VCA_SCENE_CHANGE_ANY</summary>
+        ANY_CHANGE = 0x10
+    }
+}

@@ -1,0 +1,24 @@
+namespace SolneDor.Base
+{
+    using System;
+
+    /// <summary>The vca target type.</summary>
+    [Flags]
+    public enum VcaTargetType
+    {
+        /// <summary>The none.</summary>
+        NONE = 0b_0000_0000,
+
+        /// <summary>Humans only.</summary>
+        HUMAN = 0b_0000_0001,
+
+        /// <summary>Vehicles only.</summary>
+        VEHICLE = 0b_0000_0010,
+
+        /// <summary>Unknown objects only.</summary>
+        UNKNOWN = 0b_0000_0100,
+
+        /// <summary>Everything that the system detects.</summary>
+        ANYTHING = HUMAN | VEHICLE | UNKNOWN,
+    }
+}

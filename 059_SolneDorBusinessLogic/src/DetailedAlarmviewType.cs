@@ -1,0 +1,14 @@
+namespace SolneDor.BusinessLogic
+{
+	/// <summary>
+	/// What the detailed alarm view shows; None means nothing is shown.
+	/// </summary>
+	public enum DetailedAlarmviewType
+	{
+		Live,
+		PreAlarmArchiveLoop,
+		AlarmArchiveLoop,
+		AlarmTimeStillPicture,
+		None
+	}
+}

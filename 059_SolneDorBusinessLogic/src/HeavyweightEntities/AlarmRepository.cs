@@ -1,0 +1,42 @@
+using System.Windows;
+using SolneDor.Base;
+using SolneDor.Base.Configuration;
+using SolneDor.Base.Errors;
+using SolneDor.BusinessLogic.DataAccess;
+using SolneDor.BusinessLogic.Diagnostics;
+using SolneDor.BusinessLogic.HeavyweightEvents;
+using System.ServiceModel.Channels;
+using System.Runtime.CompilerServices;
+using SolneDor.BusinessLogic.Logging;
+using SolneDor.BusinessLogic.Logging.LogModules;
+using SolneDor.BusinessLogic.Utility;
+
+#pragma warning disable 1591
+
+namespace SolneDor.BusinessLogic.HeavyweightEntities
+{
+    /// <summary>
+    /// An alarm sequence is exported either as one video or as separate images.
+    /// </summary>
+    public enum AlarmSequenceExportFormat
+    {
+        Video,
+        SingleImageSequence
+    }
+
+    /// <summary>
+    /// The values are explicit and 4 is skipped, so stored or transmitted numbers must stay
+    /// unchanged.
+    /// </summary>
+    public enum AlarmStatus
+    {
+        Active = 1,
+        New = 2,
+        Deferred = 3,
+        Processed = 5,
+        Confirmed = 6,
+        Rejected = 7,
+        Stopped = 8,
+    }
+
+}

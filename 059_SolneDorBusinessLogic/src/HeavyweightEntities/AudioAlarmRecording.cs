@@ -1,0 +1,12 @@
+using System;
+
+namespace SolneDor.BusinessLogic.HeavyweightEntities
+{
+    [Serializable]
+    public class AudioAlarmRecording : AudioRecording
+    {
+        public AudioAlarmRecording()
+        {
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.Windows;
+using SolneDor.Base;
+using SolneDor.Base.Configuration;
+using SolneDor.BusinessLogic.Extensions;
+using SolneDor.BusinessLogic.HeavyweightEvents;
+using SolneDor.BusinessLogic.IO;
+using SolneDor.BusinessLogic.DataAccess;
+using SolneDor.BusinessLogic.Diagnostics;
+
+#pragma warning disable 1591
+
+namespace SolneDor.BusinessLogic.HeavyweightEntities
+{
+    /// <summary>
+    /// The values are implicit and start at 0, so adding a member anywhere but the end renumbers
+    /// the ones after it.
+    /// </summary>
+    public enum ButtonType
+    {
+        URL,
+        Action,
+        StartAlarm,
+        EndAlarm,
+        ExecuteProgram,
+        StartPatrol
+    }
+
+}

@@ -1,0 +1,11 @@
+namespace SolneDor.BusinessLogic.HeavyweightEntities
+{
+    /// <summary>
+    /// Always is 0, the default, so an unset mode records continuously.
+    /// </summary>
+    public enum LPRMode
+    {
+        Always = 0x0,
+        Triggered = 0x1
+    }
+}

@@ -1,0 +1,10 @@
+namespace SolneDor.BusinessLogic
+{
+	/// <summary>
+	/// Receives heavyweight events.
+	/// </summary>
+	public interface IHeavyweightEventHandler
+	{
+		void OnHeavyweightEventReceived(HeavyweightEvent evt);
+	}
+}

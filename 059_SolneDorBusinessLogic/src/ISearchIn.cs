@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing.Imaging;
+using System.Windows.Controls;
+using SolneDor.Base;
+using SolneDor.Base.Configuration;
+using SolneDor.BusinessLogic.ConnectionConfiguration;
+using SolneDor.BusinessLogic.CSharp.Entities;
+using SolneDor.BusinessLogic.Events;
+using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.BusinessLogic.HeavyweightEvents;
+using SolneDor.BusinessLogic.IO;
+using SolneDor.BusinessLogic.Security;
+using SolneDor.BusinessLogic.Diagnostics;
+
+#pragma warning disable 1591
+
+namespace SolneDor.BusinessLogic
+{
+    /// <summary>
+    /// Each implementation searches one kind of value inside an entity. IsType decides whether it
+    /// handles that value.
+    /// </summary>
+    internal interface ISearchIn
+    {
+        Boolean IsType(object value);
+        /// <summary>
+        /// Adds matches for the given IDs to results instead of returning them, so several
+        /// searchers can fill one list.
+        /// </summary>
+        void Search(
+            IEntityRepository entityRepository,
+            Int64[] searchIDs,
+            HeavyweightEntity entity,
+            List<EntityReferenceSearchResult> results);
+    }
+}

@@ -1,0 +1,22 @@
+using System.Windows;
+using System.Windows.Controls;
+using SolneDor.BusinessLogic.ViewModel;
+using SolneDor.ResourceManagement.Text.UI;
+
+namespace SolneDor.ConfigurationUI
+{
+    /// <summary>
+    /// Interaction logic for AccessControlAreaGeneralConfigPageView.xaml
+    /// </summary>
+    public partial class AccessControlAreaGeneralConfigPageView : UserControl
+    {
+        /// <summary>
+        /// All behaviour comes from the XAML; the code-behind adds no logic, so bindings rely on
+        /// the DataContext set by whoever hosts this page.
+        /// </summary>
+        public AccessControlAreaGeneralConfigPageView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+using SolneDor.Base;
+using SolneDor.BusinessLogic;
+using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.TextResources;
+
+namespace SolneDor.ConfigurationUI
+{
+   /// <summary>
+   /// Maps variant of the entity numbers page; it also adds entries for other entity types but
+   /// skips drawings.
+   /// </summary>
+   public class EntityNumbersMapsConfigPageViewModel : EntityNumbersConfigPageViewModel
+   {
+      protected override EntityType GetEntityType()
+      {
+         return EntityType.sssEntityNumbersMaps;
+      }
+
+      protected override string GetPageCaption()
+      {
+         return Resource1.EntityNumbersMaps;
+      }
+
+      public override void UpdateViewModel(IEntityAgent entityAgent, bool ignoreModified)
+      {
+         base.UpdateViewModel(entityAgent, ignoreModified);
+
+         var excludeEntityTypes = new List<EntityType> { EntityType.sssDrawing };
+         // Runs after base loading so that the list from GetEntityNumbersList already exists when
+         // these entries are added.
+         EntityNumbers.AddEntries(LayerHeavyweightEntity.InstallationID, GetEntityNumbersList(), GetEntityType(), excludeEntityTypes);
+      }
+   }
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Windows;
+using SolneDor.Base;
+using SolneDor.Media.Channel;
+using SolneDor.Media;
+
+namespace SolneDor.Controls
+{
+  /// <summary>
+  /// Base for list entries. A change to Text, IsSelected or IsSelectedEnabled goes through the
+  /// static callback to the virtual OnChange.
+  /// </summary>
+  public abstract class AbstractViewModel : DependencyObject
+  {
+    #region Properties
+
+    public static readonly DependencyProperty TextProperty =
+      DependencyProperty.Register("Text", typeof(string), typeof(AbstractViewModel),
+      new UIPropertyMetadata(OnChange));
+
+    public string Text
+    {
+      get { return (string)GetValue(TextProperty); }
+      protected set { SetValue(TextProperty, value); }
+    }
+
+    public static readonly DependencyProperty IsSelectedProperty =
+      DependencyProperty.Register("IsSelected", typeof(bool), typeof(AbstractViewModel),
+      new UIPropertyMetadata(OnChange));
+
+    public bool IsSelected
+    {
+      get { return (bool)GetValue(IsSelectedProperty); }
+      set { SetValue(IsSelectedProperty, value); }
+    }
+
+    public static readonly DependencyProperty IsSelectedEnabledProperty =
+      DependencyProperty.Register("IsSelectedEnabled", typeof(bool), typeof(AbstractViewModel),
+      new UIPropertyMetadata(OnChange));
+
+    public bool IsSelectedEnabled
+    {
+      get { return (bool)GetValue(IsSelectedEnabledProperty); }
+      set { SetValue(IsSelectedEnabledProperty, value); }
+    }
+    #endregion Properties
+
+    /// <summary>
+    /// WPF metadata needs a static callback; this one only forwards to the instance.
+    /// </summary>
+    protected static void OnChange(DependencyObject source, DependencyPropertyChangedEventArgs e)
+    {
+      AbstractViewModel info = (AbstractViewModel)source;
+      info.OnChange();
+    }
+
+    protected virtual void OnChange()
+    {
+    }
+    public override string ToString()
+    {
+      // For example, a derived class named Cam with Text "Door" gives: Cam, Text="Door".
+      return String.Format("{0}, Text=\"{1}\"", this.GetType().Name, this.Text);
+    }
+  }
+}

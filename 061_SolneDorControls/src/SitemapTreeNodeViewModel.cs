@@ -1,0 +1,157 @@
+using SolneDor.Base;
+using SolneDor.BusinessLogic;
+using SolneDor.Controls;
+using System;
+using System.Collections.Generic;
+
+namespace SolneDor.Controls
+{
+  /// <summary>
+  /// Site map tree node that hides entities by ID and type, with more hidden in regular view than
+  /// in full view. Every child is created with the same checked-changed callback as its parent.
+  /// </summary>
+  public class SitemapTreeNodeViewModel : ExtendedEntityTreeNodeViewModel
+  {
+    private Action CheckedChanged;
+    private VmsViewMode ViewMode;
+    public SitemapTreeNodeViewModel(Action checkedChanged)
+    {
+      this.CheckedChanged = checkedChanged;
+    }
+
+    protected override EntityTreeNodeViewModel CreateNewTreeNodeViewModel()
+    {
+      // Children get the same callback, so a check change anywhere in the tree reaches the one
+      // owner.
+      return (EntityTreeNodeViewModel) new SitemapTreeNodeViewModel(this.CheckedChanged);
+    }
+
+    /// <summary>
+    /// Sets the mode on this node and on every loaded descendant. A top-down node re-evaluates
+    /// itself before its children, and a bottom-up node after them.
+    /// </summary>
+    internal void SetViewMode(VmsViewMode viewMode)
+    {
+      this.ViewMode = viewMode;
+      if (this.VisibilityLogic == TreeVisibilityLogic.TopDown)
+        this.UpdateAll();
+      // Invisible nodes are included so that a child hidden in one mode carries the new mode and
+      // can reappear when the mode changes.
+      if (this.NodesInitialized())
+      {
+        List<EntityTreeNodeViewModel> children = new List<EntityTreeNodeViewModel>();
+        children.AddRange((IEnumerable<EntityTreeNodeViewModel>) this.Nodes);
+        children.AddRange((IEnumerable<EntityTreeNodeViewModel>) this.InvisibleNodes);
+        // The cast assumes every child was made by CreateNewTreeNodeViewModel, which makes all
+        // children SitemapTreeNodeViewModel.
+        children.ForEach((Action<EntityTreeNodeViewModel>) (child => ((SitemapTreeNodeViewModel) child).SetViewMode(this.ViewMode)));
+      }
+      if (this.VisibilityLogic != TreeVisibilityLogic.BottomUp)
+        return;
+      this.UpdateAll();
+    }
+
+    protected override void SetModel(LightweightEntity userEntity, EntityTreeNodeViewModel parent, TreeLoadingLogic loadingLogic, TreeVisibilityLogic visibilityLogic)
+    {
+      base.SetModel(userEntity, parent, loadingLogic, visibilityLogic);
+      // A node under a sitemap parent inherits that parent's mode. A root keeps its own mode until
+      // SetViewMode is called.
+      SitemapTreeNodeViewModel treeNodeViewModel = parent as SitemapTreeNodeViewModel;
+      if (treeNodeViewModel == null)
+        return;
+      // Sorting is suspended while visibility changes and then done once over the whole subtree,
+      // so nodes are not re-sorted after each change.
+      this.SuspendSort();
+      this.SetViewMode(treeNodeViewModel.ViewMode);
+      this.ResumeSort();
+      this.SortNodesRecursive();
+    }
+
+    protected override bool CheckVisibility(EntityTreeNodeViewModel requester, LightweightEntity entity)
+    {
+      // A null entity counts as visible here, while the user tree nodes treat null as hidden.
+      if (entity == null)
+        return true;
+      long id = entity.ID;
+      if (id == 3L)
+        return false;
+      if (id == 100L)
+        return false;
+      if (id == 112L)
+        return false;
+      if (id == 1059L)
+        return false;
+      if (entity.IsEqualOrSubtypeOf((EntityType) 2707L))
+        return false;
+      if (entity.IsEqualOrSubtypeOf((EntityType) 3005L))
+        return false;
+      if (entity.IsEqualOrSubtypeOf((EntityType) 52L))
+        return false;
+      if (entity.IsEqualOrSubtypeOf((EntityType) 99L))
+        return false;
+      if (entity.IsEqualOrSubtypeOf((EntityType) 98L))
+        return false;
+      if (entity.IsEqualOrSubtypeOf((EntityType) 51L))
+        return false;
+      if (entity.IsEqualOrSubtypeOf((EntityType) 112L))
+        return false;
+      if (entity.IsEqualOrSubtypeOf((EntityType) 233L))
+        return false;
+      if (entity.IsEqualOrSubtypeOf((EntityType) 104L))
+        return false;
+      if (entity.IsEqualOrSubtypeOf((EntityType) 270500L))
+        return false;
+      // These types are hidden only in regular view. Full view shows them, but the checks above
+      // apply in both modes.
+      if (this.ViewMode == VmsViewMode.Regular)
+      {
+        if (id == 2L)
+          return false;
+        if (entity.IsEqualOrSubtypeOf((EntityType) 206L))
+          return false;
+        if (entity.IsEqualOrSubtypeOf((EntityType) 208L))
+          return false;
+        if (entity.IsEqualOrSubtypeOf((EntityType) 3006L))
+          return false;
+        if (entity.IsEqualOrSubtypeOf((EntityType) 3007L))
+          return false;
+        if (entity.IsEqualOrSubtypeOf((EntityType) 3003L))
+          return false;
+        if (entity.IsEqualOrSubtypeOf((EntityType) 3002L))
+          return false;
+        if (entity.IsEqualOrSubtypeOf((EntityType) 3005L))
+          return false;
+        if (entity.IsEqualOrSubtypeOf((EntityType) 3004L))
+          return false;
+        if (entity.IsEqualOrSubtypeOf((EntityType) 3008L))
+          return false;
+        if (entity.IsEqualOrSubtypeOf((EntityType) 3001L))
+          return false;
+        if (entity.IsEqualOrSubtypeOf((EntityType) 3011L))
+          return false;
+        if (entity.IsEqualOrSubtypeOf((EntityType) 27L))
+          return false;
+        if (entity.IsEqualOrSubtypeOf((EntityType) 3010L))
+          return false;
+      }
+      return base.CheckVisibility(requester, entity);
+    }
+
+    protected override void UpdateCheckable()
+    {
+      // Types 30, 200 and 210 are checkable, except that 200 is excluded when the entity is also
+      // 209900 and 210 is excluded when it is also 219800.
+      bool flag1 = this.EntityModel.IsEqualOrSubtypeOf((EntityType) 30L);
+      bool flag2 = this.EntityModel.IsEqualOrSubtypeOf((EntityType) 200L) && !this.EntityModel.IsEqualOrSubtypeOf((EntityType) 209900L);
+      bool flag3 = this.EntityModel.IsEqualOrSubtypeOf((EntityType) 210L) && !this.EntityModel.IsEqualOrSubtypeOf((EntityType) 219800L);
+      this.IsCheckable = flag1 | flag2 | flag3;
+    }
+
+    protected override void OnCheckedChanged()
+    {
+      if (this.CheckedChanged == null)
+        return;
+      this.CheckedChanged();
+    }
+  }
+}

@@ -1,0 +1,54 @@
+using SolneDor.Base;
+using SolneDor.BusinessLogic;
+using SolneDor.Controls;
+
+namespace SolneDor.Controls
+{
+  public class UserArchiveTreeNodeViewModel : EntityTreeNodeViewModel
+  {
+    public UserArchiveTreeNodeViewModel()
+    {
+    }
+
+    protected override EntityTreeNodeViewModel CreateNewTreeNodeViewModel()
+    {
+      return (EntityTreeNodeViewModel) new UserArchiveTreeNodeViewModel();
+    }
+
+    protected override void ProcessChildModels()
+    {
+      base.ProcessChildModels();
+    }
+
+    /// <summary>
+    /// Archive tree filter. Null entities, type 91, disabled entities and any unlisted type are
+    /// hidden. Each remaining type needs a specific user right.
+    /// </summary>
+    protected override bool CheckVisibility(EntityTreeNodeViewModel requester, LightweightEntity entity)
+    {
+      if (entity == null)
+        return false;
+      if (entity.Type == (EntityType) 91L)
+        return false;
+      // Types 30 and 3012 are tested before the enabled check, so they are shown even when
+      // disabled, provided the user holds any one of the three archive rights.
+      if (entity.Type == (EntityType) 30L || (long) entity.Type == 3012L)
+        return entity.CurrentUserHasRight(RightType.RT_SetTemporaryDiscardHour) || entity.CurrentUserHasRight(RightType.RT_SetVideoFilter) || entity.CurrentUserHasRight(RightType.RT_DisplayPublicSequences);
+      if (!entity.InheritedEnabled)
+        return false;
+      // Type 751 is tested before 65, 75, 210 and 250, so a 751 subtype stays hidden even when it
+      // also matches one of those.
+      if (entity.IsEqualOrSubtypeOf((EntityType) 751L))
+        return false;
+      if (entity.IsEqualOrSubtypeOf((EntityType) 65L))
+        return entity.CurrentUserHasRight(RightType.RT_SetTemporaryDiscardHour);
+      if (entity.IsEqualOrSubtypeOf((EntityType) 75L))
+        return entity.CurrentUserHasRight(RightType.RT_SetVideoFilter);
+      if (entity.IsEqualOrSubtypeOf((EntityType) 210L))
+        return entity.CurrentUserHasRight(RightType.RT_DisplayPublicSequences);
+      if (entity.IsEqualOrSubtypeOf((EntityType) 250L))
+        return entity.CurrentUserHasRight(RightType.RT_DisplayPublicSequences);
+      return false;
+    }
+  }
+}

@@ -1,0 +1,20 @@
+using SolneDor.Media.GridObjects;
+using SolneDor.Base;
+using Lanratra.Media.Contract;
+using SolneDor.BusinessLogic;
+using SolneDor.Base.AutomationLogging;
+using SolneDor.BusinessLogic.KeyboardShortcuts;
+
+namespace SolneDor.Controls.ViewModels.ArchiveMode
+{
+    public class ArchiveMediaSourceViewModelFactory : IArchiveMediaSourceViewModelFactory
+    {
+        /// <summary>
+        /// Virtual so that derived factories can supply another media source implementation.
+        /// </summary>
+        public virtual IArchiveMediaSourceViewModel Create(IArchiveGridObject archiveGridObject, IDispatcherWrapper dispatcherWrapper)
+        {
+            return new ArchiveMediaSourceViewModelImpl(archiveGridObject, dispatcherWrapper);
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using SolneDor.BusinessLogic;
+using SolneDor.Controls.Helpers;
+using SolneDor.Controls.ViewModels.TreeViews;
+using SolneDor.Controls.Views.TreeViews;
+
+namespace SolneDor.Controls.ViewModels.Map
+{
+    /// <summary>
+    /// Tree node whose children are created with the same visibility check, so the filter applies
+    /// at every depth.
+    /// </summary>
+    public class MapTreeNodeViewModel
+       : ExtendedEntityTreeNodeViewModel
+    {
+        private readonly IEntityVisibilityCheck _visibilityCheck; 
+
+        public MapTreeNodeViewModel(IEntityVisibilityCheck visibilityCheck)
+        {
+            _visibilityCheck = visibilityCheck;
+        }
+
+        protected override EntityTreeNodeViewModel CreateNewTreeNodeViewModel()
+        {
+            return new MapTreeNodeViewModel(_visibilityCheck);
+        }
+
+        protected override bool CheckVisibility(EntityTreeNodeViewModel requester, LightweightEntity entity)
+        {
+            // A null entity counts as visible rather than being passed to the check.
+            if (entity == null) return true;
+
+            return _visibilityCheck.IsVisible(entity);
+        }
+
+        public bool IsEntityVisible(LightweightEntity entity)
+        {
+            return CheckVisibility(null, entity);
+        }
+    }
+
+    public class MapTreeViewModel : ExtendedEntityTreeViewModel
+    {
+        private readonly IEntityVisibilityCheck _visibilityCheck;
+
+        public MapTreeViewModel(LightweightEntity rootNode, IEntityVisibilityCheck visibilityCheck)
+        {
+            _visibilityCheck = visibilityCheck;
+
+            EntityTreeNodeViewModel rootNodeViewModel = CreateEntityTreeNodeViewModel();
+
+            // Loads the root as a branch with bottom-up visibility and expands it so its children
+            // show at once.
+            rootNodeViewModel.SetModel(rootNode, TreeLoadingLogic.Branch, TreeVisibilityLogic.BOTTOM_UP);
+            rootNodeViewModel.IsExpanded = true;
+
+            Roots.Add(rootNodeViewModel);
+        }
+
+        /// <summary>
+        /// Sealed so every node in this tree is a MapTreeNodeViewModel sharing the same filter.
+        /// </summary>
+        protected sealed override EntityTreeNodeViewModel CreateEntityTreeNodeViewModel()
+        {
+            return new MapTreeNodeViewModel(_visibilityCheck);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.Controls.ViewModels.Layers;
+using SolneDor.Controls.ViewModels.Window;
+
+namespace SolneDor.Controls.ViewModels.Patrol
+{
+    // Stores all focus tiles, sorted by installation ID
+    public interface IFocusTileRepository
+    {
+        /// <summary>
+        /// Each tuple pairs the layer with the grid element shown in the focus tile.
+        /// </summary>
+        IEnumerable<System.Tuple<IGridLayerViewModel, GridElement>> GetVisibleFocusTiles();
+    }
+}

@@ -1,0 +1,11 @@
+namespace SolneDor.Controls.ViewModels.SurveillanceMode
+{
+    public enum AlarmActionType
+    {
+        New,
+        Activated,
+        Deferred,
+        Rejected,
+        Confirmed
+    }
+}

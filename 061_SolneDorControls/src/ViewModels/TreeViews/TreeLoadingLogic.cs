@@ -1,0 +1,31 @@
+namespace SolneDor.Controls.ViewModels.TreeViews
+{
+    /// <summary>
+    /// How much of the entity tree to load up front.
+    /// </summary>
+    public enum TreeLoadingLogic
+    {
+        /// <summary>
+        /// <code>All</code> <br />
+        /// Loads the entire tree all children from every node. In our case all entities from all installation.
+        /// </summary>
+        All,
+        /// <summary>
+        /// <code>Branch</code> <br />Only load the nodes (parent nodes) and not the full tree. Means that only the easily reachable nodes will be loaded.
+        /// </summary>
+        Branch,
+        /// <summary>
+        /// <code>Path</code> <br />Only load a specific path, given by parameter.
+        /// </summary>
+        Path
+    }
+
+    /// <summary>
+    /// Direction in which node visibility is worked out through the tree.
+    /// </summary>
+    public enum TreeVisibilityLogic
+    {
+        TOP_DOWN,
+        BOTTOM_UP
+    }
+}

@@ -1,0 +1,41 @@
+using SolneDor.Base;
+using SolneDor.BusinessLogic;
+using SolneDor.Controls.Framework.TreeViews;
+using SolneDor.Controls.ViewModels.EntityTree.Filters;
+
+namespace SolneDor.Controls.ViewModels.TreeViews
+{
+    /// <summary>
+    /// Tree node that keeps only trigger entities, further narrowed by an optional filter.
+    /// </summary>
+    public class TriggerTreeNodeViewModel : ActivityTreeNodeViewModel
+    {
+        private readonly IFilterProvider _filterProvider;
+
+        public TriggerTreeNodeViewModel(TriggerTreeViewModel rootList, bool hideSubBranches, IFilterProvider filterProvider)
+            : this(rootList, hideSubBranches, null, filterProvider)
+        {
+
+        }
+
+        public TriggerTreeNodeViewModel(TriggerTreeViewModel rootList, bool hideSubBranches, System.Action<ActivityTreeNodeViewModel> checkedChanged, IFilterProvider filterProvider)
+            : base(rootList, hideSubBranches, checkedChanged)
+        {
+            this._filterProvider = filterProvider;
+        }
+
+        protected override EntityTreeNodeViewModel CreateNewTreeNodeViewModel()
+        {
+            // Children get the same root, sub-branch setting, callback and filter, so every level
+            // of the tree filters alike.
+            return new TriggerTreeNodeViewModel((TriggerTreeViewModel)(object)this.RootList, this.HideSubBranches, CheckedChanged, _filterProvider);
+        }
+
+        protected override bool IsValidActivityType(LightweightEntity entity)
+        {
+            // A null filter admits every trigger; otherwise the entity must both be a trigger
+            // subtype and pass the filter.
+            return entity.IsEqualOrSubtypeOf(EntityType.BaseActivityTrigger) && (_filterProvider == null || _filterProvider.IsValid(entity));
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using SolneDor.Base;
+
+namespace SolneDor.DataAccess
+{
+    /// <summary>
+    /// Asks for the archive frame before a timestamp within a session; the children are source,
+    /// session and timestamp.
+    /// </summary>
+    public class GenericDVRReadPreviousFrameReq : SrpcRequestObject
+    {
+        public long VideoSourceEntityID
+        {
+            get;
+            set;
+        }
+
+        public string SessionID
+        {
+            get;
+            set;
+        }
+
+        public long Timestamp
+        {
+            get;
+            set;
+        }
+
+        public GenericDVRReadPreviousFrameReq()
+        {
+            Name = GenericDVRReadPreviousFrame;
+        }
+
+        /// <summary>
+        /// Children are read by position 0, 1 and 2, matching the order of ToGObject.
+        /// </summary>
+        public static GenericDVRReadPreviousFrameReq FromGObject(GObject obj)
+        {
+            var child = obj.GetChildAt(0);
+            var videoSourceID = child.AsInt8;
+            child = obj.GetChildAt(1);
+            var sessionId = child.AsString;
+            child = obj.GetChildAt(2);
+            var timestampValue = child.AsInt8;
+
+            return new GenericDVRReadPreviousFrameReq
+            {
+                VideoSourceEntityID = videoSourceID,
+                SessionID = sessionId,
+                Timestamp = timestampValue
+            };
+        }
+
+        public override GObject ToGObject()
+        {
+            var request = new GObject(GObject.TYPE.T_DEFAULT, GenericDVRReadPreviousFrame);
+            request.AddChild(new GObject(VideoSourceEntityID));
+            request.AddChild(new GObject(SessionID));
+            request.AddChild(new GObject(Timestamp));
+            return request;
+        }
+    }
+
+}

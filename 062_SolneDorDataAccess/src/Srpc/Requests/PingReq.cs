@@ -1,0 +1,20 @@
+using SolneDor.Base;
+
+namespace SolneDor.DataAccess.Srpc.Requests {
+    public class PingReq : SrpcRequestObject {
+        public PingReq() : base() {
+            Name = PING;
+        }
+
+        public static PingReq Create() {
+            return new PingReq();
+
+        }
+
+        public override GObject ToGObject()
+        {
+            // The message carries only its name and no parameters.
+            return GObject.Object2GObject(Name);
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System.Drawing;
+using System.Drawing.Imaging;
+
+namespace SolneDor.Media
+{
+    public class EdgesDetectionFilter : Filter
+    {
+        public FilterImage ResultImage;
+        private int _width;
+        private int _height;
+
+        public void Init(int width, int height, int numberOfChannels)
+        {
+            _width = width;
+            _height = height;
+            ResultImage = new FilterImage(width, height, FilterImage.C_COLORCHANNELS);
+        }
+
+        /// <summary>
+        /// The edge image is written back into filterImage.ImageData, not into ResultImage, so the
+        /// returned ResultImage does not carry these edges.
+        /// </summary>
+        public FilterImage Apply(FilterImage filterImage)
+        {
+            Bitmap bmp = ImageProcessing.ConvertBgrbyteArrayToImage(filterImage.ImageData, false, filterImage.Width, filterImage.Height);
+            bmp = ImageProcessing.EdgeDetection(bmp);
+            // put back edited pixels         
+            filterImage.ImageData = ImageProcessing.ConvertBitmapToBgrByteArray(bmp);
+            return ResultImage;
+        }
+
+        public void Apply(FilterImage source, FilterImage destination)
+        {
+            throw new System.NotSupportedException();
+        }
+    }
+}

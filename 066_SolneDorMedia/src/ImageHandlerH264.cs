@@ -1,0 +1,18 @@
+namespace SolneDor.Media {
+    /// <summary>
+    /// Adds nothing to the base handler; all setup is passed straight through.
+    /// </summary>
+    public class ImageHandlerH264 : ImageHandler {
+        #region ImageHandler Members
+
+        public ImageHandlerH264(VideoGraphSetupData videoGraphSetupData)
+            : base(videoGraphSetupData) {
+        }
+
+        #endregion
+
+        #region IImageHandler Members
+
+        #endregion
+    }
+}

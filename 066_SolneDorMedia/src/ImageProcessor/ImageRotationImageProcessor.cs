@@ -1,0 +1,39 @@
+using System;
+using Lanratra.Media.Contract.DataClasses;
+using Lanratra.Media.Contract.Interfaces;
+using SolneDor.Base;
+
+namespace SolneDor.Media.ImageProcessor
+{
+    /// <summary>
+    /// Export step that holds a rotation. ProcessImage leaves the frame unchanged.
+    /// </summary>
+    public class ImageRotationImageProcessor : IImageProcessor
+    {
+        public bool ApplyOnCanvas => false;
+
+        public ImageRotation ImageRotation { get; }
+
+        public ImageRotationImageProcessor(ImageRotation exportInfoImageRotation)
+        {
+            // A rotation of 0 is rejected, so every instance holds a real rotation.
+            if (exportInfoImageRotation == ImageRotation.Rotate0)
+            {
+                throw new ArgumentException();
+            }
+
+            ImageRotation = exportInfoImageRotation;
+        }
+
+        public Padding GetPaddingForFrame(IUniqueSequence currentExportSequence, int width, int height, DateTime frameTime)
+        {
+            // No padding is added for any frame.
+            Padding regionPadding = new Padding();
+            return regionPadding;
+        }
+        
+        public void ProcessImage(IUniqueSequence currentExportSequence, ref byte[] tempSample, int length, int width, int height, int videoStride, DateTime frameTime)
+        {
+        }
+    }
+}

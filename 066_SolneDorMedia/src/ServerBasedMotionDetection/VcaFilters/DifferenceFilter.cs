@@ -1,0 +1,78 @@
+using System;
+
+namespace SolneDor.Media.ServerBasedMotionDetection.VcaFilters
+{
+    using SolneDor.BusinessLogic.Video.Processing;
+
+    /// <summary>
+    /// The difference filter.
+    /// </summary>
+    public class DifferenceFilter : Filter
+    {
+        public FilterImage BackgroundImage;
+
+        public FilterImage ResultImage;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="DifferenceFilter"/> class.
+        /// </summary>
+        /// <param name="backgroundImage">
+        /// The background image.
+        /// </param>
+        public DifferenceFilter(FilterImage backgroundImage)
+        {
+            // The background is held by reference, so later updates to that image take effect in
+            // the next Apply.
+            this.BackgroundImage = backgroundImage;
+        }
+
+        /// <summary>
+        /// The init.
+        /// </summary>
+        /// <param name="width">
+        /// The width.
+        /// </param>
+        /// <param name="height">
+        /// The height.
+        /// </param>
+        public void Init(int width, int height, int numberOfChannels)
+        {
+            // The result image always has one channel, whatever channel count is passed in.
+            this.ResultImage = new FilterImage(width, height, 1);
+        }
+
+        /// <summary>
+        /// The apply.
+        /// </summary>
+        /// <param name="filterImage">
+        /// The filter image.
+        /// </param>
+        /// <returns>
+        /// The <see cref="FilterImage"/>.
+        /// </returns>
+        public FilterImage Apply(FilterImage filterImage)
+        {
+            if (this.ResultImage == null
+                || this.ResultImage.Width != filterImage.Width || this.ResultImage.Height != filterImage.Height)
+            {
+                this.Init(filterImage.Width, filterImage.Height, 1);
+            }
+
+            var imgOriginalData = filterImage.ImageData;
+            // The library call receives the background and input buffers, not ResultImage. The
+            // method returns ResultImage's buffer wrapped in a new FilterImage with the input's
+            // size.
+            ImageProcessing.DiffImageFast(this.BackgroundImage.ImageData, imgOriginalData,  this.BackgroundImage.NumberOfChannels);
+            // The returned image shares ResultImage's buffer, so the next Apply overwrites it.
+            return new FilterImage(this.ResultImage.ImageData, filterImage.Width, filterImage.Height, 1);
+        }
+
+		/// <summary>
+		/// Only the single-argument Apply is supported. This overload always throws.
+		/// </summary>
+		public void Apply(FilterImage source, FilterImage destination)
+		{
+			throw new NotSupportedException();
+		}
+    }
+}

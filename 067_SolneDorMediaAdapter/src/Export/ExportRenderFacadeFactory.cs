@@ -1,0 +1,204 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Lanratra.Media.Contract.Enums;
+using Lanratra.Media.Contract.Interfaces;
+using SolneDor.Base;
+using SolneDor.Base.Helpers;
+using SolneDor.BusinessLogic;
+using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.DataAccess.Cameras;
+using SolneDor.Media.Adapter.Helper;
+using SolneDor.Media.Contract.Interfaces;
+using SolneDor.Media.DirectXGraph;
+using SolneDor.Media.GridObjects;
+using SolneDor.Media.HardwareAcceleration;
+using SolneDor.Media.ImageProcessor;
+using log4net;
+namespace SolneDor.Media.Adapter.Export
+{
+  public class ExportRenderFacadeFactory : IExportRenderFacadeFactory
+  {
+    private readonly DeviceDefinitionHelper _deviceDefinitionHelper = new DeviceDefinitionHelper();
+    private static readonly ILog Log = LogManager.GetLogger(typeof(ExportRenderFacadeFactory));
+
+    /// <summary>
+    /// Expects at least one export sequence; the first one sets the camera, codec, sizes and audio
+    /// for the whole export.
+    /// </summary>
+    public IRenderFacade Create(IExportSettings exportSettings)
+    {
+      // Global processors first, then those of the first sequence; only the first sequence's
+      // processors drive the overlay and rotation flags below.
+      List<IImageProcessor> list = new List<IImageProcessor>(exportSettings.ImageProcessors);
+      list.AddRange(exportSettings.ExportSequences[0].ImageProcessors);
+      VideoSourceEntity videoSourceEntity = EntityHelper.GetVideoSourceEntity(exportSettings.ExportSequences[0].Camera.CameraId, exportSettings.ExportSequences[0].Camera.InstallationId);
+      DeviceDefinition videoServerDeviceDefinition = this._deviceDefinitionHelper.GetVideoServerDeviceDefinition(videoSourceEntity);
+      ExportVideoSetupData exportVideoSetupData = this.CreateExportVideoSetupData(exportSettings, videoSourceEntity, videoServerDeviceDefinition);
+      // The privacy mask is read from the setup data here, so CreateExportVideoSetupData must have
+      // run first.
+      RenderFacadeImpl renderFacadeImpl = new RenderFacadeImpl(exportVideoSetupData.VideoGraphSetupData.PrivacyMask, this.OnRenderFacadeStatusChanged, null, new ResourceCheckerFactory().Create());
+      renderFacadeImpl.Init(videoSourceEntity, videoServerDeviceDefinition, StreamMode.Live, exportVideoSetupData);
+      renderFacadeImpl.Selected = true;
+      List<TrackingDataImageProcessor> list1 = Enumerable.ToList<TrackingDataImageProcessor>(Enumerable.OfType<TrackingDataImageProcessor>((IEnumerable) list));
+      // Without a tracking processor all overlays are turned off explicitly instead of keeping the
+      // facade defaults.
+      if (Enumerable.Any<TrackingDataImageProcessor>((IEnumerable<TrackingDataImageProcessor>) list1))
+      {
+        TrackingDataImageProcessor dataImageProcessor = Enumerable.First<TrackingDataImageProcessor>((IEnumerable<TrackingDataImageProcessor>) list1);
+        renderFacadeImpl.ShowTrackingData = dataImageProcessor.ShowTrackingData;
+        renderFacadeImpl.ShowRules = dataImageProcessor.ShowTrackingRules;
+        renderFacadeImpl.ShowClassification = dataImageProcessor.ShowTrackingClassification;
+        renderFacadeImpl.ShowPath = dataImageProcessor.ShowTrackingPath;
+      }
+      else
+      {
+        renderFacadeImpl.ShowTrackingData = false;
+        renderFacadeImpl.ShowRules = false;
+        renderFacadeImpl.ShowClassification = false;
+        renderFacadeImpl.ShowPath = false;
+      }
+      List<ImageRotationImageProcessor> list2 = Enumerable.ToList<ImageRotationImageProcessor>(Enumerable.OfType<ImageRotationImageProcessor>((IEnumerable) list));
+      // Without a rotation processor ManualRotate180 keeps whatever the facade already holds; any
+      // angle other than 180 clears it.
+      if (Enumerable.Any<ImageRotationImageProcessor>((IEnumerable<ImageRotationImageProcessor>) list2))
+        renderFacadeImpl.ManualRotate180 = (int) Enumerable.First<ImageRotationImageProcessor>((IEnumerable<ImageRotationImageProcessor>) list2).ImageRotation == 180;
+      return (IRenderFacade) renderFacadeImpl;
+    }
+
+    /// <summary>
+    /// Starts with an empty handler so it can be raised without a null check.
+    /// </summary>
+    public event EventHandler<RenderFacadeStatus> StatusChanged = (evetntArgs, status) => { };
+
+    private void OnRenderFacadeStatusChanged(ErrorState errorState)
+    {
+      // Any result other than OK is reported as Terminating.
+      StatusChanged(this, errorState.Result == Error.OK ? RenderFacadeStatus.Connected : RenderFacadeStatus.Terminating);
+    }
+
+    private ExportVideoSetupData CreateExportVideoSetupData(IExportSettings exportSettings, VideoSourceEntity videoSourceEntity, DeviceDefinition deviceDefinition)
+    {
+      ExportVideoSetupData exportVideoSetupData = new ExportVideoSetupData() {
+        ExportFilename = exportSettings.ExportFileName,
+        ExportFps = exportSettings.ExportFps,
+        Encoder = exportSettings.Encoder,
+        ExportFormat = exportSettings.ExportFormat,
+        OnlyIFrames = exportSettings.OnlyIFrames,
+        WithAudio = exportSettings.IncludeAudio,
+        ConfigWindow = exportSettings.ConfigWindowPointer,
+        ExportAviFile = true,
+        CamName = exportSettings.ExportSequences[0].Camera.CameraName,
+        VideoGraphSetupData = {
+          SequenceId = exportSettings.ExportSequences[0].SequenceId,
+          Camera = exportSettings.ExportSequences[0].Camera,
+          CameraEntity = videoSourceEntity,
+          DeviceDefinition = deviceDefinition,
+          IsArchiveVideo = true,
+          SampleHeight = (int) exportSettings.ExportSequences[0].VideoDefinition.SampleHeight,
+          SampleWidth = (int) exportSettings.ExportSequences[0].VideoDefinition.SampleWidth,
+          VideoCodec = MediaCodec.Parse(exportSettings.ExportSequences[0].VideoDefinition.VideoCodec),
+          Padding = exportSettings.ExportSequences[0].VideoDefinition.Padding
+        },
+        AudioGraphSetupData = new AudioGraphSetupData()
+        {
+          AudioSource = MediaCodec.Parse(exportSettings.ExportSequences[0].AudioDefinition.AudioCodec),
+          Bitrate = exportSettings.ExportSequences[0].AudioDefinition.Bitrate,
+          SampleRate = exportSettings.ExportSequences[0].AudioDefinition.SampleRate
+        }
+      };
+      exportVideoSetupData.VideoGraphSetupData.ImageProcessors.AddRange(exportSettings.ImageProcessors);
+      exportVideoSetupData.VideoGraphSetupData.ImageProcessors.AddRange(exportSettings.ExportSequences[0].ImageProcessors);
+      exportVideoSetupData.VideoGraphSetupData.ImageRotation = new ImageRotationHelper().GetImageRotation(exportVideoSetupData.VideoGraphSetupData.VideoCodec, exportVideoSetupData.VideoGraphSetupData.DeviceDefinition.ImageRotationCapabilities, exportVideoSetupData.VideoGraphSetupData.CameraEntity.ImageRotation);
+      if (exportSettings.ScaleExport)
+      {
+        exportVideoSetupData.NewHeight = exportSettings.NewHeight;
+        exportVideoSetupData.NewWidth = exportSettings.NewWidth;
+      }
+      // Must come after ExportFilename is set in the initializer, since it overwrites it.
+      string path = this.ReplaceFileExtensionForMobotix(exportSettings, videoSourceEntity.Type, exportVideoSetupData.Encoder);
+      exportVideoSetupData.ExportFilename = path;
+      // Runs after the filename and rotation are set but needs only the first sequence; later
+      // sequences get their masks in the loop below.
+      this.SetPrivacyMask(Enumerable.First<IExportSequence>((IEnumerable<IExportSequence>) exportSettings.ExportSequences), videoSourceEntity, exportVideoSetupData.VideoGraphSetupData);
+      List<DewarpingImageProcessor> list = Enumerable.ToList<DewarpingImageProcessor>(Enumerable.OfType<DewarpingImageProcessor>((IEnumerable) exportSettings.ExportSequences[0].ImageProcessors));
+      // With no dewarping processor on the first sequence, an explicit "no dewarping" option is
+      // set so the graph never sees a null value.
+      exportVideoSetupData.VideoGraphSetupData.DewarpingOptions = Enumerable.FirstOrDefault<DewarpingImageProcessor>((IEnumerable<DewarpingImageProcessor>) list)?.DewarpingOptions ?? new VsDewarping(false, DewarpingType.DewarpingTypeNone, DewarpingOrientation.DewarpingOrientationNone);
+      Log.Info((object) "##################################################");
+      Log.Info((object) string.Format("ExportFormat:  {0}", (object) exportVideoSetupData.ExportFormat));
+      Log.Info((object) string.Format("Encoder:       {0}({1})", (object) exportVideoSetupData.Encoder, (object) exportVideoSetupData.Encoder.ToDescription()));
+      Log.Info((object) string.Format("Draw TimeCode: {0}", (object) Enumerable.ToList<DrawTimeCodeImageProcessor>(Enumerable.OfType<DrawTimeCodeImageProcessor>((IEnumerable) exportSettings.ImageProcessors)).Any<DrawTimeCodeImageProcessor>()));
+      Log.Info((object) string.Format("FPS:           {0}", (object) exportVideoSetupData.ExportFps));
+      Log.Info((object) string.Format("Only I-Frames: {0}", (object) exportVideoSetupData.OnlyIFrames));
+      Log.Info((object) string.Format("Scale Export:  {0}", (object) exportVideoSetupData.ScaleExport));
+      Log.Info((object) string.Format("Scale to:      {0}x{1}", (object) exportVideoSetupData.NewWidth, (object) exportVideoSetupData.NewHeight));
+      Log.Info((object) string.Format("Include Audio: {0}", (object) exportVideoSetupData.WithAudio));
+      Log.Info((object) ("Filename:      " + exportVideoSetupData.ExportFilename));
+      Log.Info((object) "##################################################");
+      // Running end position of the chained output, measured from the first sequence's start; it
+      // grows by each sequence's Duration.
+      long offset = exportSettings.ExportSequences[0].Duration;
+      foreach (IExportSequence exportSequence in Enumerable.Skip<IExportSequence>((IEnumerable<IExportSequence>) exportSettings.ExportSequences, 1))
+      {
+        VideoSourceEntity videoSourceEntity1 = EntityHelper.GetVideoSourceEntity(exportSequence.Camera.CameraId, exportSequence.Camera.InstallationId);
+        DeviceDefinition videoServerDeviceDefinition = this._deviceDefinitionHelper.GetVideoServerDeviceDefinition(videoSourceEntity1);
+        Codec videoCodec = exportSequence.VideoDefinition.VideoCodec;
+        // The first sequence starts the output at zero, so each later sequence is shifted to land
+        // right after the ones before it. Example: first StartTime 1000, Duration 500; second
+        // StartTime 5000 gives 500 + 1000 - 5000 = -3500, so its 5000 maps to 1500 in the first
+        // sequence's timeline.
+        long num = offset + exportSettings.ExportSequences[0].StartTime - exportSequence.StartTime;
+        VideoGraphSetupData videoSetupData = exportVideoSetupData.VideoGraphSetupData.CreateAdditionalVideoGraphSetupData(exportSequence, videoSourceEntity1, videoServerDeviceDefinition, MediaCodec.Parse(videoCodec), this.GetPrivacyMask(videoSourceEntity1, exportSequence), num);
+        videoSetupData.ImageProcessors.AddRange(exportSettings.ImageProcessors);
+        videoSetupData.ImageProcessors.AddRange(exportSequence.ImageProcessors);
+        this.SetPrivacyMask(exportSequence, videoSourceEntity1, videoSetupData);
+        // Appends by building a new array, so earlier entries keep their order and the sequence
+        // order of the export is preserved.
+        exportVideoSetupData.VideoGraphSetupData.AdditionalVideoGraphSetupData = Enumerable.ToArray<VideoGraphSetupData>(Enumerable.Concat<VideoGraphSetupData>((IEnumerable<VideoGraphSetupData>) exportVideoSetupData.VideoGraphSetupData.AdditionalVideoGraphSetupData, (IEnumerable<VideoGraphSetupData>) new VideoGraphSetupData[1]
+        {
+          videoSetupData
+        }));
+        offset += exportSequence.Duration;
+      }
+      return exportVideoSetupData;
+    }
+
+    private void SetPrivacyMask(IExportSequence exportSequence, VideoSourceEntity videoSourceEntity, VideoGraphSetupData videoGraphSetupData)
+    {
+      List<PrivacyMaskImageProcessor> list = Enumerable.ToList<PrivacyMaskImageProcessor>(Enumerable.OfType<PrivacyMaskImageProcessor>((IEnumerable) exportSequence.ImageProcessors));
+      // A privacy mask processor on the sequence takes precedence over the camera's own mask; only
+      // the first one found is used.
+      if (Enumerable.Any<PrivacyMaskImageProcessor>((IEnumerable<PrivacyMaskImageProcessor>) list))
+      {
+        videoGraphSetupData.PrivacyMask = Enumerable.First<PrivacyMaskImageProcessor>((IEnumerable<PrivacyMaskImageProcessor>) list).PrivacyMask;
+        videoGraphSetupData.PrivacyApplicator = Enumerable.First<PrivacyMaskImageProcessor>((IEnumerable<PrivacyMaskImageProcessor>) list).PrivacyApplicator;
+      }
+      else
+        videoGraphSetupData.PrivacyMask = this.GetPrivacyMask(videoSourceEntity, exportSequence);
+    }
+
+    private VsPrivacyMask GetPrivacyMask(VideoSourceEntity videoSourceEntity, IExportSequence exportSequence)
+    {
+      bool suppressPrivacyMask = exportSequence.SuppressPrivacyMask;
+      // The empty mask is used only when the sequence asks for suppression and the current user
+      // holds the SuppressPrivacyMask right on this camera; otherwise the camera's mask at the
+      // sequence start time applies.
+      return InstallationManager.GetInstance().GetInstallationFacade(videoSourceEntity.InstallationID).EntityAgent.GetLightweightEntity(videoSourceEntity.ID).CurrentUserHasRight(RightType.SuppressPrivacyMask) && suppressPrivacyMask ? new VsPrivacyMask() : videoSourceEntity.GetPrivacyMask(exportSequence.StartTime);
+    }
+
+    private string ReplaceFileExtensionForMobotix(IExportSettings exportSettings, EntityType videoSourceEntityType, AviEncoder encoder)
+    {
+      string ExportFilename = exportSettings.ExportFileName;
+      // Only the Internal encoder on media server sources gets the .mxg extension. Replace changes
+      // every occurrence in the path, not only the final extension.
+      if (EntityHelper.IsEqualOrSubtypeOf(exportSettings.ExportSequences[0].Camera.InstallationId, EntityType.EntityMediaServer, videoSourceEntityType) && encoder == AviEncoder.Internal)
+      {
+        ExportFilename = ExportFilename.Replace(".avi", ".mxg");
+        ExportFilename = ExportFilename.Replace(".jpg", ".mxg");
+      }
+      return ExportFilename;
+    }
+  }
+}

@@ -1,0 +1,3 @@
+using System.Reflection;
+
+[assembly: AssemblyVersion("7.5.1.6")]

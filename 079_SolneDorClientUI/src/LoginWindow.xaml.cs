@@ -1,0 +1,68 @@
+using System.Windows;
+using System.Windows.Input;
+using SolneDor.ClientUI.ViewModels;
+
+namespace SolneDor.ClientUI
+{
+    /// <summary>
+    /// Interaktionslogik für LoginWindow.xaml
+    /// </summary>
+    public partial class LoginWindow : Window
+    {
+        private LoginWindowViewmodel _viewModelProperty;
+
+        public LoginWindow()
+        {
+            this.InitializeComponent();
+        }
+
+        private void Close_button_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+        private void Drag(object sender, MouseButtonEventArgs e)
+        {
+            // DragMove needs the left button held, but PreviewMouseDown is raised for every
+            // button.
+            if (Mouse.LeftButton == MouseButtonState.Pressed)
+            {
+                this.Cursor = Cursors.SizeAll;
+                this.DragMove();
+            }
+        }
+
+        private void ResetCursor(object sender, MouseEventArgs e)
+        {
+            if (Mouse.LeftButton != MouseButtonState.Pressed)
+            {
+                this.Cursor = Cursors.Arrow;
+            }
+        }
+
+        public LoginWindowViewmodel Viewmodel
+        {
+            get { return _viewModelProperty; }
+            set
+            {
+                // Setting the view model also makes it the DataContext, so bindings follow it;
+                // setting DataContext directly leaves this field unchanged.
+                _viewModelProperty = value;
+                // The DataContext is set for the ItemsSource
+                this.DataContext = _viewModelProperty;
+            }
+        }
+
+        private void Button_Click_1(object sender, RoutedEventArgs e)
+        {
+        
+            this.DialogResult = true;
+        }
+
+        private void ComboBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        {
+            // After a choice in the combo box, keyboard input moves on to the user name box.
+            Userbox.Focus();
+        }
+    }
+}
