@@ -18,7 +18,7 @@ namespace SUNAPIDriver
         public SUNAPIDevice Device { get; internal set; }
         public String Name { get { return Device.Name + ":" + ChannelNo;  } }
         public SUNAPIStorage Storage { get { return _storage;  } }
-        private SUNAPIStorage _storage;
+        internal SUNAPIStorage _storage;
         public String ID { get { return Device.ID + ":" + ChannelNo; } }
         public String GetLiveUrl()
         {
@@ -92,7 +92,7 @@ namespace SUNAPIDriver
             // Rate-Control is sent as "no" on every playback request built here.
             return "Range: clock=" + start + "-" + end + "\r\nRate-Control: no";
         }
-        private SUNAPIPTZ _ptz;
+        internal SUNAPIPTZ _ptz;
         public SUNAPIPTZ PTZ { get { return _ptz; } }
 
     }
@@ -442,6 +442,14 @@ namespace SUNAPIDriver
                 {
                     ParseChannelInfoCamera(res);
                 }
+                // one storage serves every channel of the device
+                CameraCount = _cameras.Count;
+                ChannelList = _cameras.Select(c => c.ChannelNo).ToArray();
+                SUNAPIStorage storage = new SUNAPIStorage(this);
+                foreach (SUNAPICamera cam in _cameras)
+                {
+                    cam._storage = storage;
+                }
                 return true;
             }
             catch (Exception e)
@@ -453,6 +461,12 @@ namespace SUNAPIDriver
         }
         private bool ParseAttributes()
         {
+            foreach (SUNAPICamera cam in _cameras)
+            {
+                cam._ptz = new SUNAPIPTZ();
+                cam._ptz._Parent = this;
+                cam._ptz.Parse(_attributeDoc, _nsManager);
+            }
             return true;
         }
         /// <summary>

@@ -197,7 +197,7 @@ namespace VAPIXDriver
             // is read as the comma-separated list.
             var cmds = formats.Split('=');
 
-            var formats_array = cmds[1].Split(',');
+            var formats_array = cmds[1].Trim().Split(',');
             foreach (var raw in formats_array)
             {
                 // Names not listed here are dropped silently, so Formats can end up empty.
