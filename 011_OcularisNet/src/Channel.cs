@@ -200,9 +200,9 @@ namespace OcularisNet
 						{
 							ContentTypes contentType = (ContentTypes)_readBuffer[1];
 							int contentLength = BitConverter.ToInt32(_readBuffer, 2);
-							if (contentLength > ReceiveMaximumMessageSize)
+							if (6 + contentLength > _readBuffer.Length)
 							{	// then try to grow it.
-								if (!GrowBuffer(contentLength))
+								if (!GrowBuffer(6 + contentLength))
 								{
 									return false;
 								}

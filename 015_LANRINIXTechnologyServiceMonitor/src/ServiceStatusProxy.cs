@@ -53,7 +53,7 @@ namespace LANRINIX.Technology.ServiceMonitor
 			// of failing.
 			if (null == m_statusProvider)
 			{
-				Log("A consumer attempted to communicate status to a stopped proxy.", LogMessageType.Warn);
+				Log("A consumer attempted to communicate status to a stopped proxy.", LogMessageType.Warning);
 				return;
 			}
 
