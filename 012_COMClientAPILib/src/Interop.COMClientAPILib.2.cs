@@ -141,6 +141,12 @@ namespace COMClientAPILib
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         void Unsubscribe(EObjType pObjType, int pId);
+        
+        /// <summary>
+        /// The connection state that OnClientState reports. Its slot is not in the files; it stands
+        /// last so that it moves no member above.
+        /// </summary>
+        EClientState State { [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; }
     }
 
     /// <summary>

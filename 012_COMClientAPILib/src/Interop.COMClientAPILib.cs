@@ -453,6 +453,8 @@ namespace COMClientAPILib
 		
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void CancelLoad();
+
+		public virtual extern event _IAsynchLoadEvents_OnLoadEventHandler OnLoad;
 	}
 
 	[ComImport(), InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("20A88255-A6B4-4C98-A212-74BAFF2DCC51")]
@@ -506,6 +508,13 @@ namespace COMClientAPILib
 
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void Unsubscribe(EObjType pObjType, int pId);
+
+		public virtual extern EClientState State { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+
+		public virtual extern event _ICOMClientEvents_OnClientStateEventHandler OnClientState;
+		public virtual extern event _ICOMClientEvents_OnEventEventHandler OnEvent;
+		public virtual extern event _ICOMClientEvents_OnAlarmEventHandler OnAlarm;
+		public virtual extern event _ICOMClientEvents_OnSubscriptionEventEventHandler OnSubscriptionEvent;
 	}
 
 	[ComImport(), ClassInterface(ClassInterfaceType.None), Guid("DEC80F69-5C20-4083-8CC6-33F0E919131F")]
@@ -514,6 +523,10 @@ namespace COMClientAPILib
 	{
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern Array GetDoorSets();
+
+		public virtual extern int ID { [MethodImpl(MethodImplOptions.InternalCall)] get; }
+		public virtual extern string Name { [MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.BStr)] get; }
+		public virtual extern EObjType Type { [MethodImpl(MethodImplOptions.InternalCall)] get; }
 	}
 
 	public enum EAPBAreaMode
@@ -539,7 +552,9 @@ namespace COMClientAPILib
 	public enum EClientState
 	{
 		eDisconnected=0,
-		eConnected=1
+		eConnected=1,
+		// The name the configuration UI reads the state under.
+		ecsConnected=eConnected
 	}
 
 	/// <summary>
@@ -699,7 +714,19 @@ namespace COMClientAPILib
 		eAPBArea=23,
 		eAPBAreas=24,
 		eSubscriptionEvent=25,
-		eBank=26
+		eBank=26,
+		// The names the configuration UI's SiPass tree uses. Those with a counterpart above take
+		// its value (the tree's root is the one system object); the server codes of the others are
+		// not in the files, so they follow the last one.
+		OT_Undefined=eNoType,
+		otSystem=eServer,
+		OT_Device=eDevice,
+		OT_LogicFilter=27,
+		OT_TraceProfile=28,
+		OT_Trigger=29,
+		OT_UserGroup=30,
+		OT_Relation=31,
+		otAlarmProfAsoc=32
 	}
 
 	/// <summary>
@@ -778,7 +805,9 @@ namespace COMClientAPILib
 	{
 		eParent=0,
 		eChildren=1,
-		eStatus=2
+		eStatus=2,
+		// The name the SiPass tree walks a node's children under.
+		R_Relations=eChildren
 	}
 
 	public enum EStateType

@@ -14,6 +14,33 @@ namespace MXPEG_ACTIVEXLib{
     [TypeLibType(TypeLibTypeFlags.FCanCreate | TypeLibTypeFlags.FControl)]
     public class MxPEG_ActiveXClass : _DMxPEG_ActiveX, MxPEG_ActiveX, _DMxPEG_ActiveXEvents_Event
     {
+        /// <summary>
+        /// The properties that the control's hosts set. Their DispIds (1 to 48 come before ResX) are not
+        /// in the files; without a DispId the runtime asks the control for the id by name.
+        /// </summary>
+        public virtual extern bool EnableClickInterface { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        public virtual extern bool EnablePopupmenu { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        public virtual extern bool Audio { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        public virtual extern short EnableDraw { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        public virtual extern bool UseMMTimer { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        public virtual extern bool NoTimerDraw { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        public virtual extern short GoodRender { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        public virtual extern string ScaleImage { [return: MarshalAs(UnmanagedType.BStr)] [MethodImpl(MethodImplOptions.InternalCall)] get; [param: MarshalAs(UnmanagedType.BStr)] [MethodImpl(MethodImplOptions.InternalCall)] set; }
+        public virtual extern string DisplayStrategy { [return: MarshalAs(UnmanagedType.BStr)] [MethodImpl(MethodImplOptions.InternalCall)] get; [param: MarshalAs(UnmanagedType.BStr)] [MethodImpl(MethodImplOptions.InternalCall)] set; }
+
+        public virtual extern event _DMxPEG_ActiveXEvents_ResChangedEventHandler ResChanged;
+        public virtual extern event _DMxPEG_ActiveXEvents_FinishedFrameEventHandler FinishedFrame;
+        public virtual extern event _DMxPEG_ActiveXEvents_ConnectedEventHandler Connected;
+        public virtual extern event _DMxPEG_ActiveXEvents_ConnectionLostEventHandler ConnectionLost;
+        public virtual extern event _DMxPEG_ActiveXEvents_CliploadedEventHandler Cliploaded;
+        public virtual extern event _DMxPEG_ActiveXEvents_ClipBorderReachedEventHandler ClipBorderReached;
+        public virtual extern event _DMxPEG_ActiveXEvents_FocusLostEventHandler FocusLost;
+        public virtual extern event _DMxPEG_ActiveXEvents_AudioStatusChangedEventHandler AudioStatusChanged;
+        public virtual extern event _DMxPEG_ActiveXEvents_AudioStatusContextChangedEventHandler AudioStatusContextChanged;
+        public virtual extern event _DMxPEG_ActiveXEvents_MouseBtnLDownEventHandler MouseBtnLDown;
+        public virtual extern event _DMxPEG_ActiveXEvents_MouseBtnRDownEventHandler MouseBtnRDown;
+        public virtual extern event _DMxPEG_ActiveXEvents_MouseBtnMDownEventHandler MouseBtnMDown;
+        public virtual extern event _DMxPEG_ActiveXEvents_CameraEventEventHandler CameraEvent;
         
         [DispId(49)]
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]
@@ -166,6 +193,19 @@ namespace MXPEG_ACTIVEXLib{
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface _DMxPEG_ActiveX
     {
+        /// <summary>
+        /// Set by the control's hosts; declared without DispIds, which are not in the files, so the
+        /// runtime looks each one up by name.
+        /// </summary>
+        bool EnableClickInterface { get; set; }
+        bool EnablePopupmenu { get; set; }
+        bool Audio { get; set; }
+        short EnableDraw { get; set; }
+        bool UseMMTimer { get; set; }
+        bool NoTimerDraw { get; set; }
+        short GoodRender { get; set; }
+        string ScaleImage { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+        string DisplayStrategy { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
         
         [DispId(49)]
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall)]

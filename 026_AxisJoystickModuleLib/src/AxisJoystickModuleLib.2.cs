@@ -250,6 +250,11 @@ namespace AxisJoystickModuleLib
         /// </summary>
         [DispId(4), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void SetBackLight(int theKey, bool theState);
+        /// <summary>
+        /// The keypad id that its events carry, in the DispId 5 and 6 gap; its own DispId is not in
+        /// the files.
+        /// </summary>
+        int Id { get; }
         [DispId(7), MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void SetAllKeysBackLight(bool theState);
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(8)]

@@ -236,6 +236,14 @@ namespace AxisJoystickModuleLib {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispId(3)]
         public virtual extern  void Close() ;
+        
+        public virtual extern int Id { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; }
+        
+        public virtual extern event AxisJoystickModuleLib._IAxisJogDialEvents_ButtonDownEventHandler ButtonDown;
+        public virtual extern event AxisJoystickModuleLib._IAxisJogDialEvents_ButtonUpEventHandler ButtonUp;
+        public virtual extern event AxisJoystickModuleLib._IAxisJogDialEvents_ShuttleMoveEventHandler ShuttleMove;
+        public virtual extern event AxisJoystickModuleLib._IAxisJogDialEvents_JogMoveEventHandler JogMove;
+        public virtual extern event AxisJoystickModuleLib._IAxisJogDialEvents_ErrorEventHandler Error;
     }
 
     /// <summary>
@@ -284,6 +292,9 @@ namespace AxisJoystickModuleLib {
     public class AxisJoystickClass : AxisJoystickModuleLib.IAxisJoystick, AxisJoystickModuleLib.AxisJoystick, AxisJoystickModuleLib._IAxisJoystickEvents_Event {
         
         // AxisJoystick
+        public virtual extern int Id { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; }
+        public virtual extern string ProductGuid { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; }
+        
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispId(13)]
         public virtual extern  void Activate() ;
@@ -342,6 +353,12 @@ namespace AxisJoystickModuleLib {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispId(21)]
         public virtual extern  void SetProxy([System.Runtime.InteropServices.In(), System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string proxyName, [System.Runtime.InteropServices.In(), System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string Username, [System.Runtime.InteropServices.In(), System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string Password) ;
+        
+        public virtual extern event AxisJoystickModuleLib._IAxisJoystickEvents_ButtonDownEventHandler ButtonDown;
+        public virtual extern event AxisJoystickModuleLib._IAxisJoystickEvents_ButtonUpEventHandler ButtonUp;
+        public virtual extern event AxisJoystickModuleLib._IAxisJoystickEvents_JoystickMoveEventHandler JoystickMove;
+        public virtual extern event AxisJoystickModuleLib._IAxisJoystickEvents_StatusChangeEventHandler StatusChange;
+        public virtual extern event AxisJoystickModuleLib._IAxisJoystickEvents_ErrorEventHandler Error;
     }
 
     /// <summary>
@@ -429,6 +446,8 @@ namespace AxisJoystickModuleLib {
         [System.Runtime.InteropServices.DispId(4)]
         public virtual extern  void SetBackLight(int theKey, bool theState) ;
         
+        public virtual extern int Id { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; }
+        
         /// <summary>
         /// DispIds 7 to 13 continue after the gap, and late-bound callers depend on these exact
         /// numbers.
@@ -466,6 +485,10 @@ namespace AxisJoystickModuleLib {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispId(13)]
         public virtual extern  void SetDisplayText([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string text) ;
+        
+        public virtual extern event AxisJoystickModuleLib._IAxisKeyPadEvents_ButtonDownEventHandler ButtonDown;
+        public virtual extern event AxisJoystickModuleLib._IAxisKeyPadEvents_ButtonUpEventHandler ButtonUp;
+        public virtual extern event AxisJoystickModuleLib._IAxisKeyPadEvents_ErrorEventHandler Error;
     }
 
     /// <summary>
@@ -534,6 +557,11 @@ namespace AxisJoystickModuleLib {
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall),
          System.Runtime.InteropServices.DispId(3)]
         void Close() ;
+        
+        /// <summary>
+        /// The device id that its events carry. Its DispId and slot are not in the files.
+        /// </summary>
+        int Id { get; }
     }
 
     /// <summary>
@@ -577,6 +605,14 @@ namespace AxisJoystickModuleLib {
     public interface IAxisJoystick {
         
         // AxisJoystick
+        /// <summary>
+        /// The device id that its events carry, and its DirectInput product GUID as text. They stand
+        /// in the DispId 1 to 12 range ahead of Activate; their own DispIds are not in the files.
+        /// </summary>
+        int Id { get; }
+        
+        string ProductGuid { [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] get; }
+        
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall),
          System.Runtime.InteropServices.DispId(13)]
         void Activate() ;

@@ -505,10 +505,7 @@ namespace AxisJoystickModuleLib {
         }
         
         public void Dispose() {
-            // Calls Finalize directly.
-            this.Finalize();
-            // Keeps the collector from calling Finalize a second time after Dispose has already
-            // run it.
+            this.Cleanup();
             System.GC.SuppressFinalize(this);
         }
     }
@@ -972,9 +969,7 @@ namespace AxisJoystickModuleLib {
         }
         
         public void Dispose() {
-            // Calls Finalize directly. SuppressFinalize follows, so the collector does not run
-            // Finalize a second time.
-            this.Finalize();
+            this.Cleanup();
             System.GC.SuppressFinalize(this);
         }
     }

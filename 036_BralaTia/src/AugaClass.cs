@@ -26,6 +26,8 @@ namespace BralaTia
         [MethodImpl (MethodImplOptions.InternalCall)]
         [DispId (23)]
         public virtual extern int AVI_GetCodecFourCC ([In] int CodecNo);
+        [DispId (24)]
+        public virtual extern short AVI_IsEncoding { [MethodImpl (MethodImplOptions.InternalCall)] get; }
         [DispId (25)]
         [MethodImpl (MethodImplOptions.InternalCall)]
         public virtual extern void AVI_Cancel ();
@@ -149,6 +151,8 @@ namespace BralaTia
         [MethodImpl (MethodImplOptions.InternalCall)]
         [DispId (18)]
         public virtual extern void AVI_Create (int CodecFCC, short StartYear, short StartMonth, short StartDay, short StartHour, short StartMinute, short StartSecond, int StartMillisecond, short StopYear, short StopMonth, short StopDay, short StopHour, short StopMinute, short StopSecond, int StopMillisecond, [MarshalAs (UnmanagedType.BStr)] string URL, [MarshalAs (UnmanagedType.BStr)] string Filename, [MarshalAs (UnmanagedType.BStr)] string Preface, short ShowTimes);
+        [DispId (19)]
+        public virtual extern int AVI_Progress { [MethodImpl (MethodImplOptions.InternalCall)] get; }
         /// <summary>
         /// Times are UTC, split into shorts per field. x, y, x2 and y2 are passed as int
         /// coordinates, and flags such as bShowTimestamp are int rather than bool, so nonzero is
@@ -180,6 +184,8 @@ namespace BralaTia
         [DispId (20)]
         [MethodImpl (MethodImplOptions.InternalCall)]
         public virtual extern void SetMetaDataSource (int ID, [MarshalAs (UnmanagedType.BStr)] string URL);
+        [DispId (21)]
+        public virtual extern int AVI_NoOfCodecs { [MethodImpl (MethodImplOptions.InternalCall)] get; }
         /// <summary>
         /// Password and EncryptData travel with the time range. EncryptData is a short flag, not
         /// bool.
@@ -224,6 +230,8 @@ namespace BralaTia
         [MethodImpl (MethodImplOptions.InternalCall)]
         [DispId (61)]
         public virtual extern void SetCustomSkin ([MarshalAs (UnmanagedType.BStr)] string SkinFile);
+        [DispId (62)]
+        public virtual extern int PluginCount { [MethodImpl (MethodImplOptions.InternalCall)] get; }
         [return: MarshalAs (UnmanagedType.BStr)]
         [DispId (63)]
         [MethodImpl (MethodImplOptions.InternalCall)]
@@ -239,6 +247,8 @@ namespace BralaTia
         [DispId (66)]
         [MethodImpl (MethodImplOptions.InternalCall)]
         public virtual extern void EnterBrowseMode ();
+        [DispId (67)]
+        public virtual extern int AllowInteraction { [MethodImpl (MethodImplOptions.InternalCall)] get; [DispId (67)] [MethodImpl (MethodImplOptions.InternalCall)] [param: In] set; }
         [DispId (68)]
         [MethodImpl (MethodImplOptions.InternalCall)]
         public virtual extern void SetNetswitcherLayoutMode (int OnOff);
@@ -605,6 +615,52 @@ namespace BralaTia
         [DispId (154)]
         [MethodImpl (MethodImplOptions.InternalCall)]
         public virtual extern string GetAudioExportStartTime ();
+
+        [MethodImpl (MethodImplOptions.InternalCall)]
+        public virtual extern ulong StartStreamingToProcessorCallback2 (ulong CallBackAddress, [MarshalAs (UnmanagedType.BStr)] string VideoUrl, ulong CallbackHandle, int MaxWidth, int MaxHeight, int PixelFormat);
+        [MethodImpl (MethodImplOptions.InternalCall)]
+        public virtual extern void StopStreamingToProcessor2 (ulong StreamID);
+        [MethodImpl (MethodImplOptions.InternalCall)]
+        public virtual extern void VideoHookPTZCommand2 (ulong StreamID, int command, int value1, int value2, int value3);
+        [MethodImpl (MethodImplOptions.InternalCall)]
+        public virtual extern void VideoHookMode2 (ulong StreamID, int Mode);
+        [MethodImpl (MethodImplOptions.InternalCall)]
+        public virtual extern void VideoHookGoto2 (ulong StreamID, short Year, short Month, short Day, short Hour, short Minute, short Second, short Millisecond, short PlaybackHint);
+        [MethodImpl (MethodImplOptions.InternalCall)]
+        public virtual extern void VideoHookStep2 (ulong StreamID, int Direction);
+        [return: MarshalAs (UnmanagedType.BStr)]
+        [MethodImpl (MethodImplOptions.InternalCall)]
+        public virtual extern string GetTimelineSegmentsAsJSON2 (ulong StreamID, int startTimeInSeconds, int endTimeInSeconds);
+        [MethodImpl (MethodImplOptions.InternalCall)]
+        public virtual extern void SetSourcePrivilegeValue2 ([MarshalAs (UnmanagedType.BStr)] string URL, [MarshalAs (UnmanagedType.BStr)] string PrivilegeName, ulong Value);
+
+        public virtual extern event _IAugaEvents_ElementClickedEventHandler ElementClicked;
+        public virtual extern event _IAugaEvents_HotspotSelectedEventHandler HotspotSelected;
+        public virtual extern event _IAugaEvents_CameraClickedEventHandler CameraClicked;
+        public virtual extern event _IAugaEvents_ZoomRectangleEventHandler ZoomRectangle;
+        public virtual extern event _IAugaEvents_TriggerSelectedEventHandler TriggerSelected;
+        public virtual extern event _IAugaEvents_NewLayoutEventHandler NewLayout;
+        public virtual extern event _IAugaEvents_PrepareExportEventHandler PrepareExport;
+        public virtual extern event _IAugaEvents_SoftButtonPushedEventHandler SoftButtonPushed;
+        public virtual extern event _IAugaEvents_RMon_SetMasterStreamEventHandler RMon_SetMasterStream;
+        public virtual extern event _IAugaEvents_RMon_LockPanelEventHandler RMon_LockPanel;
+        public virtual extern event _IAugaEvents_RMon_UnlockPanelEventHandler RMon_UnlockPanel;
+        public virtual extern event _IAugaEvents_RMon_SetSourceEventHandler RMon_SetSource;
+        public virtual extern event _IAugaEvents_RMon_SetZoomEventHandler RMon_SetZoom;
+        public virtual extern event _IAugaEvents_RMon_LiveEventHandler RMon_Live;
+        public virtual extern event _IAugaEvents_RMon_PauseEventHandler RMon_Pause;
+        public virtual extern event _IAugaEvents_RMon_PrevEventHandler RMon_Prev;
+        public virtual extern event _IAugaEvents_RMon_NextEventHandler RMon_Next;
+        public virtual extern event _IAugaEvents_RMon_PlaybackEventHandler RMon_Playback;
+        public virtual extern event _IAugaEvents_RMon_SetLayoutEventHandler RMon_SetLayout;
+        public virtual extern event _IAugaEvents_RMon_NextSeqEventHandler RMon_NextSeq;
+        public virtual extern event _IAugaEvents_RMon_PrevSeqEventHandler RMon_PrevSeq;
+        public virtual extern event _IAugaEvents_NeedAlertListEventHandler NeedAlertList;
+        public virtual extern event _IAugaEvents_PolygonCreatedEventHandler PolygonCreated;
+        public virtual extern event _IAugaEvents_ShowPolygonConfigEventHandler ShowPolygonConfig;
+        public virtual extern event _IAugaEvents_BookmarkBrowserReadyEventHandler BookmarkBrowserReady;
+        public virtual extern event _IAugaEvents_BrowseModeEnteredEventHandler BrowseModeEntered;
+        public virtual extern event _IAugaEvents_MouseClickedEventHandler MouseClicked;
     }
 
 

@@ -86,8 +86,16 @@ namespace BralaTia
         [System.Runtime.InteropServices.DispIdAttribute(18)]
         void AVI_Create(int CodecFCC, System.Int16 StartYear, System.Int16 StartMonth, System.Int16 StartDay, System.Int16 StartHour, System.Int16 StartMinute, System.Int16 StartSecond, int StartMillisecond, System.Int16 StopYear, System.Int16 StopMonth, System.Int16 StopDay, System.Int16 StopHour, System.Int16 StopMinute, System.Int16 StopSecond, int StopMillisecond, [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string URL, [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string Filename, [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string Preface, System.Int16 ShowTimes);
 
+        [System.Runtime.InteropServices.DispIdAttribute(19)]
+        int AVI_Progress { get; }
+
+
         [System.Runtime.InteropServices.DispIdAttribute(20)]
         void SetMetaDataSource(int ID, [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string URL);
+
+        [System.Runtime.InteropServices.DispIdAttribute(21)]
+        int AVI_NoOfCodecs { get; }
+
 
         /// <summary>
         /// The return attribute makes the native BSTR result come back as a managed string. The
@@ -99,6 +107,10 @@ namespace BralaTia
 
         [System.Runtime.InteropServices.DispIdAttribute(23)]
         int AVI_GetCodecFourCC([System.Runtime.InteropServices.InAttribute()] int CodecNo);
+
+        [System.Runtime.InteropServices.DispIdAttribute(24)]
+        short AVI_IsEncoding { get; }
+
 
         [System.Runtime.InteropServices.DispIdAttribute(25)]
         void AVI_Cancel();
@@ -243,6 +255,10 @@ namespace BralaTia
         [System.Runtime.InteropServices.DispIdAttribute(61)]
         void SetCustomSkin([System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string SkinFile);
 
+        [System.Runtime.InteropServices.DispIdAttribute(62)]
+        int PluginCount { get; }
+
+
         /// <summary>
         /// The ID is used as an input index for the plugin name. GetPluginID below takes a number
         /// in the same way and returns the matching identifier string.
@@ -261,6 +277,10 @@ namespace BralaTia
 
         [System.Runtime.InteropServices.DispIdAttribute(66)]
         void EnterBrowseMode();
+
+        [System.Runtime.InteropServices.DispIdAttribute(67)]
+        int AllowInteraction { get; [System.Runtime.InteropServices.DispId(67)] [param: System.Runtime.InteropServices.In] set; }
+
 
         [System.Runtime.InteropServices.DispIdAttribute(68)]
         void SetNetswitcherLayoutMode(int OnOff);
@@ -617,5 +637,27 @@ namespace BralaTia
         [System.Runtime.InteropServices.DispIdAttribute(154)]
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
         string GetAudioExportStartTime();
+
+        /// <summary>
+        /// The 64-bit forms of the streaming, video-hook and privilege calls, which the control's
+        /// wrapper forwards. Their DispIds are not in the files; they stand last so that they move no
+        /// slot above.
+        /// </summary>
+        ulong StartStreamingToProcessorCallback2(ulong CallBackAddress, [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string VideoUrl, ulong CallbackHandle, int MaxWidth, int MaxHeight, int PixelFormat);
+
+        void StopStreamingToProcessor2(ulong StreamID);
+
+        void VideoHookPTZCommand2(ulong StreamID, int command, int value1, int value2, int value3);
+
+        void VideoHookMode2(ulong StreamID, int Mode);
+
+        void VideoHookGoto2(ulong StreamID, short Year, short Month, short Day, short Hour, short Minute, short Second, short Millisecond, short PlaybackHint);
+
+        void VideoHookStep2(ulong StreamID, int Direction);
+
+        [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
+        string GetTimelineSegmentsAsJSON2(ulong StreamID, int startTimeInSeconds, int endTimeInSeconds);
+
+        void SetSourcePrivilegeValue2([System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string URL, [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] string PrivilegeName, ulong Value);
     }
 }

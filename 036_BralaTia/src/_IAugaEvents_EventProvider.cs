@@ -1874,9 +1874,7 @@ namespace BralaTia
 
         public void Dispose()
         {
-            this.Finalize();
-            // After the call above, the runtime is told not to run the finalizer for this object
-            // again.
+            Cleanup();
             System.GC.SuppressFinalize(this);
         }
     };
