@@ -316,6 +316,19 @@ namespace SolneDor.ImageResources
         }
         #endregion resources of BVI folder
 
+        #region counting images
+        private static ImageSource CountingAndProperty, CountingBlankProperty, CountingMinusProperty,
+            CountingMultiProperty, CountingPlusProperty;
+
+        /// <summary>Gets the images of the complex counting scenario editor, created on first use.
+        /// </summary>
+        public static ImageSource CountingAnd => CountingAndProperty ??= CreateImageSourceFromUri("counting_and.png");
+        public static ImageSource CountingBlank => CountingBlankProperty ??= CreateImageSourceFromUri("counting_blank.png");
+        public static ImageSource CountingMinus => CountingMinusProperty ??= CreateImageSourceFromUri("counting_minus.png");
+        public static ImageSource CountingMulti => CountingMultiProperty ??= CreateImageSourceFromUri("counting_multi.png");
+        public static ImageSource CountingPlus => CountingPlusProperty ??= CreateImageSourceFromUri("counting_plus.png");
+        #endregion counting images
+
         /// <summary>Creates the ImageSource objects of the Videoplayer and
         /// BVI folders, replacing any objects created before.
         /// </summary>

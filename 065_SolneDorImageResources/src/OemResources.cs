@@ -38,6 +38,11 @@ namespace SolneDor.ImageResources
         }
 
         /// <summary>
+        /// Gets the ClientLogo under the name that the PDF export reads it by.
+        /// </summary>
+        public static ImageSource SplashScreenLogo => ClientLogo;
+
+        /// <summary>
         /// Gets the Login Button
         /// </summary>
         public static ImageSource SplashScreenLoginButton

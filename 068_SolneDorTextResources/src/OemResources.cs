@@ -16,6 +16,8 @@ namespace SolneDor.TextResources
 
 		public static bool IsBetaVersion { get; set; }
 
+		public static bool IsOnSSIVersion { get; set; }
+
 		public static bool IsZaldaLiaVersion => ProductName.ToLowerInvariant().Contains("ocularis");
 		public static Color ActivityBarColor { get; set; }
 

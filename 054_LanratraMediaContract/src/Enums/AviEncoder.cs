@@ -29,6 +29,20 @@ namespace Lanratra.Media.Contract.Enums
         LANRATRA_ENCODER,
         [Description("Uncompressed")]
         UNCOMPRESSED,
+        NothingCompressedRGB,
+        Internal,
+        PCM_Signed,
 
+        // Other spellings that callers use; each keeps its member's description.
+        [Description("")]
+        NoEncoder = NONE,
+        [Description("Xvid MPEG-4 Codec")]
+        Xvid = XVID_ENCODER,
+        [Description("MJPEG Compressor")]
+        MJPEG = MJPEG_COMPRESSOR,
+        [Description("Lanratra Encoder")]
+        LanratraEncoder = LANRATRA_ENCODER,
+        [Description("Uncompressed")]
+        UncompressedRGB = UNCOMPRESSED,
     }
 }

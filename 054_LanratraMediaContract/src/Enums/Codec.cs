@@ -24,5 +24,9 @@ namespace Lanratra.Media.Contract.Enums
         Undefined = 13,
         AVC1 = 17,
         H265 = 20,
+        // Other spellings that callers use.
+        G711_uLaw = G711µLaw,
+        G711_aLaw = G711aLaw,
+        MXPEG = MxPEG,
     }
 }

@@ -6,6 +6,7 @@ namespace Lanratra.Media.Contract.Enums
     public enum ExportCameraStatus
     {
         Error,
-        Ok
+        Ok,
+        InitializationFailed = Error
     }
 }

@@ -20,5 +20,7 @@ namespace Lanratra.Media.Contract.Enums
         MXG,
         [Description("ogg")]
         OGG,
+        [Description("jpeg")]
+        SecureJPEG = JPEG,
     }
 }

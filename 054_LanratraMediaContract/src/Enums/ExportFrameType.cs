@@ -5,10 +5,9 @@ namespace Lanratra.Media.Contract.Enums
     /// </summary>
     public enum ExportFrameType
     {
-        /// <summary>
-        /// Only Audio and None exist; video frames are identified through IsVideoFrame instead.
-        /// </summary>
         Audio = 0,
-        None = 1
+        None = 1,
+        VideoIFrame = 2,
+        VideoPFrame = 3
     }
 }

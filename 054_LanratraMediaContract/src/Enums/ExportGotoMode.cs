@@ -9,6 +9,8 @@ namespace Lanratra.Media.Contract.Enums
         /// Direction for RequestArchiveFrame relative to the given timestamp.
         /// </summary>
         Next = 0,
-        Previous = 1
+        Previous = 1,
+        Nearest = 2,
+        ExactMatch = 3
     }
 }

@@ -6,6 +6,8 @@ namespace Lanratra.Media.Contract.Enums
     public enum RenderFacadeStatus
     {
         OK,
-        Error
+        Error,
+        Connected = OK,
+        Terminating = Error
     }
 }
