@@ -27,8 +27,9 @@ namespace SolneDor.DVRPluginBase
         public DVRPlugin CreateNewInstance()
         {
             // Adds the add-in's own folder to the native library search path first, so libraries
-            // it depends on in that folder can be resolved.
-            AddDllDirectory(this.PluginPath);
+            // it depends on in that folder can be resolved. kernel32 exists on Windows only.
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                AddDllDirectory(this.PluginPath);
             object instance = null;
             try
             {

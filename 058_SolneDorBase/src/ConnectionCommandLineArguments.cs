@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Text;
-using SolneDor.Base.Extensions;
 
 namespace SolneDor.Base
 {

@@ -1,4 +1,3 @@
-using Lanratra.Analytics.Contract.Enums;
 
 namespace SolneDor.Base
 {

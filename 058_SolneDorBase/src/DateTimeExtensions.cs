@@ -6,6 +6,14 @@ namespace SolneDor.Base
     {
 
         /// <summary>
+        /// The time as timestamp, see TimeConversion.DateTimeToLong.
+        /// </summary>
+        public static long DateTimeToLong(this DateTime date)
+        {
+            return TimeConversion.DateTimeToLong(date);
+        }
+
+        /// <summary>
         /// Gets DateTime of the first day of the month in the current DateTime instance
         /// </summary>
         public static DateTime GetFirstOfMonth(this DateTime date)

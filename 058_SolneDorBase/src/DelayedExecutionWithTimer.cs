@@ -1,5 +1,4 @@
 using System;
-using SolneDor.Base.Dispatcher;
 
 namespace SolneDor.Base
 {

@@ -1,4 +1,3 @@
-using SolneDor.Application.Exception.ValueObjects;
 using System;
 using System.Collections.Generic;
 using System.IO;

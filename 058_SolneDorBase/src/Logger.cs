@@ -5,7 +5,6 @@ using log4net.Appender;
 using log4net.Layout;
 using log4net.Util;
 using SolneDor.Base.Configuration;
-using SolneDor.Base.LogCollection;
 
 namespace SolneDor.Base
 {

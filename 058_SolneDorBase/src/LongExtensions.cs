@@ -82,6 +82,14 @@ namespace SolneDor.Base
         }
 
         /// <summary>
+        /// The timestamp as local time, see TimeConversion.LongToDateTime.
+        /// </summary>
+        public static System.DateTime LongToDateTime(this long value)
+        {
+            return TimeConversion.LongToDateTime(value);
+        }
+
+        /// <summary>
         ///   Retrieve a formatted string that displays a SolneDor Analytics-related 8byte-id
         ///   in the format "ENTITY_OFFSET:ENTITY_ID" followed by the original value in brackets.
         /// </summary>

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Lanratra.Analytics.Contract;
-using Lanratra.Analytics.Contract.Enums;
 
 namespace SolneDor.Base
 {

@@ -1,4 +1,3 @@
-using Lanratra.Analytics.Logging;
 
 namespace SolneDor.Base
 {

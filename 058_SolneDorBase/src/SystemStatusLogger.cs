@@ -1,4 +1,3 @@
-using Lanratra.Analytics.Logging;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

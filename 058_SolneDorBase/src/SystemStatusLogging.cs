@@ -1,4 +1,3 @@
-using Lanratra.Analytics.Logging;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -158,7 +157,7 @@ namespace SolneDor.Base
             }
         }
 
-        private static bool TryGetBuildDate(out DateTime date)
+        internal static bool TryGetBuildDate(out DateTime date)
         {
             return TryGetBuildDate(typeof(SystemStatusLogging).Assembly, out date);
         }

@@ -13,6 +13,8 @@ namespace SolneDor.DVRPluginAPI
         MPEG4,
         MPEG4_IREF,
         H264,
-        H263
+        H263,
+        // Other spellings of the values above, used by plug-ins written against other versions of this API.
+        Unknown = UNKNOWN, MPEG4IFrame = MPEG4_IREF
     }
 }

@@ -17,6 +17,14 @@ namespace SolneDor.DVRPluginAPI
         ReceivedFrameCorrupt,
         TimeoutReceiveFrame,
         ChannelDeactivated,
-        MaxConnectionsReached
+        MaxConnectionsReached,
+        AccessDenied,
+        NotInitialized,
+        // Other spellings of the values above, used by plug-ins written against other versions of this API.
+        NoError = OK, DVRERROR_NONE = OK,
+        CannotConnect = DeviceNotReachable, NotConnected = DeviceNotReachable, ConnectionLost = DeviceNotReachable, DVRERROR_CONNECTION_LOST = DeviceNotReachable,
+        InvalidCredentials = UsernameOrPasswordWrong, DVRERROR_NO_CONNECTION = ConnectionClosedByServer,
+        OtherError = UnknownError, UnexpectedPluginError = UnknownError, DVRERROR_INTERNAL_ERROR = UnknownError,
+        DVRERROR_CORRUPT_DATA = ReceivedFrameCorrupt, DVRERROR_NO_DATA = TimeoutReceiveFrame, NotAuthorized = AccessDenied
     }
 }

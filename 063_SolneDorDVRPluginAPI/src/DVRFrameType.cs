@@ -11,6 +11,8 @@ namespace SolneDor.DVRPluginAPI
         UNKNOWN,
         I_FRAME,
         P_FRAME,
-        B_FRAME
+        B_FRAME,
+        // Other spellings of the values above, used by plug-ins written against other versions of this API.
+        UnknownFrame = UNKNOWN, PFrame = P_FRAME
     }
 }

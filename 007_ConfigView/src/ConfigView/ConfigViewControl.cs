@@ -18,7 +18,10 @@ namespace ConfigView
         /// </summary>
         public enum ConfigurationTaskType
         {
-            LogicalView = 1
+            // The client names the logical-view task NVR, and Configuration is its "none yet".
+            Configuration = 0,
+            LogicalView = 1,
+            NVR = LogicalView
         }
 
         enum EditingMode

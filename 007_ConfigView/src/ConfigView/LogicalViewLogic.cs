@@ -32,6 +32,7 @@ namespace ConfigView
             Root=0,
             Area=1,
             Reader=2,
+            Access=Reader, // the client's name for a reader, the source of access events
             Camera=3,
             Input=4,
             Controller=5,

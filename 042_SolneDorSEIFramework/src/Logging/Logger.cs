@@ -31,6 +31,9 @@ namespace SolneDor.SEIFramework.Logging
             INF = 2,
             WRN = 3,
             ERR = 4,
+            Trace = TRC,
+            DEBUG = DBG,
+            Info = INF,
         }
 
         /// <summary>

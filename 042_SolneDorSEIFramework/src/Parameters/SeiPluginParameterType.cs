@@ -9,6 +9,8 @@ namespace SolneDor.SEIFramework.Parameters
         STRING,
         STRING_LIST,
         INT_LIST_RANGE,
-        BOOL
+        BOOL,
+        Text = STRING,
+        Number = INT
     };
 }

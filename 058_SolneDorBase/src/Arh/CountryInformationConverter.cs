@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Lanratra.Analytics.Contract.Enums;
 
 namespace SolneDor.Base.Arh;
 

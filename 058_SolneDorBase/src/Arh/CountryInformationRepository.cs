@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using Lanratra.Analytics.Contract.Enums;
 
 namespace SolneDor.Base.Arh;
 

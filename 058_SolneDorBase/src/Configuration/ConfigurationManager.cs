@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
 
-using SolneDor.Base.Diagnostic;
 
 namespace SolneDor.Base.Configuration
 {

@@ -1,4 +1,3 @@
-using Lanratra.Media.Contract.Dto;
 
 namespace SolneDor.Base.Configuration
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.Common;
 using System.Data.OleDb;
 using System.Data.SqlClient;
 using System.Reflection;
@@ -248,7 +249,12 @@ namespace Database
         public static readonly ILog log = log4net.LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         private String connString;
         public DatabaseType myDBType;
-        private OleDbConnection AccessConnection;
+        private DbConnection AccessConnection;
+        /// <summary>
+        /// Jet's OLE DB provider exists only on Windows; elsewhere the Access files are opened
+        /// through the Jet stand-in.
+        /// </summary>
+        public static DbProviderFactory AccessFactory = Type.GetType("Mono.Runtime") == null ? (DbProviderFactory)OleDbFactory.Instance : new Microsoft.Jet.OLEDB.JetFactory();
         private SqlConnection SQLConnection;
         public static int CheckDBIntervalDefault = 120;
         public DBConnectionManager myManager;
@@ -489,7 +495,8 @@ namespace Database
                 {
                     log.Debug("DB::Reconnect:: Trying to open connection to : " + connString);
 
-                    AccessConnection = new OleDbConnection(connString);
+                    AccessConnection = AccessFactory.CreateConnection();
+                    AccessConnection.ConnectionString = connString;
                     AccessConnection.Open();
                     currentDatabaseSource = sourceDB;
                     Connected = true;
@@ -696,7 +703,9 @@ namespace Database
             {
                 // The Access path never reconnects; the command uses AccessConnection as it
                 // stands.
-                return new DBCommand(new OleDbCommand(myCommand, AccessConnection));
+                DbCommand command = AccessConnection.CreateCommand();
+                command.CommandText = myCommand;
+                return new DBCommand(command);
             }
         }
 
@@ -708,7 +717,9 @@ namespace Database
                 // closes it again afterwards.
                 return new DBDataAdapter(new SqlDataAdapter(myCommand , SQLConnection));
             }
-            return new DBDataAdapter(new OleDbDataAdapter(myCommand, AccessConnection));
+            DbDataAdapter adapter = AccessFactory.CreateDataAdapter();
+            adapter.SelectCommand = CreateCommand(myCommand).myOleDBCommand;
+            return new DBDataAdapter(adapter);
         }
 
 
@@ -739,7 +750,7 @@ namespace Database
     public class DBCommand
     {
         public SqlCommand mySQLCommand;
-        public OleDbCommand myOleDBCommand;
+        public DbCommand myOleDBCommand;
         DatabaseType _myDatabaseType;
         public DBCommand(SqlCommand command)
         {
@@ -758,11 +769,14 @@ namespace Database
             }
             if (_myDatabaseType == DatabaseType.Access)
             {
-                myOleDBCommand.Parameters.AddWithValue(param, value);
+                DbParameter parameter = myOleDBCommand.CreateParameter();
+                parameter.ParameterName = param;
+                parameter.Value = value;
+                myOleDBCommand.Parameters.Add(parameter);
             }
         }
 
-        public DBCommand(OleDbCommand command)
+        public DBCommand(DbCommand command)
         {
             this.myOleDBCommand = command;
             _myDatabaseType = DatabaseType.Access;
@@ -817,8 +831,8 @@ namespace Database
     {
         private DatabaseType _myDBType;
         private SqlDataReader _mySQLDataReader;
-        private OleDbDataReader _myOLEDBDataReader;
-        public DBDataReader(OleDbDataReader myreader)
+        private DbDataReader _myOLEDBDataReader;
+        public DBDataReader(DbDataReader myreader)
         {
             _myDBType = DatabaseType.Access;
             _myOLEDBDataReader = myreader;
@@ -993,7 +1007,7 @@ namespace Database
     {
         private DatabaseType _myDatabaseType;
         private SqlDataAdapter _mySQLDataAdapter;
-        private OleDbDataAdapter _myOLEDBDataAdapter;
+        private DbDataAdapter _myOLEDBDataAdapter;
         private DBCommand myDeleteCommand;
         private DB myConnection;
         public DBCommand DeleteCommand
@@ -1008,7 +1022,7 @@ namespace Database
 
         }
 
-        public DBDataAdapter(OleDbDataAdapter myAdapter)
+        public DBDataAdapter(DbDataAdapter myAdapter)
         {
             _myOLEDBDataAdapter = myAdapter;
             _myDatabaseType = DatabaseType.Access;

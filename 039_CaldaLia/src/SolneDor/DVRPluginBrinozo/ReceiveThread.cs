@@ -188,8 +188,8 @@ namespace SolneDor.DVRPluginBrinozo
         {
             lock (_channelListLock)
             {
-                // Dictionary.Add throws if a channel with the same ChannelID is already
-                // registered.
+                // Keyed by the camera ID that the SDK gives with each frame. Dictionary.Add
+                // throws if a channel with the same camera is already registered.
                 _channelList.Add(channel.ChannelID, channel);
             }
             // The first registration starts polling; later ones reuse the running thread.

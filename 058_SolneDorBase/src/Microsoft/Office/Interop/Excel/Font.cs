@@ -11,7 +11,6 @@ namespace Microsoft.Office.Interop.Excel
     [ComImport]
     [Guid("0002084D-0000-0000-C000-000000000046")]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-    [TypeIdentifier("000208D5-0000-0000-C000-000000000046", "Microsoft.Office.Interop.Excel.Font")]
     public interface Font
     {
         /// <summary>

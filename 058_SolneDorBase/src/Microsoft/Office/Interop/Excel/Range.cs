@@ -11,7 +11,6 @@ namespace Microsoft.Office.Interop.Excel
     [ComImport]
     [Guid("00020846-0000-0000-C000-000000000046")]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-    [TypeIdentifier("000208D5-0000-0000-C000-000000000046", "Microsoft.Office.Interop.Excel.Range")]
     public interface Range
     {
         /// <summary>

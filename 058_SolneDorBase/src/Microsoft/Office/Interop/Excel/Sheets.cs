@@ -10,7 +10,6 @@ namespace Microsoft.Office.Interop.Excel
     /// Worksheet.
     /// </summary>
     [Guid("000208D7-0000-0000-C000-000000000046")]
-    [TypeIdentifier("00020820-0000-0000-C000-000000000046", "Microsoft.Office.Interop.Excel.Sheets")]
     [ComImport]
     public interface Sheets : IEnumerable
     {

@@ -10,7 +10,6 @@ namespace Microsoft.Office.Interop.Excel
     /// Collection of open workbooks in the application instance.
     /// </summary>
     [Guid("000208DB-0000-0000-C000-000000000046")]
-    [TypeIdentifier("00020820-0000-0000-C000-000000000046", "Microsoft.Office.Interop.Excel.Workbooks")]
     [ComImport]
     [DefaultMember("_Default")]
     public interface Workbooks : IEnumerable
