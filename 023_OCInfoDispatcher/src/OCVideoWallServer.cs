@@ -203,8 +203,8 @@ namespace OCInfoDispatcher
 
         /// <summary>
         /// Replaces any current connection with a new one to the given server and sends the join.
-        /// The result arrives through OnSiteJoined: either the server's JoinSiteResponse, or an
-        /// Error response made here when the connect is refused or throws.
+        /// The result arrives through OnSiteJoined: either the server's JoinSiteResponse, or a
+        /// FAILED response made here when the connect is refused or throws.
         /// </summary>
         public void JoinSite(String serverIP, int port, JoinSite joinMsg)
         {
@@ -233,7 +233,7 @@ namespace OCInfoDispatcher
                     if (OnSiteJoined != null)
                     {
                         JoinSiteResponse r = new JoinSiteResponse();
-                        r.ResponseCode = VideoWallResponse.ResponseCodes.Error;
+                        r.ResponseCode = VideoWallResponse.ResponseCodes.FAILED;
                         r.Message = "No connection to server";
                         OnSiteJoined(r);
                     }
@@ -245,7 +245,7 @@ namespace OCInfoDispatcher
                 if (OnSiteJoined != null)
                 {
                     JoinSiteResponse r = new JoinSiteResponse();
-                    r.ResponseCode = VideoWallResponse.ResponseCodes.Error;
+                    r.ResponseCode = VideoWallResponse.ResponseCodes.FAILED;
                     r.Message = e.Message;
                     OnSiteJoined(r);
                 }
@@ -281,7 +281,7 @@ namespace OCInfoDispatcher
                     if (OnSiteUnjoined != null)
                     {
                         JoinSiteResponse r = new JoinSiteResponse();
-                        r.ResponseCode = VideoWallResponse.ResponseCodes.Error;
+                        r.ResponseCode = VideoWallResponse.ResponseCodes.FAILED;
                         r.Message = "No connection to server";
                         OnSiteUnjoined(r);
                     }
@@ -295,7 +295,7 @@ namespace OCInfoDispatcher
                 if (OnSiteUnjoined != null)
                 {
                     JoinSiteResponse r = new JoinSiteResponse();
-                    r.ResponseCode = VideoWallResponse.ResponseCodes.Error;
+                    r.ResponseCode = VideoWallResponse.ResponseCodes.FAILED;
                     r.Message = e.Message;
                     OnSiteUnjoined(r);
                 }

@@ -493,6 +493,9 @@ namespace NetDVMSLayoutParser
             // The version is raised before the request, so a failed save still leaves the local
             // version raised.
             version.Value = (++m_iDataVersion).ToString();
+            // Raising the version marks the document as changed; the whole document goes out now,
+            // so only a failed send below flags the group again.
+            m_bChanged = false;
             System.Xml.XmlDocument docxml = new System.Xml.XmlDocument();
             docxml.AppendChild(docxml.CreateXmlDeclaration("1.0", "utf-8", "no"));
 
@@ -548,9 +551,8 @@ namespace NetDVMSLayoutParser
                 child.SaveGroup();
             }
 
-            // m_bChanged on the root is set only through the caught change events of its
-            // children's documents, never directly. Any failure leaves the whole tree flagged.
-            if (!m_bChanged)
+            // A child whose send failed is still flagged, and then the whole tree stays flagged.
+            if (!Changed)
                 Changed = false;
         }
        

@@ -1,6 +1,6 @@
 using System;
 using Ocularis;
-using Ocularis.NvrAdapterRepository;
+using static Ocularis.NvrAdapterRepository;
 
 namespace OcularisSharedTools
 {

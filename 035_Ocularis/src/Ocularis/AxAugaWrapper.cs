@@ -1013,6 +1013,50 @@ namespace Ocularis
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// The 64-bit stream-id forms of 036's IAuga; like the members above they are not passed on
+        /// to the control.
+        /// </summary>
+        ulong IAuga.StartStreamingToProcessorCallback2(ulong CallBackAddress, string VideoUrl, ulong CallbackHandle, int MaxWidth, int MaxHeight, int PixelFormat)
+        {
+            throw new NotImplementedException();
+        }
+
+        void IAuga.StopStreamingToProcessor2(ulong StreamID)
+        {
+            throw new NotImplementedException();
+        }
+
+        void IAuga.VideoHookPTZCommand2(ulong StreamID, int command, int value1, int value2, int value3)
+        {
+            throw new NotImplementedException();
+        }
+
+        void IAuga.VideoHookMode2(ulong StreamID, int Mode)
+        {
+            throw new NotImplementedException();
+        }
+
+        void IAuga.VideoHookGoto2(ulong StreamID, short Year, short Month, short Day, short Hour, short Minute, short Second, short Millisecond, short PlaybackHint)
+        {
+            throw new NotImplementedException();
+        }
+
+        void IAuga.VideoHookStep2(ulong StreamID, int Direction)
+        {
+            throw new NotImplementedException();
+        }
+
+        string IAuga.GetTimelineSegmentsAsJSON2(ulong StreamID, int startTimeInSeconds, int endTimeInSeconds)
+        {
+            throw new NotImplementedException();
+        }
+
+        void IAuga.SetSourcePrivilegeValue2(string URL, string PrivilegeName, ulong Value)
+        {
+            throw new NotImplementedException();
+        }
+
         #endregion
     }
 }

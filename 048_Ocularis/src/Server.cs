@@ -1,0 +1,9 @@
+namespace Ocularis
+{
+    /// <summary>
+    /// A synopsis server that ISynopsis.GetSynopsisServers lists.
+    /// </summary>
+    public class Server
+    {
+    }
+}
