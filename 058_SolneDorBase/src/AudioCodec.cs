@@ -21,6 +21,9 @@ namespace SolneDor.Base
         G711aLaw = 9,
 
         /// <summary>Unknown codec</summary>
-        Unknown = 13
+        Unknown = 13,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        G711Alaw = G711aLaw,
+        Pcma8000 = 14,
     }
 }

@@ -16,6 +16,17 @@ namespace SolneDor.Base
             BYTES_ULAW_16_ZIP = 1,
             AVI_PCM_16 = 2,
             AVI_GSM_610 = 3,
+            // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+            Audio = 4,
+            AUDIO_STREAM = 5,
+            AUDIO_WAV = 6,
+            AudioEnd = 7,
+            AudioStart = 8,
+            MP3_AUDIO = 9,
+            MP3_INFOS = 10,
+            PCM_AUDIO = 11,
+            PCM_AUDIO_8000 = 12,
+            RoomTone = 13,
         }
 
         [XmlIgnore]

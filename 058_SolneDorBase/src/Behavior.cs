@@ -41,7 +41,19 @@ namespace SolneDor.Base
         OkCancelRetry = OK | Cancel | Retry,
 
         /// <summary>Cancel- and Ignore-Button</summary>
-        CancelIgnore = Cancel | Ignore
+        CancelIgnore = Cancel | Ignore,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        AGREE = 1,
+        DISAGREE = 128,
+        IGNORE_RETRY_CANCEL = 256,
+        OK_CANCEL = OkCancel,
+        OK_RETRY_CANCEL = 512,
+        OkOnly = 1024,
+        RETRY = Retry,
+        RetryOnly = 2048,
+        YES_NO = YesNo,
+        YES_NO_CANCEL = YesNoCancel,
+        YES_NO_CANCEL_IGNORE = 4096,
     }
 
     /// <summary>
@@ -54,7 +66,14 @@ namespace SolneDor.Base
         Error = 0x00000010,
         Question = 0x00000020,
         Warning = 0x00000030,
-        Information = 0x00000040
+        Information = 0x00000040,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        ERROR = Error,
+        Exclamation = 65,
+        INFO = 66,
+        QUESTION = Question,
+        WARNING = Warning,
+        WarningImage = 67,
     }
 
     /// <summary>
@@ -89,6 +108,14 @@ namespace SolneDor.Base
 
         /// <summary>Unbekanntes Ergebnis</summary>
         Unknown = 8,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        CANCEL = Cancel,
+        IGNORE = Ignore,
+        NO = No,
+        Ok = OK,
+        RETRY = Retry,
+        SaveScenario = 9,
+        YES = Yes,
     }
 
     /// <summary>
@@ -104,7 +131,9 @@ namespace SolneDor.Base
         /// <summary>
         /// Full look and functionality
         /// </summary>
-        Full = 1
+        Full = 1,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        Regular = 2,
     }
 
     /// <summary>

@@ -24,6 +24,9 @@ namespace SolneDor.Base
 		/// <summary>
 		/// Blob corresponds to an entity and has a reference FK_SOURCE_OBJECT and FK_TYPE_ID in the VIVA_TB_COMMON_BLOB table
 		/// </summary>
-		EntityRealted = 120
+		EntityRealted = 120,
+		// Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+		Custom = 121,
+		CustomMediaIcon = 122,
 	}
 }

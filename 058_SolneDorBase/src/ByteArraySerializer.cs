@@ -369,7 +369,8 @@ namespace SolneDor.Base
             int length = ReadLength(buffer, ref offset);
 
             bool[] retVal = new bool[length];
-            Array.Copy(buffer, offset, retVal, 0, length);
+            // One byte per value; Array.Copy refuses to copy bytes into bools.
+            Buffer.BlockCopy(buffer, offset, retVal, 0, length);
             offset += length;
 
             return retVal;
@@ -383,9 +384,12 @@ namespace SolneDor.Base
         public static int[] ReadInt4Array(byte[] buffer, ref int offset)
         {
             int length = ReadLength(buffer, ref offset);
-            int[] intArray = new int[length];
-
-            Array.Copy(buffer, offset, intArray, 0, length);
+            // The length is in bytes, and each value is written as by PutInt4.
+            int[] intArray = new int[length / 4];
+            for (int i = 0; i < intArray.Length; i++)
+            {
+                intArray[i] = ReadInt4(buffer, ref offset);
+            }
 
             return intArray;
         }
@@ -398,9 +402,12 @@ namespace SolneDor.Base
         public static long[] ReadInt8Array(byte[] buffer, ref int offset)
         {
             int length = ReadLength(buffer, ref offset);
-            long[] intArray = new long[length];
-
-            Array.Copy(buffer, offset, intArray, 0, length);
+            // The length is in bytes, and each value is written as by PutInt8.
+            long[] intArray = new long[length / 8];
+            for (int i = 0; i < intArray.Length; i++)
+            {
+                intArray[i] = ReadInt8(buffer, ref offset);
+            }
 
             return intArray;
         }

@@ -24,6 +24,27 @@ namespace SolneDor.Base
 		VIDEOWALLS = 16,
 		LPR_GROUPS = 17,
 		SERVERS = 18,
-        SYSTEM = 19
+        SYSTEM = 19,
+		// Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+		Alarms = ALARMS,
+		Buttons = BUTTONS,
+		EventInterfaces = 20,
+		Groups = GROUPS,
+		Hardware = 21,
+		Layers = LAYERS,
+		LPR = 22,
+		Maps = MAPS,
+		OtherHardware = OTHER_HARDWARE,
+		Patrols = PATROLS,
+		Profiles = PROFILES,
+		Sequences = SEQUENCES,
+		Servers = SERVERS,
+		Surveillance = 23,
+		Systems = SYSTEM,
+		Timeframes = 24,
+		Users = USERS,
+		VideoInputs = 25,
+		VideoWalls = VIDEOWALLS,
+		WebPages = 26,
 	}
 }

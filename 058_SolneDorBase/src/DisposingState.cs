@@ -10,5 +10,9 @@ namespace SolneDor.Base
 		DISPOSING,
 
 		DISPOSED,
+		// Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+		Disposed = DISPOSED,
+		Disposing = DISPOSING,
+		NotDisposed = 3,
 	}
 }

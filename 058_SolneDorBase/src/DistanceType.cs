@@ -13,6 +13,8 @@ namespace SolneDor.Base
         MANHATTAN,
 
         /// <summary>The oldschool.</summary>
-        OLDSCHOOL
+        OLDSCHOOL,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        EuclideanDistance = 4,
     }
 }

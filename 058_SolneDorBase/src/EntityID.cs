@@ -321,7 +321,18 @@ namespace SolneDor.Base
         /// <summary>
         /// Containes all entity labels.
         /// </summary>
-        EntityLabelList = 1072
+        EntityLabelList = 1072,
         #endregion
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        EID_PATH_ALARMS = 1073,
+        EID_PATH_AUTH = 1074,
+        EID_PATH_EBUES = 1075,
+        EID_PATH_EMAILS = 1076,
+        EID_PATH_ENTITYLABELLIST = 1077,
+        EID_PATH_ENTITYNUMBER = 1078,
+        EID_PATH_EVENTS = 1079,
+        EID_PATH_LPR = 1080,
+        EID_PATH_USER = 1081,
+        EID_VERSION = 1082,
     }
 }

@@ -280,7 +280,7 @@ namespace SolneDor.Base
                 // current sheet stays as it was and OK is still returned.
                 if ((_excelWorkbook != null) && (number > 0 && number <= _excelWorkbook.Worksheets.Count))
                 {
-                    _excelWorkSheet = (Microsoft.Office.Interop.Excel.Worksheet)_excelWorkbook.Worksheets.get_Item(Index: number);
+                    _excelWorkSheet = (Microsoft.Office.Interop.Excel.Worksheet)_excelWorkbook.Worksheets[number];
                     // UsedRange begins at the first used cell, not necessarily A1. Row and column
                     // numbers in ReadRow are therefore relative to that corner.
                     _range = (_excelWorkSheet == null) ? null : _excelWorkSheet.UsedRange;

@@ -10,6 +10,12 @@ namespace SolneDor.Base
 
         MODE_ON_TIME_DAY = 1,
 
-        MODE_DAYS_PER_WEEK = 2
+        MODE_DAYS_PER_WEEK = 2,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        Daily = 3,
+        Hourly = 4,
+        Interval = 5,
+        interval = Interval,
+        Weekly = 6,
     }
 }

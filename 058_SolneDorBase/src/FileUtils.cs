@@ -190,6 +190,16 @@ namespace SolneDor.Base
         }
 
 
+        /// <summary>
+        /// A worksheet name that the spreadsheet accepts: without the characters : \ / ? * [ ]
+        /// and at most 31 characters long.
+        /// </summary>
+        public static string FilterWorksheetName(string inputName)
+        {
+            string filteredName = Regex.Replace(inputName ?? string.Empty, @"[:\\/?*\[\]]", "");
+            return filteredName.Length > 31 ? filteredName.Substring(0, 31) : filteredName;
+        }
+
         public static string FilterExcelFileName(string inputName)
         {
             // Keeps only ASCII letters, digits and hyphens; dots are removed too, so any extension

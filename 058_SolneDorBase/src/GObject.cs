@@ -24,7 +24,38 @@ namespace SolneDor.Base
             INT8_ARRAY = 0x42, //66
             STRING = 0x45, //69
             BYTE_ARRAY = 0x46, //70
-            LIST = 0x4F
+            LIST = 0x4F,
+            // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+            _RPC_METHOD_CALL = LIST,
+            ARCH_VERSION = 80,
+            ARR = LIST,
+            ARRAY = LIST,
+            BIN = BYTE_ARRAY,
+            BINARY = BYTE_ARRAY,
+            BYTEARRAY = BYTE_ARRAY,
+            COMPLEX = LIST,
+            GP_INT = INT4,
+            GP_INT8 = INT8,
+            GP_STRUCT = LIST,
+            INT = INT4,
+            Int4 = INT4,
+            LPR_EVENT = LIST,
+            MAP = LIST,
+            METHOD_CALL = LIST,
+            OBJECT = LIST,
+            Object = LIST,
+            OT_BYTEARRAY = BYTE_ARRAY,
+            OT_INTEGER_4 = INT4,
+            OT_STRUCTURE = LIST,
+            RESPONSE = LIST,
+            Segment = LIST,
+            SEQ = LIST,
+            SEQUENCE = LIST,
+            SREQUEST = LIST,
+            SRPC = LIST,
+            SRPC_OBJECT = LIST,
+            STRUCTURE = LIST,
+            T_DEFAULT = LIST,
         };
 
         private List<GObject> _childValues;

@@ -12,7 +12,7 @@ namespace SolneDor.Base
     /// </summary>
     public void AddResult(long id, List<Tuple<long, long>> timeRanges)
     {      
-      Results.Add(CameraAccessEntity<TEntity>.Create(id:id, timeRanges:timeRanges, nameOfSecureId:null));
+      Results.Add(CameraAccessEntity<TEntity>.Create(id, timeRanges));
     }
   }
 }

@@ -8,6 +8,12 @@ namespace SolneDor.Base
         /// </summary>
         RGB,
 
-        GRAYSCALE
+        GRAYSCALE,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        ColorImage = RGB,
+        Grayscale = GRAYSCALE,
+        GreyImage = GRAYSCALE,
+        RGBImage = RGB,
+        Undefined = 2,
     }
 }

@@ -556,6 +556,23 @@ namespace SolneDor.Base
             }
         }
 
+        /// <summary>
+        /// Reads the pair of files written by SafeOptimizedMediaFrame: the metadata from
+        /// "&lt;name&gt;_optimzed.xml" and the payload from "&lt;name&gt;_data.bin".
+        /// </summary>
+        public static MediaFrame LoadOptimizedMediaFrame(string fileName)
+        {
+            var serializer = new XmlSerializer(typeof(MediaFrame));
+            MediaFrame outFrame;
+            using (var ms = new MemoryStream(File.ReadAllBytes(fileName + "_optimzed.xml")))
+            {
+                outFrame = (MediaFrame)serializer.Deserialize(ms);
+            }
+            outFrame.FrameData = File.ReadAllBytes(fileName + "_data.bin");
+            outFrame.ReferenceByteArray();
+            return outFrame;
+        }
+
         public MediaFrame GetCopy()
         {
             // Preroll, SequenceId, IsPreRoll, ReceiveTime and IsPrivacyWarmupFrame are not copied;

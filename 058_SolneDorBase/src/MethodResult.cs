@@ -5,6 +5,11 @@ namespace SolneDor.Base
         public Error Result;
         public T ReturnValue;
 
+        public bool IsOK()
+        {
+            return Result == Error.OK;
+        }
+
         /// <summary>
         /// ReturnValue is the default of T, which is null for reference types.
         /// </summary>

@@ -9,6 +9,10 @@ namespace SolneDor.Base
         BINARYVALUE,
 
         /// <summary>BYTEVALUE.</summary>
-        BYTEVALUE
+        BYTEVALUE,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        Gray = 2,
+        Grey3Channel = 3,
+        PixelValue_Triple = 4,
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using NUnit.Framework;
 
 using SolneDor;
-using SolneDor.Utils;
 
 namespace SolneDor.Base
 {

@@ -10,6 +10,13 @@ namespace SolneDor.Base
         EMPTY_BG_IMAGE,
 
         /// <summary>The not set.</summary>
-        NOT_SET
+        NOT_SET,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        Case1 = 3,
+        Case2 = 4,
+        CompareImageEdges = 5,
+        CompareImageValues = 6,
+        None = 7,
+        NotClear = 8,
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-using SolneDor.Base.VCA;
 
 
 namespace SolneDor.Base

@@ -25,6 +25,26 @@ namespace SolneDor.Base
 
         /// <summary>All - The views are identified automaticall</summary>
         [LocalizedDescription("VcaCameraViewTypeAny")]
-        Any
+        Any,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        CameraViewType_People_Only = 5,
+        CameraViewType_Vehicle_Only = 6,
+        Front = 7,
+        Intrusion = 8,
+        LandscapeCamera = 9,
+        Other = 10,
+        PeopleBased = 11,
+        Plain = 12,
+        RuleOfThreeAndTwoThirds = 13,
+        TargetsAlledSized = 14,
+        TargetsTracked = 15,
+        Top = 16,
+        Top_Regular = 17,
+        Top_Wide = 18,
+        Unknown = 19,
+        VCA_CAMERA_VIEW_OBLIQUE = 20,
+        VehicleBased = 21,
+        VehicleCamera = 22,
+        Wide = 23,
     }
 }

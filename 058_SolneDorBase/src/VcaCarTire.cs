@@ -14,5 +14,17 @@ namespace SolneDor.Base
 
         /// <summary>The rear left.</summary>
         REAR_LEFT,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        CAR_TIRE_FRONT_LEFT = 4,
+        CAR_TIRE_FRONT_RIGHT = 5,
+        CAR_TIRE_REAR_LEFT = 6,
+        CAR_TIRE_REAR_RIGHT = 7,
+        Front = 8,
+        FrontLeft = FRONT_LEFT,
+        FrontRight = FRONT_RIGHT,
+        Rear = 9,
+        RearLeft = REAR_LEFT,
+        RearRight = REAR_RIGHT,
+        Side = 10,
     }
 }

@@ -8,6 +8,10 @@ namespace SolneDor.Base
         /// </summary>
         ANY,
 
-        SECONDS
+        SECONDS,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        Any = ANY,
+        LiveMode = 2,
+        Seconds = SECONDS,
     }
 }

@@ -10,6 +10,19 @@ namespace SolneDor.Base
 
         EXACTLY,
 
-        NOT_MORE_THAN
+        NOT_MORE_THAN,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        Arrival = 3,
+        AtLeast = AT_LEAST,
+        atLeast = AT_LEAST,
+        AtLeat = 4,
+        Departure = 5,
+        Exactly = EXACTLY,
+        exactly = EXACTLY,
+        LessThan = 6,
+        More = 7,
+        noMoreThan = 8,
+        NotMoreThan = NOT_MORE_THAN,
+        Occupancy = 9,
     }
 }

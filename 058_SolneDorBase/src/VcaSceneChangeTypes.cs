@@ -19,6 +19,19 @@ namespace SolneDor.Base
         TAMPERING = 1 << 3,
 
         /// <summary>VCA_SCENE_CHANGE_ANY</summary>
-        ANY_CHANGE = 0x10
+        ANY_CHANGE = 0x10,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        Any = 32,
+        eAny = Any,
+        eGlobalMotionChange = 64,
+        eLight = 128,
+        eLightOff = LIGHT_OFF,
+        eLightOn = LIGHT_ON,
+        eTampering = TAMPERING,
+        LightOff = LIGHT_OFF,
+        LightOn = LIGHT_ON,
+        LightOnorOff = LIGHT_ON_OR_OFF,
+        Tampering = TAMPERING,
+        UnknownEvent = UNKNOWN_EVENT,
     }
 }

@@ -20,5 +20,17 @@ namespace SolneDor.Base
 
         /// <summary>Everything that the system detects.</summary>
         ANYTHING = HUMAN | VEHICLE | UNKNOWN,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        All = 8,
+        eAny = 16,
+        eHuman = HUMAN,
+        eUnknown = UNKNOWN,
+        eVehicle = VEHICLE,
+        Human = HUMAN,
+        HumanSized = 32,
+        None = NONE,
+        Null = 64,
+        Unknown = UNKNOWN,
+        Vehicle = VEHICLE,
     }
 }

@@ -13,6 +13,19 @@ namespace SolneDor.Base
         DIRECTION_A,
 
         /// <summary>In the second tripwire's direction.</summary>
-        DIRECTION_B
+        DIRECTION_B,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        Any = ANY,
+        ANY_OPPOSITE = 3,
+        BothDirections = 4,
+        DirectionAToDirectionB = 5,
+        DirectionBToDirectionA = 6,
+        eAny = ANY,
+        eFirstLegal = 7,
+        eSecondLegal = 8,
+        FIRST_TO_SECOND = 9,
+        FromLeftToRight = 10,
+        FromRightToLeft = 11,
+        SECOND_TO_FIRST = 12,
     }
 }

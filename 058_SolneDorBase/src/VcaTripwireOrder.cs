@@ -10,6 +10,15 @@ namespace SolneDor.Base
         ANY = 0,
 
         /// <summary>FIRST_TW_FIRST.</summary>
-        FIRST_TW_FIRST
+        FIRST_TW_FIRST,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        Any = ANY,
+        AToB = 2,
+        BothLinesAnyOrder = 3,
+        BothLinesFixedOrder = 4,
+        BToA = 5,
+        eAny = ANY,
+        eFirstLegal = 6,
+        TripwireABFirst = 7,
     }
 }

@@ -16,6 +16,24 @@ namespace SolneDor.Base
 
         InvalidView = 3,
 
-        SearchingForView = 4
+        SearchingForView = 4,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        Active = 5,
+        Configured = 6,
+        IncorrectView = 7,
+        InLiveMode = 8,
+        LandmarkSetup = 9,
+        LearningInProgress = 10,
+        LearningModeReady = 11,
+        Normal = 12,
+        Suppressed = 13,
+        TamperDetected = 14,
+        Terminated = 15,
+        TestOsdTime = 16,
+        Unavailable = 17,
+        Unconfigured = 18,
+        Undefined = 19,
+        Unknown = 20,
+        Unsupported = 21,
     }
 }

@@ -11,5 +11,13 @@ namespace SolneDor.Base
         WHOLE_FRAME = 0, 
 
         PARTIAL,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        Camera = 2,
+        eSection = 3,
+        eWholeFrame = WHOLE_FRAME,
+        PerspectiveView = 4,
+        Section = eSection,
+        TopView = 5,
+        Wholeframe = WHOLE_FRAME,
     }
 }

@@ -28,5 +28,14 @@ namespace SolneDor.Base
         Unknown = 13,
         AVC1 = 17,
         H265 = 20,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        Mpeg4Part2_Advanced_Simple_Profile = 21,
+        RawYuv420p = 22,
+        RawYuv422p = 23,
+        VideoCodecH264 = H264,
+        VideoCodecMJpeg = MJPEG,
+        VideoCodecMpeg4 = MPEG4,
+        VideoCodecRgb565le = 24,
+        VideoCodecUnknown = Unknown,
     }
 }

@@ -33,7 +33,12 @@ namespace SolneDor.VcaApi
         /// <summary>
         /// Area of Interest consists of polygon points.
         /// </summary>
-        AreaOfInterest
+        AreaOfInterest,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        LINE = Tripwire,
+        FIELD = AreaOfInterest,
+        RuleTypeInclude = 3,
+        RuleTypeExclude = 4
     }
 
     /// <summary>
@@ -66,7 +71,9 @@ namespace SolneDor.VcaApi
         Bus,
         Vessel,
         Plane,
-        Helicopter
+        Helicopter,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        Van = 7
     }
 
     public enum DeviceType
@@ -76,6 +83,12 @@ namespace SolneDor.VcaApi
         /// </summary>
         ObjectTracking = 1,
         LPR,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        ACTIVE = 3,
+        PASSIVE = 4,
+        ActiveTrackerConsumer = 5,
+        PassiveTrackerProvider = 6,
+        VcaCameraActive = 7,
     }
 
     public enum AlertingType
@@ -83,7 +96,11 @@ namespace SolneDor.VcaApi
         NONE = 0,
         ALERTING_ONLY,
         COUNTING_ONLY,
-        ALERTING_AND_COUNTING
+        ALERTING_AND_COUNTING,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        Alerting = ALERTING_ONLY,
+        Counting = COUNTING_ONLY,
+        AlertingAndCounting = ALERTING_AND_COUNTING
     };
 
 
@@ -99,13 +116,20 @@ namespace SolneDor.VcaApi
         SearchingForView = 4,
         UnknownState = 5,
         StartingChannel = 6,
-        StoppingChannel = 7
+        StoppingChannel = 7,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        Unknown = UnknownState,
+        Busy = 8,
+        Sending = 9,
+        AlertingAndSending = 10
     }
 
     public enum RuleMode
     {
         SingleRule = 0,
-        MultipleRules = 1
+        MultipleRules = 1,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        WithAndWithoutExternalService = 2
     }
 
     /// <summary>
@@ -116,6 +140,44 @@ namespace SolneDor.VcaApi
         None = 0,
         WithEveryFrame,
         OnAlerts,
-        Async
+        Async,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        Enabled = 4,
+        DisabledCallback = 5,
+        EnabledCallback = 6,
+        EnabledCallbackAsync = 7
+    }
+
+    /// <summary>
+    /// Class of a tracked object; the values are those of SolneDor.Base.TrackingDataTargetClassification,
+    /// which the VCA software layer casts them to.
+    /// </summary>
+    public enum TrackingObjectClassification
+    {
+        Human = 0x1,
+        Vehicle = 0x2,
+        Unknown = 0x4,
+        Face = 0x8,
+        Text = 0x10,
+        LeftStationaryObject = 0x20,
+        EmptyPlaceOfATakenStationaryObject = 0x40,
+        TakenObject = 0x80,
+        Animal = 0x100
+    }
+
+    /// <summary>
+    /// Subtype of a tracked human; the values are those of
+    /// SolneDor.Base.TrackingDataTargetClassificationSubtypeHuman.
+    /// </summary>
+    public enum TrackingObjectClassificationSubtypeHuman
+    {
+        Unknown = 0,
+        Male = 1,
+        Female = 2,
+        UnknownGender = Male | Female,
+        Adult = 4,
+        Child = 8,
+        UnknownAge = Adult | Child,
+        Disabled = 16
     }
 }

@@ -1,7 +1,6 @@
 using SolneDor.Base;
 using System;
 using System.Collections.Generic;
-using System.Windows;
 
 namespace SolneDor.Base.Configuration
 {
@@ -12,7 +11,8 @@ namespace SolneDor.Base.Configuration
 		
 		public int Index;
 		
-		public WindowState WindowState;
+		/// <summary>A System.Windows.WindowState as its number, so that the configuration also loads where WPF is missing.</summary>
+		public int WindowState;
 		
 		public bool FullScreen;
 

@@ -8,5 +8,7 @@ namespace SolneDor.Base.ManufacturerInfos
         HIGH = 0,
         NORMAL = 1,
         EXCLUDE = 2,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        CENTRAL = 3,
     }
 }

@@ -108,6 +108,13 @@ namespace SolneDor.Base
         /// </summary>
         AUS = 399,
         USA = 599,
-        CAN = 598
+        CAN = 598,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        CountryCodeNA = 600,
+        Germany = GERMANY,
+        NONE = 601,
+        none = NONE,
+        Undefined = 602,
+        unknown = UNKNOWN,
     }
 }

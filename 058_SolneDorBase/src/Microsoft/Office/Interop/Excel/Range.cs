@@ -11,7 +11,7 @@ namespace Microsoft.Office.Interop.Excel
     [ComImport]
     [Guid("00020846-0000-0000-C000-000000000046")]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
-    public interface Range
+    public partial interface Range
     {
         /// <summary>
         /// Default member: with two arguments it indexes a cell by row and column, both 1-based.

@@ -12,7 +12,7 @@ namespace Microsoft.Office.Interop.Excel
     [Guid("000208DB-0000-0000-C000-000000000046")]
     [ComImport]
     [DefaultMember("_Default")]
-    public interface Workbooks : IEnumerable
+    public partial interface Workbooks : IEnumerable
     {
         [DispId(118)]
         int Count

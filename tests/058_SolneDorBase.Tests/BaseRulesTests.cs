@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.IO.Abstractions;
+using System.IO.Compression;
+using System.Security.Cryptography;
+using System.Xml.Serialization;
+using NUnit.Framework;
+using SolneDor.Base.Arh;
+using SolneDor.Base.Configuration;
+using SolneDor.Base.PluginSystem;
+
+namespace SolneDor.Base.Tests
+{
+    /// <summary>
+    /// The rules and error paths that the jobs of SolneDor.Base rest on.
+    /// </summary>
+    public class BaseRulesTests
+    {
+        private string _dir;
+
+        [SetUp]
+        public void CreateDirectory()
+        {
+            _dir = Path.Combine(Path.GetTempPath(), "058rules_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(_dir);
+        }
+
+        [TearDown]
+        public void DeleteDirectory()
+        {
+            try { Directory.Delete(_dir, true); } catch (IOException) { }
+        }
+
+        [Test]
+        public void ArchiveEntriesOutsideTheTargetFolderAreRefusedOrSkipped()
+        {
+            string zip = Path.Combine(_dir, "evil.zip");
+            using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+            {
+                using (var writer = new StreamWriter(archive.CreateEntry("good.txt").Open())) { writer.Write("good"); }
+                using (var writer = new StreamWriter(archive.CreateEntry("../evil.txt").Open())) { writer.Write("evil"); }
+            }
+            string outFolder = Path.Combine(_dir, "out");
+
+            Assert.Throws<ArgumentException>(() => ArchiveExtractorFactory.CreateDefaultExtractor(new FileSystem()).ExtractArchive(zip, outFolder));
+            ArchiveExtractorFactory.CreateSharpZipLibExtractor().ExtractArchive(zip, outFolder);
+
+            Assert.IsFalse(File.Exists(Path.Combine(_dir, "evil.txt")));
+            Assert.AreEqual("good", File.ReadAllText(Path.Combine(outFolder, "good.txt")));
+            Assert.Throws<FileNotFoundException>(() => ArchiveExtractorFactory.CreateSharpZipLibExtractor().ExtractFilesWithNames(Path.Combine(_dir, "missing.zip")));
+        }
+
+        [Test]
+        public void PluginSignatureIsRefusedWithoutTheEmbeddedCertificate()
+        {
+            string plugin = Path.Combine(_dir, "plugin");
+            Directory.CreateDirectory(plugin);
+            using (var stream = File.Create(Path.Combine(plugin, "plugin.xml")))
+            {
+                new XmlSerializer(typeof(PluginInfo)).Serialize(stream, new PluginInfo { Name = "test", SignatureValid = true });
+            }
+            File.WriteAllBytes(Path.Combine(plugin, "plugin.sig"), new byte[128]);
+
+            var validator = new SeiPluginValidator(new FileSystem(), SHA1.Create(), new EmbeddedResourceCertificateReader());
+
+            Assert.IsNull(new EmbeddedResourceCertificateReader().GetCertificateData());
+            Assert.IsFalse(validator.GetPluginInfo(plugin).SignatureValid);
+        }
+
+        [Test]
+        public void CountryCodesAreReadFromTheEmbeddedTable()
+        {
+            var converter = new CountryInformationConverter(new CountryInformationRepository());
+
+            Assert.AreEqual("D", converter.GetAbbreviation(CountryCode.GERMANY));
+            Assert.AreEqual("???", converter.GetAbbreviation(CountryCode.INVALID));
+            // The first row of a shared code wins.
+            Assert.AreEqual(CountryCode.GERMANY, converter.GetCountryCodeFromNewArh(49123));
+            Assert.AreEqual(CountryCode.AUSTRIA, converter.GetCountryCodeFromArh(4312));
+            Assert.AreEqual((CountryCode)(-1), converter.GetCountryCodeFromArh(99999));
+            Assert.AreEqual(4900, converter.GetArhCodeFromCountryCode(CountryCode.GERMANY_OLD));
+        }
+
+        [Test]
+        public void ErrorsAreEqualByCodeAndAMissingResultIsUnknown()
+        {
+            Assert.IsTrue(new Error(0) == Error.OK);
+            Assert.IsTrue(Error.STD_ERR_COM_BADRESPONSE == new Error(-20220));
+            Assert.IsFalse(new Error() == Error.OK);
+            Assert.IsFalse(Error.OK == null);
+            Assert.AreEqual(Error.Unknown, (Error)(MethodResult<int>)null);
+            Assert.IsTrue(new MethodResult<int>(5).IsOK());
+            Assert.IsTrue(new Error(-23000).IsInRange(-23999, -23000));
+            Assert.IsFalse(new Error(-24000).IsInRange(-23999, -23000));
+            StringAssert.EndsWith("(-20220)", Error.STD_ERR_COM_BADRESPONSE.ToString());
+        }
+
+        [Test]
+        public void ABrokenConfigurationFileIsReplacedByItsBackup()
+        {
+            string file = Path.Combine(_dir, "client.conf.xml");
+            var conf = new Configuration.Configuration { StreamingPort = 4711 };
+            ConfigurationManager.Save(file, conf);
+            Assert.IsTrue(ConfigurationManager.TryLoad(file, out _));
+            File.WriteAllText(file, "<broken");
+
+            Assert.IsTrue(ConfigurationManager.TryLoad(file, out Configuration.Configuration loaded));
+
+            Assert.AreEqual(4711, loaded.StreamingPort);
+            Assert.IsTrue(ConfigurationManager.TryLoad(file, out loaded));
+            File.Delete(file);
+            File.Delete(file + ".bkp");
+            Assert.IsFalse(ConfigurationManager.TryLoad(file, out loaded));
+        }
+    }
+}
