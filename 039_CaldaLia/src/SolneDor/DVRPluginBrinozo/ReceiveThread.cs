@@ -190,7 +190,7 @@ namespace SolneDor.DVRPluginBrinozo
             {
                 // Keyed by the camera ID that the SDK gives with each frame. Dictionary.Add
                 // throws if a channel with the same camera is already registered.
-                _channelList.Add(channel.ChannelID, channel);
+                _channelList.Add(channel.CameraID, channel);
             }
             // The first registration starts polling; later ones reuse the running thread.
             if (IsRunning() == false)
@@ -203,7 +203,7 @@ namespace SolneDor.DVRPluginBrinozo
         {
             lock (_channelListLock)
             {
-                _channelList.Remove(channel.ChannelID);
+                _channelList.Remove(channel.CameraID);
             }
 
             // Stopping when the last channel leaves frees the worker; Count is read outside the
