@@ -745,6 +745,7 @@ namespace SolneDor.LenelOnGuard.Connector
 
             // Close resources
             LogOut();
+            GC.SuppressFinalize(this);
         }
     }
 };

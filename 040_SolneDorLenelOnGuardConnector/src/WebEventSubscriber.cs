@@ -104,7 +104,7 @@ namespace SolneDor.LenelOnGuard.Connector
                 {
                     // When already connected, the current subscription is stopped before it is
                     // modified again.
-                    this.StopReceiving();
+                    this.StopReceiving().Wait();
                 }
 
                 if (evtSubscription != null)
@@ -150,12 +150,12 @@ namespace SolneDor.LenelOnGuard.Connector
         /// <summary>
         /// StopReceiving events
         /// </summary>
-        public void StopReceiving()
+        public System.Threading.Tasks.Task StopReceiving()
         {
             // Creates and starts the connection if none exists yet; the stop result reaches the
             // handler only on failure.
             var proxy = this.GetWebEventBridgeProxy();
-            proxy.Invoke("StopSubscription")
+            return proxy.Invoke("StopSubscription")
                 .ContinueWith(this.OnStopSubscription);            
         }
 
