@@ -222,7 +222,7 @@ namespace SolneDor.VcaApiTestPlugin
             alert.TObject.Age = 38;
             // Both alerts require at least one rule. Rules[0] throws when the list is empty.
             alert.TObject.BreakingRule = (int) Rules[0].ID;
-            alert.TObject.Classification = SolneDor.Person;
+            alert.TObject.Classification = TrackingObjectClassification.Human;
             alert.TObject.IdInLastFrame = 36;
             alert.TObject.SubtypeHuman = TrackingObjectClassificationSubtypeHuman.Child;
             alert.TObject.Boundingbox = new Rect(0.45, 0.45, 0.05, 0.1);
@@ -257,7 +257,7 @@ namespace SolneDor.VcaApiTestPlugin
             alert2.TObject.ID = 66;
 
             alert2.TObject.BreakingRule = (int) Rules[0].ID;
-            alert2.TObject.Classification = SolneDor.Vehicle;
+            alert2.TObject.Classification = TrackingObjectClassification.Vehicle;
             alert2.TObject.IdInLastFrame = 65;
             alert2.TObject.SubtypeVehicle = TrackingObjectClassificationSubtypeVehicle.Van;
             alert2.TObject.Boundingbox = new Rect(0.7, 0.7, 0.15, 0.1);

@@ -103,7 +103,7 @@ namespace SolneDor.VersatileApplicationBase
             PluginNameTextBox.Text = plugin.PluginName;
             // Index 1 is the "64 bit" item in the XAML; every other architecture value selects "32
             // bit".
-            ArchitectureComboBox.SelectedIndex = plugin.Architecture == Architecture.x64 ? 1 : 0;
+            ArchitectureComboBox.SelectedIndex = plugin.Architecture == Architecture.X64 ? 1 : 0;
             ManufacturerTextBox.Text = plugin.Manufacturer;
             LprCheckBox.IsChecked = plugin.CanLpr;
             ObjectTrackingCheckBox.IsChecked = plugin.CanObjectTracking;
