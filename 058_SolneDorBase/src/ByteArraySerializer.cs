@@ -7,6 +7,8 @@ namespace SolneDor.Base
     // Legacy on SPX. Keep for compatibility reasons !
     public class ByteArraySerializer
     {
+        public const int BYTES_PER_INT64 = 8;
+
         /// <summary>
         /// Serializes a GObject into a byte array.
         /// </summary>

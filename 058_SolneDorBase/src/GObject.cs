@@ -316,6 +316,11 @@ namespace SolneDor.Base
 
         public enum STATUS : byte { NULL = 0x80 };
 
+        public static class Flags
+        {
+            public const STATUS COMPLEX = (STATUS)0x40;
+        }
+
         /// <summary>
         /// Sets the name and, when isNull is true, marks the object NULL. The object still has no
         /// value until one is assigned.
@@ -331,10 +336,10 @@ namespace SolneDor.Base
         }
 
         /// <summary>
-        /// Creates a null object. Use the three-argument form to get a non-null object with no
-        /// value.
+        /// Creates a named, non-null object with no value yet. Use the three-argument form to get a
+        /// null object.
         /// </summary>
-        public GObject(TYPE type, string name) : this(type, name, true)
+        public GObject(TYPE type, string name) : this(type, name, false)
         { }
 
         /// <summary>

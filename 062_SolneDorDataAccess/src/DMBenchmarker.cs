@@ -10,7 +10,7 @@ namespace SolneDor.DataAccess
     /// </summary>
     public class DMBenchmarker
     {
-        private static readonly SolneDor.Base.Logger Log = SolneDor.Base.LoggerFactory.GetLogger(MethodInfo.GetCurrentMethod().DeclaringType);
+        private static readonly SolneDor.Base.ILogger Log = SolneDor.Base.LoggerFactory.GetLogger(MethodInfo.GetCurrentMethod().DeclaringType);
         private static DMBenchmarker Instance = null;
 
         private Stopwatch StopWatch;

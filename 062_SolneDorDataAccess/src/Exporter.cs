@@ -2,6 +2,7 @@ using System;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Xml.Serialization;
+using SolneDor.DataAccess.ImageExport;
 
 namespace SolneDor.DataAccess
 {

@@ -165,12 +165,12 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 			// Unlike the other overload, this one also sends IncludePrivacyMasks, placed between
 			// basePath and subPath, and sends the request as admin.
 			GObject request = CreateRequest("StartExport", id, manualExportInfo.StandardRecording, manualExportInfo.AlarmRecording, manualExportInfo.Password, manualExportInfo.Start, manualExportInfo.End, manualExportInfo.MaximumSize, basePath, manualExportInfo.IncludePrivacyMasks, subPath, manualExportInfo.ServerSideExportTimestamp);
-			methodResult = TrySend(request, realmFriendly: false, timeout, asAdmin: true);
+			methodResult = TrySend(request, false, timeout, true);
 		}
 		else
 		{
 			GObject request2 = CreateRequest("StartExport", id, manualExportInfo.StandardRecording, manualExportInfo.AlarmRecording, manualExportInfo.Password, manualExportInfo.Start, manualExportInfo.End, manualExportInfo.MaximumSize, basePath, manualExportInfo.IncludePrivacyMasks, subPath, manualExportInfo.ServerSideExportTimestamp, additionalData);
-			methodResult = TrySend(request2, realmFriendly: false, timeout, asAdmin: true);
+			methodResult = TrySend(request2, false, timeout, true);
 		}
 		MethodResult<Tuple<long, string>> methodResult2 = new MethodResult<Tuple<long, string>>(methodResult.Result);
 		if (methodResult2.Result != Error.OK)

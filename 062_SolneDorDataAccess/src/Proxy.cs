@@ -76,10 +76,19 @@ namespace SolneDor.DataAccess
             }
             else
             {
-                result = HandleRequest(requestName);
+                result = HandleRequest(requestName, obj);
             }
 
             return result;
+        }
+
+        /// <summary>
+        /// The form for proxies that read the request's parameters; by default only its name
+        /// counts.
+        /// </summary>
+        protected virtual MethodResult<GObject> HandleRequest(string requestName, GObject obj)
+        {
+            return HandleRequest(requestName);
         }
 
         /// <summary>
@@ -111,6 +120,15 @@ namespace SolneDor.DataAccess
             }
         }
 
+
+        /// <summary>
+        /// The form some proxies call, where the fire-and-forget flag is named realmFriendly and may
+        /// be left out; no token is sent.
+        /// </summary>
+        protected MethodResult<GObject> TrySend(GObject obj, bool realmFriendly = false, VmsTimeout timeout = null)
+        {
+            return TrySend(obj, realmFriendly, timeout, false);
+        }
 
         protected MethodResult<GObject> TrySend(GObject obj, bool fireAndForget, VmsTimeout timeout, byte[] tokenBytes)
         {

@@ -4,25 +4,26 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using SolneDor.Base;
+using SolneDor.DataAccess.Srpc;
 
 namespace SolneDor.DataAccess
 {
     /// <summary>
     /// The 'SrpCom' command dispatcher responsible for receiving and handling commands and intializing the socket connection
     /// </summary>
-    public class SrpcDispatcher : IDisposable
+    public class SrpcDispatcher : ISrpcDispatcher
     {
         private static ILogger Log = LoggerFactory.GetLogger(typeof(SrpcDispatcher));
 
         /// <summary>
         /// The <c>CommunicationProtocol</c> associated with this <c>Dispatcher</c>.
         /// </summary>
-        public CommunicationProtocol Protocol;
+        public ICommunicationProtocol Protocol;
 
         /// <summary>
         /// The event to be called when the connection state is changed.
         /// </summary>
-        public Action<CommunicationProtocol, ConnectionState> ConnectionStateChangedEvent;
+        public Action<ICommunicationProtocol, ConnectionState> ConnectionStateChangedEvent;
 
         #region Encryption
         /// <summary>
@@ -200,9 +201,9 @@ namespace SolneDor.DataAccess
                 TcpListener _tcpListener = (TcpListener)tcpL;
                 Socket s = null;
 
-                // The loop stops only through an exception or a thread abort. A stopped listener
-                // makes AcceptSocket throw, which the inner catch logs before looping again.
-                while (_tcpListener != null)
+                // The loop ends once Dispose has stopped and dropped this listener: the stopped
+                // listener makes AcceptSocket throw, which the inner catch logs.
+                while (_tcpListener == _tcpListenerV4 || _tcpListener == _tcpListenerV6)
                 {
                     s = null;
                     try
@@ -241,7 +242,7 @@ namespace SolneDor.DataAccess
         {
             // OnRequest becomes the request callback for every accepted connection; both
             // transformations are captured here.
-            MethodResult<CommunicationProtocol> tr = CommunicationProtocolFactory.CreateSrpcServiceCommunicationProtocol(s, OnRequest, this.SendTransformation, this.ReceiveTransformation);
+            MethodResult<ICommunicationProtocol> tr = CommunicationProtocolFactory.CreateSrpcServiceCommunicationProtocol(s, OnRequest, this.SendTransformation, this.ReceiveTransformation, OnConnectionStateChanged);
             if (tr.Result != Error.OK)
             {
                 Log.Info("HandleConnection", "Cannot create communication protocol");
@@ -272,6 +273,18 @@ namespace SolneDor.DataAccess
                 _nameToHandler.Remove(name);
 
             _nameToHandler.Add(name, handler);
+            _requestNameRepository?.AddRequestName(name);
+        }
+
+        /// <summary>
+        /// Received requests carry only the identifier of their name; the repository maps it back,
+        /// so the names registered so far are added to it.
+        /// </summary>
+        public void SetRequestNameRepository(ISrpcRequestNameRepository requestNameRepository)
+        {
+            _requestNameRepository = requestNameRepository;
+            foreach (var name in _nameToHandler.Keys)
+                _requestNameRepository.AddRequestName(name);
         }
 
         /// <summary>
@@ -323,12 +336,14 @@ namespace SolneDor.DataAccess
         /// <param name="req">
         /// The <c>GObject</c> that contains the parameters for the command.
         /// </param>
-        private MethodResult<GObject> OnRequest(CommunicationProtocol sender, byte[] requestNameHash, GObject req)
+        private MethodResult<GObject> OnRequest(ICommunicationProtocol sender, byte[] requestNameHash, GObject req)
         {
             MethodResult<GObject> result;
             // An unregistered hash gives an empty string, which can still match a handler
             // registered under the empty name.
-            string name = SrpcHashedRequestNames.GetRequestName(requestNameHash);
+            string name = _requestNameRepository != null
+                ? _requestNameRepository.GetRequestName(requestNameHash)
+                : SrpcHashedRequestNames.GetRequestName(requestNameHash);
             long id = sender.ServiceID;
 
             // A request with no parameters gets an empty object so that handlers never receive
@@ -370,7 +385,7 @@ namespace SolneDor.DataAccess
         /// <param name="state">
         /// The <c>ConnectionState</c> of the <c>CommunicationProtocol</c>.
         /// </param>
-        private void OnConnectionStateChanged(CommunicationProtocol sender, ConnectionState state)
+        private void OnConnectionStateChanged(ICommunicationProtocol sender, ConnectionState state)
         {
             try
             {
@@ -422,7 +437,10 @@ namespace SolneDor.DataAccess
             {
                 try
                 {
-                    _listenerThreadV4.Abort();
+                    // The thread ends by itself once its listener is dropped; aborting one that
+                    // still runs is the last resort.
+                    if (!_listenerThreadV4.Join(1000))
+                        _listenerThreadV4.Abort();
                 }
                 catch (Exception e)
                 {
@@ -447,7 +465,8 @@ namespace SolneDor.DataAccess
             {
                 try
                 {
-                    _listenerThreadV6.Abort();
+                    if (!_listenerThreadV6.Join(1000))
+                        _listenerThreadV6.Abort();
                 }
                 catch (Exception e)
                 {
@@ -465,6 +484,7 @@ namespace SolneDor.DataAccess
         /// name.
         /// </summary>
         private IDictionary<long, SrpcRequestHandler> _idToHandler;
+        private ISrpcRequestNameRepository _requestNameRepository;
         private TcpListener _tcpListenerV4;
         private TcpListener _tcpListenerV6;
         private Thread _listenerThreadV4;

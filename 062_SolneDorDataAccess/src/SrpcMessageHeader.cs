@@ -26,7 +26,11 @@ namespace SolneDor.DataAccess
         internal byte Type;
         internal byte[] MessageID = new byte[MessageIdField.Length];
         internal int ErrorCode;
-        internal byte[] HashedMessageName = new byte[HashedMessageNameField.Length];
+        internal byte[] RequestIdentifier = new byte[HashedMessageNameField.Length];
+        /// <summary>
+        /// Version 3 headers carry this token; it is empty when no token is sent.
+        /// </summary>
+        internal byte[] Token = new byte[0];
         internal int SizeOfParameters;
 
         /// <summary>
@@ -67,7 +71,7 @@ namespace SolneDor.DataAccess
             // Reading advances pos, so pos is reset to each field's offset before each read.
             header.ErrorCode = (int)ByteArraySerializer.ReadIntX(data, ErrorField.Length, ref pos);
 
-            Array.Copy(data, HashedMessageNameField.Index, header.HashedMessageName, 0, HashedMessageNameField.Length);
+            Array.Copy(data, HashedMessageNameField.Index, header.RequestIdentifier, 0, HashedMessageNameField.Length);
 
             pos = SizeOfParametersField.Index;
             header.SizeOfParameters = (int)ByteArraySerializer.ReadIntX(data, SizeOfParametersField.Length, ref pos);
@@ -78,11 +82,23 @@ namespace SolneDor.DataAccess
         internal SrpcMessageHeader(SrpcType type, Guid id, int errorCode, string messageName, int parameterSize)
         {
             this.Type = (byte)type;
-            this.HashedMessageName = SrpcHashedRequestNames.CreateHash(messageName);
+            this.RequestIdentifier = SrpcHashedRequestNames.CreateHash(messageName);
             // Guid.ToByteArray returns exactly 16 bytes, matching the message id field.
             this.MessageID = id.ToByteArray();
             this.SizeOfParameters = parameterSize;
             this.ErrorCode = errorCode;
+        }
+
+        /// <summary>
+        /// The identifier comes from the header parser of the connection's version.
+        /// </summary>
+        internal SrpcMessageHeader(Srpc.SrpcType type, Guid id, int errorCode, byte[] requestIdentifier, int parameterSize)
+        {
+            Type = (byte)type;
+            RequestIdentifier = requestIdentifier;
+            MessageID = id.ToByteArray();
+            SizeOfParameters = parameterSize;
+            ErrorCode = errorCode;
         }
 
         internal SrpcMessageHeader()
@@ -103,7 +119,7 @@ namespace SolneDor.DataAccess
             ByteArraySerializer.PutIntX(ErrorCode, data, ErrorField.Length, ref pos);
 
             // Depends on PutIntX having moved pos from 17 to 21, the name hash offset.
-            Array.Copy(HashedMessageName, 0, data, pos, 4);
+            Array.Copy(RequestIdentifier, 0, data, pos, 4);
 
             pos = SizeOfParametersField.Index;
             ByteArraySerializer.PutIntX(SizeOfParameters, data, SizeOfParametersField.Length, ref pos);

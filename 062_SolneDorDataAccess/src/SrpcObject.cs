@@ -51,6 +51,23 @@ namespace SolneDor.DataAccess
 
         internal const string ViewStateForOVDevice = "ViewStateForOVDevice";
 
+        /// <summary>
+        /// The names under which the Srpc.Requests and Srpc.Responses classes read the same wire
+        /// strings; the last two have no other name.
+        /// </summary>
+        internal const string GET_STATUS = GetStatus;
+        internal const string START_DEVICE = StartDevice;
+        internal const string STOP_DEVICE = StopDevice;
+        internal const string TRIGGER_ACTION = TriggerAction;
+        internal const string GET_MOBILE_CLIENT_LIST = GetMobileClientList;
+        internal const string ALLOCATE_TRANSCODING_CHANNEL = AllocateTranscodingChannel;
+        internal const string CLOSE_TRANSCODING_CHANNEL = CloseTranscodingChannel;
+        internal const string TRANSCODE_FRAMES = TranscodeFrames;
+        internal const string SET_TRANSCODING_STREAM_PARAMETER = SetTranscodingStreamParameter;
+        internal const string VIEW_STATE_FOR_OV_DEVICE = ViewStateForOVDevice;
+        internal const string ALLOCATE_TRANSCODING_CHANNEL_WITH_TOKEN = "AllocateTranscodingChannelWithToken";
+        internal const string GET_PERFORMANCE_DATA = "GetPerformanceData";
+
         public string Name;
 
         /// <summary>

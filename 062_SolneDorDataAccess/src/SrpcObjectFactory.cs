@@ -1,4 +1,6 @@
 using SolneDor.Base;
+using SolneDor.DataAccess.Srpc.Requests;
+using SolneDor.DataAccess.Srpc.Responses;
 
 namespace SolneDor.DataAccess
 {

@@ -13,6 +13,12 @@ namespace SolneDor.DataAccess
         public GObject Request;
         public VmsTimeout Timeout;
         public bool FireAndForget;
+        /// <summary>
+        /// A token goes into the message header only when SendToken is set; Token, if given, is
+        /// sent instead of the protocol's own.
+        /// </summary>
+        public bool SendToken;
+        public byte[] Token;
 
         public SrpcRequestResponseHandler(GObject req, bool fireAndForget, VmsTimeout timeout)
         {
@@ -20,6 +26,19 @@ namespace SolneDor.DataAccess
             this._resultContainer = new BlockingContainer<MethodResult<GObject>>(timeout);
             Timeout = timeout;
             this.FireAndForget = fireAndForget;
+        }
+
+        public SrpcRequestResponseHandler(GObject req, bool fireAndForget, bool sendToken, VmsTimeout timeout)
+            : this(req, fireAndForget, timeout)
+        {
+            SendToken = sendToken;
+        }
+
+        public SrpcRequestResponseHandler(GObject req, bool fireAndForget, byte[] token, VmsTimeout timeout)
+            : this(req, fireAndForget, timeout)
+        {
+            SendToken = true;
+            Token = token;
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-using System.Net.Sockets;
+using SolneDor.DataAccess.Srpc;
 
 namespace SolneDor.DataAccess
 {
@@ -7,10 +7,10 @@ namespace SolneDor.DataAccess
         /// <summary>
         /// The service side runs the asynchronous network layer on the accepted socket.
         /// </summary>
-        protected override NetworkLayer CreateNetworkLayer()
+        protected override INetworkLayer CreateNetworkLayer()
         {
             var net = new NetworkLayerAsync();
-            net.Init(Socket, true);
+            net.Init(new SocketAdapter(Socket), true);
             return net;
         }
     }

@@ -38,6 +38,10 @@ namespace SolneDor.DataAccess
         internal byte Compression;
         internal byte Encryption;
         internal int SizeOfMessage;
+        /// <summary>
+        /// The protocol version the Srpc header parser reads and writes in the version field.
+        /// </summary>
+        internal Version Version;
 
         /// <summary>
         /// Must equal the sum of the field lengths; ToByteArray allocates exactly this many bytes.
@@ -114,6 +118,12 @@ namespace SolneDor.DataAccess
             Compression = (isCompressed) ? (byte)CompressionType.Zip : (byte)CompressionType.None;
             Encryption = (isEncrypted) ? (byte)0x01 : (byte)0x00;
             SizeOfMessage = messageSize;
+        }
+
+        internal SrpcTransmissionHeader(Version version, bool isCompressed, bool isEncrypted, int messageSize)
+            : this(isCompressed, isEncrypted, messageSize)
+        {
+            Version = version;
         }
 
         internal SrpcTransmissionHeader()

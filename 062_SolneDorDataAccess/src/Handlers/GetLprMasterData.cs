@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SolneDor.Base;
-using SolneDor.DataAccess.Tokens;
 
 namespace SolneDor.DataAccess.Handlers
 {

@@ -1,5 +1,4 @@
 using SolneDor.Base;
-using SolneDor.DataAccess.Tokens;
 
 namespace SolneDor.DataAccess.Handlers
 {

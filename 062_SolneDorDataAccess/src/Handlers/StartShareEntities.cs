@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using SolneDor.Base;
+using SolneDor.DataAccess.Srpc;
 
 namespace SolneDor.DataAccess.Handlers;
 

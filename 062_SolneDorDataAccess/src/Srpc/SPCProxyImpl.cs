@@ -2,8 +2,6 @@ namespace SolneDor.DataAccess.Srpc
 {
     using SolneDor.Base;
 
-    using Core;
-
     public class SPCProxyImpl : Proxy, ISPCProxy
     {
         /// <summary>

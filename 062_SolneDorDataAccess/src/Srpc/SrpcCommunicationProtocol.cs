@@ -829,13 +829,13 @@ namespace SolneDor.DataAccess.Srpc
 			if (rspIsNull)
 			{
 				var requestIdentifier = _messageHeaderParser.CreateRequestIdentifier(string.Empty);
-				messageHeader = new SrpcMessageHeader(SrpcType.Response, messageID, (int)result, requestIdentifier, 0);
+				messageHeader = new SrpcMessageHeader(SrpcType.RESPONSE, messageID, (int)result, requestIdentifier, 0);
 				transformedData = _messageHeaderParser.ToByteArray(messageHeader);
 			}
 			else
 			{
-				var requestIdentifier = _messageHeaderParser.CreateRequestIdentifier(rsp.Name);
-				messageHeader = new SrpcMessageHeader(SrpcType.Response, messageID, (int)result, requestIdentifier, rsp.SerializedSize);
+				var requestIdentifier = _messageHeaderParser.CreateRequestIdentifier(rsp.Name ?? string.Empty);
+				messageHeader = new SrpcMessageHeader(SrpcType.RESPONSE, messageID, (int)result, requestIdentifier, rsp.SerializedSize);
 				var serializedMessageHeader = _messageHeaderParser.ToByteArray(messageHeader);
 				transformedData = new byte[serializedMessageHeader.Length + rsp.SerializedSize];
 				Array.Copy(serializedMessageHeader, transformedData, serializedMessageHeader.Length);
@@ -1026,7 +1026,7 @@ namespace SolneDor.DataAccess.Srpc
 			var requestIdentifier = _messageHeaderParser.CreateRequestIdentifier(requestResponseHandler.Request.Name);
 			// Each request gets a new GUID as its message ID, which is the key used to match the
 			// answer.
-			var messageHeader = new SrpcMessageHeader(SrpcType.Request, Guid.NewGuid(), 0, requestIdentifier, lengthOfData) {Type = (byte)SrpcType.Request};
+			var messageHeader = new SrpcMessageHeader(SrpcType.REQUEST, Guid.NewGuid(), 0, requestIdentifier, lengthOfData) {Type = (byte)SrpcType.REQUEST};
 
 			if (requestResponseHandler.SendToken)
 			{

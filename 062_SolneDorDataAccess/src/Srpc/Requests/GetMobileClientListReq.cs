@@ -12,6 +12,13 @@ namespace SolneDor.DataAccess.Srpc.Requests {
             return new GetMobileClientListReq();
         }
 
+        /// <summary>
+        /// The input is not read, since the request has no parameters.
+        /// </summary>
+        public static GetMobileClientListReq FromGObject(GObject obj) {
+            return new GetMobileClientListReq();
+        }
+
 
         /// <summary>
         /// The message carries only its name and no parameters.

@@ -12,6 +12,13 @@ namespace SolneDor.DataAccess.Srpc.Requests {
             return new GetStatusReq();
         }
 
+        /// <summary>
+        /// The input is not read, since the request has no parameters.
+        /// </summary>
+        public static GetStatusReq FromGObject(GObject obj) {
+            return new GetStatusReq();
+        }
+
 
         /// <summary>
         /// The message carries only its name and no parameters.

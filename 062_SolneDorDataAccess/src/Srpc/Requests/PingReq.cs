@@ -11,6 +11,13 @@ namespace SolneDor.DataAccess.Srpc.Requests {
 
         }
 
+        /// <summary>
+        /// The input is not read, since the request has no parameters.
+        /// </summary>
+        public static PingReq FromGObject(GObject obj) {
+            return new PingReq();
+        }
+
         public override GObject ToGObject()
         {
             // The message carries only its name and no parameters.

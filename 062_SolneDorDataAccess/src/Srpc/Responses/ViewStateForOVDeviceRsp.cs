@@ -1,6 +1,5 @@
 using System;
 using SolneDor.Base;
-using SolneDor.DataAccess.Camera;
 
 namespace SolneDor.DataAccess.Srpc.Responses
 {
