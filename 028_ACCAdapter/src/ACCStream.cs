@@ -1,6 +1,5 @@
 using VAPIXDriver;
 using Ocularis;
-using Ocularis.Interop;
 
 namespace ACCAdapter
 {

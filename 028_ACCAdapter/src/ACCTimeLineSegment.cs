@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 using VAPIXDriver;
 using Ocularis;
-using VAPIXDriver.ClipLibrary;
+using static VAPIXDriver.ClipLibrary;
 
 namespace ACCAdapter
 {

@@ -17,7 +17,9 @@ namespace Ocularis
             PCM32kb,
             G711,
             G721a,
-            G721u
+            G721u,
+            // an adapter that leaves the choice to the client reports the default
+            AUTO = PCM16kb
         };
 
     };

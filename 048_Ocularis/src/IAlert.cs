@@ -17,7 +17,9 @@ namespace Ocularis
         NONE,             // unknown authentication method
         BASIC,            // basic authentication warranting sending username and password in every HTTP request in plain text
         WINDOWS,          // Windows authentication warranting sending username and password securely using Windows Communication Foundation
-        WINDOWS_CURRENT_USER    // Using current Windows user. No username and password is requested
+        WINDOWS_CURRENT_USER,    // Using current Windows user. No username and password is requested
+        // the adapters' spellings of the same methods
+        Basic = BASIC, NTLM = WINDOWS, Windows = WINDOWS
     };
 
     /// <summary>
@@ -38,7 +40,9 @@ namespace Ocularis
         DETECTION,
         STATUS_INFORMATION,
         ERROR,
-        TRIGGER
+        TRIGGER,
+        // the adapters' spellings: connection and system alerts are status information
+        UNKNOWN = DETECTION, SYSTEM = STATUS_INFORMATION, Connections = STATUS_INFORMATION, AdministrativeCategory = TRIGGER
     }
 
     /// <summary>

@@ -24,7 +24,9 @@ namespace Ocularis
         /// one value per change.
         /// </summary>
         NOT_RESPONDING = 0x05,
-        RESPONDING  = 0x06
+        RESPONDING  = 0x06,
+        // the adapters' spellings of the same states
+        Unknown = UNKNOWN, UnableToConnect = NOT_RESPONDING, OK = RESPONDING, Streaming = ENABLED, Disabled = DISABLED
     }
 
     /// <summary>

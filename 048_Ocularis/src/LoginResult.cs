@@ -5,5 +5,8 @@ namespace Ocularis
     /// as logged in.
     /// </summary>
     [System.Runtime.InteropServices.ComVisible(true)]
-    public enum LoginResult { Failure = 0, Success = 1, SuccessWithError = 2 }
+    public enum LoginResult { Failure = 0, Success = 1, SuccessWithError = 2,
+        // the adapters' spellings of the same results
+        Fail_Login = Failure, Failed = Failure, Login_OK = Success, Succeeded = Success,
+        Fail_Err = Failure, Incorrect = Failure, Correct = Success }
 }

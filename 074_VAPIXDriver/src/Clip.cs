@@ -13,7 +13,9 @@ namespace VAPIXDriver
         {
             UNKNOWN_TIMELINE,
             NO_MEDIA,
-            NORMAL
+            NORMAL,
+            // the adapters' spellings of the same types
+            None = UNKNOWN_TIMELINE, NoMedia = NO_MEDIA
         }
 
         public ClipTypeEnum ClipType;

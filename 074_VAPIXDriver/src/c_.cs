@@ -258,7 +258,9 @@ namespace VAPIXDriver
 
         public enum Directions
         {
-            UP, DOWN, LEFT, RIGHT, UPLEFT, UPRIGHT, DOWNLEFT, DOWNRIGHT
+            UP, DOWN, LEFT, RIGHT, UPLEFT, UPRIGHT, DOWNLEFT, DOWNRIGHT,
+            // the adapters' spellings; Direction sends the lower-cased name, the same for both
+            Up = UP, Down = DOWN, Left = LEFT, Right = RIGHT, UpLeft = UPLEFT, UpRight = UPRIGHT, DownLeft = DOWNLEFT, DownRight = DOWNRIGHT
         }
 
         public enum PTZType

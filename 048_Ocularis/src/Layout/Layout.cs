@@ -106,4 +106,13 @@ namespace Ocularis
     {
         void ActivateView(Layout layout);
     }
+
+    /// <summary>
+    /// Thrown by ActivateView when the layout's net matrix can't be started, for example when its
+    /// port is taken.
+    /// </summary>
+    public class NetMatrixHandlerException : System.Exception
+    {
+        public NetMatrixHandlerException(string message, System.Exception inner) : base(message, inner) { }
+    }
 }
