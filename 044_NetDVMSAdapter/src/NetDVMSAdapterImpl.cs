@@ -235,7 +235,7 @@ namespace NetDVMSAdapter
 
             string strHostPort = strHost + ":" + strPort;
 
-            Logger.WriteLine("NetDvmsAdapter:ParseEngine- host: " + strHostPort + " guid: " + strGuid, LogLevels.logDEBUG);
+            Logger.WriteLine("NetDvmsAdapter:ParseEngine- host: " + strHostPort + " guid: " + strGuid, LogLevels.LOGGER_DEBUG);
             try
             {
                 string strEngine = engineNode.Attributes["name"].Value;
@@ -251,7 +251,7 @@ namespace NetDVMSAdapter
 
                 bool bMaster = (engineNode.Attributes["master"].Value.CompareTo("yes") == 0);
 
-                Logger.WriteLine("NetDvmsAdapter:ParseEngine - master: " + bMaster, LogLevels.logDEBUG);
+                Logger.WriteLine("NetDvmsAdapter:ParseEngine - master: " + bMaster, LogLevels.LOGGER_DEBUG);
                 
             }
             catch (Exception ex)
@@ -705,7 +705,7 @@ namespace NetDVMSAdapter
                 XmlNode tokenNode = retDoc.SelectSingleNode("//soap:Envelope/soap:Body/server:LoginResponse/server:LoginResult/server:Token", localMan);
 
                 m_strToken = tokenNode.InnerText;
-                Logger.WriteLine(this.GetHashCode().ToString() + " Token Retrieved", LogLevels.logDEBUG);
+                Logger.WriteLine(this.GetHashCode().ToString() + " Token Retrieved", LogLevels.LOGGER_DEBUG);
                 return true;
             }
             catch (Exception ex)
@@ -819,7 +819,7 @@ namespace NetDVMSAdapter
 
         public void Logout()
         {
-            Logger.WriteLine("Logout", LogLevels.logDEBUG);
+            Logger.WriteLine("Logout", LogLevels.LOGGER_DEBUG);
 
             if (!string.IsNullOrEmpty(m_strMasterServer))
             {
@@ -1157,7 +1157,7 @@ namespace NetDVMSAdapter
             } 
             if (iFlushCounter++ > 100)
             {
-                Logger.WriteLine("Flushing Log(" + m_strMasterServer + ") ", LogLevels.logDEBUG);
+                Logger.WriteLine("Flushing Log(" + m_strMasterServer + ") ", LogLevels.LOGGER_DEBUG);
                 Logger.FlushToLog();
                 iFlushCounter = 0;
             }

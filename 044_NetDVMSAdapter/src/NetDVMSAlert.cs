@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Xml;
 using Ocularis;
-using OcularisGuiSharedTools;
-using InfoDispatcher;
 using System.Windows.Forms;
 using DortaVo;
 using System.Runtime.CompilerServices;
@@ -237,6 +235,11 @@ namespace NetDVMSAdapter
         public AlertCategory GetAlertCategory()
         {
             return m_category;
+        }
+
+        public string GetTimelineUrl()
+        {
+            return "";
         }
 
         #endregion

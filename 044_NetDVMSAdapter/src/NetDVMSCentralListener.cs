@@ -307,7 +307,7 @@ namespace NetDVMSAdapter
 
             }
 
-            Logger.WriteLine("m_lostConnectionAlert.FireAlert ", DortaVo.LogLevels.Info);
+            Logger.WriteLine("m_lostConnectionAlert.FireAlert ", DortaVo.LogLevels.LOGGER_INFO);
 
 
         }

@@ -7,12 +7,11 @@ using System.IO;
 using System.Timers;
 using System.Threading;
 using Ocularis;
+using Veldezo;
 using System.Diagnostics;
-using OcularisLayoutServer;
 using NetDVMSLayoutParser;
 using System.Linq;
 using DortaVo;
-using InfoDispatcher;
 
 #pragma warning disable
 namespace Ocularis
@@ -452,7 +451,7 @@ namespace Ocularis
 				try
 				{
 					m_userRights =
-						Ocularis.UserRights.Parse(
+						Veldezo.UserRights.Parse(
 							doc.SelectSingleNode(
 								"/soap:Envelope/soap:Body/server:GetConfigurationResponse/server:GetConfigurationResult/server:ApplicationAccess/server:SmartClientSecurity",
 								m_nsManager), m_nsManager);
@@ -460,7 +459,7 @@ namespace Ocularis
 				catch (Exception e)
 				{
 					Trace.WriteLine("Error parsing user rights: " + e.Message);
-					m_userRights = Ocularis.UserRights.CreateRestrictive();
+					m_userRights = Veldezo.UserRights.CreateRestrictive();
 					Logger.WriteLine(e);
 				}
 			}
@@ -832,7 +831,7 @@ namespace Ocularis
 		{
 			if (iFlushCounter++ > 0)
 			{
-				Logger.WriteLine("Flushing Log(" + m_strMasterServer + ") ", LogLevels.Information);
+				Logger.WriteLine("Flushing Log(" + m_strMasterServer + ") ", LogLevels.LOGGER_INFO);
 				Logger.FlushToLog();
 				iFlushCounter = 0;
 			}

@@ -7,8 +7,8 @@ using System.Xml;
 using DortaVo;
 using System.Net.Sockets;
 using NetDVMSLayoutParser;
-using InfoDispatcher;
 using System.Xml.XPath;
+using Ocularis;
 
 namespace Veldezo
 {
@@ -166,6 +166,11 @@ namespace Veldezo
         public string GetDisplayName()
         {
             return m_strDisplayName;
+        }
+
+        public string GetTimelineUrl()
+        {
+            return "";
         }
 
         public AlertCategory GetAlertCategory()

@@ -11,6 +11,7 @@ using System.Diagnostics;
 using System.Threading;
 using NetDVMSLayoutParser.Model.Streams;
 using System.Linq;
+using Ocularis;
 
 namespace Veldezo
 {
@@ -593,5 +594,18 @@ namespace Veldezo
         {
             //No streaming. Only supplies urls.
         }
+
+        // PTZ moves, lens settings and tokens of these cameras are the viewer's work; the client
+        // tells the user so when it catches the exception.
+        public void SetPanTiltRelative(PTZRelativeDirection dir) { throw new NotImplementedException(); }
+        public void SetPanTiltDirect(int x, int y) { throw new NotImplementedException(); }
+        public void SetPanTiltJoystick(float x, float y, float z) { throw new NotImplementedException(); }
+        public void SetPanTiltZoomBox(float x, float y, float x2, float y2) { throw new NotImplementedException(); }
+        public void SetPanTiltCenter(float x, float y) { throw new NotImplementedException(); }
+        public void SetZoomDirect(int zoom) { throw new NotImplementedException(); }
+        public void SetFocus(int focus) { throw new NotImplementedException(); }
+        public void SetIris(int iris) { throw new NotImplementedException(); }
+        public void SetShutterSpeed(ShutterSpeed shutterspeed) { throw new NotImplementedException(); }
+        public void ForceTokenUpdate() { throw new NotImplementedException(); }
     }
 }

@@ -1,8 +1,6 @@
 using DortaVo;
 using System.Net.Sockets;
 using NetDVMSLayoutParser;
-using NetDVMSLayoutParser.Annotation;
-using InfoDispatcher;
 
 namespace Veldezo
 {

@@ -1,4 +1,4 @@
-using VeldezoClientInterface;
+using Ocularis;
 
 namespace Veldezo
 {

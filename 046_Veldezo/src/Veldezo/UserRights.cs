@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
 using System.Collections.Generic;
-using VeldezoClientInterface;
+using Ocularis;
 
 namespace Veldezo
 {

@@ -1,4 +1,4 @@
-namespace Ocularis.EVSStatus {
+namespace Veldezo.EVSStatus {
     using System;
     
     
