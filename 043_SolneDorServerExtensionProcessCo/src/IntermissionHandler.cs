@@ -7,7 +7,7 @@ namespace SolneDor.ServerExtensionProcessController
     internal class IntermissionHandler
     {
 
-        private readonly Logger Log = LoggerFactory.GetLogger(typeof(IntermissionHandler));
+        private readonly ILogger Log = LoggerFactory.GetLogger(typeof(IntermissionHandler));
         private string MyPath = string.Empty;
 
         internal IntermissionHandler(string path)

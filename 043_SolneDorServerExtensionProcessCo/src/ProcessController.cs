@@ -13,7 +13,7 @@ namespace SolneDor.ServerExtensionProcessController
     /// </summary>
     public class ProcessController
     {
-        private readonly Logger Log = LoggerFactory.GetLogger(typeof(ProcessController));
+        private readonly ILogger Log = LoggerFactory.GetLogger(typeof(ProcessController));
 
         public delegate void ProcessExitHandler(object sender, EventArgs e, System.DateTime ExitTime, int ExitCode);
 

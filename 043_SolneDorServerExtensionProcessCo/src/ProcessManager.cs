@@ -23,7 +23,7 @@ namespace SolneDor.ServerExtensionProcessController
         public event EventHandler RestartDelayCancelled;
         public event EventHandler RunStateChanged;
 
-        private Logger Log = LoggerFactory.GetLogger(typeof(ProcessManager));
+        private ILogger Log = LoggerFactory.GetLogger(typeof(ProcessManager));
         public string Description = "";        
         public int ConfigID = -1;
         public long LastStarted = -1;
@@ -243,6 +243,16 @@ namespace SolneDor.ServerExtensionProcessController
         public ProcessManager()
         {
             Log.Debug("ProcessManager", "Created.");
+        }
+
+        /// <summary>
+        /// A manager whose controller is created and wired by Init, ready for Start.
+        /// </summary>
+        public static ProcessManager CreateProcessController()
+        {
+            ProcessManager manager = new ProcessManager();
+            manager.Init();
+            return manager;
         }
 
         delegate bool RestartWaitDelegate();

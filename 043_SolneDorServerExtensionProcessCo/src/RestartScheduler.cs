@@ -10,7 +10,7 @@ namespace SolneDor.ServerExtensionProcessController
     /// </summary>
     internal class RestartScheduler
     {
-        private static readonly Logger Log = LoggerFactory.GetLogger(typeof(RestartScheduler));
+        private static readonly ILogger Log = LoggerFactory.GetLogger(typeof(RestartScheduler));
 
         /// <summary>
         /// Schedules next restart on specified day of week and hour

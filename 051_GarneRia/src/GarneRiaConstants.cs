@@ -55,13 +55,6 @@ namespace GarneRia
         SET_CURRENT_VIEW_ONLY = 1,
     }
 
-    public enum OV_VIEW_STATE
-    {
-        OV_STATE_VIEW_NOT_KNWON,
-        OV_STATE_VIEW_LEARNING,
-        OV_STATE_VIEW_RECOGNIZED,
-    }
-
     public enum OV_CHANGE_MONITOR_MODE
     {
         OV_TRIGGER_MODE = 1,
@@ -165,13 +158,6 @@ namespace GarneRia
         ANY_DIRECTION = 0,
         LEFT_TO_RIGHT = 1,
         RIGHT_TO_LEFT = 2
-    }
-
-    public enum OV_SLIDER_TYPE
-    {
-        OV_SENSITIVITY_SLIDER = 0,
-        OV_FALSE_ALARM_FREE_DECLUTTER_SLIDER = 1,
-        OV_MINIMUM_FILTER_SLIDER = 2,
     }
 
     public enum OV_MEM_TYPE
@@ -349,23 +335,21 @@ namespace GarneRia
         OV_CalibrationSample pCalibrationSample);
 
     /// <summary>
-    /// The explicit size of 48 is 4 for the order, 2×20 for the two tripwire descriptions and 4 for
-    /// duration.
+    /// The size of 48 is 4 for the order, 2×20 for the two tripwire descriptions and 4 for
+    /// duration. Sequential gives the same offsets as explicit ones would, and loads in a 64-bit
+    /// process too, where an array reference at offset 4 is refused.
     /// </summary>
-    [StructLayout(LayoutKind.Explicit,Size =48)]
+    [StructLayout(LayoutKind.Sequential,Size =48)]
     public unsafe struct OV_MultiLineTripWireEventDescription
     {
-        [FieldOffset(0)]
         [MarshalAs(UnmanagedType.U4)] //---> If not put in gcc compiler will not marshal this correctly
         public OV_DOUBLE_TRIPWIRE_ORDER crossingDirection;
-        [FieldOffset(4)]
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
         public OV_TripwireEventDescription[] tripwireEventDescription;
         /// <summary>
         /// Offset 44 assumes each OV_TripwireEventDescription marshals to 20 bytes; if that size
-        /// changes, this offset and Size must change with it.
+        /// changes, Size must change with it.
         /// </summary>
-        [FieldOffset(4+ 2*20)] //---> Ensure direct aligment with cpp 
         public UInt32 duration;
     }
 

@@ -169,7 +169,14 @@ namespace GarneRia
         /// <summary>
         /// Count of slider types, 18, since the list starts at 0; keep it last when adding types.
         /// </summary>
-        OV_SLIDER_MAXIMUM
+        OV_SLIDER_MAXIMUM,
+
+        /// <summary>
+        /// The sliders of the earlier SDK version, under their own numbers there.
+        /// </summary>
+        OV_SENSITIVITY_SLIDER = 0,
+        OV_FALSE_ALARM_FREE_DECLUTTER_SLIDER = 1,
+        OV_MINIMUM_FILTER_SLIDER = 2,
     }
 
     public enum OV_STATUS
@@ -480,7 +487,14 @@ namespace GarneRia
         OV_UNKNOWN_VIEW,
         OV_GOOD_VIEW,
         OV_INVALID_VIEW,
-        OV_SEARCHING_FOR_VIEW
+        OV_SEARCHING_FOR_VIEW,
+
+        /// <summary>
+        /// The view states of the earlier SDK version, under their own numbers there.
+        /// </summary>
+        OV_STATE_VIEW_NOT_KNWON = 0,
+        OV_STATE_VIEW_LEARNING = 1,
+        OV_STATE_VIEW_RECOGNIZED = 2,
     }
 
     public enum OV_VIEW_TYPE
