@@ -6793,5 +6793,9 @@ namespace SolneDor.Base
         WorkstationClient = 272337,
         World = 272338,
         Zoom = 272339,
+        SMARTLIC_VIDEOSERVER = VideoServer,
+        SMARTLIC_VIDEOSOURCE = VideoSource,
+        ARCHIVESERVER = VideoServer_ARCHIVE,
+        ACCESS_UNIT_PERIPHERAL_DEVICE = 272340,
 	}
 }

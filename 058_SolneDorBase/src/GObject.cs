@@ -316,6 +316,11 @@ namespace SolneDor.Base
 
         public enum STATUS : byte { NULL = 0x80 };
 
+        /// <summary>
+        /// The INT4 value that closes a tagged sequence (after the ARCH_VERSION tag and its data).
+        /// </summary>
+        public const int TAG_END = -1;
+
         public static class Flags
         {
             public const STATUS COMPLEX = (STATUS)0x40;

@@ -256,7 +256,7 @@ namespace SolneDor.Base
         public MediaFrame(object frameData, long timeStamp, FrameType frameType, Error error)
         {
             // Every other constructor chains here, so these are the defaults for all frames: width
-            // and height -1, codec Undefined, and a new empty Preroll list.
+            // and height -1, audio sample rate -1, codec Undefined, and a new empty Preroll list.
             MediaFrameHeaderParsed = false;
             FrameData = frameData;
             TimeStamp = timeStamp;
@@ -269,7 +269,7 @@ namespace SolneDor.Base
             _isPrivacyWarmupFrame = false;
             MediaCodec = SolneDor.Base.MediaCodec.Undefined;
             AudioBitrate = 0;
-            AudioSampleRate = 0;
+            AudioSampleRate = -1;
             MediaFrameDataArraySegment = new ArraySegment<byte>();
             MediaFrameDataArraySegment2 = new ArraySegment<byte>();
 
@@ -309,6 +309,16 @@ namespace SolneDor.Base
         public static MediaFrame Invalid = new MediaFrame(new Error(ErrorCode.NoImage));
         public static MediaFrame CacheMiss = new MediaFrame(new Error(ErrorCode.ClientArchivecCacheMiss));
 
+
+        public MediaFrame(object frameData, long timeStamp, FrameType frameType)
+            : this(frameData, timeStamp, frameType, Error.OK)
+        {
+        }
+
+        public MediaFrame(object frameData, long timeStamp, FrameType frameType, Error error, bool continues)
+            : this(frameData, timeStamp, frameType, error, continues, false)
+        {
+        }
 
         public MediaFrame(Error error)
             :

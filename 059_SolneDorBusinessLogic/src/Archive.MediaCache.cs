@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using SolneDor.Base;
-using SolneDor.Base.Exceptions;
 using SolneDor.BusinessLogic;
 
 namespace SolneDor.BusinessLogic

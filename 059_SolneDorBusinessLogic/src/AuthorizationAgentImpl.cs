@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using SolneDor.Base.Statistics;
 using System.Linq;
 using System.ServiceModel;
 using System.Timers;
@@ -122,10 +123,10 @@ namespace SolneDor.BusinessLogic
 
       _branchRightsFilter = new BranchRightsFilter( _entityAgent.GetLightweightEntity );
 
-      _restrictedEntitiesCache = new RestrictedEntitiesCache(proxy, eventListenerId: null);
+      _restrictedEntitiesCache = new RestrictedEntitiesCache(proxy);
       _restrictedEntitiesCache.CameraAccessEntitiesTimer.TimeChanged += CameraAccessTimeChanged;
 
-      _sharedEntitiesCache = new SharingEntitiesCache(proxy, eventListenerId: null);
+      _sharedEntitiesCache = new SharingEntitiesCache(proxy);
       _sharedEntitiesCache.CameraAccessEntitiesTimer.TimeChanged += CameraAccessTimeChanged;
 
       // set the cache
@@ -888,6 +889,60 @@ namespace SolneDor.BusinessLogic
         return new MethodResult<List<Profile>>( new Error( ErrorCode.E_BL_NO_GROUP_ASSIGNED ) );
       }
       return new MethodResult<List<Profile>>(allValidProfiles);
+    }
+
+    public List<Group> GetGroupsOfUser(long userID)
+    {
+      return GetAllGroups().FindAll(group => group.Users != null && group.Users.Contains(userID));
+    }
+
+    public List<Group> GetGroupsOfCurrentUser()
+    {
+      var groupIDs = GroupIDsOfCurrentUser ?? new List<long>();
+      return GetAllGroups().FindAll(group => groupIDs.Contains(group.ID));
+    }
+
+    public string GetCurrentUserName()
+    {
+      if (!string.IsNullOrWhiteSpace(CurrentUserActiveDirectoryName))
+      {
+        return CurrentUserActiveDirectoryName;
+      }
+      var name = GetUserName(CurrentUserID);
+      return name.Result == Error.OK ? name.ReturnValue : string.Empty;
+    }
+
+    /// <summary>
+    /// How far back (in ms) the token's user may look into the archive; 0 for no limit.
+    /// </summary>
+    public long GetArchiveRestriction(IToken token)
+    {
+      if (token.Payload.ActiveDirectoryGroupIds.Any())
+      {
+        return GetArchiveRestriction(null, GetAllGroups().FindAll(group => token.Payload.ActiveDirectoryGroupIds.Contains(group.ID)));
+      }
+      return GetArchiveRestriction(GetUser(token.Payload.UserId), GetGroupsOfUser(token.Payload.UserId));
+    }
+
+    public long GetCurrentUserArchiveRestriction()
+    {
+      return GetArchiveRestriction(GetUser(CurrentUserID), GetGroupsOfCurrentUser());
+    }
+
+    /// <summary>
+    /// The user's own limit when it has one; else the groups': none when a group has none, else the widest.
+    /// </summary>
+    private static long GetArchiveRestriction(User user, List<Group> groups)
+    {
+      if (user != null && user.RestrictArchiveTime > 0)
+      {
+        return user.RestrictArchiveTime;
+      }
+      if (groups.Count == 0 || groups.Any(group => group.RestrictArchiveTime <= 0))
+      {
+        return 0;
+      }
+      return groups.Max(group => group.RestrictArchiveTime);
     }
 
     public RestrictedEntity GetRestrictedEntity(IToken token, long entityId)

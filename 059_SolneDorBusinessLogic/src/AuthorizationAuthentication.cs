@@ -91,5 +91,13 @@ namespace SolneDor.BusinessLogic
 		bool IsTimeRangeValid(long timeRangeID);
 
 		RestrictedEntity GetRestrictedEntity(IToken token, long entityId);
+
+		List<Group> GetGroupsOfUser(long userID);
+
+		string GetCurrentUserName();
+
+		long GetArchiveRestriction(IToken token);
+
+		long GetCurrentUserArchiveRestriction();
 	}
 }

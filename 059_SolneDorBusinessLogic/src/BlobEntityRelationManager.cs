@@ -175,7 +175,7 @@ namespace SolneDor.BusinessLogic
 			return entry.CreationDate;
 		}
 
-		private BlobEntityRelationEntry GetFirstBlobEntityRelationEntry(Guid installationID, long sourceID, BlobEntityRelationType type)
+		internal BlobEntityRelationEntry GetFirstBlobEntityRelationEntry(Guid installationID, long sourceID, BlobEntityRelationType type)
 		{
 			var blobEntityRelation = GetBlobEntityRelation(installationID);
 			if (blobEntityRelation == null)

@@ -41,7 +41,7 @@ namespace SolneDor.BusinessLogic
 				};
 				installationFacade.Announce(buttonPressedEvent);
 
-				if (button.ButtonType == ButtonType.Url)
+				if (button.ButtonType == ButtonType.URL)
 				{
 					PerformHttpRequest(button.URL, button.URLUser, button.URLPassword);
 				}

@@ -65,7 +65,7 @@ namespace SolneDor.BusinessLogic
 
 		private string CreateHashFromSaltAndPass(string salt, string pass)
 		{
-			return (salt + pass).CalculateHash(_userNameHashAlgorithm).ByteArrayToStringHex();
+			return _userNameHashAlgorithm.CalculateHash(salt + pass).ByteArrayToStringHex();
 		}
 
 		/// <summary>

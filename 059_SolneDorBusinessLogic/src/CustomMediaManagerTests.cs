@@ -13,9 +13,9 @@ namespace SolneDor.BusinessLogic
     public class CustomMediaManagerTests
     {
         CustomMediaManager ManagerUnderTest;
-        Mock<EntityAgent> EntityAgentMock;
-        Mock<MediaCache> CacheMock;
-        Mock<ProcessCacheLock> LockMock;
+        Mock<IEntityAgent> EntityAgentMock;
+        Mock<IMediaCache> CacheMock;
+        Mock<IProcessCacheLock> LockMock;
 
         Blob BlobA;
         Blob BlobB;
@@ -32,9 +32,9 @@ namespace SolneDor.BusinessLogic
         [SetUp]
         public void Init()
         {
-            EntityAgentMock = new Mock<EntityAgent>();
-            CacheMock = new Mock<MediaCache>();
-            LockMock = new Mock<ProcessCacheLock>();
+            EntityAgentMock = new Mock<IEntityAgent>();
+            CacheMock = new Mock<IMediaCache>();
+            LockMock = new Mock<IProcessCacheLock>();
 
             ManagerUnderTest = new CustomMediaManager();
             ManagerUnderTest.EntityAgent = EntityAgentMock.Object;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SolneDor.Base;
 using SolneDor.BusinessLogic.Archive;
 
 namespace SolneDor.BusinessLogic

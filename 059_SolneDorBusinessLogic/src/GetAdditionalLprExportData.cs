@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Linq;
 using SolneDor.Base;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.LPR;
+
 using Resource1 = SolneDor.TextResources.Resource1;
 
 namespace SolneDor.BusinessLogic

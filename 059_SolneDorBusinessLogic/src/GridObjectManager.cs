@@ -1,7 +1,5 @@
 using System.Runtime.CompilerServices;
 using SolneDor.Base;
-using SolneDor.ImageResources.TranslatableImages;
-using SolneDor.TextResources.TranslatableTexts;
 
 namespace SolneDor.BusinessLogic
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SolneDor.Base;
-using SolneDor.BusinessLogic.Helper;
-using SolneDor.BusinessLogic.Logging;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.JwtToken;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using SolneDor.Base;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.Logging;
 
 namespace SolneDor.BusinessLogic
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SolneDor.Base;
-using SolneDor.BusinessLogic.Helper;
 
 namespace SolneDor.BusinessLogic
 {

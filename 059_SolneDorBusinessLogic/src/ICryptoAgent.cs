@@ -1,6 +1,5 @@
 using System;
 using SolneDor.Base;
-using SolneDor.BusinessLogic.Helper;
 
 namespace SolneDor.BusinessLogic
 {

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.Helper;
-using SolneDor.BusinessLogic.Logging;
-using SolneDor.BusinessLogic.Assertion;
 using SolneDor.Base;
 
 namespace SolneDor.BusinessLogic

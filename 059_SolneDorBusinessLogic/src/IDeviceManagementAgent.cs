@@ -1,7 +1,5 @@
 using SolneDor.Base;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.Helper;
-using SolneDor.BusinessLogic.Logging;
 using System;
 using System.Collections.Generic;
 

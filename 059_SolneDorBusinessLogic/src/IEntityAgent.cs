@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SolneDor.Base;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.Logging;
 using SolneDor.DataAccess;
 
 namespace SolneDor.BusinessLogic
@@ -52,20 +51,20 @@ namespace SolneDor.BusinessLogic
         #region Locate Service
 		Error RegisterService(long id, EntityType type, string host, int port, VmsTimeout timeout);
 		Error DeregisterService(long id, VmsTimeout timeout);
-		MethodResult<LocateServiceResult> LocateService(long id, VmsTimeout timeout);
+		MethodResult<LocateServiceResult> LocateService(long id, VmsTimeout timeout = null);
         #endregion
 
         #region Database Entities
-		Error TriggerAction(long actionID, SolneDor.BusinessLogic.JwtToken.IToken token, VmsTimeout timeout);
+		Error TriggerAction(long actionID, SolneDor.BusinessLogic.JwtToken.IToken token, VmsTimeout timeout = null);
 		MethodResult<string> GetMachineID();
 		MethodResult<int> GetDatabaseEstimation(VmsTimeout timeout);
 		Error SetLicense(byte[] license);
 		MethodResult<VMSEntity> GetVmsEntitiesAsTree(long entityID, List<int> entityTypes, int treeType, VmsTimeout timeout);
 		MethodResult<List<Blob>> GetUserGeneratedBlobs(VmsTimeout timeout);
-		Error SetBlob(Blob blob, VmsTimeout timeout);
-		MethodResult<Blob> GetBlob(long id, VmsTimeout timeout);
-		MethodResult<List<Blob>> GetBlobs(List<long> ids, VmsTimeout timeout);
-		Error DeleteBlob(long id, VmsTimeout timeout);
+		Error SetBlob(Blob blob, VmsTimeout timeout = null);
+		MethodResult<Blob> GetBlob(long id, VmsTimeout timeout = null);
+		MethodResult<List<Blob>> GetBlobs(List<long> ids, VmsTimeout timeout = null);
+		Error DeleteBlob(long id, VmsTimeout timeout = null);
 		/// <summary>
 		/// entId is passed so that an entity's own current name can be told apart from a clash with
 		/// another entity.
@@ -94,5 +93,9 @@ namespace SolneDor.BusinessLogic
 		MethodResult<DataAccess.PingResult> Ping();
 
 		void UpdateMediaIDs();
+
+		bool IsEntityAndAllParentsEnabledAndWithoutError(long entityID);
+
+		bool IsEntityAndAllParentsEnabled(long entityID);
 	}
 }

@@ -1,10 +1,7 @@
 using System;
 using SolneDor.Base;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.Assertion;
 using System.Reflection.Emit;
-using SolneDor.BusinessLogic.Logging;
-using SolneDor.BusinessLogic.Helper;
 using SolneDor.DataAccess;
 
 namespace SolneDor.BusinessLogic

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using SolneDor.Base;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.Logging;
 using SolneDor.DataAccess;
 using System.Threading.Tasks;
 

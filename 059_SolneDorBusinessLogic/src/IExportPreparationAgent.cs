@@ -1,8 +1,6 @@
 using SolneDor.Base;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.Helper;
 using SolneDor.BusinessLogic.JwtToken;
-using SolneDor.BusinessLogic.Logging;
 using System.Collections.Generic;
 
 namespace SolneDor.BusinessLogic

@@ -1,8 +1,5 @@
 using SolneDor.Base;
-using SolneDor.BusinessLogic.CoreExceptions;
-using SolneDor.BusinessLogic.Exceptions;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.Logging;
 using SolneDor.DataAccess;
 using System;
 

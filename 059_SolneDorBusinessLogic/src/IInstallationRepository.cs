@@ -8,7 +8,7 @@ namespace SolneDor.BusinessLogic
     /// <summary>
     /// Interface for the InstallationManager.
     /// </summary>
-    public interface IInstallationRepository
+    public partial interface IInstallationRepository
     {
         /// <summary>
         /// Gets the PatrolManager

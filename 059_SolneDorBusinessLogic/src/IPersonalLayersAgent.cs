@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using SolneDor.Base;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.JwtToken;
-using SolneDor.BusinessLogic.Logging;
 
 #pragma warning disable 1591
 

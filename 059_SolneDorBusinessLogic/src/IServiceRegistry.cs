@@ -2,7 +2,6 @@ using System;
 using SolneDor.Base;
 using SolneDor.DataAccess.Srpc;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.ConnectionConfiguration;
 
 namespace SolneDor.BusinessLogic
 {

@@ -1,6 +1,5 @@
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
-using SolneDor.BusinessLogic.Entities;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.HeavyweightEvents;
 using SolneDor.DataAccess;
@@ -593,7 +592,7 @@ namespace SolneDor.BusinessLogic
             ConnectionStateChanged?.Invoke(installationID, newState);
         }
 
-        private void OnHeavyweightEventReceived(SolneDor.BusinessLogic.HeavyweightEvents.HeavyweightEvent evt)
+        private void OnHeavyweightEventReceived(HeavyweightEvent evt)
         {
             FireHeavyweightEventReceived(evt);
         }

@@ -1,4 +1,3 @@
-using Lanratra.Analytics.Contract.Enums;
 using SolneDor.Base;
 using System;
 

@@ -1,6 +1,5 @@
 using System;
 using SolneDor.Base;
-using SolneDor.BusinessLogic.SES;
 
 namespace SolneDor.BusinessLogic
 {

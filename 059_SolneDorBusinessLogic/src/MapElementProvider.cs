@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using SolneDor.Base;
-using SolneDor.BusinessLogic.Events;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 
 namespace SolneDor.BusinessLogic

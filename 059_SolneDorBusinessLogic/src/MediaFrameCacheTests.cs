@@ -17,7 +17,7 @@ namespace SolneDor.BusinessLogic
         private MediaFrameCache CacheForTest = new MediaFrameCache();
         private static int NumberOfH264TestFrames = 25;
 
-        private static Logger Log = LoggerFactory.GetLogger(typeof(MediaFrameCacheTests));
+        private static ILogger Log = LoggerFactory.GetLogger(typeof(MediaFrameCacheTests));
 
         [SetUp]
         public void Init()

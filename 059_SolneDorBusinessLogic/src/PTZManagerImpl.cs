@@ -5,10 +5,13 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic.Camera;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.DataAccess;
+using SolneDor.DataAccess.Cameras;
+using SolneDor.BusinessLogic.Joystick;
+using SolneDor.BusinessLogic.PTZ;
 
 namespace SolneDor.BusinessLogic
 {
-  public class PTZManagerImpl : PTZManager, IDisposable
+  public class PTZManagerImpl : IPTZManager, IDisposable
   {
     private static readonly ILogger Log = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
     private PTZCameraImpl _ptzCamera;
@@ -21,7 +24,7 @@ namespace SolneDor.BusinessLogic
     {
       _ptzCamera = new PTZCameraImpl(this);
 
-      JoystickManager manager = JoystickManagerFactory.GetInstance();
+      IJoystickManager manager = JoystickManagerFactory.GetInstance();
       manager.JoystickMove += OnJoystickMove;
       manager.ButtonAction += OnJoystickButton;
 
@@ -35,7 +38,7 @@ namespace SolneDor.BusinessLogic
     /// </summary>
     public void Dispose()
     {
-      JoystickManager manager = JoystickManagerFactory.GetInstance();
+      IJoystickManager manager = JoystickManagerFactory.GetInstance();
       manager.JoystickMove -= OnJoystickMove;
       manager.ButtonAction -= OnJoystickButton;
 
@@ -45,7 +48,7 @@ namespace SolneDor.BusinessLogic
 
     public void ClearJoystickHandler()
     {
-      JoystickManager manager = JoystickManagerFactory.GetInstance();
+      IJoystickManager manager = JoystickManagerFactory.GetInstance();
       manager.JoystickMove -= OnJoystickMove;
       manager.ButtonAction -= OnJoystickButton;      
     }
@@ -72,7 +75,7 @@ namespace SolneDor.BusinessLogic
     #region NotifyAgent
 
     public IMediaAgent RegisteredCamera { get; private set; }
-    public PTZCamera PTZCameraProxy { get { return _ptzCamera; } }
+    public IPTZCamera PTZCameraProxy { get { return _ptzCamera; } }
 
     private void OnAbsolutePTZ(AbsolutePTZ args)
     {
@@ -229,7 +232,7 @@ namespace SolneDor.BusinessLogic
       {
         return;
       }
-      JoystickManager manager = JoystickManagerFactory.GetInstance();
+      IJoystickManager manager = JoystickManagerFactory.GetInstance();
       float min = manager.AxisMinValue;
       float max = manager.AxisMaxValue;
       float xvalue = JoystickHelper.Transform(x, min, max, -100.0F, 100.0F);
@@ -442,6 +445,19 @@ namespace SolneDor.BusinessLogic
       {
         return RegisteredCamera.PTZLockIsLocked();
       }
+    }
+
+    /// <summary>
+    /// Locks the registered camera's PTZ for this client for the given time.
+    /// </summary>
+    public Error PTZLock(long timeout)
+    {
+      return RegisteredCamera != null ? RegisteredCamera.Lock(timeout) : new Error(ErrorCode.ObjectNotFound);
+    }
+
+    public Error PTZUnlock()
+    {
+      return RegisteredCamera != null ? RegisteredCamera.Unlock() : new Error(ErrorCode.ObjectNotFound);
     }
 
     public string PTZLockUserName

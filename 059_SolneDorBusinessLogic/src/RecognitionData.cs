@@ -2,7 +2,6 @@
 
 using System;
 using System.Collections.Generic;
-using Lanratra.Analytics.Contract.Enums;
 using SolneDor.Base;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 

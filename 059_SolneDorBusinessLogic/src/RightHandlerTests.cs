@@ -7,7 +7,7 @@ namespace SolneDor.BusinessLogic
     [TestFixture]
     public class RightHandlerTests
     {
-        private RightHandler RightHandlerUnderTest;
+        private IRightHandler RightHandlerUnderTest;
 
         [SetUp]
         public void Init()
@@ -57,7 +57,7 @@ namespace SolneDor.BusinessLogic
             this.RightHandlerUnderTest.Grant(RightType.AppearanceSettings_AccessLogin);
             this.RightHandlerUnderTest.Grant(RightType.CarParkMaster_Reserve_Use);
 
-            RightHandler otherRightHandler = RightHandlerFactory.CreateAllProhibited();
+            IRightHandler otherRightHandler = RightHandlerFactory.CreateAllProhibited();
             otherRightHandler.Grant(RightType.ProtocolHandler_Transmission_Extensions);
             otherRightHandler.Grant(RightType.Schedule_Delete);
 
@@ -78,7 +78,7 @@ namespace SolneDor.BusinessLogic
             this.RightHandlerUnderTest.Grant(RightType.AppearanceSettings_AccessLogin);
             this.RightHandlerUnderTest.Grant(RightType.CarParkMaster_Reserve_Use);
 
-            RightHandler otherRightHandler = RightHandlerFactory.CreateAllProhibited();
+            IRightHandler otherRightHandler = RightHandlerFactory.CreateAllProhibited();
             otherRightHandler.Grant(RightType.ProtocolHandler_Transmission_Extensions);
             otherRightHandler.Grant(RightType.Schedule_Delete);
 
@@ -230,7 +230,7 @@ namespace SolneDor.BusinessLogic
             // GetOnlyUserRights returns a filtered handler: AppearanceSettings_AccessLogin is kept
             // and Schedule_Rename is left out, even though both were granted to the source
             // handler.
-            RightHandler onlyUserRights = this.RightHandlerUnderTest.GetOnlyUserRights();
+            IRightHandler onlyUserRights = this.RightHandlerUnderTest.GetOnlyUserRights();
 
             Assert.IsTrue(onlyUserRights.HasRight(RightType.AppearanceSettings_AccessLogin));
             Assert.IsFalse(onlyUserRights.HasRight(RightType.Schedule_Rename));

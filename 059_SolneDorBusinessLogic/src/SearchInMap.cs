@@ -15,7 +15,7 @@ namespace SolneDor.BusinessLogic
         protected override List<long> GetIdsToSearch(MapEntity mapEntity)
         {
             var list = new List<long>();
-            foreach (var layoutElement in mapEntity.LayoutElements)
+            foreach (MapElement layoutElement in mapEntity.LayoutElements)
             {
                 list.Add(layoutElement.ID);
             }

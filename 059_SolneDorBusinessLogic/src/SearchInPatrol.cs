@@ -15,9 +15,9 @@ namespace SolneDor.BusinessLogic
         protected override List<long> GetIdsToSearch(Patrol patrol)
         {
             var list = new List<long>();
-            foreach (var patrolGroup in patrol.PatrolGroups)
+            foreach (PatrolGroup patrolGroup in patrol.PatrolGroups)
             {
-                foreach (var entry in patrolGroup.PatrolEntries)
+                foreach (PatrolEntry entry in patrolGroup.PatrolEntries)
                 {
                     AddEntryId(entry, list);
                 }

@@ -15,7 +15,7 @@ namespace SolneDor.BusinessLogic
         protected override List<long> GetIdsToSearch(Tour tour)
         {
             var list = new List<long>();
-            foreach (var tourGroup in tour.TourGroups)
+            foreach (TourGroup tourGroup in tour.TourGroups)
             {
                 foreach (var tourEntry in tourGroup.TourEntries)
                 {

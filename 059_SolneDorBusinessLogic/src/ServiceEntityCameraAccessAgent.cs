@@ -10,7 +10,7 @@ namespace SolneDor.BusinessLogic
     /// an entity with id -1 and no time ranges.
     /// </summary>
     public abstract class ServiceEntityCameraAccessAgent<TEntity> :
-        IEntityCameraAccessAgent<TEntity> where TEntity : CameraAccessEntity<TEntity>
+        IEntityCameraAccessAgent<TEntity>, ICameraAccessEntityRepository<TEntity> where TEntity : CameraAccessEntity<TEntity>
     {
         public Error SwitchToNewProxy(ICoreServiceProxy proxy)
         {

@@ -1,4 +1,3 @@
-using OmniBusNT;
 
 namespace SolneDor.BusinessLogic
 {

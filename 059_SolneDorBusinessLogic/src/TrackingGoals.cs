@@ -1,19 +1,7 @@
 using System;
 using SolneDor.DataAccess;
-using SolneDor.DataAccess.Domain;
-using SolneDor.DataAccess.Entities;
-using SolneDor.DataAccess.Enums;
-using SolneDor.DataAccess.Relations;
-using SolneDor.BusinessLogic.Types;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.DataAccess.Cachelayer;
-using SolneDor.BusinessLogic.Managers;
 using SolneDor.Base;
-using SolneDor.Base.CustomEventArgs;
-using SolneDor.Base.Aspects;
-using SolneDor.Base.Misc;
-using SolneDor.BusinessLogic.WCF.Services;
-using SolneDor.BusinessLogic.CustomException;
 using System.Data.SqlClient;
 
 namespace SolneDor.BusinessLogic
@@ -25,9 +13,20 @@ namespace SolneDor.BusinessLogic
     /// </summary>
     public class DefaultBlobEntityRelationManager : IBlobEntityRelationManager
     {
+        private readonly BlobEntityRelationManager _manager;
+
+        public DefaultBlobEntityRelationManager() : this(InstallationManager.GetInstance())
+        {
+        }
+
+        public DefaultBlobEntityRelationManager(IInstallationRepository installationRepository)
+        {
+            _manager = new BlobEntityRelationManager(installationRepository);
+        }
+
         public BlobEntityRelationEntry GetFirstBlobEntityRelationEntry(Guid installationID, long sourceID, BlobEntityRelationType type)
         {
-            return BlobEntityRelationManager.GetFirstBlobEntityRelationEntry(installationID, sourceID, type);
+            return _manager.GetFirstBlobEntityRelationEntry(installationID, sourceID, type);
         }
     }
 

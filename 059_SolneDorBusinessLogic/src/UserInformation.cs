@@ -32,7 +32,7 @@ namespace SolneDor.BusinessLogic
     /// <param name="userId"></param>
     /// <param name="username"></param>
     /// <param name="activeDirectoryUsername"></param>
-    public UserInformation(long userId, string username, string activeDirectoryUsername)
+    public UserInformation(long userId, string username, string activeDirectoryUsername = null)
     {
       // Fields are readonly, so an instance keeps these values for its lifetime.
       UserId = userId;

@@ -13,7 +13,6 @@ using SolneDor.DataAccess.Cameras;
 using SolneDor.DataAccess.Srpc;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.MediaStream;
-using SolneDor.BusinessLogic.Bandwidth;
 
 namespace SolneDor.BusinessLogic.Camera
 {
@@ -863,7 +862,7 @@ namespace SolneDor.BusinessLogic.Camera
                 {
                     RequiredState.BandwidthLimit = -1;
                     SetBandwidthLimits(parent as VideoServerEntity);
-                    if (Ent is VideoSourceEntity && parent.DeviceDefinition != null)
+                    if (Ent is VideoSourceEntity && (parent as VideoServerEntity).DeviceDefinition != null)
                     {
                         _camDeviceDefinition = (parent as VideoServerEntity).GetDeviceDefinitionForVideoSource(((VideoSourceEntity)Ent).ServerEntryNr);
                         CheckAudioRights((VideoSourceEntity)Ent);
@@ -1129,14 +1128,14 @@ namespace SolneDor.BusinessLogic.Camera
                             return result;
                         }
 
-                        var resolution = Constants.BandwidthOptimization.ResolutionByID(CurrentVideoClassificationBandwidthOptimization.ResolutionID);
+                        var resolution = Base.Constants.BandwidthOptimization.ResolutionByID(CurrentVideoClassificationBandwidthOptimization.ResolutionID);
                         result =
                             CamProxy.ReqSetTranscodingStreamParameter(RequestedState.JpegSpeed,
                                 RequestedState.MpegSpeed.ToString(), RequestedState.SendAudio,
                                 RequestedState.VideoClassification,
                                 CurrentVideoClassificationBandwidthOptimization.FrameRate,
                                 resolution.Height, CurrentVideoClassificationBandwidthOptimization.Quality,
-                                MediaCodec.MJPEG.Value);
+                                MediaCodec.MJPEG.Value, RequestedState.BandwidthLimit);
                         return result;
                     }
                     catch (Exception e)

@@ -3,8 +3,6 @@ using System.Threading;
 using SolneDor.DataAccess;
 using SolneDor.DataAccess.Cameras;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.Base;
-using SolneDor.BusinessLogic.DataAccess;
 #pragma warning disable 1591
 
 namespace SolneDor.BusinessLogic.Camera
@@ -84,6 +82,12 @@ namespace SolneDor.BusinessLogic.Camera
         /// Media agent is not initialized
         /// </summary>
         ST_Uninitialized,
+
+        /// <summary>
+        /// The media agent is initialized and waits to start connecting: the first row of the camera state table.
+        /// </summary>
+        ST_InitDone = ST_Uninitialized,
+
 
         /// <summary>
         /// Locate the entity

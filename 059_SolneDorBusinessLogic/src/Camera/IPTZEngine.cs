@@ -1,5 +1,4 @@
 using SolneDor.Base;
-using SolneDor.BusinessLogic.Debug;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 
 namespace SolneDor.BusinessLogic.Camera

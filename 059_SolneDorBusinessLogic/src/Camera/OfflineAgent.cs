@@ -127,7 +127,7 @@ namespace SolneDor.BusinessLogic.Camera
         }
 
         #region implementation of IMediaAgent
-        public MediaAgentRights AccessRights => new MediaAgentRights(liveStream: false, allTypesOfReadFrames: true, readGroupOfPictures: true, gopWithPreroll: true, readAnyGopMediaFrame: true, transcoding: false);
+        public MediaAgentRights AccessRights => new MediaAgentRights(live: false, archive: true, ptz: true, preset: true, audio: true, privacyZones: false);
 
         public List<PresetPositionEntity> PreSetPositions => new List<PresetPositionEntity>();
 

@@ -31,6 +31,25 @@ namespace SolneDor.BusinessLogic.Camera
         public bool ZeroLux;
         public int AutoZeroLux;
         public Profile UserProfile;
+
+        /// <summary>
+        /// Sets the position, movement and speed values; Int32.MinValue for each marks a state that no request has set.
+        /// </summary>
+        public PTZState(int centerX, int centerY, int absPan, int absTilt, int absZoom, int relPan, int relTilt, int relZoom,
+                        int panSpeed, int tiltSpeed, int zoomSpeed) : this()
+        {
+            CenterX = centerX;
+            CenterY = centerY;
+            AbsPan = absPan;
+            AbsTilt = absTilt;
+            AbsZoom = absZoom;
+            RelPan = relPan;
+            RelTilt = relTilt;
+            RelZoom = relZoom;
+            PanSpeed = panSpeed;
+            TiltSpeed = tiltSpeed;
+            ZoomSpeed = zoomSpeed;
+        }
     }
 
     //for ptz-generation

@@ -1,7 +1,5 @@
-using SolneDor.Base.DataConverter;
-using SolneDor.Base.DataTypes;
-using SolneDor.Base.DataValidator;
 using System.Xml.Serialization;
+using SolneDor.Base;
 
 namespace SolneDor.BusinessLogic.HeavyweightEntities
 {

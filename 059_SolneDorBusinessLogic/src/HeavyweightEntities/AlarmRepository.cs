@@ -1,15 +1,9 @@
 using System.Windows;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
-using SolneDor.Base.Errors;
-using SolneDor.BusinessLogic.DataAccess;
-using SolneDor.BusinessLogic.Diagnostics;
 using SolneDor.BusinessLogic.HeavyweightEvents;
 using System.ServiceModel.Channels;
 using System.Runtime.CompilerServices;
-using SolneDor.BusinessLogic.Logging;
-using SolneDor.BusinessLogic.Logging.LogModules;
-using SolneDor.BusinessLogic.Utility;
 
 #pragma warning disable 1591
 

@@ -2,10 +2,7 @@ using System;
 using System.Windows;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
-using SolneDor.BusinessLogic.DataAccess;
-using SolneDor.BusinessLogic.Diagnostics;
 using SolneDor.DataAccess;
-using SolneDor.BusinessLogic.Extensions;
 
 #pragma warning disable 1591
 

@@ -2,14 +2,8 @@ using System.Drawing.Imaging;
 using System.Windows.Controls;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
-using SolneDor.BusinessLogic.ConnectionConfiguration;
-using SolneDor.BusinessLogic.CSharp.Entities;
-using SolneDor.BusinessLogic.Events;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.HeavyweightEvents;
-using SolneDor.BusinessLogic.IO;
-using SolneDor.BusinessLogic.Security;
-using SolneDor.BusinessLogic.Diagnostics;
 
 #pragma warning disable 1591
 

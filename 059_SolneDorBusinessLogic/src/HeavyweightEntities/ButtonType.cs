@@ -2,11 +2,7 @@ using System;
 using System.Windows;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
-using SolneDor.BusinessLogic.Extensions;
 using SolneDor.BusinessLogic.HeavyweightEvents;
-using SolneDor.BusinessLogic.IO;
-using SolneDor.BusinessLogic.DataAccess;
-using SolneDor.BusinessLogic.Diagnostics;
 
 #pragma warning disable 1591
 

@@ -13,7 +13,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
     public class CCRLane : AnalyticsDevice
     {
         private const string ClassName = "ContainerCodeRecognition";
-        private Logger Log = LoggerFactory.GetLogger(typeof(CCRLane));
+        private ILogger Log = LoggerFactory.GetLogger(typeof(CCRLane));
 
         public List<long> Cams = new List<long>();
         public List<long> Layers = new List<long>();

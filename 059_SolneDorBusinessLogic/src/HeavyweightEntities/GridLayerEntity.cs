@@ -180,6 +180,11 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         // valid datetime: DateTimeToLong
         public long AlarmEventTime { get; set; }
 
+        /// <summary>
+        /// The version of the client that made the layer.
+        /// </summary>
+        public string Version { get; set; }
+
         public bool UseDetailedAlarmView { get; set; }
 
         /// <summary>

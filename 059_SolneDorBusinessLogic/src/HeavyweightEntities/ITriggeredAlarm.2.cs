@@ -7,10 +7,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
     /// EndTime is only meaningful once AlarmEnded is true. RecordingCameraIDs should be read only
     /// when RecordingCameraIDsValid is true.
     /// </summary>
-    public interface ITriggeredAlarm
+    public partial interface ITriggeredAlarm
     {
-        Alarm Alarm { get; }
-        HeavyweightEvent Event { get; }
         AlarmStatus Status { get; }
 
 		bool AlarmEnded { get; }
@@ -20,11 +18,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
 
         Guid InstallationID { get; }
 
-        long EventID { get; }
         long AlarmID { get; }
 
-        bool RecordingCameraIDsValid { get; }
-        IList<long> RecordingCameraIDs { get; }
 
         bool Processed { get; }
     }

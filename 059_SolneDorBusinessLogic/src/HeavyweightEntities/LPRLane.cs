@@ -4,8 +4,6 @@ using System.Diagnostics;
 using System.Windows;
 using System.Xml.Serialization;
 using SolneDor.Base;
-using SolneDor.Base.ExtensionMethods;
-using SolneDor.Base.SolneDorAttributes;
 using SolneDor.TextResources;
 
 namespace SolneDor.BusinessLogic.HeavyweightEntities
@@ -146,7 +144,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
                 case LPRLaneRole.Exit:
                     return Resource1.Lpr_LaneRole_Exit;
                 default:
-                    Debug.Assert(role == LPRLaneRole.Generic);
+                    Debug.Assert(role == LPRLaneRole.Unspecified);
                     return Resource1.Lpr_LaneRole_Unspecified;
             }
         }

@@ -17,7 +17,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         /// </summary>
         public LprVcaLane()
         {
-            EventDeletion = new EventDeletionProperties();
+            EventDeletion = new SomeClass2();
             EventDeletion.Active = true;
             EventDeletion.Cycle = 2419200000L;
             Type = EntityType.VcaLprLane;
@@ -105,7 +105,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
 
         public long PostTriggerTime { get; set; }
 
-        public EventDeletionProperties EventDeletion { get; set; }
+        public SomeClass2 EventDeletion { get; set; }
 
         /// <summary>
         /// Any role other than Entrance or Exit is shown as unspecified.

@@ -1,7 +1,6 @@
 #region Using Directives
 
 using SolneDor.Base;
-using SolneDor.Server.SolneDorManager;
 
 #endregion
 

@@ -1,5 +1,4 @@
 using SolneDor.Base;
-using SolneDor.Server.SolneDorManager;
 
 namespace SolneDor.BusinessLogic.HeavyweightEntities
 {
@@ -25,7 +24,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         /// <param name="name">Der Name der Entität</param>
         public SPCAreaInactiveTrigger(long id, string name)
             : base(id, name, (EntityType)EntityTypes.SPCAreaInactiveTrigger,
-                (long)MediaID.HWIcon_videoLossState_136_136)
+                (long)HeavyweightEntities.MediaID.HWIcon_videoLossState_136_136)
         {
         }
         #endregion

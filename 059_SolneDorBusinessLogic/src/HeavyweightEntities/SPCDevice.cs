@@ -1,6 +1,5 @@
 using System.Xml.Serialization;
 using SolneDor.Base;
-using SolneDor.Server.SolneDorManager;
 
 namespace SolneDor.BusinessLogic.HeavyweightEntities
 {

@@ -1,5 +1,4 @@
 using SolneDor.Base;
-using SolneDor.Server.SolneDorManager;
 
 namespace SolneDor.BusinessLogic.HeavyweightEntities
 {
@@ -26,7 +25,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         /// <param name="name">Der Name der Entität</param>
         public SPCEventTrigger(long id, string name)
             : base(id, name, (EntityType)EntityTypes.SPCEventTrigger,
-                (long)MediaID.HWIcon_clock_138_136)
+                (long)HeavyweightEntities.MediaID.HWIcon_clock_138_136)
         {
         }
 		#endregion

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using SolneDor.Base;
-using SolneDor.Server.SolneDorManager;
 
 namespace SolneDor.BusinessLogic.HeavyweightEntities
 {
@@ -93,7 +92,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
 		/// The constructor of the class SPS
 		/// </summary>
 		public SPS()
-			: base(-1, "SPS", (EntityType) EntityTypes.SPS100, (long)MediaID.HWIcon_StandardDevice_96x96_3)
+			: base(-1, "SPS", (EntityType) EntityTypes.SPS100, (long)HeavyweightEntities.MediaID.HWIcon_StandardDevice_96x96_3)
 		{
 		}
 

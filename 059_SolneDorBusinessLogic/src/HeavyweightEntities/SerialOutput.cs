@@ -37,7 +37,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
 		/// <param name="id">Die ID</param>
 		/// <param name="name">Der Name der Entität</param>
 		public SerialOutput(long id, string name) 
-			: this(id, name, (long)MediaID.HWIcon_GenericSerialOutput_70x40)
+			: this(id, name, (long)HeavyweightEntities.MediaID.HWIcon_GenericSerialOutput_70x40)
 		{
 		}
 

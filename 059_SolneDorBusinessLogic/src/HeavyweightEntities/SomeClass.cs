@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Xml.Serialization;
 
-using SolneDor.Server.SolneDorManager;
 
 namespace SolneDor.BusinessLogic.HeavyweightEntities
 {

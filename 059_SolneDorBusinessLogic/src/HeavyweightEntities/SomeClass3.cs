@@ -1,6 +1,5 @@
 using System.Xml.Serialization;
 
-using SolneDor.Server.SolneDorManager;
 
 namespace SolneDor.BusinessLogic.HeavyweightEntities
 {

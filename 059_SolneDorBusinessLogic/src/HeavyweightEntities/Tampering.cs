@@ -1,5 +1,4 @@
 using SolneDor.Base;
-using SolneDor.Server.SolneDorManager;
 
 namespace SolneDor.BusinessLogic.HeavyweightEntities
 {
@@ -23,7 +22,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
 		/// <param name="id">Die ID</param>
 		/// <param name="name">Der Name</param>
         public Tampering(long id, string name)
-            : base(id, name, (EntityType)EntityTypes.Tampering, (long)MediaID.HWIcon_contrast_138_136)
+            : base(id, name, (EntityType)EntityTypes.Tampering, (long)HeavyweightEntities.MediaID.HWIcon_contrast_138_136)
         {
         }
         #endregion

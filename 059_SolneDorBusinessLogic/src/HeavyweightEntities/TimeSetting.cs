@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using SolneDor.BusinessLogic;
-using SolneDor.Server.SolneDorManager;
 
 namespace SolneDor.BusinessLogic.HeavyweightEntities
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Xml.Serialization;
 
-using SolneDor.Server.SolneDorManager;
 using SolneDor.Base;
 
 namespace SolneDor.BusinessLogic.HeavyweightEntities
@@ -60,7 +59,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         /// </summary>
         public Tour()
             : this(-1, "Tour", (EntityType)EntityTypes.ManualTourControl,
-                (long)MediaID.HWIcon_toh_cool_115_library_office_design_136_136)
+                (long)HeavyweightEntities.MediaID.HWIcon_toh_cool_115_library_office_design_136_136)
         {
         }
 

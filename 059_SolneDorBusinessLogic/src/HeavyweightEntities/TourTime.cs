@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Xml.Serialization;
 
-using SolneDor.Server.SolneDorManager;
 
 namespace SolneDor.BusinessLogic.HeavyweightEntities
 {

@@ -54,7 +54,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         if (EncryptedURLAccessPassword.IsNullOrEmpty())
           return string.Empty;
 
-        var aesDec = new Cryptography.AesDecryption(Cryptography.AesGeneralPurposeKey.AESKeyBytes);
+        var aesDec = new Base.Cryptography.AesDecryption(Base.Cryptography.AesGeneralPurposeKey.AESKeyBytes);
         // The stored hex carries the IV at the front, and decryption reads it from there.
         var decrypted = aesDec.DecryptWithPrependedIv(StringUtils.StringToByteArrayHex(EncryptedURLAccessPassword));
 
@@ -66,7 +66,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         // Encrypt it before saving and set it
         if (!string.IsNullOrWhiteSpace(value))
         {
-          var aesEnc = new Cryptography.AesEncryption(Cryptography.AesGeneralPurposeKey.AESKeyBytes);
+          var aesEnc = new Base.Cryptography.AesEncryption(Base.Cryptography.AesGeneralPurposeKey.AESKeyBytes);
           var utf8 = StringUtils.StringToByteArrayUTF8(value);
           var encrypted = aesEnc.Encrypt(utf8);
           EncryptedURLAccessPassword = StringUtils.ByteArrayToStringHex(encrypted);

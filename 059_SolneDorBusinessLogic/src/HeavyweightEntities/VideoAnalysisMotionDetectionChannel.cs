@@ -1,5 +1,4 @@
 using SolneDor.Base;
-using SolneDor.Base.VCA;
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;

@@ -35,7 +35,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         public bool Enabled;
 
         /// <summary> Video analysis rule defintion </summary>
-        public SolneDor.Base.VCA.VcaRuleBase RuleDescription = new SolneDor.Base.VCA.VcaRuleBase();
+        public SolneDor.Base.VcaRuleBase RuleDescription = new SolneDor.Base.VcaRuleBase();
 
         /// <summary> Trigger entity id </summary>
         public long TriggerID = -1;

@@ -1,6 +1,5 @@
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.Server.SolneDorManager;
 
 namespace SolneDor.BusinessLogic.HeavyweightEntities
 {
@@ -25,7 +24,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         /// <param name="id">Die ID</param>
         /// <param name="name">Der Name</param>
         public VideoLoss(long id, string name)
-            : base(id, name, (EntityType)EntityTypes.VideoLoss, (long)MediaID.HWIcon_videolossackn_136_136)
+            : base(id, name, (EntityType)EntityTypes.VideoLoss, (long)HeavyweightEntities.MediaID.HWIcon_videolossackn_136_136)
         {
         }
         #endregion

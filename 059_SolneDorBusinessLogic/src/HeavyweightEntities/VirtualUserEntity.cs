@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 
 using SolneDor.BusinessLogic;
 using SolneDor.DataAccess;
-using SolneDor.BusinessLogic.ExceptionsCustom;
 
 namespace SolneDor.BusinessLogic.HeavyweightEntities
 {

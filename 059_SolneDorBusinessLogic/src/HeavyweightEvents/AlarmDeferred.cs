@@ -1,7 +1,5 @@
 using System;
 using SolneDor.Base;
-using SolneDor.CommonUtilities;
-using SolneDor.DataAccess.Technical;
 
 
 namespace SolneDor.BusinessLogic.HeavyweightEvents

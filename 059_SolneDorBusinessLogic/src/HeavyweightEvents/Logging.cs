@@ -8,7 +8,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEvents
     /// <summary>
     /// This event is sent by the logging subsystem to trigger the alarm profile.
     /// </summary>
-    public sealed class Logging : HeavyweightEvent
+    public class Logging : HeavyweightEvent
     {
         #region Constructors
 

@@ -13,6 +13,6 @@ namespace SolneDor.BusinessLogic.Joystick
         public Target SubTarget;
         public int SubTargetId = -1;
 
-        public override string ToString() => $"{GetType().Name} {Source} {SourceId} {MainTarget} {MainTargetId} {(SubTarget == Target.NONE ? "" : $"{SubTarget} {SubTargetId}")}";
+        public override string ToString() => $"{GetType().Name} {Source} {SourceId} {MainTarget} {MainTargetId} {(SubTarget == Target.UNDEFINED ? "" : $"{SubTarget} {SubTargetId}")}";
     }
 }

@@ -22,7 +22,7 @@ namespace SolneDor.BusinessLogic.Joystick
         {
             // Without a stored main target the sequence cannot be completed, so the caller drops
             // it.
-            if (_mainTarget == Target.NONE || _mainTargetId < 0)
+            if (_mainTarget == Target.UNDEFINED || _mainTargetId < 0)
                 return false;            
 
             sequence.MainTarget = _mainTarget;
@@ -45,12 +45,12 @@ namespace SolneDor.BusinessLogic.Joystick
 
         private bool IsStoredValueValid()
         {
-            return _subTarget != Target.NONE;
+            return _subTarget != Target.UNDEFINED;
         }
 
         private static bool IsSourceValidForSubtarget(Source source)
         {
-            return source != Source.PREDEFINED_LAYER && source != Source.TEMPORARY_LAYER && source != Source.NONE;
+            return source != Source.PREDEFINED_LAYER && source != Source.TEMPORARY_LAYER && source != Source.UNDEFINED;
         }
     }
 }

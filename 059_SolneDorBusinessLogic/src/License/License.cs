@@ -471,6 +471,11 @@ namespace SolneDor.BusinessLogic.License
             set;
         }
 
+        public int NumberOfAnalyticsBasic { get; set; }
+        public int NumberOfAnalyticsPremium { get; set; }
+        public int NumberOfAnalyticsEnterprise { get; set; }
+        public int NumberOfCountingChannels { get; set; }
+
         public int NumberOfVcaChannels
         {
             get;

@@ -62,6 +62,10 @@ namespace SolneDor.BusinessLogic.License
             license.NumberOfIODevices = UNLIMITED_DURING_TRIAL_PERIOD;
             license.NumberOfLanes = UNLIMITED_DURING_TRIAL_PERIOD;
             license.NumberOfAnalyticsServer3D = UNLIMITED_DURING_TRIAL_PERIOD;
+            license.NumberOfAnalyticsBasic = UNLIMITED_DURING_TRIAL_PERIOD;
+            license.NumberOfAnalyticsPremium = UNLIMITED_DURING_TRIAL_PERIOD;
+            license.NumberOfAnalyticsEnterprise = UNLIMITED_DURING_TRIAL_PERIOD;
+            license.NumberOfCountingChannels = UNLIMITED_DURING_TRIAL_PERIOD;
             license.NumberOfVcaChannels = UNLIMITED_DURING_TRIAL_PERIOD;
             license.LprSaiLanesCount = UNLIMITED_DURING_TRIAL_PERIOD;
             license.SeiAccessControlCount = UNLIMITED_DURING_TRIAL_PERIOD;
@@ -163,6 +167,10 @@ namespace SolneDor.BusinessLogic.License
             license.NumberOfIODevices = sl.LicenseInfo.Modules.IODevices;
             license.NumberOfLanes = sl.LicenseInfo.Modules.Lanes;
             license.NumberOfAnalyticsServer3D = sl.LicenseInfo.Modules.AnalyticsServer3D;
+            license.NumberOfAnalyticsBasic = sl.LicenseInfo.Modules.AnalyticsBasic;
+            license.NumberOfAnalyticsPremium = sl.LicenseInfo.Modules.AnalyticsPremium;
+            license.NumberOfAnalyticsEnterprise = sl.LicenseInfo.Modules.AnalyticsEnterprise;
+            license.NumberOfCountingChannels = sl.LicenseInfo.Modules.CountingSuite;
             license.NumberOfVcaChannels = sl.LicenseInfo.Modules.VcaApiChannels;
 
             license.LprSaiLanesCount = sl.LicenseInfo.Modules.LanesOverSAI;

@@ -83,6 +83,10 @@ namespace SolneDor.BusinessLogic.License
         public int IODevices { get; set; }
         public int Lanes { get; set; }
         public int AnalyticsServer3D { get; set; }
+        public int AnalyticsBasic { get; set; }
+        public int AnalyticsPremium { get; set; }
+        public int AnalyticsEnterprise { get; set; }
+        public int CountingSuite { get; set; }
         public int VcaApiChannels { get; set; }
         public int LanesOverSAI { get; set; }
         public int EventInterface { get; set; }

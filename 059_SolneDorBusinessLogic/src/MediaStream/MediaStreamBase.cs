@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Windows.Media.Imaging;
 using SolneDor.Base;
-using SolneDor.BusinessLogic.Base;
 using SolneDor.BusinessLogic.Camera;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 
@@ -135,7 +134,7 @@ namespace SolneDor.BusinessLogic.MediaStream
 
             IsLive = isLive;
 
-            Installation installation = _installationRepository.GetInstallation(InstallationID);
+            InstallationFacade installation = _installationRepository.GetInstallation(InstallationID);
 
             if (installation.IsEqualOrSubtypeOf(EntityType.VS_MX_CAM, parentEntityType))
             {

@@ -4,12 +4,9 @@ using System.Net.Sockets;
 using System.Threading;
 using SolneDor.Base;
 using System.Linq;
-using SolneDor.BusinessLogic.Utils;
 using SolneDor.Base.Configuration;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.LightweightEntities;
-using SolneDor.SystemLog;
-using SolneDor.BusinessLogic.Logic;
 
 namespace SolneDor.BusinessLogic.MediaStream
 {

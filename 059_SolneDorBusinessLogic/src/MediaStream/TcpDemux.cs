@@ -6,8 +6,6 @@ using System.Net.Sockets;
 using System.Linq;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
-using SolneDor.SystemLog;
-using SolneDor.BusinessLogic.Utils;
 
 
 namespace SolneDor.BusinessLogic.MediaStream

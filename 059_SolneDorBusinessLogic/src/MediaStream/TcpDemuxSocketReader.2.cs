@@ -8,8 +8,6 @@ using System.IO;
 
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.Helper.Configuration;
-using SolneDor.BusinessLogic.Helper.Locator;
 using SolneDor.DataAccess;
 using SolneDor.MediaStream;
 

@@ -5,9 +5,7 @@ using System.Threading;
 
 
 using SolneDor.Base;
-using SolneDor.BusinessLogic.CustomExceptions;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.Helper.Configuration;
 using SolneDor.DataAccess;
 using SolneDor.MediaStream;
 
@@ -17,7 +15,7 @@ namespace SolneDor.BusinessLogic.MediaStream
     /// TCP stream for one session. The demux thread fills InputQueue; a background thread here
     /// drains it, and for live streams it skips ahead when it falls behind.
     /// </summary>
-    public class TcpMediaStream : MediaStreamBase, IMediaStream, IDisposable, StreamReceiver
+    public class TcpMediaStream : MediaStreamBase, IMediaStream, IDisposable, StreamReceiver, IStreamReceiver<TcpMediaStreamFrame>
     {
         #region constructor, destructor and dispose
         public TcpMediaStream(IInstallationRepository installationRepository, ITcpDemuxManager demuxManager) : base(installationRepository)
@@ -32,6 +30,23 @@ namespace SolneDor.BusinessLogic.MediaStream
 		readonly ITcpDemuxManager _demuxManager;
 
         object _startStopLock = new object();
+
+        public AutoResetEvent DataAvailable { get; private set; }
+
+        /// <summary>
+        /// The demux of the IStreamReceiver generation hands frames over one by one; they go to
+        /// the same InputQueue the stream thread drains.
+        /// </summary>
+        public void EnqueueFrame(TcpMediaStreamFrame frame)
+        {
+            lock (QueueLock)
+            {
+                InputQueue.Enqueue(frame);
+            }
+            DataAvailable?.Set();
+        }
+
+        private volatile bool RunMediaStreamThread;
         #endregion
         #region public Access
         #region Properties

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Net;
 using System.Linq;
 using SolneDor.Base;
-using SolneDor.SystemLog;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 
 namespace SolneDor.BusinessLogic.MediaStream

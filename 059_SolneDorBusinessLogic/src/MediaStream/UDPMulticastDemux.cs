@@ -3,9 +3,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Collections.Generic;
 using SolneDor.Base;
-using SolneDor.SystemLog;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.Utils;
 
 
 namespace SolneDor.BusinessLogic.MediaStream

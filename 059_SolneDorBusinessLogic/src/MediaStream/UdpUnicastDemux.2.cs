@@ -63,7 +63,7 @@ namespace SolneDor.BusinessLogic.MediaStream
         /// <summary>
         /// Handles received datagrams that belongs no to any known session
         /// </summary>
-        private InvalidSessionManager _invalidSessionMgr;
+        private IInvalidSessionManager _invalidSessionMgr;
 
         /// <summary>
         /// Used to recognize consecutive sessionIDs

@@ -1,7 +1,5 @@
 using SolneDor.Base;
-using SolneDor.Communication;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.PersistenceLayer;
 
 namespace SolneDor.BusinessLogic.PTZ
 {

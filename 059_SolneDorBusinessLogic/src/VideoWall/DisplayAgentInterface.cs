@@ -253,7 +253,7 @@ namespace SolneDor.BusinessLogic.VideoWall
             // The screen module is converted and sent as an "UpdateDisplayAgent" request; only the
             // result code of the reply is used.
             GObject myObj = _myVideowallScreenModule.ToVMSEntity().ConvertToGObject("UpdateDisplayAgent", true);
-            MethodResult<GObject> requestResult = myCommunicationProtocol.SendREQ(myObj);
+            MethodResult<GObject> requestResult = myCommunicationProtocol.SendREQ(myObj, false, false, null);
             ErrorCode res = requestResult.Result.Code;
             return res;
         }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using SolneDor.Base;
-using SolneDor.DataAccess.CircularCoreAccess;
 
 namespace SolneDor.BusinessLogic.ViewerCore
 {

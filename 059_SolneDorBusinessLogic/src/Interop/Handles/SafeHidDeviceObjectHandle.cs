@@ -57,6 +57,32 @@ namespace SolneDor.BusinessLogic.Interop.Handles
 
     private const UInt32 MAX_USB_STRING_LENGTH_IN_BYTES = 254;
 
+    /// <summary>
+    /// The manufacturer string of the device, or null when the device reports none.
+    /// </summary>
+    public string GetManufacturerString()
+    {
+      var buffer = stackalloc char[(int)MAX_USB_STRING_LENGTH_IN_BYTES / 2];
+      return Hid.HidD_GetManufacturerString(this, buffer, MAX_USB_STRING_LENGTH_IN_BYTES) != 0 ? ToString(buffer) : null;
+    }
+
+    /// <summary>
+    /// The product string of the device, or null when the device reports none.
+    /// </summary>
+    public string GetProductString()
+    {
+      var buffer = stackalloc char[(int)MAX_USB_STRING_LENGTH_IN_BYTES / 2];
+      return Hid.HidD_GetProductString(handle, buffer, MAX_USB_STRING_LENGTH_IN_BYTES) != 0 ? ToString(buffer) : null;
+    }
+
+    private static string ToString(char* buffer)
+    {
+      var text = new string(buffer, 0, (int)MAX_USB_STRING_LENGTH_IN_BYTES / 2).TrimEnd('\0');
+      var end = text.IndexOf('\0');
+      text = end >= 0 ? text.Substring(0, end) : text;
+      return text.Length == 0 ? null : text;
+    }
+
     protected override bool ReleaseHandle()
     {
       // CloseHandle returns nonzero on success, which SafeHandle expects as true.

@@ -43,6 +43,36 @@ namespace SolneDor.BusinessLogic.Interop.UI
       _autoResetEvent.Dispose();
     }
 
+    /// <summary>
+    /// Raw input arrives on the window's thread: it is copied and queued here and handled on the raw input thread.
+    /// </summary>
+    protected override IntPtr WindowProcHook(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
+    {
+      const int WM_INPUT_DEVICE_CHANGE = 0x00FE;
+      const int WM_INPUT = 0x00FF;
+      if (msg == WM_INPUT)
+      {
+        uint headerSize = (uint)sizeof(RAWINPUTHEADER);
+        uint size = 0;
+        User32.GetRawInputData(lParam, RID.INPUT, null, &size, headerSize);
+        var data = new byte[size];
+        fixed (byte* buffer = data)
+        {
+          if (size > 0 && User32.GetRawInputData(lParam, RID.INPUT, buffer, &size, headerSize) == size)
+          {
+            _rawInputEventQueue.Enqueue(new RawInputEvent(RawInputEventType.INPUT, data));
+            _autoResetEvent.Set();
+          }
+        }
+      }
+      else if (msg == WM_INPUT_DEVICE_CHANGE)
+      {
+        _rawInputEventQueue.Enqueue(new RawInputEvent(RawInputEventType.DEVICE_CHANGE, new byte[0]));
+        _autoResetEvent.Set();
+      }
+      return IntPtr.Zero;
+    }
+
     private void HandleRawInput()
     {
       while (true)

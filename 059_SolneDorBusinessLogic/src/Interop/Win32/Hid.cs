@@ -93,12 +93,12 @@ namespace SolneDor.BusinessLogic.Interop.Win32
         /// </summary>
         [DllImport(DllName)]
         public static extern unsafe HIDP_STATUS HidP_GetUsages(HIDP_REPORT_TYPE ReportType, USAGE UsagePage,
-            ushort LinkCollection, ushort* UsageList, uint* UsageLength,
+            ushort linkCollection, ushort* UsageList, uint* UsageLength,
             IntPtr PreparsedData, byte* Report, uint ReportLength);
 
         [DllImport(DllName)]
         public static extern unsafe HIDP_STATUS HidP_GetUsageValue(HIDP_REPORT_TYPE ReportType, USAGE UsagePage,
-            ushort LinkCollection, ushort Usage, uint* UsageValue,
+            ushort linkCollection, ushort Usage, uint* UsageValue,
             IntPtr PreparsedData, byte* Report, uint ReportLength);
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace SolneDor.BusinessLogic.Interop.Win32
         /// </summary>
         [DllImport(DllName)]
         public static extern unsafe HIDP_STATUS HidP_GetScaledUsageValue(HIDP_REPORT_TYPE ReportType, USAGE UsagePage,
-            ushort LinkCollection, ushort Usage, uint* UsageValue,
+            ushort linkCollection, ushort Usage, uint* UsageValue,
             IntPtr PreparsedData, byte* Report, uint ReportLength);
 
         [DllImport(DllName)]

@@ -29,7 +29,9 @@ namespace SolneDor.BusinessLogic.Interop.Win32
     [Flags]
     enum FILE_ATTRIBUTE : uint
     {
-        NORMAL = 0x80
+        NORMAL = 0x80,
+
+        OVERLAPPED = FILE_FLAG.OVERLAPPED
     }
 
     [Flags]

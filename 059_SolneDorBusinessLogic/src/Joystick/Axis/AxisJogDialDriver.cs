@@ -24,6 +24,31 @@ namespace SolneDor.BusinessLogic.Joystick.Axis
         {6, 5},
     };
 
+    internal AxisJogDialDriver(AxisJoystickModuleLib.AxisJogDial nativeDevice) : base(nativeDevice)
+    {
+      Name = "Axis T8313 Jog Dial";
+      NumberOfButtons = 6;
+      HasShuttleWheel = true;
+      HasJogDial = true;
+      nativeDevice.ButtonDown += OnButtonDown;
+      nativeDevice.ButtonUp += OnButtonUp;
+      nativeDevice.ShuttleMove += OnShuttleMove;
+      nativeDevice.JogMove += OnJugMove;
+      nativeDevice.Error += HandleError;
+      nativeDevice.Activate();
+      InitializedSuccessfully = true;
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+      NativeDevice.ButtonDown -= OnButtonDown;
+      NativeDevice.ButtonUp -= OnButtonUp;
+      NativeDevice.ShuttleMove -= OnShuttleMove;
+      NativeDevice.JogMove -= OnJugMove;
+      NativeDevice.Error -= HandleError;
+      NativeDevice.DeActivate();
+    }
+
     public override JoystickConfiguration GetDefaultConfiguration()
     {
       // Starts from a new configuration instead of the base default; the jog dial has no axes and

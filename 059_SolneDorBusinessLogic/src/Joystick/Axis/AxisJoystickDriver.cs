@@ -1,6 +1,5 @@
 using AxisJoystickModuleLib;
 using SolneDor.Base;
-using SolneDor.Base.Common;
 using SolneDor.Base.Joystick;
 using SolneDor.BusinessLogic.Joystick.Axis;
 
@@ -14,6 +13,26 @@ namespace SolneDor.BusinessLogic.Joystick.Axis
     /// </summary>
     private const int MY_AXIS_MIN = -1000;
     private const int MY_AXIS_MAX = 1000;
+
+    internal AxisJoystickDriver(AxisJoystickModuleLib.AxisJoystick nativeDevice, HidHardwareIdentifier hidId) : base(nativeDevice)
+    {
+      Name = "Axis Joystick " + hidId;
+      NumberOfAxes = 3;
+      NumberOfButtons = 6;
+      nativeDevice.JoystickMove += OnJoystickMove;
+      nativeDevice.ButtonDown += OnButtonDown;
+      nativeDevice.ButtonUp += OnButtonUp;
+      nativeDevice.Activate();
+      InitializedSuccessfully = true;
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+      NativeDevice.JoystickMove -= OnJoystickMove;
+      NativeDevice.ButtonDown -= OnButtonDown;
+      NativeDevice.ButtonUp -= OnButtonUp;
+      NativeDevice.DeActivate();
+    }
 
     public static bool IsSupportedAxisJoystick(HidHardwareIdentifier hidId)
     {

@@ -30,6 +30,28 @@ namespace SolneDor.BusinessLogic.Joystick.Axis
 
     private readonly bool _translateTU9003Buttons;
 
+    internal AxisKeypadDriver(AxisJoystickModuleLib.AxisKeyPad nativeDevice) : base(nativeDevice)
+    {
+      Name = "Axis T8312 Keypad";
+      VirtualButtonTimeout = 1000;
+      _virtualFirstButton = -1;
+      _virtualButtonTimer = new Timer(HandleVirtualButtonTimerElapsed, null, -1, -1);
+      _virtualSequenceHandler = new VirtualSequenceHandler(new DefaultTimeService(), System.TimeSpan.FromMilliseconds(VirtualButtonTimeout), OnVirtualSequenceCompleted);
+      _axisTu9003ButtonTranslator = new AxisTu9003ButtonTranslator();
+      nativeDevice.ButtonDown += OnButtonDown;
+      nativeDevice.ButtonUp += OnButtonUp;
+      nativeDevice.Activate();
+      InitializedSuccessfully = true;
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+      NativeDevice.ButtonDown -= OnButtonDown;
+      NativeDevice.ButtonUp -= OnButtonUp;
+      NativeDevice.DeActivate();
+      _virtualButtonTimer.Dispose();
+    }
+
     #region Overrides of AxisDeviceDriver
 
     public override JoystickConfiguration GetDefaultConfiguration()

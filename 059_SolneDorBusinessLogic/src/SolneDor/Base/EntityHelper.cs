@@ -14,7 +14,7 @@ namespace SolneDor.Base
     /// </summary>
     public class EntityHelper
     {
-        private static Logger Log = LoggerFactory.GetLogger(typeof(EntityHelper));
+        private static ILogger Log = LoggerFactory.GetLogger(typeof(EntityHelper));
 
         /// <summary>
         /// Does no null check: an unknown installation ID throws a NullReferenceException here
@@ -474,6 +474,35 @@ namespace SolneDor.Base
 
             return new MethodResult<Dictionary<LightweightEntity, Tuple<long, long>>>(result);
         }
+        /// <summary>
+        /// Gets the device manager (recording server) IDs for video sources.
+        /// The first Tuple item is the device manager ID, the second its failover device manager ID
+        /// (-1 when it has none).
+        /// </summary>
+        /// <param name="videoSources">The video sources. Must contain: InstallationID, PhysicalParentID, ID elements</param>
+        public static MethodResult<Dictionary<LightweightEntity, Tuple<long, long>>> GetDmIdsWithFailoverForVideoSources(IEnumerable<LightweightEntity> videoSources)
+        {
+            var reIds = GetReIdsForVideoSources(videoSources);
+            if (reIds.Result != Error.OK)
+                return new MethodResult<Dictionary<LightweightEntity, Tuple<long, long>>>(reIds.Result);
+
+            var result = new Dictionary<LightweightEntity, Tuple<long, long>>();
+            foreach (var source in reIds.ReturnValue.Keys)
+            {
+                var reid = reIds.ReturnValue[source];
+                long failoverDmId = -1;
+                IEntityAgent entityAgent = InstallationManager.GetInstance().GetInstallation(source.InstallationID)?.EntityAgent;
+                var deviceManagement = entityAgent?.GetHeavyweightEntityByID<CameraManagement>(reid);
+                if (deviceManagement != null && deviceManagement.Result == Error.OK && deviceManagement.ReturnValue != null && deviceManagement.ReturnValue.FailoverID > 0)
+                {
+                    failoverDmId = deviceManagement.ReturnValue.FailoverID;
+                }
+                result[source] = new Tuple<long, long>(reid, failoverDmId);
+            }
+
+            return new MethodResult<Dictionary<LightweightEntity, Tuple<long, long>>>(result);
+        }
+
         /// <summary>
         /// Returns the ID of the first logical child that is an MDB management entity or a subtype
         /// of it; -1 for null, a wrong type or no such child.

@@ -12,7 +12,7 @@ namespace SolneDor.MediaStream
 	/// </summary>
 	public class ContentFrame
 	{
-		private static readonly Logger Log = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+		private static readonly ILogger Log = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
 		/// <summary>
 		/// Ratio unit is promille; also used as the ratio reported when a period has no valid

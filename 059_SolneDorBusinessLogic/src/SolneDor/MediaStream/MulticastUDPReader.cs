@@ -13,7 +13,7 @@ namespace SolneDor.MediaStream
 	/// </summary>
 	internal class MulticastUDPReader : Demuxer
 	{
-		private static readonly Logger Log = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+		private static readonly ILogger Log = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
 		/// <summary>
 		/// Bytes stripped from every datagram before the header is parsed.

@@ -20,7 +20,7 @@ namespace SolneDor.MediaStream
         /// <summary>
         /// Log of class
         /// </summary>
-        static readonly Logger Log = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        static readonly ILogger Log = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
 
         // ReSharper disable once InconsistentNaming
@@ -160,7 +160,7 @@ namespace SolneDor.MediaStream
                     //get dispatcher header with sessionID and TCP DemuxID	
                     byte[] dispatcherHeaderBytes = SocketFactory.CreateDispatcherHeaderBytes(
                         entityID,
-                        SocketFactory.ConnectionProtcol.Hierarchy,
+                        SocketFactory.ConnectionProtocol.Hierarchy,
                         (long)sessionID,
                         tcpDemux.DemuxID);
 
@@ -782,7 +782,7 @@ namespace SolneDor.MediaStream
         /// <summary>
         /// Log of class
         /// </summary>
-        static Logger Log = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        static ILogger Log = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
 
         /// <summary>

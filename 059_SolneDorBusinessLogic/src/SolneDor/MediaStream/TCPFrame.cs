@@ -3,7 +3,7 @@ namespace SolneDor.MediaStream
     /// <summary>
     /// container for a frame
     /// </summary>
-    public struct TCPFrame
+    public class TCPFrame
     {
         /// <summary>
         /// frame data

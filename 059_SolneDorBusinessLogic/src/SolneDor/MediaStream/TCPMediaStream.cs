@@ -43,8 +43,8 @@ namespace SolneDor.MediaStream
     int IFRAMEImagesIgnoredCounter = 0;
     IAsyncResult AsyncResult = null;
     bool WaitForNextIFrame = true;
-    static readonly Logger Log = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
-    static readonly Logger LogEnhancedArchive = LoggerFactory.GetLoggerForName("SolneDor.BusinessLogic.EnhancedArchivePlaybackLogs");
+    static readonly ILogger Log = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+    static readonly ILogger LogEnhancedArchive = LoggerFactory.GetLoggerForName("SolneDor.BusinessLogic.EnhancedArchivePlaybackLogs");
     private long CompleteFramesCounter = 0;
     private long ProcessedSegmentCounter = 0;
     private long UnprocessedSegmentCounter = 0;
@@ -253,6 +253,15 @@ namespace SolneDor.MediaStream
       // Broken-connection events are not forwarded while out of memory, which keeps a memory
       // failure from being reported as a network failure.
       if (OnConnectionBroken != null && !OutOfMemory) OnConnectionBroken(myArgs);
+    }
+
+    /// <summary>
+    /// The demux interface raises its event with the BusinessLogic.MediaStream arguments; they
+    /// carry the same message.
+    /// </summary>
+    private void TCPDemuxConnectionBroken(SolneDor.BusinessLogic.MediaStream.ConnectionBrokenEventArgs myArgs)
+    {
+      TCPDemuxConnectionBroken(new ConnectionBrokenEventArgs(myArgs?.SolneDorMessage ?? ""));
     }
 
     #endregion

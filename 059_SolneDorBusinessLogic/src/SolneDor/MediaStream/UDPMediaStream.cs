@@ -17,7 +17,7 @@ namespace SolneDor.MediaStream
     /// </summary>
     public class UDPMediaStream : MediaStream, IDisposable, StreamReceiver
     {
-        private static readonly SolneDor.Base.Logger Log = SolneDor.Base.LoggerFactory.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly SolneDor.Base.ILogger Log = SolneDor.Base.LoggerFactory.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
         private const uint FourccStreamDataV60 = 6219756u;
         private const uint FourccStreamDataV50 = 4292524762u;
@@ -157,7 +157,7 @@ namespace SolneDor.MediaStream
                     return;
                 RunningProperty = value;
                 if (UDPDemux != null)
-                    UDPDemux.SetRunning(RunningProperty, SessionIDProperty);
+                    (UDPDemux as UDPUnicastDemux)?.SetRunning(RunningProperty, SessionIDProperty);
             }
         }
 

@@ -4,8 +4,6 @@ using System.Threading;
 using System.Net.Sockets;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
-using SolneDor.MediaStream.Helpers;
-using SolneDor.Base.DataTypes;
 
 namespace SolneDor.MediaStream
 {
@@ -16,7 +14,7 @@ namespace SolneDor.MediaStream
 	public class UDPUnicastDemux : Demuxer, UDPDemux
 	{
 		private const int HeaderHierarchyLevel = 1;
-		private static readonly Logger Log = LoggerFactory.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+		private static readonly ILogger Log = LoggerFactory.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
 		private static UDPUnicastDemux UDPMulticastDemux = null;
 		private static object LockObject = new object();

@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+
+namespace SolneDor.BusinessLogic.SafeZone.MetaData
+{
+    /// <summary>
+    /// One metadata message of an analytics channel: its header, the tracked actors, the raised alerts and the alert zones.
+    /// </summary>
+    public class DigitalBarriersMetaData
+    {
+        public string Version;
+        public string Name;
+        public string Site;
+        public int OsdSizeX;
+        public int OsdSizeY;
+        public int Referential;
+        public long Timestamp;
+        public int FrameNumber;
+        public DigitalBarriersChannelStatus Status;
+        public List<Actor> ActorList = new List<Actor>();
+        public List<SingleAlert> AlertList = new List<SingleAlert>();
+        public List<AlertZone> AlertZoneList = new List<AlertZone>();
+    }
+
+    /// <summary>
+    /// An object that the analytics tracks in the picture.
+    /// </summary>
+    public class Actor
+    {
+        public int Id;
+        public ActorTypeEnum Type;
+        public long Timestamp;
+        public bool IsMaintained;
+        public BoundingBox Bbox;
+    }
+
+    /// <summary>
+    /// The rectangle around an actor, in the coordinates of the message's referential.
+    /// </summary>
+    public class BoundingBox
+    {
+        public int Xmin;
+        public int Xmax;
+        public int Ymin;
+        public int Ymax;
+    }
+}
