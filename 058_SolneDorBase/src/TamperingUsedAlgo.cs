@@ -18,5 +18,6 @@ namespace SolneDor.Base
         CompareImageValues = 6,
         None = 7,
         NotClear = 8,
+        NoneNeeded = 9,
     }
 }

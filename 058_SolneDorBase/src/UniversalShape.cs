@@ -25,6 +25,11 @@ namespace SolneDor.Base
 
         public ShapeType Type { get; set; }
 
+        /// <summary>
+        /// In a namespace of their own, so that these points and the GDI points of the old
+        /// privacy areas beside them can be serialized together.
+        /// </summary>
+        [System.Xml.Serialization.XmlArrayItem(Namespace = "urn:SolneDor.Base.UniversalShape")]
         public Point[] Points { get; set; } = new Point[0];
 
         /// <summary>

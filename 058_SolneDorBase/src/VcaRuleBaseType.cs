@@ -34,6 +34,7 @@ namespace SolneDor.Base
         eMisc = MISC,
         eSceneChange = SCENE_CHANGE,
         eTripWire = TRIPWIRE,
+        Trip = TRIPWIRE,
         eUnknown = 4096,
         Exclude = 8192,
         FinitePolygon = 16384,

@@ -9,6 +9,10 @@ namespace SolneDor.BusinessLogic
 		PreAlarmArchiveLoop,
 		AlarmArchiveLoop,
 		AlarmTimeStillPicture,
-		None
+		None,
+		// Names that callers use beside the ones above take values that no member had.
+		Raw,
+		PlayCamerasWithEventsAndVideoData,
+		PlayAtSourceStartRetryLatest
 	}
 }

@@ -209,6 +209,7 @@ namespace SolneDor.BusinessLogic
             {
                 protocol.SendTransformation = _transformation.Encrypt;
                 protocol.ReceiveTransformation = _transformation.Decrypt;
+                ((SrpcCommunicationProtocol)protocol).EncryptTraffic = true;
             }
             return login;
         }

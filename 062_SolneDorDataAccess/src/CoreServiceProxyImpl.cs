@@ -81,9 +81,13 @@ namespace SolneDor.DataAccess
             }
         }
 
+        /// <summary>
+        /// A list of entities comes with each one's place in both trees.
+        /// </summary>
         private static List<VMSEntity> Entities(GObject list)
         {
-            return list.GetChildren().Select(VMSEntity.FromGObject).ToList();
+            return list.GetChildren().Select(VMSEntity.FromGObjectWithExplicitTreeInformation)
+                       .Select(entity => entity.Result == Error.OK ? entity.ReturnValue : throw new FormatException(entity.Result.ToString())).ToList();
         }
 
         #endregion

@@ -1,8 +1,11 @@
 // Stand-in for the VMS core server, which commands cameras and recorders and can't be had here.
 // It listens on 127.0.0.1, reads and writes SRPC frames through SolneDor.DataAccess (plain or
 // TLS), and answers the calls of the client's login and entity jobs from the entities, users,
-// services and events it holds and is given. Its licence is none: it reports no licence data and
-// no trial time, and refuses any licence it is sent.
+// services and events it holds and is given. A login agrees an AES key for the rest of the
+// connection and hands out a JSON web token signed with a key the server makes at start. As the
+// device manager of the cameras it holds, it streams the frames it is handed for a camera over the
+// client's media connection once the client starts live streaming. Its licence is none: it
+// reports no licence data and no trial time, and refuses any licence it is sent.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,8 +14,10 @@ using System.Net.Security;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Web;
 using SolneDor.Base;
 using SolneDor.DataAccess;
 using SolneDor.DataAccess.Srpc;
@@ -28,9 +33,12 @@ namespace CoreServerStandIn
         private readonly Dictionary<ICommunicationProtocol, Session> _sessions = new Dictionary<ICommunicationProtocol, Session>();
         private readonly Dictionary<long, VMSEntity> _entities = new Dictionary<long, VMSEntity>();
         private readonly Dictionary<long, string> _passwords = new Dictionary<long, string>();
-        private readonly Dictionary<string, long> _tokens = new Dictionary<string, long>();
+        private readonly byte[] _tokenKey = Random(32);
         private readonly Dictionary<long, LocateServiceResult> _services = new Dictionary<long, LocateServiceResult>();
         private readonly List<VMSEvent> _events = new List<VMSEvent>();
+        private readonly Dictionary<long, long> _parentTypes = new Dictionary<long, long>();
+        private readonly Dictionary<long, List<Tuple<long, FrameType, byte[]>>> _frames = new Dictionary<long, List<Tuple<long, FrameType, byte[]>>>();
+        private readonly Dictionary<long, Socket> _mediaConnections = new Dictionary<long, Socket>();
         private TcpListener _listener;
         private long _nextTicket;
 
@@ -42,6 +50,13 @@ namespace CoreServerStandIn
         public int Port { get; private set; }
 
         /// <summary>
+        /// The installation this server is the core of, and the version it reports.
+        /// </summary>
+        public Guid InstallationID { get; } = Guid.NewGuid();
+
+        public Version Version { get; } = new Version(1, 0, 0, 0);
+
+        /// <summary>
         /// With a certificate every connection is TLS, else plain.
         /// </summary>
         public CoreServer(X509Certificate2 certificate = null)
@@ -51,11 +66,18 @@ namespace CoreServerStandIn
             {
                 ["Ping"] = Ping,
                 ["GetSalt"] = (session, request) => Answer(new GObject(Salt)),
+                ["GetEncryptionKey"] = GetEncryptionKey,
                 ["IsAuthorized"] = IsAuthorized,
+                ["GetVersion"] = (session, request) => Answer(List(new[] { new GObject(new[] { (byte)Version.Major, (byte)Version.Minor, (byte)Version.Build, (byte)Version.Revision }),
+                                                                          new GObject(Version.ToString()), new GObject(InstallationID.ToString()) })),
+                ["GetTypeTree"] = GetTypeTree,
                 ["GetTokenForUser"] = (session, request) => NewToken(Arg(request, 0).AsInt8),
                 ["RefreshToken"] = (session, request) => session.UserId < 0 ? Failure(ErrorCode.CoreTokenInvalid) : NewToken(session.UserId),
                 ["ValidateToken"] = (session, request) => Known(Arg(request, 0).AsByteArray) ? Answer(null) : Failure(ErrorCode.CoreTokenInvalid),
                 ["GetLicense"] = GetLicense,
+                // It keeps no camera sharing or restriction for anyone.
+                ["GetSharedEntities"] = (session, request) => Answer(List(new GObject[0])),
+                ["GetRestrictedEntities"] = (session, request) => Answer(List(new GObject[0])),
                 ["SetLicense"] = (session, request) => Failure(ErrorCode.LicenseInvalid),
                 ["LocateEntityByID"] = LocateService,
                 ["Register"] = RegisterService,
@@ -70,7 +92,12 @@ namespace CoreServerStandIn
                 ["Subscribe"] = Subscribe,
                 ["Announce"] = (session, request) => Record(VMSEvent.FromGObject(request)),
                 ["GetEvents"] = GetEvents,
-                ["GetEventSlices"] = GetEvents
+                ["GetEventSlices"] = GetEvents,
+                ["Login"] = (session, request) => IsUser(Arg(request, 2).AsInt8) ? Answer(null) : Failure(ErrorCode.CoreCallingUserUnknown),
+                ["OpenContentStream"] = OpenContentStream,
+                ["SetStreamParameter"] = (session, request) => Answer(null),
+                ["StartLiveStreaming"] = StartLiveStreaming,
+                ["StopStreaming"] = (session, request) => { session.Streaming?.Cancel(); return Answer(null); }
             };
             // Version 3 peers name requests by the SHA-512 identifier, version 2 peers by the MD5 one.
             foreach (var name in _handlers.Keys)
@@ -106,12 +133,50 @@ namespace CoreServerStandIn
         /// </summary>
         public void AddUser(long id, string name, string password, long parent)
         {
-            AddEntity(new VMSEntity(id, EntityType.User) { Name = name, Enabled = true, LogicalParent = parent, PhysicalParent = parent, Configuration = new byte[0] });
+            AddUser(new VMSEntity(id, EntityType.User) { Name = name, Enabled = true, LogicalParent = parent, PhysicalParent = parent, Configuration = new byte[0] }, password);
+        }
+
+        public void AddUser(VMSEntity user, string password)
+        {
+            AddEntity(user);
             lock (_lock)
             {
-                _passwords[id] = password;
+                _passwords[user.ID] = password;
             }
         }
+
+        /// <summary>
+        /// A type that is a kind of another (a camera model of a video source); the others are
+        /// kinds of Entity only.
+        /// </summary>
+        public void SetParentType(EntityType type, EntityType parent)
+        {
+            lock (_lock)
+            {
+                _parentTypes[(long)type] = (long)parent;
+            }
+        }
+
+        /// <summary>
+        /// A frame of a camera it holds, streamed to a client that watches the camera live.
+        /// </summary>
+        public void AddFrame(long cameraID, long timestamp, FrameType type, byte[] data)
+        {
+            lock (_lock)
+            {
+                if (!_frames.TryGetValue(cameraID, out var frames))
+                {
+                    _frames[cameraID] = frames = new List<Tuple<long, FrameType, byte[]>>();
+                }
+                frames.Add(Tuple.Create(timestamp, type, data));
+            }
+        }
+
+        /// <summary>
+        /// An event that happens on the server (an alarm a device set off): it is kept and its
+        /// subscribers are told.
+        /// </summary>
+        public void Raise(VMSEvent evt) => Record(evt);
 
         public IList<VMSEvent> Events
         {
@@ -124,10 +189,14 @@ namespace CoreServerStandIn
 
         private class Session
         {
+            public SrpcCommunicationProtocol Protocol;
             public long ServiceID;
             public long UserId = -1;
             public bool Subscribed;
             public HashSet<long> EventTypes = new HashSet<long>();
+            public long MediaSession = -1;
+            public long MediaConnection = -1;
+            public CancellationTokenSource Streaming;
         }
 
         private class TlsProtocol : SrpcCommunicationProtocol
@@ -174,8 +243,30 @@ namespace CoreServerStandIn
             {
                 socket.NoDelay = true;
                 socket.ReceiveTimeout = 5000;
-                var serviceID = SocketFactory.ReadDispatcherHeaderBytes(socket);
-                if (serviceID < 0)
+                var header = new byte[28];
+                for (int received = 0, count = 1; received < header.Length; received += count)
+                {
+                    count = socket.Receive(header, received, header.Length - received, SocketFlags.None);
+                    if (count == 0)
+                    {
+                        socket.Close();
+                        return;
+                    }
+                }
+                // The dispatcher header: protocol, service (or entity) ID, session ID, demux ID.
+                var offset = 0;
+                var connectionProtocol = (SocketFactory.ConnectionProtocol)ByteArraySerializer.ReadInt4(header, ref offset);
+                var serviceID = ByteArraySerializer.ReadInt8(header, ref offset);
+                if (connectionProtocol == SocketFactory.ConnectionProtocol.MediaStream)
+                {
+                    // The client's media connection to a device manager, for the sessions it opens.
+                    lock (_lock)
+                    {
+                        _mediaConnections[ByteArraySerializer.ReadInt8(header, offset + 8)] = socket;
+                    }
+                    return;
+                }
+                if (connectionProtocol != SocketFactory.ConnectionProtocol.Srpc)
                 {
                     socket.Close();
                     return;
@@ -198,7 +289,7 @@ namespace CoreServerStandIn
                 protocol.OnConnectionStateChanged = OnConnectionStateChanged;
                 lock (_lock)
                 {
-                    _sessions[protocol] = new Session { ServiceID = serviceID };
+                    _sessions[protocol] = new Session { Protocol = protocol, ServiceID = serviceID };
                 }
                 protocol.Init(socket);
             }
@@ -285,65 +376,125 @@ namespace CoreServerStandIn
         }
 
         /// <summary>
-        /// The password comes hashed with the salt; the answer is the user's ID and a new token,
-        /// and the connection's session belongs to that user from then on.
+        /// The user of that name whose password, hashed with the salt, is the one sent; else the
+        /// error the login gets.
         /// </summary>
-        private MethodResult<GObject> IsAuthorized(Session session, GObject request)
+        private VMSEntity CheckPassword(string userName, string hashedPassword, out ErrorCode error)
         {
-            var userName = Arg(request, 0).AsString;
-            var hashedPassword = Arg(request, 1).AsString;
             VMSEntity user;
             string password;
             lock (_lock)
             {
                 user = _entities.Values.FirstOrDefault(entity => entity.Type == (long)EntityType.User && entity.Name == userName);
-                if (user == null)
-                {
-                    return Failure(ErrorCode.CoreCallingUserUnknown);
-                }
-                _passwords.TryGetValue(user.ID, out password);
+                password = user != null && _passwords.TryGetValue(user.ID, out var kept) ? kept : null;
             }
-            if (password == null || !string.Equals(CryptUtils.CreateHashFromSaltAndPass(Salt, password), hashedPassword, StringComparison.OrdinalIgnoreCase))
-            {
-                return Failure(ErrorCode.CorePasswordWrong);
-            }
-            session.UserId = user.ID;
-            var token = CreateToken(user.ID);
-            return Answer(List(new[] { new GObject(user.ID), new GObject(token) }));
+            error = user == null ? ErrorCode.CoreCallingUserUnknown
+                : password == null || !string.Equals(CryptUtils.CreateHashFromSaltAndPass(Salt, password), hashedPassword, StringComparison.OrdinalIgnoreCase) ? ErrorCode.CorePasswordWrong
+                : ErrorCode.OK;
+            return error == ErrorCode.OK ? user : null;
         }
 
-        private byte[] CreateToken(long userId)
+        /// <summary>
+        /// The password comes hashed with the salt; the answer is the user's ID and a new token,
+        /// and the connection's session belongs to that user from then on.
+        /// </summary>
+        private MethodResult<GObject> IsAuthorized(Session session, GObject request)
         {
-            var token = new byte[16];
+            var user = CheckPassword(Arg(request, 0).AsString, Arg(request, 1).AsString, out var error);
+            if (user == null)
+            {
+                return Failure(error);
+            }
+            session.UserId = user.ID;
+            return Answer(List(new[] { new GObject(user.ID), new GObject(CreateToken(user)) }));
+        }
+
+        /// <summary>
+        /// The login of a client: the user's name (or none), the password hashed with the salt and
+        /// an optional second one. The answer is the method, IV and key of the AES encryption that
+        /// the connection uses from then on, and the user's token.
+        /// </summary>
+        private MethodResult<GObject> GetEncryptionKey(Session session, GObject request)
+        {
+            var user = CheckPassword(request.GetChildAt(0).IsNull ? null : request.GetChildAt(0).AsString, request.GetChildAt(1).AsString, out var error);
+            if (user == null)
+            {
+                return Failure(error);
+            }
+            session.UserId = user.ID;
+            var aes = Aes.Create();
+            aes.KeySize = 128;
+            // The answer itself still goes unencrypted, as the request came. Each direction keeps
+            // one transform for all its messages, as the client does.
+            session.Protocol.SendTransformation = Transform(aes.CreateEncryptor());
+            session.Protocol.ReceiveTransformation = Transform(aes.CreateDecryptor());
+            session.Protocol.EncryptTraffic = true;
+            return Answer(List(new[] { new GObject("AES"), new GObject(aes.IV.Concat(aes.Key).ToArray()), new GObject(CreateToken(user)) }));
+        }
+
+        private static Func<byte[], byte[]> Transform(ICryptoTransform transform)
+        {
+            return data =>
+            {
+                lock (transform)
+                {
+                    return transform.TransformFinalBlock(data, 0, data.Length);
+                }
+            };
+        }
+
+        private static byte[] Random(int length)
+        {
+            var bytes = new byte[length];
             using (var random = RandomNumberGenerator.Create())
             {
-                random.GetBytes(token);
+                random.GetBytes(bytes);
             }
-            lock (_lock)
+            return bytes;
+        }
+
+        private static string Base64Url(byte[] bytes) => Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+
+        private string Signature(string headerAndPayload)
+        {
+            using (var hmac = new HMACSHA256(_tokenKey))
             {
-                _tokens[Convert.ToBase64String(token)] = userId;
+                return Base64Url(hmac.ComputeHash(Encoding.UTF8.GetBytes(headerAndPayload)));
             }
-            return token;
+        }
+
+        /// <summary>
+        /// A JSON web token (HS256) for the user, valid for an hour: user ID, name, no directory
+        /// groups, expiry in seconds since 1970, and this host.
+        /// </summary>
+        private byte[] CreateToken(VMSEntity user)
+        {
+            var expiry = (long)(DateTime.UtcNow.AddHours(1) - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+            var payload = $"{{\"uid\":{user.ID},\"name\":{HttpUtility.JavaScriptStringEncode(user.Name, true)},\"gids\":[],\"exp\":{expiry},\"host\":\"{IPAddress.Loopback}\"}}";
+            var token = Base64Url(Encoding.UTF8.GetBytes("{\"alg\":\"HS256\",\"typ\":\"JWT\"}")) + "." + Base64Url(Encoding.UTF8.GetBytes(payload));
+            return Encoding.UTF8.GetBytes(token + "." + Signature(token));
         }
 
         private MethodResult<GObject> NewToken(long userId)
         {
+            VMSEntity user;
             lock (_lock)
             {
-                if (!_passwords.ContainsKey(userId))
+                if (!_passwords.ContainsKey(userId) || !_entities.TryGetValue(userId, out user))
                 {
                     return Failure(ErrorCode.CoreCallingUserUnknown);
                 }
             }
-            return Answer(new GObject(CreateToken(userId)));
+            return Answer(new GObject(CreateToken(user)));
         }
 
+        /// <summary>
+        /// A token this server signed.
+        /// </summary>
         private bool Known(byte[] token)
         {
-            lock (_lock)
-            {
-                return token != null && _tokens.ContainsKey(Convert.ToBase64String(token));
-            }
+            var parts = token == null ? new string[0] : Encoding.UTF8.GetString(token).Split('.');
+            return parts.Length == 3 && parts[2] == Signature(parts[0] + "." + parts[1]);
         }
 
         /// <summary>
@@ -410,6 +561,19 @@ namespace CoreServerStandIn
         }
 
         /// <summary>
+        /// An entity in a list: its layout with status and its places in both trees.
+        /// </summary>
+        private static GObject Listed(VMSEntity entity, bool withConfiguration)
+        {
+            return new VMSEntity(entity.ID, (EntityType)entity.Type)
+            {
+                Name = entity.Name ?? string.Empty, MediaID = entity.MediaID, Enabled = entity.Enabled, Status = entity.Status,
+                Configuration = withConfiguration ? entity.Configuration : null, Description = entity.Description ?? string.Empty,
+                PhysicalParent = entity.PhysicalParent, PhysicalIndex = entity.PhysicalIndex, LogicalParent = entity.LogicalParent, LogicalIndex = entity.LogicalIndex
+            }.ConvertToGObject(string.Empty, true);
+        }
+
+        /// <summary>
         /// Arguments: entity ID, entity types (none: all), with configuration, tree type
         /// (TreeType.LOGICAL or PHYSICAL). Children of other types are left out with their
         /// subtrees.
@@ -436,6 +600,39 @@ namespace CoreServerStandIn
             }
         }
 
+        /// <summary>
+        /// The entity types of the wire (and any other type it holds), each below the parent type
+        /// it was given, else below Entity: (type, parent type) pairs, a parent before its children.
+        /// </summary>
+        private MethodResult<GObject> GetTypeTree(Session session, GObject request)
+        {
+            var pairs = new List<GObject>();
+            var added = new HashSet<long>();
+            lock (_lock)
+            {
+                Action<long> add = null;
+                add = type =>
+                {
+                    if (!added.Add(type))
+                    {
+                        return;
+                    }
+                    var parent = type == (long)EntityType.Entity ? -1 : _parentTypes.TryGetValue(type, out var given) ? given : (long)EntityType.Entity;
+                    if (parent >= 0)
+                    {
+                        add(parent);
+                    }
+                    pairs.Add(List(new[] { new GObject(type), new GObject(parent) }));
+                };
+                add((long)EntityType.Entity);
+                foreach (var type in Enum.GetValues(typeof(EntityType)).Cast<long>().Concat(_entities.Values.Select(entity => entity.Type)).Where(type => type > 0))
+                {
+                    add(type);
+                }
+            }
+            return Answer(List(pairs));
+        }
+
         private MethodResult<GObject> GetEntitiesAsList(Session session, GObject request)
         {
             var types = Arg(request, 0).AsInt8Array;
@@ -443,7 +640,7 @@ namespace CoreServerStandIn
             lock (_lock)
             {
                 return Answer(List(_entities.Values.Where(entity => types.Length == 0 || types.Contains(entity.Type))
-                                            .Select(entity => ToGObject(entity, withConfiguration, null)).ToList()));
+                                            .Select(entity => Listed(entity, withConfiguration)).ToList()));
             }
         }
 
@@ -453,7 +650,7 @@ namespace CoreServerStandIn
             var withConfiguration = Arg(request, 1).AsBoolean;
             lock (_lock)
             {
-                return Answer(List(ids.Where(_entities.ContainsKey).Select(id => ToGObject(_entities[id], withConfiguration, null)).ToList()));
+                return Answer(List(ids.Where(_entities.ContainsKey).Select(id => Listed(_entities[id], withConfiguration)).ToList()));
             }
         }
 
@@ -617,6 +814,82 @@ namespace CoreServerStandIn
 
         #endregion
 
+        #region Media
+
+        private bool IsUser(long userID)
+        {
+            lock (_lock)
+            {
+                return _passwords.ContainsKey(userID);
+            }
+        }
+
+        /// <summary>
+        /// On the connection to a camera: stream type, port, session ID and, from clients that
+        /// name it, the protocol and the ID of the media connection to send the session's frames on.
+        /// </summary>
+        private MethodResult<GObject> OpenContentStream(Session session, GObject request)
+        {
+            session.MediaSession = Arg(request, 2).AsInt8;
+            session.MediaConnection = request.ChildCount > 4 ? Arg(request, 4).AsInt8 : -1;
+            lock (_lock)
+            {
+                return _mediaConnections.ContainsKey(session.MediaConnection) ? Answer(null) : Failure(ErrorCode.CONNECTION_NOT_OPEN);
+            }
+        }
+
+        /// <summary>
+        /// Sends the frames held for the camera, in order, on the session's media connection, each
+        /// as the demux reads it: the 26-byte stream header (sync word, header length, session,
+        /// transaction, frame number, length), then the 20-byte content header (magic, version,
+        /// timestamp, frame type, length) and the data.
+        /// </summary>
+        private MethodResult<GObject> StartLiveStreaming(Session session, GObject request)
+        {
+            var transactionID = Arg(request, 0).AsInt4;
+            Socket connection;
+            List<Tuple<long, FrameType, byte[]>> frames;
+            lock (_lock)
+            {
+                if (!_mediaConnections.TryGetValue(session.MediaConnection, out connection))
+                {
+                    return Failure(ErrorCode.CONNECTION_NOT_OPEN);
+                }
+                frames = _frames.TryGetValue(session.ServiceID, out var held) ? held.ToList() : new List<Tuple<long, FrameType, byte[]>>();
+            }
+            session.Streaming?.Cancel();
+            var streaming = session.Streaming = new CancellationTokenSource();
+            Task.Run(() =>
+            {
+                for (var number = 0; number < frames.Count && !streaming.IsCancellationRequested; number++)
+                {
+                    var data = frames[number].Item3;
+                    var bytes = new byte[46 + data.Length];
+                    var offset = 0;
+                    ByteArraySerializer.PutIntX(0x5ee896, bytes, 3, ref offset);
+                    ByteArraySerializer.PutIntX(0x10, bytes, 1, ref offset);
+                    ByteArraySerializer.PutIntX(session.MediaSession, bytes, 8, ref offset);
+                    ByteArraySerializer.PutIntX(transactionID, bytes, 2, ref offset);
+                    ByteArraySerializer.PutIntX(number + 1, bytes, 4, ref offset);
+                    ByteArraySerializer.PutIntX(20 + data.Length, bytes, 4, ref offset);
+                    offset = 26;
+                    ByteArraySerializer.PutIntX(6219756, bytes, 3, ref offset);
+                    ByteArraySerializer.PutIntX(0x31, bytes, 1, ref offset);
+                    ByteArraySerializer.PutIntX(frames[number].Item1, bytes, 8, ref offset);
+                    ByteArraySerializer.PutIntX((int)frames[number].Item2, bytes, 4, ref offset);
+                    ByteArraySerializer.PutIntX(data.Length, bytes, 4, ref offset);
+                    Array.Copy(data, 0, bytes, offset, data.Length);
+                    lock (connection)
+                    {
+                        connection.Send(bytes);
+                    }
+                }
+            });
+            return Answer(null);
+        }
+
+        #endregion
+
         public void Dispose()
         {
             _listener?.Stop();
@@ -627,6 +900,10 @@ namespace CoreServerStandIn
                 _sessions.Clear();
             }
             protocols.ForEach(protocol => protocol.Dispose());
+            lock (_lock)
+            {
+                _mediaConnections.Values.ToList().ForEach(connection => connection.Close());
+            }
         }
     }
 }

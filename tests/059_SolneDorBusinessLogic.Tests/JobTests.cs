@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Abstractions;
@@ -11,139 +12,187 @@ using NUnit.Framework;
 using SolneDor.Base;
 using SolneDor.BusinessLogic.Camera;
 using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.BusinessLogic.HeavyweightEvents;
 using SolneDor.BusinessLogic.MediaStream;
 using SolneDor.BusinessLogic.ViewerCore;
 using SolneDor.DataAccess;
 using SolneDor.DataAccess.ImageExport;
-using SolneDor.DataAccess.Srpc;
 
 namespace SolneDor.BusinessLogic.Tests
 {
     /// <summary>
-    /// The jobs of 059 through its own code: events against the core server stand-in of 062,
-    /// and the offline viewer on an exported sequence. The jobs the stand-in cannot serve yet
-    /// (login through InstallationFacade, the entity tree through EntityAgentImpl) are marked
-    /// with what it lacks.
+    /// The jobs of 059 through its own code as a client joins it: logged in through the
+    /// installation manager against the core server stand-in of 062, and the offline viewer on an
+    /// exported sequence.
     /// </summary>
     public class JobTests
     {
         private static VmsTimeout Timeout => VmsTimeout.FromSeconds(10);
 
-        private static CoreServiceProxyImpl Connect(CoreServer server, long serviceID)
+        [OneTimeSetUp]
+        public void WithoutWpf()
         {
-            var protocol = new SrpcCommunicationProtocol { RemoteHost = IPAddress.Loopback.ToString(), RemotePort = server.Port, ServiceID = serviceID };
-            Assert.AreEqual(Error.OK, protocol.Init());
-            return new CoreServiceProxyImpl(protocol, new SrpcRequestNameRepository(new SrpcVersion3RequestNameIdentifierProvider()));
+            // WPF is not there under Mono: the product whose client keeps no media image cache, and
+            // the WPF types that the jobs name on their way (see WpfUnderMono.cs).
+            ProductInfo.SetCurrentProduct(Product.Axis);
+            WpfUnderMono.Resolve();
+        }
+
+        [TearDown]
+        public void LogOut()
+        {
+            InstallationManager.GetInstance().GetInstallationIDs().ForEach(id => InstallationManager.GetInstance().Disconnect(id));
+        }
+
+        /// <summary>
+        /// An installation with the user "operator" (password "secret") working in profile 30, the
+        /// alarm scenario 50, and the camera 41 of the video server 40, which the user may watch live.
+        /// </summary>
+        private static CoreServer Site()
+        {
+            var server = new CoreServer();
+            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.LogicalRoot, "Site", EntityType.Installation, -1) { Enabled = true }, -1));
+            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.PhysicalRoot, "Devices", EntityType.PathDevices, -1) { Enabled = true }, -1));
+            server.AddEntity(Below(new Profile { ID = 30, Name = "Operators", Type = EntityType.UserGroup, Enabled = true }, 0));
+            var user = new User { ID = 20, Name = "operator", Type = EntityType.User, Enabled = true, ProfileID = 30 };
+            user.Rights.Add(new Right(RightType.Live, 41));
+            server.AddUser(Below(user, 0), "secret");
+            server.AddEntity(Below(new Alarm { ID = 50, Name = "Gate forced", Type = EntityType.Alarm, Enabled = true }, 0));
+            server.AddEntity(Below(new VideoServerEntity { ID = 40, Name = "Encoder", Type = EntityType.VideoServer, Enabled = true }, 0, 1));
+            server.AddEntity(Below(new VideoSourceEntity { ID = 41, Name = "Gate", Type = EntityType.VideoInput, Enabled = true }, 0, 40));
+            server.SetParentType(EntityType.VideoInput, EntityType.VideoSource);
+            server.SetParentType(EntityType.VideoSource, EntityType.Camera);
+            server.Start(0);
+            return server;
+        }
+
+        private static VMSEntity Below(HeavyweightEntity entity, long logicalParent, long physicalParent = -1)
+        {
+            var vmsEntity = entity.ToVMSEntity();
+            vmsEntity.LogicalParent = logicalParent;
+            vmsEntity.PhysicalParent = physicalParent;
+            return vmsEntity;
+        }
+
+        private static ClientLoginInfo Login(CoreServer server, string password) =>
+            new ClientLoginInfo { Host = IPAddress.Loopback.ToString(), Port = server.Port, User = "operator", Password = password };
+
+        private static IInstallationFacade LogIn(CoreServer server)
+        {
+            var login = InstallationManager.GetInstance().Init(Login(server, "secret"));
+            Assert.AreEqual(Error.OK, login.Result);
+            return InstallationManager.GetInstance().GetInstallationFacade(login.ReturnValue);
+        }
+
+        private static T Next<T>(BlockingCollection<HeavyweightEvent> events) where T : HeavyweightEvent
+        {
+            while (events.TryTake(out var evt, TimeSpan.FromSeconds(10)))
+            {
+                if (evt is T found)
+                {
+                    return found;
+                }
+            }
+            Assert.Fail("no " + typeof(T).Name);
+            return null;
         }
 
         [Test]
-        public void AUserLogsInWithTheServersSaltAndAWrongPasswordIsRefused()
+        public void AUserLogsInToTheInstallationAndOutAndAWrongPasswordIsRefused()
         {
-            using (var server = new CoreServer())
+            using (var server = Site())
             {
-                server.AddEntity(new VMSEntity(1, EntityType.Installation) { Name = "Site", Enabled = true, Configuration = new byte[0] });
-                server.AddUser(20, "operator", "secret", 1);
-                server.Start(0);
+                var manager = InstallationManager.GetInstance();
+                Assert.AreEqual(new Error(ErrorCode.CorePasswordWrong), manager.Init(Login(server, "wrong")).Result);
 
-                var protocol = new SrpcCommunicationProtocol { RemoteHost = IPAddress.Loopback.ToString(), RemotePort = server.Port, ServiceID = 1 };
-                Assert.AreEqual(Error.OK, protocol.Init());
-                using (var proxy = new CoreServiceProxyImpl(protocol, new SrpcRequestNameRepository(new SrpcVersion3RequestNameIdentifierProvider())))
-                {
-                    // The crypto agent fetches the salt the password is hashed with.
-                    var crypto = new CryptoAgent();
-                    Assert.AreEqual(Error.OK, crypto.Init(new CryptoProxyImpl(protocol)));
-                    Assert.AreEqual(server.Salt, crypto.Salt);
+                var login = manager.Init(Login(server, "secret"));
+                Assert.AreEqual(Error.OK, login.Result);
+                Assert.AreEqual(server.InstallationID, login.ReturnValue);
+                var installation = manager.GetInstallationFacade(login.ReturnValue);
+                Assert.AreEqual(20, installation.ClientId);
+                Assert.AreEqual(20, installation.TokenAgent.Token.Payload.UserId);
+                Assert.AreEqual(30, installation.CurrentUserProfile.ID);
 
-                    var entityAgent = new Mock<IEntityAgent>();
-                    entityAgent.SetupGet(agent => agent.InstallationID).Returns(Guid.NewGuid());
-                    entityAgent.Setup(agent => agent.GetHeavyweightEntitiesByType<User>(It.IsAny<EntityType>(), It.IsAny<VmsTimeout>())).Returns(new MethodResult<List<User>>(new List<User>()));
-                    entityAgent.Setup(agent => agent.GetHeavyweightEntitiesByType<Group>(It.IsAny<EntityType>(), It.IsAny<VmsTimeout>())).Returns(new MethodResult<List<Group>>(new List<Group>()));
-                    entityAgent.Setup(agent => agent.GetHeavyweightEntitiesByType<WeeklyTimeRange>(It.IsAny<EntityType>(), It.IsAny<VmsTimeout>())).Returns(new MethodResult<List<WeeklyTimeRange>>(new List<WeeklyTimeRange>()));
-                    entityAgent.Setup(agent => agent.GetHeavyweightEntitiesByType<Calendar>(It.IsAny<EntityType>(), It.IsAny<VmsTimeout>())).Returns(new MethodResult<List<Calendar>>(new List<Calendar>()));
-                    var auth = new AuthorizationAgentImpl();
-                    Assert.AreEqual(Error.OK, auth.Init(proxy, entityAgent.Object, new ServiceEntitySharingAgent(), new ServiceEntityRestrictingAgent(),
-                                                        new Mock<SolneDor.BusinessLogic.ITokenProvider>().Object, new Mock<ILicenseAgent>().Object, new Mock<IEventAgent>().Object));
-
-                    var refused = auth.IsAuthenticatedWithHashedPass("operator", CryptUtils.CreateHashFromSaltAndPass(crypto.Salt, "wrong"), null, Timeout);
-                    Assert.AreEqual(new Error(ErrorCode.CorePasswordWrong), refused.Result);
-
-                    var login = auth.IsAuthenticatedWithHashedPass("operator", CryptUtils.CreateHashFromSaltAndPass(crypto.Salt, "secret"), null, Timeout);
-                    Assert.AreEqual(Error.OK, login.Result);
-                    Assert.AreEqual(20, login.ReturnValue.Item1);
-                    Assert.IsNotEmpty(login.ReturnValue.Item2, "no token");
-                    auth.Dispose();
-                    crypto.Dispose();
-                }
+                Assert.AreEqual(Error.OK, manager.Disconnect(login.ReturnValue));
+                Assert.IsNull(manager.GetInstallationFacade(login.ReturnValue));
             }
         }
 
         [Test]
-        public void AnEventRaisedOnTheServerReachesTheEventAgentsSubscribers()
+        public void TheEntityTreeIsReadIntoHeavyweightEntitiesAndAChangedEntityIsReported()
         {
-            using (var server = new CoreServer())
+            using (var server = Site())
             {
-                server.AddEntity(new VMSEntity(1, EntityType.Installation) { Name = "Site", Enabled = true, Configuration = new byte[0] });
-                server.AddEntity(new VMSEntity(10, EntityType.VideoSource) { Name = "Gate", LogicalParent = 1, Configuration = new byte[0] });
-                server.AddUser(20, "operator", "secret", 1);
-                server.Start(0);
+                var installation = LogIn(server);
+                var tree = installation.EntityAgent.GetHeavyweightEntitiesAsTree((long)EntityID.LogicalRoot, null, (int)TreeType.LOGICAL, Timeout);
+                Assert.AreEqual(Error.OK, tree.Result);
+                Assert.AreEqual(30, tree.ReturnValue.Children.OfType<User>().Single().ProfileID);
+                var profile = tree.ReturnValue.Children.OfType<Profile>().Single();
 
-                var installationID = Guid.NewGuid();
-                var entityAgent = new Mock<IEntityAgent>();
-                entityAgent.SetupGet(agent => agent.InstallationID).Returns(installationID);
+                var events = new BlockingCollection<HeavyweightEvent>();
+                InstallationManager.GetInstance().HeavyweightEventReceived += events.Add;
+                profile.Name = "Night shift";
+                Assert.AreEqual(Error.OK, installation.EntityAgent.SetEntity(profile, Timeout));
 
-                using (var listening = Connect(server, 1))
-                using (var other = Connect(server, 2))
+                Assert.AreEqual(30, Next<EntityChanged>(events).SourceID);
+                Assert.AreEqual("Night shift", installation.EntityAgent.GetLightweightEntity(30).Name);
+                InstallationManager.GetInstance().HeavyweightEventReceived -= events.Add;
+            }
+        }
+
+        [Test]
+        public void AnAlarmRaisedOnTheServerReachesTheEventAgentAndTheOperatorConfirmsIt()
+        {
+            using (var server = Site())
+            {
+                var installation = LogIn(server);
+                var events = new BlockingCollection<HeavyweightEvent>();
+                installation.EventAgent.HeavyweightEventReceived += events.Add;
+
+                server.Raise(new VMSEvent { Type = EventType.ALARM_TRIGGERED, SourceID = 50 });
+                var triggered = Next<AlarmTriggered>(events);
+                Assert.AreEqual(installation.InstallationID, triggered.InstallationID);
+                var alarm = AlarmManager.GetInstance().GetTriggeredAlarm(installation.InstallationID, triggered.EventID);
+                Assert.AreEqual(AlarmStatus.New, alarm.Status);
+
+                AlarmManager.GetInstance().AlarmConfirmed(alarm, "seen");
+                Assert.AreEqual(triggered.EventID, Next<AlarmConfirmed>(events).EventID);
+                Assert.AreEqual(AlarmStatus.Confirmed, alarm.Status);
+                Assert.AreEqual(EventType.ALARM_CONFIRMED, server.Events.Last().Type);
+            }
+        }
+
+        [Test]
+        public void FramesPushedByTheDeviceManagerReachTheCameraAgentInOrder()
+        {
+            using (var server = Site())
+            {
+                for (var number = 1; number <= 3; number++)
                 {
-                    var eventAgent = new EventAgentImpl();
-                    Assert.AreEqual(Error.OK, eventAgent.Init(listening, entityAgent.Object));
-                    // A client subscribes once it has a profile.
-                    Assert.AreEqual(Error.OK, eventAgent.SetCurrentProfile(new Profile { ID = 30 }, null));
+                    server.AddFrame(41, 1000 + number * 40, FrameType.CONTENTV7_JPEG, new[] { (byte)number, (byte)number });
+                }
+                // The device definitions are data, as in the first commit's tests (nothing loads them
+                // at login), and the client is set to stream over TCP.
+                Definitions.InitDefinitions(new Dictionary<EntityType, DeviceDefinition> { [EntityType.VideoServer] = new DeviceDefinition { Type = EntityType.VideoServer } },
+                                            new Dictionary<EntityType, VideoCameraDefinition>());
+                SolneDor.Base.Configuration.ConfigurationManager.Conf.StreamingProtocol = StreamingProtocolType.TCP;
+                var installation = LogIn(server);
+                var camera = installation.EntityAgent.GetHeavyweightEntityByID<VideoSourceEntity>(41).ReturnValue;
 
-                    var received = new List<HeavyweightEvent>();
-                    var arrived = new ManualResetEventSlim();
-                    eventAgent.HeavyweightEventReceived += evt =>
+                using (var agent = MediaAgentFactory.CreateMediaAgentInstance(camera))
+                {
+                    var frames = new BlockingCollection<MediaFrame>();
+                    agent.NewMediaFrameEvent += frames.Add;
+                    Assert.AreEqual(Error.OK, agent.Init(StreamMode.Live));
+                    Assert.AreEqual(Error.OK, agent.Start().Error);
+
+                    var received = new List<MediaFrame>();
+                    while (received.Count < 3 && frames.TryTake(out var frame, TimeSpan.FromSeconds(10)))
                     {
-                        lock (received)
-                        {
-                            received.Add(evt);
-                        }
-                        arrived.Set();
-                    };
-
-                    // Another client changes the camera's status; the server raises the event.
-                    Assert.AreEqual(Error.OK, other.SetStatus(10, 3, Timeout));
-
-                    Assert.IsTrue(arrived.Wait(TimeSpan.FromSeconds(10)), "no event reached the subscriber");
-                    var evtReceived = received.First();
-                    Assert.AreEqual(10, evtReceived.SourceID);
-                    Assert.AreEqual(EventType.EntityStatusChanged, evtReceived.Type);
-                    Assert.AreEqual(installationID, evtReceived.InstallationID);
-                    eventAgent.Dispose();
-                }
-            }
-        }
-
-        [Test]
-        public void AnEventAnnouncedByTheEventAgentIsKeptByTheServer()
-        {
-            using (var server = new CoreServer())
-            {
-                server.AddEntity(new VMSEntity(1, EntityType.Installation) { Name = "Site", Enabled = true, Configuration = new byte[0] });
-                server.Start(0);
-                var entityAgent = new Mock<IEntityAgent>();
-                entityAgent.SetupGet(agent => agent.InstallationID).Returns(Guid.NewGuid());
-                using (var proxy = Connect(server, 1))
-                {
-                    var eventAgent = new EventAgentImpl();
-                    Assert.AreEqual(Error.OK, eventAgent.Init(proxy, entityAgent.Object));
-
-                    var evt = HeavyweightEventFactory.CreateFromVmsEvent(new VMSEvent { Type = EventType.EntityStatusChanged, SourceID = 1 });
-                    eventAgent.Announce(evt, Timeout);
-
-                    var kept = server.Events.Single();
-                    Assert.AreEqual(EventType.EntityStatusChanged, kept.Type);
-                    Assert.AreEqual(1, kept.SourceID);
-                    eventAgent.Dispose();
+                        received.Add(frame);
+                    }
+                    CollectionAssert.AreEqual(new long[] { 1040, 1080, 1120 }, received.Select(frame => frame.TimeStamp));
+                    CollectionAssert.AreEqual(new byte[] { 3, 3 }, (byte[])received[2].FrameData);
                 }
             }
         }

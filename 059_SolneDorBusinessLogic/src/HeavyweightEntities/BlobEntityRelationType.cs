@@ -45,5 +45,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         /// and entiies id and an unique guid.
         /// </summary>
         ENTITY_ID_TO_GUID,
+
+        // Names that callers use beside the ones above take values that no member had.
+        ReferenceImage,
     }
 }

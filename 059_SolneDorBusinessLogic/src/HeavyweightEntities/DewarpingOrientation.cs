@@ -64,7 +64,18 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         // BOSCH Orientations:
         BoschWall = 20,
         BoschCeiling = 21,
-        BoschGround = 22
+        BoschGround = 22,
 
+        // Names that callers use beside the ones above take values that no member had.
+        Wall = 23,
+        Floor = 24,
+        Ceiling = 25,
+        WallFront = 26,
+        WallInvers = 27,
+        CeilingMounted = 28,
+        CeilingInvers = 29,
+        FisheyeWall = 30,
+        FisheyeFloor = 31,
+        FisheyeCeiling = 32
     }
 }

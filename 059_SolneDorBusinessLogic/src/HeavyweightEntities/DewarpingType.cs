@@ -37,6 +37,19 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         Bosch_quad = 35,
         Bosch_panoramic = 36,
         Bosch_doublePanoramic = 37,
-        Bosch_ptzOverview = 38
+        Bosch_ptzOverview = 38,
+        // Names that callers use beside the ones above take values that no member had.
+        Dewarping4 = 39,
+        Dewarping24 = 40,
+        FourPerspectives = 41,
+        SinglePanorama = 42,
+        ImageCorrection = 43,
+        ImageCorrectionReal = 44,
+        RawImage = 45,
+        FisheyeCeilingRectangular = 46,
+        FisheyeCeilingFullViewPanorama = 47,
+        FisheyeCeilingDualViewPanorama = 48,
+        AXISCARD = 49,
+        BOSCHDUAL = 50
     }
 }

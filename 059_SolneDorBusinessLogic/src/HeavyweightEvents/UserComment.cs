@@ -34,6 +34,10 @@ namespace SolneDor.BusinessLogic.HeavyweightEvents
             /// File Reader trigger time
             /// </summary>
             FILE_READER_TRIGGER_TIME = 3,
+
+            // Names that callers use beside the ones above take values that no member had.
+            AlarmRecordingStarted = 4,
+            AlarmRecordingStopped = 5,
         }
 
         /// <summary>
