@@ -1,5 +1,6 @@
 using DirectShowLib;
 using SolneDor.Base;
+using SolneDor.Media.GSSFClasses;
 using SolneDor.DataAccess;
 using System;
 using System.Runtime.CompilerServices;
@@ -119,8 +120,8 @@ namespace SolneDor.Media
               // The tracker is created lazily on the first delivered sample and also sets the
               // culture used for timestamp text in log messages.
               TimestampTracker = new TimeStampTracker(0);
-              if (Configuration.ConfigurationManager.Conf.CurrentCulture != null)
-                Thread.CurrentThread.CurrentCulture = Configuration.ConfigurationManager.Conf.CurrentCulture;
+              if (Base.Configuration.ConfigurationManager.Conf.CurrentCulture != null)
+                Thread.CurrentThread.CurrentCulture = Base.Configuration.ConfigurationManager.Conf.CurrentCulture;
             }
 
             TimestampTracker.LastDeliveredTimestamp = timestamp;

@@ -7,29 +7,28 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.Camera;
 using SolneDor.DataAccess;
-using SolneDor.Media.Transcoding;
 using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.DataAccess.Cameras;
+using SolneDor.Media.DirectShowRenderer;
 using System.Windows;
 
-namespace SolneDor.Media
+namespace SolneDor.Media.GridObjects
 {
     /// <summary>
     /// Contract for a camera tile in a layout. It adds playback, recording, PTZ and decoded-frame
     /// access to the GridObject basics.
     /// </summary>
-    public interface CameraGridObject : GridObject
+    public interface ICameraGridObject : IGridObject
     {
-		SolneDor.Base.StreamMode CameraStreamMode { get; set; }
 
 
-		long ID { get; }
-        bool HardSynchronisation { get; set; } 
+        bool HardSynchronization { get; set; } 
 
         #region Rendering
         /// <summary>
         /// Return the applications render facade
         /// </summary>
-        RenderFacade RenderFacade { get; }
+        IRenderFacade RenderFacade { get; }
         #endregion
 
 		/// <summary>
@@ -37,10 +36,6 @@ namespace SolneDor.Media
 		/// </summary>
 		Guid InstallationID { get; }
 
-		/// <summary>
-		/// The camera's ID within the installation given by InstallationID.
-		/// </summary>
-		long CameraID { get; }
         
         AudioMode AudioMode { get; }
         DeviceDefinition DeviceDefinition { get; }
@@ -50,10 +45,6 @@ namespace SolneDor.Media
         /// </summary>
         float Speed { get; set; }
 
-		/// <summary>
-		/// The timestamp of the last live image recieved in local time, so that it is comparable with DateTime.Now
-		/// </summary>
-		DateTime LastImageRealtime { get; }
 
 		/// <summary>
 		/// Return the volume range between 0..100
@@ -65,32 +56,15 @@ namespace SolneDor.Media
 
 
         #region Goto PLay Pause Stop
-		/// <summary>
-		/// Time (UTC ticks) where the camera currently plays
-		/// </summary>
-		long Time { get; }
 
-		GotoMode PreviousGotoMode { get; set; }
 
 		/// <summary>
 		/// Show the circles around moving persons in the video
 		/// </summary>
 		bool ShowTrackingData { get; set; }
 
-		/// <summary>
-		/// Show the counts in the upper left corner of the video
-		/// </summary>
-		bool ShowCounts { get; set; }
 
-		/// <summary>
-		/// Overwrite the relative timeshift between this camera and reference camera
-		/// </summary>
-		long OffsetManual { get; set; }
 
-		/// <summary>
-		/// Overwrite the value of the automatically calculated time shift 
-		/// </summary>
-		long OffsetConfigured { get; set;  }
 
         /// <summary>
         /// Get the right Timestamp when the last trackingdata is received from Moving Object structure
@@ -99,10 +73,6 @@ namespace SolneDor.Media
 
         Action TrackingDataReceivedTheFirstTime { get; set; }
 
-        /// <summary>
-        /// Pause/Unpause this camera/grid object
-        /// </summary>
-        bool IsPaused { get; set; }
         
         /// <summary>
         /// Hide/unhide the camera image
@@ -123,7 +93,7 @@ namespace SolneDor.Media
         bool ShowPath { get; set; }
         #endregion
 
-        SolneDor.Base.MediaCodec Codec { get; }
+        string Codec { get; }
 		int ImageWidth { get; }
 		float RenderFPS { get; }
 		int ImageHeight { get; }
@@ -159,20 +129,31 @@ namespace SolneDor.Media
 
         
         #region Access to MediaAgent Data
-        MediaAgent MediaAgent { get; }
+        IMediaAgent MediaAgent { get; }
+		IUserInformationProvider UserInformationProvider { get; }
+		VideoSourceEntity VideoSourceEntity { get; }
+		long EntityID { get; }
+		StreamMode StreamMode { get; set; }
+		long InitializationTimeStamp { get; set; }
+		long FrameTime { get; }
+		long StreamTime { get; }
+		long Offset { get; set; }
+		long AddOffsetToTime(long time);
+		long RemoveOffsetFromTime(long time);
+		event Action<long> FrameTimeChanged;
+		event Action<long> TargetTimeChanged;
+		bool UpdateRangesTimerOnSelectedOnly { get; set; }
+		ImageRotation RotateImage { get; set; }
+		void ResetCurrentFrame();
+		long Step(GotoMode gotoMode, long timeStamp, MediaFrameTargetFormat targetFormat);
+		MediaFrame RequestArchiveFrame(GotoMode gotoMode, long timeStamp, MediaFrameTargetFormat targetFormat, VmsTimeout timeout);
 
 		RecordingState CurrentRecordingState { get; }
 
 		#endregion
 
 		#region Update on MediaFrame
-		/// <summary>
-		/// Gets or sets the time changed.
-		/// </summary>
-		/// <value>The time changed.</value>
-		Action<long> TimeChanged { get; set; }
 
-        Action<long> ChangeTitleBarTime { get; set; }
         
         bool PrivacyWarmupRunning { get; }
 
@@ -195,10 +176,6 @@ namespace SolneDor.Media
 		#region Recording Event Changed Event
 		event EventHandler<RecordingState> RecordingStateChanged;
 
-		/// <summary>
-		/// Is Called when the camera changes the disabled or autodisabled state
-		/// </summary>
-		event EventHandler<bool> CameraDisabledChanged;
 		#endregion
 
 		#region Status Event Callbacks
@@ -257,7 +234,6 @@ namespace SolneDor.Media
         void RecordOnMotionEnd();
 
         bool IsPlaying { get; }
-		long DetailedAlarmViewTimeStamp{ get; }
 		
         #region PLAY PAUSE STOP STUFF
         /// <summary>
@@ -273,37 +249,23 @@ namespace SolneDor.Media
         /// <param name="mode"></param>
         /// <param name="time"></param>
         /// <returns></returns>
-        Error Goto(GotoMode mode, long time);
+        Error Goto(GotoMode mode, long time, long precision = 1);
 		
 		Error Play(long time);
 
-		Error Play(long time, String userName, long userID);
 
 		/// <summary>
         /// Stop the player entity.
         /// </summary>
         void Stop();
 
-        /// <summary>
-        /// Stops the entity and informs the server by  name and timestamp which gui did stop the playback, 
-        /// instead of using the default value of LOCALHOST.
-        /// </summary>
-        /// <param name="userName">if guiinstance is a gui on another server use loginname here instead of LOCALHOST</param>
-        void Stop( string userName, long userID );
 
-		void Stop(long userID);
 
         /// <summary>
         /// Play the player entity.
         /// </summary>
         void Play();
 
-        /// <summary>
-        /// Play the Alarmview entity.
-        /// </summary>
-        /// <param name="alarmTime">The loop will pass the next alarm after that timestamp.</param>
-        /// <param name="detailedAlarmviewType">If detail alarm should be looped or normal alarm view</param>
-		Error PlayAlarmLoop(long alarmTime, DetailedAlarmviewType detailedAlarmviewType);
 
         /// <summary>
         /// Pause the player entity.
@@ -327,7 +289,6 @@ namespace SolneDor.Media
 
 
         #region Layout Changed
-        void SetVideoWindowSize(bool small, bool large);
         #endregion
 
         #region Register For Decoded Frames
@@ -336,7 +297,7 @@ namespace SolneDor.Media
         /// Register for new decoded frame callback. This provides high res streams if there are existing.
         /// </summary>
         /// <param name="newDecodedFrameCallback">#  method expecting one parameter class of type MediaFrame</param> 
-        void RegisterForDecodedFrames(Action<MediaFrame> newDecodedFrameCallback, MediaFrameTargetFormat targetFormat);
+        void RegisterForFrames(Action<MediaFrame> newFramesCallback, MediaFrameTargetFormat targetFormat);
 		/// <summary>
 		/// The callback receives two frames and a flag and returns the frame to use in their place.
 		/// </summary>
@@ -346,7 +307,7 @@ namespace SolneDor.Media
 		/// Deregister for new decoded frames
 		/// </summary>
 		/// <param name="newDecodedFrameCallback"></param>
-		void DeregisterForDecodedFrames(Action<MediaFrame> newDecodedFrameCallback);
+		void DeregisterForFrames(Action<MediaFrame> decodedFramesCallback);
         #endregion
 
         #region Retrieve a decoded frame for a specific Timestamp
@@ -386,7 +347,7 @@ namespace SolneDor.Media
         /// <param name="to">endtime for the request</param>
         /// <param name="maxPacketSize">limits the payload in bytes per prefetch frame</param>
         /// <returns>a frame per media type</returns>
-        Error RequestArchiveFrames(Action<MediaFrame> singleFrameReadyCallback, MediaFrameTargetFormat targetFormat, List<FrameType> mediaTypes, int track, long from, long to, long maxPacketSize); // Frames
+        Error RequestArchiveFrames(Action<MediaFrame> singleFrameReadyCallback, MediaFrameTargetFormat targetFormat, List<FrameType> mediaTypes, int track, long from, long to, float speed, long maxPacketSize = 0);
 
         /// <summary>
         /// request archive frames via prefetch instead of live frames
@@ -400,30 +361,7 @@ namespace SolneDor.Media
         /// <returns></returns>
         Error RequestUndecodedCameraArchiveFrames(Action<MediaFrame> singleFrameReadyCallback, List<FrameType> mediaTypes, int track, long from, long to, long maxPacketSize);
 
-		/// <summary>
-		/// request prefetch frames directly via media framebuffer method.
-		/// </summary>
-		/// <param name="cb"></param>
-		/// <param name="targetFormat"></param>
-		/// <param name="mediaTypes"></param>
-		/// <param name="track"></param>
-		/// <param name="from"></param>
-		/// <param name="to"></param>
-		/// <param name="maxPacketSize"></param>
-		/// <returns></returns>
-		Error RequestArchiveFrames(MediaFrameBuffer.NextFrameReadyCallback cb, MediaFrameTargetFormat targetFormat, List<FrameType> mediaTypes, int track, long from, long to, long maxPacketSize);
 
-		/// <summary>
-		/// request prefetch frames directly via media framebuffer method.
-		/// </summary>
-		/// <param name="cb"></param>
-		/// <param name="targetFormat"></param>
-		/// <param name="mediaTypes">All requested media types. </param>
-		/// <param name="track"></param>
-		/// <param name="from"></param>
-		/// <param name="to"></param>
-		/// <returns>Error if any errors have occurred.</returns>
-		Error RequestArchiveFrames(MediaFrameBuffer.NextFrameReadyCallback cb, MediaFrameTargetFormat targetFormat, List<FrameType> mediaTypes, int track, long from, long to);
         #endregion
 
         #region Request PTZ Lock
@@ -451,15 +389,6 @@ namespace SolneDor.Media
         /// Time is in UTC ticks, like the Time property.
         /// </summary>
         Error Init(long time, float playbackspeed);
-        Error Init(long time, int numberOfRetrys);
-        /// <summary>
-        /// The allowed delta is the tolerance around startTime, in the same tick units.
-        /// </summary>
-        Error Init(long startTime, long alloweddelta, float playbackspeed);
-		/// <summary>
-		/// For Alarm loop.
-		/// </summary>
-		Error InitAlarmLoop(long alarmStartTime, DetailedAlarmviewType alarmOrPreAlarm);
 
 		/// <summary>
 		/// Checks for disabled, offline, ...
@@ -491,7 +420,6 @@ namespace SolneDor.Media
         #endregion
 
 		#region [API] Live View, decoded frame buffer
-		MediaFrameBuffer DecodedImageBuffer { get; }
 		bool VirtualPTZ { get; }
         bool PTZEnabled { get; }
 

@@ -464,7 +464,7 @@ namespace SolneDor.Media
 
             // The RGB24 output buffer takes 3 bytes per pixel, for example 640x480 needs 921600
             // bytes. It is reallocated only when the size changes.
-            if (_dewarpedSample == null || _dewarpedSample.Width != newWidth || _dewarpedSample.Height != newHeight)
+            if (_dewarpedSample.DataArray == null || _dewarpedSample.Width != newWidth || _dewarpedSample.Height != newHeight)
             {
                 _dewarpedSample = new MediaFrame(new byte[newWidth * newHeight * 3], 0,
                     FrameType.VideoRGB24Frame, Error.OK);

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using SolneDor.Base;
+using SolneDor.Media.DirectShowRenderer;
 
 namespace SolneDor.Media
 {

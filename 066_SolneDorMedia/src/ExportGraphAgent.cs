@@ -1,9 +1,7 @@
 using DirectShowLib;
 using Microsoft.Win32;
 using Lanratra.Media.Contract.Enums;
-using Lanratra.Media.Contract.GraphAgents;
 using SolneDor.Base;
-using SolneDor.Base.Exceptions;
 using SolneDor.Base.Helpers;
 using SolneDor.Media.FilterImport;
 using SolneDor.Media.GridObjects;
@@ -1115,7 +1113,7 @@ namespace SolneDor.Media
             }
             else switch (videoGraphSetupData.VideoCodec)
                 {
-                    case MediaCodec.H264:
+                    case var codec when codec.Equals(MediaCodec.H264):
                         imageHandler = new ExportImageHandlerH264(videoGraphSetupData, this);
                         break;
                     default:

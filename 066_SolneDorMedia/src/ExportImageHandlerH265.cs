@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.InteropServices;
 using DirectShowLib;
 using SolneDor.Base;
-using SolneDor.Media.Interfaces.AviExport;
 
 #endregion
 

@@ -1,4 +1,5 @@
 using System;
+using Lanratra.Media.Contract.Enums;
 
 namespace SolneDor.Media
 {
@@ -11,7 +12,8 @@ namespace SolneDor.Media
         public AudioGraphSetupData AudioGraphSetupData;
         public string ExportFilename;
         public string Soundtrack;
-        public string Encoder;
+        public AviEncoder Encoder;
+        public ExportFormat ExportFormat;
         public string CamName;
         public bool WithAudio;
         public bool DrawTimeCode;
@@ -26,6 +28,9 @@ namespace SolneDor.Media
         public int ExportFps;
         public bool ZipFile;
         public string ContainerFormat;
+
+        /// <summary>A native export (mxg) keeps the frames as the camera streamed them, without decoding and encoding.</summary>
+        public bool IsExportInOriginalStreamingFormat => ExportFormat == ExportFormat.MXG;
 
         public ExportVideoSetupData()
         {

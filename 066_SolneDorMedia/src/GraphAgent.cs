@@ -1,6 +1,7 @@
 using DirectShowLib;
 using Lanratra.Media.Contract.Enums;
 using SolneDor.Base;
+using SolneDor.Media.GSSFClasses;
 using SolneDor.Base.Configuration;
 using SolneDor.Base.Helpers;
 using SolneDor.Media.ComInterop;
@@ -1257,13 +1258,13 @@ namespace SolneDor.Media
 
                             try
                             {
-                                Marshal.Copy(newMediaFrame.FrameData, newMediaFrame.MediaFrameDataArraySegment.Offset, _sharedDecoderMemory, newMediaFrame.MediaFrameDataArraySegment.Count);
+                                Marshal.Copy((byte[])newMediaFrame.FrameData, newMediaFrame.MediaFrameDataArraySegment.Offset, _sharedDecoderMemory, newMediaFrame.MediaFrameDataArraySegment.Count);
                                 // The second segment is written directly after the first, so the
                                 // decoder sees one contiguous payload of the summed length.
                                 IntPtr dataPointerOffset = IntPtr.Add(_sharedDecoderMemory, newMediaFrame.MediaFrameDataArraySegment.Count);
                                 if (newMediaFrame.MediaFrameDataArraySegment2.Count > 0)
                                 {
-                                    Marshal.Copy(newMediaFrame.FrameData, newMediaFrame.MediaFrameDataArraySegment2.Offset, dataPointerOffset, newMediaFrame.MediaFrameDataArraySegment2.Count);
+                                    Marshal.Copy((byte[])newMediaFrame.FrameData, newMediaFrame.MediaFrameDataArraySegment2.Offset, dataPointerOffset, newMediaFrame.MediaFrameDataArraySegment2.Count);
                                 }
 
                                 cacheInterface.DecodeToCache(MyImageHandler.GetSyncFrame(newMediaFrame), _sharedDecoderMemory, length, _sharedDecoderMemorySize, newMediaFrame.TimeStamp * MediaConstants.MillisecondTicks);
@@ -1391,7 +1392,7 @@ namespace SolneDor.Media
             return MyImageHandler.PushNewSample(newFrame, imageEffects);
         }
 
-        public ErrorCode PushNewAudioSample(MediaFrame newFrame, int timeShiftBufferSize)
+        public ErrorCode PushNewAudioSample(MediaFrame newFrame, int timeShiftBufferSize = 0)
         {
             if (MyErrorCode != ErrorCode.goErr_OK)
             {

@@ -1,5 +1,6 @@
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
+using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Media.GridObjects;
 using System;
 using System.Collections.Generic;

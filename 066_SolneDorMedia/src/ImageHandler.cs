@@ -6,6 +6,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using SolneDor.Base;
+using SolneDor.Media.GSSFClasses;
 using SolneDor.BusinessLogic;
 using SolneDor.Base.Configuration;
 using SolneDor.DataAccess;
@@ -533,7 +534,7 @@ namespace SolneDor.Media
 
         private void SkipLiveFramesBeforeInit(MediaFrame newFrame)
         {
-            if (!Initialized && !VideoGraphSetupData.IsArchiveVideo && VideoGraphSetupData.VideoDestination == VideoDestinationEnum.Live &&
+            if (!Initialized && !VideoGraphSetupData.IsArchiveVideo && VideoGraphSetupData.VideoDestination == VideoDestination.Screen &&
                 newFrame.FrameType != FrameType.PreRollRTP)
             {
                 SampleQueue.Clear();

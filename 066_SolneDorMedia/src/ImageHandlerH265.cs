@@ -3,7 +3,6 @@
 using System.Diagnostics.CodeAnalysis;
 using DirectShowLib;
 using SolneDor.Base;
-using SolneDor.Media.Interfaces.AviExport;
 
 #endregion
 

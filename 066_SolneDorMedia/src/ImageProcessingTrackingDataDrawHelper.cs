@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using SolneDor.Base;
-using SolneDor.Base.VCA;
 using SolneDor.TextResources;
 
 // ReSharper disable CheckNamespace
@@ -22,10 +21,10 @@ namespace SolneDor.Media
         {
             // Each flag is tested independently, so any combination of overlays can be shown; with
             // no flag set nothing is drawn.
-            bool showTargets = ((uint)visibility & (uint) ImageEffectsFlags.ShowAnalyzerMetaData) > 0;
-            bool showClassification = ((uint) visibility & (uint) ImageEffectsFlags.ShowAnalyzerMetaDataClassification) > 0;
-            bool showTrajectory = ((uint) visibility & (uint) ImageEffectsFlags.ShowAnalyzerTrajectoryData) > 0;
-            bool showRules = ((uint) visibility & (uint) ImageEffectsFlags.ShowAnalyzerRuleLines) > 0;
+            bool showTargets = ((uint)visibility & (uint) ImageEffectsFlags.TRACKING_DATA) > 0;
+            bool showClassification = ((uint) visibility & (uint) ImageEffectsFlags.SHOW_CLASSIFICATION) > 0;
+            bool showTrajectory = ((uint) visibility & (uint) ImageEffectsFlags.SHOW_PATH) > 0;
+            bool showRules = ((uint) visibility & (uint) ImageEffectsFlags.SHOW_RULES) > 0;
 
             // Alarm targets are drawn after normal ones, so red boxes, labels and trails end up on
             // top wherever the two overlap.

@@ -13,11 +13,6 @@ using SolneDor.BusinessLogic.HeavyweightEvents;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using Lanratra.Media.Contract.Interfaces;
 using Lanratra.Export.Contract.Interfaces;
-using SolneDor.Base.UI;
-using Lanratra.Export;
-using SolneDor.Media.Exporter;
-using Lanratra.Media.Contract.StreamAccess;
-using Void = Lanratra.Media.Contract.StreamAccess.Void;
 
 namespace SolneDor.Media
 {
@@ -55,7 +50,7 @@ namespace SolneDor.Media
         void SetDewarpingPositionAbsolute(DewarpingPosition dewarpingPosition);
         void SoftStop();
         VsDewarping GetDewarpingOptions();
-        Dewarping.Dewarping Dewarping { get; }
+        Dewarping Dewarping { get; }
         void MouseWheel(int delta);
         void MouseMove(bool mousebutton, int x, int y);
         void MouseDown(int x, int y);

@@ -11,7 +11,7 @@ namespace SolneDor.Media
 	/// </summary>
 	public class MediaFrameParser
 	{
-		private static readonly Logger Log = LoggerFactory.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+		private static readonly ILogger Log = LoggerFactory.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
 		/// <summary>
 		/// Tries to parse the Mediaframe in order to get the video header information from tha frameheader like resolution etc.

@@ -1,12 +1,23 @@
 using System;
 using System.Windows;
 using SolneDor.Base;
-using SolneDor.BusinessLogic.WebSocketBasedCommunication;
 
 namespace SolneDor.Media
 {
     public partial class PrivacyMovingObjectsMode : PrivacyMotionScrambling
     {
+        private static readonly ILogger Log;
+        private readonly TimeoutService _checkTimeout = new TimeoutService();
+        private float _advancedBgExtractionBufferSize = 20f;
+        private long _lastTimeStampFormBackgroundExtraction;
+        private long _lastFrameTime;
+        private byte[] _imageLastFrame;
+        private float[] BackMem;
+
+        public PrivacyMovingObjectsMode(ref MediaFrame frame) : base(ref frame)
+        {
+        }
+
         static PrivacyMovingObjectsMode()
         {
             Log = LoggerFactory.GetLogger(typeof(PrivacyMovingObjectsMode));

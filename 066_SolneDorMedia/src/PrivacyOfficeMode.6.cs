@@ -9,8 +9,11 @@ namespace SolneDor.Media
     /// Main naive class that handles the manage of frame buffers and 
     /// calls the corresponding scrambling and displaying methods.
     /// </summary>
-    public class PrivacyOfficeMode : PrivacyMotionScrambling
+    public partial class PrivacyOfficeMode : PrivacyMotionScrambling
     {
+        public PrivacyOfficeMode(ref MediaFrame frame) : base(ref frame)
+        {
+        }
         
         /// <summary>
         /// Main entry point to pass an image and scramble areas of movement.

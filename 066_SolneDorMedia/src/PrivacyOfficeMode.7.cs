@@ -9,7 +9,7 @@ namespace SolneDor.Media
     /// <summary>
     /// This class is implementing the Privacy Office mode for the existing privacy feature.
     /// </summary>
-    public class PrivacyOfficeMode
+    public partial class PrivacyOfficeMode
     {
         /// <summary>
         /// The office-mode entry point replaces this with 10 before each detection.

@@ -3,7 +3,7 @@ using SolneDor.Base;
 using SolneDor.Base.Configuration;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.Media.Transcoding;
+using SolneDor.Media.DirectShowRenderer;
 
 using System.Windows.Media.Imaging;
 using System.Windows.Shapes;

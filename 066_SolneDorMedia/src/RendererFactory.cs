@@ -87,7 +87,7 @@ namespace SolneDor.Media
 
 		public ErrorCode CreateConcreteRenderer(ref Renderer? concreteRenderer)
 		{
-			if (_videoGraphSetupData.VideoDestination == VideoDestinations.VideoWindow)
+			if (_videoGraphSetupData.VideoDestination == VideoDestination.Screen)
 			{
 				int canvasWidth = _videoGraphSetupData.SampleWidth + _videoGraphSetupData.Padding.Left + _videoGraphSetupData.Padding.Right;
 				int canvasHeight = _videoGraphSetupData.SampleHeight + _videoGraphSetupData.Padding.Top + _videoGraphSetupData.Padding.Bottom;

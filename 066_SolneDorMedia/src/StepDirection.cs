@@ -7,6 +7,7 @@ namespace SolneDor.Media
     {
         Nearest,
         Next,
-        Previous
+        Previous,
+        Both
     }
 }

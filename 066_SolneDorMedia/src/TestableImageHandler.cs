@@ -1,4 +1,3 @@
-using SolneDor.ThirdParty.RTP_Lib;
 
 namespace SolneDor.Media
 {

@@ -752,10 +752,10 @@ namespace SolneDor.Media
                     string expectedResponse = DigestHash(userName, userResult.ReturnValue.StaticURLAccessPassword, realm, method, uri, nonce);
                     if (expectedResponse == digestResponse)
                     {
-                        MethodResult<byte[]> tokenForUser = installation.AuthAgent.GetTokenForUser(user.ID);
+                        MethodResult<byte[]> tokenForUser = installation.AuthAgent.GetTokenForUser(user.ID, VmsTimeout.Default);
                         if (tokenForUser.Result == Error.OK)
                         {
-                            token = new TokenHandler().Deserialize(tokenForUser.ReturnValue);
+                            token = new JwtTokenHandler().Deserialize(tokenForUser.ReturnValue);
                             return true;
                         }
                     }
@@ -888,7 +888,7 @@ namespace SolneDor.Media
             Range playbackRange = null;
             if (TransCodingGatewayChannelData.AlarmID != -1)
             {
-                using (var mediaSourceAgent = new MediaSourceAgent(InstallationManager.GetInstance().GetInstallationIDs()[0], TransCodingGatewayChannelData.CameraID, null))
+                using (var mediaSourceAgent = new MediaSourceAgent(InstallationManager.GetInstance().GetInstallationIDs()[0], TransCodingGatewayChannelData.CameraID))
                 {
                     playbackRange = mediaSourceAgent.GetAlarmRange(TransCodingGatewayChannelData.ArchiveTimestamp, VmsTimeout.Default).ReturnValue;
                 }
@@ -1226,11 +1226,11 @@ namespace SolneDor.Media
                 ByteArraySerializer.PutByte(ref header, ref index, tmp);
 
                 index = 4;
-                ByteArraySerializer.PutInt4(ref header, ref index, mediaFrame.FrameData.Length);
+                ByteArraySerializer.PutInt4(ref header, ref index, ((byte[])mediaFrame.FrameData).Length);
 
-                byte[] finalData = new byte[header.Length + mediaFrame.FrameData.Length];
+                byte[] finalData = new byte[header.Length + ((byte[])mediaFrame.FrameData).Length];
                 header.CopyTo(finalData, 0);
-                mediaFrame.FrameData.CopyTo(finalData, header.Length);
+                ((byte[])mediaFrame.FrameData).CopyTo(finalData, header.Length);
                 CheckTranscodingState();
                 SendPacket(finalData);
                 _previousSolneDorTimestamp = mediaFrame.TimeStamp;
@@ -1245,7 +1245,7 @@ namespace SolneDor.Media
         private int FindVerticalSamplingFactorAndJPEGData(MediaFrame mediaFrame, ref int startOfFrame, ref int endOfFrame)
         {
             int verticalSamplingFactorForJpeg = 2;
-            byte[] data = mediaFrame.FrameData;
+            byte[] data = (byte[])mediaFrame.FrameData;
 
             for (int i = mediaFrame.MediaFrameDataArraySegment.Offset; i < data.Length - 1; i++)
             {
@@ -1374,7 +1374,7 @@ namespace SolneDor.Media
 
         private void SendTranscodedFrameRTSP(MediaFrame mediaFrame)
         {
-            byte[] data = mediaFrame.FrameData;
+            byte[] data = (byte[])mediaFrame.FrameData;
             int length = data.Length;
 
             int index = 0;

@@ -1,5 +1,6 @@
 using DirectShowLib;
 using SolneDor.Base;
+using SolneDor.Media.DirectShowRenderer;
 using System;
 using System.Drawing;
 using System.Reflection;

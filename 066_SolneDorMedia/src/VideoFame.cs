@@ -1,7 +1,6 @@
 namespace SolneDor.Media
 {
 using System;
-using SolneDor.Media.VideoSources;
 
 	/// <summary>
 	/// Plain value type: copying it copies only the plane pointers, never the pixel memory they

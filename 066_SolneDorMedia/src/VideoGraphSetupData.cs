@@ -70,7 +70,7 @@ namespace SolneDor.Media
     /// <summary>
     /// Any flag value above NORMAL counts as an active effect.
     /// </summary>
-    private bool ImageEffectActive() => MyImageEffects > ImageEffectsFlags.NORMAL;
+    private bool ImageEffectActive() => MyImageEffects > ImageEffectsFlags.NONE;
 
     private static bool IsUsingWPFRenderer()
     {
@@ -223,7 +223,7 @@ namespace SolneDor.Media
     /// </summary>
     public bool IsEffectFlagActive(ImageEffectsFlags flag) => (MyImageEffects & flag) > 0;
 
-    public string CamName => CameraEntity?.Name ?? ResImages.DevicesUnknown;
+    public string CamName => CameraEntity?.Name ?? Resource1.Unknown;
     /// <summary>
     /// CameraEntity must be set; unlike CamName these two have no null fallback.
     /// </summary>

@@ -1,5 +1,6 @@
 using DirectShowLib;
 using SolneDor.Base;
+using SolneDor.Media.DirectShowRenderer;
 using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -27,7 +28,7 @@ namespace SolneDor.Media
         private ImageHandler _imageHandler;
 
 
-        public WPFRenderer(RenderWindowViewModel proxy, ImageHandler imageHandler)
+        public WPFRenderer(RenderWindowViewModel proxy, ImageHandler imageHandler = null)
         {
             RendererType = RendererType.WPFImage;
             RenderWindowViewModel = proxy;
@@ -120,11 +121,11 @@ namespace SolneDor.Media
         private void OnCustomAllocatorNewAllocatorBitmap(IntPtr bitmapData, int dataLength, int width, int height, PixelFormat format, Boolean flip)
         {
             // Each allocator bitmap is stamped with the timestamp of the frame last delivered.
-            MediaElement.OnNewAllocatorBitmap(bitmapData, dataLength, width, height, format, flip, _imageHandler.MyTimeStampTracker.LastDeliveredTimestamp);
+            MediaElement.OnNewAllocatorBitmap(bitmapData, dataLength, width, height, format, flip, _imageHandler?.TimestampTracker?.LastDeliveredTimestamp ?? 0);
         }
 
 
-        public override bool Create(IFilterGraph2 graph, ref IPin outputPin, int width, int height)
+        public override bool Create(IFilterGraph2 graph, int width, int height)
         {
             try
             {
@@ -184,15 +185,8 @@ namespace SolneDor.Media
                     return false;
                 }
 
-                // outputPin is passed by reference and receives the grabber's output pin, so the
-                // next filter connects after the grabber.
-                errorCode = DSHelper.ConnectFilters(graph, outputPin, (DirectShowLib.IBaseFilter)sampleGrabber, ref outputPin, "RenderSamplegrabber");
-                if (errorCode != ErrorCode.NoError)
-                {
-                    Log.Error("CreateWPFImageRenderer", "Connect Filters RenderSamplegrabber failed.");
-                    return false;
-                }
-
+                // The graph agent renders its output pin to the filters in the graph, through the grabber to the
+                // null renderer.
                 // Create the Null renderer (the renderer outputs nowhere, so it must be the
                 // last filter in the chain). Most of the time, this renderer is
                 // the Video Renderer (VMR).
@@ -235,7 +229,7 @@ namespace SolneDor.Media
             return true;
         }
 
-        public override BitmapSource GetCurrentImage()
+        public BitmapSource GetCurrentImage()
         {
             if (MediaElement.VideoImage.Source == null)
             {

@@ -2,13 +2,10 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
-using SolneDor.Base.ErrorHandling;
 using SolneDor.BusinessLogic;
-using SolneDor.Media.Audio;
 using SolneDor.Media.ComInterop;
 using SolneDor.Media.Dewarpers;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.Base.Extensions;
 using Lanratra.Media.Contract.Interfaces;
 using SolneDor.Media.DirectShowRenderer;
 

@@ -7,6 +7,7 @@ using DirectShowLib;
 using MediaFoundation;
 using MediaFoundation.EVR;
 using MediaFoundation.Misc;
+using BitmapInfoHeader = MediaFoundation.Misc.BitmapInfoHeader;
 using SolneDor.Base;
 
 namespace SolneDor.Media.DirectShowRenderer

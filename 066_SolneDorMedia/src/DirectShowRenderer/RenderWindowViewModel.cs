@@ -7,6 +7,7 @@ using System.Windows.Forms.Integration;
 using System.Windows.Media;
 using SolneDor.Base;
 using SolneDor.BusinessLogic.DigitalZoom;
+using SolneDor.Media.DirectX;
 
 namespace SolneDor.Media.DirectShowRenderer
 {

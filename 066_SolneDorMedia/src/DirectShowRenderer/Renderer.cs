@@ -9,16 +9,6 @@ namespace SolneDor.Media.DirectShowRenderer
 {
 
 	/// <summary>
-	/// Tells callers which kind of window a renderer draws into. Each subclass reports one value
-	/// through RenderWindowType.
-	/// </summary>
-	public enum RenderWindowType
-	{
-		RenderWindowWMP,
-		RenderWindowWPF
-	}
-
-	/// <summary>
 	/// rendering interface
 	/// </summary>
 	/// <remarks>this is an abstract class</remarks>

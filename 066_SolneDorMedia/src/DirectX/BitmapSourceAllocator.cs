@@ -3,7 +3,6 @@ using System.Reflection;
 using DirectShowLib;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.Constants;
 using System.Diagnostics;
 
 namespace SolneDor.Media.DirectX

@@ -271,8 +271,8 @@ namespace SolneDor.Media.DirectX
         /// bytes. On the direct path the call returns only after the pixels were written or
         /// rendering stopped; on the queued path they are copied before returning.
         /// </summary>
-        public void SetBitmap(IntPtr bitmapData, int dataLength, int width, int height, PixelFormat format, bool flip,
-            double sampleTime)
+        public void SetBitmap(IntPtr bitmapData, int dataLength, int width, int height, PixelFormat format, bool flip = false,
+            double sampleTime = 0)
         {
             SetBitmapInternal(bitmapData, dataLength, width, height, format, flip, sampleTime);
         }

@@ -15,7 +15,7 @@ namespace SolneDor.Media.FilterImport
     [SuppressUnmanagedCodeSecurity]
     [Guid("5EE7EC6f-D617-437A-9F6E-89671DDA387B")]
     [InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
-    public interface IffEncoderLogCallback
+    public interface IffDirectShowEncoderLogCallback
     {
         [PreserveSig]
         int OnEncoderLog([In, MarshalAs(UnmanagedType.LPWStr)] string loglevel,[In, MarshalAs(UnmanagedType.LPWStr)] string logtext);

@@ -3,8 +3,6 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.Archive;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.MapControls.MapObjects;
-using SolneDor.MapBase.MapObjects;
 using SolneDor.TextResources;
 using System;
 using System.Collections.Generic;
@@ -124,7 +122,7 @@ namespace SolneDor.Media.GridObjects
 			{
 				if (mapObject.LightweightEntity == null)
 				{
-					Log.Info(nameof(AddLayoutObject), "Entity is null.");
+					Log.Info("AddLayoutObject", "Entity is null.");
 				}
 				else if (_onlyInArchive.IsOnlyArchiveModeVideoSource(mapObject.LightweightEntity))
 				{

@@ -72,7 +72,7 @@ namespace SolneDor.Media.GridObjects
 		public bool SuppressPrivacyMask { get; set;  }
 
 		#pragma warning disable 67
-		public event Action<SolneDor.Media.IArchiveGridObject> VisualRangesUpdated;
+		public event Action<IArchiveGridObject> VisualRangesUpdated;
 		public event Action<IArchiveGridObject, bool> IsSelectedChangedEvent;
 		public event Action<IArchiveGridObject, ImageOverlay, Uri, Error> ErrorOccurred;
 		public event Action<IArchiveGridObject, RecordingState> RecordingStateChanged;

@@ -16,13 +16,10 @@ using SolneDor.BusinessLogic.JwtToken;
 using SolneDor.BusinessLogic.PTZ;
 using SolneDor.DataAccess.Cameras;
 using SolneDor.Media.DirectShowRenderer;
-using SolneDor.BusinessLogic.Extensions;
-using SolneDor.TextResources.Localization;
 using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
 using Lanratra.Media.Contract.Interfaces;
-using SolneDor.BusinessLogic.Camera.ImageProcessing.Preprocessing;
 
 namespace SolneDor.Media.GridObjects
 {
@@ -520,6 +517,9 @@ namespace SolneDor.Media.GridObjects
 
         public bool HasPrivacyRight { get; set; }
 
+        /// <summary>Set for service and export uses that run without the current user's rights checks.</summary>
+        public bool IgnoreUserRights { get; set; }
+
         public bool ShowTrackingData
         {
             get
@@ -856,7 +856,7 @@ namespace SolneDor.Media.GridObjects
         {
             if (installationFacade == null)
             {
-                return new DummyUserInformationProvider();
+                return new DummyUserInformationProvider(-1, string.Empty);
             }
 
             return new UserInformationProvider(
@@ -916,7 +916,7 @@ namespace SolneDor.Media.GridObjects
                         // so no movement continues after the tile closes.
                         if (VideoSourceEntity != null && VideoSourceEntity.PTZControlAvailable)
                         {
-                            oldMediaAgent2.StopAllControlCommandsBlocking();
+                            oldMediaAgent2.StopAllControlCommandsBlocking(null);
                         }
 
                         oldMediaAgent2.Dispose();
@@ -1408,6 +1408,26 @@ namespace SolneDor.Media.GridObjects
             return new DeviceDefinitionHelper().GetVideoServerDeviceDefinition(VideoSourceEntity);
         }
 
+        /// <summary>
+        /// The transcoding client paused (pause) or started playing (play): a stored range plays on from the time it
+        /// asked for, the live picture plays on.
+        /// </summary>
+        private void OnTranscodingStreamSetArchive(bool pause, bool play, long time)
+        {
+            if (pause)
+            {
+                this.Pause();
+            }
+            else if (play && this.StreamMode == StreamMode.Archive && time > 0)
+            {
+                this.Play(time);
+            }
+            else if (play)
+            {
+                this.Play();
+            }
+        }
+
         private void OnTranscodingStreamSetDewarping(float panspeed, float tiltspeed, float zoomspeed)
         {
             this.MediaAgent.SetContinuousPanTilt(panspeed, tiltspeed);
@@ -1590,7 +1610,7 @@ namespace SolneDor.Media.GridObjects
                     this.IsSelected &&
                     VideoSourceEntity.PTZControlAvailable)
                 {
-                    this.MediaAgentProperty.StopAllControlCommands();
+                    this.MediaAgentProperty.StopAllControlCommands(null);
                 }
 
                 // A change in privacy rights reloads the entity so the mask matches the new
@@ -2675,6 +2695,14 @@ namespace SolneDor.Media.GridObjects
             return Error.OK;
         }
 
+        /// <summary>
+        /// Requests the archive frames of the range as they are stored (no decoding), as fast as they come, for export.
+        /// </summary>
+        public Error RequestUndecodedCameraArchiveFrames(Action<MediaFrame> singleFrameReadyCallback, List<FrameType> mediaTypes, int track, long from, long to, long maxPacketSize)
+        {
+            return RequestArchiveFrames(singleFrameReadyCallback, MediaFrameTargetFormat.OriginalFrameTargetFormat, mediaTypes, track, from, to, float.MaxValue, maxPacketSize);
+        }
+
         public void RequestArchiveFrame(Action<MediaFrame> singleFrameReadyCallback,
             MediaFrameTargetFormat targetFormat,
             GotoMode gotoMode, long timeStamp)
@@ -2840,7 +2868,7 @@ namespace SolneDor.Media.GridObjects
         {
             if (this.UserInformationProvider.CheckUserRights(Entity.ID, RightType.RT_VIDEOSOURCELOCK))
             {
-                UserProfile userProfile = UserInformationProvider.GetUserProfile();
+                Profile userProfile = UserInformationProvider.GetUserProfile();
                 MediaAgentProperty.Lock(userProfile.PTZLockTimeout);
             }
         }

@@ -10,15 +10,8 @@ using SolneDor.BusinessLogic;
 using SolneDor.Media.Dewarpers;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.HeavyweightEvents;
-using SolneDor.Base.Performance;
 using System.Runtime.CompilerServices;
-using SolneDor.Base.Localization;
-using SolneDor.Base.Resources;
-using SolneDor.Media.Annotation.Base;
-using SolneDor.Media.Annotation.Abstraction;
-using SolneDor.Base.Collections;
 using SolneDor.Base.Configuration;
-using SolneDor.Media.MediaFrameCache;
 using SolneDor.BusinessLogic.JwtToken;
 
 namespace SolneDor.Media.GridObjects

@@ -220,7 +220,7 @@ namespace SolneDor.Media.GridObjects
 
       this.MapObjects.Clear();
 
-      foreach (var layoutElement in mapEnt.LayoutElements)
+      foreach (MapElement layoutElement in mapEnt.LayoutElements)
       {
         // Elements that fail to load are dropped from the map entity after the loop. Removing them
         // inside the loop would change the collection being enumerated.
@@ -394,7 +394,7 @@ namespace SolneDor.Media.GridObjects
       if (vmsEvent.Type == EventType.EntityPropertyChanged)
       {
         // A property change on any entity placed on this map also counts as affecting the map.
-        foreach (var mapElement in ((MapEntity)this.EntityProperty).LayoutElements)
+        foreach (MapElement mapElement in ((MapEntity)this.EntityProperty).LayoutElements)
         {
           if (vmsEvent.SourceID == mapElement.ID)
           {

@@ -1,12 +1,10 @@
 using SolneDor.Base;
 using SolneDor.BusinessLogic.JwtToken;
 using SolneDor.BusinessLogic.Patrols;
-using SolneDor.Media.Render;
 using System;
 using System.Windows.Controls;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.GridSystem;
 
 namespace SolneDor.Media.GridObjects
 {

@@ -146,7 +146,7 @@ namespace SolneDor.Media.GridObjects
 
             Log.Info(nameof(StartPrivacyMaskWarmup), $"startTime: {startTime}");
             // Requests the ten minutes of archive before the start time.
-            var result = MediaAgent.StartPrivacyWarmup(startTime - 600000, startTime);
+            var result = MediaAgent.StartPrivacyWarmup(startTime - 600000, startTime, -1);
             _privacyWarmup.TransactionID = result.TransactionID;
 
             if (result.Error != Error.OK)

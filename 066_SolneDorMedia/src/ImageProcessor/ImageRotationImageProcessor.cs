@@ -17,7 +17,7 @@ namespace SolneDor.Media.ImageProcessor
         public ImageRotationImageProcessor(ImageRotation exportInfoImageRotation)
         {
             // A rotation of 0 is rejected, so every instance holds a real rotation.
-            if (exportInfoImageRotation == ImageRotation.Rotate0)
+            if (exportInfoImageRotation == ImageRotation.ROTATE0)
             {
                 throw new ArgumentException();
             }

@@ -7,8 +7,6 @@ using System.Windows;
 namespace SolneDor.Media.ServerBasedMotionDetection
 {
     using SolneDor.Base;
-    using SolneDor.Base.VCA;
-    using SolneDor.BusinessLogic.Video.Processing;
     using SolneDor.Media.ServerBasedMotionDetection.VcaFilters;
 
     /// <summary>

@@ -1,4 +1,4 @@
-using SolneDor.Base.VCA;
+using SolneDor.Base;
 
 namespace SolneDor.Media.ServerBasedMotionDetection
 {

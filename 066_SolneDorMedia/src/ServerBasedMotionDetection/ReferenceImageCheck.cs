@@ -1,6 +1,5 @@
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.Media.Misc;
 using SolneDor.Base;
 
 namespace SolneDor.Media.ServerBasedMotionDetection

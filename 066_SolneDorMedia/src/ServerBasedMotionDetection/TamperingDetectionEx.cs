@@ -1,7 +1,5 @@
 using System;
 using SolneDor.Base;
-using SolneDor.Base.VCA;
-using SolneDor.BusinessLogic.Video.Processing;
 
 namespace SolneDor.Media.ServerBasedMotionDetection
 {

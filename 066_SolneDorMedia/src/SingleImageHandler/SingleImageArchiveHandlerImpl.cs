@@ -4,7 +4,7 @@ using SolneDor.Media.GridObjects;
 using System;
 using SolneDor.TextResources;
 
-namespace SolneDor.Media.SingleImageHandler
+namespace SolneDor.Media
 {
   public class SingleImageArchiveHandlerImpl : SingleImageArchiveHandler
   {

@@ -2,7 +2,6 @@ using System;
 
 namespace SolneDor.Media.ServerBasedMotionDetection.VcaFilters
 {
-    using SolneDor.BusinessLogic.Video.Processing;
 
     /// <summary>
     /// The difference filter.

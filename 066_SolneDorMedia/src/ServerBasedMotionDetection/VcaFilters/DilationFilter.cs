@@ -1,6 +1,5 @@
 using System;
-using SolneDor.Base.VCA;
-using SolneDor.BusinessLogic.Video.Processing;
+using SolneDor.Base;
 
 namespace SolneDor.Media.ServerBasedMotionDetection.VcaFilters
 {

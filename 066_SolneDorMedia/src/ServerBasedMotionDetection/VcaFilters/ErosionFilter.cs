@@ -1,6 +1,5 @@
 namespace SolneDor.Media.ServerBasedMotionDetection.VcaFilters
 {
-    using SolneDor.BusinessLogic.Video.Processing;
 
     /// <summary>
     /// The erosion filter.

@@ -1,9 +1,8 @@
 using System;
+using SolneDor.Base;
 
 namespace SolneDor.Media.ServerBasedMotionDetection.VcaFilters
 {
-    using SolneDor.Base.VCA;
-    using SolneDor.BusinessLogic.Video.Processing;
 
     /// <summary>
     /// The mean 3x3 filter.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 namespace SolneDor.Media.ServerBasedMotionDetection.VcaFilters
 {
-    using SolneDor.BusinessLogic.Video.Processing;
 
     /// <summary>
     /// The threshold filter.

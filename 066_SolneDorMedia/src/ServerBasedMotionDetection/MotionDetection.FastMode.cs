@@ -1,0 +1,61 @@
+using System;
+
+namespace SolneDor.Media.ServerBasedMotionDetection
+{
+    /// <summary>
+    /// The fast mode of the motion detection: only the sampled pixels of the master mask are compared with the
+    /// background, each region by its own sensitivity and threshold.
+    /// </summary>
+    public partial class MotionDetection
+    {
+        /// <summary>
+        /// Compares the picture (one byte a pixel, laid out like the region masks) with the background at the pixels of
+        /// the master mask. A pixel moved when it differs by more than 155 - sensitivity (sensitivity 5..150, so 150 finds
+        /// differences above 5). A region is over its threshold when the moved share of the picture reaches it, or for an
+        /// absolute threshold (1 or more) when as many pixels moved. The results and the moved pixels (255) of each region
+        /// go to the motion results.
+        /// </summary>
+        private void StartUnsafeMotionDetection(byte[] imageData, bool isGaussFilterActivated)
+        {
+            int regions = _motionMasks?.Length ?? 0;
+            var moved = new int[regions];
+            byte[] background = _backgroundImage.ImageData;
+
+            for (int r = 0; r < regions; r++)
+            {
+                Array.Clear(_motionMasksResult[r], 0, _motionMasksResult[r].Length);
+            }
+
+            foreach (int index in _masterMask ?? new int[0])
+            {
+                if (index >= imageData.Length || index >= background.Length)
+                {
+                    continue;
+                }
+                int difference = Math.Abs(imageData[index] - background[index]);
+                for (int r = 0; r < regions; r++)
+                {
+                    if (_motionMasks[r][index] == 255 && difference > 155 - _sensitivity[r])
+                    {
+                        moved[r]++;
+                        _motionMasksResult[r][index] = 255;
+                    }
+                }
+            }
+
+            int sampledPixels = Math.Max(1, _downscaledSize);
+            for (int r = 0; r < regions; r++)
+            {
+                float share = (float)moved[r] / sampledPixels;
+                bool over = _threshold[r] >= 1 ? moved[r] >= _threshold[r] : share >= _threshold[r];
+                _sawAtLeastOneMotionOnce |= over;
+                var result = new MotionDetectionResult(over, share)
+                {
+                    NameOfRegion = r < _motionSensitiveMasks.Count ? _motionSensitiveMasks[r].CorrespondingRegion.Name : string.Empty,
+                    Threshold = _threshold[r]
+                };
+                _motionResults[r] = new Tuple<MotionDetectionResult, byte[]>(result, _motionMasksResult[r]);
+            }
+        }
+    }
+}
