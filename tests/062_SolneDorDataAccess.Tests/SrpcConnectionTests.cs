@@ -201,7 +201,9 @@ namespace SolneDor.DataAccess.Tests
                 using (var protocol = new SrpcCommunicationProtocol { RemoteHost = Loopback, RemotePort = port, ServiceID = 1 })
                 {
                     Assert.AreEqual(Error.OK, protocol.Init());
-                    Assert.AreEqual(new Error(ErrorCode.ERROR_NETWORK_PROTOCOL_METHOD_TIMEOUT), protocol.SendREQ(Request("Slow", 1L, 2L), false, false, new VmsTimeout(500)).Result);
+                    // The caller's wait and the pending-request timer race to end it; either gives a timeout.
+                    Error result = protocol.SendREQ(Request("Slow", 1L, 2L), false, false, new VmsTimeout(500)).Result;
+                    Assert.That(result, Is.EqualTo(new Error(ErrorCode.ERROR_NETWORK_PROTOCOL_METHOD_TIMEOUT)).Or.EqualTo(new Error(ErrorCode.RPC_TIMEOUT)));
                 }
             }
         }

@@ -703,7 +703,7 @@ namespace Database
             {
                 // The Access path never reconnects; the command uses AccessConnection as it
                 // stands.
-                DbCommand command = AccessConnection.CreateCommand();
+                DbCommand command = AccessConnection != null ? AccessConnection.CreateCommand() : AccessFactory.CreateCommand();
                 command.CommandText = myCommand;
                 return new DBCommand(command);
             }

@@ -1049,7 +1049,7 @@ namespace WindowsFormsApplication1
                         {
                             CommunicationRegained();
                         }
-                        panelStatus1.CommunicationState = (currentHostIP == hostIP)?panelStatus.CommunicationStateType.Up: panelStatus.CommunicationStateType.Redundancy;
+                        panelStatus1.CommunicationState = (currentHostIP == hostIP)?panelStatus.CommunicationStateType.Up: panelStatus.CommunicationStateType.Redundant;
                         LastBye = DateTime.Now;
                         return;
 

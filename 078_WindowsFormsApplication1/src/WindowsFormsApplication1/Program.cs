@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using VideoPlusInterface;
 using System.Diagnostics;
 using System.Reflection;
-using ConfigEditorServices;
 using System.Xml.Linq;
 using System.IO;
 using System.Runtime.CompilerServices;

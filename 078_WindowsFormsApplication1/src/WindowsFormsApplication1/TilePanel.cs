@@ -6,7 +6,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
-using ConfigView.LogicalViewLogic;
+using static ConfigView.LogicalViewLogic;
 using DashboardNameSpace;
 using VideoPlusInterface;
 using System.Diagnostics.CodeAnalysis;

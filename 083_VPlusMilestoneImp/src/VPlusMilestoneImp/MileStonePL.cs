@@ -7,13 +7,13 @@ namespace VPlusMilestoneImp
     using VideoOS.Platform.Client;
     using VideoOS.Platform.Data;
     using VideoOS.Platform.Messaging;
-    using VideoOS.Platform.Proxy;
     using System.Drawing;
     using System.Reflection;
     using System.Windows.Forms;
     using VideoPlusInterface;
     using DebuggerSupport;
     using log4net;
+    using WindowsFormsApplication1;
     using Message = VideoOS.Platform.Messaging.Message;
 
 

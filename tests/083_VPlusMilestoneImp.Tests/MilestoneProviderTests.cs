@@ -1,0 +1,45 @@
+using System.Linq;
+using NUnit.Framework;
+using VPlusMilestoneImp;
+
+namespace VPlusMilestoneImp.Tests
+{
+    /// <summary>Login rules of the provider, against the recording server stand-in's 127.0.0.1.</summary>
+    [TestFixture, NonParallelizable]
+    public class MilestoneProviderTests
+    {
+        const string Entrance = "7f6c1d10-0000-4000-8000-000000000001";
+
+        [Test]
+        public void AWrongPasswordIsRefusedAndTheRightOneThenLogsIn()
+        {
+            var provider = new MilestoneProvider();
+            provider.Initialize();
+            Assert.That(provider.Login("NVR1", "127.0.0.1", "admin", "wrong", "", "Basic"), Is.False);
+            Assert.That(provider.Login("NVR1", "127.0.0.1", "admin", "admin", "", "Basic"), Is.True);
+            try
+            {
+                provider.FetchCamerasFromServer("NVR1");
+                Assert.That(provider.ConnectionCameraNames["NVR1"].Values, Is.EquivalentTo(new[] { "Entrance", "Parking" }));
+                Assert.That(provider.GetCameraPresets(Entrance).Values, Is.EquivalentTo(new[] { "Door", "Hall" }));
+                Assert.That(provider.HasMicrophone(Entrance), Is.True);
+                Assert.That(provider.GenerateVideoPanel("no such camera"), Is.Null);
+            }
+            finally
+            {
+                Assert.That(provider.Logout("NVR1"), Is.True);
+            }
+            Assert.That(provider.ConnectionCameraNames, Is.Empty);
+        }
+
+        [Test]
+        public void ASecondLoginToTheSameHostIsRefusedAndRemovesTheServerItShares()
+        {
+            var provider = new MilestoneProvider();
+            provider.Initialize();
+            Assert.That(provider.Login("NVR1", "127.0.0.1", "admin", "admin", "", "Basic"), Is.True);
+            Assert.That(provider.Login("NVR2", "127.0.0.1", "admin", "admin", "", "Basic"), Is.False);
+            Assert.That(provider.FetchCamerasFromServer("NVR1"), Is.Null);
+        }
+    }
+}
