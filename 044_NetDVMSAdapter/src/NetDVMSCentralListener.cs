@@ -842,11 +842,13 @@ namespace NetDVMSAdapter
             }
             
 
-            if (m_connection != null)
+            // The receive thread's Cleanup may null the field once the socket is shut down: work on one reference.
+            Socket connection = m_connection;
+            if (connection != null)
             {
                 try
                 {
-                    m_connection.Shutdown(SocketShutdown.Both);
+                    connection.Shutdown(SocketShutdown.Both);
                 }
                 catch (Exception e)
                 {
@@ -854,7 +856,7 @@ namespace NetDVMSAdapter
                     Logger.WriteLine(e);
                 }
 
-                m_connection.Close();
+                connection.Close();
                 m_connection = null;
 
                 m_lostConnectionAlert = null;
