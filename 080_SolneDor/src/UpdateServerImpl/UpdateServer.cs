@@ -1,5 +1,8 @@
 using System;
 using System.Collections;
+using System.IO.Abstractions;
+using System.Reflection;
+using System.ServiceModel.Web;
 using System.ServiceProcess;
 using System.ComponentModel;
 
@@ -7,12 +10,15 @@ using System.Runtime.Serialization.Formatters;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
+using SolneDor.UpdateServer.Enums;
+using SolneDor.UpdateServerImpl.Helper;
 
 namespace SolneDor.UpdateServerImpl
 {
     public class UpdateServer : ServiceBase
     {
         private UpdateServerControl CtrlServer;
+        private WebServiceHost _uploadHost;
         private IContainer components;
 
         public UpdateServer()
@@ -22,7 +28,13 @@ namespace SolneDor.UpdateServerImpl
 
         protected override void OnStart(string[] args)
         {
-            CtrlServer = new UpdateServerControl(this);          
+            // The product is the one this service was built for; the upload manager's endpoint is
+            // configured in the program's configuration file.
+            Oem product = Assembly.GetExecutingAssembly().GetCustomAttribute<AssemblyProductAttribute>()?.Product.GetProduct() ?? Oem.UNSPECIFIC;
+            SolneDor.UpdateServer.UploadManager uploadManager = UploadManagerFactory.Create();
+            CtrlServer = new UpdateServerControl(product, null, uploadManager, new FileSystem());
+            _uploadHost = new WebServiceHost(uploadManager);
+            _uploadHost.Open();
             if (!CtrlServer.LoadConfiguration())
             {
                 Stop();
@@ -52,15 +64,25 @@ namespace SolneDor.UpdateServerImpl
             {
                 if (CtrlServer != null)
                 {
-                    CtrlServer.ShutdownUploadManager();
-                    CtrlServer.WriteGroupInformation();
-                    CtrlServer.WriteSettings();
+                    CtrlServer.Shutdown();
+                    _uploadHost?.Close();
                 }
             }
             catch (Exception)
             {
             }
             base.OnStop();
+        }
+
+        /// <summary>
+        ///     Runs the service in this console until Enter is pressed (or the input ends).
+        /// </summary>
+        internal void RunInConsole(string[] args)
+        {
+            OnStart(args);
+            Console.WriteLine("Update server started on port " + CtrlServer.Port + ", press Enter to stop.");
+            Console.ReadLine();
+            OnStop();
         }
 
         #region Designer Stuff

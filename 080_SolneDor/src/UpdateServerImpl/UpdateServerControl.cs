@@ -23,7 +23,7 @@ using Timer = System.Timers.Timer;
 
 namespace SolneDor.UpdateServerImpl
 {
-    public class UpdateServerControl : ISolneDorUpdateServer, ISolneDorUpdateServerGUI
+    public class UpdateServerControl : MarshalByRefObject, SolneDorUpdateServer, ISolneDorUpdateServerGui
     {
         #region members
 
@@ -186,7 +186,7 @@ namespace SolneDor.UpdateServerImpl
             CheckStatusOfClients = checkStatusOfClients;
             CheckStatusOfClients.Elapsed += CheckStatusOfClients_Elapsed;
 
-            if (product == Oem.Unknown)
+            if (product == Oem.UNSPECIFIC)
             {
                 _log.Error("UpdateServerControl", " No valid product found, UpdateServer won't start.");
                 return;
@@ -639,7 +639,7 @@ namespace SolneDor.UpdateServerImpl
             {
                 _log.Info("PatchesAvailable", "BVI installation detected on client with address '" + clientInformation.IPAdress + "'.");
                 _fetchBVIPatches = true;
-                _downloadManagerFactory.EnableFetchingBVIPatches();
+                _downloadManagerFactory.EnableFetchingRALVETOPatches();
                 _patchDownloader?.EnableFetchingBVIPatches();
             }
 
@@ -779,6 +779,26 @@ namespace SolneDor.UpdateServerImpl
             _log.Info("setUpdateInformation", " Wrote new configuration for update information.");
         }
 
+
+        public void SetUpdateInformation(UpdateInformation updateInformation, UpdateInformation updateInformation64, PatchInformation patchInformation)
+        {
+            SetUpdateInformation(new InfoPackage { UpdateInformation = updateInformation, UpdateInformation64 = updateInformation64, PatchInformation = patchInformation });
+        }
+
+        public void ClearClientList()
+        {
+            lock (_groupsLock)
+                _groups.GroupList.ForEach(g => g.ClientInformations.Clear());
+            WriteGroupInformation();
+        }
+
+        /// <summary>
+        ///     Published by the service for as long as it runs, so it never expires.
+        /// </summary>
+        public override object InitializeLifetimeService()
+        {
+            return null;
+        }
 
         public UpdateInformation GetUpdateInformation()
         {
@@ -1039,7 +1059,7 @@ namespace SolneDor.UpdateServerImpl
 
         private void StartSystemLogging()
         {
-            SystemStatusLogging.RegisterLogInformation(InstallationManager.LogInstallationInformation);
+            SystemStatusLogging.RegisterLogInformation(new SystemLogger(InstallationManager.GetInstance()).LogInstallationInformation);
             TimerIntervalCalculatorEqualInterval intervalCalculator = new TimerIntervalCalculatorEqualInterval(TimeSpan.FromMinutes(15));
             Task.Factory.StartNew(SystemStatusLogging.LogSystemEnvironment)
                 .ContinueWith((t) => SystemStatusLogging.StartStatusLogging(intervalCalculator));           
@@ -1049,9 +1069,9 @@ namespace SolneDor.UpdateServerImpl
         private List<string> GetInstalledFeatures()
         {
             List<string> features = new List<string>();
-            WindowsInstaller.Installer installer = (WindowsInstaller.Installer)Activator.CreateInstance(Type.GetTypeFromProgID("WindowsInstaller.Installer"));
             try
             {
+                WindowsInstaller.Installer installer = (WindowsInstaller.Installer)Activator.CreateInstance(Type.GetTypeFromProgID("WindowsInstaller.Installer"));
                 foreach (string product in installer.Products)
                 {
                     string productName;
@@ -1233,7 +1253,7 @@ namespace SolneDor.UpdateServerImpl
                 foreach (string item in items)
                 {
                     if (item.Contains(_product.GetUpdateFileName()) ||
-                        (_product == Oem.Cayuga && item.Contains(Oem.Viking.GetUpdateFileName())))
+                        (_product == Oem.CAYUGA && item.Contains(Oem.LANRATRA_VMS.GetUpdateFileName())))
                     {
                         if (item.Contains("x86"))
                         {
@@ -1788,8 +1808,8 @@ namespace SolneDor.UpdateServerImpl
                         SolneDor.UpdateServer.ClientInformation clientInGroup = ClientInformationList.Find(c => c.IPAdress == client.IPAdress);
                         if (clientInGroup != null)
                         {
-                            if (!((clientInGroup.CurrentStateOfClient == (int)Status.Downloading ||
-                                clientInGroup.CurrentStateOfClient == (int)Status.None)))
+                            if (!((clientInGroup.CurrentStateOfClient == (int)ClientState.DOWNLOAD_UPDATE_PACKAGE ||
+                                clientInGroup.CurrentStateOfClient == (int)ClientState.IDLE)))
                             {
                                 return false;
                             }

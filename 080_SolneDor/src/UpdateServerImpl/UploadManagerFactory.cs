@@ -1,6 +1,7 @@
 using System.IO;
 using System.IO.Abstractions;
 using SolneDor.Base;
+using SolneDor.BusinessLogic;
 
 namespace SolneDor.UpdateServerImpl
 {
@@ -26,13 +27,13 @@ namespace SolneDor.UpdateServerImpl
         ///     Creates a new UploadManager
         /// </summary>
         /// <returns>UploadManager</returns>
-        public static UpdateServer.UploadManager Create()
+        public static SolneDor.UpdateServer.UploadManager Create()
         {
             // Must run before the constructor call below, which reads the fields this sets.
             SetDirectories();
             // The patch directory is handed over, but the download directory is only created here
             // and not passed on.
-            return new UpdateServer.UploadManager(new FileSystem(), UpdateDirectory, Update64Directory, PatchDirectory, new RemoteEndpointReader());
+            return new SolneDor.UpdateServer.UploadManager(new FileSystem(), UpdateDirectory, Update64Directory, PatchDirectory, new RemoteEndpointReader());
         }
 
         /// <summary>

@@ -46,11 +46,11 @@ namespace SolneDor.UpdateServerImpl.Helper
 
                 // Late bound through the ProgID, so it needs the Windows Installer COM server on
                 // the machine.
-                Type type = Type.GetTypeFromProgID("WindowsInstaller.Installer");
-                dynamic installer = Activator.CreateInstance(type);
-
                 try
                 {
+                    Type type = Type.GetTypeFromProgID("WindowsInstaller.Installer");
+                    dynamic installer = Activator.CreateInstance(type);
+
                     // The path is joined by plain concatenation, so directory must end with a
                     // separator. Mode 0 opens the database read only.
                     Database database = installer.OpenDatabase(updateInformation.Path + msiFilename, 0);
