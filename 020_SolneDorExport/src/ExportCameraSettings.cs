@@ -1,6 +1,6 @@
 using System;
 using SolneDor.Export.Interfaces;
-using SolneDor.Media.Interfaces.ImageProcessor;
+using Lanratra.Media.Contract.Interfaces;
 
 namespace SolneDor.Export
 {
@@ -21,6 +21,8 @@ namespace SolneDor.Export
         }
 
         public long CameraId { get;  }
+
+        public string CameraName { get; set; }
 
         public Guid InstallationId { get; }
 

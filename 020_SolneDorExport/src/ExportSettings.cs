@@ -1,3 +1,4 @@
+using Lanratra.Media.Contract.Enums;
 using System;
 using System.Collections.Generic;
 using System.Linq;

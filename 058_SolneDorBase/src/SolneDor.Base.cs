@@ -2267,6 +2267,7 @@ namespace SolneDor.Base {
         Replay = 25,
         Secondary = 26,
         SerieJpg = 27,
+        SinglestreamSD = 32,
         SnapShotSample = 28,
         SubStream = 29,
         Substream = SubStream,

@@ -1,3 +1,4 @@
+using Lanratra.Media.Contract.Enums;
 using SolneDor.Export.Interfaces;
 using SolneDor.Export.Interfaces.Avi;
 using System;

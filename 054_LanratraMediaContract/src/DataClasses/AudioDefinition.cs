@@ -11,5 +11,6 @@ namespace Lanratra.Media.Contract.DataClasses
         public Codec AudioCodec;
         public short AudioSourceFilterBufferSize;
         public bool IsArchiveAudio;
+        public int SampleRate;
     }
 }

@@ -22,5 +22,7 @@ namespace Lanratra.Media.Contract.Enums
         OGG,
         [Description("jpeg")]
         SecureJPEG = JPEG,
+        [Description("")]
+        NotSet = NONE,
     }
 }

@@ -18,7 +18,7 @@ namespace Lanratra.Media.Contract.Interfaces
         /// Frames arrive through the callback rather than as a return value; includeAudio and
         /// partialFrames decide which frames are delivered.
         /// </summary>
-        void RequestUndecodedCameraArchiveFrames(Action<IExportMediaFrame> callback, int i, long startTime, long stopTime, bool includeAudio, bool partialFrames);
+        void RequestUndecodedCameraArchiveFrames(Action<IExportMediaFrame> callback, int i, long startTime, long stopTime, bool partialFrames, bool includeAudio);
         void Stop();
     }
 }

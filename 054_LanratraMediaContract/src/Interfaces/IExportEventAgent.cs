@@ -1,3 +1,5 @@
+using System;
+
 namespace Lanratra.Media.Contract.Interfaces
 {
     public interface IExportEventAgent
@@ -5,6 +7,11 @@ namespace Lanratra.Media.Contract.Interfaces
         /// <summary>
         /// Takes one export event per announcement.
         /// </summary>
-        void AnnounceExport(IExportEvent exportEvent);
+        void AnnounceExportStart(IExportEvent exportEvent);
+        void AnnounceExportComplete(IExportEvent exportEvent);
+        /// <summary>
+        /// The error code is the host's own enumeration (SolneDor.Base.ErrorCode), which this contract cannot name.
+        /// </summary>
+        void AnnounceExportFailure(IExportEvent exportEvent, Enum errorCode);
     }
 }

@@ -21,5 +21,6 @@ namespace Lanratra.Media.Contract.Interfaces
         int Width { get; }
         int Height { get; }
         short AudioBitrate { get; }
+        int AudioSampleRate { get; }
     }
 }

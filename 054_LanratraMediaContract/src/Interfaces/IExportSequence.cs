@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Lanratra.Media.Contract.DataClasses;
 
 namespace Lanratra.Media.Contract.Interfaces
@@ -12,6 +13,11 @@ namespace Lanratra.Media.Contract.Interfaces
         /// Read-only; StartTime and StopTime are the values to set.
         /// </summary>
         long Duration { get; }
+        /// <summary>
+        /// Applied to this sequence's frames only, after the export's own processors.
+        /// </summary>
+        List<IImageProcessor> ImageProcessors { get; }
+        bool SuppressPrivacyMask { get; }
 
         /// <summary>
         /// Splits this sequence such that it represents the given export range, while

@@ -4,6 +4,7 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEvents;
 using SolneDor.Media.Adapter.Helper;
+using EntityHelper = SolneDor.Media.Adapter.Helper.EntityHelper;
 
 namespace SolneDor.Media.Adapter.Export
 {
@@ -37,7 +38,7 @@ namespace SolneDor.Media.Adapter.Export
         {
         }
 
-        public void AnnounceExportFailure(IExportEvent exportEvent, ErrorCode errorCode)
+        public void AnnounceExportFailure(IExportEvent exportEvent, Enum errorCode)
         {
         }
     }

@@ -7,11 +7,11 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using Lanratra.Export;
+using Lanratra.Export.Avi;
 using Lanratra.Media.Contract.DataClasses;
 using Lanratra.Media.Contract.Enums;
 using Lanratra.Media.Contract.Interfaces;
 using SolneDor.Media.ImageProcessor;
-using SolneDor.Media.Render2D.Engine;
 
 namespace SolneDor.Media.Adapter.Export
 {
@@ -36,7 +36,7 @@ namespace SolneDor.Media.Adapter.Export
             _clientSideExportValidator = new ClientSideExportValidator(installationRepository);
         }
         
-        public object BeginAviExport(AviExportSettings aviExportSettings, BusinessLogic.JwtToken.IToken token, SequenceParser sequenceParser = null)
+        public object BeginAviExport(AviExportSettings aviExportSettings, BusinessLogic.JwtToken.IToken token, ISequenceParser sequenceParser = null)
         {
             var installationFacade = _installationRepository?.GetInstallationFacade(aviExportSettings.InstallationID);
             var lightweightEntity = installationFacade?.EntityAgent.GetLightweightEntity(aviExportSettings.ID);
@@ -123,6 +123,7 @@ namespace SolneDor.Media.Adapter.Export
                 var handler = new AviExportHandler(
                     new ExportRenderFacadeFactory(),
                     new ExportCameraGridObjectFactory(),
+                    new Helper.MediaFrameParserWrapper(),
                     exportSetting,
                     new ExportEventAgent(token));
 
@@ -194,7 +195,7 @@ namespace SolneDor.Media.Adapter.Export
                 processors.Add(new TrackingDataImageProcessor(aviExportSettings.ExportTrackingClassification, aviExportSettings.ExportTrackingData, aviExportSettings.ExportTrackingPath, aviExportSettings.ExportTrackingRules));
             }
 
-            if (aviExportSettings.ImageRotation != ImageRotation.None)
+            if (aviExportSettings.ImageRotation != ImageRotation.ROTATE0)
             {
                 processors.Add(new ImageRotationImageProcessor(aviExportSettings.ImageRotation));
             }

@@ -3,7 +3,6 @@ using System.IO;
 using System.Text.RegularExpressions;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.Media.Helper;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.JwtToken;
 

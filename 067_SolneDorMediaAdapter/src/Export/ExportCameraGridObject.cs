@@ -4,6 +4,7 @@ using Lanratra.Media.Contract.Enums;
 using Lanratra.Media.Contract.Exception;
 using Lanratra.Media.Contract.Interfaces;
 using SolneDor.Base;
+using SolneDor.Media.GridObjects;
 
 namespace SolneDor.Media.Adapter.Export
 {

@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using log4net;
 using SolneDor.Media.ImageProcessor;
 using SolneDor.Media.Adapter.Helper;
-using SolneDor.Media.Render2D.Engine;
 
 namespace SolneDor.Media.Adapter.Export
 {
@@ -19,10 +18,10 @@ namespace SolneDor.Media.Adapter.Export
     {
         private static readonly ILog Log = LogManager.GetLogger(typeof(ExportCameraGridObjectFactory));
         private const int MAXIMUM_FRAME_WAIT_TIME = 10000; //in ms
-        public async Task<ICameraGridObject> CreateAsync(IExportSettings exportSettings, IExportSequence exportSequence)
+        public async Task<IExportCameraGridObject> CreateAsync(IExportSettings exportSettings, IExportSequence exportSequence)
         {
             var videoSourceEntity = EntityHelper.GetVideoSourceEntity(exportSequence.Camera.CameraId, exportSequence.Camera.InstallationId);
-            var cameraGridObject = new CameraGridObjectImpl(videoSourceEntity, StreamMode.SinglestreamSD)
+            var cameraGridObject = new CameraGridObjectImpl(videoSourceEntity, Base.StreamMode.SinglestreamSD)
             {
                 IgnoreUserRights = exportSettings.IgnoreUserRights
             };
@@ -38,7 +37,7 @@ namespace SolneDor.Media.Adapter.Export
             cameraGridObject.IsSelected = true;
 
             await ConnectAsync(cameraGridObject).ConfigureAwait(false);
-            return cameraGridObject;
+            return new ExportCameraGridObject(cameraGridObject);
         }
 
         private void CheckPrivacyMask(ICameraGridObject cameraGridObject, IExportSequence exportSequence)

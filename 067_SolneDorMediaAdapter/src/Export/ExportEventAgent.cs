@@ -47,9 +47,9 @@ namespace SolneDor.Media.Adapter.Export
             _manualExportEventAgent.AnnounceExportComplete(ToManualExportEvent(exportEvent, _token));
         }
 
-        public void AnnounceExportFailure(IExportEvent exportEvent, ErrorCode errorCode)
+        public void AnnounceExportFailure(IExportEvent exportEvent, System.Enum errorCode)
         {
-            _manualExportEventAgent.AnnounceExportFailure(ToManualExportEvent(exportEvent, _token), errorCode);
+            _manualExportEventAgent.AnnounceExportFailure(ToManualExportEvent(exportEvent, _token), (ErrorCode)errorCode);
         }
     }
 }

@@ -57,7 +57,7 @@ namespace SolneDor.Media.Adapter.Export
 
         public ExportFrameType FrameType =>
             MediaFrame.FrameType == global::SolneDor.Base.FrameType.AudioFrame
-                ? ExportFrameType.VideoIFrame
+                ? ExportFrameType.Audio
                 : ExportFrameType.VideoPFrame;
 
         public bool IsVideoFrame => _mediaFrame.IsVideoFrame;
@@ -67,6 +67,8 @@ namespace SolneDor.Media.Adapter.Export
         public int Height => _mediaFrame.Height;
 
         public short AudioBitrate => _mediaFrame.AudioBitrate;
+
+        public int AudioSampleRate => _mediaFrame.AudioSampleRate;
 
         public MediaFrame MediaFrame => _mediaFrame;
     }

@@ -10,10 +10,8 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.DataAccess.Cameras;
 using SolneDor.Media.Adapter.Helper;
-using SolneDor.Media.Contract.Interfaces;
-using SolneDor.Media.DirectXGraph;
+using EntityHelper = SolneDor.Media.Adapter.Helper.EntityHelper;
 using SolneDor.Media.GridObjects;
-using SolneDor.Media.HardwareAcceleration;
 using SolneDor.Media.ImageProcessor;
 using log4net;
 namespace SolneDor.Media.Adapter.Export
@@ -27,7 +25,7 @@ namespace SolneDor.Media.Adapter.Export
     /// Expects at least one export sequence; the first one sets the camera, codec, sizes and audio
     /// for the whole export.
     /// </summary>
-    public IRenderFacade Create(IExportSettings exportSettings)
+    public IExportRenderFacade Create(IExportSettings exportSettings)
     {
       // Global processors first, then those of the first sequence; only the first sequence's
       // processors drive the overlay and rotation flags below.
@@ -64,7 +62,7 @@ namespace SolneDor.Media.Adapter.Export
       // angle other than 180 clears it.
       if (Enumerable.Any<ImageRotationImageProcessor>((IEnumerable<ImageRotationImageProcessor>) list2))
         renderFacadeImpl.ManualRotate180 = (int) Enumerable.First<ImageRotationImageProcessor>((IEnumerable<ImageRotationImageProcessor>) list2).ImageRotation == 180;
-      return (IRenderFacade) renderFacadeImpl;
+      return new ExportRenderFacade(renderFacadeImpl);
     }
 
     /// <summary>
@@ -125,7 +123,7 @@ namespace SolneDor.Media.Adapter.Export
       List<DewarpingImageProcessor> list = Enumerable.ToList<DewarpingImageProcessor>(Enumerable.OfType<DewarpingImageProcessor>((IEnumerable) exportSettings.ExportSequences[0].ImageProcessors));
       // With no dewarping processor on the first sequence, an explicit "no dewarping" option is
       // set so the graph never sees a null value.
-      exportVideoSetupData.VideoGraphSetupData.DewarpingOptions = Enumerable.FirstOrDefault<DewarpingImageProcessor>((IEnumerable<DewarpingImageProcessor>) list)?.DewarpingOptions ?? new VsDewarping(false, DewarpingType.DewarpingTypeNone, DewarpingOrientation.DewarpingOrientationNone);
+      exportVideoSetupData.VideoGraphSetupData.DewarpingOptions = Enumerable.FirstOrDefault<DewarpingImageProcessor>((IEnumerable<DewarpingImageProcessor>) list)?.DewarpingOptions ?? new VsDewarping(false, DewarpingType.None, DewarpingOrientation.None);
       Log.Info((object) "##################################################");
       Log.Info((object) string.Format("ExportFormat:  {0}", (object) exportVideoSetupData.ExportFormat));
       Log.Info((object) string.Format("Encoder:       {0}({1})", (object) exportVideoSetupData.Encoder, (object) exportVideoSetupData.Encoder.ToDescription()));

@@ -9,7 +9,7 @@ namespace SolneDor.Media.Adapter.Export
         /// <summary>
         /// The returned object identifies the export for CancelAviExport.
         /// </summary>
-        object BeginAviExport(AviExportSettings aviExportSettings, IToken token, SequenceParser sequenceParser = null);
+        object BeginAviExport(AviExportSettings aviExportSettings, IToken token, ISequenceParser sequenceParser = null);
 
         void CancelAviExport(object identifier);
 

@@ -14,7 +14,10 @@ namespace SolneDor.Media.Adapter.Helper
         {
             var exportFrame = (ExportMediaFrame)frame;
             var mediaFrame = exportFrame.MediaFrame;
-            return SolneDor.BusinessLogic.Camera.MediaFrameParser.ParseMediaFrameHeader(ref mediaFrame, "");
+            var parsed = SolneDor.BusinessLogic.Camera.MediaFrameParser.ParseMediaFrameHeader(ref mediaFrame, "");
+            // The media frame is a value: the parsed copy replaces the frame handed in.
+            frame = new ExportMediaFrame(mediaFrame);
+            return parsed;
         }
     }
 }

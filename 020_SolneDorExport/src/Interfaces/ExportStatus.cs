@@ -1,0 +1,10 @@
+namespace SolneDor.Export.Interfaces
+{
+    public enum ExportStatus
+    {
+        Running,
+        Finished,
+        Failed,
+        Canceled
+    }
+}
