@@ -16,6 +16,9 @@ namespace SolneDor.ACSPluginAPI
         DEVICE_NOT_REACHABLE,
         INVALID_CONTROL,
         CONNECTION_CLOSED_BY_SERVER,
-        NOT_SUPPORTED
+        NOT_SUPPORTED,
+        // Errors a plug-in reports when the controller refused the uploaded data or a changed setting.
+        EXPORT_FAILED,
+        UPDATE_FAILED
     }
 }

@@ -25,7 +25,7 @@ namespace SolneDor.Base
             return CountryInformationConverter.GetCountryCodeFromArh(arhCode);
         }
 
-        public static int GetArhCodeFromCountryCode(CountryCode code)
+        public static int GetArhCodeFromCountryCode(this CountryCode code)
         {
             return CountryInformationConverter.GetArhCodeFromCountryCode(code);
         }

@@ -139,7 +139,7 @@ namespace SolneDor.Base
         /// </summary>
         /// <param name="file">source file name</param>
         /// <returns>display file name.</returns>
-        public static string SanitizeFile(string file)
+        public static string SanitizeFile(this string file)
         {
             string sanitized = file.Replace('"', '\'');
 

@@ -1,5 +1,6 @@
 namespace SolneDor.Base
 {
+    using System.Collections.Generic;
     using System.ComponentModel;
     using System.Runtime.CompilerServices;
 
@@ -27,6 +28,9 @@ namespace SolneDor.Base
         ///   Contains the dates
         /// </summary>
         public bool[] Alldays = new[] { true, true, true, true, true, true, true, true };
+
+        /// <summary>The calendars whose holidays count as the Holiday day.</summary>
+        public List<long> CalendarIds = new List<long>();
         #endregion
 
         #region Public Events

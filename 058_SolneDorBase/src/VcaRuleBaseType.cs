@@ -56,5 +56,8 @@ namespace SolneDor.Base
         TripwireTrigger = 67108864,
         VCA_RULE_TYPE_AREA = Area,
         VCA_RULE_TYPE_LINE = 134217728,
+        RULE_AREA = AOI,
+        RULE_LINE = TRIPWIRE,
+        RULE_UNDEF = NONE,
     }
 }

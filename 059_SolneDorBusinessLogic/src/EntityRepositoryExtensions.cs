@@ -14,7 +14,7 @@ namespace SolneDor.BusinessLogic
     {
         #region GetHeavyweightEntities
 
-        public static MethodResult<HeavyweightEntity> GetHeavyweightEntitiesAsTree(this IEntityRepository repository, long entityID, List<int> entityTypes, int treeType)
+        public static MethodResult<HeavyweightEntity> GetHeavyweightEntitiesAsTree(this IEntityRepository repository, long entityID, List<int> entityTypes = null, int treeType = (int)TreeType.PHYSICAL)
         {
             return repository.GetHeavyweightEntitiesAsTree(entityID, entityTypes, treeType, VmsTimeout.Default);
         }
@@ -23,7 +23,7 @@ namespace SolneDor.BusinessLogic
 
         #region AddEntity
 
-        public static Error AddEntityWithoutPhysicalParent(this IEntityRepository repository, HeavyweightEntity entity, long logicalParentID, long logicalIndex)
+        public static Error AddEntityWithoutPhysicalParent(this IEntityRepository repository, HeavyweightEntity entity, long logicalParentID, long logicalIndex = -1)
         {
             // Passing -1 for the physical parent and the physical index is how an entity is added
             // with no physical parent.
@@ -69,7 +69,7 @@ namespace SolneDor.BusinessLogic
             return repository.AddEntities(entityInfos, VmsTimeout.Default * 10);
         }
 
-        public static Error AddEntity(this IEntityRepository repository, HeavyweightEntity entity, long physicalParentID, long physicalIndex, long logicalParentID, long logicalIndex)
+        public static Error AddEntity(this IEntityRepository repository, HeavyweightEntity entity, long physicalParentID, long physicalIndex, long logicalParentID, long logicalIndex = -1)
         {
             return repository.AddEntity(entity, physicalParentID, physicalIndex, logicalParentID, logicalIndex, VmsTimeout.Default);
         }

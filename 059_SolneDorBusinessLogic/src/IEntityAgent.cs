@@ -49,8 +49,8 @@ namespace SolneDor.BusinessLogic
         #endregion
 
         #region Locate Service
-		Error RegisterService(long id, EntityType type, string host, int port, VmsTimeout timeout);
-		Error DeregisterService(long id, VmsTimeout timeout);
+		Error RegisterService(long id, EntityType type, string host, int port, VmsTimeout timeout = null);
+		Error DeregisterService(long id, VmsTimeout timeout = null);
 		MethodResult<LocateServiceResult> LocateService(long id, VmsTimeout timeout = null);
         #endregion
 

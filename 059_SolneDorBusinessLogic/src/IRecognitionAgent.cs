@@ -15,6 +15,9 @@ namespace SolneDor.BusinessLogic
     {
         RecognitionDataHeader Header { get; }
 
+        /// <summary>The ID of the installation whose recognition data the agent serves.</summary>
+        string ModuleGuid { get; }
+
         /// <summary>
         /// Must be called before the agent is used in client LPR mode.
         /// </summary>

@@ -59,6 +59,15 @@ namespace SolneDor.BusinessLogic
 
         public bool IsOfflineMode { get; private set; }
 
+        /// <summary>The root of the installation's entity tree.</summary>
+        public LightweightEntity GetUserTree() => EntityAgent?.GetRootEntity();
+
+        /// <summary>Encrypts what a connection of this installation sends (null while the traffic is plain).</summary>
+        public Func<byte[], byte[]> SendTransformation => _transformation == null ? null : (Func<byte[], byte[]>)_transformation.Encrypt;
+
+        /// <summary>Decrypts what a connection of this installation receives (null while the traffic is plain).</summary>
+        public Func<byte[], byte[]> ReceiveTransformation => _transformation == null ? null : (Func<byte[], byte[]>)_transformation.Decrypt;
+
         public ClientLoginInfo LoginInfo { get; set; }
 
         public ServiceLoginInfo LoginInfoService { get; private set; }

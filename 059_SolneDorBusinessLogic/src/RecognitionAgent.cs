@@ -32,6 +32,8 @@ namespace SolneDor.BusinessLogic
 
         public RecognitionDataHeader Header { get; } = new RecognitionDataHeader();
 
+        public string ModuleGuid => _entityAgent?.InstallationID.ToString();
+
         public Error Init(ICoreServiceProxy proxy, IEntityAgent entityAgent, IEventAgent eventAgent)
         {
             _proxy = proxy;

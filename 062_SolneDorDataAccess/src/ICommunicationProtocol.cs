@@ -41,6 +41,10 @@ namespace SolneDor.DataAccess
 
         MethodResult<GObject> SendREQ(GObject req, bool fireAndForget, byte[] token, VmsTimeout timeout);
 
+        /// <summary>Sends the request without a token.</summary>
+        [Obsolete("Say whether the token is sent.")]
+        MethodResult<GObject> SendREQ(GObject req, bool fireAndForget, VmsTimeout timeout);
+
         /// <summary>
         /// Hooks that map raw outgoing or incoming bytes to new byte arrays.
         /// </summary>

@@ -14,6 +14,10 @@ namespace SolneDor.DVRPluginAPI
         MPEG4_IREF,
         H264,
         H263,
+        PCM,
+        MxPEG,
+        RAW_YUV420P,
+        RAW_YUV422P,
         // Other spellings of the values above, used by plug-ins written against other versions of this API.
         Unknown = UNKNOWN, MPEG4IFrame = MPEG4_IREF
     }

@@ -12,7 +12,8 @@ namespace SolneDor.DVRPluginAPI
         I_FRAME,
         P_FRAME,
         B_FRAME,
+        Metadata,
         // Other spellings of the values above, used by plug-ins written against other versions of this API.
-        UnknownFrame = UNKNOWN, PFrame = P_FRAME
+        UnknownFrame = UNKNOWN, PFrame = P_FRAME, I = I_FRAME, P = P_FRAME, B = B_FRAME
     }
 }

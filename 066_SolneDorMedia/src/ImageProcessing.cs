@@ -65,7 +65,7 @@ namespace SolneDor.Media
         public static byte[] ImageToArray(Image image) => ConvertImageToBgrByteArray(image);
 
         /// <summary>A 24-bit bitmap of a BGR array; flip turns it upside down (for bottom-up DirectShow buffers).</summary>
-        public static Bitmap ConvertBgrbyteArrayToImage(byte[] bgr, bool flip, int width, int height)
+        public static Bitmap ConvertBgrbyteArrayToImage(this byte[] bgr, bool flip, int width, int height)
         {
             var bitmap = new Bitmap(width, height, PixelFormat.Format24bppRgb);
             var data = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, PixelFormat.Format24bppRgb);
@@ -82,6 +82,39 @@ namespace SolneDor.Media
                 bitmap.UnlockBits(data);
             }
             return bitmap;
+        }
+
+        /// <summary>
+        /// Cuts the rectangle between two corners given relative to the picture (0..1 of width and height) out of a
+        /// picture of bytesPerPixel bytes a pixel; returns the cut picture, its width and its height.
+        /// </summary>
+        public static Tuple<byte[], int, int> CroppingWith2RelativePoints(this byte[] image, int width, int height, int bytesPerPixel,
+            System.Windows.Point corner1, System.Windows.Point corner2)
+        {
+            int left = (int)(Math.Max(0, Math.Min(corner1.X, corner2.X)) * width);
+            int top = (int)(Math.Max(0, Math.Min(corner1.Y, corner2.Y)) * height);
+            int right = (int)(Math.Min(1, Math.Max(corner1.X, corner2.X)) * width);
+            int bottom = (int)(Math.Min(1, Math.Max(corner1.Y, corner2.Y)) * height);
+            int croppedWidth = Math.Max(0, right - left);
+            int croppedHeight = Math.Max(0, bottom - top);
+            var cropped = new byte[croppedWidth * croppedHeight * bytesPerPixel];
+            for (int y = 0; y < croppedHeight; y++)
+            {
+                Array.Copy(image, ((top + y) * width + left) * bytesPerPixel, cropped, y * croppedWidth * bytesPerPixel, croppedWidth * bytesPerPixel);
+            }
+            return Tuple.Create(cropped, croppedWidth, croppedHeight);
+        }
+
+        /// <summary>An encoded picture (any format that GDI+ reads) as a Base64 JPEG, for XML and mail.</summary>
+        public static string ImageByteArrayToJpgString(byte[] imageData)
+        {
+            using (var input = new MemoryStream(imageData))
+            using (var image = Image.FromStream(input))
+            using (var output = new MemoryStream())
+            {
+                image.Save(output, ImageFormat.Jpeg);
+                return Convert.ToBase64String(output.ToArray());
+            }
         }
 
         public static BitmapSource ConvertBitmapToBitmapSource(Bitmap bitmap)
@@ -340,14 +373,26 @@ namespace SolneDor.Media
 
         #region Grey, masks and binary pictures
 
-        /// <summary>Replaces each BGR pixel by its luminance (ITU-R BT.601) in all three bytes.</summary>
-        public static void ConvertArrayFromBgrToGreyScale3xYChannel(byte[] image, int width, int height)
+        /// <summary>Replaces each BGR pixel by its luminance (ITU-R BT.601) in all three bytes.
+        /// Returns false when the array is shorter than width * height pixels.</summary>
+        public static bool ConvertArrayFromBgrToGreyScale3xYChannel(byte[] image, int width, int height)
         {
             int length = Math.Min(image.Length, width * height * Bgr);
             for (int i = 0; i + 2 < length; i += Bgr)
             {
                 byte y = Luminance(image, i);
                 image[i] = image[i + 1] = image[i + 2] = y;
+            }
+            return image.Length >= width * height * Bgr;
+        }
+
+        /// <summary>Copies each byte of a one-channel grey picture into the B, G and R bytes of target.</summary>
+        public static void ConvertArrayFromGreySingleToGrey3Channel(byte[] grey, byte[] target, int width, int height)
+        {
+            int length = Math.Min(Math.Min(grey.Length, target.Length / Bgr), width * height);
+            for (int i = 0; i < length; i++)
+            {
+                target[i * Bgr] = target[i * Bgr + 1] = target[i * Bgr + 2] = grey[i];
             }
         }
 

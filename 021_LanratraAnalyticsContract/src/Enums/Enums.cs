@@ -22,7 +22,11 @@ namespace Lanratra.Analytics.Contract.Enums
         /// <summary>Channel is in the process of starting up after channel enabled.</summary>
         STARTING_CHANNEL,
         /// <summary>Channel is in the process of stopping after channel disabled.</summary>
-        STOPPING_CHANNEL
+        STOPPING_CHANNEL,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        Offline,
+        BadSignal = BAD_SIGNAL,
+        UnknownView = UNKNOWN_VIEW
     }
     
     /// <summary>
@@ -284,5 +288,12 @@ namespace Lanratra.Analytics.Contract.Enums
 
         /// <summary>Rule is of another type.</summary>
         OTHER,
+        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        ProcessingRegion,
+        FixedLine,
+        LineStrip,
+        Line = TRIPWIRE,
+        AOI = AREA_OF_INTEREST,
+        RegionOfInterest = AREA_OF_INTEREST,
     }
 }

@@ -9,6 +9,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
     public interface ILprLane
     {
         long ID { get; }
+        string Name { get; }
         List<LicensePlateGroupList> Lists { get; }
         long TriggerIDWrongTimeCalibration { get; }
         long TriggerIDWrongTime { get; set; }

@@ -6,6 +6,9 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
     public enum LPRMode
     {
         Always = 0x0,
-        Triggered = 0x1
+        Triggered = 0x1,
+        // A live stream whose frames are read when an image trigger comes; TriggerBased is the other spelling of Triggered.
+        LiveStreamWithImageTrigger = 0x2,
+        TriggerBased = Triggered
     }
 }

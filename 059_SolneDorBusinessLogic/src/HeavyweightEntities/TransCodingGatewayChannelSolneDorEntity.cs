@@ -16,6 +16,12 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         /// name.
         /// </summary>
         protected string ClassName = "TransCodingGatewayChannelSolneDorEntity";
+
+        /// <summary>Values of TranscodingState: 5 while the channel transcodes frames sent to it with a temporary token.</summary>
+        public enum State
+        {
+            TemporaryToken = 5
+        }
         /// <summary>
         /// Streaming mode 1 is the default; the values are not defined in this class.
         /// </summary>

@@ -23,6 +23,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         public bool UseHttps;
         public long AdditionalREID;
         public bool UseAuthorization;
+        public string PluginSpecificInitParameter = ""; // initialisation string handed to a generic DVR plug-in
+        public int DVRModelType = -1; // index of the generic DVR plug-in's model (-1: the plug-in's default)
 
         public VideoServerArchive Archive = new VideoServerArchive();
 

@@ -622,6 +622,12 @@ namespace SolneDor.DataAccess.Srpc
 			return SendReq(proto);
 		}
 
+		[Obsolete("Say whether the token is sent.")]
+		public virtual MethodResult<GObject> SendREQ(GObject req, bool fireAndForget, VmsTimeout timeout)
+		{
+			return SendReq(new SrpcRequestResponseHandler(req, fireAndForget, timeout));
+		}
+
 		private MethodResult<GObject> SendReq(SrpcRequestResponseHandler reqRespHandler)
 		{
 			// Sending with no live layer reports the loss itself, which may start a reconnect, and

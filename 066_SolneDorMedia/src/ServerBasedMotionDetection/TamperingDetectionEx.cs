@@ -33,7 +33,7 @@ namespace SolneDor.Media.ServerBasedMotionDetection
         /// Returns a new array and leaves the caller's image untouched; returns null for a null or
         /// empty image.
         /// </summary>
-        public byte[] GetEdgeImageNormalized(byte[] image, int width, int height, bool fastMode)
+        public byte[] GetEdgeImageNormalized(byte[] image, int width, int height, bool fastMode = false)
         {
             if (image == null || image.Length < 1)
             {
@@ -58,7 +58,7 @@ namespace SolneDor.Media.ServerBasedMotionDetection
         /// Returns true while the reference is still being learned and false once the learning
         /// frames are used up, so callers can stop feeding frames.
         /// </summary>
-        public bool CreateTamperingBgImage(byte[] imageArray, int videoWidth, int videoHeight, bool useFastMode)
+        public bool CreateTamperingBgImage(byte[] imageArray, int videoWidth, int videoHeight, bool useFastMode = false)
         {
             // The counter is compared with <=, so 21 frames are accumulated before the reference
             // is frozen.

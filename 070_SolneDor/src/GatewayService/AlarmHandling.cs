@@ -17,7 +17,6 @@ namespace SolneDor.GatewayService
     using System;
     using System.Threading;
 
-    using SolneDor.BusinessLogic.EventChannel;
 
     #endregion
 

@@ -10,9 +10,7 @@ using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Media;
 using SolneDor.DataAccess;
 using System.Drawing;
-using SolneDor.Media.Interfaces.VideoProcessor;
 using System.Drawing.Imaging;
-using SolneDor.Media.Interfaces.ImageProcessor;
 using SolneDor.ImageResources;
 
 using System.Collections.Concurrent;

@@ -1,10 +1,6 @@
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json;
-using SolneDor.BusinessLogic.Check;
-using SolneDor.BusinessLogic.ElementManagement;
-using SolneDor.BusinessLogic.LiveRecord;
 using SolneDor.DataAccess;
-using SolneDor.DataAccess.Entity;
 using SolneDor.EventInterface;
 using SolneDor.GatewayService;
 using SolneDor.GatewayService.Helper;
@@ -28,7 +24,6 @@ using System.Xml.Serialization;
 using System.Net.WebSockets;
 using SolneDor.TextResources;
 using System.Security.Cryptography;
-using SolneDor.VersatileApplicationBase.GatewayService.Resources;
 
 
 namespace SolneDor.GatewayService

@@ -5,7 +5,6 @@ using System.IO;
 using System.Security.Cryptography;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
-using SolneDor.GatewayService.Detail;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.Media;

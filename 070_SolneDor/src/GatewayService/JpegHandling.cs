@@ -1,7 +1,6 @@
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.HeavyweightEvents;
-using SolneDor.BusinessLogic.HeavyweightEvents.Configuration;
 using SolneDor.Media;
 using SolneDor.Base;
 using SolneDor.VersatileApplicationBase.GatewayService;

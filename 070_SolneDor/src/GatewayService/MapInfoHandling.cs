@@ -10,7 +10,6 @@ using SolneDor.Base;
 using SolneDor.DataAccess;
 using SolneDor.Media;
 using SolneDor.ImageResources;
-using StringLoc=SolneDor.TextResources.Loc;
 
 namespace SolneDor.GatewayService
 {

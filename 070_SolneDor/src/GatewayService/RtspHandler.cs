@@ -9,13 +9,10 @@ using System.Drawing.Imaging;
 using System.IO;
 using SolneDor.Base;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.GatewayService.imageawesome;
 using SolneDor.Media;
 using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using SolneDor.BusinessLogic.Settings;
-using SolneDor.GatewayService.Pdf;
 
 namespace SolneDor.GatewayService {
 	public class RtspHandler {

@@ -1,7 +1,6 @@
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.JwtToken;
-using SolneDor.Gateway.Contract;
 using System;
 using System.Collections.Generic;
 using System.Linq;

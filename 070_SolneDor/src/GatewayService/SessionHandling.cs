@@ -12,7 +12,6 @@ using System.ServiceModel.Web;
 using SolneDor.Base;
 using SolneDor.DataAccess;
 using SolneDor.ImageResources;
-using SolneDor.BusinessLogic.HeavyweightEntities.Devices;
 using SolneDor.Export;
 using SolneDor.Export.Interfaces;
 

@@ -6,7 +6,6 @@ using SolneDor.BusinessLogic;
 using System.ServiceModel.Web;
 using System.IO;
 
-using StringLoc=SolneDor.TextResources.Loc;
 
 namespace SolneDor.GatewayService
 {

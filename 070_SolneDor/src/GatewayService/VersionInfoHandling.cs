@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using System.Diagnostics;
-using StringLoc=SolneDor.TextResources.Loc;
 
 namespace SolneDor.GatewayService
 {

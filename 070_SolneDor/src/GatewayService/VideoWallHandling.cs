@@ -5,14 +5,11 @@ using System.Linq;
 using System.Drawing.Imaging;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.AlarmAgent;
-using SolneDor.BusinessLogic.UserAndGroups;
 using SolneDor.Base;
-using SolneDor.BusinessLogic.MediaAgent;
 using SolneDor.BusinessLogic.VideoWall;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Media;
 using System.Collections;
-using SolneDor.BusinessLogic.ActionAgent;
 using SolneDor.VersatileApplicationBase.GatewayService;
 
 namespace SolneDor.GatewayService

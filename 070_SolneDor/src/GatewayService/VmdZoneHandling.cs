@@ -3,7 +3,6 @@ using System.Linq;
 using System.Drawing;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.Base.VCA;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 
 namespace SolneDor.GatewayService

@@ -141,12 +141,12 @@ namespace SolneDor.VersatileApplicationBase
     public ACSError DeregisterForAreaEvents(long areaID, ACSAreaEvent areaEvent, Action<long, ACSAreaEvent, string, long> callback)
     {
       // Area and zone event registration always fails with NotSupported for wrapped plugins.
-      return ACSError.NotSupported;
+      return ACSError.NOT_SUPPORTED;
     }
 
     public ACSError DeregisterForZoneEvents(long zoneID, ACSZoneEvent zoneEvent, Action<long, ACSZoneEvent, string, long> callback)
     {
-      return ACSError.NotSupported;
+      return ACSError.NOT_SUPPORTED;
     }
 
     public ACSError DeregisterForDoorEvents(long doorID, ACSDoorEvent doorEvent,
@@ -159,14 +159,14 @@ namespace SolneDor.VersatileApplicationBase
     {
       // The out value is set to Unknown because an out parameter must be assigned even when
       // nothing is supported.
-      areaState = ACSAreaState.Unknown;
-      return ACSError.NotSupported;
+      areaState = ACSAreaState.UNKNOWN;
+      return ACSError.NOT_SUPPORTED;
     }
 
     public ACSError GetZoneState(long zoneID, out ACSZoneState zoneState)
     {
-      zoneState = ACSZoneState.Unknown;
-      return ACSError.NotSupported;
+      zoneState = ACSZoneState.UNKNOWN;
+      return ACSError.NOT_SUPPORTED;
     }
 
     public ACSError GetDoorState(long doorID, out ACSDoorState doorState)
@@ -181,12 +181,12 @@ namespace SolneDor.VersatileApplicationBase
 
     public ACSError RegisterForAreaEvents(long areaID, ACSAreaEvent areaEvent, Action<long, ACSAreaEvent, string, long> callback)
     {
-      return ACSError.NotSupported;
+      return ACSError.NOT_SUPPORTED;
     }
 
     public ACSError RegisterForZoneEvents(long zoneID, ACSZoneEvent zoneEvent, Action<long, ACSZoneEvent, string, long> callback)
     {
-      return ACSError.NotSupported;
+      return ACSError.NOT_SUPPORTED;
     }
 
     public ACSError RegisterForDoorEvents(long doorID, ACSDoorEvent doorEvent,

@@ -5,12 +5,17 @@ namespace SolneDor.VersatileApplicationBase
 {
     public class DeviceLogger
     {
-        protected Logger Log;
+        protected ILogger Log;
         public string DeviceName = "";
 
         public DeviceLogger()
         {
             Log = LoggerFactory.GetLogger(typeof(DeviceLogger));			
+        }
+
+        public DeviceLogger(ILogger log)
+        {
+            Log = log;
         }
 
         public bool IsDebug()

@@ -9,17 +9,19 @@ using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.HeavyweightEvents;
 using SolneDor.BusinessLogic.LightweightEntities;
 
-namespace SolneDor.VersatileApplicationBase
+namespace SolneDor.VersatileApplicationBase.GenericAccessControl
 {
+	using GenericAccessControl = SolneDor.BusinessLogic.HeavyweightEntities.GenericAccessControl;
+
 	/// <summary>
 	/// Bridges one access-control plugin to the entity tree. Plugin door and zone callbacks become
 	/// Trigger announcements, and door actions are forwarded as ControlDoor calls. Plugin stays
 	/// null until it is assigned from outside.
 	/// </summary>
-	public class GenericAccessControlChannel : IDisposable
+	public class GenericAccessControlDevice : Device
 	{
 		private readonly IEntityAgent EntityAgent;
-		private readonly EventAgent EventAgent;
+		private readonly IEventAgent EventAgent;
 		private IAccessControlObjectsToEntityMapping AccessControlObjectsToEntityMapping;
 
 		internal Guid InstallationID = Guid.Empty;
@@ -31,16 +33,17 @@ namespace SolneDor.VersatileApplicationBase
 
 		private bool Disposed;
 
-		private static readonly Logger Log = LoggerFactory.GetLogger( System.Reflection.MethodBase.GetCurrentMethod().DeclaringType );
+		private static readonly ILogger Log = LoggerFactory.GetLogger( System.Reflection.MethodBase.GetCurrentMethod().DeclaringType );
 
-		public GenericAccessControlChannel( IEntityAgent entityAgent, EventAgent eventAgent )
+		public GenericAccessControlDevice( IEntityAgent entityAgent, IEventAgent eventAgent, long entityID ) : base( entityID )
 		{
+			EntityID = entityID;
 			EntityAgent = entityAgent;
 			EventAgent = eventAgent;
 			AccessControlObjectsToEntityMapping = new AccessControlObjectsToEntityMappingNoCache( EntityAgent );
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			// A second Dispose returns here, so the status reset and service deregistration run
 			// only once.
@@ -75,37 +78,37 @@ namespace SolneDor.VersatileApplicationBase
 				{
 					if ( physicalAction.ID == actionID )
 					{
-						// An action type that matches no case falls through as Click, so an
-						// unknown type still sends a Click.
-						ACSDoorControl actionType = ACSDoorControl.Click;
+						// An action type that matches no case falls through as an access, so an
+						// unknown type still opens the door once.
+						ACSDoorControl actionType = ACSDoorControl.ACCESS_DOOR;
 						switch ( physicalAction.Type )
 						{
-							case EntityType.GenericAccessAccessOpen:
-								actionType = ACSDoorControl.Unlock;
+							case EntityType.GenericAccessControlAccessDoorControl:
+								actionType = ACSDoorControl.ACCESS_DOOR;
 								break;
-							case EntityType.GenericAccessLock:
-								actionType = ACSDoorControl.Lock;
+							case EntityType.GenericAccessControlLockDoorControl:
+								actionType = ACSDoorControl.LOCK_DOOR;
 								break;
-							case EntityType.GenericAccessAccess2:
-								actionType = ACSDoorControl.Access2;
+							case EntityType.GenericAccessControlUnlockDoorControl:
+								actionType = ACSDoorControl.UNLOCK_DOOR;
 								break;
-							case EntityType.GenericAccessAccess3:
-								actionType = ACSDoorControl.Access3;
+							case EntityType.GenericAccessControlBlockDoorControl:
+								actionType = ACSDoorControl.BLOCK_DOOR;
 								break;
-							case EntityType.GenericAccessAlarmMask:
-								actionType = ACSDoorControl.AlarmMask;
+							case EntityType.GenericAccessControlLockDownDoorControl:
+								actionType = ACSDoorControl.LOCK_DOWN_DOOR;
 								break;
-							case EntityType.GenericAccessArm:
-								actionType = ACSDoorControl.Arm;
+							case EntityType.GenericAccessControlLockDownReleaseDoorControl:
+								actionType = ACSDoorControl.LOCK_DOWN_RELEASE_DOOR;
 								break;
-							case EntityType.GenericAccessDisarm:
-								actionType = ACSDoorControl.Disarm;
+							case EntityType.GenericAccessControlLockOpenDoorControl:
+								actionType = ACSDoorControl.LOCK_OPEN_DOOR;
 								break;
-							case EntityType.GenericAccessLockTemp:
-								actionType = ACSDoorControl.LockTemporarily;
+							case EntityType.GenericAccessControlLockOpenReleaseDoorControl:
+								actionType = ACSDoorControl.LOCK_OPEN_RELEASE_DOOR;
 								break;
-							case EntityType.GenericAccessClick:
-								actionType = ACSDoorControl.Click;
+							case EntityType.GenericAccessControlReleaseDoorControl:
+								actionType = ACSDoorControl.RELEASE_DOOR;
 								break;
 							default:
 								break;
@@ -129,7 +132,7 @@ namespace SolneDor.VersatileApplicationBase
 		public ACSError DeletePlugin()
 		{
 			Log.Info( "DeletePlugin", "Delete Plugin with Port: " + Port );
-			ACSError error = ACSError.Fail;
+			ACSError error = ACSError.UNKNOWN;
 
 			try
 			{
@@ -189,17 +192,17 @@ namespace SolneDor.VersatileApplicationBase
 		private Error ACSErrorToError( ACSError error )
 		{
 			Error err;
-			// Only ExportFailed, UpdateFailed and DeviceNotSupported get specific codes. Every
+			// Only EXPORT_FAILED, UPDATE_FAILED and NOT_SUPPORTED get specific codes. Every
 			// other ACSError becomes GenericServiceError.
-			if ( error == ACSError.ExportFailed )
+			if ( error == ACSError.EXPORT_FAILED )
 			{
 				err = new Error( ErrorCode.AccessControlUploadFailed );
 			}
-			else if ( error == ACSError.UpdateFailed )
+			else if ( error == ACSError.UPDATE_FAILED )
 			{
 				err = new Error( ErrorCode.AccessControlSettingsChangedFailed );
 			}
-			else if ( error == ACSError.DeviceNotSupported )
+			else if ( error == ACSError.NOT_SUPPORTED )
 			{
 				err = new Error( ErrorCode.AccessControlDeviceNotSupported );
 			}
@@ -253,13 +256,12 @@ namespace SolneDor.VersatileApplicationBase
 				EventAgent.Announce( triggerEvent, VmsTimeout.Default );
 			}
 
-			// Each known zone-state trigger gets the current state as its status, so all five
+			// Each known zone-state trigger gets the current state as its status, so all four
 			// siblings show the same value after every event.
-			SetStatusForZoneTrigger( zone, ACSZoneState.Arming, actState );
-			SetStatusForZoneTrigger( zone, ACSZoneState.Armed, actState );
-			SetStatusForZoneTrigger( zone, ACSZoneState.Disarming, actState );
-			SetStatusForZoneTrigger( zone, ACSZoneState.Disarmed, actState );
-			SetStatusForZoneTrigger( zone, ACSZoneState.ArmedAlarmMask, actState );
+			SetStatusForZoneTrigger( zone, ACSZoneState.CLOSED, actState );
+			SetStatusForZoneTrigger( zone, ACSZoneState.OPENED, actState );
+			SetStatusForZoneTrigger( zone, ACSZoneState.ISOLATED, actState );
+			SetStatusForZoneTrigger( zone, ACSZoneState.INHIBITED, actState );
 		}
 
 		private void OnAreaEvents( long areaID, ACSAreaEvent eventType, string description, long timestamp )
@@ -296,19 +298,17 @@ namespace SolneDor.VersatileApplicationBase
 			// registered until this runs again.
 			foreach ( KeyValuePair<long, ACSDoor> door in Plugin.Doors )
 			{
-				Plugin.RegisterForDoorEvents( door.Value.ID, ACSDoorEvent.AccessDenied, OnDoorEvents );
-				Plugin.RegisterForDoorEvents( door.Value.ID, ACSDoorEvent.Unlocked, OnDoorEvents );
-				Plugin.RegisterForDoorEvents( door.Value.ID, ACSDoorEvent.DoorOpen, OnDoorEvents );
-				Plugin.RegisterForDoorEvents( door.Value.ID, ACSDoorEvent.DoorClosed, OnDoorEvents );
-				Plugin.RegisterForDoorEvents( door.Value.ID, ACSDoorEvent.Locked, OnDoorEvents );
-				Plugin.RegisterForDoorEvents( door.Value.ID, ACSDoorEvent.SuspiciousStatus, OnDoorEvents );
+				foreach ( ACSDoorEvent doorEvent in door.Value.DoorEvents )
+				{
+					Plugin.RegisterForDoorEvents( door.Value.ID, doorEvent, OnDoorEvents );
+				}
 			}
 		}
 		public void RegisterZoneEvents()
 		{
 			foreach ( KeyValuePair<long, ACSZone> zone in Plugin.Zones )
 			{
-				Plugin.RegisterForZoneEvents( zone.Value.ID, ACSZoneEvent.StateChanged, OnZoneEvents );
+				Plugin.RegisterForZoneEvents( zone.Value.ID, ACSZoneEvent.ZONE_STATE_CHANGED, OnZoneEvents );
 			}
 		}
 
@@ -316,7 +316,7 @@ namespace SolneDor.VersatileApplicationBase
 		{
 			foreach ( KeyValuePair<long, ACSArea> area in Plugin.Areas )
 			{
-				Plugin.RegisterForAreaEvents( area.Value.ID, ACSAreaEvent.AccessControlStateChanged, OnAreaEvents );
+				Plugin.RegisterForAreaEvents( area.Value.ID, ACSAreaEvent.AREA_STATE_CHANGED, OnAreaEvents );
 			}
 		}
 
@@ -331,19 +331,17 @@ namespace SolneDor.VersatileApplicationBase
 		}
 
 		/// <summary>
-		/// The six event kinds must match RegisterDoorEvents exactly, or handlers stay attached
-		/// after shutdown.
+		/// The door's event kinds are those RegisterDoorEvents took, so no handler stays attached after
+		/// shutdown.
 		/// </summary>
 		public void DeRegisterDoorEvents()
 		{
 			foreach ( KeyValuePair<long, ACSDoor> door in Plugin.Doors )
 			{
-				Plugin.DeregisterForDoorEvents( door.Value.ID, ACSDoorEvent.AccessDenied, OnDoorEvents );
-				Plugin.DeregisterForDoorEvents( door.Value.ID, ACSDoorEvent.Unlocked, OnDoorEvents );
-				Plugin.DeregisterForDoorEvents( door.Value.ID, ACSDoorEvent.DoorOpen, OnDoorEvents );
-				Plugin.DeregisterForDoorEvents( door.Value.ID, ACSDoorEvent.DoorClosed, OnDoorEvents );
-				Plugin.DeregisterForDoorEvents( door.Value.ID, ACSDoorEvent.Locked, OnDoorEvents );
-				Plugin.DeregisterForDoorEvents( door.Value.ID, ACSDoorEvent.SuspiciousStatus, OnDoorEvents );
+				foreach ( ACSDoorEvent doorEvent in door.Value.DoorEvents )
+				{
+					Plugin.DeregisterForDoorEvents( door.Value.ID, doorEvent, OnDoorEvents );
+				}
 			}
 		}
 
@@ -351,7 +349,7 @@ namespace SolneDor.VersatileApplicationBase
 		{
 			foreach ( KeyValuePair<long, ACSZone> zone in Plugin.Zones )
 			{
-				Plugin.DeregisterForZoneEvents( zone.Value.ID, ACSZoneEvent.StateChanged, OnZoneEvents );
+				Plugin.DeregisterForZoneEvents( zone.Value.ID, ACSZoneEvent.ZONE_STATE_CHANGED, OnZoneEvents );
 			}
 		}
 
@@ -359,7 +357,7 @@ namespace SolneDor.VersatileApplicationBase
 		{
 			foreach ( KeyValuePair<long, ACSArea> area in Plugin.Areas )
 			{
-				Plugin.DeregisterForAreaEvents( area.Value.ID, ACSAreaEvent.AccessControlStateChanged, OnAreaEvents );
+				Plugin.DeregisterForAreaEvents( area.Value.ID, ACSAreaEvent.AREA_STATE_CHANGED, OnAreaEvents );
 			}
 		}
 

@@ -4,7 +4,7 @@ namespace SolneDor.VersatileApplicationBase
 {
 	public class GenericAccessControlConfig : VersatileApplicationConfig
 	{
-		public override void GetAll( ref object[] ob, ref string[] str )
+		public override void GetAll( out object[] ob, out string[] str )
 		{
 			// The order of ob must match str one-to-one. The properties Force32Bit and RestartMode
 			// are stored under the names "x86" and "PeriodicRestart".

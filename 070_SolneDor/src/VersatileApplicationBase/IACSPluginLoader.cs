@@ -1,5 +1,6 @@
 using SolneDor.ACSPluginAPI;
 using System.Collections.Generic;
+using SolneDor.VersatileApplicationBase.GenericAccessControl;
 namespace SolneDor.VersatileApplicationBase
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using GarneRia;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.Common;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

@@ -3,12 +3,12 @@ using System.Text;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.HeavyweightMapData;
 using SolneDor.Media;
 using SolneDor.BusinessLogic.HeavyweightEvents;
 using System.Threading.Tasks;
 using System.IO;
-using SolneDor.BusinessLogic.Clients;
+using SolneDor.Export.Avi;
+using SolneDor.VersatileApplicationBase.AVExport;
 
 namespace SolneDor.VersatileApplicationBase
 {

@@ -31,6 +31,21 @@ namespace SolneDor.BusinessLogic.SafeZone.MetaData
         public long Timestamp;
         public bool IsMaintained;
         public BoundingBox Bbox;
+
+        /// <summary>The rectangles (relative 0..1) the actor was seen in, oldest first.</summary>
+        public List<System.Windows.Rect> Trajectory { get; } = new List<System.Windows.Rect>();
+
+        /// <summary>The centres of the trajectory's rectangles, the path drawn behind the actor.</summary>
+        public List<System.Windows.Point> GraphicalTrajectory { get; } = new List<System.Windows.Point>();
+
+        /// <summary>The latest rectangle of the actor (empty before the first).</summary>
+        public System.Windows.Rect BoundingBoxToDisplay => Trajectory.Count > 0 ? Trajectory[Trajectory.Count - 1] : System.Windows.Rect.Empty;
+
+        public void AddToTrajectory(System.Windows.Rect rectangle)
+        {
+            Trajectory.Add(rectangle);
+            GraphicalTrajectory.Add(new System.Windows.Point(rectangle.X + rectangle.Width / 2, rectangle.Y + rectangle.Height / 2));
+        }
     }
 
     /// <summary>

@@ -20,7 +20,16 @@ namespace SolneDor.BusinessLogic.SafeZone.MetaData
         UNKNOWN,
 
         [XmlEnum("3")]
-        GROUP_OF_PERSONS
+        GROUP_OF_PERSONS,
+
+        // Names that the tracking data of an analytics device reads: Person is PERSON, the others take values of no member.
+        [XmlEnum("4")]
+        Logo,
+
+        [XmlEnum("5")]
+        TransferedPerson,
+
+        Person = PERSON
     }
 
     /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.IO.Abstractions;
 using System.Xml.Serialization;
 using SolneDor.Base;
-using SolneDor.VersatileApplicationBase.ConfigurationServer;
 
 namespace SolneDor.VersatileApplicationBase.AVExport
 {

@@ -11,7 +11,6 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.DataAccess.Srpc.Requests;
-using SolneDor.Media.Client;
 using SolneDor.VersatileApplicationBase.Properties;
 using ServerInfo = SolneDor.BusinessLogic.HeavyweightEntities.ServerInfo;
 

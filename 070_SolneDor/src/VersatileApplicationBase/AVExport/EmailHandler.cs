@@ -161,12 +161,12 @@ namespace SolneDor.VersatileApplicationBase.AVExport
                                     smtp.Credentials = new CredentialProvider(job.SmtpConfiguration.User, job.SmtpConfiguration.Pass);
                                 }
 
-                                if (job.SmtpConfiguration.EncryptionMethod == (int)ServerInfo.Encryption.CONNECTION_TYPE_STARTTLS)
+                                if (job.SmtpConfiguration.EncryptionMethod == ServerInfo.EncryptionMethodSSL)
                                 {
                                     // In .NET 4.0 EnableSsl supports start TLS
                                     smtp.EnableSsl = true;
                                 }
-                                else if (job.SmtpConfiguration.EncryptionMethod == (int)ServerInfo.Encryption.CONNECTION_TYPE_STARTTLS_REQUIRED)
+                                else if (job.SmtpConfiguration.EncryptionMethod == ServerInfo.EncryptionMethodTLS)
                                 {
                                     _log.Info(METHOD, "EncryptionMethod TLS may cause problems with some providers. If there are problems, please use SSL instead.");
                                     smtp.EnableSsl = true;

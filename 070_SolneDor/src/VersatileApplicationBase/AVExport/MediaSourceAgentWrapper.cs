@@ -69,8 +69,7 @@ namespace SolneDor.VersatileApplicationBase.AVExport
 
         public Error UpdateRanges()
         {
-            // With no token agent, a null token is passed to the underlying agent.
-            return _mediaSourceAgent.UpdateRanges(_tokenAgent?.Token);
+            return _mediaSourceAgent.UpdateRanges();
         }
 
         public MethodResult<Range> GetAlarmRange(long time, VmsTimeout timeout)
@@ -98,7 +97,7 @@ namespace SolneDor.VersatileApplicationBase.AVExport
             return _mediaSourceAgent.GetCumulatedRanges();
         }
 
-        public MethodResult<StartStopResult> SetWriteProtection(long startTimestamp, long stopTimestamp, VmsTimeout timeout)
+        public MethodResult<BusinessLogic.StartStopResult> SetWriteProtection(long startTimestamp, long stopTimestamp, VmsTimeout timeout)
         {
             return _mediaSourceAgent.SetWriteProtection(startTimestamp, stopTimestamp, timeout);
         }

@@ -8,12 +8,10 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.Camera;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.HeavyweightEvents;
-using SolneDor.BusinessLogic.Tasks;
 using SolneDor.Media;
-using SolneDor.Media.AVPlayer;
 using SolneDor.Media.GridObjects;
 using SolneDor.Media.ServerBasedMotionDetection;
-using SolneDor.Media.Support;
+using MotionDetectionResult = SolneDor.Media.ServerBasedMotionDetection.MotionDetectionResult;
 
 
 namespace SolneDor.VersatileApplicationBase.AnalyticsPipeline
@@ -136,7 +134,7 @@ namespace SolneDor.VersatileApplicationBase.AnalyticsPipeline
                 this._referenceImageAlertTriggered = false;
 
                 if (this.CurrentStreamType == StreamMode.IFramesOnly && this.CameraGridObject != null &&
-                    this.DeviceConfig.Type == (int)EntityType.EntityAnalyticsPipeline)
+                    this.DeviceConfig.Type == EntityType.EntityAnalyticsPipeline)
                 {
                     var streamingMode = config.UseIFramesOnly
                         ? StreamingMode.IFramesOnly

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using SolneDor.Base;
 using SolneDor.Base.Helpers;
-using SolneDor.Base.VCA;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.SafeZone;

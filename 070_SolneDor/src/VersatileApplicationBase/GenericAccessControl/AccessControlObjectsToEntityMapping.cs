@@ -71,5 +71,26 @@ namespace SolneDor.VersatileApplicationBase.GenericAccessControl
             }
             return _entityAgent.GetLightweightEntity(apAp.ID);
         }
+
+        public LightweightEntity GetZoneEntity(long externalID)
+        {
+            MethodResult<List<GenericAccessControlZone>> zonesResult = _entityAgent.GetHeavyweightEntitiesByType<GenericAccessControlZone>(EntityType.GenericAccessControlZone);
+            if (zonesResult.Result != Error.OK)
+            {
+                Log.Warn("GetZoneEntity", $"Error loading zones: {zonesResult}");
+                return null;
+            }
+
+            // Find returns the first zone with the ExternalID, so duplicates resolve to the
+            // earliest in the list.
+            GenericAccessControlZone zone = zonesResult.ReturnValue.Find(z => z.ExternalID == externalID);
+            if (zone == null)
+            {
+                Log.Warn("GetZoneEntity", $"Zone {externalID} not found in {zonesResult.ReturnValue.Count} zones");
+                return null;
+            }
+
+            return _entityAgent.GetLightweightEntity(zone.ID);
+        }
     }
 }

@@ -14,23 +14,45 @@ namespace SolneDor.VersatileApplicationBase.GenericAccessControl
       EntityType entityType = EntityType.None;
       switch (eventType)
       {
-        case ACSDoorEvent.GTDE_DOOR_CLOSE:
-          entityType = EntityType.AccessControl_DoorsDoorClosed;
+        case ACSDoorEvent.DOOR_SABOTAGED:
+          entityType = EntityType.GenericAccessControlSabotagedTrigger;
           break;
-        case ACSDoorEvent.GTDE_DOOR_OPEN:
-          entityType = EntityType.AccessControl_DoorsDoorOpened;
+        case ACSDoorEvent.DOOR_STATE_CHANGED:
+          entityType = EntityType.GenericAccessControlConfigChangedTrigger;
           break;
-        case ACSDoorEvent.GTDE_LOCK:
-          entityType = EntityType.AccessControl_DoorsLocked;
+        case ACSDoorEvent.ACCESS_GRANTED:
+          entityType = EntityType.GenericAccessControlAccessGrantedTrigger;
           break;
-        case ACSDoorEvent.GTDE_UNLOCK:
-          entityType = EntityType.AccessControl_DoorsUnlocked;
+        case ACSDoorEvent.ACCESS_TAKEN:
+          entityType = EntityType.GenericAccessControlAccessTakenTrigger;
           break;
-        case ACSDoorEvent.GTDE_LOCK_BLOCKED:
-          entityType = EntityType.AccessControl_DoorLockDoorBlocked;
+        case ACSDoorEvent.ACCESS_NOT_TAKEN:
+          entityType = EntityType.GenericAccessControlAccessNotTakenTrigger;
           break;
-        case ACSDoorEvent.GTDE_UNLOCK_BLOCKED:
-          entityType = EntityType.AccessControl_DoorUnlockDoorBlocked;
+        case ACSDoorEvent.ACCESS_DENIED:
+          entityType = EntityType.GenericAccessControlAccessDeniedTrigger;
+          break;
+      }
+
+      return entityType;
+    }
+
+    public static EntityType GetTriggerTypeForZoneState(ACSZoneState state)
+    {
+      EntityType entityType = EntityType.None;
+      switch (state)
+      {
+        case ACSZoneState.CLOSED:
+          entityType = EntityType.ACSZoneNormalTrigger;
+          break;
+        case ACSZoneState.OPENED:
+          entityType = EntityType.ACSZoneTriggeredTrigger;
+          break;
+        case ACSZoneState.ISOLATED:
+          entityType = EntityType.ACSZoneIsolatedTrigger;
+          break;
+        case ACSZoneState.INHIBITED:
+          entityType = EntityType.ACSZoneMaskedTrigger;
           break;
       }
 

@@ -11,6 +11,8 @@ using SolneDor.ACSPluginAPI;
 
 namespace SolneDor.VersatileApplicationBase.GenericAccessControl
 {
+    using GenericAccessControl = SolneDor.BusinessLogic.HeavyweightEntities.GenericAccessControl;
+
     public class GenericAccessControlRuntime : Runtime
     {
         private readonly IACSPluginLoader _pluginLoader;
@@ -386,7 +388,7 @@ namespace SolneDor.VersatileApplicationBase.GenericAccessControl
                         plugin.SetExternalServiceParameters(genericAccessControlDevice.IP, genericAccessControlDevice.Port);
                     }
                     
-                    device.Plugin = plugin;
+                    device.Plugin = new ACSPluginConverter().Convert(plugin);
                     // Events are registered before Init and deregistered again if Init fails.
                     device.RegisterEvents();
 
@@ -566,39 +568,39 @@ namespace SolneDor.VersatileApplicationBase.GenericAccessControl
 
                     switch (doorControl)
                     {
-                        case ACSDoorControl.ACCESS:
+                        case ACSDoorControl.ACCESS_DOOR:
                             doorControlEntity.Type = EntityType.GenericAccessControlAccessDoorControl;
                             doorControlEntity.Name = "Access Access Point";
                             break;
-                        case ACSDoorControl.LOCK:
+                        case ACSDoorControl.LOCK_DOOR:
                             doorControlEntity.Type = EntityType.GenericAccessControlLockDoorControl;
                             doorControlEntity.Name = "Lock Access Point";
                             break;
-                        case ACSDoorControl.UNLOCK:
+                        case ACSDoorControl.UNLOCK_DOOR:
                             doorControlEntity.Type = EntityType.GenericAccessControlUnlockDoorControl;
                             doorControlEntity.Name = "Unlock Access Point";
                             break;
-                        case ACSDoorControl.BLOCK:
+                        case ACSDoorControl.BLOCK_DOOR:
                             doorControlEntity.Type = EntityType.GenericAccessControlBlockDoorControl;
                             doorControlEntity.Name = "Block Access Point";
                             break;
-                        case ACSDoorControl.LOCK_DOWN:
+                        case ACSDoorControl.LOCK_DOWN_DOOR:
                             doorControlEntity.Type = EntityType.GenericAccessControlLockDownDoorControl;
                             doorControlEntity.Name = "Lock Down Access Point";
                             break;
-                        case ACSDoorControl.LOCK_DOWN_RELEASE:
+                        case ACSDoorControl.LOCK_DOWN_RELEASE_DOOR:
                             doorControlEntity.Type = EntityType.GenericAccessControlLockDownReleaseDoorControl;
                             doorControlEntity.Name = "Lock Down Release Access Point";
                             break;
-                        case ACSDoorControl.LOCK_OPEN:
+                        case ACSDoorControl.LOCK_OPEN_DOOR:
                             doorControlEntity.Type = EntityType.GenericAccessControlLockOpenDoorControl;
                             doorControlEntity.Name = "Lock Open Access Point";
                             break;
-                        case ACSDoorControl.LOCK_OPEN_RELEASE:
+                        case ACSDoorControl.LOCK_OPEN_RELEASE_DOOR:
                             doorControlEntity.Type = EntityType.GenericAccessControlLockOpenReleaseDoorControl;
                             doorControlEntity.Name = "Lock Open Release Access Point";
                             break;
-                        case ACSDoorControl.RELEASE:
+                        case ACSDoorControl.RELEASE_DOOR:
                             doorControlEntity.Type = EntityType.GenericAccessControlReleaseDoorControl;
                             doorControlEntity.Name = "Release Access Point";
                             break;
@@ -633,11 +635,11 @@ namespace SolneDor.VersatileApplicationBase.GenericAccessControl
 
                     switch (doorEvent)
                     {
-                        case ACSDoorEvent.SABOTAGED:
+                        case ACSDoorEvent.DOOR_SABOTAGED:
                             triggerEntity.Type = EntityType.GenericAccessControlSabotagedTrigger;
                             triggerEntity.Name = "Access Point Sabotaged";
                             break;
-                        case ACSDoorEvent.CONFIG_CHANGED:
+                        case ACSDoorEvent.DOOR_STATE_CHANGED:
                             triggerEntity.Type = EntityType.GenericAccessControlConfigChangedTrigger;
                             triggerEntity.Name = "Access Point State Changed";
                             break;

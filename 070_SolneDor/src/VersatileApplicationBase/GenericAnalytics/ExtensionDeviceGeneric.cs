@@ -5,21 +5,13 @@ using Lanratra.Analytics.Contract.Interfaces;
 using RestSharp;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.AuthenticationAgent;
-using SolneDor.BusinessLogic.HeavyweightAuthEntities;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.HeavyweightEvents;
-using SolneDor.BusinessLogic.Language;
 using SolneDor.Media;
-using SolneDor.Media.Adapter;
-using SolneDor.Media.Adapter.Enums;
-using SolneDor.Media.Adapter.OriginalFormat;
+using SolneDor.VersatileApplicationBase.GenericAnalytics.LocalizedStrings;
 using SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition;
 using SolneDor.VersatileApplicationBase.LprExport;
 using SolneDor.VersatileApplicationBase.VaCommon;
-using SolneDor.VersatileApplicationBase.VaCommon.Helper;
-using SolneDor.VersatileApplicationBase.VideoAnalysis;
-using SolneDor.VersatileApplicationBase.VideoAnalysis.Helper;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -72,7 +64,7 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
         private void LaneOnChanged(object sender, EventArgs eventArgs)
         {
             var lane = (LprLane)sender;
-            var laneToChange = DeviceConfig.Children.FindAll(a => a.Type == (long)EntityTypeEnum.LprVcaLane).Cast<LprVcaLane>().FirstOrDefault(l => l.ThirdPartyID == lane.Id);
+            var laneToChange = DeviceConfig.Children.FindAll(a => a.Type == (EntityType)EntityTypeEnum.LprVcaLane).Cast<LprVcaLane>().FirstOrDefault(l => l.ThirdPartyID == lane.Id);
             if (laneToChange is not null)
             {
                 if (!EntityAgent.CheckNameIsUniqueForEntityType(lane.Name, (EntityType)EntityTypeEnum.LprVcaLane, laneToChange.ID))
@@ -192,7 +184,7 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
             // The entity is reloaded first so the lane list reflects any lanes just added or
             // removed.
             this.LoadEntity();
-            foreach (var lane in DeviceConfig.Children.FindAll(a => a.Type == (long)EntityTypeEnum.LprVcaLane).Cast<LprVcaLane>())
+            foreach (var lane in DeviceConfig.Children.FindAll(a => a.Type == (EntityType)EntityTypeEnum.LprVcaLane).Cast<LprVcaLane>())
             {
                 // Caches are keyed by the lane's third-party ID, the same key LprData.LaneId uses
                 // in ProcessLPRMetaData. An existing cache is refilled rather than replaced.
@@ -215,7 +207,7 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
                 return result;
             }
 
-            if (DeviceConfig.Type == (long)EntityTypeEnum.LprVcaChannel)
+            if (DeviceConfig.Type == (EntityType)EntityTypeEnum.LprVcaChannel)
             {
                 InitLPRSpecificStuff();
             }
@@ -237,7 +229,7 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
                     return initResult;
                 }
 
-                if (!_isActiveChannel && DeviceConfig.Type != (long)EntityTypeEnum.LprVcaChannel)
+                if (!_isActiveChannel && DeviceConfig.Type != (EntityType)EntityTypeEnum.LprVcaChannel)
                 {
                     // Passive channels that are not LPR send an empty tracking container every 200
                     // ms, so clients keep receiving rule outlines while no objects are reported.
@@ -281,7 +273,7 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
         {
             this._recognitionAgent = InstallationManager.GetInstance().GetInstallation(MyInstallationGuid).RecognitionAgent;
 
-            var (entityGetError, installationConfig) = InstallationManager.GetInstance().GetInstallation(MyInstallationGuid).EntityAgent.GetHeavyweightEntityByID(DeviceConfig.REID);
+            var (entityGetError, installationConfig) = InstallationManager.GetInstance().GetInstallation(MyInstallationGuid).EntityAgent.GetHeavyweightEntityByID<HeavyweightEntity>(DeviceConfig.REID);
             if (entityGetError == Error.OK && installationConfig != null)
             {
                 this._moduleName = installationConfig.Name;
@@ -432,7 +424,7 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
                 ErrorHelper.SendErrorMessage(Id, string.Format("[{0}] {1}", Id,
                     string.Format(SolneDor.TextResources.Resource1.VcaBadSignalMessageBody, DeviceConfig.Name)),
                     SolneDor.TextResources.Resource1.VcaBadSignalMessageSubject,
-                    (long)EventTypeEnum.VcaBadSignal, ErrorCode.VcaBadSignal, MyInstallationGuid);
+                    (EventType)EventTypeEnum.VcaBadSignal, ErrorCode.VcaBadSignal, MyInstallationGuid);
 
                 // The trigger ID is looked up once and then cached. If several children match, the
                 // last one wins; if none match it stays -1 and the trigger is announced with -1.
@@ -441,7 +433,7 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
                     var (getDeviceError, device) = InstallationManager.GetInstance().GetInstallation(MyInstallationGuid).EntityAgent.GetHeavyweightEntityByID<HeavyweightEntity>(this.DeviceConfig.ID);
                     // device is used without checking getDeviceError; a failed lookup throws here
                     // and is caught below, so the error message above has already been sent.
-                    var badSignalEntities = device.Children.Where(ent => ent.Type == (long)EntityTypeEnum.VcaBadSignalTrigger);
+                    var badSignalEntities = device.Children.Where(ent => ent.Type == (EntityType)EntityTypeEnum.VcaBadSignalTrigger);
                     foreach (var t in badSignalEntities)
                     {
                         _triggerIdBadSignal = t.ID;
@@ -466,14 +458,14 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
                 ErrorHelper.SendErrorMessage(Id, "[" + Id.ToString() + "] " +
                     string.Format(SolneDor.TextResources.Resource1.VcaUnknownViewMessageBody, DeviceConfig.Name),
                     SolneDor.TextResources.Resource1.VcaUnknownViewMessageSubject,
-                    (long)EventTypeEnum.VcaViewUnknown, ErrorCode.VcaBadSignal, MyInstallationGuid);
+                    (EventType)EventTypeEnum.VcaViewUnknown, ErrorCode.VcaBadSignal, MyInstallationGuid);
 
                 if (_triggerIdUnknownView == -1)
                 {
                     var cameraLiveContainer = InstallationManager.GetLightweightEntity(MyInstallationGuid, this.DeviceConfig.ID);
                     var unknownViewEntities =
                         cameraLiveContainer.GetPhysicalChildren()
-                            .Where(ent => ent.Type == (long)EntityTypeEnum.VcaUnknownViewTrigger);
+                            .Where(ent => ent.Type == (EntityType)EntityTypeEnum.VcaUnknownViewTrigger);
                     foreach (var t in unknownViewEntities)
                     {
                         _triggerIdUnknownView = t.ID;
@@ -496,7 +488,7 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
                 ErrorHelper.SendErrorMessage(Id, string.Format("[{0}] {1}", Id,
                     string.Format(SolneDor.TextResources.Resource1.VcaViewRestoredMessageBody, DeviceConfig.Name)),
                     SolneDor.TextResources.Resource1.VcaViewRestoredMessageSubject,
-                    (long)EventTypeEnum.VcaViewRestored, ErrorCode.VcaBadSignal, MyInstallationGuid);
+                    (EventType)EventTypeEnum.VcaViewRestored, ErrorCode.VcaBadSignal, MyInstallationGuid);
             }
             catch (Exception ex)
             {
@@ -666,8 +658,8 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
                         GroupNames = masterData?.GroupNames ?? new List<string>(),
                         TriggerId = triggerId,
                         Confidence = lprData.Confidence,
-                        CountryCode = lprData.CountryCode,
-                        CountryName = lprData.CountryCode.GetAbbreviation()
+                        CountryCode = (SolneDor.Base.CountryCode)lprData.CountryCode,
+                        CountryName = CountryCodeUtils.GetAbbreviation((SolneDor.Base.CountryCode)lprData.CountryCode)
                     };
 
                     var insertError = _recognitionAgent.InsertLprEventData(new List<LprEventData> { lprEventData });
@@ -867,7 +859,7 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
 
         private LicensePlateGroup GetDefinedLicensePlateGroup(long groupId)
         {
-            var (getError, licencePlateGroup) = EntityAgent.GetHeavyweightEntityByID(groupId);
+            var (getError, licencePlateGroup) = EntityAgent.GetHeavyweightEntityByID<LicensePlateGroup>(groupId);
             if (getError != Error.OK)
             {
                 DeviceLog.Warn(nameof(GetDefinedLicensePlateGroup), $"Error while getting the license plate group with id: {groupId}");
@@ -963,16 +955,16 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
         {
             foreach (var rule in _externalChannel.GetRules())
             {
-                var vcaRuleBase = new SolneDor.Base.VCA.VcaRuleBase();
+                var vcaRuleBase = new SolneDor.Base.VcaRuleBase();
                 // Only FixedLine and LineStrip are mapped here; other rule types, such as AOI,
                 // keep the default base type of a new VcaRuleBase.
                 switch (rule.Type)
                 {
                     case RuleType.FixedLine:
-                        vcaRuleBase.RuleBaseType = SolneDor.Base.VCA.VcaRuleBaseType.Box;
+                        vcaRuleBase.RuleBaseType = SolneDor.Base.VcaRuleBaseType.Box;
                         break;
                     case RuleType.LineStrip:
-                        vcaRuleBase.RuleBaseType = SolneDor.Base.VCA.VcaRuleBaseType.FinitePolygon;
+                        vcaRuleBase.RuleBaseType = SolneDor.Base.VcaRuleBaseType.FinitePolygon;
                         break;
                 }
 
@@ -1001,8 +993,8 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
 
             trackingDataTarget.ParentTargetIds.AddRange(trackingObject.ParentIds);
 
-            trackingDataTarget.SubTypeHuman = trackingObject.SubtypeHuman;
-            trackingDataTarget.SubTypeVehicle = trackingObject.SubtypeVehicle;
+            trackingDataTarget.SubTypeHuman = (TrackingDataTargetClassificationSubtypeHuman)trackingObject.SubtypeHuman;
+            trackingDataTarget.SubTypeVehicle = (TrackingDataTargetClassificationSubtypeVehicle)trackingObject.SubtypeVehicle;
             trackingDataTarget.Age = trackingObject.Age;
 
             return trackingDataTarget;
@@ -1065,7 +1057,7 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
                         }
                         else
                         {
-                            activeChannel.ProcessFrame(mediaFrame.FrameData, mediaFrame.TimeStamp);
+                            activeChannel.ProcessFrame((byte[])mediaFrame.FrameData, mediaFrame.TimeStamp);
                         }
                     }
                 }
@@ -1203,7 +1195,7 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
         {
             bool lanesModified = false;
             DeviceLog.Info(nameof(SynchronizeLPRLanes), $"Synchronize LPR Lanes");
-            var copyOfInternalChildren = DeviceConfig.Children.FindAll(a => a.Type == (long)EntityTypeEnum.LprVcaLane).ConvertAll(t => (LprVcaLane)t);
+            var copyOfInternalChildren = DeviceConfig.Children.FindAll(a => a.Type == (EntityType)EntityTypeEnum.LprVcaLane).ConvertAll(t => (LprVcaLane)t);
             // This list starts with every internal lane; each one matched to an external lane is
             // removed, and what remains is deleted afterwards.
             var remove = copyOfInternalChildren.ToList();
@@ -1409,13 +1401,13 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
                             switch (externalRule.Type)
                             {
                                 case RuleType.LineStrip:
-                                    newRule.RuleDescription.RuleBaseType = SolneDor.Base.VCA.VcaRuleBaseType.FinitePolygon;
+                                    newRule.RuleDescription.RuleBaseType = SolneDor.Base.VcaRuleBaseType.FinitePolygon;
                                     break;
                                 case RuleType.FixedLine:
-                                    newRule.RuleDescription.RuleBaseType = SolneDor.Base.VCA.VcaRuleBaseType.Box;
+                                    newRule.RuleDescription.RuleBaseType = SolneDor.Base.VcaRuleBaseType.Box;
                                     break;
                                 case RuleType.AOI:
-                                    newRule.RuleDescription.RuleBaseType = SolneDor.Base.VCA.VcaRuleBaseType.AreaOfInterest;
+                                    newRule.RuleDescription.RuleBaseType = SolneDor.Base.VcaRuleBaseType.AreaOfInterest;
                                     break;
 
                             }
@@ -1503,13 +1495,13 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
                             switch (externalRule.Type)
                             {
                                 case RuleType.LineStrip:
-                                    CheckRuleBaseType(internalRule, SolneDor.Base.VCA.VcaRuleBaseType.FinitePolygon, ref modified);
+                                    CheckRuleBaseType(internalRule, SolneDor.Base.VcaRuleBaseType.FinitePolygon, ref modified);
                                     break;
                                 case RuleType.FixedLine:
-                                    CheckRuleBaseType(internalRule, SolneDor.Base.VCA.VcaRuleBaseType.Box, ref modified);
+                                    CheckRuleBaseType(internalRule, SolneDor.Base.VcaRuleBaseType.Box, ref modified);
                                     break;
                                 case RuleType.AOI:
-                                    CheckRuleBaseType(internalRule, SolneDor.Base.VCA.VcaRuleBaseType.AreaOfInterest, ref modified);
+                                    CheckRuleBaseType(internalRule, SolneDor.Base.VcaRuleBaseType.AreaOfInterest, ref modified);
                                     break;
                             }
                         }
@@ -1588,7 +1580,7 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
             DeviceLog.Info(nameof(CheckForChannelChanges), "Checking for channel changes: DONE");
         }
 
-        private static void CheckRuleBaseType(VideoAnalysisRuleGeneric internalRule, Base.VCA.VcaRuleBaseType vcaRuleBaseType, ref bool modified)
+        private static void CheckRuleBaseType(VideoAnalysisRuleGeneric internalRule, Base.VcaRuleBaseType vcaRuleBaseType, ref bool modified)
         {
             if (internalRule.RuleDescription.RuleBaseType != vcaRuleBaseType)
             {

@@ -15,7 +15,7 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
             // Casts the codec value straight across, so the two codec enumerations must keep
             // matching numeric values.
             Codec codec = (Codec)mediaFrame.MediaCodec.Value;
-            Lanratra.Analytics.Contract.Enums.FrameType frameType = mediaFrame.FrameType;
+            Lanratra.Analytics.Contract.Enums.FrameType frameType = (Lanratra.Analytics.Contract.Enums.FrameType)mediaFrame.FrameType;
 
             ArraySegment<byte> frame1;
             ArraySegment<byte> frame2;

@@ -264,6 +264,14 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
             }
         }
 
+        /// <summary>The trial of an uncertified plug-in has run out: the plug-in and the devices stop and the module leaves the core.</summary>
+        private void StopVideoAnalysisModule()
+        {
+            Log.Warn(nameof(StopVideoAnalysisModule), "The trial time of the uncertified plugin is over. The module stops.");
+            Dispose();
+            base.Dispose();
+        }
+
         private void TrialTimerElapsed(object sender, ElapsedEventArgs e)
         {
             if (PluginContainer != null)
@@ -729,18 +737,18 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
                         newRule.ThirdPartyID = rule.ThirdPartyId;
                         newRule.TriggerID = EntAgent.NextId;
 
-                        var ruleDescription = new SolneDor.Base.VCA.VcaRuleBase();
+                        var ruleDescription = new SolneDor.Base.VcaRuleBase();
 
                         switch (rule.Type)
                         {
                             case RuleType.Line:
-                                ruleDescription.RuleBaseType = SolneDor.Base.VCA.VcaRuleBaseType.RULE_BASE_TYPE_LINE;
+                                ruleDescription.RuleBaseType = SolneDor.Base.VcaRuleBaseType.RULE_BASE_TYPE_LINE;
                                 break;
                             case RuleType.RegionOfInterest:
-                                ruleDescription.RuleBaseType = SolneDor.Base.VCA.VcaRuleBaseType.RULE_BASE_TYPE_REGION_OF_INTEREST;
+                                ruleDescription.RuleBaseType = SolneDor.Base.VcaRuleBaseType.RULE_BASE_TYPE_REGION_OF_INTEREST;
                                 break;
                             case RuleType.ProcessingRegion:
-                                ruleDescription.RuleBaseType = SolneDor.Base.VCA.VcaRuleBaseType.RULE_BASE_TYPE_PROCESSING_REGION;
+                                ruleDescription.RuleBaseType = SolneDor.Base.VcaRuleBaseType.RULE_BASE_TYPE_PROCESSING_REGION;
                                 break;
                         }
 

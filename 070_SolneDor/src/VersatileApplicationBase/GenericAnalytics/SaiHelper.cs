@@ -3,7 +3,6 @@ using Lanratra.Analytics.Contract.Interfaces;
 using SolneDor.Base;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Media;
-using SolneDor.Media.Adapter.Convert;
 using System;
 using System.Linq;
 

@@ -313,9 +313,9 @@ namespace SolneDor.VersatileApplicationBase.GenericDVR
         /// <summary>
         /// OnSrpcConnectionStateChanged
         /// </summary>
-        /// <param name="communicationProtocol">The communicationProtocol<see cref="CommunicationProtocol"/></param>
+        /// <param name="communicationProtocol">The communicationProtocol<see cref="ICommunicationProtocol"/></param>
         /// <param name="state">The state<see cref="ConnectionState"/></param>
-        public void OnSrpcConnectionStateChanged(CommunicationProtocol communicationProtocol, ConnectionState state)
+        public void OnSrpcConnectionStateChanged(ICommunicationProtocol communicationProtocol, ConnectionState state)
         {
             // This lock keeps connect and disconnect notifications from running at the same time,
             // so the check and the assignment of Protocol cannot race.

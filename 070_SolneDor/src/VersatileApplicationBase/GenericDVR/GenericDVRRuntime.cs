@@ -16,7 +16,6 @@ using System.Net;
 using System.Net.NetworkInformation;
 using System.Threading;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.Base.ComponentState;
 using System.Xml.Serialization;
 
 namespace SolneDor.VersatileApplicationBase.GenericDVR
@@ -25,7 +24,7 @@ namespace SolneDor.VersatileApplicationBase.GenericDVR
 	{
 		private static readonly ILogger Log = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
-		protected override EntityType ReType { get { return RuntimeGenericDVR._EntityType; } }
+		protected override EntityType ReType { get { return EntityType.VersatileRuntimeEntity_GenericDVR; } }
         private DVRPluginLoader _pluginLoader = new DVRPluginLoader();
         private Guid _selectedPlugin = Guid.Empty;
         private Guid _portReleaseGuid = Guid.NewGuid();
@@ -79,7 +78,7 @@ namespace SolneDor.VersatileApplicationBase.GenericDVR
                 // the next tick; every exit path below starts it again.
                 _timerConsistency.Stop();
 
-                MethodResult<List<HeavyweightEntity>> allVideoServers = InstallationManager.GetInstance().GetInstallation(InstallationId).EntityAgent.GetHeavyweightEntitiesByType<SolneDor.BusinessLogic.HeavyweightEntity>(SolneDor.BusinessLogic.HeavyweightEntities.VideoServerEntity._EntityType);
+                MethodResult<List<HeavyweightEntity>> allVideoServers = InstallationManager.GetInstance().GetInstallation(InstallationId).EntityAgent.GetHeavyweightEntitiesByType<SolneDor.BusinessLogic.HeavyweightEntity>(EntityType.VideoServer);
 
                 if (allVideoServers.Result.Code != ErrorCode.OK)
                 {
@@ -542,7 +541,7 @@ namespace SolneDor.VersatileApplicationBase.GenericDVR
                     }
                     catch(Exception ex)
                     {
-                        LogException("HandleRequest", "", ex);
+                        Log.Error("HandleRequest", "", ex.ToString());
                         return new MethodResult<GObject>(Error.Unknown, null);
                     }
 

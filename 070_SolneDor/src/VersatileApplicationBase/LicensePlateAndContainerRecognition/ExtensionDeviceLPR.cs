@@ -652,12 +652,12 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
         private void LPfound(LprMasterData masterData, long trigger, string lp, string modulname, string listname,
             long camID, string cameraname,
             int confidence, long time,
-            bool unknown, List<long> groupIDs, Lanratra.Analytics.Contract.Enums.CountryCode countryCode, long laneID,
+            bool unknown, List<long> groupIDs, CountryCode countryCode, long laneID,
             object imageData)
             {
             // Reads with no text, no timestamp or an unknown country are rejected before any
             // output.
-            if (string.IsNullOrEmpty(lp) || time == 0 || countryCode == Lanratra.Analytics.Contract.Enums.CountryCode.Unknown)
+            if (string.IsNullOrEmpty(lp) || time == 0 || countryCode == CountryCode.UNKNOWN)
                 {
                 DeviceLog.Error("LPfound", "LPR-found data is invalid");
                 return;
@@ -725,7 +725,7 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
                 }
             }
 
-        private void HandelSql(string lp, long time, Lanratra.Analytics.Contract.Enums.CountryCode countryCode)
+        private void HandelSql(string lp, long time, CountryCode countryCode)
             {
             // SQL output is enabled only by a non-empty server name.
             if (Sql.Server.Length > 0)
@@ -761,7 +761,7 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
             }
 
         private void HandleMasterDataPresent(LprMasterData masterData, long time,
-            Lanratra.Analytics.Contract.Enums.CountryCode countryCode,
+            CountryCode countryCode,
             object imageData, LprEventData lprData)
             {
             // Called before the export is decided. Its return value says whether any of the
@@ -860,7 +860,7 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
                 }
             }
 
-        private void DoXmlExport(LprMasterData masterData, long time, Lanratra.Analytics.Contract.Enums.CountryCode countryCode,
+        private void DoXmlExport(LprMasterData masterData, long time, CountryCode countryCode,
             object imageData)
             {
             string filename = "";
@@ -1015,7 +1015,7 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
             }
 
         private void HandleNoMasterDataPresent(string lp, long time,
-            Lanratra.Analytics.Contract.Enums.CountryCode countryCode,
+            CountryCode countryCode,
             object imageData)
             {
             // Unknown plates are exported only when the recognition agent enables XML export for
@@ -1080,7 +1080,7 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
         /// Adds an eighth column holding the frame as base64 JPEG. The row must then supply the
         /// same eight values in column order.
         /// </summary>
-        private void WriteXmlForImageExport(string licensePlateText, long time, string groupName, Lanratra.Analytics.Contract.Enums.CountryCode countryCode,
+        private void WriteXmlForImageExport(string licensePlateText, long time, string groupName, CountryCode countryCode,
             object imageData, DataSet ds)
             {
             // Add image base64 coded to xml export

@@ -10,10 +10,10 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.HeavyweightEvents;
+using AttachmentList = SolneDor.BusinessLogic.HeavyweightEvents.AttachmentList;
 using SolneDor.DataAccess.Srpc;
 using SolneDor.DataAccess.Srpc.Requests;
 using SolneDor.Media;
-using SolneDor.Media.Adapters;
 using SolneDor.TextResources;
 using SolneDor.VersatileApplicationBase.VaCommon;
 

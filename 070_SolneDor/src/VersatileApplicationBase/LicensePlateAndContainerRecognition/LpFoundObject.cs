@@ -2,7 +2,7 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
 {
     using System.Collections.Generic;
 
-    using Lanratra.Analytics.Contract.Enums;
+    using SolneDor.Base;
 
     /// <summary>
     /// One plate hit for reporting. Firsttime starts equal to Time and is the value used for

@@ -3,7 +3,7 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
     using System.Collections.Generic;
     using System.Windows;
 
-    using Lanratra.Analytics.Contract.Enums;
+    using SolneDor.Base;
 
     /// <summary>
     /// One reading from the engine. Counting is filled in by LPObjectCollection.Calculate.

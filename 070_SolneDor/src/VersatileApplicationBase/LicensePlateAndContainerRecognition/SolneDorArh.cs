@@ -10,7 +10,6 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
 
     using gallera;
 
-    using Lanratra.Analytics.Contract.Enums;
 
     using SolneDor.Base;
 

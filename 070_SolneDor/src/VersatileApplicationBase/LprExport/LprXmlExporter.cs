@@ -46,7 +46,7 @@ namespace SolneDor.VersatileApplicationBase.LprExport
                 Lane = lprData.LaneId,
                 GroupName = group?.Name ?? string.Empty,
                 CountryCode = lprData.CountryCode.ToString(),
-                Country = CountryCodeUtils.GetAbbreviation(lprData.CountryCode),
+                Country = CountryCodeUtils.GetAbbreviation((CountryCode)lprData.CountryCode),
             };
 
             _data = new LprExportData

@@ -4,16 +4,12 @@ using System.Text;
 using System.Xml.Serialization;
 using SolneDor.Base;
 using SolneDor.DataAccess;
-using SolneDor.Media.Interfaces;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.PhysicalDevices;
 using System.Windows;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using GarneRia;
-using SolneDor.BusinessLogic.MediaItems;
 using System.Runtime.InteropServices;
 using SolneDor.EventInterface;
-using SolneDor.DataAccess.ValueTypes;
 using SolneDor.VersatileApplicationBase;
 
 namespace SolneDor.VersatileApplicationBase.ObjectVideo

@@ -347,7 +347,7 @@ namespace SolneDor.VersatileApplicationBase.Transcoding
 			    // start rather than the stored timestamp.
 			    if (TranscodingGatewayChannel.AlarmID != -1)
 			    {
-				    myRange = new MediaSourceAgent(MyInstallationGuid, TranscodingGatewayChannel.CameraID, null)
+				    myRange = new MediaSourceAgent(MyInstallationGuid, TranscodingGatewayChannel.CameraID)
 					    .GetAlarmRange(TranscodingGatewayChannel.ArchiveTimestamp, VmsTimeout.Default).ReturnValue;
 			    }
 
@@ -458,7 +458,7 @@ namespace SolneDor.VersatileApplicationBase.Transcoding
 						var mediaFrame = new MediaFrame(frame.FrameData, frame.StartTimestamp, (FrameType)frame.MediaType, Error.OK) { Continue = true };
 						if (mediaFrame.IsVideoFrame)
 						{
-							var result2 = MediaFrameParser.ParseMediaFrameHeader(ref mediaFrame, "");
+							var result2 = SolneDor.Media.MediaFrameParser.ParseMediaFrameHeader(ref mediaFrame, "");
 							if (result2)
 							{
 								lastFrameTimestamp = mediaFrame.TimeStamp;

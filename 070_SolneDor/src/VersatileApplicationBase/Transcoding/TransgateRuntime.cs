@@ -3,6 +3,7 @@ using System.Threading;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.DataAccess;
 using SolneDor.DataAccess.Srpc;
 using SolneDor.DataAccess.Srpc.Requests;
 using SolneDor.DataAccess.Srpc.Responses;
@@ -245,7 +246,7 @@ namespace SolneDor.VersatileApplicationBase.Transcoding
                         {
                             // Only the token-bearing request variant sets a token. A plain request
                             // clears any token left from an earlier allocation.
-                            d.Token = new BusinessLogic.JwtToken.TokenHandler().Deserialize(request.TokenBytes);
+                            d.Token = new BusinessLogic.JwtToken.JwtTokenHandler().Deserialize(request.TokenBytes);
                         }
                         else
                         {

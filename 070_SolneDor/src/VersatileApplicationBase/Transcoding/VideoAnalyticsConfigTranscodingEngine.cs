@@ -1,5 +1,4 @@
 using System.IO.Abstractions;
-using SolneDor.Agent.Analytics.Data;
 
 namespace SolneDor.VersatileApplicationBase.Transcoding
 {

@@ -1,5 +1,6 @@
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEvents;
+using AttachmentList = SolneDor.BusinessLogic.HeavyweightEvents.AttachmentList;
 using SolneDor.Base;
 using System;
 using System.Collections.Generic;

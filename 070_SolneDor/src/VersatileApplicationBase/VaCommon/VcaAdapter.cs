@@ -1,9 +1,6 @@
 using SolneDor.DVRPluginBase;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.Data;
-using SolneDor.BusinessLogic.Data.Objects;
 using SolneDor.Base;
-using SolneDor.BusinessLogic.ServerExtension;
 using GarneRia;
 
 namespace SolneDor.VersatileApplicationBase.VaCommon

@@ -4,15 +4,9 @@ using SolneDor.Media;
 using SolneDor.Base;
 using SolneDor.Base.Helpers;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.Handler;
-using SolneDor.BusinessLogic.OdataHelper;
-using SolneDor.DataAccess.DBCommon;
 using RestSharp;
-using SolneDor.BusinessLogic.Common;
-using SolneDor.BusinessLogic.Entities;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using System.ServiceModel;
-using SolneDor.Base.Exceptions;
 
 namespace SolneDor.VersatileApplicationBase.AxisBodyCamConnector.Handler
 {

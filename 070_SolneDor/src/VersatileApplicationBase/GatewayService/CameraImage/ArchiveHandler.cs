@@ -1,4 +1,3 @@
-using SolneDor.VersatileApplicationBase.GatewayService.ArchiveHelper;
 using System.Net.Sockets;
 using System.Threading;
 using System;
