@@ -3,10 +3,14 @@ using DortaVo;
 using Lanratra.Export;
 using Lanratra.Export.Contract.Enums;
 using Lanratra.Export.Contract.Interfaces;
-using SolneDor.Controls.Export;
 using System;
 using System.Threading.Tasks;
+using SolneDor.Media.Adapter.Export;
+using SolneDor.Media.Adapter.Helper;
 
+using ILogger = DortaVo.Logging.ILogger;
+
+using ExportStatus = Lanratra.Export.Contract.Enums.ExportStatus;
 namespace CayugaAdapter
 {
     
@@ -34,8 +38,7 @@ namespace CayugaAdapter
             //Return ID cannot be null. So, GUID is assigned even if export is not successful.
             _guid = Guid.NewGuid().ToString();
             _log.Info("Export is started for camera : " + _camera.GetDisplayName()+" Export ID :  "+ _guid);
-            AviExportHandlerFactory aviExportHandlerFactory = new AviExportHandlerFactory(null);
-            _aviExportHandler = aviExportHandlerFactory.Create(settings);
+            _aviExportHandler = new Lanratra.Export.Avi.AviExportHandler(new ExportRenderFacadeFactory(), new ExportCameraGridObjectFactory(), new MediaFrameParserWrapper(), settings, new ExportEventAgent(_camera._adapter.Install.TokenAgent.Token));
             // Set before the export starts so no status change is missed.
             _aviExportHandler.StatusChanged = OnStatusChanged;
             // StartAsync is not awaited, so StartAVIExport returns the ID at once and failures
@@ -47,7 +50,7 @@ namespace CayugaAdapter
 
         void OnStatusChanged(IExportSummary exportSummary)
         {
-            if (exportSummary.Status.Equals(ExportStatus.Running))
+            if (exportSummary.Status.Equals(ExportStatus.RUNNING))
             {
                 // While running, the state is Idle; Cancel acts only in this state.
                 _state = ExportState.Idle;
@@ -60,19 +63,19 @@ namespace CayugaAdapter
                     _process = 0;
                 _log.Trace(string.Format("Export is still running for camera : {0} Export ID : {1} Progress : {2}", _camera.GetDisplayName(), _guid, _process));
             }
-            else if (exportSummary.Status.Equals(ExportStatus.Completed))
+            else if (exportSummary.Status.Equals(ExportStatus.FINISHED))
             {
                 _log.Info("Export is completed for camera : " + _camera.GetDisplayName() + " Export ID : " + _guid);
                 _state = ExportState.Finished;
                 _process = 100;
             }
-            else if (exportSummary.Status.Equals(ExportStatus.Aborted))
+            else if (exportSummary.Status.Equals(ExportStatus.CANCELLED))
             {
                 _log.Info("Export is cancelled for camera : " + _camera.GetDisplayName() + "  Export ID : " + _guid);
                 // Progress keeps its last value after cancellation.
                 _state = ExportState.Cancelled;
             }
-            else if (exportSummary.Status.Equals(ExportStatus.Faulted))
+            else if (exportSummary.Status.Equals(ExportStatus.ERROR))
             {
                 _log.Error(String.Format("Error occurred during the export for camera : {0} Error : {1}", _camera.GetDisplayName(),exportSummary.Exception));
                 //Sometimes even if exception occurs during the export, the entire output is done. In such cases progress = 100

@@ -11,14 +11,17 @@ using Ocularis;
 using DortaVo;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.Event;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.HeavyweightEvents;
 using SolneDor.BusinessLogic.License;
 using SolneDor.BusinessLogic.PTZ;
 using SolneDor.DataAccess;
+using OcularisSharedTools;
 using HeavyweightEntityBase = SolneDor.BusinessLogic.HeavyweightEntity;
 
+using ILogger = DortaVo.Logging.ILogger;
+
+using ErrorCode = SolneDor.Base.ErrorCode;
 namespace CayugaAdapter
 {
     /// <summary>
@@ -1318,14 +1321,10 @@ namespace CayugaAdapter
             if (null == _alarmManager)
             {
                 _alarmManager = AlarmManager.GetInstance();
-                if (_alarmManager.InitClient() != Error.OK)
-                {
-                    _lastError = "Failed to Create Alarm Manager Instance";
-                    return false;
-                }
+                _alarmManager.InitClient();
 
-                List<TriggeredAlarm> alarmList = _alarmManager.GetTriggeredAlarms().ReturnValue;
-                foreach (TriggeredAlarm a in alarmList)
+                List<ITriggeredAlarm> alarmList = _alarmManager.GetTriggeredAlarmsForInstallation(_install.InstallationID);
+                foreach (ITriggeredAlarm a in alarmList)
                 {
                     Alarm cimAlarm = new Alarm(a.Event, a.Alarm);
                     var alarmTriggered = a.Event as AlarmTriggered;
@@ -1585,25 +1584,27 @@ namespace CayugaAdapter
             if (null == _alarmManager)
             {
                 _alarmManager = AlarmManager.GetInstance();
-                if (_alarmManager.InitClient() != Error.OK)
-                    return false;
+                _alarmManager.InitClient();
             }
 
             long alarmID = Int64.Parse(alarm_id);
+            ITriggeredAlarm alarm = _alarmManager.GetTriggeredAlarm(_install.InstallationID, alarmID);
+            if (alarm == null)
+                return false;
 
             if (int.TryParse(classification_id, out int result))
             {
 
                 if (result == 0)
                 {
-                    Error returnVal = _alarmManager.AlarmConfirmed(_install.InstallationID, alarmID, comment);
-                    return (returnVal == Error.OK);
+                    _alarmManager.AlarmConfirmed(alarm, comment);
+                    return true;
                 }
                 else if (result == 1)
                 {
-                    Error returnVal = _alarmManager.AlarmRejected(_install.InstallationID, alarmID, comment);
-                    Console.WriteLine("--> alarm rejection attempt " + returnVal.ToString());
-                    return (returnVal == Error.OK);
+                    _alarmManager.AlarmRejected(alarm, comment);
+                    Console.WriteLine("--> alarm rejection attempt " + alarmID);
+                    return true;
                 }
                 else
                 {
@@ -1686,7 +1687,7 @@ namespace CayugaAdapter
 
 
             AlarmManager _alarmManager = AlarmManager.GetInstance();
-            _ = _alarmManager.AlarmConfirmed(_install.InstallationID, 0);
+            _alarmManager.AlarmConfirmed(_alarmManager.GetTriggeredAlarm(_install.InstallationID, 0), null);
         }
 
 
@@ -2347,7 +2348,7 @@ namespace CayugaAdapter
             set
             {
                 if (_activePTZCamera == value) return;
-                PTZManager manager = PTZManagerFactory.GetInstance();
+                IPTZManager manager = PTZManagerFactory.GetInstance();
                 manager.RegisterActiveCamera(value.CamAgent);
                 _activePTZCamera = value;
             }
@@ -2807,7 +2808,7 @@ namespace CayugaAdapter
             {
                 if (_videoFlagsMap.ContainsKey(cameraID))
                 {
-                    var err = Install.EventAgent.DeleteSingleEvent(flag.GetFlagID());
+                    var err = Install.EventAgent.DeleteSingleEvent(flag.GetFlagID(), VmsTimeout.Default);
                     if (err == Error.OK)
                     {
                         _videoFlagsMap[cameraID].Remove(flag);

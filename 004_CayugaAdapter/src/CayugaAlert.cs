@@ -9,7 +9,7 @@ namespace CayugaAdapter
     /// Exposes a back-end entity as a fault-category alert. Load must run before GetDisplayName or
     /// GetID, which read the entity without a null check.
     /// </summary>
-    public class CayugaAlert : global::Ocularis.IAlert2
+    public class CayugaAlert : global::Ocularis.IAlert, global::Ocularis.IAlert2
     {
 
         private LightweightEntity _alertEntity = null;

@@ -1,7 +1,5 @@
 using DortaVo;
 using Ocularis;
-using Ocularis.Plugin;
-using Ocularis.UI;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.Camera;
 using SolneDor.BusinessLogic.HeavyweightEntities;
@@ -23,6 +21,12 @@ using System.Windows;
 using OcularisSharedTools;
 using System.Timers;
 
+using ILogger = DortaVo.Logging.ILogger;
+
+using MediaCodec = SolneDor.Base.MediaCodec;
+
+using ErrorCode = SolneDor.Base.ErrorCode;
+using LoggerFactory = DortaVo.LoggerFactory;
 namespace CayugaAdapter
 {
   [ComVisible( true )]
@@ -274,7 +278,7 @@ namespace CayugaAdapter
 
           if ( null != _recordTimer )
           {
-            _adapter.Install.EntityAgent.TriggerAction( _stopRecording.ID );
+            _adapter.Install.EntityAgent.TriggerAction( _stopRecording.ID, _adapter.Install.TokenAgent.Token );
 
             _recordTimer.Stop( );
             // On shutdown the handler is detached and the timer freed; StartRecording builds a new
@@ -321,7 +325,7 @@ namespace CayugaAdapter
           // below swallows it, so no recording starts.
           _recordTimer.Interval = ts.TotalMilliseconds;
 
-          Error err = _adapter.Install.EntityAgent.TriggerAction( _startRecording.ID );
+          Error err = _adapter.Install.EntityAgent.TriggerAction( _startRecording.ID, _adapter.Install.TokenAgent.Token );
 
           // The timer only runs once the server accepted the start, so a failed start never leads
           // to a stop action.
@@ -543,21 +547,21 @@ namespace CayugaAdapter
       // axis only updates its own motion.
       if ( (Math.Abs( x ) < 0.01f ) && (Math.Abs( y ) < 0.01f ) && (Math.Abs( z ) < 0.01f ) )
       {
-        CamAgent.SetContinuousPT( 0, 0 );
-        CamAgent.SetContinuousZ( 0 );
+        CamAgent.SetContinuousPanTilt( 0, 0 );
+        CamAgent.SetContinuousZoom( 0 );
       }
       else
       {
         if ( Math.Abs( x ) > 0.01f || Math.Abs( y ) > 0.01f )
         {
           // Tilt is negated, so a positive joystick y goes the opposite way to the agent's tilt.
-          CamAgent.SetContinuousPT( m * x, -m * y );
+          CamAgent.SetContinuousPanTilt( m * x, -m * y );
         }
 
         if ( Math.Abs( z ) > 0.01f )
         {
           // Zoom uses the absolute maximum, so SwitchArrowButtons never reverses it.
-          CamAgent.SetContinuousZ( ( Math.Abs( m ) * z ) );
+          CamAgent.SetContinuousZoom( ( Math.Abs( m ) * z ) );
         }
       }
     }
@@ -581,18 +585,18 @@ namespace CayugaAdapter
 
       switch ( dir )
       {
-        case PTZRelativeDirection.Left: CamAgent.SetRelativePT( -m, 0 ); break;
-        case PTZRelativeDirection.Right: CamAgent.SetRelativePT( m, 0 ); break;
-        case PTZRelativeDirection.Up: CamAgent.SetRelativePT( 0, m ); break;
-        case PTZRelativeDirection.Down: CamAgent.SetRelativePT( 0, -m ); break;
+        case PTZRelativeDirection.Left: CamAgent.SetRelativePanTilt( -m, 0 ); break;
+        case PTZRelativeDirection.Right: CamAgent.SetRelativePanTilt( m, 0 ); break;
+        case PTZRelativeDirection.Up: CamAgent.SetRelativePanTilt( 0, m ); break;
+        case PTZRelativeDirection.Down: CamAgent.SetRelativePanTilt( 0, -m ); break;
 
-        case PTZRelativeDirection.UpLeft: CamAgent.SetRelativePT( -m, m ); break;
-        case PTZRelativeDirection.UpRight: CamAgent.SetRelativePT( m, m ); break;
-        case PTZRelativeDirection.DownLeft: CamAgent.SetRelativePT( -m, -m ); break;
-        case PTZRelativeDirection.DownRight: CamAgent.SetRelativePT( m, -m ); break;
+        case PTZRelativeDirection.UpLeft: CamAgent.SetRelativePanTilt( -m, m ); break;
+        case PTZRelativeDirection.UpRight: CamAgent.SetRelativePanTilt( m, m ); break;
+        case PTZRelativeDirection.DownLeft: CamAgent.SetRelativePanTilt( -m, -m ); break;
+        case PTZRelativeDirection.DownRight: CamAgent.SetRelativePanTilt( m, -m ); break;
 
-        case PTZRelativeDirection.ZoomIn: CamAgent.SetRelativeZ( 100.0f ); break;
-        case PTZRelativeDirection.ZoomOut: CamAgent.SetRelativeZ( -100.0f ); break;
+        case PTZRelativeDirection.ZoomIn: CamAgent.SetRelativeZoom( 100.0f ); break;
+        case PTZRelativeDirection.ZoomOut: CamAgent.SetRelativeZoom( -100.0f ); break;
       }
     }
 
@@ -619,7 +623,7 @@ namespace CayugaAdapter
       float scaleSpan = _vsEntity.Features.MaxAbsoluteZoom - _vsEntity.Features.MinAbsoluteZoom;
       float actualZoom = (scale * scaleSpan) + _vsEntity.Features.MinAbsoluteZoom;
 
-      CamAgent.SetAbsoluteZ( actualZoom );
+      CamAgent.SetAbsoluteZoom( actualZoom );
     }
 
     /// <summary>
@@ -684,8 +688,8 @@ namespace CayugaAdapter
       // The nudge must not count as user activity, so the last command time is put back
       // afterwards.
       DateTime dt = cam._lastPTZCommand;
-      cam.CamAgent.SetContinuousZ( 0.1f );
-      cam.CamAgent.SetContinuousZ( 0 );
+      cam.CamAgent.SetContinuousZoom( 0.1f );
+      cam.CamAgent.SetContinuousZoom( 0 );
       cam._lastPTZCommand = dt;
     }
 
@@ -1581,7 +1585,7 @@ namespace CayugaAdapter
         long exportStart = TimeConversion.DateTimeToLong( startTime.ToLocalTime( ) );
         long exportStop = TimeConversion.DateTimeToLong( endTime.ToLocalTime( ) );
 
-        var exportSequence = new ExportSequence( new Lanratra.Media.Contract.DataClasses.CameraIdentifier( _vsEntity.ID, _vsEntity.Name, _vsEntity.InstallationID ), new ExportRange( exportStart, exportStop ) );
+        var exportSequence = new ExportSequence( new SolneDor.Media.CameraIdentifier( _vsEntity.ID, _vsEntity.Name, _vsEntity.InstallationID ), new ExportRange( exportStart, exportStop ) );
         var exportSettings = new ExportSettings( filePath, ExportFormat.AVI, new List<Lanratra.Media.Contract.Interfaces.IExportSequence>( ) {exportSequence});
         exportSettings.Encoder = AviEncoder.PCM_Signed;
         exportSettings.IncludeAudio = hasAudio;

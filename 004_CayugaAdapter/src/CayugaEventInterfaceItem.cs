@@ -7,6 +7,9 @@ using SolneDor.Base;
 using System.Runtime.InteropServices;
 using DortaVo;
 
+using ILogger = DortaVo.Logging.ILogger;
+
+using ErrorCode = SolneDor.Base.ErrorCode;
 namespace CayugaAdapter
 {
     [ComVisibleAttribute(true)]
@@ -52,7 +55,7 @@ namespace CayugaAdapter
             var ocularisAction = action as CayugaEventInterfaceAction;
             if (ocularisAction != null)
             {
-                SolneDor.Base.Error err = _parentAdapter.Install.EntityAgent.TriggerAction(ocularisAction.GetCayugaID());
+                SolneDor.Base.Error err = _parentAdapter.Install.EntityAgent.TriggerAction(ocularisAction.GetCayugaID(), _parentAdapter.Install.TokenAgent.Token);
                 return err.Code == ErrorCode.Success;
             }
             return false;

@@ -5,7 +5,6 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.Camera;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.DataAccess.Cameras;
-using SolneDor.OC.IpCamera;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -18,6 +17,10 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows;
 using System.Xml.Serialization;
+
+using ErrorCode = SolneDor.Base.ErrorCode;
+using MediaCodec = Ocularis.MediaCodec;
+using MediaType = Ocularis.MediaType;
 
 namespace CayugaAdapter
 {

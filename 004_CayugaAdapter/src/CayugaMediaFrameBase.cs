@@ -128,8 +128,7 @@ namespace CayugaAdapter
             {
                 switch (_frame.MediaCodec)
                 {
-                    case SolneDor.Base.MediaCodec.G711µLaw:
-                    case SolneDor.Base.MediaCodec.G711aLaw:
+                    case var codec when codec == SolneDor.Base.MediaCodec.G711µLaw || codec == SolneDor.Base.MediaCodec.G711aLaw:
                         // G.711 carries 8000 one-byte samples per second, so bytes * 1000 / 8000
                         // gives milliseconds; 1600 bytes give 200 ms.
                         long duration = (1000 * this.DataSize) / (8000);

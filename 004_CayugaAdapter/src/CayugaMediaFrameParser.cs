@@ -26,7 +26,7 @@ namespace CayugaAdapter
                 byte[] t = data.Skip(pos).Take(4).ToArray();
                 // The length bytes are reversed before conversion because they arrive big-endian
                 // while BitConverter reads in machine order.
-                var sizeInt32 = BitConverter.ToInt32(t.Reverse().ToArray(), 0);
+                var sizeInt32 = BitConverter.ToInt32(Enumerable.Reverse(t).ToArray(), 0);
                 size = sizeInt32;
 
                 pos += 4;

@@ -1,5 +1,4 @@
 using Ocularis;
-using Ocularis.Codecs;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.Camera;
@@ -8,6 +7,8 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
+
+using AudioCodec = Ocularis.Codecs.AudioCodec;
 
 namespace CayugaAdapter
 {
@@ -254,7 +255,7 @@ namespace CayugaAdapter
 
             // At end of stream the last timestamp is saved so a continued session can skip what
             // was already delivered.
-            if (obj.Result.Code == ResultCode.MediaAccessEndOfFile || obj.LastFrame)
+            if (obj.Result.Code == SolneDor.Base.ErrorCode.LastFrame || obj.LastFrame)
             {
                 _continueFrameTime = _prevAudioTimestamp;
 

@@ -19,7 +19,7 @@ namespace CayugaAdapter
             try
             {
                 if (_low != null)
-                    _adapter.Install.EntityAgent.TriggerAction(_low.ID);
+                    _adapter.Install.EntityAgent.TriggerAction(_low.ID, _adapter.Install.TokenAgent.Token);
             }
             catch (Exception)
             {
@@ -32,7 +32,7 @@ namespace CayugaAdapter
             try
             {
                 if (_high != null)
-                    _adapter.Install.EntityAgent.TriggerAction(_high.ID);
+                    _adapter.Install.EntityAgent.TriggerAction(_high.ID, _adapter.Install.TokenAgent.Token);
             }
             catch (Exception)
             {

@@ -4,17 +4,9 @@ using Ocularis;
 using SolneDor.BusinessLogic.Camera;
 using SolneDor.Base;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.Action;
 using SolneDor.BusinessLogic.HeavyweightEvents;
-using SolneDor.BusinessLogic.Search;
-using Lanratra.Export.Providers.File;
 using Lanratra.Media.Contract.Interfaces;
 using Lanratra.Media.Contract.DataClasses;
-using SolneDor.Controls;
-using Ocularis.Layout.Streamer;
-using OcularisLayoutServer;
-using ILicenseBLL = SolneDor.BusinessLogic.ILicense;
-using IMetadataDownloadProgress = Lanratra.Export.Contract.Interfaces.IMetadataDownloadProgress;
 
 namespace CayugaAdapter
 {

@@ -1,17 +1,13 @@
 using System.Runtime.InteropServices;
 using Ocularis;
-using DortaVo.Logging;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.Camera;
-using SolneDor.BusinessLogic.Search;
 using SolneDor.Base;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.Action;
-using SolneDor.BusinessLogic.Account;
 using SolneDor.BusinessLogic.HeavyweightEvents;
-using SolneDor.Controls;
 using SolneDor.Media;
-using Ocularis.Codecs;
+
+using AudioCodec = Ocularis.Codecs.AudioCodec;
 
 namespace CayugaAdapter
 {
@@ -58,7 +54,7 @@ namespace CayugaAdapter
                 if (_cameraAgent == null) return;
 
                 // Outgoing audio is sent as G.711 µ-law, while GetCodec reports A-law.
-                _cameraAgent.SendAudioData(_audioInData, MediaCodec.G711µLaw);
+                _cameraAgent.SendAudioData(_audioInData, SolneDor.Base.MediaCodec.G711µLaw);
             }
         }
 
@@ -131,6 +127,11 @@ namespace CayugaAdapter
         public string GetString(string key)
         {
             return (null);
+        }
+
+        public int GetValue(string key)
+        {
+            return 0;
         }
         #endregion
     }

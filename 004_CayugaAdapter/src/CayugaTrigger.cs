@@ -1,15 +1,12 @@
 using System.Runtime.InteropServices;
 using Ocularis;
-using SolneDor.BusinessLogic.Account;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.Action;
-using DortaVo.Logging;
 
 namespace CayugaAdapter
 {
     [ComVisibleAttribute(true)]   
-    class CayugaTrigger : ITrigger
+    class CayugaTrigger : ITrigger, IOutputAlert
     {
         internal LightweightEntity _entity = null;
         internal CayugaAdapter _adapter = null;

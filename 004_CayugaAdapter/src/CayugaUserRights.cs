@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Ocularis;
-using SolneDor.BusinessLogic.Account;
 
 namespace CayugaAdapter
 {

@@ -1,9 +1,7 @@
 using System;
 using Ocularis;
-using SolneDor.BusinessLogic.Account;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.Action;
 using SolneDor.BusinessLogic.HeavyweightEvents;
 
 namespace CayugaAdapter

@@ -2,14 +2,11 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 
-using Lanratra.Export.Providers.File.Extensions;
 using Lanratra.Media.Contract;
 using Lanratra.Media.Contract.DataClasses;
 using Lanratra.Media.Contract.Interfaces;
 using SolneDor.Media;
-using SolneDor.Utils.IO.TargetFolder;
-using SolneDor.BusinessLogic.Export;
-using SolneDor.BusinessLogic.Playback;
+using SolneDor.Media.ImageProcessor;
 
 namespace CayugaAdapter
 {

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using Ocularis;
 using DortaVo;
-using SolneDor.AgentManager;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.Camera;
-using SolneDor.BusinessLogic.Installation;
 
 namespace CayugaAdapter
 {

@@ -19,7 +19,9 @@ namespace Ocularis
             G721a,
             G721u,
             // an adapter that leaves the choice to the client reports the default
-            AUTO = PCM16kb
+            AUTO = PCM16kb,
+            // G.711 A-law at 8 kHz
+            Pcma8000 = G711, G711Alaw = G711
         };
 
     };

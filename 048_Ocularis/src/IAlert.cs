@@ -19,7 +19,7 @@ namespace Ocularis
         WINDOWS,          // Windows authentication warranting sending username and password securely using Windows Communication Foundation
         WINDOWS_CURRENT_USER,    // Using current Windows user. No username and password is requested
         // the adapters' spellings of the same methods
-        Basic = BASIC, NTLM = WINDOWS, Windows = WINDOWS
+        Basic = BASIC, NTLM = WINDOWS, Windows = WINDOWS, Native = BASIC, WindowsOrNative = WINDOWS
     };
 
     /// <summary>
@@ -42,7 +42,8 @@ namespace Ocularis
         ERROR,
         TRIGGER,
         // the adapters' spellings: connection and system alerts are status information
-        UNKNOWN = DETECTION, SYSTEM = STATUS_INFORMATION, Connections = STATUS_INFORMATION, AdministrativeCategory = TRIGGER
+        UNKNOWN = DETECTION, SYSTEM = STATUS_INFORMATION, Connections = STATUS_INFORMATION, AdministrativeCategory = TRIGGER,
+        acFault = ERROR, Manual = TRIGGER, OutputAlert = TRIGGER
     }
 
     /// <summary>

@@ -4,5 +4,7 @@ namespace Ocularis
     /// Unknown = 0 is also the default value of a new field.
     /// </summary>
     [System.Runtime.InteropServices.ComVisible(true)]
-    public enum MediaType { Unknown = 0, Video, Audio, Metadata }
+    public enum MediaType { Unknown = 0, Video, Audio, Metadata,
+        // the adapters' spelling
+        MediaTypeVideo = Video }
 }

@@ -12,6 +12,9 @@ namespace OcularisSharedTools
     /// </summary>
     public class Translator
     {
+        /// <summary>Lookup through an instance, for callers that hold a translator.</summary>
+        public static readonly ITranslator Instance = new TranslatorWrapper();
+
         private static bool m_bInitializationAttempted = false;
         private static object thisLock = new Object();
         private static ArrayList Dictionary;

@@ -157,6 +157,12 @@ namespace SolneDor.BusinessLogic
         #endregion
 
 
+        /// <summary>The entities of the type (or a subtype) that belong to the branch.</summary>
+        public static List<LightweightEntity> GetLightweightEntitiesByTypeInBranch(this IEntityRepository repository, EntityType type, long branchID)
+        {
+            return repository.GetLightweightEntitiesByType(type).Where(entity => entity.GetBranchID() == branchID).ToList();
+        }
+
         /// <summary>
         /// Returns a list of entities of a specific type
         /// </summary>

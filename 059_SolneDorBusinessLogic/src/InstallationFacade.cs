@@ -37,6 +37,7 @@ namespace SolneDor.BusinessLogic
         public InstallationFacade(IFileSystem fileSystem)
         {
             _fileSystem = fileSystem;
+            ReconnectHandler = new ReconnectHandler(this);
         }
 
         #region Events
@@ -69,6 +70,8 @@ namespace SolneDor.BusinessLogic
         public Func<byte[], byte[]> ReceiveTransformation => _transformation == null ? null : (Func<byte[], byte[]>)_transformation.Decrypt;
 
         public ClientLoginInfo LoginInfo { get; set; }
+
+        public ReconnectHandler ReconnectHandler { get; }
 
         public ServiceLoginInfo LoginInfoService { get; private set; }
 
@@ -221,6 +224,67 @@ namespace SolneDor.BusinessLogic
                 ((SrpcCommunicationProtocol)protocol).EncryptTraffic = true;
             }
             return login;
+        }
+
+        /// <summary>
+        /// Logs in again with the login info on a new connection to the core service and moves the agents to it. With UseNat
+        /// the core's NAT list first maps the internal addresses of the installation's services to their translated ones, so
+        /// that every connection opened from then on goes to the address seen from outside.
+        /// </summary>
+        internal Error Reconnect()
+        {
+            if (LoginInfo.UseNat)
+            {
+                var natList = EntityAgent.GetHeavyweightEntityByID<NatList>(new NatList().ID);
+                if (natList.Result != Error.OK)
+                {
+                    return natList.Result;
+                }
+                foreach (var entry in natList.ReturnValue.Entries)
+                {
+                    NatMapping.Set(InstallationID, entry.OriginalAddress.Host, entry.OriginalAddress.Port, entry.TranslatedAddress);
+                }
+            }
+
+            var protocol = CommunicationProtocolFactory.CreateClientCommunicationProtocol(LoginInfo.Host, LoginInfo.Port, 0);
+            if (protocol.Result != Error.OK)
+            {
+                return protocol.Result;
+            }
+            var oldCryptoAgent = _cryptoAgent;
+            var login = Login(protocol.ReturnValue, new LoginProviderBuilder(_cryptoAgent = new CryptoAgent()).Build(LoginInfo));
+            oldCryptoAgent?.Dispose();
+            if (login.Result != Error.OK)
+            {
+                protocol.ReturnValue.Dispose();
+                return login.Result;
+            }
+
+            var proxy = new CoreServiceProxyImpl(protocol.ReturnValue, SrpcRequestNameRepository);
+            var error = new CoreSwitcher().SwitchAgentsToNewCore(proxy,
+                Tuple.Create<IServiceAgent, string>(TokenAgent, "TokenAgent"),
+                Tuple.Create<IServiceAgent, string>(EntityAgent, "EntityAgent"),
+                Tuple.Create<IServiceAgent, string>(EventAgent, "EventAgent"),
+                Tuple.Create<IServiceAgent, string>(AuthAgent, "AuthorizationAgent"),
+                Tuple.Create<IServiceAgent, string>(LicenseAgent, "LicenseAgent"),
+                Tuple.Create<IServiceAgent, string>(AlarmAgent, "AlarmAgent"),
+                Tuple.Create<IServiceAgent, string>(PersonalLayerAgent, "PersonalLayerAgent"),
+                Tuple.Create<IServiceAgent, string>(ExportPreparationAgent, "ExportPreparationAgent"),
+                Tuple.Create<IServiceAgent, string>(EntitySharingAgent, "EntitySharingAgent"),
+                Tuple.Create<IServiceAgent, string>(EntityRestrictingAgent, "EntityRestrictingAgent"),
+                Tuple.Create<IServiceAgent, string>(RecognitionAgent, "RecognitionAgent"));
+            if (error != Error.OK)
+            {
+                return error;
+            }
+
+            DisconnectExistingProxy();
+            _proxy = proxy;
+            _proxy.ConnectionStateChanged += OnConnectionStateChanged;
+            var tokenAgent = (TokenAgent)TokenAgent;
+            tokenAgent.DeregisterForTokenRefresh(tokenAgent.Token, tokenAgent);
+            tokenAgent.Init(login.ReturnValue.Item3);
+            return Error.OK;
         }
 
         /// <summary>

@@ -388,7 +388,8 @@ namespace CoreServerStandIn
                 user = _entities.Values.FirstOrDefault(entity => entity.Type == (long)EntityType.User && entity.Name == userName);
                 password = user != null && _passwords.TryGetValue(user.ID, out var kept) ? kept : null;
             }
-            error = user == null ? ErrorCode.CoreCallingUserUnknown
+            error = string.IsNullOrEmpty(userName) ? ErrorCode.CoreUserNotAutheticated
+                : user == null ? ErrorCode.CoreCallingUserUnknown
                 : password == null || !string.Equals(CryptUtils.CreateHashFromSaltAndPass(Salt, password), hashedPassword, StringComparison.OrdinalIgnoreCase) ? ErrorCode.CorePasswordWrong
                 : ErrorCode.OK;
             return error == ErrorCode.OK ? user : null;

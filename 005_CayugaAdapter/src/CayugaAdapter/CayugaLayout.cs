@@ -75,7 +75,7 @@ namespace CayugaAdapter
             m_iCols = (int)entity.NumberColums;
             if (m_strLayoutType != string.Empty)
             {                
-                List<GridElement> temp = entity.GridElements;
+                IReadOnlyList<GridElement> temp = entity.MultiMediaGridElements;
                 int i = 0;
                 foreach (GridElement ge in temp)
                 {

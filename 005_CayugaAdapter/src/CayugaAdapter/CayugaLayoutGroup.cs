@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Ocularis;
 
 using System.Windows.Forms;
@@ -8,6 +9,7 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 
+using ErrorCode = SolneDor.Base.ErrorCode;
 namespace CayugaAdapter
 {
     /// <summary>
@@ -83,7 +85,7 @@ namespace CayugaAdapter
                     {
                         newLayout.Parse(installObj, m_parentAdapter, ent);
                         // Layouts of unsupported grid sizes have no viewports and are skipped.
-                        if (newLayout.mViewports.Count > 0)
+                        if (newLayout.Viewports().Any())
                         {
                             // Guards against the same ID being returned twice.
                             if (!m_layouts.ContainsKey(newLayout.GetID()))

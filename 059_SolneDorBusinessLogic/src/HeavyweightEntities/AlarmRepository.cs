@@ -15,7 +15,11 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
     public enum AlarmSequenceExportFormat
     {
         Video,
-        SingleImageSequence
+        SingleImageSequence,
+        // Other names that the AV export module uses.
+        ASEF_Video = Video,
+        ASEF_Images = SingleImageSequence,
+        AlarmSequenceExportFormatJpgSequence = SingleImageSequence
     }
 
     /// <summary>

@@ -33,7 +33,7 @@ namespace SolneDor.GatewayService {
         /// <summary>
         /// Until an error is set, a result reports Unknown rather than success.
         /// </summary>
-        private Int32 _error = Error.Unknown.Code;
+        private Int32 _error = (int)Error.Unknown.Code;
 
         /// <summary>
         /// Value of the current ErrorDescription (=the current error description).

@@ -18,7 +18,7 @@ namespace SolneDor.GatewayService {
 		/// </summary>
 		[DataMember]
 		[XmlElement(ElementName = "errorCode")]
-		public Int32 ErrorCode = Error.Unknown.Code;
+		public Int32 ErrorCode = (int)Error.Unknown.Code;
 
 		/// <summary>
 		/// Value of the current ErrorDescription (=the current error description).

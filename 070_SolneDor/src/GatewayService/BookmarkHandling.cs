@@ -9,7 +9,7 @@ namespace SolneDor.GatewayService
 {
     class BookmarkHandling : Handling
     {
-        public BookmarkHandling(IGatewayServiceLogicInternal gatewayServiceLogicImpl)
+        public BookmarkHandling(IGatewayServiceLogic gatewayServiceLogicImpl)
             : base(gatewayServiceLogicImpl)
         {
         }

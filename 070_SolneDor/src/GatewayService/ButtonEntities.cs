@@ -33,7 +33,7 @@ namespace SolneDor.GatewayService {
         /// A result starts as Unknown, so a query that never sets an error is not mistaken for
         /// success.
         /// </summary>
-        private Int32 _error = Error.Unknown.Code;
+        private Int32 _error = (int)Error.Unknown.Code;
 
         /// <summary>
         /// Value of the current ErrorDescription (=the current error description).

@@ -32,7 +32,7 @@ namespace SolneDor.GatewayService {
 		/// <summary>
 		/// Unknown stays in place until the query records a result.
 		/// </summary>
-		private Int32 _error = Error.Unknown.Code;
+		private Int32 _error = (int)Error.Unknown.Code;
 
 		/// <summary>
 		/// Value of the current ErrorDescription (=the current error description).

@@ -13,7 +13,7 @@ namespace SolneDor.GatewayService
 {
 	#region Interface IGatewayServiceLogicInternal
 
-	internal interface IGatewayServiceLogicInternal
+	public interface IGatewayServiceLogicInternal
 	{
 		Guid InstallationID { get; }
 

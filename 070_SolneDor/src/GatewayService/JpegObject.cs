@@ -6,7 +6,6 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Base;
 using SolneDor.Media;
-using SolneDor.Media.Adapter;
 using SolneDor.VersatileApplicationBase.GatewayService.CameraImage;
 
 namespace SolneDor.GatewayService

@@ -21,7 +21,7 @@ namespace SolneDor.GatewayService
         #region Constructors
 
         /// <summary>   Initializes a new instance of the LPRHandling class. </summary>
-        public LPRHandling(IGatewayServiceLogicInternal gatewayServiceLogic)
+        public LPRHandling(IGatewayServiceLogic gatewayServiceLogic)
             : base(gatewayServiceLogic)
         {
             this.CallbackManager.Init();

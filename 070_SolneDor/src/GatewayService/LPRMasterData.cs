@@ -118,7 +118,7 @@ namespace SolneDor.GatewayService
     [DataContract]
     public class LPRMasterData
     {
-        private int _error = Error.Unknown.Code;
+        private int _error = (int)Error.Unknown.Code;
         [DataMember]
         [XmlElement(ElementName = "errorCode")]
         public int ErrorCode

@@ -38,7 +38,7 @@ namespace SolneDor.GatewayService {
 		/// <summary>
 		/// A layer result reports Unknown until an error is set.
 		/// </summary>
-		private Int32 _error = Error.Unknown.Code;
+		private Int32 _error = (int)Error.Unknown.Code;
 
 		/// <summary>
 		/// Value of the current ErrorDescription (=the current error description).

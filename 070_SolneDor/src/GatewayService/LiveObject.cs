@@ -1,5 +1,6 @@
 using SolneDor.Base;
 using SolneDor.DataAccess.Cameras;
+using SolneDor.Media.GridObjects;
 using SolneDor.Media;
 
 namespace SolneDor.GatewayService

@@ -135,7 +135,7 @@ namespace SolneDor.GatewayService
         /// Until SetError or ErrorCode is called, the map reports Error.Unknown together with MapID
         /// -1 and an empty name.
         /// </summary>
-        private int _error = Error.Unknown.Code;
+        private int _error = (int)Error.Unknown.Code;
         [DataMember]
         [XmlElement(ElementName = "errorCode")]
         public int ErrorCode

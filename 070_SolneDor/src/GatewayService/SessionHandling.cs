@@ -28,7 +28,7 @@ namespace SolneDor.GatewayService
         public Dictionary<string, SessionContext> ClientSessions { get; private set; } = new Dictionary<string, SessionContext>();
         private readonly object _clientSessionsHashTableLock = new object();
 
-        public SessionHandling(IGatewayServiceLogicInternal gatewayServiceLogic, AlarmHandling alarmHandling, ICameraImageHandler imageHandler, LPRHandling lprHandling)
+        public SessionHandling(IGatewayServiceLogic gatewayServiceLogic, AlarmHandling alarmHandling, ICameraImageHandler imageHandler, LPRHandling lprHandling)
             : base(gatewayServiceLogic)
         {
             _alarmHandling = alarmHandling;

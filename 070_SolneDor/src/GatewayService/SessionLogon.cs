@@ -35,7 +35,7 @@ namespace SolneDor.GatewayService {
 		/// <summary>
 		/// A logon result is Unknown until the logon code sets an error.
 		/// </summary>
-		private Int32 _error = Error.Unknown.Code;
+		private Int32 _error = (int)Error.Unknown.Code;
 
 		/// <summary>
 		/// Value of the current ErrorDescription (=the current error description).

@@ -71,7 +71,7 @@ namespace SolneDor.GatewayService
     [DataContract]
     public class TriggeredAlarms
     {
-        private int _error = Error.Unknown.Code;
+        private int _error = (int)Error.Unknown.Code;
         [DataMember]
         [XmlElement(ElementName = "errorCode")]
         public int ErrorCode

@@ -49,7 +49,7 @@ namespace SolneDor.GatewayService
         /// </summary>
         /// <param name="ob">Value array</param>
         /// <param name="str">Key array</param>
-        public override void GetAll(ref object[] ob, ref string[] str)
+        public override void GetAll(out object[] ob, out string[] str)
         {
             // Both arrays are parallel and must keep the same order; Force32bit is written under
             // the key "x86" and RestartMode under "PeriodicRestart".

@@ -21,7 +21,7 @@ namespace SolneDor.GatewayService {
 		/// <summary>
 		/// Errorcode container
 		/// </summary>
-		private int _error = Error.Unknown.Code;
+		private int _error = (int)Error.Unknown.Code;
 
 		/// <summary>
 		/// Error description to the current <see cref="ErrorCode"/>

@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using System.Diagnostics;
+using SolneDor.Base;
 
 namespace SolneDor.GatewayService
 {

@@ -5,7 +5,6 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.DataAccess;
 using SolneDor.Media;
-using SolneDor.Media.Adapter;
 using System.Collections.Generic;
 using System.Drawing.Imaging;
 using System.Web.Services;
@@ -28,7 +27,7 @@ namespace SolneDor.GatewayService {
 		/// <summary>
 		/// Errorcode container
 		/// </summary>
-		private int _error = Error.Unknown.Code;
+		private int _error = (int)Error.Unknown.Code;
 
 		/// <summary>
 		/// Error description to the current <see cref="ErrorCode"/>
@@ -76,7 +75,7 @@ namespace SolneDor.GatewayService {
 			EntityID = entityID;
 			EntityName = entityName;
 			URL = url;
-			ErrorCode = Error.Unknown.Code;
+			ErrorCode = (int)Error.Unknown.Code;
 			ErrorDescription = Error.Unknown.ToString();
 		}
 

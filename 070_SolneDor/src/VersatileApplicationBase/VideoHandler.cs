@@ -7,7 +7,17 @@ using SolneDor.Media;
 using SolneDor.BusinessLogic.HeavyweightEvents;
 using System.Threading.Tasks;
 using System.IO;
-using SolneDor.Export.Avi;
+using System.Collections.Generic;
+using Lanratra.Export;
+using Lanratra.Export.Avi;
+using Lanratra.Export.Contract.Enums;
+using Lanratra.Export.Contract.Interfaces;
+using Lanratra.Media.Contract.DataClasses;
+using Lanratra.Media.Contract.Enums;
+using Lanratra.Media.Contract.Interfaces;
+using SolneDor.Media.Adapter.Export;
+using SolneDor.Media.Adapter.Helper;
+using SolneDor.Media.ImageProcessor;
 using SolneDor.VersatileApplicationBase.AVExport;
 
 namespace SolneDor.VersatileApplicationBase
@@ -43,7 +53,7 @@ namespace SolneDor.VersatileApplicationBase
             this.InstallationID = installationID;
         }
 
-        private static readonly Logger Log = LoggerFactory.GetLogger(typeof(VideoHandler));
+        private static readonly ILogger Log = LoggerFactory.GetLogger(typeof(VideoHandler));
 
         /// <summary>
         /// Starts the job async
@@ -53,7 +63,7 @@ namespace SolneDor.VersatileApplicationBase
 		{
 			string method = "[VideoHandler.StartJob]";
             // This flag is cleared only by the callback when the export finishes or is stopped. An
-            // exception before Go() leaves it true.
+            // exception before StartAsync() leaves it true.
             JobRunning = true;
 
             System.Threading.Thread.Sleep(2000);
@@ -63,29 +73,36 @@ namespace SolneDor.VersatileApplicationBase
             // replaced.
             if (ExportHandler != null)
             {
-                ExportHandler.Stop();
+                ExportHandler.Dispose();
             }
 
-            ExportHandler = new AviExportHandler();
+            var sequence = new ExportSequence(new CameraIdentifier(videoSourceEntity.ID, videoSourceEntity.Name, InstallationID),
+                new ExportRange(job.MediaTimeStart, job.MediaTimeStop), Configuration.SuppressPrivacyMasksInAviExportService);
+            if (!Configuration.SuppressPrivacyMasksInAviExportService)
+            {
+                sequence.ImageProcessors.Add(new PrivacyMaskImageProcessor(videoSourceEntity.GetNewestPrivacyMask()));
+            }
+            var settings = new ExportSettings(null, ExportFormat.AVI, new List<IExportSequence> { sequence });
 			//DVR service will run as SYSTEM and we need to be able to use VCA to encode the video
-            ExportHandler.IgnoreUserRights = true;
-			ExportHandler.VideoSourceEntity = videoSourceEntity;
-			ExportHandler.StartTime = job.MediaTimeStart;
-			ExportHandler.StopTime = job.MediaTimeStop;
+            settings.IgnoreUserRights = true;
 
 
 			// Both dimensions must be positive to resize. Otherwise the handler keeps its own
 			// size.
 			if (job.Width > 0 && job.Height > 0)
 			{
-				ExportHandler.SetNewSize(job.Width, job.Height);
+				settings.ScaleExport = true;
+				settings.NewWidth = job.Width;
+				settings.NewHeight = job.Height;
 			}
 
-			ExportHandler.DrawTimecode = job.ShowTextOverlay;
-			ExportHandler.Encoder = Configuration.VideoCodec;
-			ExportHandler.SuppressPrivacyMasksInAviExportService = Configuration.SuppressPrivacyMasksInAviExportService;
+			if (job.ShowTextOverlay)
+			{
+				settings.ImageProcessors.Add(new DrawTimeCodeImageProcessor());
+			}
+			settings.Encoder = EnumerationWithDescriptionExtensions.GetEnumFromDescription<AviEncoder>(Configuration.VideoCodec);
 
-			DirectoryInfo videoDir = new DirectoryInfo(Constants.VideoDirectory);
+			DirectoryInfo videoDir = new DirectoryInfo(AVExport.Constants.VideoDirectory);
 			if (!string.IsNullOrEmpty(job.SubDirectory))
 			{
 				videoDir = new DirectoryInfo(FileUtils.CombinePath(videoDir.FullName, job.SubDirectory));
@@ -123,98 +140,57 @@ namespace SolneDor.VersatileApplicationBase
 
 			if (job.ExportFormat == AlarmSequenceExportFormat.AlarmSequenceExportFormatJpgSequence)
 			{
-				ExportHandler.ContainerFormat = "jpg";
+				settings.ExportFormat = ExportFormat.JPEG;
 				fileName = FileUtils.CombinePath(videoDir.FullName, job.FileName + ".jpg");
 
 				// For image sequences, a reduced framerate applies only when a positive rate is
 				// given. For video, ReduceFramerate means exporting I-frames only.
 				if (job.ReduceFramerate && job.Framerate > 0)
 				{
-					ExportHandler.ExportFps = job.Framerate;
+					settings.ExportFps = job.Framerate;
 				}
 			}
 			else
 			{
-				ExportHandler.ContainerFormat = ExportHandler.FileExtension;
-				fileName = FileUtils.CombinePath(videoDir.FullName, job.FileName + "." + ExportHandler.FileExtension);
-				ExportHandler.OnlyIFrames = job.ReduceFramerate;
+				fileName = FileUtils.CombinePath(videoDir.FullName, job.FileName + "." + settings.ExportFormat.ToDescription());
+				settings.OnlyIFrames = job.ReduceFramerate;
 			}
 
-			ExportHandler.SetFilename(fileName, true);
-			ExportHandler.IncludeAudio = Configuration.IncludeAudio;
-			ExportHandler.ShowTrackingClassification = Configuration.IncludeTrackingData;
-			ExportHandler.ShowTrackingData = Configuration.IncludeTrackingData;
-			ExportHandler.ShowTrackingRules = Configuration.IncludeTrackingData;
-			// Completion is reported through this heartbeat. The job and handler are bound here so
-			// the callback can record the result on this job.
-			ExportHandler.HeartbeatEvent = (status) => ExportHandlerCallback(job, ExportHandler, status);
-
-
-
-            //=================== Export Event ===========================
-
-            SolneDor.BusinessLogic.HeavyweightEvents.VideoSourceAutomatedExport ex = new SolneDor.BusinessLogic.HeavyweightEvents.VideoSourceAutomatedExport();
-            ex.InstallationID = InstallationID;
-            // The event ID is taken here, on the calling thread, before the announcement task
-            // starts.
-            ex.EventID = SolneDor.BusinessLogic.InstallationManager.GetInstance().GetInstallation(InstallationID).EntityAgent.NextId;
-            ex.SourceID = videoSourceEntity.ID;
-            ex.Time = DateTime.Now;
-            ex.VideoSourceName = videoSourceEntity.Name;
-            ex.MediaTimeStart = job.MediaTimeStart;
-            ex.MediaTimeStop = job.MediaTimeStop;
-            ex.ExportTarget = fileName;
-
-            // The export event is announced on a separate task, so starting the export does not
-            // wait on the event agent. The event is announced before Go() is called, whatever the
-            // export's outcome.
-            Task t = new Task(() =>
-            {
-                var inst = SolneDor.BusinessLogic.InstallationManager.GetInstance().GetInstallation(InstallationID);
-                inst.EventAgent.Announce(ex);
-            });
-            t.Start();
-
-            //=================== Export Event ===========================
-
-			ExportHandler.Go();
+			settings.SetExportFileName(fileName);
+			settings.IncludeAudio = Configuration.IncludeAudio;
+			if (Configuration.IncludeTrackingData)
+			{
+				settings.ImageProcessors.Add(new TrackingDataImageProcessor(true, true, false, true));
+			}
+			// The start of the export is announced as an automated export (VideoSourceAutomatedExport) by the
+			// handler's event agent.
+			ExportHandler = new AviExportHandler(new ExportRenderFacadeFactory(), new ExportCameraGridObjectFactory(),
+				new MediaFrameParserWrapper(), settings, new AutomatedExportEventAgent());
+			// Completion is reported through this status. The job is bound here so the callback can record the
+			// result on this job.
+			ExportHandler.StatusChanged = (summary) => ExportHandlerCallback(job, summary);
+			ExportHandler.StartAsync();
 		}
 
 		/// <summary>
-		/// Heartbeats other than Done and Stopped are ignored. Both handled statuses stop the
-		/// handler and clear JobRunning. JobDone is set last, so anyone polling it already sees
-		/// JobSuccessful and Error.
+		/// Running statuses are ignored. Finished, failed and cancelled exports clear JobRunning. JobDone is set
+		/// last, so anyone polling it already sees JobSuccessful and Error.
 		/// </summary>
-		private void ExportHandlerCallback(EncodingJob job, AviExportHandler exportHandler, AviExportHandler.ExportStatus status)
+		private void ExportHandlerCallback(EncodingJob job, IExportSummary summary)
 		{
-			if (status == AviExportHandler.ExportStatus.ExportStatusDone)
+			if (summary.Status == ExportStatus.FINISHED)
 			{
-				// A Done status can still carry an error. Only Error.OK counts as success.
-				if (exportHandler.LastError == Error.OK)
-				{
-					job.JobSuccessful = true;
-				}
-				else
-				{
-                    string exerr = exportHandler.LastError.ToString();
-					Log.Error("exportHandlerCallback", string.Format("[{0}.{1}] Error creating video: {2}", GetType(), System.Reflection.MethodBase.GetCurrentMethod().Name, exerr));
-					job.JobSuccessful = false;
-					job.Error = exportHandler.LastError.Number;
-				}
-
-                JobRunning = false;
+				job.JobSuccessful = true;
+				JobRunning = false;
 				job.JobDone = true;
-				exportHandler.Stop();
 			}
 
-			// A Stopped status always counts as failure, with LastError's number recorded on the
-			// job.
-			if (status == AviExportHandler.ExportStatus.ExportStatusStopped)
+			// A failed or cancelled export counts as failure, with the handler's error code recorded on the job.
+			if (summary.Status == ExportStatus.ERROR || summary.Status == ExportStatus.CANCELLED)
 			{
-				Log.Error("exportHandlerCallback", string.Format("[{0}.{1}] Error creating video: {2}", GetType(), System.Reflection.MethodBase.GetCurrentMethod().Name, exportHandler.LastError));
-				exportHandler.Stop();
+				Log.Error("exportHandlerCallback", string.Format("[{0}.{1}] Error creating video: {2}", GetType(), System.Reflection.MethodBase.GetCurrentMethod().Name, summary.Exception?.Message ?? summary.Status.ToString()));
 				job.JobSuccessful = false;
-				job.Error = exportHandler.LastError.Number;
+				job.Error = (int)(summary.Status == ExportStatus.CANCELLED ? ErrorCode.UserInputDataAbortedByUser : ErrorCode.MediaExportErrorAviFileWrite);
 				JobRunning = false;
 				job.JobDone = true;
 			}

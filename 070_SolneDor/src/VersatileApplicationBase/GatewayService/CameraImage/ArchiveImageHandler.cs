@@ -3,7 +3,6 @@ using SolneDor.Base;
 using SolneDor.DataAccess.Cameras;
 using SolneDor.GatewayService;
 using SolneDor.Media;
-using SolneDor.Media.Adapter;
 using System;
 using System.Collections.Concurrent;
 using System.Drawing;
