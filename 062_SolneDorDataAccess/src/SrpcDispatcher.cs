@@ -157,6 +157,8 @@ namespace SolneDor.DataAccess
             try
             {
                 _tcpListenerV6 = new TcpListener(IPAddress.IPv6Any, port);
+                // IPv6 only, as it is on Windows: a dual-stack socket (Linux) would take the IPv4 port too.
+                _tcpListenerV6.Server.DualMode = false;
 
                 _tcpListenerV6.Start();
 

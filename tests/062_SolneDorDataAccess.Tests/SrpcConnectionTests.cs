@@ -129,16 +129,15 @@ namespace SolneDor.DataAccess.Tests
         }
 
         /// <summary>
-        /// A dispatcher with a request name repository, as a service in service mode runs it.
-        /// (Its IPv6 listener on the same port may fail here, which StartListen reports while the
-        /// IPv4 one runs.)
+        /// A dispatcher with a request name repository, as a service in service mode runs it; its
+        /// IPv4 and IPv6 listeners share the port.
         /// </summary>
         private static SrpcDispatcher StartDispatcher(out int port)
         {
             var dispatcher = new SrpcDispatcher();
             dispatcher.SetRequestNameRepository(new SrpcRequestNameRepository(new SrpcVersion3RequestNameIdentifierProvider()));
             port = FreePort();
-            dispatcher.StartListen(IPAddress.Loopback, port);
+            Assert.AreEqual(Error.OK, dispatcher.StartListen(IPAddress.Loopback, port));
             return dispatcher;
         }
 
