@@ -1,4 +1,6 @@
+using System;
 using System.Configuration.Install;
+using System.Linq;
 using System.IO;
 using System.ServiceProcess;
 using System.Reflection;
@@ -10,14 +12,19 @@ namespace SolneDor.ServerExtensionService
     public static class Program
     {
         /// <summary>
-        /// The main entry point for the application.
+        /// The main entry point for the application: a Windows service, or in the console when started from one
+        /// (or with -console, as under Mono).
         /// </summary>
-        public static void Main()
+        public static void Main(string[] args)
         {
             string currentDir = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
             LoggerFactory.InitFromFileOrDefault(new FileInfo($"{currentDir}\\..\\conf\\va.log4net.xml").FullName, $"{currentDir}\\..\\log\\VA_Service.log");
 
-            System.ServiceProcess.ServiceBase.Run(new System.ServiceProcess.ServiceBase[] {new SolneDorExtensionService()});
+            var service = new SolneDorExtensionService();
+            if (Environment.UserInteractive || args.Contains("-console"))
+                service.RunInConsole();
+            else
+                System.ServiceProcess.ServiceBase.Run(new System.ServiceProcess.ServiceBase[] {service});
         }
     }
 

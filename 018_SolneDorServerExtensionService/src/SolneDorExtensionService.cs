@@ -285,6 +285,16 @@ namespace SolneDor.ServerExtensionService
         }
 
         /// <summary>
+        /// Runs the service in this console until Enter is pressed (or the input ends).
+        /// </summary>
+        internal void RunInConsole()
+        {
+            OnStart(null);
+            Console.ReadLine();
+            OnStop();
+        }
+
+        /// <summary>
         /// Shutdown routine
         /// </summary>
         protected override void OnStop()

@@ -81,6 +81,17 @@ namespace SolneDor.BusinessLogic
             }
         }
 
+        /// <summary>The alarms the installation's core holds open for the user, group or profile of the ID.</summary>
+        public MethodResult<List<ITriggeredAlarm>> GetTriggeredAlarmsForInstallation(Guid installationID, long entityID, VmsTimeout timeout)
+        {
+            var agent = Installations.GetInstallation(installationID)?.AlarmAgent;
+            return agent != null ? agent.GetTriggeredAlarms(entityID, timeout) : new MethodResult<List<ITriggeredAlarm>>(Error.Unknown, null);
+        }
+
+        /// <summary>The alarm scenario of the installation.</summary>
+        public Alarm GetAlarmScenario(Guid installationID, long scenarioID) =>
+            Installations.GetInstallation(installationID)?.AlarmAgent?.GetAlarmScenario(scenarioID);
+
         public List<ITriggeredAlarm> GetTriggeredAlarmsForInstallation(Guid installationID)
         {
             lock (_lock)

@@ -392,6 +392,15 @@ namespace SolneDor.BusinessLogic
             return entity != null && entity.InheritedEnabled;
         }
 
+        /// <summary>
+        /// True when neither the entity nor any of its parents reports a fault status.
+        /// </summary>
+        public bool IsEntityAndAllParentsWithoutError(long entityID)
+        {
+            var entity = GetLightweightEntity(entityID);
+            return entity != null && entity.InheritedStatus == 0;
+        }
+
         public bool CheckNameIsUniqueForEntityType(string proposedNewName, EntityType type, long entId)
         {
             lock (_lock)

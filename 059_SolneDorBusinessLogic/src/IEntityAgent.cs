@@ -97,5 +97,8 @@ namespace SolneDor.BusinessLogic
 		bool IsEntityAndAllParentsEnabledAndWithoutError(long entityID);
 
 		bool IsEntityAndAllParentsEnabled(long entityID);
+
+		/// <summary>True when neither the entity nor any of its parents reports a fault status.</summary>
+		bool IsEntityAndAllParentsWithoutError(long entityID);
 	}
 }

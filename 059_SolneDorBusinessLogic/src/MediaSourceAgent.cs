@@ -25,6 +25,7 @@ namespace SolneDor.BusinessLogic
         private List<Range> _normalRanges = new List<Range>();
         private List<Range> _alarmRanges = new List<Range>();
         private Range _virtualRange;
+        private readonly IToken _token;
 
         public MediaSourceAgent(Guid installationID, long entityID)
         {
@@ -35,6 +36,16 @@ namespace SolneDor.BusinessLogic
             _proxyFactory = InstallationFacade != null ? new MediaSourceProxyFactory(InstallationFacade) : null;
             _restrictionHandler = new RestrictionHandler(this);
             _restrictionHandler.SetRestriction(entityID);
+        }
+
+        /// <summary>
+        /// A source of the first installation whose ranges the recorder reports, and the restrictions cut, as the
+        /// token's user may see them.
+        /// </summary>
+        public MediaSourceAgent(IToken token, long entityID)
+            : this(InstallationManager.GetInstance().GetInstallationIDs().FirstOrDefault(), entityID)
+        {
+            _token = token;
         }
 
         public Guid InstallationID { get; }
@@ -48,7 +59,7 @@ namespace SolneDor.BusinessLogic
         /// <summary>
         /// The token of the logged-in user, with which the recorder restricts what it reports.
         /// </summary>
-        public IToken Token => InstallationFacade?.TokenAgent?.Token;
+        public IToken Token => _token ?? InstallationFacade?.TokenAgent?.Token;
 
         public List<UserComment> Comments { get; } = new List<UserComment>();
 

@@ -303,6 +303,32 @@ namespace SolneDor.Media
             return result;
         }
 
+        /// <summary>Resizes the frame to the width, keeping its aspect ratio.</summary>
+        public static void ResizeMediaFrameWithoutCopy(ref MediaFrame mediaFrame, int width)
+        {
+            ResizeMediaFrameWithoutCopy(ref mediaFrame, width, mediaFrame.Height * width / mediaFrame.Width);
+        }
+
+        /// <summary>
+        /// A copy of the image with a black strip below it that holds the text (white, a line high), e.g. a camera's
+        /// name and the image's time.
+        /// </summary>
+        public static Bitmap PutTextBelowImage(this Image image, string text)
+        {
+            using (var font = new Font(System.Drawing.FontFamily.GenericSansSerif, Math.Max(8, image.Height / 30), GraphicsUnit.Pixel))
+            {
+                var stripHeight = (int)Math.Ceiling(font.GetHeight() * 1.5);
+                var result = new Bitmap(image.Width, image.Height + stripHeight, PixelFormat.Format24bppRgb);
+                using (var graphics = Graphics.FromImage(result))
+                {
+                    graphics.Clear(System.Drawing.Color.Black);
+                    graphics.DrawImage(image, 0, 0, image.Width, image.Height);
+                    graphics.DrawString(text, font, System.Drawing.Brushes.White, 2, image.Height + stripHeight / 6f);
+                }
+                return result;
+            }
+        }
+
         public static void ResizeMediaFrameWithoutCopy(ref MediaFrame mediaFrame, int width, int height)
         {
             mediaFrame.DataArray = ResizeByteArray(mediaFrame.DataArray, mediaFrame.Width, mediaFrame.Height, width, height, Bgr);

@@ -1,15 +1,25 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using CoreServerStandIn;
 using Moq;
 using NUnit.Framework;
+using SolneDor.Base;
+using SolneDor.BusinessLogic;
+using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.DataAccess;
 using SolneDor.GatewayService;
 
 namespace SolneDor.VersatileApplicationBase.Tests
 {
     /// <summary>
-    /// The gateway service's parts that are built: the web client's start page and the REST endpoint's query
-    /// string lists.
+    /// The gateway service's parts that are built: the web client's start page, the REST endpoint's query string
+    /// lists, the session log-on and its licence check, who receives an alarm and the dewarping of a JPEG stream.
     /// </summary>
     [TestFixture]
     public class GatewayServiceTests
@@ -53,6 +63,181 @@ namespace SolneDor.VersatileApplicationBase.Tests
             CollectionAssert.AreEqual(new List<long> { 1, 3 }, (List<long>)converter.ConvertStringToValue("1,x,3", typeof(List<long>)));
             CollectionAssert.IsEmpty((List<int>)converter.ConvertStringToValue(" ", typeof(List<int>)));
             Assert.AreEqual("4,5", converter.ConvertValueToString(new List<int> { 4, 5 }, typeof(List<int>)));
+        }
+
+        private static SessionLogon Connect(bool connectedToServices, Guid installationID, CLIENTTYPE type)
+        {
+            var logic = new Mock<IGatewayServiceLogic>();
+            logic.SetupGet(l => l.ConnectedToSolneDorServices).Returns(connectedToServices);
+            logic.SetupGet(l => l.InstallationID).Returns(installationID);
+            var sessions = new SessionHandling(logic.Object, null, null, null);
+            var user = Convert.ToBase64String(Encoding.UTF8.GetBytes("mobile"));
+            var password = Convert.ToBase64String(Encoding.UTF8.GetBytes("secret"));
+            return sessions.Connect(user, password, (int)type);
+        }
+
+        [Test]
+        public void ConnectIsRefusedWhileTheCoreIsUnreachable()
+        {
+            var logon = Connect(false, Guid.Empty, CLIENTTYPE.MobileClient);
+
+            Assert.AreEqual((int)ErrorCode.ConnectionFail, logon.ErrorCode);
+            Assert.IsTrue(string.IsNullOrEmpty(logon.SessionID));
+        }
+
+        /// <summary>Logs this process in to a core stand-in that holds a user "mobile" (password "secret") and the entities.</summary>
+        private static Guid LogIn(CoreServer core, params HeavyweightEntity[] entities)
+        {
+            ProductInfo.SetCurrentProduct(Product.Axis);
+            BusinessLogic.Tests.WpfUnderMono.Resolve();
+            core.AddEntity(Below(new HeavyweightEntity((long)EntityID.LogicalRoot, "Site", EntityType.Installation, -1) { Enabled = true }, -1));
+            core.AddEntity(Below(new HeavyweightEntity((long)EntityID.PhysicalRoot, "Devices", EntityType.PathDevices, -1) { Enabled = true }, -1));
+            core.AddEntity(Below(new Profile { ID = 30, Name = "Mobile", Type = EntityType.UserGroup, Enabled = true }, 0));
+            core.AddUser(Below(new User { ID = 20, Name = "mobile", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
+            foreach (var entity in entities)
+            {
+                core.AddEntity(Below(entity, 0));
+            }
+            core.Start(0);
+            var login = InstallationManager.GetInstance().Init(new ClientLoginInfo { Host = IPAddress.Loopback.ToString(), Port = core.Port, User = "mobile", Password = "secret" });
+            Assert.AreEqual(Error.OK, login.Result);
+            return login.ReturnValue;
+        }
+
+        [TearDown]
+        public void LogOut()
+        {
+            InstallationManager.GetInstance().GetInstallationIDs().ForEach(id => InstallationManager.GetInstance().Disconnect(id));
+        }
+
+        [Test]
+        public void AWebclientsConnectIsRefusedByTheLicenceCheckBeforeItsRightCredentialsAreChecked()
+        {
+            using (var core = new CoreServer())
+            {
+                var logon = Connect(true, LogIn(core), CLIENTTYPE.Webclient);
+
+                Assert.AreEqual((int)ErrorCode.NoLicense, logon.ErrorCode, "the licence check admits no web client");
+                Assert.AreEqual("", logon.SessionID);
+            }
+        }
+
+        [Test]
+        public void TheWebPageListHoldsTheEnabledPagesTheUserMayRead()
+        {
+            using (var core = new CoreServer())
+            {
+                var logic = new Mock<IGatewayServiceLogic>();
+                logic.SetupGet(l => l.InstallationID).Returns(LogIn(core,
+                    new WebPage(501, "Plan") { URL = "http://plan", Enabled = true },
+                    new WebPage(502, "Old plan") { URL = "http://old", Enabled = false },
+                    new WebPage(503, "Secret") { URL = "http://secret", Enabled = true }));
+                logic.Setup(l => l.CheckUserRights(It.IsAny<SessionContext>(), It.IsIn(501L, 502L), RightType.Read)).Returns(true);
+                var context = new SessionContext("s", new User { ID = 20 }, new Profile { ID = 30 }, "ip", 1000, "en", null, null);
+
+                var pages = new WebPageHandling(logic.Object).Request_WebPage_List(context);
+
+                Assert.AreEqual((int)ErrorCode.OK, pages.ErrorCode);
+                CollectionAssert.AreEqual(new[] { "http://plan" }, pages.Entities.ConvertAll(page => page.URL));
+            }
+        }
+
+        [Test]
+        public void ConfirmingAnOpenAlarmAnnouncesItToTheCoreAsTheUsersConfirmationOfItsScenario()
+        {
+            using (var core = new CoreServer())
+            {
+                var installationID = LogIn(core);
+                var logic = new Mock<IGatewayServiceLogic>();
+                logic.SetupGet(l => l.InstallationID).Returns(installationID);
+                logic.SetupGet(l => l.AlarmEventsHashTableLock).Returns(new object());
+                logic.SetupGet(l => l.AlarmEvents).Returns(new Dictionary<long, AlarmObject> { { 77, new AlarmObject(77, 9, null, "Door", DateTime.Now, 0, false) } });
+                var alarms = new AlarmHandling(logic.Object, null, InstallationManager.GetInstance().GetInstallation(installationID));
+                var context = new SessionContext("s", new User { ID = 20 }, new Profile { ID = 30 }, "ip", 1000, "en", null, null);
+
+                Assert.AreEqual((int)ErrorCode.GS_SESSION_NOT_EXISTING, alarms.Confirm_Alarm(context, 0).ErrorCode, "no alarm ID");
+                Assert.AreEqual((int)ErrorCode.OK, alarms.Confirm_Alarm(context, 77).ErrorCode);
+
+                VMSEvent confirmed = null;
+                for (var i = 0; i < 50 && confirmed == null; i++, Thread.Sleep(100))
+                {
+                    confirmed = core.Events.FirstOrDefault(e => e.Type == EventType.AlarmConfirmed);
+                }
+                Assert.IsNotNull(confirmed);
+                Assert.AreEqual(77, confirmed.EventID);
+                Assert.AreEqual(9, confirmed.SourceID);
+                Assert.AreEqual(20, confirmed.CauseID);
+            }
+        }
+
+        [Test]
+        public void AnArchiveCommentIsAskedOfAUserWhoseSettingsWantOneAndOfADirectoryUserWhoseGroupDoes()
+        {
+            using (var core = new CoreServer())
+            {
+                core.AddUser(Below(new User { ID = 21, Name = "auditor", Type = EntityType.User, Enabled = true, ProfileID = 30, CommentNecessaryForArchiveMode = true }, 0), "pw");
+                var logic = new Mock<IGatewayServiceLogic>();
+                logic.SetupGet(l => l.InstallationID).Returns(LogIn(core));
+                var archive = new ArchiveHandling(logic.Object);
+                SessionContext Session(long userID, params Group[] groups) =>
+                    new SessionContext("s", new User { ID = userID }, new Profile { ID = 30 }, "ip", 1000, "en", null, null) { GroupEntities = new List<Group>(groups) };
+
+                Assert.IsTrue(archive.Comment_Necessary_For_Archive(Session(21)).CommentNeeded);
+                Assert.IsFalse(archive.Comment_Necessary_For_Archive(Session(20)).CommentNeeded);
+                Assert.IsTrue(archive.Comment_Necessary_For_Archive(Session((long)EntityID.ActiveDirectoryUser, new Group(), new Group { CommentNecessaryForArchiveMode = true })).CommentNeeded);
+            }
+        }
+
+        private static VMSEntity Below(HeavyweightEntity entity, long logicalParent)
+        {
+            var vmsEntity = entity.ToVMSEntity();
+            vmsEntity.LogicalParent = logicalParent;
+            vmsEntity.PhysicalParent = -1;
+            return vmsEntity;
+        }
+
+        [Test]
+        public void AnAlarmReachesTheAdministratorAndTheUsersWhoseOwnOrGroupProfileTheScenarioNames()
+        {
+            var alarm = new AlarmObject(1, 2, null, "Door", DateTime.Now, 0, false) { ProfileIDs = { 40 } };
+            SessionContext Session(long userID, long profileID, params long[] groupProfiles) =>
+                new SessionContext("s", new User { ID = userID }, new Profile { ID = profileID }, "ip", 1000, "en", null, null)
+                {
+                    GroupEntities = new List<Group>(Array.ConvertAll(groupProfiles, p => new Group { ProfileID = p }))
+                };
+
+            Assert.IsTrue(EntityHandling.CanUserOrGroupReceiveAlarm(Session(1001, 1), alarm), "the administrator gets every alarm");
+            Assert.IsTrue(EntityHandling.CanUserOrGroupReceiveAlarm(Session(7, 40), alarm));
+            Assert.IsTrue(EntityHandling.CanUserOrGroupReceiveAlarm(Session(7, 41, 50, 40), alarm));
+            Assert.IsFalse(EntityHandling.CanUserOrGroupReceiveAlarm(Session(7, 41, 50), alarm));
+            Assert.AreEqual(AlarmStatus.Processed, EntityHandling.GetState(EventType.ALARM_FINISHED));
+        }
+
+        [Test]
+        public void DewarpingMovementsGoToTheJpegStreamAsAnRtspSetParameter()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                var stream = new LiveJPEGObject { Socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp) };
+                stream.Socket.Connect(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+                using (var server = listener.AcceptSocket())
+                {
+                    stream.SendDewarpingCommands(1.5f, -2, 0);
+                    var buffer = new byte[512];
+                    server.ReceiveTimeout = 5000;
+                    var text = Encoding.ASCII.GetString(buffer, 0, server.Receive(buffer));
+
+                    StringAssert.StartsWith("SET_PARAMETER RTSP/1.0\r\n", text);
+                    StringAssert.Contains("dewarping\r\npan: 1.5\r\ntilt: -2\r\nzoom: 0\r\n\r\n", text);
+                }
+                stream.Socket.Close();
+            }
+            finally
+            {
+                listener.Stop();
+            }
         }
     }
 }

@@ -13,6 +13,7 @@ using SolneDor.VersatileApplicationBase.DigitalBarriers;
 using SolneDor.VersatileApplicationBase.EventInterface;
 using SolneDor.VersatileApplicationBase.GenericAccessControl;
 using SolneDor.VersatileApplicationBase.GenericAnalytics;
+using SolneDor.VersatileApplicationBase.GenericDVR;
 using SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition;
 using SolneDor.VersatileApplicationBase.Transcoding;
 
@@ -50,7 +51,7 @@ namespace BrateRio
 
                 new RuntimeCreateInfo(
                     VaModuleType.GatewayService,
-                    CreateConfig<VaConfigGatewayService>,
+                    CreateConfig<VAConfigGatewayService>,
                     (int configId, IConfigFactory configFactory) => new Starter(configId, configFactory, InstallationManager.GetInstance())),
 
                 new RuntimeCreateInfo(
@@ -73,15 +74,23 @@ namespace BrateRio
                     CreateConfig<GenericAccessControlConfig>,
                     (int configId, IConfigFactory configFactory) => new GenericAccessControlRuntime(configId, configFactory, InstallationManager.GetInstance(), new ACSPluginLoader())),
 
+#if EVENT_INTERFACE_RUNTIME // waits for 070's EventInterfaceRuntime, EventInterfaceConfig, PluginContainerFactory, DefaultAssemblyLoader
                 new RuntimeCreateInfo(
                     VaModuleType.EventInterface,
                     CreateConfig<EventInterfaceConfig>,
                     (int configId, IConfigFactory configFactory) => new EventInterfaceRuntime(configId, configFactory, InstallationManager.GetInstance(), new PluginContainerFactory(new FileSystem(), new DefaultAssemblyLoader(), new SeiPluginValidator(new FileSystem(), SHA1.Create(), new EmbeddedResourceCertificateReader())))),
-                
+#endif
+#if AXIS_BODY_CAM_RUNTIME // waits for 070's AxisBodyCamRuntime
                 new RuntimeCreateInfo(
                     VaModuleType.AxisBodyWornCameraConnector,
                     CreateConfig<AxisBodyCamConfig>,
-                    (int configId, IConfigFactory configFactory) => new AxisBodyCamRuntime(configId, configFactory, InstallationManager.GetInstance()))
+                    (int configId, IConfigFactory configFactory) => new AxisBodyCamRuntime(configId, configFactory, InstallationManager.GetInstance())),
+#endif
+
+                new RuntimeCreateInfo(
+                    VaModuleType.GenericDVR,
+                    CreateConfig<GenericDVRConfig>,
+                    (int configId, IConfigFactory configFactory) => new GenericDVRRuntime(configId, configFactory, InstallationManager.GetInstance()))
             };
         }
 

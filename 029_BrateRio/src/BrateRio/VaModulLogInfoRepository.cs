@@ -38,6 +38,7 @@ namespace BrateRio
             _infos.Add(new VaModulLogInfo(VaModuleType.GenericAccessControl, "Generic Access Control", "VA_AC", defaultLoggingConfigFile));
             _infos.Add(new VaModulLogInfo(VaModuleType.EventInterface, "Event Interface", "VA_EI", defaultLoggingConfigFile));
             _infos.Add(new VaModulLogInfo(VaModuleType.AxisBodyWornCameraConnector, "AXIS Body Worn Camera Connector", "VA_AXIS_BWC", defaultLoggingConfigFile));
+            _infos.Add(new VaModulLogInfo(VaModuleType.GenericDVR, "Generic DVR", "VA_DVR", defaultLoggingConfigFile));
         }
 
         /// <summary>

@@ -35,6 +35,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         Confirmed = 6,
         Rejected = 7,
         Stopped = 8,
+        /// <summary>An alarm that its ALARM_FINISHED event ended: a processed alarm.</summary>
+        FINISHED = Processed,
     }
 
 }

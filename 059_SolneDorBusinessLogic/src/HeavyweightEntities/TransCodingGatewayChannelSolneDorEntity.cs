@@ -30,6 +30,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         public long ArchiveEndTimestamp = -1;
         public long AlarmID = -1;
         public long AllocatorID = -1;
+        /// <summary>The user the channel streams for (the gateway's session user), -1 none.</summary>
+        public long UserID = -1;
         /// <summary>
         /// By default the channel asks for the mobile stream type.
         /// </summary>

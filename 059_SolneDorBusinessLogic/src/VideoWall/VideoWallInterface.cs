@@ -76,6 +76,48 @@ namespace SolneDor.BusinessLogic.VideoWall
             return mapping != null ? GetInstanceByModuleID(installationID, mapping.DisplayModuleID) : null;
         }
 
+        /// <summary>
+        /// The screen module that the installation's entity numbering gives the number (a keyboard's monitor number).
+        /// </summary>
+        public static VideoWallInterface GetInstanceByTileNumber(Guid installationID, int tileNumber)
+        {
+            return EntityNumberHelper.GetEntityIDForDisplayAgentNumber(installationID, tileNumber, out var screenModuleID) == ErrorCode.OK
+                ? GetInstanceByModuleID(installationID, screenModuleID)
+                : null;
+        }
+
+        /// <summary>
+        /// Shows an alarm on the displays with the numbers (the entity numbering of the screen modules): a triggered
+        /// alarm (event ID above 0) as its alarm layer, else the alarm scenario itself. The last error of a display is
+        /// returned.
+        /// </summary>
+        public static ErrorCode ShowAlarmOnVideowallDisplay(Guid installationID, long alarmScenarioID, long alarmEventID, List<int> clientDisplayNumbers)
+        {
+            var installation = InstallationManager.GetInstance().GetInstallation(installationID);
+            var scenario = installation?.EntityAgent?.GetLightweightEntity(alarmScenarioID);
+            var alarm = installation?.AlarmAgent?.GetAlarmScenario(alarmScenarioID);
+            if (scenario == null || alarm == null)
+            {
+                return ErrorCode.ObjectNotFound;
+            }
+
+            var result = ErrorCode.OK;
+            foreach (var number in clientDisplayNumbers)
+            {
+                var display = GetInstanceByTileNumber(installationID, number);
+                var error = display == null
+                    ? ErrorCode.ErrorVideoWallInterfaceWithEntityNumberNotFoundOrNotDefined
+                    : alarmEventID > 0
+                        ? display._displayAgent.SendLayerToVideowall(GridLayerEntity.CreateAlarmGridLayer(scenario, alarm, alarmEventID), installationID, alarmEventID)
+                        : display.SendEntityToVideowall(installationID, alarmScenarioID);
+                if (error != ErrorCode.OK)
+                {
+                    result = error;
+                }
+            }
+            return result;
+        }
+
         public static void MyDispose()
         {
             lock (Instances)

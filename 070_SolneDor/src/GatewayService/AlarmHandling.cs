@@ -227,7 +227,7 @@ namespace SolneDor.GatewayService
                 }
                 using (var theMemStream = new MemoryStream())
                 {
-                    theMemStream.Write(image.FrameData, 0, image.FrameData.Length);
+                    theMemStream.Write((byte[])image.FrameData, 0, ((byte[])image.FrameData).Length);
                     ret = GatewayServiceLogic.GetMemoryAsBase64(theMemStream);
                 }
             }
@@ -783,7 +783,7 @@ namespace SolneDor.GatewayService
                     var image = _imageHandler.GetAlarmImage(context, clientAction.Cam);
                     using (var theMemStream = new MemoryStream())
                     {
-                        theMemStream.Write(image.FrameData, 0, image.FrameData.Length);
+                        theMemStream.Write((byte[])image.FrameData, 0, ((byte[])image.FrameData).Length);
                         ret = GatewayServiceLogic.GetMemoryAsBase64(theMemStream);
                     }
                 }

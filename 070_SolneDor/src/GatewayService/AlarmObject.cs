@@ -55,6 +55,16 @@ namespace SolneDor.GatewayService
             EndWithServer = endWithServer;
         }
 
+        public long GetAlarmScenarioID()
+        {
+            return AlarmScenarioID;
+        }
+
+        public long GetAlarmTimestamp()
+        {
+            return Timestamp;
+        }
+
         public DateTime GetAlarmTime()
         {
             return RealTime;

@@ -34,7 +34,7 @@ namespace SolneDor.GatewayService
                 {
                     // The shared Everyone profile has no individual user settings, so the decision
                     // is made from the session's group entities instead of the user ID.
-                    var commentNeeded = context.GetUserID() == (long)WellKnownID.EveryoneProfile ?
+                    var commentNeeded = context.GetUserID() == (long)EntityID.ActiveDirectoryUser ?
                         Installation.AuthAgent.CommentNecessaryForArchiveMode((IEnumerable<Group>)context.GroupEntities) :
                         Installation.AuthAgent.CommentNecessaryForArchiveMode(context.GetUserID());
 
@@ -91,7 +91,7 @@ namespace SolneDor.GatewayService
             }
             // Logged only after a successful announce so the info log never claims a comment was
             // stored when it was not.
-            if (err.ErrorCode == ErrorCode.Success)
+            if (err.ErrorCode == (int)ErrorCode.Success)
             {
                 Log.Info(nameof(Send_Comment_For_Archive),
                     " Storing comment for archive access for session ID: " + context.SessionID);
@@ -115,7 +115,7 @@ namespace SolneDor.GatewayService
                         {
                             // Ranges are refreshed before reading so the lists below reflect the
                             // current recording state.
-                            mediaSourceAgent.UpdateRanges(context.Token, true, null, null);
+                            mediaSourceAgent.UpdateRanges();
 
                             var alarmRanges = mediaSourceAgent.GetAlarmRanges();
                             // Only ranges flagged as recording are returned; alarm ranges are

@@ -158,7 +158,7 @@ namespace SolneDor.GatewayService
                             comment.Name = name;
                             comment.TimeAsLong = timestamp;
                             comment.Comment = description;
-                            comment.CauseID = context.GetSolneDorUserID();
+                            comment.CauseID = context.GetUserID();
                             comment.SourceID = cameraEntityID;
                             comment.EventID = Installation.EntityAgent.NextId;
 
@@ -174,7 +174,7 @@ namespace SolneDor.GatewayService
                         comment.Name = name;
                         comment.TimeAsLong = timestamp;
                         comment.Comment = description;
-                        comment.CauseID = context.GetSolneDorUserID();
+                        comment.CauseID = context.GetUserID();
                         comment.SourceID = cameraEntityID;
                         comment.EventID = Installation.EntityAgent.NextId;
                         comment.InstallationID = Installation.InstallationID;

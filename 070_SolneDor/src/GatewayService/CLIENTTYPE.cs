@@ -20,6 +20,7 @@ namespace SolneDor.GatewayService
         /// <summary>
         /// A client which connects via the rich interface.
         /// </summary>
-        Interface = 3
+        Interface = 3,
+        EventViewer = 4
     }
 }

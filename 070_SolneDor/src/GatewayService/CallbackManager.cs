@@ -9,6 +9,7 @@ using RestSharp;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;
+using System.Threading.Tasks;
 
 namespace SolneDor.GatewayService 
 {
@@ -250,31 +251,25 @@ namespace SolneDor.GatewayService
                         // filtered result never costs the client a penalty.
                         if (sendList.MasterDataChangedList.Count > 0)
                         {
-                            RestClient client = new RestClient(entry.BaseURL);
                             // The session ID is carried in the User-Agent header so the
-                            // asynchronous response handler can find the entry again by
-                            // handle.WebRequest.UserAgent. Changing this header breaks the penalty
-                            // bookkeeping.
-                            client.UserAgent = entry.UserSessionID;
-
+                            // asynchronous response handler can find the entry again by it.
+                            // Changing this header breaks the penalty bookkeeping.
+                            var options = new RestClientOptions { UserAgent = entry.UserSessionID, BaseUrl = new Uri(entry.BaseURL) };
+                            var client = new RestClient(options);
 
                             // A PUT with an XML body of the filtered event goes to the client's
                             // registered URI, relative to its BaseURL.
-                            RestRequest request = new RestRequest(entry.Uri, Method.PUT)
-                            {
-                                XmlSerializer = new RestSharp.Serializers.XmlSerializer(),
-                                RequestFormat = DataFormat.Xml
-                            };
+                            RestRequest request = new RestRequest(entry.Uri, Method.Put) { RequestFormat = DataFormat.Xml };
 
                             request.AddHeader("Content-Type", "application/xml");
-                            request.AddParameter("application/xml", request.XmlSerializer.Serialize(sendList), ParameterType.RequestBody);
+                            request.AddXmlBody(sendList);
 
                             _log.Info("SendMasterData", string.Format(" Sending master data changes to session {0}", entry.UserSessionID));
 
                             // The request is sent without waiting, so the lock is held only while
                             // requests are queued. The response handler later takes the same lock
                             // to update the penalty.
-                            client.ExecuteAsync(request, (response, handle) => SendMasterDataResponse(response, handle));
+                            client.ExecuteAsync(request).ContinueWith(t => SendMasterDataResponse(t, options.UserAgent));
                         }
                     }
                 }
@@ -284,18 +279,19 @@ namespace SolneDor.GatewayService
         /// <summary>
         /// Handles response after pushing master data changed
         /// </summary>
-        /// <param name="response"></param>
-        /// <param name="handle"></param>
-        private void SendMasterDataResponse(IRestResponse response, RestRequestAsyncHandle handle)
+        /// <param name="taskResponse">the sent request's response</param>
+        /// <param name="userAgent">the session ID the request carried as its User-Agent</param>
+        private void SendMasterDataResponse(Task<RestResponse> taskResponse, string userAgent)
         {
             try
             {
+                var response = taskResponse.Result;
                 lock (MasterDataCallbackList)
                 {
                     // The indexer throws KeyNotFoundException if the session was removed while the
                     // request was in flight. The catch below logs that case, and no penalty is
                     // applied.
-                    CallbackEntry entry = MasterDataCallbackList[handle.WebRequest.UserAgent];
+                    CallbackEntry entry = MasterDataCallbackList[userAgent];
 
                     if (entry != null)
                     {
@@ -344,21 +340,17 @@ namespace SolneDor.GatewayService
                         // request.
                         if (sendList.RecognitionList.Count > 0)
                         {
-                            RestClient client = new RestClient(entry.BaseURL);
-                            client.UserAgent = entry.UserSessionID;
+                            var options = new RestClientOptions { UserAgent = entry.UserSessionID, BaseUrl = new Uri(entry.BaseURL) };
+                            var client = new RestClient(options);
 
-                            RestRequest request = new RestRequest(entry.Uri, Method.PUT)
-                            {
-                                XmlSerializer = new RestSharp.Serializers.XmlSerializer(),
-                                RequestFormat = DataFormat.Xml
-                            };
+                            RestRequest request = new RestRequest(entry.Uri, Method.Put) { RequestFormat = DataFormat.Xml };
 
                             request.AddHeader("Content-Type", "application/xml");
-                            request.AddParameter("application/xml", request.XmlSerializer.Serialize(sendList), ParameterType.RequestBody);
+                            request.AddXmlBody(sendList);
 
                             _log.Info("SendLPRRecognitionEvent", string.Format(" Sending LPR recognition events to session {0}", entry.UserSessionID));
 
-                            client.ExecuteAsync(request, (response, handle) => SendRecognitonEventResponse(response, handle));
+                            client.ExecuteAsync(request).ContinueWith(t => SendRecognitonEventResponse(t, options.UserAgent));
                         }
                     }
                 }
@@ -368,18 +360,19 @@ namespace SolneDor.GatewayService
         /// <summary>
         /// Handles response after pushing recognition event
         /// </summary>
-        /// <param name="response"></param>
-        /// <param name="handle"></param>
-        private void SendRecognitonEventResponse(IRestResponse response, RestRequestAsyncHandle handle)
+        /// <param name="taskResponse">the sent request's response</param>
+        /// <param name="userAgent">the session ID the request carried as its User-Agent</param>
+        private void SendRecognitonEventResponse(Task<RestResponse> taskResponse, string userAgent)
         {
             try
             {
+                var response = taskResponse.Result;
                 lock (RecognitionEventCallbackList)
                 {
                     // The User-Agent header carries the session ID, which is the key into this
                     // dictionary. If the session has been deleted meanwhile, the indexer throws
                     // and the catch below logs it.
-                    CallbackEntry entry = RecognitionEventCallbackList[handle.WebRequest.UserAgent];
+                    CallbackEntry entry = RecognitionEventCallbackList[userAgent];
 
                     if (entry != null)
                     {

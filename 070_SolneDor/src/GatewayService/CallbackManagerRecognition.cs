@@ -8,6 +8,7 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEvents;
 using SolneDor.VersatileApplicationBase.GatewayService;
+using LPRRecognitionEventList = SolneDor.BusinessLogic.HeavyweightEvents.LPRRecognitionEventList;
 
 namespace SolneDor.GatewayService
 {
@@ -169,11 +170,11 @@ namespace SolneDor.GatewayService
         private bool IsUserAuthorized(long userID, LprRecognitionEntry entry, params RightType[] types)
         {
             // Seeing any one of the entry's groups is enough to authorize it.
-            if (!entry.GroupIds.IsEmpty())
+            if (entry.GroupIds.Any())
                 return entry.GroupIds.Any(id => GatewayServiceLogic.CheckUserRights(userID, id, types));
 
             // Entries with no group are checked against the organizational root group instead.
-            return GatewayServiceLogic.CheckUserRights(userID, (long)WellKnownID.OrganizationalRootGroup, types);
+            return GatewayServiceLogic.CheckUserRights(userID, (long)EntityID.Groups, types);
         }
     }
 }

@@ -8,6 +8,7 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEvents;
 using SolneDor.Base;
 using SolneDor.VersatileApplicationBase.GatewayService;
+using LPRMasterDataChangedList = SolneDor.BusinessLogic.HeavyweightEvents.LPRMasterDataChangedList;
 
 namespace SolneDor.GatewayService
 {
@@ -171,7 +172,7 @@ namespace SolneDor.GatewayService
         {
             // An entry with no groups is checked against the ID -1; otherwise the right on any one
             // of its groups is enough.
-            return entry.GroupIds.IsEmpty()
+            return !entry.GroupIds.Any()
                 ? GatewayServiceLogic.CheckUserRights(userID, -1L, types)
                 : entry.GroupIds.Any(id => GatewayServiceLogic.CheckUserRights(userID, id, types));
         }

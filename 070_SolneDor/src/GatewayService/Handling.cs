@@ -17,6 +17,8 @@ namespace SolneDor.GatewayService
         protected readonly IGatewayServiceLogic GatewayServiceLogic;
         protected readonly IInstallationFacade Installation;
         protected readonly ILogger Log = LoggerFactory.GetLogger(typeof(Handling));
+        protected IEntityAgent EntityAgent => Installation.EntityAgent;
+        protected IAuthorizationAgent AuthAgent => Installation.AuthAgent;
         protected Handling(IGatewayServiceLogic gatewayServiceLogic)
             : this(gatewayServiceLogic, InstallationManager.GetInstance().GetInstallation(gatewayServiceLogic.InstallationID)) { }
 

@@ -7,6 +7,7 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
+using SolneDor.BusinessLogic.JwtToken;
 using SolneDor.Media;
 
 namespace SolneDor.GatewayService
@@ -42,7 +43,10 @@ namespace SolneDor.GatewayService
 
 		bool CheckUserRights(SessionContext sessionContext, long entityID, params RightType[] types);
 
-		bool CheckIfArchiveExists(LightweightEntity videoEntity, long timestamp, long userID);
+		/// <summary>Whether the user has all the rights on the entity.</summary>
+		bool CheckUserRights(long userID, long entityID, params RightType[] types);
+
+		bool CheckIfArchiveExists(LightweightEntity videoEntity, long timestamp, IToken token);
 
 		/// <summary>
 		/// Each overload reports failure through the returned Error and hands back the configured

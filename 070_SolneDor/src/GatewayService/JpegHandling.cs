@@ -163,7 +163,7 @@ namespace SolneDor.GatewayService
             if (imageWidth > 0 && _imageHandler != null)
             {
                 // Try to get a valid JPEG image
-                mediaFrame = _imageHandler.GetLiveImage(context, entityId, imageWidth, timestampBelow, context.GetUserID(), context.SessionID);
+                mediaFrame = _imageHandler.GetLiveImage(context, entityId, imageWidth, timestampBelow);
 
                 // A zero timestamp is treated as "no frame yet", so the handler is polled up to 10
                 // more times, 250 ms apart, adding at most about 2.5 seconds before the last
@@ -177,7 +177,7 @@ namespace SolneDor.GatewayService
                             break;
                         }
                         Thread.Sleep(250);
-                        mediaFrame = _imageHandler.GetLiveImage(context, entityId, imageWidth, timestampBelow, context.GetUserID(), context.SessionID);
+                        mediaFrame = _imageHandler.GetLiveImage(context, entityId, imageWidth, timestampBelow);
                     }
                 }
             }
@@ -201,7 +201,7 @@ namespace SolneDor.GatewayService
             }
 
             // Get live image
-            MediaFrame mediaFrame = _imageHandler.GetLiveImage(context, cameraEntityID, imageWidth, context.GetUserID(), context.SessionID);
+            MediaFrame mediaFrame = _imageHandler.GetLiveImage(context, cameraEntityID, imageWidth);
             // Unlike the other live paths, a single fetch is used here with no retry when the
             // timestamp is zero.
             if (mediaFrame.Result.Code != ErrorCode.Ok)
@@ -353,7 +353,7 @@ namespace SolneDor.GatewayService
                                            () =>
                                            {
                                                // Try to get a valid JPEG image
-                                               return _imageHandler.GetLiveImage(context, cameraEntityID, imageWidth, context.GetUserID(), context.SessionID);
+                                               return _imageHandler.GetLiveImage(context, cameraEntityID, imageWidth);
                                            }
                                        );
 

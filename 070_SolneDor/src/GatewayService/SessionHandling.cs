@@ -185,7 +185,7 @@ namespace SolneDor.GatewayService
                         timeout = 300;
                     }
 
-                    var context = new SessionContext(userNameDecoded, sessionID, user, profile, ip, timeout, language, AuthAgent)
+                    var context = new SessionContext(sessionID, user, profile, ip, timeout, language, AuthAgent, Installation.TokenAgent)
                     {
                         Type = (CLIENTTYPE)type
                     };
@@ -227,7 +227,7 @@ namespace SolneDor.GatewayService
                         Log.Error(nameof(Connect_Custom_Timeout_Language), " Session with the same session ID already found in the active sessions. This should never happen!");
                     }
 
-                    var clientLoggedOn = new ClientLoggedOn(EntityAgent.NextId, Installation.EntityAgent.CoreServiceID, context.GetSolneDorUserID(), DateTime.Now)
+                    var clientLoggedOn = new ClientLoggedOn(EntityAgent.NextId, Installation.EntityAgent.CoreServiceID, context.GetUserID(), DateTime.Now)
                     {
                         ProfileID = context.UserEntity.ProfileID,
                         IpAddress = context.IpAddress
@@ -334,7 +334,8 @@ namespace SolneDor.GatewayService
                 try
                 {
 	                Log.Info(nameof(Disconnect), " Deleting recognition events callbacks and master data changes callbacks for session " + context);
-	                _lprHandling.CallbackManager.DeleteCallback(context.SessionID);
+	                _lprHandling.CallbackManagerRecognition.DeleteCallback(context.SessionID);
+	                _lprHandling.CallbackManagerMasterData.DeleteCallback(context.SessionID);
                 }
                 catch (Exception e)
                 {
@@ -348,7 +349,7 @@ namespace SolneDor.GatewayService
                 result = true;
                 var clientLoggedOff = new ClientLoggedOff(EntityAgent.NextId, 
                     Installation.EntityAgent.CoreServiceID, 
-                    context.GetSolneDorUserID(), 
+                    context.GetUserID(), 
                     DateTime.Now);
 
                 Installation.EventAgent.Announce(clientLoggedOff);
@@ -556,14 +557,15 @@ namespace SolneDor.GatewayService
                     try
                     {
 	                    Log.Info(nameof(Context_OnSessionTimeout), " Deleting recognition events callbacks and master data changes callbacks for session " + context.SessionID);
-	                    _lprHandling.CallbackManager.DeleteCallback(context.SessionID);
+	                    _lprHandling.CallbackManagerRecognition.DeleteCallback(context.SessionID);
+	                    _lprHandling.CallbackManagerMasterData.DeleteCallback(context.SessionID);
                     }
                     catch (Exception e)
                     {
 	                    Log.Error(nameof(Context_OnSessionTimeout), " Exception occured: " + e.Message);
                     }
 
-                    var clientLoggedOff = new ClientLoggedOff(EntityAgent.NextId, Installation.EntityAgent.CoreServiceID, context.GetSolneDorUserID(), DateTime.Now);
+                    var clientLoggedOff = new ClientLoggedOff(EntityAgent.NextId, Installation.EntityAgent.CoreServiceID, context.GetUserID(), DateTime.Now);
 
                     Installation.EventAgent.Announce(clientLoggedOff);
                 }
@@ -652,7 +654,7 @@ namespace SolneDor.GatewayService
 
             // If the group list cannot be read, this returns null, which the caller reports as
             // NoEnabledProfileAssigned.
-            var result = EntityAgent.GetHeavyweightEntitiesByType<Group>(EntityTypeValues.GROUP);
+            var result = EntityAgent.GetHeavyweightEntitiesByType<Group>(EntityType.Group);
             if (!result.IsOK())
             {
                 return null;

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.IO.Abstractions;
 
 namespace SolneDor.GatewayService
 {
@@ -36,8 +37,8 @@ namespace SolneDor.GatewayService
         /// <summary>
         /// Constructor!
         /// </summary>
-        public VAConfigGatewayService()
-            : base()
+        public VAConfigGatewayService(IFileSystem fileSystem)
+            : base(fileSystem)
         {
             // Name and Tablename choose the database table whose row this config reads and writes.
             this.Name = "Gateway Service";
@@ -51,9 +52,9 @@ namespace SolneDor.GatewayService
         /// <param name="str">Key array</param>
         public override void GetAll(out object[] ob, out string[] str)
         {
-            // Both arrays are parallel and must keep the same order; Force32bit is written under
+            // Both arrays are parallel and must keep the same order; Force32Bit is written under
             // the key "x86" and RestartMode under "PeriodicRestart".
-            ob = new object[]{ConfigID, Name, ServiceID, ServerIP, ServerPort, SoapIP, SoapPort, RtspPort, ModulIP, ModulPort, Port, LastChanges, Force32bit, ComPort, WorkstationNumber, RestartMode};
+            ob = new object[]{ConfigID, Name, ServiceID, ServerIP, ServerPort, SoapIP, SoapPort, RtspPort, ModulIP, ModulPort, Port, LastChanges, Force32Bit, ComPort, WorkstationNumber, RestartMode};
             str = new string[] { "ConfigID", "Name", "ServiceID", "ServerIP", "ServerPort", "SoapIP", "SoapPort", "RtspPort", "ModulIP", "ModulPort", "Port", "LastChanges", "x86", "ComPort", "WorkstationNumber", "PeriodicRestart" };
         }
 

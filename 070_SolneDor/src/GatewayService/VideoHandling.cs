@@ -375,7 +375,7 @@ namespace SolneDor.GatewayService
                 }
                 else
                 {
-                    var msa = new MediaSourceAgent(Installation.InstallationID, providedVideoCam.ID, Installation);
+                    var msa = new MediaSourceAgent(Installation.InstallationID, providedVideoCam.ID);
                     var mobileCamStatusEntityResult = _entityAgent.GetHeavyweightEntityByID<MobileCamStatusEntity>(1060);
                     var mobileCamStatusEntity = mobileCamStatusEntityResult?.ReturnValue;
                     if (mobileCamStatusEntity != null && mobileCamStatusEntity.IsOnline(providedVideoCam.ID))

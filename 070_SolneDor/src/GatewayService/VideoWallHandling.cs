@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Drawing.Imaging;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.AlarmAgent;
 using SolneDor.Base;
 using SolneDor.BusinessLogic.VideoWall;
 using SolneDor.BusinessLogic.HeavyweightEntities;

@@ -32,7 +32,7 @@ namespace SolneDor.GatewayService
                     // A page is listed only when the user may read it and neither it nor any
                     // parent is disabled or in error; pages failing either test are skipped
                     // silently.
-                    if (GatewayServiceLogic.CheckUserRights(context, info.ID, RightType.Read)&& SolneDor.BusinessLogic.EntityAgentExtensions.IsEntityAndAllParentsEnabledAndWithoutError(Installation.EntityAgent, info.ID))
+                    if (GatewayServiceLogic.CheckUserRights(context, info.ID, RightType.Read)&& Installation.EntityAgent.IsEntityAndAllParentsEnabledAndWithoutError(info.ID))
                     {
                         webPageIds.Add(info.ID);
                     }
@@ -97,7 +97,7 @@ namespace SolneDor.GatewayService
                     {
                         // A disabled page or one with a disabled or failing parent also returns
                         // with no error set and no data filled in.
-                        if (SolneDor.BusinessLogic.EntityAgentExtensions.IsEntityAndAllParentsEnabledAndWithoutError(Installation.EntityAgent, webPageEntityID))
+                        if (Installation.EntityAgent.IsEntityAndAllParentsEnabledAndWithoutError(webPageEntityID))
                         {
                             webpage.EntityID = webPageResult.ReturnValue.ID;
                             webpage.EntityName = webPageResult.ReturnValue.Name;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using SolneDor.BusinessLogic;
 using SolneDor.GatewayService;
 using SolneDor.Base;
+using LPRMasterData = SolneDor.GatewayService.LPRMasterData;
 
 namespace SolneDor.VersatileApplicationBase.GatewayService
 {

@@ -68,7 +68,7 @@ namespace SolneDor.VersatileApplicationBase.GatewayService.CameraImage
 
                 if ((archiveChannelresult != null) && (archiveChannelresult.Result == Error.OK) &&
                     (InstallationManager.GetInstance().GetInstallation(InstallationManager.GetInstance().GetInstallationIDs()[0])
-                        .IsEqualOrSubtypeOf(EntityTypes.TRANS_CHANNEL_SOLNEDOR,
+                        .IsEqualOrSubtypeOf(EntityType.ChannelTranscodingGatewaySolneDor,
                             archiveChannelresult.ReturnValue.Type)))
                 {
                     archiveJPEGObject.ChannelEntity = archiveChannelresult.ReturnValue;

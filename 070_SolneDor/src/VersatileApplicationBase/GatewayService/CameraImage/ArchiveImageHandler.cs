@@ -3,6 +3,7 @@ using SolneDor.Base;
 using SolneDor.DataAccess.Cameras;
 using SolneDor.GatewayService;
 using SolneDor.Media;
+using StepDirection = SolneDor.GatewayService.StepDirection;
 using System;
 using System.Collections.Concurrent;
 using System.Drawing;

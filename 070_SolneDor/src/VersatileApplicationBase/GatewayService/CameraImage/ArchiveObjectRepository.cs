@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using SolneDor.Base;
 using System.Linq;
 using SolneDor.GatewayService;
 

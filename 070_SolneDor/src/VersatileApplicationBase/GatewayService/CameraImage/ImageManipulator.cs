@@ -39,7 +39,7 @@ namespace SolneDor.VersatileApplicationBase.GatewayService.CameraImage {
     /// Scales to pixelSize on one side and keeps the aspect ratio through a truncated integer
     /// percentage, e.g. 640x480 to width 240 gives 37 percent and height 177 rather than 180.
     /// </summary>
-    internal Image GetThumbnail(Image imgFullSize, int pixelSize, bool portrait) {
+    internal Image GetThumbnail(Image imgFullSize, int pixelSize, bool portrait = false) {
       try {
         if (imgFullSize != null) {
           var width = imgFullSize.Width;

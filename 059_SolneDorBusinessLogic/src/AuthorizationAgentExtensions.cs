@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SolneDor.Base;
+using SolneDor.Base.Cryptography;
+using SolneDor.BusinessLogic.HeavyweightEntities;
+
+namespace SolneDor.BusinessLogic
+{
+    /// <summary>
+    /// Log-in and password change with plain passwords: each password is hashed with the installation's salt (SHA-512
+    /// of salt and password, as hex) as the crypto agent hashes them, and handed to the hashed-password calls. And the
+    /// settings of a user (or of the groups of a directory user) that the agent keeps.
+    /// </summary>
+    public static class AuthorizationAgentExtensions
+    {
+        /// <summary>The user's ID and token when the user name and passwords are right.</summary>
+        public static MethodResult<Tuple<long, byte[]>> IsAuthorizedWithPlainPass(this IAuthorizationAgent agent, string userName, string password,
+            string password2, string salt, VmsTimeout timeout) =>
+            agent.IsAuthenticatedWithHashedPass(userName, Hash(salt, password), Hash(salt, password2), timeout);
+
+        public static Error SetPasswordWithPlainPass(this IAuthorizationAgent agent, long userID, string password, string password2, string salt,
+            bool updateUserEntity, byte[] token, VmsTimeout timeout) =>
+            agent.SetPasswordWithHashedPass(userID, Hash(salt, password), Hash(salt, password2), updateUserEntity, token, timeout);
+
+        /// <summary>Whether the user must comment an access to the archive.</summary>
+        public static bool CommentNecessaryForArchiveMode(this IAuthorizationAgent agent, long userID) =>
+            agent.GetUser(userID)?.CommentNecessaryForArchiveMode ?? false;
+
+        /// <summary>Whether one of the groups must comment an access to the archive.</summary>
+        public static bool CommentNecessaryForArchiveMode(this IAuthorizationAgent agent, IEnumerable<Group> groups) =>
+            groups?.Any(group => group.CommentNecessaryForArchiveMode) ?? false;
+
+        public static bool CanManuallyRecord(this IAuthorizationAgent agent, long userID) =>
+            agent.GetUser(userID)?.CanManuallyRecord ?? false;
+
+        /// <summary>Null for a password that is not given.</summary>
+        private static string Hash(string salt, string password) =>
+            string.IsNullOrEmpty(password) ? null : StringUtils.ByteArrayToStringHex(new Sha512Algorithm().CalculateHash(salt + password));
+    }
+}
