@@ -19,7 +19,8 @@ namespace Ocularis
         WINDOWS,          // Windows authentication warranting sending username and password securely using Windows Communication Foundation
         WINDOWS_CURRENT_USER,    // Using current Windows user. No username and password is requested
         // the adapters' spellings of the same methods
-        Basic = BASIC, NTLM = WINDOWS, Windows = WINDOWS, Native = BASIC, WindowsOrNative = WINDOWS
+        Basic = BASIC, NTLM = WINDOWS, Windows = WINDOWS, Native = BASIC, WindowsOrNative = WINDOWS,
+        windows = WINDOWS, WindowsPass = WINDOWS
     };
 
     /// <summary>

@@ -8,5 +8,6 @@ namespace Ocularis
     public enum LoginResult { Failure = 0, Success = 1, SuccessWithError = 2,
         // the adapters' spellings of the same results
         Fail_Login = Failure, Failed = Failure, Login_OK = Success, Succeeded = Success,
-        Fail_Err = Failure, Incorrect = Failure, Correct = Success, Successful = Success }
+        Fail_Err = Failure, Incorrect = Failure, Correct = Success, Successful = Success,
+        Fail = Failure, failed = Failure, SuccessWITHERROR = SuccessWithError }
 }

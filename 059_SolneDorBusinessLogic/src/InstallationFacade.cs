@@ -186,6 +186,9 @@ namespace SolneDor.BusinessLogic
                 return error;
             }
             ClientId = loginInfo.ServiceID;
+            // A service that logs its own clients on (the gateway) hashes their passwords with the core's salt.
+            _cryptoAgent = new CryptoAgent();
+            Salt = _cryptoAgent.Init(new CryptoProxyImpl(protocol.ReturnValue)) == Error.OK ? _cryptoAgent.Salt : null;
             error = EventAgent.SetService(dispatcher, loginInfo.ServiceID, changeSubscribedEventTypes);
             if (error == Error.OK)
             {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using CoreServerStandIn;
@@ -13,7 +14,9 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.DataAccess;
+using SolneDor.BusinessLogic.VideoWall;
 using SolneDor.GatewayService;
+using SolneDor.VersatileApplicationBase.GatewayService;
 
 namespace SolneDor.VersatileApplicationBase.Tests
 {
@@ -88,38 +91,104 @@ namespace SolneDor.VersatileApplicationBase.Tests
         /// <summary>Logs this process in to a core stand-in that holds a user "mobile" (password "secret") and the entities.</summary>
         private static Guid LogIn(CoreServer core, params HeavyweightEntity[] entities)
         {
+            Hold(core, entities);
+            var login = InstallationManager.GetInstance().Init(new ClientLoginInfo { Host = IPAddress.Loopback.ToString(), Port = core.Port, User = "mobile", Password = "secret" });
+            Assert.AreEqual(Error.OK, login.Result);
+            return login.ReturnValue;
+        }
+
+        /// <summary>Starts a core stand-in that holds a user "mobile" (password "secret", with the rights) and the entities.</summary>
+        private static void Hold(CoreServer core, HeavyweightEntity[] entities, params Right[] rights)
+        {
             ProductInfo.SetCurrentProduct(Product.Axis);
             BusinessLogic.Tests.WpfUnderMono.Resolve();
             core.AddEntity(Below(new HeavyweightEntity((long)EntityID.LogicalRoot, "Site", EntityType.Installation, -1) { Enabled = true }, -1));
             core.AddEntity(Below(new HeavyweightEntity((long)EntityID.PhysicalRoot, "Devices", EntityType.PathDevices, -1) { Enabled = true }, -1));
             core.AddEntity(Below(new Profile { ID = 30, Name = "Mobile", Type = EntityType.UserGroup, Enabled = true }, 0));
-            core.AddUser(Below(new User { ID = 20, Name = "mobile", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
+            var user = new User { ID = 20, Name = "mobile", Type = EntityType.User, Enabled = true, ProfileID = 30 };
+            user.Rights.AddRange(rights);
+            core.AddUser(Below(user, 0), "secret");
             foreach (var entity in entities)
             {
                 core.AddEntity(Below(entity, 0));
             }
             core.Start(0);
-            var login = InstallationManager.GetInstance().Init(new ClientLoginInfo { Host = IPAddress.Loopback.ToString(), Port = core.Port, User = "mobile", Password = "secret" });
-            Assert.AreEqual(Error.OK, login.Result);
-            return login.ReturnValue;
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private static string Base64(string text) => Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
+
+        /// <summary>
+        /// The gateway module as the worker starts it: it logs in to the core as its service and opens its contract on
+        /// free local ports; the contract's operations turn session IDs into their sessions and hand on.
+        /// </summary>
+        [Test]
+        public void TheGatewayModuleOpensLicensedSessionsAndAnswersThemThroughItsHandlers()
+        {
+            BusinessLogic.Tests.WpfUnderMono.Resolve();
+            EntityTypeHierarchy.Instance.Clear(); // the camera types below are this core's
+            using (var core = new CoreServer())
+            {
+                core.SetParentType(EntityType.VideoInput, EntityType.VideoSource);
+                core.SetParentType(EntityType.VideoSource, EntityType.Camera);
+                Hold(core, new HeavyweightEntity[]
+                {
+                    new Group { ID = 1022, Name = "Administrators", Type = EntityType.Group, Enabled = true, Users = new List<long>() },
+                    new VideoSourceEntity { ID = 601, Name = "Gate", Type = EntityType.VideoInput, Enabled = true },
+                    new VideoSourceEntity { ID = 602, Name = "Vault", Type = EntityType.VideoInput, Enabled = true },
+                    new VideoSourceEntity { ID = 603, Name = "Old gate", Type = EntityType.VideoInput, Enabled = false }
+                }, new Right(RightType.View, 601), new Right(RightType.View, 603));
+                var config = new VAConfigGatewayService(new System.IO.Abstractions.FileSystem())
+                {
+                    ServiceID = 700, ServerIP = IPAddress.Loopback.ToString(), ServerPort = core.Port, ModulPort = FreePort(), SoapPort = FreePort(), RtspPort = FreePort()
+                };
+                var configFactory = new Mock<IConfigFactory>();
+                configFactory.Setup(f => f.Create(7)).Returns(config);
+                using (var starter = new Starter(7, configFactory.Object, InstallationManager.GetInstance()))
+                {
+                    // Start sets WPF's dispatcher thread first, which Mono's WindowsBase can't; the login that follows it is called as it.
+                    Assert.IsTrue((bool)typeof(Runtime).GetMethod("ConnectAsService", BindingFlags.Instance | BindingFlags.NonPublic)
+                        .Invoke(starter, new object[] { config.ServerIP, config.ServerPort }));
+                    // The SOAP and REST endpoints listen (HTTPS: Mono holds no server certificate for them, so the contract is called on the module).
+                    starter.StartGatewayService();
+                    using (var client = new TcpClient())
+                    {
+                        client.Connect(IPAddress.Loopback, config.SoapPort);
+                    }
+                    GatewayServiceLogic gateway = starter;
+
+                    var refused = gateway.Connect(Base64("mobile"), Base64("secret"), (int)CLIENTTYPE.Webclient);
+                    Assert.AreEqual((int)ErrorCode.NoLicense, refused.ErrorCode, "the licence check admits no web client");
+                    var logon = gateway.Connect(Base64("mobile"), Base64("secret"), (int)CLIENTTYPE.MobileClient);
+                    Assert.AreEqual((int)ErrorCode.OK, logon.ErrorCode);
+
+                    var cameras = gateway.Request_Camera_List(logon.SessionID);
+                    Assert.AreEqual((int)ErrorCode.OK, cameras.ErrorCode);
+                    CollectionAssert.AreEqual(new[] { "Gate" }, cameras.Entity.ConvertAll(camera => camera.EntityName), "only enabled cameras the user may view");
+                    Assert.AreEqual((int)ErrorCode.NotAuthorised, gateway.Request_Camera_Info(logon.SessionID, 602).ErrorCode);
+                    Assert.AreEqual((int)ErrorCode.EntityNameNotFound, gateway.Request_Camera_Info(logon.SessionID, 604).ErrorCode);
+                    Assert.AreEqual((int)ErrorCode.GS_SESSION_NOT_EXISTING, gateway.Request_Camera_List("unknown").ErrorCode);
+                    Assert.AreEqual((int)ErrorCode.OK, gateway.Request_Version_Info(logon.SessionID).ErrorCode);
+
+                    Assert.IsTrue(gateway.Disconnect(logon.SessionID));
+                    Assert.AreEqual((int)ErrorCode.GS_SESSION_NOT_EXISTING, gateway.Ping(logon.SessionID).ErrorCode, "a closed session is gone");
+                    Assert.IsNull(gateway.Request_Bare_Live_JPEG(logon.SessionID, 601, 320));
+                }
+            }
         }
 
         [TearDown]
         public void LogOut()
         {
             InstallationManager.GetInstance().GetInstallationIDs().ForEach(id => InstallationManager.GetInstance().Disconnect(id));
-        }
-
-        [Test]
-        public void AWebclientsConnectIsRefusedByTheLicenceCheckBeforeItsRightCredentialsAreChecked()
-        {
-            using (var core = new CoreServer())
-            {
-                var logon = Connect(true, LogIn(core), CLIENTTYPE.Webclient);
-
-                Assert.AreEqual((int)ErrorCode.NoLicense, logon.ErrorCode, "the licence check admits no web client");
-                Assert.AreEqual("", logon.SessionID);
-            }
         }
 
         [Test]
@@ -186,6 +255,28 @@ namespace SolneDor.VersatileApplicationBase.Tests
                 Assert.IsFalse(archive.Comment_Necessary_For_Archive(Session(20)).CommentNeeded);
                 Assert.IsTrue(archive.Comment_Necessary_For_Archive(Session((long)EntityID.ActiveDirectoryUser, new Group(), new Group { CommentNecessaryForArchiveMode = true })).CommentNeeded);
             }
+        }
+
+        [Test]
+        public void AVideowallShowGoesToTheDisplaysLayerItsTileOrTheClientsLocalTileWithTheRightOfItsKind()
+        {
+            var context = new SessionContext("s", new User { ID = 20 }, new Profile { ID = 30 }, "ip", 1000, "en", null, null);
+            var videowall = new Mock<IVideoWallInterface>();
+            var installationID = Guid.NewGuid();
+
+            new ShowEntityOnVideowall(context, EntityType.Camera, 601, -1, -1, 9).SendEntityToVideowall(videowall.Object, installationID);
+            new ShowEntityOnVideowall(context, EntityType.MapEntity, 602, -1, -1, -1, 3, "red").SendEntityToVideowall(videowall.Object, installationID);
+            new ShowEntityOnVideowall(context, EntityType.WebPage, 603, -1, 2, -1, 4, "blue", true).SendEntityToVideowall(videowall.Object, installationID);
+
+            videowall.Verify(v => v.SendEntityToVideowall(installationID, 601));
+            videowall.Verify(v => v.SendEntityToVideowall(installationID, 602, 3, "red"));
+            videowall.Verify(v => v.SendEntityToVideowallLocalTile(installationID, 603, 4, "blue"));
+            videowall.VerifyNoOtherCalls();
+
+            var logic = new Mock<IGatewayServiceLogicInternal>();
+            logic.Setup(l => l.CheckUserRights(context, 604, RightType.LAYOUT_ACCESS_VIEW)).Returns(true);
+            Assert.IsTrue(new ShowEntityOnVideowall(context, EntityType.GridLayer, 604, -1, 1, -1).HasUserRights(logic.Object));
+            Assert.IsFalse(new ShowEntityOnVideowall(context, EntityType.Patrol, 604, -1, 1, -1).HasUserRights(logic.Object), "a patrol needs the camera read right");
         }
 
         private static VMSEntity Below(HeavyweightEntity entity, long logicalParent)

@@ -74,18 +74,14 @@ namespace BrateRio
                     CreateConfig<GenericAccessControlConfig>,
                     (int configId, IConfigFactory configFactory) => new GenericAccessControlRuntime(configId, configFactory, InstallationManager.GetInstance(), new ACSPluginLoader())),
 
-#if EVENT_INTERFACE_RUNTIME // waits for 070's EventInterfaceRuntime, EventInterfaceConfig, PluginContainerFactory, DefaultAssemblyLoader
                 new RuntimeCreateInfo(
                     VaModuleType.EventInterface,
                     CreateConfig<EventInterfaceConfig>,
                     (int configId, IConfigFactory configFactory) => new EventInterfaceRuntime(configId, configFactory, InstallationManager.GetInstance(), new PluginContainerFactory(new FileSystem(), new DefaultAssemblyLoader(), new SeiPluginValidator(new FileSystem(), SHA1.Create(), new EmbeddedResourceCertificateReader())))),
-#endif
-#if AXIS_BODY_CAM_RUNTIME // waits for 070's AxisBodyCamRuntime
                 new RuntimeCreateInfo(
                     VaModuleType.AxisBodyWornCameraConnector,
                     CreateConfig<AxisBodyCamConfig>,
                     (int configId, IConfigFactory configFactory) => new AxisBodyCamRuntime(configId, configFactory, InstallationManager.GetInstance())),
-#endif
 
                 new RuntimeCreateInfo(
                     VaModuleType.GenericDVR,

@@ -53,6 +53,7 @@ namespace SolneDor.VersatileApplicationBase
             {"SolneDorAVExport", VaModuleType.AV_EXPORT},
             {"SolneDorAnalyticsPipeline", VaModuleType.ANALYTICS_PIPELINE},
             {"GenericAccessControlConfig", VaModuleType.GENERIC_ACCESS_CONTROL},
+            {"GenericDVRConfig", VaModuleType.GenericDVR},
             {"BrateRioAnalyticsServer", VaModuleType.DIGITAL_BARRIERS},
             {"EventInterface", VaModuleType.EVENT_INTERFACE},
             {"AXIS_BWC_Connector", VaModuleType.AXIS_BODY_CAM_CONNECTOR}
