@@ -39,3 +39,9 @@ internal interface IClassFactory
 	[PreserveSig]
 	Int32 LockServer( Boolean fLock);
 }
+[StructLayout( LayoutKind.Sequential)]
+internal struct POINT
+{
+	public int X;
+	public int Y;
+}

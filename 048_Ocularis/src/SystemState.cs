@@ -9,5 +9,7 @@ namespace Ocularis
         Warning, hasProblem, UNINITIALIZED,
         // the callers' spellings of the same states
         UNKNOWN = Unknown, ENABLED = Enabled, DISABLED = Disabled, ONLINE = Online, OFFLINE = Offline,
-        Normal = Online, Loss = Offline }
+        Normal = Online, Loss = Offline,
+        // the event server's (027) spellings: a connection open or connected, closed, in error
+        Open = Online, Connected = Online, Closed = Offline, Error = hasProblem }
 }

@@ -26,6 +26,23 @@ namespace OCAdapter
         public string Version = "1.0.0.0";
         public string Protocol = "";
         public List<BaseServer> Servers = new List<BaseServer>();
+        public List<BaseTrigger> Triggers = new List<BaseTrigger>();
+    }
+
+    /// <summary>
+    /// A trigger (a user-defined event) of the site; firing it sends a TriggerCommand to the base.
+    /// </summary>
+    [Serializable]
+    public class BaseTrigger
+    {
+        public string ID;
+        public string Name;
+    }
+
+    [Serializable]
+    public class TriggerCommand
+    {
+        public string TriggerID;
     }
 
     [Serializable]

@@ -27,6 +27,7 @@ namespace OCAdapter
         private readonly AutoResetEvent _siteReceived = new AutoResetEvent(false);
         private List<OCNVRWrapper> _nvrs = new List<OCNVRWrapper>();
         private List<OCCamera> _cameras = new List<OCCamera>();
+        private List<ITrigger> _triggers = new List<ITrigger>();
         private string _error = "";
         private bool _events, _status;
 
@@ -67,6 +68,7 @@ namespace OCAdapter
             {
                 _nvrs = site.Servers.Select(s => new OCNVRWrapper(this, s)).ToList();
                 _cameras = _nvrs.SelectMany(n => n.Cameras).ToList();
+                _triggers = site.Triggers.Select(t => (ITrigger)new OCTrigger(this, t)).ToList();
             }
             return site;
         }
@@ -112,6 +114,7 @@ namespace OCAdapter
             _events = _status = false;
             _nvrs = new List<OCNVRWrapper>();
             _cameras = new List<OCCamera>();
+            _triggers = new List<ITrigger>();
         }
 
         /// <summary>
@@ -198,10 +201,11 @@ namespace OCAdapter
             Logout();
         }
 
-        // The base reports cameras only; their microphones, relays and the like are its recorders'.
+        public IEnumerable<ITrigger> Triggers() { return _triggers; }
+
+        // The base reports cameras and triggers only; microphones, relays and the like are its recorders'.
         public IEnumerable<IMicrophone> Mics() { return new IMicrophone[0]; }
         public IEnumerable<ISpeaker> Speakers() { return new ISpeaker[0]; }
-        public IEnumerable<ITrigger> Triggers() { return new ITrigger[0]; }
         public IEnumerable<IInput> Inputs() { return new IInput[0]; }
         public IEnumerable<IRelay> Relays() { return new IRelay[0]; }
         public IEnumerable<IAlert> Alerts() { return new IAlert[0]; }

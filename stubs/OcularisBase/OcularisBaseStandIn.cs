@@ -2,7 +2,7 @@
 // of 127.0.0.1 with the OcularisNet channel and answers OCAdapter's messages from the site it holds.
 // A log-in with the site's user and password gets the site; a recorder asked to connect reports
 // CONNECTING, then CONNECTED, or FAILED_PERM when it is not in the site; camera commands are kept
-// in Commands. Send hands a message (an event, a status) to every client logged in.
+// in Commands, fired trigger IDs in Fired. Send hands a message (an event, a status) to every client logged in.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +21,7 @@ namespace OcularisBase
         public string User = "admin", Password = "admin";
         public BaseSite Site = new BaseSite { Result = Ocularis.LoginResult.Success, Version = "5.2.0.1", Protocol = "ocularis" };
         public List<CameraCommand> Commands = new List<CameraCommand>();
+        public List<string> Fired = new List<string>();
 
         public int Port { get; }
         public string Host { get { return "127.0.0.1:" + Port; } }
@@ -56,6 +57,10 @@ namespace OcularisBase
             else if (message is CameraCommand command)
             {
                 lock (Commands) Commands.Add(command);
+            }
+            else if (message is TriggerCommand trigger)
+            {
+                lock (Fired) Fired.Add(trigger.TriggerID);
             }
         }
 

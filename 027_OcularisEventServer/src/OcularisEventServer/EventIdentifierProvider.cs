@@ -98,7 +98,7 @@ namespace OcularisEventServer
                 string.Format("Connect Timeout: {0}", m_connectTimeout),
                 string.Format("Poll Interval:   {0}", m_pollInterval));
 
-            Log(cfgBanner, LogMessageType.INFO);
+            Log(cfgBanner, LogMessageType.Information);
 
             // An empty host means the provider is not configured. No pipe client is created, and
             // false is returned.
@@ -112,7 +112,7 @@ namespace OcularisEventServer
 
         public bool Connect(string pipeHost, string pipeName, int connectTimeout, int pollInterval)
         {
-            Log("Connecting to event identifier provider..", LogMessageType.INFO);
+            Log("Connecting to event identifier provider..", LogMessageType.Information);
 
             m_pipeHost      = pipeHost;
             m_pipeName      = pipeName;
@@ -150,7 +150,7 @@ namespace OcularisEventServer
                     "Event identifiers received:" 
                     + "\r\n{0}",
                     string.Join(", ", m_eventIdentifiers.Split('\n'))),
-                LogMessageType.INFO);
+                LogMessageType.Information);
 
             m_identifiersReceived.Set();
         }

@@ -25,7 +25,7 @@ namespace OcularisEventServer
       if (pUnkOuter != System.IntPtr.Zero)
       {
         InfoForm.getInstance().showStatus("NVRAdapterCacheFactory::CreateInstance - pUnkOuter parameter is not nul");
-        Marshal.ThrowExceptionForHR(CONSTS.CLASS_E_NOAGGREGATION);
+        Marshal.ThrowExceptionForHR(Constants.CLASS_E_NOAGGREGATION);
       }
       // ------------------------------------
       // get the NVRAdapterCache instance
@@ -73,7 +73,7 @@ namespace OcularisEventServer
       else
       {
         InfoForm.getInstance().showStatus("NVRAdapterCacheFactory::CreateInstance - throwing exception - no interface");
-        Marshal.ThrowExceptionForHR(CONSTS.E_NOINTERFACE);
+        Marshal.ThrowExceptionForHR(Constants.E_NOINTERFACE);
       }
       return 0;
     }

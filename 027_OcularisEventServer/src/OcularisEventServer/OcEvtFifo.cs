@@ -94,7 +94,7 @@ public class OcEvtFifo : ocul2sym.IOcEventFifo, LANRINIX.Technology.Util.ILog
     InfoForm.getInstance().showStatus("Constructing OcEvtFifo instance");
 
     InfoForm.getInstance().showStatus("Listing available OcularisEventTypes...");
-    foreach (MessageTypes.OcularisEventTypes ocEventType in Enum.GetValues(typeof(MessageTypes.OcularisEventTypes)))
+    foreach (MessageTypes.VeldezoEventTypes ocEventType in Enum.GetValues(typeof(MessageTypes.VeldezoEventTypes)))
     {
       InfoForm.getInstance().showStatus(String.Format("Type {0}={1}", (int)ocEventType, ocEventType));
     }
@@ -411,7 +411,7 @@ class OcEvtFifoClassFactory : IClassFactory {
 public int CreateInstance(System.IntPtr pUnkOuter, ref System.Guid riid, out System.IntPtr ppvObject) {
   ppvObject = System.IntPtr.Zero;
   // Aggregation is not supported.
-  if (pUnkOuter != System.IntPtr.Zero) Marshal.ThrowExceptionForHR(CONSTS.CLASS_E_NOAGGREGATION);
+  if (pUnkOuter != System.IntPtr.Zero) Marshal.ThrowExceptionForHR(Constants.CLASS_E_NOAGGREGATION);
 
   // 
   // create a OcEvtFifo instance
@@ -428,7 +428,7 @@ public int CreateInstance(System.IntPtr pUnkOuter, ref System.Guid riid, out Sys
   // the class object does not support the interface that was requested
   // 
   else
-    Marshal.ThrowExceptionForHR(CONSTS.E_NOINTERFACE);
+    Marshal.ThrowExceptionForHR(Constants.E_NOINTERFACE);
     
   // 0 is S_OK; failures leave as exceptions raised from HRESULTs.
   return 0;
