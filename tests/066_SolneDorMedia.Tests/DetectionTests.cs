@@ -29,6 +29,23 @@ namespace SolneDor.Media.Tests
             Assert.AreEqual("all", moved[0].Item1.NameOfRegion);
             Assert.AreEqual(255, moved[0].Item2[20 * Width + 20], "moved pixel marked");
             Assert.AreEqual(0, moved[0].Item2[2 * Width + 2], "still pixel not marked");
+
+            var colour = new MotionDetection(Width, Height, true);
+            colour.AddRegion(new VideoAnalysisMotionDetectionRegion(true) { Name = "all" });
+            colour.Init(new FilterImage(ThreeChannels(Grey(false)), Width, Height, 3), false);
+            var movedInColour = colour.Apply(new FilterImage(ThreeChannels(Grey(true)), Width, Height, 3), 1000, false);
+            Assert.AreEqual(255, movedInColour[0].Item2[20 * Width + 20], "a three-channel picture is read pixel by pixel");
+            Assert.AreEqual(0, movedInColour[0].Item2[6 * Width + 49]);
+        }
+
+        private static byte[] ThreeChannels(byte[] grey)
+        {
+            var picture = new byte[grey.Length * 3];
+            for (int i = 0; i < grey.Length; i++)
+            {
+                picture[i * 3] = picture[i * 3 + 1] = picture[i * 3 + 2] = grey[i];
+            }
+            return picture;
         }
 
         [Test]

@@ -9,7 +9,7 @@ namespace SolneDor.Media.ServerBasedMotionDetection
     public partial class MotionDetection
     {
         /// <summary>
-        /// Compares the picture (one byte a pixel, laid out like the region masks) with the background at the pixels of
+        /// Compares the picture (grey, one or three bytes a pixel) with the background at the pixels of
         /// the master mask. A pixel moved when it differs by more than 155 - sensitivity (sensitivity 5..150, so 150 finds
         /// differences above 5). A region is over its threshold when the moved share of the picture reaches it, or for an
         /// absolute threshold (1 or more) when as many pixels moved. The results and the moved pixels (255) of each region
@@ -26,13 +26,16 @@ namespace SolneDor.Media.ServerBasedMotionDetection
                 Array.Clear(_motionMasksResult[r], 0, _motionMasksResult[r].Length);
             }
 
+            // The mask indexes pixels; a grey picture of three equal channels is read at each pixel's first byte.
+            int channels = Math.Max(1, imageData.Length / Math.Max(1, Width * Height));
             foreach (int index in _masterMask ?? new int[0])
             {
-                if (index >= imageData.Length || index >= background.Length)
+                int at = index * channels;
+                if (at >= imageData.Length || at >= background.Length)
                 {
                     continue;
                 }
-                int difference = Math.Abs(imageData[index] - background[index]);
+                int difference = Math.Abs(imageData[at] - background[at]);
                 for (int r = 0; r < regions; r++)
                 {
                     if (_motionMasks[r][index] == 255 && difference > 155 - _sensitivity[r])
