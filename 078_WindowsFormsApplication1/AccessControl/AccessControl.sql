@@ -1,5 +1,6 @@
 -- The access-control database (AccessControl.mdb) in its plainest working form: one site, one
--- controller with two doors and a fire-exit input, the two cameras of the recorder at 127.0.0.1,
+-- controller with two doors and a fire-exit input, the two cameras of the recorder at 127.0.0.1
+-- (through the Ocularis base stand-in at 127.0.0.1:18000 for the provider Stub),
 -- one operator, some door events and two active alarms. An INT id left empty on insert is numbered
 -- like Jet's AutoNumber by the trigger beside its table.
 CREATE TABLE USERS (ID INT PRIMARY KEY, Name TEXT, Password TEXT, Mode INT);
@@ -33,7 +34,8 @@ INSERT INTO Reader VALUES (1, 'Main door', 1, 1, 1, 0, 0), (2, 'Parking gate', 1
 INSERT INTO IGRP VALUES (1, 'Fire exits');
 INSERT INTO Join_Input VALUES (1, 3);
 INSERT INTO Camera VALUES (1, '7f6c1d10-0000-4000-8000-000000000001'), (2, '7f6c1d10-0000-4000-8000-000000000002');
-INSERT INTO matrix VALUES ('Milestone', '127.0.0.1', 'admin', 'admin', '', '', 'NVR1', 1, 1);
+INSERT INTO matrix VALUES ('Milestone', '127.0.0.1', 'admin', 'admin', '', '', 'NVR1', 1, 1),
+  ('Stub', '127.0.0.1:18000', 'admin', 'admin', '', '', 'NVR2', 1, 1);
 INSERT INTO LogicalView VALUES (1, 0, 'Site', 0, '', '', NULL), (2, 1, 'Building A', 1, '', '', 1),
   (3, 2, 'Main door', 2, '1', '', 1), (4, 3, 'Entrance', 3, '7f6c1d10-0000-4000-8000-000000000001', '', 1),
   (5, 2, 'Fire exit', 4, '3', '', 1), (6, 1, 'Parking gate', 2, '2', '', 1),

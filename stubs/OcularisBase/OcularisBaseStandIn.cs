@@ -3,11 +3,14 @@
 // A log-in with the site's user and password gets the site; a recorder asked to connect reports
 // CONNECTING, then CONNECTED, or FAILED_PERM when it is not in the site; camera commands are kept
 // in Commands, fired trigger IDs in Fired. Send hands a message (an event, a status) to every client logged in.
+// Started as a program, it reads its port, user and recorders with their cameras from OcularisBase.xml beside it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
+using System.Xml.Linq;
 using OCAdapter;
 using OcularisNet;
 
@@ -26,10 +29,10 @@ namespace OcularisBase
         public int Port { get; }
         public string Host { get { return "127.0.0.1:" + Port; } }
 
-        public OcularisBaseStandIn()
+        public OcularisBaseStandIn(int port = 0)
         {
-            // A free port below 32768: the Video+ provider reads the port as an Int16.
-            for (Port = 20000 + new Random().Next(10000); ; Port++)
+            // Unless a port is given, a free one below 32768: the Video+ provider reads the port as an Int16.
+            for (Port = port > 0 ? port : 20000 + new Random().Next(10000); port == 0; Port++)
             {
                 TcpListener probe = new TcpListener(IPAddress.Loopback, Port);
                 try { probe.Start(); probe.Stop(); break; }
@@ -37,6 +40,24 @@ namespace OcularisBase
             }
             _server = Server.Start(Port);
             _server.Connected += (s, e) => e.ConnectedChannel.GotMessage += (c, m) => Answer((Channel)c, m.ContentObject);
+        }
+
+        public static void Main()
+        {
+            XElement file = XElement.Load(AppDomain.CurrentDomain.BaseDirectory + "OcularisBase.xml");
+            using (var standIn = new OcularisBaseStandIn((int)file.Attribute("Port")) { User = (string)file.Attribute("User"), Password = (string)file.Attribute("Password") })
+            {
+                foreach (XElement server in file.Elements("Server"))
+                {
+                    var nvr = new BaseServer { ID = (string)server.Attribute("ID"), Label = (string)server.Attribute("Label"), Driver = "ocularis" };
+                    foreach (XElement camera in server.Elements("Camera"))
+                        nvr.Cameras.Add(new BaseCamera { ID = (string)camera.Attribute("ID"), Name = (string)camera.Attribute("Name"), CanRecord = (bool)camera.Attribute("CanRecord"),
+                                                         Presets = camera.Elements("Preset").Select(p => (string)p.Attribute("Name")).ToList() });
+                    standIn.Site.Servers.Add(nvr);
+                }
+                Console.WriteLine("Ocularis base stand-in on " + standIn.Host + "; Enter stops it.");
+                if (Console.ReadLine() == null) Thread.Sleep(Timeout.Infinite);
+            }
         }
 
         private void Answer(Channel channel, object message)

@@ -1,6 +1,7 @@
 // Stand-in for Telerik UI for WinForms' split container (Telerik.WinControls.UI): a panel that lays its
 // split panels side by side (Vertical) or stacked (Horizontal); absolute panels keep their size, a panel
 // whose minimum and maximum agree keeps that, the others share what is left; collapsed panels are hidden.
+// A panel's container lays its panels out again when the panel's size mode or absolute size changes.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -16,12 +17,27 @@ namespace Telerik.WinControls.UI.Docking
 
 namespace Telerik.WinControls.UI
 {
-    public class SplitPanelSizeInfo
+    public class SplitPanelSizeInfo : INotifyPropertyChanged
     {
+        private SplitPanelSizeMode sizeMode;
+        private Size absoluteSize = new Size(200, 200);
+
+        public event PropertyChangedEventHandler PropertyChanged;
         public SizeF AutoSizeScale { get; set; }
         public Size SplitterCorrection { get; set; }
-        public SplitPanelSizeMode SizeMode { get; set; }
-        public Size AbsoluteSize { get; set; }
+
+        public SplitPanelSizeMode SizeMode
+        {
+            get { return sizeMode; }
+            set { sizeMode = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(SizeMode))); }
+        }
+
+        public Size AbsoluteSize
+        {
+            get { return absoluteSize; }
+            set { absoluteSize = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(AbsoluteSize))); }
+        }
+
         public Size MinimumSize { get; set; }
         public Size MaximumSize { get; set; }
     }
@@ -32,6 +48,11 @@ namespace Telerik.WinControls.UI
         public RootRadElement RootElement { get; } = new RootRadElement();
         public SplitPanelSizeInfo SizeInfo { get; } = new SplitPanelSizeInfo();
         public string ThemeName { get; set; }
+
+        public SplitPanel()
+        {
+            SizeInfo.PropertyChanged += delegate { if (Parent != null) Parent.PerformLayout(); };
+        }
 
         public bool Collapsed
         {

@@ -101,6 +101,19 @@ namespace WindowsFormsApplication1.Tests
         }
 
         [Test]
+        public void TheAlarmGridShowsWithAUsableHeight()
+        {
+            ProgramRun.Run(StartTests.Login, GetType(), "AlarmGridHeight");
+        }
+
+        static IEnumerable<Func<bool>> AlarmGridHeight(ProgramRun run)
+        {
+            foreach (var step in Started()) yield return step;
+            foreach (var step in Open("radMenuItem2", DocumentTask.DocumentType.AlarmMonitoring, 2)) yield return step;
+            Assert.That(Grid(DocumentTask.DocumentType.AlarmMonitoring).Height, Is.GreaterThanOrEqualTo(100));
+        }
+
+        [Test]
         public void AnAcknowledgedAlarmAndAnOpenedRelayReachTheServerAndTheDatabase()
         {
             ProgramRun.Run(StartTests.Login, GetType(), "AckAndRelay");
