@@ -13,10 +13,10 @@ using SolneDor.Controls;
 using SolneDor.BusinessLogic.HeavyweightEvents;
 using SolneDor.TextResources;
 
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.Rendering;
-using PdfSharp.Drawing;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.Rendering;
+using PdfSharpCore.Drawing;
 
 namespace SolneDor.Controls
 {

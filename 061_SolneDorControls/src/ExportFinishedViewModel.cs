@@ -12,8 +12,8 @@ namespace SolneDor.Controls
     using System.Security.Cryptography;
     using System.Diagnostics;
     using System.IO;
-    using PdfSharp.Pdf;
-    using PdfSharp.Pdf.Advanced;
+    using PdfSharpCore.Pdf;
+    using PdfSharpCore.Pdf.Advanced;
     using TextResources;
 
     #endregion

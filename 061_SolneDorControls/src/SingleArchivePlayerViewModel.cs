@@ -5,7 +5,7 @@ using System.Windows.Threading;
 
 using SolneDor.BusinessLogic;
 using SolneDor.Base;
-using MigraDoc.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel;
 
 namespace SolneDor.Controls
 {

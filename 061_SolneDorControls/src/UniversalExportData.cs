@@ -9,10 +9,10 @@ namespace SolneDor.Controls
     using System.Threading.Tasks;
     using System.Windows;
     using System.Windows.Media.Imaging;
-    using MigraDoc.DocumentObjectModel;
-    using MigraDoc.DocumentObjectModel.Shapes;
-    using MigraDoc.DocumentObjectModel.Tables;
-    using MigraDoc.Rendering;
+    using MigraDocCore.DocumentObjectModel;
+    using MigraDocCore.DocumentObjectModel.Shapes;
+    using MigraDocCore.DocumentObjectModel.Tables;
+    using MigraDocCore.Rendering;
     using SolneDor.Base;
     using SolneDor.Controls.Counting.Dialogs;
     using SolneDor.Controls.ViewModels.Counting;

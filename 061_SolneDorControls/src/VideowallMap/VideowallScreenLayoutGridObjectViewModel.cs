@@ -1,4 +1,3 @@
-using GalaSoft.MvvmLight.CommandWrappers;
 using SolneDor.Base;
 using SolneDor.Controls.ViewModels.Map;
 using SolneDor.Controls.ViewModels.TreeViews;

@@ -8,6 +8,9 @@ namespace Lanratra.Export.Advanced.Contract.Export.Enums
         NONE,
         USER_SPECIFIC_PASSWORD,
         DOMAIN_SPECIFIC_PASSWORD,
+
+        // Other spellings that callers use.
+        UserSpecificPassword = USER_SPECIFIC_PASSWORD,
     }
 
 }
