@@ -13,6 +13,14 @@ namespace SolneDor.BusinessLogic
 		// Names that callers use beside the ones above take values that no member had.
 		Raw,
 		PlayCamerasWithEventsAndVideoData,
-		PlayAtSourceStartRetryLatest
+		PlayAtSourceStartRetryLatest,
+		Default,
+		DetailedAlarmviewTypeNoDetail = Default,
+		Alarm,
+		Analytics,
+		Recording,
+		Previousalarm,
+		Triggeralarm,
+		Nextalarm
 	}
 }
