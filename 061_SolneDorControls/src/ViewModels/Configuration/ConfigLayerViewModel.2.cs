@@ -8,31 +8,18 @@ using System.Windows.Threading;
 
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.Controls.Annotations;
-using SolneDor.Controls.Logging;
-using SolneDor.Controls.Messages;
-using SolneDor.Controls.Resources.Common;
-using SolneDor.Controls.Windows;
+using JetBrains.Annotations;
 using SolneDor.Controls.ViewModels.EntityTree;
-using SolneDor.Controls.ViewModels.Helper;
-using SolneDor.Controls.ViewModels.Input;
 using SolneDor.Controls.ViewModels.Layers;
-using SolneDor.Controls.Helper;
-using SolneDor.Controls.Resources.Common;
 using SolneDor.Controls.ViewModels.TreeViews;
 using System.Collections.Generic;
-using Lanratra.Shared.UI.Windows;
-using SolneDor.Controls.ViewModels.Document;
 using SolneDor.Controls.ViewModels.Layers;
 
 using Binding = System.Windows.Data.Binding;
 using Orientation = System.Windows.Controls.Orientation;
 
-using Lanratra.Shared.UI.Managers;
-using SolneDor.DataAccess.LanratraServer;
 using SolneDor.Media;
 using SolneDor.Media.Adapter;
-using SolneDor.TextResources.Controls;
 
 namespace SolneDor.Controls.ViewModels.Configuration
 {

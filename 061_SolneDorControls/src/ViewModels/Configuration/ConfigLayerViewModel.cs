@@ -8,7 +8,7 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEvents;
 using SolneDor.ImageResources;
-using SolneDor.Controls.Annotations;
+using JetBrains.Annotations;
 using SolneDor.TextResources;
 
 using System.Windows.Controls;
@@ -280,7 +280,7 @@ namespace SolneDor.Controls.ViewModels.Configuration
             return InstallationManager.GetInstance().GetInstallation(installationID).EntityAgent;
         }
 
-        protected virtual EventAgent EventAgent
+        protected virtual IEventAgent EventAgent
         {
             get { return InstallationManager.GetInstance().GetInstallation(InstallationID)?.EventAgent; }
         }
@@ -582,7 +582,7 @@ namespace SolneDor.Controls.ViewModels.Configuration
 
             if (disposing)
             {
-                EventAgent eventAgent = EventAgent;
+                IEventAgent eventAgent = EventAgent;
                 if (eventAgent != null)
                 {
                     eventAgent.HeavyweightEventReceived -= OnEntityEvent;
