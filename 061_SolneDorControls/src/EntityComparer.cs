@@ -38,7 +38,12 @@ namespace SolneDor.Controls
 			return Compare((ILightweightEntity)entity1L, (ILightweightEntity)entity2L, sortRequestingEntity, isFlat);
 		}
 
-		public static int Compare(ILightweightEntity entity1L, ILightweightEntity entity2L, long sortRequestingEntity, bool isFlat)
+		public static int Compare(ILightweightEntity entity1L, ILightweightEntity entity2L, bool isFlat)
+		{
+			return Compare(entity1L, entity2L, -1, isFlat);
+		}
+
+		public static int Compare(ILightweightEntity entity1L, ILightweightEntity entity2L, long sortRequestingEntity, bool isFlat = false)
 		{
 			// Null entities sort before any non-null entity, and two nulls are equal.
 			if ((entity1L == null) && (entity2L == null)) { return 0; }

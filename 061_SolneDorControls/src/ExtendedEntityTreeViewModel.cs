@@ -1,5 +1,6 @@
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
+using SolneDor.Controls.ViewModels.TreeViews;
 
 namespace SolneDor.Controls
 {

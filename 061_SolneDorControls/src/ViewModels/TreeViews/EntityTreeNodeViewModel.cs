@@ -818,11 +818,9 @@ namespace SolneDor.Controls.ViewModels.TreeViews
 
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
-                // Only the number of added items is passed on. What they contain is up to the
-                // subclass hooks.
-                for (int i = 0; i < e.NewItems.Count; i++)
+                foreach (long childID in e.NewItems)
                 {
-                    OnPhysicalChildAdded();
+                    OnPhysicalChildAdded(childID);
                 }
                 SortNodes();
             }
@@ -840,7 +838,7 @@ namespace SolneDor.Controls.ViewModels.TreeViews
                 }
             }
         }
-        protected virtual void OnPhysicalChildAdded() { }
+        protected virtual void OnPhysicalChildAdded(long id) { }
         protected virtual void OnPhysicalChildRemoved(long id) { }
 
         protected void OnPhysicalChildOrderChanged(LightweightEntity sender)

@@ -24,7 +24,7 @@ namespace SolneDor.Controls.ViewModels.TreeViews
     {
         #region Construct
 
-        public GroupConfigurationTreeVisitor(EventAgent eventAgent, IAuthorizationAgent authorizationAgent, IEntityAgent entityAgent)
+        public GroupConfigurationTreeVisitor(IEventAgent eventAgent, IAuthorizationAgent authorizationAgent, IEntityAgent entityAgent)
         {
             _eventAgent = eventAgent;
             _authorizationAgent = authorizationAgent;
@@ -460,7 +460,7 @@ namespace SolneDor.Controls.ViewModels.TreeViews
 
         const string EntityActionCreateBasicGroup = "Basic";
 
-        private readonly EventAgent _eventAgent;
+        private readonly IEventAgent _eventAgent;
         private readonly IAuthorizationAgent _authorizationAgent;
         private readonly IEntityAgent _entityAgent;
         /// <summary>

@@ -7,12 +7,8 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.Controls.ViewModels.EntityTree;
-using SolneDor.Controls.ViewModels.Helper;
 using SolneDor.Controls.Helpers;
 using Microsoft.Win32;
-using SolneDor.ImageResources.CommonImages;
-using SolneDor.TextResources.Common;
-using SolneDor.TextResources.Controls;
 
 namespace SolneDor.Controls.ViewModels.TreeViews
 {

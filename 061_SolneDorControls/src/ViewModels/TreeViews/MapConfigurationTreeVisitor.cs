@@ -4,7 +4,6 @@ using System.Windows;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.Configuration;
 using SolneDor.TextResources;
 
 namespace SolneDor.Controls.ViewModels.TreeViews

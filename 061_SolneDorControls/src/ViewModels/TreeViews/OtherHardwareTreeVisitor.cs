@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.Configuration;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Base.Configuration;
 using SolneDor.TextResources;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.Configuration;
 using SolneDor.TextResources;
 
 namespace SolneDor.Controls.ViewModels.TreeViews

@@ -1,6 +1,5 @@
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.Controls.Framework.TreeViews;
 using SolneDor.Controls.ViewModels.EntityTree.Filters;
 
 namespace SolneDor.Controls.ViewModels.TreeViews

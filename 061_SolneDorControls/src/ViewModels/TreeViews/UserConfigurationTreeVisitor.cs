@@ -23,7 +23,7 @@ namespace SolneDor.Controls.ViewModels.TreeViews
     {
         #region private variables
 
-        private readonly EventAgent _eventAgent;
+        private readonly IEventAgent _eventAgent;
         private readonly IAuthorizationAgent _authorizationAgent;
         private readonly IEntityAgent _entityAgent;
 
@@ -49,7 +49,7 @@ namespace SolneDor.Controls.ViewModels.TreeViews
 
         #region constructor
 
-        public UserConfigurationTreeVisitor(EventAgent eventAgent, IAuthorizationAgent authorizationAgent, IEntityAgent entityAgent)
+        public UserConfigurationTreeVisitor(IEventAgent eventAgent, IAuthorizationAgent authorizationAgent, IEntityAgent entityAgent)
         {
             _eventAgent = eventAgent;
             _authorizationAgent = authorizationAgent;

@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using CoreServerStandIn;
+using NUnit.Framework;
+using SolneDor.Base;
+using SolneDor.BusinessLogic;
+using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.Controls.ViewModels.EntityTree;
+using SolneDor.Controls.ViewModels.EntityTree.Filters;
+using SolneDor.DataAccess;
+
+namespace SolneDor.Controls.Tests
+{
+    /// <summary>
+    /// The jobs of the entity trees through 061's own code, logged in through the installation manager against the
+    /// core server stand-in.
+    /// </summary>
+    public class TreesJobTests
+    {
+        [OneTimeSetUp]
+        public void WithoutImageCache()
+        {
+            // WPF is not there under Mono: the product whose client keeps no media image cache, and the WPF types
+            // that the jobs name on their way (see WpfUnderMono.cs).
+            ProductInfo.SetCurrentProduct(Product.Axis);
+            SolneDor.BusinessLogic.Tests.WpfUnderMono.Resolve();
+        }
+
+        [TearDown]
+        public void LogOut()
+        {
+            InstallationManager.GetInstance().GetInstallationIDs().ForEach(id => InstallationManager.GetInstance().Disconnect(id));
+        }
+
+        private static VMSEntity Below(HeavyweightEntity entity, long logicalParent, long physicalParent = -1)
+        {
+            var vmsEntity = entity.ToVMSEntity();
+            vmsEntity.LogicalParent = logicalParent;
+            vmsEntity.PhysicalParent = physicalParent;
+            return vmsEntity;
+        }
+
+        /// <summary>
+        /// A site with the folder "Building A" holding the cameras 41 "Yard" and 42 "Gate" of the encoder 40 and an
+        /// alarm, and the folder "Empty" holding only an alarm.
+        /// </summary>
+        private static CoreServer Site()
+        {
+            var server = new CoreServer();
+            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.LogicalRoot, "Site", EntityType.Installation, -1) { Enabled = true }, -1));
+            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.PhysicalRoot, "Devices", EntityType.PathDevices, -1) { Enabled = true }, -1));
+            server.AddEntity(Below(new Profile { ID = 30, Name = "Operators", Type = EntityType.UserGroup, Enabled = true }, 0));
+            server.AddUser(Below(new User { ID = 20, Name = "operator", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
+            server.AddEntity(Below(new HeavyweightEntity(60, "Building A", EntityType.Folder, -1) { Enabled = true }, 0));
+            server.AddEntity(Below(new HeavyweightEntity(70, "Empty", EntityType.Folder, -1) { Enabled = true }, 0));
+            server.AddEntity(Below(new HeavyweightEntity(40, "Encoder", EntityType.VideoServer, -1) { Enabled = true }, 0, 1));
+            server.AddEntity(Below(new HeavyweightEntity(41, "Yard", EntityType.VideoInput, -1) { Enabled = true }, 60, 40));
+            server.AddEntity(Below(new HeavyweightEntity(42, "Gate", EntityType.VideoInput, -1) { Enabled = true }, 60, 40));
+            server.AddEntity(Below(new Alarm { ID = 50, Name = "Gate forced", Type = EntityType.Alarm, Enabled = true }, 60));
+            server.AddEntity(Below(new Alarm { ID = 51, Name = "Fire", Type = EntityType.Alarm, Enabled = true }, 70));
+            server.SetParentType(EntityType.VideoInput, EntityType.VideoSource);
+            server.SetParentType(EntityType.VideoSource, EntityType.Camera);
+            server.Start(0);
+            return server;
+        }
+
+        [Test]
+        public void TheCameraTreeShowsTheCamerasOfTheSiteByNameAndOpensTheOneCheckedBefore()
+        {
+            using (var server = Site())
+            {
+                var login = InstallationManager.GetInstance().Init(new ClientLoginInfo
+                    { Host = IPAddress.Loopback.ToString(), Port = server.Port, User = "operator", Password = "secret" });
+                Assert.AreEqual(Error.OK, login.Result);
+                var agent = InstallationManager.GetInstance().GetInstallationFacade(login.ReturnValue).EntityAgent;
+                var gate = agent.GetLightweightEntity(42);
+
+                var tree = new FilterableEntityTreeViewModel(new List<ILightweightEntity> { agent.GetLightweightEntity(0) }, true, false,
+                    new AllIsCheckableProvider(), new[] { gate }, new EntityTypeFilterProvider(EntityType.Camera));
+
+                var site = tree.RootNodes.Single();
+                Assert.AreEqual("Site", site.Name);
+                var building = site.Children.Single();
+                Assert.AreEqual("Building A", building.Name);
+                CollectionAssert.AreEqual(new[] { "Gate", "Yard" }, building.Children.Select(node => node.Name));
+                Assert.IsTrue(building.IsExpanded);
+                Assert.IsTrue(building.Children.All(node => node.IsCheckable));
+                Assert.AreSame(gate, tree.GetCheckedEntities().Single().Item1);
+
+                building.Children[1].IsChecked = true;
+                building.Children[0].IsChecked = false;
+                Assert.AreEqual(41, tree.GetCheckedEntities().Single().Item1.ID);
+                tree.Dispose();
+            }
+        }
+    }
+}
