@@ -5,13 +5,11 @@ using SolneDor.TextResources;
 using System.Windows.Input;
 using SolneDor.Base;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.Controls.Utilities;
 using SolneDor.Controls.ViewModels;
 using SolneDor.Controls.ViewModels.Configuration;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using SolneDor.BusinessLogic.LogFiltering;
 
 namespace SolneDor.Controls
 {

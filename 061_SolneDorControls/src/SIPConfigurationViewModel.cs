@@ -2,7 +2,6 @@ using Ozeki.Media;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.SIP.SipSoftphone;
 using SolneDor.Controls.ViewModels;
 using SolneDor.TextResources;
 using System;

@@ -3,11 +3,6 @@ using System.Collections.Generic;
 using SolneDor.BusinessLogic;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels;
-using Lanratra.Shared.UI.Commands;
-using SolneDor.Properties;
-using SolneDor.Server;
-using SolneDor.BusinessLogic.VideoAnalytics;
-using SolneDor.App.Core;
 using SolneDor.Controls.ViewModels.ListViewModels;
 
 namespace SolneDor.Controls

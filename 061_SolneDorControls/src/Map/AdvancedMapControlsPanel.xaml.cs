@@ -2,9 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using SolneDor.Base.Configuration;
-using SolneDor.Base.Forms;
-using SolneDor.Base.View;
-using SolneDor.UI.Forms;
 
 namespace SolneDor.Controls.Map
 {

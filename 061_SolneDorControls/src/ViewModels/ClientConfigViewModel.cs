@@ -8,13 +8,10 @@ using System.Windows.Input;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
 using SolneDor.BusinessLogic;
-using SolneDor.Controls.Configuration;
 using SolneDor.DataAccess;
 using SolneDor.TextResources;
 using VMS = SolneDor.Base;
-using SolneDor.Controls.ViewModels.REST;
 using System.Windows.Forms;
-using SolneDor.Controls.VmsDataProvider;
 
 namespace SolneDor.Controls.ViewModels
 {

@@ -7,7 +7,6 @@ using System.Windows.Media.Imaging;
 using System.Linq;
 using GalaSoft.MvvmLight;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.Configuration;
 using SolneDor.Base.Configuration;
 using Microsoft.Win32;
 using SolneDor.TextResources;

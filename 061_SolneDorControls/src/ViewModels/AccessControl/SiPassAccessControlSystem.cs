@@ -1,5 +1,5 @@
 using SolneDor.Base;
-using Siemens.SiPass.Exceptions;
+using Siemens.SiPass.Exception;
 using System;
 using System.Collections.Generic;
 

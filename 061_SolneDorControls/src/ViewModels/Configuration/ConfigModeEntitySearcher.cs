@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.Events;
 using SolneDor.ImageResources;
 using SolneDor.Media;
 

@@ -1,7 +1,6 @@
 using SolneDor.BusinessLogic;
 using SolneDor.Controls.Helpers;
 using SolneDor.Controls.ViewModels.TreeViews;
-using SolneDor.Controls.Views.TreeViews;
 
 namespace SolneDor.Controls.ViewModels.Map
 {

@@ -15,11 +15,8 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls.Helpers;
 using SolneDor.Controls.Map;
-using SolneDor.Controls.Resources;
-using SolneDor.Map;
 using SolneDor.Media.Adapter;
 using SolneDor.Media.GridObjects;
-using SolneDor.ViewModels.Map.Delete;
 
 namespace SolneDor.Controls.ViewModels.Map
 {

@@ -4,7 +4,6 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls.ViewModels.Layers;
-using SolneDor.Controls.ViewModels.Window;
 
 namespace SolneDor.Controls.ViewModels.Patrol
 {

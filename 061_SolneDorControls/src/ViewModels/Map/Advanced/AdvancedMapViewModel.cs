@@ -10,7 +10,6 @@ using System.Linq;
 using SolneDor.AdvancedMapBase;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.Controls.Extensions;
 using SolneDor.Controls.Helpers;
 using SolneDor.Controls.ViewModels.Map.Advanced.ClusterStrategy;
 using SolneDor.Media.GridObjects;
