@@ -25,7 +25,7 @@ namespace SolneDor.Controls.ViewModels.Export
 			IExportController exportController,
 			IExportManagerViewModel exportManagerViewModel,
 			Action openExportManagerWindow,
-            IDialogService dialogService,
+            Lanratra.Shared.UI.Contract.Dialogs.Interfaces.IDialogService dialogService,
 			IFolderBrowserViewModel folderBrowserViewModel)
             : base(dataService, exportAccessController, archiveController,
 			exportVideoSourceViewModelFactory, exportController, exportManagerViewModel,
