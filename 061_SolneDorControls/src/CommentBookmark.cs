@@ -75,5 +75,10 @@ namespace SolneDor.Controls
                 Entity = Entity
             };
         }
+
+        Bookmark Bookmark.DeepCopy()
+        {
+            return DeepCopy();
+        }
     }
 }
