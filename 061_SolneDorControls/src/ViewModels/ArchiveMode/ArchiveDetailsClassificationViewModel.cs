@@ -6,11 +6,7 @@ using SolneDor.Base;
 using SolneDor.Controls.ViewModels.GridObject;
 using SolneDor.Media.GridObjects;
 using SolneDor.TextResources;
-using SolneDor.Base.AutomationLogging;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.Caching;
-using SolneDor.BusinessLogic.Classification;
-using SolneDor.BusinessLogic.KeyboardShortcuts;
 
 namespace SolneDor.Controls.ViewModels.ArchiveMode
 {
