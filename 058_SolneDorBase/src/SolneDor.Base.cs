@@ -283,7 +283,7 @@ namespace SolneDor.Base {
         AlarmAutomaticConfirmed = 100028,
         AlarmCancel = 100029,
         AlarmConfirmedLocally = ALARM_CONFIRMED_LOCALLY,
-        AlarmCreated = 100030,
+        AlarmCreated = AlarmTriggered,
         AlarmDeferredLocally = ALARM_DEFERRED_LOCALLY,
         AlarmNotified = 100031,
         AlarmRecordingStarted = AlarmRecordingStart,

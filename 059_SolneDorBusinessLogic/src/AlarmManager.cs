@@ -101,14 +101,32 @@ namespace SolneDor.BusinessLogic
         }
 
         /// <summary>
-        /// True when no triggered alarm is left unprocessed.
+        /// The operator confirms every alarm not yet processed; each is announced to its installation.
         /// </summary>
-        public bool AllAlarmsConfirmed()
+        public void AllAlarmsConfirmed()
         {
+            List<ITriggeredAlarm> open;
             lock (_lock)
             {
-                return _triggeredAlarms.Values.All(alarm => alarm.Processed);
+                open = _triggeredAlarms.Values.Where(alarm => !alarm.Processed).ToList();
             }
+            open.ForEach(alarm => AlarmConfirmed(alarm, null));
+        }
+
+        /// <summary>
+        /// The client was started for one alarm (its event ID): the operator takes it up, and it is reported as
+        /// created, so that the alarm list shows it.
+        /// </summary>
+        public void LoadAndStartAlarm(Guid installationID, long eventID)
+        {
+            var alarm = GetTriggeredAlarm(installationID, eventID);
+            if (alarm == null)
+            {
+                Log.Info("LoadAndStartAlarm", "No open alarm " + eventID + " on " + installationID);
+                return;
+            }
+            AlarmActivated(alarm);
+            AlarmEvent?.Invoke(alarm.Event);
         }
 
         /// <summary>

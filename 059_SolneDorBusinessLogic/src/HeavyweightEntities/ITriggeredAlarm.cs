@@ -8,7 +8,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
   /// This interface covers the data received from the server for a triggered alarm event.
   /// Note: If you remove any method or property here, you will break the API support! Better raise the API version in that case!
   /// </summary>
-  public partial interface ITriggeredAlarm
+  public partial interface ITriggeredAlarm : TriggeredAlarm // the name the client (061) uses for the same alarm
   {
     /// <summary>
     /// The alarm that was triggered. Most data should be taken form it!
