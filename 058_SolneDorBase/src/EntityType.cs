@@ -6401,6 +6401,7 @@ namespace SolneDor.Base
         SimpleCamera = 271978,
         SingleSideLPRDriver = 271979,
         SiPassControl = 271980,
+        SIPASSDEVICE = SiPassDevice,
         SiPassDoor = 271981,
         SiPassDoorLocked = 271982,
         SiPassDoorsetUsingDac2 = 271983,

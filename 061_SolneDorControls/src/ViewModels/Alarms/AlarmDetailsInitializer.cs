@@ -4,6 +4,8 @@ using SolneDor.Controls.ViewModels.ArchiveMode;
 using SolneDor.TextResources;
 using System;
 using System.Linq;
+using HeavyweightEntities = SolneDor.BusinessLogic.HeavyweightEntities;
+using HeavyweightEvents = SolneDor.BusinessLogic.HeavyweightEvents;
 
 namespace SolneDor.Controls.ViewModels.Alarms
 {
@@ -30,6 +32,25 @@ namespace SolneDor.Controls.ViewModels.Alarms
             // Recordings for the alarm's cameras are loaded by a separate initializer that shares
             // the same view model.
             _alarmRecordingsDetailsInitializer = new AlarmRecordingsDetailsInitializer(installationFacade, viewModel);
+        }
+
+        /// <summary>
+        /// Reads the operators' comments and classifications on the alarm (the events that carry its event ID),
+        /// the layers it shows and the recordings around it.
+        /// </summary>
+        public void Init()
+        {
+            Initialized = true;
+            var installation = InstallationManager.GetInstance().GetInstallation(TriggeredAlarm.InstallationID);
+            if (installation == null)
+            {
+                return;
+            }
+            var events = installation.EventAgent.GetSingleEvents(new[] { TriggeredAlarm.EventID }, null, null, null, null);
+            InitDetailsAlarmComments(events, installation);
+            InitDetailsAlarmClassifications(events, installation);
+            InitDetailsAlarmLayers(installation);
+            _alarmRecordingsDetailsInitializer.Init();
         }
 
         private void InitDetailsAlarmComments(Base.MethodResult<System.Collections.Generic.List<SolneDor.BusinessLogic.HeavyweightEvent>> events, InstallationFacade installation)

@@ -5,6 +5,8 @@ using System.Threading.Tasks;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.Controls.ViewModels.ArchiveMode;
+using KnownType = SolneDor.Base.EntityType;
+using HeavyweightEntities = SolneDor.BusinessLogic.HeavyweightEntities;
 
 namespace SolneDor.Controls.ViewModels.Alarms
 {

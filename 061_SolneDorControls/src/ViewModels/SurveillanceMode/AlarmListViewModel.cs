@@ -155,7 +155,7 @@ namespace SolneDor.Controls.ViewModels.SurveillanceMode
             // always sees the finished task.
             Task<MethodResult<List<TriggeredAlarm>>> task = new Task<MethodResult<List<TriggeredAlarm>>>(() =>
             {
-                return InstallationManager.GetInstance().AlarmManager.GetTriggeredAlarmsForInstallation(installationID);
+                return new MethodResult<List<TriggeredAlarm>>(InstallationManager.GetInstance().AlarmManager.GetTriggeredAlarmsForInstallation(installationID).ConvertAll(alarm => (TriggeredAlarm)alarm));
             });
 
             task.ContinueWith(AddInstallationCallback);
@@ -249,7 +249,7 @@ namespace SolneDor.Controls.ViewModels.SurveillanceMode
 
         private void AddAlarm(Guid installationID, long eventID)
         {
-            TriggeredAlarm triggeredAlarm = InstallationManager.GetInstance().AlarmManager.GetTriggeredAlarm(installationID, eventID);
+            var triggeredAlarm = InstallationManager.GetInstance().AlarmManager.GetTriggeredAlarm(installationID, eventID);
 
             if (triggeredAlarm != null)
             {
