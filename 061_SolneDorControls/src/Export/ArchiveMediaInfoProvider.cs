@@ -1,6 +1,7 @@
 using System;
 using SolneDor.BusinessLogic;
 using SolneDor.Controls.Archive;
+using ViewerCore = SolneDor.BusinessLogic.ViewerCore;
 
 namespace SolneDor.Controls.Export
 {

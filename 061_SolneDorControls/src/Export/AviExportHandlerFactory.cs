@@ -4,6 +4,7 @@ using Lanratra.Export.Contract.Interfaces;
 using Lanratra.Media.Contract.Interfaces;
 using SolneDor.Media.Adapter.Export;
 using SolneDor.Media.Adapter.Helper;
+using SolneDor.Media;
 
 namespace SolneDor.Controls.Export
 {

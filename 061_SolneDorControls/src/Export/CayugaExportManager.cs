@@ -8,6 +8,7 @@ using Lanratra.Export.Advanced.Processors;
 using Lanratra.Media.Contract.DataClasses;
 using Lanratra.Media.Contract.Interfaces;
 using SolneDor.Media.Adapter.Helper;
+using SolneDor.Media;
 using VMS.Contract.Controller;
 
 namespace SolneDor.Controls.Export

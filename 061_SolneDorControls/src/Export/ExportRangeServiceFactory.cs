@@ -3,6 +3,7 @@ using Lanratra.Media.Contract.DataClasses;
 using SolneDor.Controls.ViewModels.Export;
 using SolneDor.Controls.RecordingRanges;
 using SolneDor.Media.Adapter;
+using SolneDor.Media;
 using VMS.Contract.Controller;
 using VMS.Contract.Controller.Ranges;
 

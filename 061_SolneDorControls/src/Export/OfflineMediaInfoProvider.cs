@@ -1,5 +1,5 @@
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.ViewerCore.MultiSequence;
+using SolneDor.BusinessLogic.ViewerCore;
 using System;
 
 namespace SolneDor.Controls.Export

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using Lanratra.Media.Contract.DataClasses;
 using Lanratra.Media.Contract.Interfaces;
+using SolneDor.BusinessLogic;
+using SolneDor.Media;
 
 namespace SolneDor.Controls.Export
 {

@@ -23,8 +23,16 @@ namespace SolneDor.Media.Adapter.Export
             _token = token;
         }
 
+        /// <summary>
+        /// Each event is reported under the token of its camera's installation.
+        /// </summary>
+        public ExportEventAgent()
+        {
+        }
+
         private static ManualExportEvent ToManualExportEvent(IExportEvent exportEvent, IToken token)
         {
+            token = token ?? InstallationManager.GetInstance().GetInstallationFacade(exportEvent.Camera.InstallationId).TokenAgent.Token;
             return new ManualExportEvent
             {
                 InstallationId = exportEvent.Camera.InstallationId,
