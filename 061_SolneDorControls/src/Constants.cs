@@ -64,7 +64,7 @@ namespace SolneDor.Controls
 
         private const String _class = "Constants";
 
-        private static readonly Logger _log = LoggerFactory.GetLogger(
+        private static readonly ILogger _log = LoggerFactory.GetLogger(
           MethodInfo.GetCurrentMethod().DeclaringType);
 
         /// <summary>

@@ -1,6 +1,5 @@
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
-using SolneDor.Base.VideoProvider;
 using SolneDor.Controls.Converters;
 using SolneDor.ImageResources;
 

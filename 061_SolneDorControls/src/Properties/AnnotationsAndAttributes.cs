@@ -1,4 +1,5 @@
 using System;
+using JetBrains.Annotations;
 
 #pragma warning disable 1591
 
