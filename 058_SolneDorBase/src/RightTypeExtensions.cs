@@ -88,5 +88,17 @@ namespace SolneDor.Base
         {
             return ViewingAdminRights.Contains(type);
         }
+
+        /// <summary>The right's place when rights are listed: its number.</summary>
+        public static int Index(this RightType type)
+        {
+            return (int)type;
+        }
+
+        /// <summary>The right's display name (its user-rights text), else its name.</summary>
+        public static string String(this RightType type)
+        {
+            return SolneDor.TextResources.Resource1.ResourceManager.GetString("Configuration_UserRights_" + type) ?? type.ToString();
+        }
     }
 }

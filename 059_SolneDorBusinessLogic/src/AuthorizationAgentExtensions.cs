@@ -23,6 +23,23 @@ namespace SolneDor.BusinessLogic
             bool updateUserEntity, byte[] token, VmsTimeout timeout) =>
             agent.SetPasswordWithHashedPass(userID, Hash(salt, password), Hash(salt, password2), updateUserEntity, token, timeout);
 
+        /// <summary>Sets the password without a token.</summary>
+        public static Error SetPasswordWithPlainPass(this IAuthorizationAgent agent, long userID, string password, string password2, string salt,
+            bool updateUserEntity, VmsTimeout timeout) =>
+            agent.SetPasswordWithPlainPass(userID, password, password2, salt, updateUserEntity, null, timeout);
+
+        /// <summary>Checks the passwords of the logged-in directory user again, the way the login does.</summary>
+        public static Error IsAuthorized(this IInstallationFacade installation, string password, string password2)
+        {
+            var loginInfo = new ClientLoginInfo
+            {
+                User = installation.AuthAgent.CurrentUserActiveDirectoryName, Password = password, Password2 = password2,
+                UseActiveDirectory = true, InstallationID = installation.InstallationID
+            };
+            loginInfo.TryParseActiveDirectoryServerFromUsername();
+            return installation.IsAuthorized(loginInfo).Result;
+        }
+
         /// <summary>Whether the user must comment an access to the archive.</summary>
         public static bool CommentNecessaryForArchiveMode(this IAuthorizationAgent agent, long userID) =>
             agent.GetUser(userID)?.CommentNecessaryForArchiveMode ?? false;

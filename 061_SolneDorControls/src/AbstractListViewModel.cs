@@ -3,6 +3,9 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Collections.Specialized;
 using SolneDor.Base;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
 
 namespace SolneDor.Controls
 {
@@ -10,7 +13,7 @@ namespace SolneDor.Controls
 	/// Both a change to Elements and a change to SelectedEntry call OnChange, so subclasses handle
 	/// both in one override.
 	/// </summary>
-	public abstract class AbstractListViewModel<T> : DependencyObject
+	public abstract class AbstractListViewModel<T> : DependencyObject, INotifyPropertyChanged
 		where T : AbstractViewModel
 	{
 		#region Properties
@@ -27,6 +30,26 @@ namespace SolneDor.Controls
 		}
 
 		#region Functions
+
+		public event PropertyChangedEventHandler PropertyChanged;
+
+		protected void RaisePropertyChanged([CallerMemberName] string propertyName = null)
+		{
+			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+		}
+
+		/// <summary>
+		/// Stores a plain (not dependency) property's new value and raises PropertyChanged; false
+		/// when the value is unchanged.
+		/// </summary>
+		protected bool Set<TValue>(ref TValue field, TValue value, [CallerMemberName] string propertyName = null)
+		{
+			if (EqualityComparer<TValue>.Default.Equals(field, value))
+				return false;
+			field = value;
+			RaisePropertyChanged(propertyName);
+			return true;
+		}
 		
 		private void ElementsChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{

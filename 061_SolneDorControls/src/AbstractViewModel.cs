@@ -1,7 +1,9 @@
 using System;
 using System.Windows;
 using SolneDor.Base;
-using SolneDor.Media.Channel;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using SolneDor.Media;
 
 namespace SolneDor.Controls
@@ -10,7 +12,7 @@ namespace SolneDor.Controls
   /// Base for list entries. A change to Text, IsSelected or IsSelectedEnabled goes through the
   /// static callback to the virtual OnChange.
   /// </summary>
-  public abstract class AbstractViewModel : DependencyObject
+  public abstract class AbstractViewModel : DependencyObject, INotifyPropertyChanged
   {
     #region Properties
 
@@ -57,6 +59,26 @@ namespace SolneDor.Controls
     protected virtual void OnChange()
     {
     }
+    public event PropertyChangedEventHandler PropertyChanged;
+
+    protected void RaisePropertyChanged([CallerMemberName] string propertyName = null)
+    {
+      PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+    }
+
+    /// <summary>
+    /// Stores a plain (not dependency) property's new value and raises PropertyChanged; false
+    /// when the value is unchanged.
+    /// </summary>
+    protected bool Set<TValue>(ref TValue field, TValue value, [CallerMemberName] string propertyName = null)
+    {
+      if (EqualityComparer<TValue>.Default.Equals(field, value))
+        return false;
+      field = value;
+      RaisePropertyChanged(propertyName);
+      return true;
+    }
+
     public override string ToString()
     {
       // For example, a derived class named Cam with Text "Door" gives: Cam, Text="Door".

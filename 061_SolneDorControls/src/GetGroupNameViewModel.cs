@@ -1,4 +1,5 @@
 using SolneDor.Base;
+using SolneDor.BusinessLogic;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -22,7 +22,7 @@ namespace SolneDor.Controls
 
 		void LicenseCheckTimerDialog_Closed(object sender, System.EventArgs e)
 		{
-			BusinessLogic.ApplicationViewModel.ViewModel.MainWindow.Window.Focus();
+			ApplicationViewModel.ViewModel.MainWindow.Window.Focus();
 		}
 
 		public void Close_button_Click(object sender, System.Windows.RoutedEventArgs e)

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Input;
 using SolneDor.Base;
+using TimeFromToViewModel = SolneDor.Controls.ViewModels.TimeFromTillViewModel;
 
 namespace SolneDor.Controls
 {

@@ -179,7 +179,7 @@ namespace SolneDor.Controls {
 
         /// <param name="caption">If empty the caption is set to the standard caption of the chosen image</param>
         /// <param name="checkBoxCaption">If Empty the corespondending check box wont be visible</param>
-        public VmsDialogViewModel(string caption, string msg, string desc, string checkBoxCaption, VmsDialogButtons buttons, VmsDialogImage image, Error err) {
+        public VmsDialogViewModel(string caption, string msg, string desc, string checkBoxCaption, VmsDialogButtons buttons, VmsDialogImage image, Error err = null) {
             // Commands must exist before the window binds to them. They are created first so that
             // every constructor overload gets them.
             InitCommands();

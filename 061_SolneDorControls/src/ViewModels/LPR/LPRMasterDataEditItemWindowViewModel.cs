@@ -6,7 +6,6 @@ using System.Windows;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
 using SolneDor.BusinessLogic;
-using SolneDor.Controls.ViewModels.DateAndTime;
 using SolneDor.Controls.ViewModels.ListViewModels;
 using SolneDor.TextResources;
 using Resource = SolneDor.TextResources.Resource1;

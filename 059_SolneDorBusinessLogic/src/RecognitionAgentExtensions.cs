@@ -1,0 +1,105 @@
+using System.Collections.Generic;
+using System.Linq;
+using SolneDor.Base;
+
+namespace SolneDor.BusinessLogic
+{
+    /// <summary>
+    /// The plate list as the client's master data editor and file import/export use it: entries as LPRMasterData, over
+    /// the agent's LprMasterData calls to the core. The core keeps the current entries only, with no trash and no
+    /// history, so a plate put in the trash is deleted, and the list with or without deleted entries is the same.
+    /// </summary>
+    public static class RecognitionAgentExtensions
+    {
+        public static MethodResult<IEnumerable<LPRMasterData>> GetAllLPRMasterData(this IRecognitionAgent agent, bool includeDeleted)
+        {
+            var result = agent.GetAllLprMasterData();
+            return result.Result == Error.OK
+                ? new MethodResult<IEnumerable<LPRMasterData>>(result.ReturnValue.Select(ToLPRMasterData).ToList())
+                : new MethodResult<IEnumerable<LPRMasterData>>(result.Result);
+        }
+
+        /// <summary>The number of entries; -1 when the core can't be asked.</summary>
+        public static long GetAllMasterDataCount(this IRecognitionAgent agent, bool includeDeleted)
+        {
+            var result = agent.GetAllLprMasterData();
+            return result.Result == Error.OK ? result.ReturnValue.Count : -1;
+        }
+
+        /// <summary>The entry of the plate, null when there is none.</summary>
+        public static MethodResult<LPRMasterData> GetLPRMasterData(this IRecognitionAgent agent, string licensePlate, int countryCode = -1)
+        {
+            var result = agent.GetLprMasterData(null, licensePlate, countryCode);
+            return result.Result == Error.OK
+                ? new MethodResult<LPRMasterData>(result.ReturnValue == null ? null : ToLPRMasterData(result.ReturnValue))
+                : new MethodResult<LPRMasterData>(result.Result);
+        }
+
+        public static MethodResult<bool> LPRMasterDataLpExists(this IRecognitionAgent agent, string licensePlate)
+        {
+            return agent.LprMasterDataLpExists(licensePlate);
+        }
+
+        public static Error InsertLPRMasterDataWithoutCheck(this IRecognitionAgent agent, LPRMasterData data)
+        {
+            return agent.InsertLprMasterData(new[] { ToLprMasterData(data) }).Result;
+        }
+
+        public static Error UpdateLPRMasterDataWithoutCheck(this IRecognitionAgent agent, LPRMasterData data)
+        {
+            return agent.UpdateLprMasterData(new[] { ToLprMasterData(data) }).Result;
+        }
+
+        /// <summary>Adds the entry, or replaces the plate's entry if it has one.</summary>
+        public static Error InsertNewMasterData(this IRecognitionAgent agent, LPRMasterData data)
+        {
+            return agent.AddOrEditLprMasterData(null, ToLprMasterData(data));
+        }
+
+        /// <summary>The core keeps no history of changed entries.</summary>
+        public static Error UpdateMasterDataHistory(this IRecognitionAgent agent, List<LPRMasterData> changedEntries)
+        {
+            return Error.STD_ERR_METH_NOT_IMPL;
+        }
+
+        /// <summary>Putting a plate in the trash deletes it; the core keeps no trash to take it back from.</summary>
+        public static Error TrashMasterData(this IRecognitionAgent agent, string licensePlate, bool trash)
+        {
+            return trash ? agent.DeleteLprMasterData(licensePlate) : Error.STD_ERR_METH_NOT_IMPL;
+        }
+
+        /// <summary>Nothing to do: the core announces the changes made through it to the other clients itself.</summary>
+        public static void AnnounceDataUpdated(this IRecognitionAgent agent)
+        {
+        }
+
+        /// <summary>The titles of the first <paramref name="count"/> user-defined fields.</summary>
+        public static MethodResult<List<GenericDataFieldHeader>> LoadGenericFieldTitles(this IRecognitionAgent agent, int count)
+        {
+            var result = agent.LoadGenericFieldTitles();
+            return result.Result == Error.OK
+                ? new MethodResult<List<GenericDataFieldHeader>>(result.ReturnValue.Take(count).ToList())
+                : result;
+        }
+
+        private static LPRMasterData ToLPRMasterData(LprMasterData data)
+        {
+            return new LPRMasterData(data.LicensePlateText, data.GenericFields)
+            {
+                InstallationID = data.InstallationID, Enabled = data.Enabled, AlwaysValid = data.AlwaysValid, TimeID = data.TimeID,
+                GroupID = data.GroupID, GroupName = data.GroupName, CountryName = data.CountryName, CountryCode = data.CountryCode,
+                EmailAction = data.EmailAction, EmailText = data.EmailText, ValidFrom = data.ValidFrom, ValidTill = data.ValidTill
+            };
+        }
+
+        private static LprMasterData ToLprMasterData(LPRMasterData data)
+        {
+            return new LprMasterData(data.LicensePlateText, data.GenericFields)
+            {
+                InstallationID = data.InstallationID, Enabled = data.Enabled, AlwaysValid = data.AlwaysValid, TimeID = data.TimeID,
+                GroupID = data.GroupID, GroupName = data.GroupName, CountryName = data.CountryName, CountryCode = data.CountryCode,
+                EmailAction = data.EmailAction, EmailText = data.EmailText, ValidFrom = data.ValidFrom, ValidTill = data.ValidTill
+            };
+        }
+    }
+}
