@@ -35,7 +35,7 @@ namespace SolneDor.Base
 		OnYouScreenStayOpen = 26,
 		Operate = 27,
 		REPORT = Report,
-		SURVEILLANCE = 28,
+		SURVEILLANCE = Live,
 		Surveillance = SURVEILLANCE,
 		SURVEILLANCE_MODE = 29,
 		Survelliance = 30,

@@ -48,6 +48,11 @@ namespace SolneDor.BusinessLogic
         public static bool CommentNecessaryForArchiveMode(this IAuthorizationAgent agent, IEnumerable<Group> groups) =>
             groups?.Any(group => group.CommentNecessaryForArchiveMode) ?? false;
 
+        /// <summary>The logged-in user, or one of the user's groups, must give a comment before entering archive mode.</summary>
+        public static bool CurrentUserCommentNecessaryForArchiveMode(this IAuthorizationAgent agent) =>
+            agent.CommentNecessaryForArchiveMode(agent.CurrentUserID) ||
+            agent.CommentNecessaryForArchiveMode(agent.GroupIDsOfCurrentUser?.Select(agent.GetGroup).Where(group => group != null));
+
         public static bool CanManuallyRecord(this IAuthorizationAgent agent, long userID) =>
             agent.GetUser(userID)?.CanManuallyRecord ?? false;
 

@@ -14,6 +14,8 @@ namespace SolneDor.BusinessLogic
 
         public EntityReferenceSearchResultType Type { get; }
 
+        public EntityReferenceSearchResultType ResultType => Type;
+
         public LightweightEntity FoundEntity { get; }
 
         public LightweightEntity ReferenceEntity { get; }

@@ -18,6 +18,9 @@ namespace SolneDor.BusinessLogic
 		Group,
 		AccessControl,
 		AccessPoint,
-		EventInterfaceDevice
+		EventInterfaceDevice,
+		// The names the configuration search lists use for the same kinds.
+		Alarm = AlarmScenario,
+		UserButton = Button
 	}
 }

@@ -1,4 +1,3 @@
-using SolneDor.BusinessLogic.Data.AccessControl;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;

@@ -3,11 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using SolneDor.Base;
-using SolneDor.Media.HikVision;
-using SolneDor.Media.HikVision.IntegrateDetectionLib;
-using WindowsFormsApplication1;
 using Color = System.Drawing.Color;
-using ViewModelsOthers;
 using System.Windows;
 
 

@@ -1,10 +1,7 @@
 using System.Windows.Controls.Primitives;
 using SolneDor.Base;
-using SolneDor.Base.ExceptionService;
 using SolneDor.Media;
 using System.Windows.Media.Media3D;
-using SolneDor.Media.SolneDorTypes;
-using SolneDor.Media.Channel;
 using System.Windows.Threading;
 
 namespace SolneDor.Controls

@@ -7,6 +7,8 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.DigitalZoom;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.PTZ;
+using SolneDor.Controls.ViewModels.Click2Track;
+using SolneDor.Controls.ViewModels.GridObject;
 using SolneDor.DataAccess.Cameras;
 using SolneDor.Media;
 using SolneDor.Media.DirectShowRenderer;
@@ -32,14 +34,13 @@ namespace SolneDor.Controls
     /// View model of a camera tile: the camera's picture with its render window, digital zoom and
     /// presets, continuous PTZ with the mouse, manual alarm recording and tracking data.
     /// </summary>
-    public class CameraGridObjectViewModel : GridObjectViewModel, IDigitalZoomCamera
+    public class CameraGridObjectViewModel : GridObjectViewModel, IDigitalZoomCamera, IClick2TrackControl
     {
         private const long PtzLockTimeout = 60000;
 
         private readonly IDispatcherWrapper _dispatcherWrapper;
         private bool _isOpticalZoomEnabled;
         private bool _ptzMoving;
-        private bool _disableDoubleClick;
         private bool _trackingDataShow;
         private bool _trackingDataShowCounts;
         private bool _isIsearchAllowed = true;
@@ -48,6 +49,7 @@ namespace SolneDor.Controls
         private double _videoImageHeight;
         private PTZLockStatus _ptzLockStatus = PTZLockStatus.NotLocked;
         private AlarmRecordingEventInfo _alarmRecording;
+        private readonly DigitalZoomCalculator _digitalZoomCalculator;
 
         public CameraGridObjectViewModel(ICameraGridObject camGridObject, IDispatcherWrapper dispatcherWrapper)
             : base(camGridObject)
@@ -56,6 +58,14 @@ namespace SolneDor.Controls
             camGridObject.StatusControlLock = OnStatusControlLock;
             RenderWindowViewModel = new RenderWindowViewModel();
             RenderWindowViewModel.VideoImageSizeChanged = OnVideoImageSizeChanged;
+            RenderView = new RenderView { DataContext = this };
+            RenderWindowViewModel.Init(RenderView.ClippableWindowsFormsHost);
+            camGridObject.SetRenderWindowViewModel(RenderWindowViewModel);
+            _digitalZoomCalculator = new DigitalZoomCalculator(_dispatcherWrapper, new DigitalZoomControlAdapter(this));
+            Click2TrackViewModel = new Click2TrackViewModel(this);
+            ISearch = new ISearchViewModel();
+            ISearch.Results.Entity = camGridObject.LightEntity;
+            ISearch.Results.JumpToTimeInArchive = time => CameraGridObject.Goto(GotoMode.Exactly, time);
         }
 
         #region Camera
@@ -84,18 +94,13 @@ namespace SolneDor.Controls
 
         public RenderWindowViewModel RenderWindowViewModel { get; private set; }
 
+        /// <summary>The control the camera's picture is rendered into; the tile's view shows it.</summary>
+        public RenderView RenderView { get; private set; }
+
         /// <summary>Told the render size and the picture size whenever the picture size changes.</summary>
         public Action<Size, int, int> RenderVideoSizeChangedAction { get; set; }
 
         public bool IsDisposing { get; private set; }
-
-        public bool DisableDoubleClick
-        {
-            get { return _disableDoubleClick; }
-            set { Set(ref _disableDoubleClick, value); }
-        }
-
-        public bool IsCloseable => IsRemovable;
 
         public override bool KeepAspectRatio
         {
@@ -217,6 +222,89 @@ namespace SolneDor.Controls
         {
             get { return _isIsearchAllowed; }
             set { Set(ref _isIsearchAllowed, value); }
+        }
+
+        /// <summary>The image search over this camera's archive and its results.</summary>
+        public ISearchViewModel ISearch { get; private set; }
+
+        public void ToggleISearchCommandHandler()
+        {
+            SetISearchActivationState(IsIsearchAllowed && !ISearch.IsISearchEnabled);
+        }
+
+        /// <summary>
+        /// Turns the image search of this tile on or off; while it is on, the main window's search
+        /// panel works on this camera.
+        /// </summary>
+        public void SetISearchActivationState(bool active)
+        {
+            ISearch.IsISearchEnabled = active;
+            IsIsearch = active;
+            if (active)
+            {
+                ApplicationViewModel.ViewModel.MainWindow.SwitchISearch(ISearch);
+            }
+        }
+
+        #endregion
+
+        #region Click2Track
+
+        public Click2TrackViewModel Click2TrackViewModel { get; private set; }
+
+        public string Name => DisplayName;
+
+        public float Speed => CameraGridObject.Speed;
+
+        public StreamMode StreamMode => CameraGridObject.StreamMode;
+
+        public void ToggleClick2Track()
+        {
+            Click2TrackViewModel.SetClick2TrackEnabled(!Click2TrackViewModel.IsClick2TrackEnabled,
+                new PlaybackSetting(GridObject.Entity, StreamMode, Speed, Time));
+        }
+
+        /// <summary>A region of the picture was clicked: its camera takes this tile's place.</summary>
+        public PlaybackSetting ReplaceClick2TrackGridObject(long cameraID)
+        {
+            return SurroundingGridLayer?.ReplaceClick2TrackGridObject(cameraID, this);
+        }
+
+        /// <summary>The history went back or forth: that entry's camera takes this tile's place.</summary>
+        public void ReplaceClick2TrackGridObject(PlaybackSetting playbackSetting, HistoryMode historyMode)
+        {
+            SurroundingGridLayer?.ReplaceClick2TrackGridObject(playbackSetting.CameraID, this, playbackSetting, historyMode);
+        }
+
+        public NavigableExtendedStack<PlaybackSetting> GetClick2TrackHistory()
+        {
+            return Click2TrackViewModel.Click2TrackHistory;
+        }
+
+        /// <summary>
+        /// This tile replaced a Click2Track tile: it takes over the history and plays from where
+        /// the old camera was (or from the history entry's start).
+        /// </summary>
+        public void HandleClick2TrackReplacement(PlaybackSetting playbackSetting, NavigableExtendedStack<PlaybackSetting> click2TrackHistory, HistoryMode historyMode)
+        {
+            if (click2TrackHistory != null)
+            {
+                Click2TrackViewModel.Click2TrackHistory = click2TrackHistory;
+            }
+            Click2TrackViewModel.SetClick2TrackEnabled(true, playbackSetting);
+            if (playbackSetting == null || playbackSetting.StartTimestamp <= 0 || StreamMode == StreamMode.Live)
+            {
+                return;
+            }
+            CameraGridObject.Speed = playbackSetting.Speed;
+            if (playbackSetting.Speed != 0)
+            {
+                CameraGridObject.Play(playbackSetting.StartTimestamp);
+            }
+            else
+            {
+                CameraGridObject.Goto(GotoMode.Exactly, playbackSetting.StartTimestamp);
+            }
         }
 
         #endregion
@@ -461,7 +549,7 @@ namespace SolneDor.Controls
 
         public void ZoomToMatrix(ZoomInfo info)
         {
-            RenderWindowViewModel.SetAbsoluteZoom(info);
+            _digitalZoomCalculator.ZoomToMatrix(info);
         }
 
         public event Action<bool> DigitalZoomModeSwitchedEvent;
@@ -486,15 +574,14 @@ namespace SolneDor.Controls
         public void ZoomToPoint(Point center, double factor)
         {
             ClearCurrentPreset();
-            RenderWindowViewModel.ZoomToPoint(center, factor);
+            _digitalZoomCalculator.ZoomToPoint(center, factor);
         }
 
-        /// <summary>Moves the zoomed picture by the pointer's way from where the drag began.</summary>
+        /// <summary>Moves the zoomed picture to where the pointer dragged it.</summary>
         public void PanToPoint(Point point, Rect startRect)
         {
             ClearCurrentPreset();
-            var current = RenderWindowViewModel.GetAbsoluteZoomRect();
-            RenderWindowViewModel.MoveZoomWindow(startRect.X + point.X - current.X, startRect.Y + point.Y - current.Y);
+            _digitalZoomCalculator.PanToPoint(point, startRect);
         }
 
         #endregion
@@ -513,6 +600,7 @@ namespace SolneDor.Controls
             RenderVideoSizeChangedAction = null;
             base.Dispose();
             RenderWindowViewModel.Dispose();
+            RenderView.Dispose();
         }
     }
 }

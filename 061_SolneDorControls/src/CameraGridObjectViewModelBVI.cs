@@ -1,13 +1,10 @@
 using SolneDor.Base;
-using SolneDor.Base.TracingService;
 using SolneDor.Controls.ViewModels.GridObject;
 using SolneDor.Media;
-using SolneDor.Media.Channel;
 using System;
 using System.Windows;
 using SolneDor.Controls.ViewModels.GridObject;
 using System.Windows.Input;
-using SolneDor.Base.ExceptionService;
 
 namespace SolneDor.Controls
 {

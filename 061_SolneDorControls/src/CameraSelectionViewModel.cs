@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using SolneDor.Controls.ViewModels;
 using SolneDor.Base;
 using SolneDor.Controls.ViewModels.ListViewModels;
-using SolneDor.Controls.ViewModels.Navigation;
 
 namespace SolneDor.Controls
 {

@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.Controls.ViewModels.Map;
+using Configuration = SolneDor.Base.Configuration;
 
 namespace SolneDor.Controls
 {

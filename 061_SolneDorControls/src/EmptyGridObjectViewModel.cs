@@ -1,5 +1,6 @@
 using GalaSoft.MvvmLight;
 using SolneDor.BusinessLogic;
+using SolneDor.Media;
 using SolneDor.Media.GridObjects;
 using System.Reflection;
 

@@ -10,7 +10,6 @@ using SolneDor.Base;
 using SolneDor.Base.Configuration;
 using SolneDor.BusinessLogic;
 using SolneDor.Controls.Archive;
-using SolneDor.Controls.Configuration;
 using SolneDor.Media.GridObjects;
 
 namespace SolneDor.Controls
@@ -261,7 +260,7 @@ namespace SolneDor.Controls
             if (mode == DisplayMode.Archive)
             {
                 LightweightEntity lightweightEntity = InstallationManager.GetLightweightEntity(installationID, entityID);
-                if (lightweightEntity != null && lightweightEntity.IsEqualOrSubtypeOf(AudioArchiveControl.VirtualAudioID))
+                if (lightweightEntity != null && lightweightEntity.IsEqualOrSubtypeOf(ArchiveAudioPanel.VirtualAudioID))
                 {
                     // This runs before SetAudio is called. SetAudio is skipped when no audio
                     // archive control exists, but the method still returns.

@@ -8,6 +8,8 @@ using GalaSoft.MvvmLight;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.Controls.Archive;
+using SolneDor.Controls.ViewModels.GridObject;
+using SolneDor.Controls.ViewModels.Layers;
 using SolneDor.ImageResources;
 using SolneDor.Media;
 using SolneDor.Media.GridObjects;
@@ -19,7 +21,7 @@ namespace SolneDor.Controls
     /// the layers themselves. It wraps the grid object that does the work, places the tile in its
     /// layer (row, column, span), keeps its selection, focus and alarm flags and colours its border.
     /// </summary>
-    public class GridObjectViewModel : ViewModelBase, IGridObjectViewModel
+    public class GridObjectViewModel : ViewModelBase, IGridObjectViewModel, IGridObjectViewModelDoubleClicked
     {
         private readonly GridObjectViewModelAppearanceSettings _appearanceSettings;
         private UserControl _contentWindow;
@@ -42,6 +44,24 @@ namespace SolneDor.Controls
         private int _rowSpan = 1;
         private int _columnSpan = 1;
         private DetailedAlarmviewType _typeOfDetailedAlarmview = DetailedAlarmviewType.Default;
+        private readonly GridObjectViewModelDoubleClickHandler _doubleClickHandler;
+        private bool _disableDoubleClick;
+
+        /// <summary>
+        /// Builds the tile for an entity as a layer does (camera, map, web page ... or an empty
+        /// tile for none); with a grid object manager a camera plays its archive.
+        /// </summary>
+        public static GridObjectViewModel GetInstance(HeavyweightEntity entity, IGridObjectManager gridObjectManager, bool configMode)
+        {
+            return new GridObjectViewModelFactory(new CameraGridObjectFactory()).CreateGridObjectViewModel(
+                entity, gridObjectManager, configMode, new GridPosition(), DetailedAlarmviewType.Default, -1);
+        }
+
+        /// <summary>The entities an installation's tiles are read from, null for an unknown installation.</summary>
+        public static IEntityRepository GetEntityAgent(Guid installationID)
+        {
+            return InstallationManager.GetInstance().GetInstallation(installationID)?.EntityAgent;
+        }
 
         public GridObjectViewModel(IGridObject gridObject)
         {
@@ -56,6 +76,10 @@ namespace SolneDor.Controls
             gridObject.AlarmModeChangedEvent += OnGridObjectAlarmModeChanged;
             gridObject.IsFocusTileChangedEvent += OnGridObjectIsFocusTileChanged;
 
+            _doubleClickHandler = new GridObjectViewModelDoubleClickHandler(this,
+                () => SurroundingGridLayer.SendGridObjectToFocusTile(this),
+                () => RemoveFromLayer(null),
+                ShowIn1X1Layer);
             SelectObjectCommand = new RelayCommand(param => IsSelected = true);
             DigitalZoomModeCommand = new RelayCommand(param => EnableDigitalZoom());
             _appearanceSettings.Update();
@@ -92,6 +116,9 @@ namespace SolneDor.Controls
 
         /// <summary>Names the tile for UI automation.</summary>
         public string GeneratedAutomationID { get; set; }
+
+        /// <summary>The layer the tile sits in; null while it stands alone (a configuration page's camera).</summary>
+        public IGridLayerViewModel SurroundingGridLayer { get; set; }
 
         /// <summary>Called by the layer to remove this tile from it.</summary>
         public Action<GridObjectViewModel> RemoveMeFromLayerEvent { get; set; }
@@ -298,7 +325,7 @@ namespace SolneDor.Controls
         }
 
         /// <summary>The tile sits in the alarm window, where its border shows the alarm state.</summary>
-        public virtual bool IsIncludedInAlarmWindow => false;
+        public bool IsIncludedInAlarmWindow => SurroundingGridLayer?.IsAlarmWindowLayer == true;
 
         public Brush BorderBrushForAlarmWindow => AlarmMode ? GuiConstants.GridObjectAlarmModeBorder : GuiConstants.GridObjectStandardBorder;
 
@@ -355,8 +382,30 @@ namespace SolneDor.Controls
             GridObject.Visibility = false;
         }
 
+        public bool IsDisposed { get; protected set; }
+
+        /// <summary>The alarm window's tiles stay where the alarm put them.</summary>
+        public bool DisableDoubleClick
+        {
+            get { return _disableDoubleClick; }
+            set { Set(ref _disableDoubleClick, value); }
+        }
+
+        public bool IsCloseable => IsRemovable;
+
+        /// <summary>
+        /// A double click sends the tile to the layer's focus tile, closes a 1x1 layer's only tile,
+        /// or opens the tile's entity alone in a 1x1 layer.
+        /// </summary>
         public virtual void OnMouseDoubleClick()
         {
+            _doubleClickHandler.OnDoubleClicked();
+        }
+
+        private void ShowIn1X1Layer()
+        {
+            var application = ApplicationViewModel.ViewModel;
+            application.ShowGridLayer(InstallationID, EntityID, SurroundingGridLayer.CurrentDisplayMode, (int)GridPosition.Form);
         }
 
         protected virtual void RemoveFromLayer(object param)
@@ -396,6 +445,7 @@ namespace SolneDor.Controls
             GridObject.AlarmModeChangedEvent -= OnGridObjectAlarmModeChanged;
             GridObject.IsFocusTileChangedEvent -= OnGridObjectIsFocusTileChanged;
             RemoveMeFromLayerEvent = null;
+            IsDisposed = true;
             GridObject.Dispose();
             Cleanup();
         }

@@ -4,6 +4,8 @@ using System.Windows.Input;
 using SolneDor.Base;
 using SolneDor.TextResources;
 
+using SolneDor.Media;
+
 namespace SolneDor.Controls
 {
     /// <summary>

@@ -1,12 +1,7 @@
 using GalaSoft.MvvmLight.Messaging;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
-using SolneDor.Base.Messages;
-using SolneDor.Base.VideoProvider;
-using SolneDor.BusinessLogic.Client;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.Controls.Extensions;
-using SolneDor.Controls.ViewModels.DataProvider;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -51,9 +51,9 @@ namespace SolneDor.Controls
         {
             if (Instance == null)
             {
-                Base.StaticStopwatch.Start(Base.StaticStopwatch.CategoryStartup, "ViewModel dispatcher");
+                Base.Statistics.StaticStopwatch.Start(Base.Statistics.StaticStopwatch.CategoryStartup, "ViewModel dispatcher");
                 Instance = new VideowallDispatcherViewModel();
-                Base.StaticStopwatch.Stop(Base.StaticStopwatch.CategoryStartup, "ViewModel dispatcher");
+                Base.Statistics.StaticStopwatch.Stop(Base.Statistics.StaticStopwatch.CategoryStartup, "ViewModel dispatcher");
             }
             return Instance;
         }
@@ -338,7 +338,7 @@ namespace SolneDor.Controls
                     }
                     else
                     {
-                        var task = new System.Threading.Tasks.Task(() => videoWallInterface.SendEntityToVideowall(heavyweightEntity));
+                        var task = new System.Threading.Tasks.Task(() => videoWallInterface.SendEntityToVideowall(heavyweightEntity.InstallationID, heavyweightEntity.ID));
                         task.Start();
                     }
                 }

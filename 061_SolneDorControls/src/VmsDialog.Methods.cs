@@ -417,7 +417,7 @@ namespace SolneDor.Controls
         public static VmsDialogResult ShowQuestion(
             string message,
             string description,
-            bool cancelAvailable)
+            bool cancelAvailable = false)
         {
             return ShowQuestion(
                 OwnerWindow,

@@ -390,6 +390,11 @@ namespace SolneDor.Media.GridObjects
         /// </summary>
         Error Init(long time, float playbackspeed);
 
+        /// <summary>
+        /// A tile of the detailed alarm view: opens the archive at the alarm's time as the view type asks.
+        /// </summary>
+        Error Init(long time, DetailedAlarmviewType detailedAlarmviewType);
+
 		/// <summary>
 		/// Checks for disabled, offline, ...
 		/// </summary>
@@ -438,6 +443,11 @@ namespace SolneDor.Media.GridObjects
 		void MouseUp(Point pointFromRenderWindow);
 
         void SetRenderWindowViewModel(RenderWindowViewModel renderWindowViewModel);
+
+        /// <summary>Processors (a time code drawn into the picture ...) the rendered frames pass through.</summary>
+        void AddImageProcessor(Lanratra.Media.Contract.Interfaces.IImageProcessor imageProcessor);
+
+        void RemoveImageProcessor(Lanratra.Media.Contract.Interfaces.IImageProcessor imageProcessor);
 
         void DewarpingPositionChanged(PTZState newstate);
     }

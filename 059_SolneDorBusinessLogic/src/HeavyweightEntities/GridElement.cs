@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace SolneDor.BusinessLogic.HeavyweightEntities
 {
@@ -10,6 +11,18 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
     [Serializable]
     public class GridElement : IComparable
     {
+        /// <summary>The position of a tile in its layout, counted in rows from the top left.</summary>
+        public static long CalculateLayerPosition(GridElement targetElement, List<GridElement> gridElements)
+        {
+            return GridLayerEntity.CalculateLayerPosition(targetElement, gridElements);
+        }
+
+        /// <summary>The index in the list of the tile at a position, -1 if none is there.</summary>
+        public static long FindIndexForPosition(long position, List<GridElement> gridElements)
+        {
+            return gridElements.IndexOf(gridElements.FirstOrDefault(gridElement => CalculateLayerPosition(gridElement, gridElements) == position));
+        }
+
         public int ColumIndex;
 
         public int ColumSpan;

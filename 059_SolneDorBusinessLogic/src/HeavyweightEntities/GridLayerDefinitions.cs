@@ -32,6 +32,18 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
             return new GridLayerEntity(-1, string.Empty, (long)GridLayerType.GridLayer1x1, new List<GridElement>(), 1, 1);
         }
 
+        /// <summary>
+        /// A layout of the given type with rows x columns empty tiles of one installation (the alarm window's layer).
+        /// </summary>
+        public static GridLayerEntity CreateRegularRowsxColumnsLayer(long id, string name, EntityTypes type, int rows, int columns, Guid installationID)
+        {
+            var layer = CreateLayout(id, name, rows, columns);
+            layer.Type = (EntityType)type;
+            layer.InstallationID = installationID;
+            layer.GridElements.ForEach(tile => tile.InstallationID = installationID);
+            return layer;
+        }
+
         private static GridLayerEntity CreateLayout(long id, string name, int rows, int columns)
         {
             var tiles = new List<GridElement>();

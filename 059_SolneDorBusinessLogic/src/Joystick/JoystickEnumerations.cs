@@ -8,7 +8,10 @@ namespace SolneDor.BusinessLogic.Joystick
         PREDEFINED_LAYER,
         TEMPORARY_LAYER,
         MAP,
-        WEBPAGE
+        WEBPAGE,
+        // The names the client's button sequence handler uses for the same sources.
+        LAYER = PREDEFINED_LAYER,
+        LAYERDEFINITION = TEMPORARY_LAYER
     }
 
     // kept for compatibility reasons
@@ -19,6 +22,9 @@ namespace SolneDor.BusinessLogic.Joystick
         TILE,
         PREDEFINED_LAYER,
         TEMPORARY_LAYER,
-        DISPLAY_AGENT
+        DISPLAY_AGENT,
+        // The names the client's button sequence handler uses for the same targets.
+        NONE = UNDEFINED,
+        DISPLAYAGENT = DISPLAY_AGENT
     }
 }

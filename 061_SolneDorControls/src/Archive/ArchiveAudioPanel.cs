@@ -28,6 +28,9 @@ namespace SolneDor.Controls.Archive
         /// player.
         /// </summary>
         private static ArchiveAudioPanel AudioPanel;
+
+        /// <summary>The entities this panel plays: audio sources opened in archive mode come here, not into a grid layer.</summary>
+        public const EntityType VirtualAudioID = EntityType.AudioSource;
         private readonly ILogger _log = LoggerFactory.GetLogger(typeof(ArchiveAudioPanel));
         private AudioSettings _settings;
         private bool _archivePanelRegistered;

@@ -6,6 +6,7 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.Archive;
 using SolneDor.Media;
 using SolneDor.Media.GridObjects;
+using ViewerCore = SolneDor.BusinessLogic.ViewerCore;
 
 namespace SolneDor.Controls.Archive
 {
@@ -46,7 +47,7 @@ namespace SolneDor.Controls.Archive
                 }
                 // Cameras get a time-restriction check and the value 15000. Every other grid
                 // object is treated as audio.
-                archiveGridObject = new ArchiveCameraGridObject(gridObject, mediaInfo, new ArchiveTimeRestrictionCheck( gridObject.Entity.InstallationID),15000);
+                archiveGridObject = new ArchiveCameraGridObject(gridObject, mediaInfo, new ArchiveTimeRestrictionCheck(InstallationManager.GetLightweightEntity(gridObject.Entity.InstallationID, gridObject.Entity.ID)),15000);
             }
             else 
             {

@@ -1,9 +1,7 @@
 using System;
 using System.Windows;
 using SolneDor.Base;
-using SolneDor.Base.ExtensionClasses;
 using System.Windows.Input;
-using SolneDor.BusinessLogic.Data.Display;
 using System.Windows.Threading;
 
 namespace SolneDor.Controls.BVI

@@ -1,4 +1,3 @@
-using SolneDor.Controls.Adapter;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

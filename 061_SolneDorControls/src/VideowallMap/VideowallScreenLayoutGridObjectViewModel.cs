@@ -1,7 +1,6 @@
 using SolneDor.Base;
 using SolneDor.Controls.ViewModels.Map;
 using SolneDor.Controls.ViewModels.TreeViews;
-using SolneDor.Controls.Views.Map;
 using SolneDor.Media;
 using SolneDor.Media.GridObjects;
 using SolneDor.BusinessLogic;

@@ -5,6 +5,8 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.Joystick;
+using Source = SolneDor.BusinessLogic.Joystick.Source;
+using Target = SolneDor.BusinessLogic.Joystick.Target;
 using SolneDor.BusinessLogic.VideoWall;
 using SolneDor.Controls.ViewModels.Layers;
 

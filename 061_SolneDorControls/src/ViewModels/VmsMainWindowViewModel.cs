@@ -9,7 +9,6 @@ using Lanratra.Media.Contract;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.ViewerCore;
-using SolneDor.Controls.Printing;
 using SolneDor.Controls.SIP;
 using SolneDor.Controls.ViewModels.Layers;
 using SolneDor.Controls.ViewModels.LPR;
@@ -23,7 +22,6 @@ using System.Windows;
 using SolneDor.BusinessLogic.Sound;
 using SolneDor.TextResources;
 using System.Linq.Expressions;
-using SolneDor.Base.HeavyweightEntities;
 
 namespace SolneDor.Controls.ViewModels
 {

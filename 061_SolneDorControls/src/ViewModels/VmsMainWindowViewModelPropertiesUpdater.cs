@@ -28,7 +28,7 @@ namespace SolneDor.Controls.ViewModels
                     break;
                 case 1:
                     _properties.DisplayServerIP = installations[0].EntityAgent.CoreServiceAddress.Host;
-                    _properties.DisplayUserName = installations[0].AuthAgent.GetCurrentUserName(installations[0]);
+                    _properties.DisplayUserName = installations[0].AuthAgent.GetCurrentUserName();
                     break;
                 default:
                     _properties.DisplayServerIP = Resource1.DisplayServerIPMultiInstallationLogin;

@@ -2,12 +2,8 @@ using System;
 
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.Advanced;
 using SolneDor.Controls.ViewModels.Alarms;
 using SolneDor.Controls.ViewModels.ArchiveMode;
-using SolneDor.Controls.ViewModels.BitrateMonitor;
-using SolneDor.Controls.ViewModels.BitrateViewer;
-using SolneDor.Controls.ViewModels.Bookmarks;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.Controls.ViewModels.DataExport;
 using SolneDor.Controls.ViewModels.EntityTree;
@@ -15,9 +11,6 @@ using SolneDor.Controls.ViewModels.Events;
 using SolneDor.Controls.ViewModels.GridObject;
 using SolneDor.Controls.ViewModels.ISearch;
 using SolneDor.Controls.ViewModels.LPR;
-using SolneDor.Controls.ViewModels.Quickexport;
-using SolneDor.Controls.ViewModels.Video;
-using SolneDor.Controls.Views.ContextMenu;
 
 namespace SolneDor.Controls.ViewModels
 {

@@ -14,9 +14,9 @@ namespace SolneDor.Media.GridObjects
         /// <param name="entity">The entity.</param>
         /// <param name="streamMode">The stream mode.</param>
         /// <returns></returns>
-        public ICameraGridObject CreateCameraGridObject(HeavyweightEntity entity, StreamMode streamMode)
+        public ICameraGridObject CreateCameraGridObject(HeavyweightEntity entity, StreamMode streamMode, PrivacyWarmup privacyWarmup = null)
         {
-            return new CameraGridObjectImpl(entity, streamMode, null, null);
+            return new CameraGridObjectImpl(entity, streamMode, privacyWarmup, null);
         }
 
         /// <summary>

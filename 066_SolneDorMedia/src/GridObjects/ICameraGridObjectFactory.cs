@@ -8,7 +8,7 @@ namespace SolneDor.Media.GridObjects
         /// <summary>
         /// Creates the grid object for the entity in the given stream mode.
         /// </summary>
-        ICameraGridObject CreateCameraGridObject(HeavyweightEntity entity, StreamMode streamMode);
+        ICameraGridObject CreateCameraGridObject(HeavyweightEntity entity, StreamMode streamMode, PrivacyWarmup privacyWarmup = null);
 
         /// <summary>
         /// Audio-only counterpart of CreateCameraGridObject.

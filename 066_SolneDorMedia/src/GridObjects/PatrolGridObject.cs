@@ -54,8 +54,8 @@ namespace SolneDor.Media.GridObjects
         /// The base is built from the first playable entry's video source, because the patrol
         /// itself cannot be rendered; PatrolEntity keeps the patrol.
         /// </summary>
-        public PatrolGridObject(HeavyweightEntity entity, StreamMode streamType)
-            : base(GetHeavyweightEntity(entity), streamType, null, null)
+        public PatrolGridObject(HeavyweightEntity entity, StreamMode streamType, PrivacyWarmup privacyWarmup = null)
+            : base(GetHeavyweightEntity(entity), streamType, privacyWarmup, null)
         {
             PatrolEntity = (Patrol)entity;
             _timer = new ThreadingTimerAdapter();

@@ -39,7 +39,7 @@ namespace SolneDor.Controls.ViewModels.ArchiveMode
                 }
 
                 SelectedGridObject = new ArchiveCameraGridObject(gridObject, archiveMedia,
-                    new ArchiveTimeRestrictionCheck(gridObject.Entity.InstallationID),
+                    new ArchiveTimeRestrictionCheck(InstallationManager.GetLightweightEntity(gridObject.Entity.InstallationID, gridObject.Entity.ID)),
                     TimeSpan.FromSeconds(2.5).TotalMilliseconds);
                 // Removing the handler before adding it keeps it from being attached twice.
                 SelectedGridObject.TargetTimeChanged -= OnTargetTimeChanged;

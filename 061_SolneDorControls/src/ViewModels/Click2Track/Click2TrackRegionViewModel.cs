@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using SolneDor.Base;
+using SolneDor.BusinessLogic.HeavyweightEntities;
 using Control = System.Windows.Controls.Control;
 using SolneDor.Controls.Map;
 using GalaSoft.MvvmLight;

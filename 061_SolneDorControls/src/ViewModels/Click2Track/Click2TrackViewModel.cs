@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using SolneDor.Base;
+using SolneDor.BusinessLogic.HeavyweightEntities;
 using Control = System.Windows.Controls.Control;
 using SolneDor.Controls.ViewModels.GridObject;
 using SolneDor.Controls.ViewModels.Map;

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using SolneDor.Base;
 using SolneDor.Media;
+using SolneDor.Media.GridObjects;
 using SolneDor.Media.ImageProcessor;
 using VMS.Contract.Controller;
 using Lanratra.Export.Advanced.UI.ViewModels;

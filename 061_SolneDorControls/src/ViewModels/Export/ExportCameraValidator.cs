@@ -1,6 +1,5 @@
 using Lanratra.Export.Advanced.Contract;
 using SolneDor.BusinessLogic;
-using SiPass.Exception;
 using System;
 using VMS.Contract.Controller;
 

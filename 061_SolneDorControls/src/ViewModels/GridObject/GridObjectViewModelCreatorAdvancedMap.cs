@@ -8,6 +8,7 @@ using SolneDor.Controls.ViewModels.Map;
 using SolneDor.Controls.ViewModels.Map.Advanced;
 using SolneDor.Controls.ViewModels.Map.Advanced.ClusterStrategy;
 using SolneDor.Media.GridObjects;
+using MapObjectHandler = SolneDor.Media.GridObjects.MapObjectHandler;
 
 namespace SolneDor.Controls.ViewModels.GridObject
 {

@@ -49,7 +49,7 @@ namespace SolneDor.Controls.ViewModels.Layers
           
             // if the entity is of type GridLayer create the object directly, else create a new gridlayer with one element of the provided entity 
             // the new 1x1 gridlayer is not saved and only used temporarily for playback
-            if (ent.Type == EntityTypes.GridLayer)
+            if (ent.Type == (EntityType)EntityTypes.GridLayer)
             {
                 gridLayer = new GridLayer(ent);
                 TGridLayerViewModel vm = Create(gridLayer, gridObjectManager, mediaTime, speed);
@@ -92,7 +92,7 @@ namespace SolneDor.Controls.ViewModels.Layers
           
             // if the entity is of type GridLayer create the object directly, else create a new gridlayer with one element of the provided entity 
             // the new 1x1 gridlayer is not saved and only used temporarily
-            if (ent.Type == EntityTypes.GridLayer)
+            if (ent.Type == (EntityType)EntityTypes.GridLayer)
             {
                 gridLayer = new GridLayer(ent);
                 TGridLayerViewModel vm = Create(gridLayer, gridObjectManager, configMode, suppressPlay, true);

@@ -1,7 +1,6 @@
 #region Usings...
 
 using System;
-using SolneDor.BusinessLogic.Manager;
 using SolneDor.Controls.ViewModels.TreeViews;
 using SolneDor.BusinessLogic;
 using SolneDor.Base;
@@ -56,11 +55,11 @@ namespace SolneDor.Controls.ViewModels.Layers
 
 
             // Types are matched with IsEqualOrSubtypeOf, so subtypes of these types are shown too.
-            if (entity.IsEqualOrSubtypeOf(EntityTypes.CredentialProfile))
+            if (entity.IsEqualOrSubtypeOf((EntityType)EntityTypes.CredentialProfile))
             {
                 return true;
             }
-            if (entity.IsEqualOrSubtypeOf(EntityTypes.GridLayerConfig))
+            if (entity.IsEqualOrSubtypeOf((EntityType)EntityTypes.GridLayerConfig))
             {
                 return true;
             }
@@ -91,7 +90,7 @@ namespace SolneDor.Controls.ViewModels.Layers
                             parent = parent.Parent;
                             continue;
                         }
-                        if (parent.EntityModel.IsEqualOrSubtypeOf(EntityTypes.SiPass))
+                        if (parent.EntityModel.IsEqualOrSubtypeOf((EntityType)EntityTypes.SiPass))
                         {
                             return false;
                         }
@@ -109,8 +108,8 @@ namespace SolneDor.Controls.ViewModels.Layers
 
         private bool CheckVisibilityVideoDevice(LightweightEntity entity)
         {
-            if (entity.IsEqualOrSubtypeOf(EntityTypes.PhysicalVideoDevice) ||
-                          entity.IsEqualOrSubtypeOf(EntityTypes.MonitoringPort))
+            if (entity.IsEqualOrSubtypeOf((EntityType)EntityTypes.PhysicalVideoDevice) ||
+                          entity.IsEqualOrSubtypeOf((EntityType)EntityTypes.MonitoringPort))
             {
                 return true;
             }

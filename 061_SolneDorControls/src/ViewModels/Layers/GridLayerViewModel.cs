@@ -14,10 +14,7 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.DigitalZoom;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.Joystick;
-using SolneDor.BusinessLogic.Rules;
 using SolneDor.Controls.Archive;
-using SolneDor.Controls.PluggableDevices.PluggableMap;
-using SolneDor.Controls.ViewModels.AlertManager;
 using SolneDor.Controls.ViewModels.Click2Track;
 using SolneDor.Controls.ViewModels.GridObject;
 using SolneDor.Controls.ViewModels.Map;
@@ -379,7 +376,7 @@ namespace SolneDor.Controls.ViewModels.Layers
         /// <summary>
         /// Delegates to the lazy-capable constructor with suppressPlay false and canBeLazy true.
         /// </summary>
-        public GridLayerViewModel(GridLayer gridLayerObject, IGridObjectManager gridObjectManager, bool configMode, IGridObjectViewModelFactory gridObjectViewModelFactory = null)
+        public GridLayerViewModel(GridLayer gridLayerObject, IGridObjectManager gridObjectManager, bool configMode = false, IGridObjectViewModelFactory gridObjectViewModelFactory = null)
             :
             this(gridLayerObject, gridObjectManager, configMode, false, true, gridObjectViewModelFactory)
         {
@@ -440,9 +437,9 @@ namespace SolneDor.Controls.ViewModels.Layers
             InstallationManager.GetInstance().HeavyweightEventReceived += OnEntityChanged;
         }
 
-        public static GridLayerViewModel CreateGridLayer(HeavyweightEntity ent, IGridObjectManager gridObjectManager, bool configMode)
+        public static GridLayerViewModel CreateGridLayer(HeavyweightEntity ent, IGridObjectManager gridObjectManager = null, bool configMode = false)
         {
-            return new GridLayerViewModelFactory().CreateGridLayer(ent, gridObjectManager, configMode);
+            return new GridLayerViewModelFactory().CreateGridLayer(ent, gridObjectManager, configMode, false, -1L);
         }
 
         public static GridLayerViewModel CreateGridLayer(HeavyweightEntity ent, IGridObjectManager gridObjectManager, bool configMode, bool suppressPlay)
@@ -2419,7 +2416,7 @@ namespace SolneDor.Controls.ViewModels.Layers
             CameraGridObjectViewModel camVM = temp as CameraGridObjectViewModel;
             if (camVM != null)
             {
-                if (camVM.CameraGridObject.CameraStreamMode == StreamMode.Play)
+                if (camVM.CameraGridObject.StreamMode == StreamMode.Play)
                 {
                     camVM.Play();
                 }

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Base;
-using SolneDor.BusinessLogic.Advanced.GridObject;
 using SolneDor.Controls.Archive;
 using SolneDor.Controls.ViewModels.Click2Track;
 using SolneDor.Controls.ViewModels.GridObject;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls.ViewModels.Layers;
-using SolneDor.Controls.ViewModels.Window;
 
 namespace SolneDor.Controls.ViewModels.Patrol
 {
