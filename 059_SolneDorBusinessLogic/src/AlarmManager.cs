@@ -32,6 +32,19 @@ namespace SolneDor.BusinessLogic
         /// </summary>
         public ITriggeredAlarm ActiveAlarm { get; private set; }
 
+        /// <summary>
+        /// The display mode the client works in, which the client tells the manager on each mode change.
+        /// </summary>
+        public DisplayMode ClientMode { get; private set; } = DisplayMode.SURVEILLANCE;
+
+        public void StartLive() => ClientMode = DisplayMode.SURVEILLANCE;
+
+        public void StartArchive() => ClientMode = DisplayMode.Archive;
+
+        public void StartReport() => ClientMode = DisplayMode.Report;
+
+        public void StartConfiguration() => ClientMode = DisplayMode.Configuration;
+
         public static AlarmManager GetInstance()
         {
             lock (InstanceLock)
@@ -187,10 +200,10 @@ namespace SolneDor.BusinessLogic
         /// <summary>
         /// The operator takes up the alarm; the installation is told.
         /// </summary>
-        public void AlarmActivated(ITriggeredAlarm alarm)
+        public Error AlarmActivated(ITriggeredAlarm alarm)
         {
             ActiveAlarm = alarm;
-            Announce(EventType.ALARM_ACTIVATED, alarm, null);
+            return Announce(EventType.ALARM_ACTIVATED, alarm, null) ? Error.OK : new Error(ErrorCode.ObjectNotFound);
         }
 
         public void AlarmConfirmed(ITriggeredAlarm alarm, string comment)
@@ -212,11 +225,11 @@ namespace SolneDor.BusinessLogic
         /// The event for the alarm, by the current user, goes to the installation the alarm came from; the alarm takes
         /// on its state when the installation reports the event back.
         /// </summary>
-        private void Announce(EventType type, ITriggeredAlarm alarm, string comment)
+        private bool Announce(EventType type, ITriggeredAlarm alarm, string comment)
         {
             if (alarm == null)
             {
-                return;
+                return false;
             }
             var evt = EventFactory.CreateEvent(type, alarm);
             if (evt is UserAlarmBaseEvent userEvent)
@@ -227,9 +240,10 @@ namespace SolneDor.BusinessLogic
             if (installation == null)
             {
                 Log.Info("Announce", "No installation " + alarm.InstallationID + " for " + evt);
-                return;
+                return false;
             }
             installation.Announce(evt);
+            return true;
         }
 
         /// <summary>

@@ -62,9 +62,9 @@ namespace SolneDor.Controls
                 LicenseCheckTimer licenseCheckTimer = LicenseCheckTimer.GetInstance();
                 if (!IsService)
                 {
-                    licenseChangeNotification.Dispatcher = DelegateUtils.Dispatcher;
-                    licenseCheckTimer.Dispatcher = DelegateUtils.Dispatcher;
-                    RightsNotifier.Dispatcher = DelegateUtils.Dispatcher;
+                    licenseChangeNotification.Dispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
+                    licenseCheckTimer.Dispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
+                    RightsNotifier.Dispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
                 }
             }
         }
@@ -635,7 +635,7 @@ namespace SolneDor.Controls
             InstallationFacade installation = InstallationManager.GetInstance().GetInstallation(LPRModeInstallationID);
             if (installation != null && installation.RecognitionAgent != null)
             {
-                installation.RecognitionAgent.InitAssociatedCams();
+                installation.RecognitionAgent.InitForClientLprMode(installation.EntityAgent);
                 MainWindow.LprViewModel.Init(LPRModeInstallationID);
             }
 
@@ -1119,7 +1119,7 @@ namespace SolneDor.Controls
             if (task.Exception != null) return;
             if (!task.Result) return;
 
-            Error returnCode = AlarmManager.GetInstance().AlarmActivated(alarm);
+            Error returnCode = AlarmManager.GetInstance().AlarmActivated((ITriggeredAlarm)alarm);
             if (returnCode != Error.OK)
             {
                 VmsDialogs.ShowError(string.Empty, null, returnCode);
@@ -1713,11 +1713,11 @@ namespace SolneDor.Controls
             if (action.CameraID > 0)
             {
                 entityID = action.CameraID;
-                authorized = InstallationManager.GetInstance().GetInstallation(alarm.InstallationID).AuthAgent.IsUserAuthorizedForAny(InstallationManager.GetInstance().GetInstallation(alarm.InstallationID).AuthAgent.CurrentUserID, action.CameraID, RightType.VIEW_CAMERA);
+                authorized = new MethodResult<bool>(Error.OK, InstallationManager.GetInstance().GetInstallation(alarm.InstallationID).AuthAgent.IsUserAuthorizedForAny(InstallationManager.GetInstance().GetInstallation(alarm.InstallationID).AuthAgent.CurrentUserID, action.CameraID, RightType.VIEW_CAMERA));
             }
             else if (action.LayerID > 0)
             {
-                authorized = InstallationManager.GetInstance().GetInstallation(alarm.InstallationID).AuthAgent.IsUserAuthorizedForAny(InstallationManager.GetInstance().GetInstallation(alarm.InstallationID).AuthAgent.CurrentUserID, action.LayerID, RightType.VIEW_LAYER);
+                authorized = new MethodResult<bool>(Error.OK, InstallationManager.GetInstance().GetInstallation(alarm.InstallationID).AuthAgent.IsUserAuthorizedForAny(InstallationManager.GetInstance().GetInstallation(alarm.InstallationID).AuthAgent.CurrentUserID, action.LayerID, RightType.VIEW_LAYER));
                 entityID = action.LayerID;
             }
             var entity = InstallationManager.GetInstance().GetInstallation(alarm.InstallationID).EntityAgent.GetLightweightEntity(entityID);
@@ -2651,7 +2651,7 @@ namespace SolneDor.Controls
             _gridLayerHandler.ShowGridLayer(installationID, entityID, mode, windowIndex, suppressLayerSelectionChange, -1, digitalZoomInfo);
             OnProfileChanged(null, null);
         }
-        public void ShowGridLayer(GridLayerViewModel gridLayerViewModel, DisplayMode mode, int windowIndex)
+        public void ShowGridLayer(GridLayerViewModel gridLayerViewModel, DisplayMode mode, int windowIndex = -1)
         {
             _gridLayerHandler.ShowGridLayer(gridLayerViewModel, mode, windowIndex);
             OnProfileChanged(null, null);
@@ -2949,7 +2949,7 @@ namespace SolneDor.Controls
             long lastLayer = -1;
 
             if (profile.LayerIDs.Count > 0)
-                lastLayer = profile.LayerIDs[profile.LayerIDs.Count - 1];
+                lastLayer = (long)profile.LayerIDs[profile.LayerIDs.Count - 1];
 
             foreach (long layer in profile.LayerIDs)
             {

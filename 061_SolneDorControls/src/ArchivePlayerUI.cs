@@ -7,7 +7,7 @@ namespace SolneDor.Controls
     /// Player controls surface that reflects sync, gap jumping and speed and forwards play and
     /// pause commands.
     /// </summary>
-    public interface ArchivePlayerUI
+    public interface ArchivePlayerUI : IArchivePlayerUI
     {
         void SelectedGridObjectChanged();
 

@@ -8,7 +8,7 @@ namespace SolneDor.Controls
     /// Player view model over all visible media sources; playback commands act on the selected or
     /// synchronized sources.
     /// </summary>
-    public interface ArchivePlayerViewModel
+    public interface ArchivePlayerViewModel : IArchivePlayerViewModel
     {
         event EventHandler VisibleMediaSourcesChanged;
 

@@ -466,7 +466,7 @@ namespace SolneDor.Controls
             return GetDigitalPresets().FirstOrDefault(p => p.Name == presetName);
         }
 
-        private IEnumerable<DigitalPresetPositionEntity> GetDigitalPresets()
+        internal IEnumerable<DigitalPresetPositionEntity> GetDigitalPresets()
         {
             var installation = InstallationManager.GetInstance().GetInstallation(InstallationID);
             var camera = installation?.EntityAgent.GetLightweightEntity(CameraID);

@@ -19,7 +19,9 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         StartAlarm,
         EndAlarm,
         ExecuteProgram,
-        StartPatrol
+        StartPatrol,
+        // A button whose action runs on press and whose second action runs on release.
+        PUSH_BUTTON
     }
 
 }

@@ -10,6 +10,9 @@ namespace SolneDor.BusinessLogic.HeavyweightEvents
         /// </summary>
         public List<long> GroupIds { get; set; } = new List<long>();
 
+        /// <summary>The plate's first group, -1 for a plate in no group.</summary>
+        public long GroupID => GroupIds.Count > 0 ? GroupIds[0] : -1;
+
         /// <summary>
         /// Passes TriggerLpr as the type to Trigger's protected constructor.
         /// </summary>

@@ -134,12 +134,24 @@ namespace SolneDor.BusinessLogic.VideoWall
 
         public ErrorCode SendLayerToVideowall(GridLayerEntity layerEntity)
         {
-            var result = _displayAgent.SendLayerToVideowall(layerEntity, Guid.Empty, -1);
+            return SendLayerToVideowall(layerEntity, Guid.Empty, -1);
+        }
+
+        /// <summary>The screen shows the layer, marked as showing the given alarm (no alarm: Guid.Empty, -1).</summary>
+        public ErrorCode SendLayerToVideowall(GridLayerEntity layerEntity, Guid alarmInstallationID, long alarmID)
+        {
+            var result = _displayAgent.SendLayerToVideowall(layerEntity, alarmInstallationID, alarmID);
             if (result != ErrorCode.OK)
             {
                 OnScreenModuleNotReachable?.Invoke(_screenModule);
             }
             return result;
+        }
+
+        /// <summary>The screen shows an empty layer.</summary>
+        public ErrorCode ClearVideowall()
+        {
+            return SendLayerToVideowall(GridLayerDefinitions.CreateEmptyGridLayer());
         }
 
         public ErrorCode SendEntityToVideowall(Guid installationID, long entityID)

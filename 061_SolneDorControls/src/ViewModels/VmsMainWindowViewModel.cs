@@ -23,6 +23,8 @@ using SolneDor.BusinessLogic.Sound;
 using SolneDor.TextResources;
 using System.Linq.Expressions;
 
+using SolneDor.Base.Statistics;
+
 namespace SolneDor.Controls.ViewModels
 {
 	public class VmsMainWindowViewModel : VmsWindowViewModel, IVmsMainWindowViewModelProperties
@@ -945,7 +947,7 @@ namespace SolneDor.Controls.ViewModels
 			BorderlessDisplay = !ConfigurationManager.Conf.GridElementBorderAlwaysVisible;
 		}
 
-		public override void Init(Configuration.Configuration configuration)
+		public override void Init(SolneDor.Base.Configuration.Configuration configuration)
 		{
 			base.Init(configuration);
 			MergedAlarmSystemList.Init(configuration);
@@ -1000,7 +1002,7 @@ namespace SolneDor.Controls.ViewModels
 			iSearchSwitcher.Switch(this, newISearchViewModel);
 		}
 
-		public override void UpdateConfiguration(Configuration.Configuration configuration)
+		public override void UpdateConfiguration(SolneDor.Base.Configuration.Configuration configuration)
 		{
 			base.UpdateConfiguration(configuration);
 

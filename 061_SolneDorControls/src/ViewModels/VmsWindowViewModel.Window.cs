@@ -24,7 +24,6 @@ namespace SolneDor.Controls.ViewModels
         private DisplayMode _currentDisplayMode = DisplayMode.SURVEILLANCE;
         private bool _visible;
         private bool _fullScreenMode;
-        private bool _userInterfaceLocked;
         private WindowState _windowState = WindowState.Normal;
         private double _left;
         private double _top;
@@ -359,10 +358,12 @@ namespace SolneDor.Controls.ViewModels
             }
         }
 
-        /// <summary>A profile that blocks UI changes keeps the user from closing layers.</summary>
+        /// <summary>A profile blocks UI changes: the user closes no layers and uses no configurable shortcuts.</summary>
+        public bool LockUserInterface { get; private set; }
+
         public void CheckForUserInterfaceLocking()
         {
-            _userInterfaceLocked = InstallationManager.GetInstance().GetInstallationIDs()
+            LockUserInterface = InstallationManager.GetInstance().GetInstallationIDs()
                 .Select(id => InstallationManager.GetInstance().GetInstallation(id))
                 .Any(installation => installation != null && installation.EventAgent.GetCurrentUserProfile()?.BlockUIChanges == true);
             CommandManager.InvalidateRequerySuggested();
@@ -377,12 +378,12 @@ namespace SolneDor.Controls.ViewModels
         internal virtual bool CloseLayerEnabled()
         {
             var layer = GetGridLayersViewModel()?.SelectedGridLayerViewModel;
-            return !_userInterfaceLocked && !IsAlarmActive && layer != null && layer.IsClosableLayer;
+            return !LockUserInterface && !IsAlarmActive && layer != null && layer.IsClosableLayer;
         }
 
         internal virtual bool CloseAllLayersEnabled()
         {
-            return !_userInterfaceLocked && !IsAlarmActive && GetGridLayersViewModels().Any(gridLayers => gridLayers.GridLayerViewModels.Count > 0);
+            return !LockUserInterface && !IsAlarmActive && GetGridLayersViewModels().Any(gridLayers => gridLayers.GridLayerViewModels.Count > 0);
         }
 
         internal virtual void CloseLayer()
