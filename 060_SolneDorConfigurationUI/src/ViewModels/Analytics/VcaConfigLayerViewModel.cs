@@ -3,8 +3,8 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
     using Base;
     using BusinessLogic.HeavyweightEntities;
     using Controls.ViewModels.Configuration;
-    using System;
-    using System.Collections.Generic;
+    using global::System;
+    using global::System.Collections.Generic;
     using TextResources;
 
     /// <summary>

@@ -9,16 +9,16 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
     using SolneDor.Controls.ViewModels.Configuration;
     using SolneDor.Media;
     using SolneDor.TextResources;
-    using System;
-    using System.Collections.Generic;
-    using System.Collections.ObjectModel;
-    using System.Linq;
-    using System.Threading.Tasks;
-    using System.Windows;
-    using System.Windows.Controls;
-    using System.Windows.Input;
-    using System.Windows.Media;
-    using System.Windows.Shapes;
+    using global::System;
+    using global::System.Collections.Generic;
+    using global::System.Collections.ObjectModel;
+    using global::System.Linq;
+    using global::System.Threading.Tasks;
+    using global::System.Windows;
+    using global::System.Windows.Controls;
+    using global::System.Windows.Input;
+    using global::System.Windows.Media;
+    using global::System.Windows.Shapes;
     using VideoAnalysisRuleOV6 = SolneDor.BusinessLogic.HeavyweightEntities.VideoAnalysisRuleOV6;
 
     public class VcaRuleConfigPageViewModel : ConfigPageViewModel

@@ -1,6 +1,6 @@
 namespace SolneDor.ConfigurationUI.ViewModels.Audio
 {
-    using System;
+    using global::System;
     using Base;
     using BusinessLogic;
     using BusinessLogic.HeavyweightEntities;

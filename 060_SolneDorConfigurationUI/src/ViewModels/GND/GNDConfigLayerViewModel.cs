@@ -1,8 +1,8 @@
 namespace SolneDor.ConfigurationUI.ViewModels.GND
 {
-    using System.Collections.Generic;
-    using System.Linq;
-    using System.Windows;
+    using global::System.Collections.Generic;
+    using global::System.Linq;
+    using global::System.Windows;
     using BusinessLogic;
     using BusinessLogic.HeavyweightEntities;
     using Base;

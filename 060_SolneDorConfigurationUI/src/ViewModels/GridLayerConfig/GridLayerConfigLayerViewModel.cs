@@ -1,7 +1,7 @@
 namespace SolneDor.ConfigurationUI.ViewModels.GridLayerConfig
 {
-    using System;
-    using System.Windows.Controls;
+    using global::System;
+    using global::System.Windows.Controls;
     using Base;
     using BusinessLogic.HeavyweightEntities;
     using Controls.ViewModels.Configuration;

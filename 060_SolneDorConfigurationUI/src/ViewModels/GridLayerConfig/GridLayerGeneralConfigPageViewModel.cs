@@ -9,10 +9,10 @@ using SolneDor.ImageResources;
 
 namespace SolneDor.ConfigurationUI.ViewModels.GridLayerConfig
 {
-    using System;
-    using System.Collections.Generic;
-    using System.ComponentModel;
-    using System.Linq;
+    using global::System;
+    using global::System.Collections.Generic;
+    using global::System.ComponentModel;
+    using global::System.Linq;
     using TextResources;
     using static System.String;
 

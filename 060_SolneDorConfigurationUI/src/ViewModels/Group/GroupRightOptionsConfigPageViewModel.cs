@@ -2,7 +2,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Group
 {
     #region Using Directives
 
-    using System;
+    using global::System;
 
     using GalaSoft.MvvmLight.CommandWpf;
 

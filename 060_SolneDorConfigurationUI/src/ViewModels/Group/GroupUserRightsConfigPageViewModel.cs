@@ -1,9 +1,9 @@
 namespace SolneDor.ConfigurationUI.ViewModels.Group
 {
-    using System.Collections.Generic;
-    using System.Drawing;
-    using System.Windows;
-    using System.Windows.Controls;
+    using global::System.Collections.Generic;
+    using global::System.Drawing;
+    using global::System.Windows;
+    using global::System.Windows.Controls;
     using BusinessLogic;
     using BusinessLogic.HeavyweightEntities;
     using BusinessLogic.LightweightEntities;

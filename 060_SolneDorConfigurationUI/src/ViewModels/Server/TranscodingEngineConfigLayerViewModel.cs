@@ -1,6 +1,6 @@
 namespace SolneDor.ConfigurationUI.ViewModels.Server
 {
-    using System;
+    using global::System;
     using Base;
     using BusinessLogic;
     using Controls.ViewModels.Configuration;

@@ -1,10 +1,10 @@
 namespace SolneDor.ConfigurationUI.ViewModels.Server
 {
-    using System;
-    using System.Collections.Generic;
-    using System.Linq;
-    using System.Threading.Tasks;
-    using System.Windows;
+    using global::System;
+    using global::System.Collections.Generic;
+    using global::System.Linq;
+    using global::System.Threading.Tasks;
+    using global::System.Windows;
     using Base;
 
     using BusinessLogic;

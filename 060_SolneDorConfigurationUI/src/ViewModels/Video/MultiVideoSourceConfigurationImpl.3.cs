@@ -2,8 +2,8 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
 {
 	#region Using Directives
 
-	using System;
-	using System.Collections.Generic;
+	using global::System;
+	using global::System.Collections.Generic;
 
 	using SolneDor.Base;
 	using SolneDor.BusinessLogic;

@@ -1,11 +1,11 @@
 namespace SolneDor.ConfigurationUI.ViewModels.Video
 {
-    using System;
-    using System.Collections.Generic;
-    using System.IO;
-    using System.Runtime.InteropServices;
-    using System.Windows.Media.Imaging;
-    using System.Xml.Linq;
+    using global::System;
+    using global::System.Collections.Generic;
+    using global::System.IO;
+    using global::System.Runtime.InteropServices;
+    using global::System.Windows.Media.Imaging;
+    using global::System.Xml.Linq;
 
     using SolneDor.Base;
     using SolneDor.BusinessLogic;
@@ -15,9 +15,9 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
     using SolneDor.TextResources;
     using Xceed.Wpf.Toolkit;
 
-    using ImageSource = System.Windows.Media.ImageSource;
-    using MediaColor = System.Windows.Media.Color;
-    using MediaColors = System.Windows.Media.Colors;
+    using ImageSource = global::System.Windows.Media.ImageSource;
+    using MediaColor = global::System.Windows.Media.Color;
+    using MediaColors = global::System.Windows.Media.Colors;
 
     /// <summary>
     /// Class to configure one or more VideoSources at once.
