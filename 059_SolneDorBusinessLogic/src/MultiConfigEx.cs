@@ -9,5 +9,9 @@ namespace SolneDor.BusinessLogic
         public MultiConfigEx(bool isMultiConfig, bool isAvailable, T value) : base(isMultiConfig, isAvailable, value)
         {
         }
+
+        public MultiConfigEx(bool isMultiConfig, bool isAvailable, T value, bool isUndefined) : base(isMultiConfig, isAvailable, value, isUndefined)
+        {
+        }
     }
 }

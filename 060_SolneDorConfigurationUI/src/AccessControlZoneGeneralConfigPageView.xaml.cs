@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using SolneDor.BusinessLogic.ViewModel;
-using SolneDor.ResourceManagement.Text.UI;
 
 namespace SolneDor.ConfigurationUI
 {

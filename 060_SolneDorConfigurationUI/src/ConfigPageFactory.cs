@@ -1,12 +1,5 @@
 using System.Windows.Controls;
-using SolneDor.ConfigurationUI.Analytics;
-using SolneDor.ConfigurationUI.EventInterface;
 using SolneDor.ConfigurationUI.GridLayerConfig;
-using SolneDor.ConfigurationUI.Map;
-using SolneDor.ConfigurationUI.Patrol;
-using SolneDor.ConfigurationUI.Sequence;
-using SolneDor.ConfigurationUI.Server;
-using SolneDor.ConfigurationUI.System;
 using SolneDor.ConfigurationUI.ViewModels;
 using SolneDor.ConfigurationUI.ViewModels.Audio;
 using SolneDor.ConfigurationUI.ViewModels.Map;
@@ -26,14 +19,8 @@ using SolneDor.ConfigurationUI.ViewModels.SPS;
 using SolneDor.ConfigurationUI.ViewModels.GridLayerConfig;
 using SolneDor.ConfigurationUI.ViewModels.System;
 using SolneDor.ConfigurationUI.ViewModels.EventInterface;
-using SolneDor.ConfigurationUI.LPR;
-using SolneDor.ConfigurationUI.GND;
-using SolneDor.ConfigurationUI.Analytics;
-using SolneDor.ConfigurationUI.CustomMedia;
 using SolneDor.ConfigurationUI.Group;
-using SolneDor.ConfigurationUI.EventInterface.Library;
 using SolneDor.ConfigurationUI.ViewModels.AccessControl;
-using SolneDor.ConfigurationUI.AccessControl;
 
 namespace SolneDor.ConfigurationUI
 {

@@ -17,9 +17,7 @@ using SolneDor.ConfigurationUI.Annotations;
 using SolneDor.ConfigurationUI.DeviceFinder;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.TreeViews;
-using SolneDor.ONVIF;
 using SolneDor.TextResources;
-using SolneDor.UPnP;
 
 namespace SolneDor.ConfigurationUI
 {

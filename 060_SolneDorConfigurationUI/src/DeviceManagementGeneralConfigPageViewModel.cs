@@ -2,7 +2,6 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.LightweightEntities;
-using SolneDor.BusinessLogic.ObjectFilter.DataContext;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels;
 using SolneDor.Controls.ViewModels.Configuration;

@@ -16,7 +16,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Controls;
 using SolneDor.TextResources;
 using SolneDor.Base.Configuration;
-using SolneDor.ConfigurationUI.ViewModels.ListEntries;
 
 namespace SolneDor.ConfigurationUI
 {

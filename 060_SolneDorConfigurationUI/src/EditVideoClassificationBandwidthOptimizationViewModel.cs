@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
-using SolneDor.Base.Constants;
 using SolneDor.Controls.ViewModels.Configuration;
 
 namespace SolneDor.ConfigurationUI

@@ -1,6 +1,5 @@
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.Layers;
 using SolneDor.Controls;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using System.Windows.Threading;
 
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.EventActions;
 using SolneDor.TextResources;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;

@@ -5,7 +5,6 @@ using SolneDor.ConfigurationUI.ViewModels.Video;
 using SolneDor.Controls;
 using SolneDor.Controls.Grid;
 using SolneDor.ImageResources;
-using SolneDor.Media.Interfaces;
 using System.Collections.Generic;
 using System.Windows.Media;
 

@@ -15,7 +15,6 @@ using SolneDor.ConfigurationUI.ViewModels.Analytics;
 using SolneDor.Controls;
 using SolneDor.Controls.Archive;
 using SolneDor.Media;
-using SolneDor.Media.Interfaces;
 using SolneDor.TextResources;
 
 using Point = System.Windows.Point;

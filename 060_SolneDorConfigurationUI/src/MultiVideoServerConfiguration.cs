@@ -3,7 +3,6 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.ConfigurationUI.ViewModels.Video;
 using SolneDor.Controls.Grid;
-using SolneDor.Media.Interfaces;
 using System.Collections.Generic;
 
 

@@ -6,7 +6,6 @@ using SolneDor.BusinessLogic.LightweightEntities;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.Controls.ViewModels.ListViewModels;
-using SolneDor.Diagnostics;
 using SolneDor.TextResources;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -8,9 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
-using SolneDor.Base.VmsLogging;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.EntityTypes;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls;
 

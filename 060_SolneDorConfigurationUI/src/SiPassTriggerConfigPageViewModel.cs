@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.Exceptions;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.Controls.Views;

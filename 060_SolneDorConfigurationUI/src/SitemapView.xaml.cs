@@ -1,4 +1,3 @@
-using SolneDor.BusinessLogic.Security;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels;
 using SolneDor.Controls.ViewModels.Configuration;

@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.Interfaces;
 using Resource = SolneDor.TextResources.Resource1;
 
 namespace SolneDor.ConfigurationUI

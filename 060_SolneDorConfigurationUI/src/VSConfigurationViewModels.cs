@@ -6,14 +6,12 @@ using System.Windows;
 using System.Windows.Controls;
 
 using SolneDor.Base;
-using SolneDor.Base.Media;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.ConfigurationUI.ViewModels;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.ListViewModels;
 using SolneDor.Media;
-using SolneDor.Media.Interfaces;
 using SolneDor.TextResources;
 
 namespace SolneDor.ConfigurationUI

@@ -6,7 +6,6 @@ namespace SolneDor.ConfigurationUI
     using SolneDor.Controls.Archive;
     using SolneDor.Controls.ViewModels.Configuration;
     using SolneDor.Media;
-    using SolneDor.Media.Interfaces.ImageProcessor;
     using SolneDor.ImageResources;
     using SolneDor.TextResources;
     using System;

@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight.CommandWpf;
 using SolneDor.Base;
-using SolneDor.Base.Utility;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls;

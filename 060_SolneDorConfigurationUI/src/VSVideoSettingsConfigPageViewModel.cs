@@ -1,6 +1,5 @@
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.MetaData;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels;
 using SolneDor.Controls.ViewModels.Configuration;

@@ -2,7 +2,6 @@ using GalaSoft.MvvmLight.Threading;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.Interfaces;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels;
 using System;

@@ -1,13 +1,10 @@
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.DataListAgents;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls;
 using SolneDor.Controls.Archive;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.ConfigurationUI.ViewModels.Analytics;
 using SolneDor.Base;
-using SolneDor.Enums.ProductFeatures.Activation;
-using SolneDor.ImageResources.Icons;
 using SolneDor.Media;
 using SolneDor.TextResources;
 using System;

@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using SolneDor.BusinessLogic;
 using SolneDor.Controls.ViewModels.Configuration;
-using SolneDor.Media.Interfaces;
 using System.Windows;
 using SolneDor.Base;
-using SolneDor.ConfigurationUI.Helper;
 using SolneDor.Controls;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.TextResources;
 using SolneDor.DataAccess;
-using SolneDor.ConfigurationUI.Commands;
 
 namespace SolneDor.ConfigurationUI
 {

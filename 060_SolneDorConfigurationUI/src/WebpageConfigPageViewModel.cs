@@ -5,7 +5,6 @@ using System.Windows;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.ConfigurationUI.Context;
 #pragma warning disable CS0618
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using SolneDor.ConfigurationUI.Config;
 using SolneDor.ConfigurationUI.ViewModels.Group;
 using SolneDor.TextResources;
 

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.ConfigurationUI.Helpers;
 using SolneDor.ConfigurationUI.ViewModels.Group;
 using SolneDor.Controls.ViewModels;
 using SolneDor.Controls.ViewModels.Person;

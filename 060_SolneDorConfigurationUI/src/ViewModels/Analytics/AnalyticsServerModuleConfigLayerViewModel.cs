@@ -1,7 +1,6 @@
 using System;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.ConfigurationUI.ViewModels.Servers;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.TextResources;
 

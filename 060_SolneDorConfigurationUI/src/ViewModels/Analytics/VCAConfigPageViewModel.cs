@@ -10,7 +10,6 @@ using System.Windows.Media;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.Camera;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.ServiceResults;
 using SolneDor.Controls;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;

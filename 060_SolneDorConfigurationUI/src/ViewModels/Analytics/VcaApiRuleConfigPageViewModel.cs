@@ -3,8 +3,6 @@ using GalaSoft.MvvmLight.Command;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.Camera;
-using SolneDor.BusinessLogic.Configuration;
-using SolneDor.BusinessLogic.DataStructs;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls;
 using SolneDor.Controls.Archive;

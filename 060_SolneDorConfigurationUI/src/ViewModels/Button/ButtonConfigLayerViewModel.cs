@@ -1,7 +1,6 @@
 using SolneDor.Base;
 using SolneDor.Controls.Configuration;
 using SolneDor.Controls.ViewModels.Configuration;
-using SolneDor.Interfaces.Configuration;
 using SolneDor.TextResources;
 using System;
 

@@ -10,10 +10,8 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
-using SolneDor.ConfigurationUI.Messages;
 using SolneDor.DataAccess;
 using SolneDor.TextResources;
-using SolneDor.DataAccess.Entities;
 using System.IO;
 using System.Windows.Forms;
 

@@ -15,7 +15,6 @@ using SolneDor.DataAccess;
 using SolneDor.TextResources;
 using Window = System.Windows.Window;
 using RelayCommand = SolneDor.Base.RelayCommand;
-using SolneDor.BusinessLogic.HeavyweightEntities.Repositories;
 
 namespace SolneDor.ConfigurationUI.ViewModels.CustomMedia
 {

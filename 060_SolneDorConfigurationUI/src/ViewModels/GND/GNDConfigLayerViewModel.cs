@@ -6,7 +6,6 @@ namespace SolneDor.ConfigurationUI.ViewModels.GND
     using BusinessLogic;
     using BusinessLogic.HeavyweightEntities;
     using Base;
-    using Configuration;
     using Controls.ViewModels.Configuration;
     using TextResources;
 

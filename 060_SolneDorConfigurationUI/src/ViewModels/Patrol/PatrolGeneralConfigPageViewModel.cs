@@ -5,7 +5,6 @@ using SolneDor.Controls;
 using SolneDor.Controls.ViewModels;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.Controls.ViewModels.Patrol;
-using SolneDor.ConfigurationUI.Patrol;
 using System;
 using System.Windows;
 using System.Windows.Input;

@@ -12,7 +12,6 @@ using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.TextResources;
 using Tulpep.ActiveDirectoryObjectPicker;
 using SolneDor.Base;
-using SolneDor.BusinessLogic.LightweightEntities.Rights;
 using System.Security.Principal;
 using HeavyweightEntities = SolneDor.BusinessLogic.HeavyweightEntities;
 

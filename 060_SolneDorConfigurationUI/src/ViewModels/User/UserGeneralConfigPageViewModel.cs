@@ -12,7 +12,6 @@ using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.TextResources;
-using SolneDor.BusinessLogic.LightweightEntities.Rights;
 using Tulpep.ActiveDirectoryObjectPicker;
 using HeavyweightEntities = SolneDor.BusinessLogic.HeavyweightEntities;
 

@@ -1,7 +1,6 @@
 using System;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.LightweightEntities.Rights;
 using SolneDor.Controls;
 using SolneDor.Controls.Dialogs.ClientMonitorArrangementDialog.ViewModels;
 using SolneDor.Controls.ViewModels.Configuration;

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SolneDor.ConfigurationUI.Tabs.CameraTab;
 using SolneDor.BusinessLogic;
 using SolneDor.Base;
 using Xceed.Wpf.Toolkit;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.ConfigurationUI.HelperClasses;
 
 namespace SolneDor.ConfigurationUI.ViewModels.Video
 {

@@ -8,7 +8,6 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
 {
   using ImageResources;
   using Media;
-  using SolneDor.ConfigurationUI.ViewModels.BaseCalsses;
 
   public partial class MultiVideoSourceConfigurationImpl : MultiDeviceConfigurationBase, IMultiVideoSourceConfiguration
   {

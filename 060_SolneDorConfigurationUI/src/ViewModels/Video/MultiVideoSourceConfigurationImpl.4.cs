@@ -4,8 +4,6 @@ using System.Linq;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.ConfigurationUI.ViewModels.Advancedconfiguration;
-using SolneDor.ConfigurationUI.ViewModels.Standardrecording;
 using SolneDor.Controls;
 using SolneDor.ImageResources;
 using SolneDor.TextResources;

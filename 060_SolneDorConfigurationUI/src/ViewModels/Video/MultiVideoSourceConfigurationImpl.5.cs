@@ -2,7 +2,6 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Base;
 using SolneDor.Media;
-using SolneDor.Media.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;

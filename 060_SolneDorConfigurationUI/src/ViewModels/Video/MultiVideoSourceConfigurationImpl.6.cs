@@ -9,12 +9,8 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.ConfigurationUI;
-using SolneDor.ConfigurationUI.Properties;
 using SolneDor.TextResources;
 using SolneDor.ImageResources;
-using SolneDor.ConfigurationUI.ViewModels.Video.VideoProfile;
-using SolneDor.ConfigurationUI.ViewModels.ScheduledRecording.TimeRange;
-using SolneDor.ConfigurationUI.ViewModels.ScheduledRecording.Export;
 using System.Windows.Controls;
 using System.Windows;
 

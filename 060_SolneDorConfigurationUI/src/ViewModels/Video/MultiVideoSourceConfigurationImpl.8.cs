@@ -10,8 +10,6 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
     using SolneDor.Base;
     using SolneDor.BusinessLogic;
     using SolneDor.BusinessLogic.HeavyweightEntities;
-    using SolneDor.BusinessLogic.SystemSettings;
-    using SolneDor.Media.Interfaces;
     using SolneDor.TextResources;
     using Xceed.Wpf.Toolkit;
 

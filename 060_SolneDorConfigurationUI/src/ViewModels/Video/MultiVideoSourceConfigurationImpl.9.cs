@@ -1,12 +1,9 @@
-using SolneDor.ConfigurationUI.Service;
 using SolneDor.BusinessLogic;
 using System.Collections.Generic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Base;
 using System.Linq;
 using System;
-using SolneDor.TextResources.Config;
-using SolneDor.ConfigurationUI.UserEnv;
 
 namespace SolneDor.ConfigurationUI.ViewModels.Video
 {

@@ -13,7 +13,6 @@ using SolneDor.Media;
 using SolneDor.ImageResources;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using VideoCameraDefinition = SolneDor.Base.VideoCameraDefinition;
-using SolneDorAPI;
 
 namespace SolneDor.ConfigurationUI.ViewModels.Video
 {
