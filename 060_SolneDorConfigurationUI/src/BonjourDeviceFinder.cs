@@ -194,6 +194,21 @@ namespace SolneDor.ConfigurationUI
     #region Public Method(s)
 
     /// <summary>
+    /// Creates the finder for the given manufacturers; a service name is matched against their lower-case names.
+    /// </summary>
+    public BonjourDeviceFinder(List<string> manufacturers) : base(manufacturers)
+    {
+      _context = SynchronizationContext.Current ?? new SynchronizationContext();
+      _resolveDataQueue = new Queue<BonjourResolveData>();
+      _manufacturerDictionary = new Dictionary<string, string>();
+      foreach (string manufacturer in Manufacturers)
+      {
+        _manufacturerDictionary[manufacturer.ToLower().Trim()] = manufacturer;
+      }
+      _manager = new DNSSDEventManager();
+    }
+
+    /// <summary>
     /// Stops the scanning device procedure and emits finished event
     /// </summary>
     public override void Stop()

@@ -1,5 +1,5 @@
 // Stand-in for ManagedUPnP's device discovery: a plain SSDP search. Start sends one M-SEARCH to the IPv4 multicast
-// group 239.255.255.250:1900, reads each answering device's description from the LOCATION it gives, raises
+// group 239.255.255.250:1900 (SsdpGroup), reads each answering device's description from the LOCATION it gives, raises
 // DeviceAdded for it, and raises SearchComplete once the answer time of the search has passed. Stop ends the search
 // without SearchComplete.
 using System;
@@ -69,7 +69,10 @@ namespace ManagedUPnP
     {
         private const int AnswerSeconds = 3;
 
-        private static readonly IPEndPoint SsdpGroup = new IPEndPoint(IPAddress.Parse("239.255.255.250"), 1900);
+        /// <summary>
+        /// Where the search is sent: the SSDP multicast group, unless a test points it at a responder on this machine.
+        /// </summary>
+        public static IPEndPoint SsdpGroup { get; set; } = new IPEndPoint(IPAddress.Parse("239.255.255.250"), 1900);
 
         private readonly string _searchTarget;
 
