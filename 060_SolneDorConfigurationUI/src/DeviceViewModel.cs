@@ -1,6 +1,6 @@
 using SolneDor.BusinessLogic;
 using SolneDor.Controls;
-//TMP using SolneDor.Controls.ViewModels.Configuration;
+using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.Base;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.ConfigurationUI.ViewModels.Hardware;
