@@ -42,6 +42,6 @@ namespace SolneDor.ConfigurationUI
             
         }
 
-        private static readonly Logger Log = LoggerFactory.GetLogger(typeof(BitToKilobitConverter));
+        private static readonly ILogger Log = LoggerFactory.GetLogger(typeof(BitToKilobitConverter));
     }
 }

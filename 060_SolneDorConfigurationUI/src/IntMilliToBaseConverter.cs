@@ -11,7 +11,7 @@ namespace SolneDor.ConfigurationUI
     ///</summary>
     public class IntMilliToBaseConverter : IValueConverter
     {
-        private static readonly Logger Log = LoggerFactory.GetLogger(typeof(IntMilliToBaseConverter));
+        private static readonly ILogger Log = LoggerFactory.GetLogger(typeof(IntMilliToBaseConverter));
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {

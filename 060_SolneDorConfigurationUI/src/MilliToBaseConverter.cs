@@ -12,7 +12,7 @@ namespace SolneDor.ConfigurationUI
     [ValueConversion(typeof(System.Int64), typeof(System.Double))]
     public class MilliToBaseConverter : IValueConverter
     {
-        private static readonly Logger Log = LoggerFactory.GetLogger((typeof(MilliToBaseConverter)));
+        private static readonly ILogger Log = LoggerFactory.GetLogger((typeof(MilliToBaseConverter)));
                
         /// <summary>
         /// Converts millisec to sec
