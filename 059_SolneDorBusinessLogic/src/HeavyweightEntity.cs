@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Xml.Serialization;
 using SolneDor.Base;
@@ -69,9 +70,24 @@ namespace SolneDor.BusinessLogic
             return agent.GetHeavyweightEntityByID<T>(entity.PhysicalParentID);
         }
 
-        protected void AddChild(HeavyweightEntity child)
+        public int ChildCount => Children.Count;
+
+        public void AddChild(HeavyweightEntity child)
         {
             Children.Add(child);
+        }
+
+        public void AddChildAt(HeavyweightEntity child, int index)
+        {
+            Children.Insert(index, child);
+        }
+
+        /// <summary>
+        /// Calls match on this entity and then on its children, depth first, until it returns true; whether it did.
+        /// </summary>
+        public bool SearchEntityAndChildren(Func<HeavyweightEntity, bool> match)
+        {
+            return match(this) || Children.Any(child => child.SearchEntityAndChildren(match));
         }
 
         /// <summary>

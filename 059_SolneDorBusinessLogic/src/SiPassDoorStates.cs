@@ -9,6 +9,7 @@ namespace SolneDor.BusinessLogic
     public enum SiPassDoorStates
     {
         UNKOWN = -1,
+        UNKNOWN = UNKOWN,
         LOCKED = 1,
         UNLOCKED = 2,
         /// <summary>

@@ -19,7 +19,12 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         StartAlarm,
         EndAlarm,
         ExecuteProgram,
-        StartPatrol
+        StartPatrol,
+        // The names of the button and alarm pages.
+        Url = URL,
+        Program = ExecuteProgram,
+        Alarm = StartAlarm,
+        LOCAL = EndAlarm
     }
 
 }

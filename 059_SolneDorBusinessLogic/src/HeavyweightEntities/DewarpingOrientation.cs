@@ -76,6 +76,33 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         CeilingInvers = 29,
         FisheyeWall = 30,
         FisheyeFloor = 31,
-        FisheyeCeiling = 32
+        FisheyeCeiling = 32,
+
+        // The mount names of the configuration pages: the same orientation where one stands above, else a value of its own.
+        GrandeyeCeiling = GrandEyeCeiling,
+        Grandeye_CeilingMount = GrandEyeCeiling,
+        Grandeye_WallMount = GrandEyeWall,
+        GrandeyeInvite_Desktop = GrandEyeTable,
+        Grandeye_WindowCling = 33,
+        VivotekCeilingMount = VivotekCeiling,
+        VivotekDesktop = VivotekFloor,
+        VivotekWallMount = VivotekWall,
+        DlinkCeilingMount = DLinkCeiling,
+        DlinkOndeskWall = DLinkFloor,
+        DlinkWallMount = DLinkWall,
+        Sentry360_CeilingMount = Sentry360Ceiling,
+        Sentry360_WallMount = 34,
+        SamsungCeilingMountNormal = SamsungCeiling,
+        SamsungCeilingMountFlipped = 35,
+        SamsungWallMountTilted180 = 36,
+        AxisCeilingMount = AxisCeiling,
+        AxisDesktop = AxisGround,
+        AxisWallMount = AxisWall,
+        VCSCeilingMount = BoschCeiling,
+        VCSDesktop = BoschGround,
+        VCSWallMount = BoschWall,
+        ImmerVisionCeilingMount = ImmerVisionCeiling,
+        ImmerVisionDesktop = ImmerVisionGround,
+        ImmerVisionWallMount = ImmerVisionWall
     }
 }

@@ -50,6 +50,29 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         FisheyeCeilingFullViewPanorama = 47,
         FisheyeCeilingDualViewPanorama = 48,
         AXISCARD = 49,
-        BOSCHDUAL = 50
+        BOSCHDUAL = 50,
+
+        // The vendor and mode names of the configuration pages: the same type where one stands above, else a value of its own.
+        Grandeye = 51,
+        GrandeyeOpenMP = 52,
+        GrandeyePtz = 53,
+        Vivotek = 54,
+        VivotekCenterAndPanorama = 55,
+        VivotekDualPanorama = Vivotek_DualviewPanorama,
+        DlinkOndeskWallCeiling = 56,
+        DlinkCenterAndPanorama = 57,
+        DlinkSingleViewMode = 58,
+        Sentry360 = 59,
+        SentryCeiling = 60,
+        Sentry360_Single = 61,
+        Sentry360_AllViews = 62,
+        Samsung = 63,
+        SamsungPanoramaDewarpingMode = 64,
+        SamsungQuadViewMode = SamsungViewQuad,
+        AxisPanorama = 65,
+        Bosch = 66,
+        SDKVCSFisheye = 67,
+        SDKVCSPanorama = 68,
+        ImmerVisionOpenMP = 69
     }
 }

@@ -11,5 +11,11 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
     FillGaps = 1,
     // Sync only specified ranges
     SyncSelectedRange = 2,
+    // The names of the edge storage page: off, automatic (all gaps), manual (selected ranges), and both.
+    UNDEFINED = Undefined,
+    OFF = Disabled,
+    AUTOMATIC = FillGaps,
+    MANUAL = SyncSelectedRange,
+    Both = 3,
   }
 }

@@ -9,6 +9,9 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         Triggered = 0x1,
         // A live stream whose frames are read when an image trigger comes; TriggerBased is the other spelling of Triggered.
         LiveStreamWithImageTrigger = 0x2,
-        TriggerBased = Triggered
+        TriggerBased = Triggered,
+        // The lane page's choice: an event on each recognition, or recognition only.
+        EventOnLPR = 0x3,
+        LPROnly = 0x4
     }
 }

@@ -10,6 +10,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
     {
         Continuous,
         Absolute,
-        Relative
+        Relative,
+        Joystick
     }
 }

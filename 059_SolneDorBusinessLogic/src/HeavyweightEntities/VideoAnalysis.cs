@@ -56,6 +56,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         [XmlIgnore]
         public string GUIDString;
         public bool UseCameraPhysics;
+        public LoopCalibration LoopCalibration = new LoopCalibration();
 
         public List<VideoAnalysisRuleOV6> Rules;
 

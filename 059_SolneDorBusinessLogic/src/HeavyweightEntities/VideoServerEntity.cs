@@ -34,6 +34,11 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
 
         public long CustomVideoStreamNetworkTimeout = -1;
 
+        // The audio source the server streams with its video (-1: none), and its codec and bitrate.
+        public long AudioSourceID = -1;
+        public MediaCodec AudioCodec = MediaCodec.Undefined;
+        public int AudioDefaultBitrate = 64000;
+
         /// <summary>
         /// Indicates whether to use dynamic/virtual cameras or not.
         /// If this value is set to true, every video camera attached to this server will be splitted into multiple cameras

@@ -53,6 +53,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
 
         public AlarmExportImageSequece AlarmExportImageSequece = new AlarmExportImageSequece();
         public bool PTZEnabled = true;
+
+        public CameraPhysics CameraPhysics = new CameraPhysics();
         public bool PresetPositionsEnabled = true;
 
         public VsMulticast Multicast = new VsMulticast();
