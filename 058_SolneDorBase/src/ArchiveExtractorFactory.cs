@@ -13,6 +13,12 @@ namespace SolneDor.Base
             return new ArchiveExtractorSharpCompress(fileSystem);
         }
 
+        /// <summary>The client's licence upload unpacks through the real file system.</summary>
+        public static IArchiveExtractor CreateDefaultExtractor()
+        {
+            return CreateDefaultExtractor(new FileSystem());
+        }
+
         public static IArchiveExtractor CreateSharpZipLibExtractor()
         {
             return new ArchiveExtractorSharpZipLib();

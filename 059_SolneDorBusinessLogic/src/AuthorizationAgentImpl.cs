@@ -728,6 +728,15 @@ namespace SolneDor.BusinessLogic
       return rightsForUser?.Select( right => right.Type ).ToList();
     }
 
+    /// <summary>
+    /// The configuration rights are the blocks of three from 100 to 372: create, configure and see the configuration of
+    /// one kind of entity.
+    /// </summary>
+    public bool HasCurrentUserAnyConfigurationRights()
+    {
+      return CurrentUserIsAdmin || (GetAllValidRightTypesForCurrentUser()?.Any(type => (long)type >= 100 && (long)type <= 372 && (long)type % 10 <= 2) ?? false);
+    }
+
     internal List<Right> GetAllValidRightsForUser(long userID)
     {
       var combinedRights = new List<Right>();

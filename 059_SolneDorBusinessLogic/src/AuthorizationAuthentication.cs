@@ -10,7 +10,14 @@ namespace SolneDor.BusinessLogic
 	public enum AuthenticationMethod {
 		WINDOWS_CURRENT_USER,
 		WINDOWS_WITH_SPECIFIED_USER,
-		BASIC
+		BASIC,
+		// The names the client's login uses for the same methods.
+		Legacy = BASIC,
+		WindowsLogin = WINDOWS_CURRENT_USER,
+		WindowsAD = WINDOWS_WITH_SPECIFIED_USER,
+		AuthenticationMethodCT3 = BASIC,
+		AuthenticationMethodCT5 = WINDOWS_WITH_SPECIFIED_USER,
+		AuthenticationMethodUnknownOrAuto = WINDOWS_CURRENT_USER
 	}
 
 	/// <summary>
@@ -83,6 +90,7 @@ namespace SolneDor.BusinessLogic
 
 		List<Right> GetAllValidRightsForCurrentUser();
 		List<RightType> GetAllValidRightTypesForCurrentUser();
+		bool HasCurrentUserAnyConfigurationRights();
 		/// <summary>
 		/// Profiles are read for a user ID and a token; the result may carry an Error instead.
 		/// </summary>

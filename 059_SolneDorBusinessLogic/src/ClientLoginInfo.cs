@@ -41,6 +41,12 @@ namespace SolneDor.BusinessLogic
 
         public Func<List<Profile>, Profile> GetProfile;
 
+        /// <summary>Asks the user for the password of the installation's backup; true when it was set.</summary>
+        public Func<bool> SetBackupPassword;
+
+        /// <summary>Tells the user that the installation's backup folder can't be used.</summary>
+        public Action<HeavyweightEvent> HandleBackupFolderUnusable;
+
         /// <summary>
         /// Takes the Active Directory domain from a user given as "DOMAIN\user" or "user@domain", leaving the plain user name.
         /// </summary>

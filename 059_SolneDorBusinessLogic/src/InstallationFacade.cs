@@ -105,6 +105,8 @@ namespace SolneDor.BusinessLogic
 
         public ITokenAgent TokenAgent { get; private set; }
 
+        public ITokenAgent TokenProvider => TokenAgent;
+
         public ICommunicationProtocolFactory CommunicationProtocolFactory { get; private set; }
 
         public ISrpcRequestNameRepository SrpcRequestNameRepository { get; } = new SrpcRequestNameRepository(new SrpcVersion3RequestNameIdentifierProvider());
@@ -115,9 +117,10 @@ namespace SolneDor.BusinessLogic
 
         public bool IsMainCoreServiceAvailable => EntityAgent?.IsMainCoreServiceAvailable ?? false;
 
-        public bool InstallationIsOlderThanClient => CompareVersionWithClient() < 0;
+        /// <summary>Set by the client's login, which compares the core's version with its own.</summary>
+        public bool InstallationIsOlderThanClient { get; set; }
 
-        public bool InstallationIsNewerThanClient => CompareVersionWithClient() > 0;
+        public bool InstallationIsNewerThanClient { get; set; }
 
         /// <summary>
         /// In failover while the installation can't reach its main core service.
@@ -444,13 +447,6 @@ namespace SolneDor.BusinessLogic
         public bool IsEqualOrSubtypeOf(EntityType superType, EntityType typeToCheck)
         {
             return EntityAgent != null ? EntityAgent.IsEqualOrSubtypeOf(superType, typeToCheck) : superType == typeToCheck;
-        }
-
-        private int CompareVersionWithClient()
-        {
-            var server = (EntityAgent as EntityAgentImpl)?.ServerVersion;
-            var client = typeof(InstallationFacade).Assembly.GetName().Version;
-            return server == null ? 0 : new Version(server.Major, server.Minor).CompareTo(new Version(client.Major, client.Minor));
         }
 
         /// <summary>

@@ -13,10 +13,12 @@ using System.Windows.Interop;
 using System.Windows.Media;
 using SolneDor.BusinessLogic;
 using SolneDor.Base;
+using SolneDor.Base.Statistics;
 using SolneDor.ClientUI.ViewModels;
 using SolneDor.Controls;
 using SolneDor.ConfigurationUI;
 using SolneDor.Media;
+using SolneDor.Media.DirectShowRenderer;
 using Xceed.Wpf.Toolkit;
 using Application = System.Windows.Application;
 using SolneDor.Base.Configuration;
@@ -255,6 +257,17 @@ namespace SolneDor.ClientUI
             
             //load image for font icon library
             Task.Factory.StartNew(() => ImageSources.CreateAll());
+        }
+
+        /// <summary>
+        /// The client's files live in the user's folder (or the ones /config: and /log: name): its configuration in
+        /// ConfigurationManager's default folder, which AppStartup reads next, and its log in the log folder beside it,
+        /// as client.log4net.xml in the program's conf folder says, else by default.
+        /// </summary>
+        private void HandleConfigFiles()
+        {
+            ConfigurationManager.SetSolneDorLocalAppData();
+            LoggerFactory.InitFromFileOrDefault("client.log4net.xml", Path.Combine(EnvironmentUtils.GetClientLoggingDirectory(), "client.log"));
         }
 
         private void ProhibitMultipleClients()

@@ -297,7 +297,8 @@ namespace SolneDor.Base.Configuration
         public int StylingMode { get; set; }
         public bool SuppressLowScreenResolutionWarning { get; set; }
         public bool SuppressMdsZoneAlmostFullWarning { get; set; }
-        public bool SuppressServerAsyncWarning { get; set; }
+        /// <summary>A field, as the login's time warning passes it by reference to its "don't show again" box.</summary>
+        public bool SuppressServerAsyncWarning;
         public bool SurveillenceControlCollapsed { get; set; }
         public bool SurveillenceControlHide { get; set; }
         public bool SurveillenceListCollapsed { get; set; }

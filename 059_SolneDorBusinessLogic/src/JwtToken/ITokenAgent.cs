@@ -41,6 +41,9 @@ namespace SolneDor.BusinessLogic.JwtToken
         /// <param name="token"> the current token</param>
         /// <param name="tokenHolder">the token holder that holds the current token </param>
         void DeregisterForTokenRefresh(IToken token, IRefreshToken tokenHolder);
+
+        /// <summary>Takes the given serialized token as the installation's token (the client's debug menu sets one).</summary>
+        void SetToken(byte[] currentToken);
     }
 
 }

@@ -70,7 +70,12 @@ namespace SolneDor.BusinessLogic.JwtToken
       _timerService.Start();
     }
 
-    private void SetToken(byte[] currentToken)
+    public IToken GetToken()
+    {
+      return Token;
+    }
+
+    public void SetToken(byte[] currentToken)
     {
       Token = _tokenHandler.Deserialize(currentToken);
       TokenRefreshed?.Invoke();
