@@ -52,9 +52,13 @@ namespace BrateRio.Tests
                 {
                     Thread.Sleep(100);
                 }
-                if (!worker.HasExited)
+                try
                 {
                     worker.Kill();
+                }
+                catch (InvalidOperationException)
+                {
+                    // It ended on its own, between the loop's check and here.
                 }
                 worker.WaitForExit();
             }
