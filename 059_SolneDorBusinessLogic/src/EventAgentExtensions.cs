@@ -32,6 +32,15 @@ namespace SolneDor.BusinessLogic
         }
 
         /// <summary>
+        /// Gets events of any category
+        /// </summary>
+        public static MethodResult<List<HeavyweightEvent>> GetEvents(this IEventAgent agent, long[] eventIDs, EventType[] eventTypes, long[] entityIDs, long[] causeIDs, string searchString, long start,
+                                                                     long stop, int maxEventCount)
+        {
+            return agent.GetEvents(eventIDs, eventTypes, entityIDs, causeIDs, null, searchString, start, stop, maxEventCount, VmsTimeout.Default);
+        }
+
+        /// <summary>
         /// Gets events
         /// </summary>
         /// <param name="agent">EventAgent to operate with</param>

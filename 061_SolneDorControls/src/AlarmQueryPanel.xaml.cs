@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using SolneDor.Base.UIResources;
 
 namespace SolneDor.Controls
 {

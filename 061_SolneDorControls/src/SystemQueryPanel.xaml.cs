@@ -3,12 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.UserManagement;
-using SolneDor.BusinessLogic.Report;
 using System.Windows.Controls.Primitives;
 using Xceed.Wpf.Toolkit;
 using SolneDor.Controls.ViewModels.ReportMode;
-using SolneDor.Controls.Resources;
 
 namespace SolneDor.Controls
 {

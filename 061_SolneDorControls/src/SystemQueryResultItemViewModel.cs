@@ -5,6 +5,7 @@ using SolneDor.Controls.ViewModels.Events;
 using SolneDor.Controls.ViewModels.ReportMode;
 using SolneDor.TextResources;
 using System;
+using DFCEntityType = SolneDor.Base.EntityType;
 
 namespace SolneDor.Controls
 {

@@ -1,5 +1,3 @@
-using SolneDor.BusinessLogic.Report;
-using SolneDor.Controls.Resources;
 using SolneDor.Controls.ViewModels.ReportMode;
 using System;
 using System.Windows;

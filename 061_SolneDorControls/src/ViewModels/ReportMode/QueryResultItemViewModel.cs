@@ -72,7 +72,7 @@ namespace SolneDor.Controls.ViewModels.ReportMode
             // number.
             if (!InstallationID.Equals(Guid.Empty))
             {
-                Installation installation = InstallationManager.GetInstance().GetInstallation(InstallationID);
+                InstallationFacade installation = InstallationManager.GetInstance().GetInstallation(InstallationID);
 
                 LightweightEntity entity = installation.EntityAgent.GetLightweightEntity(entityID);
 
