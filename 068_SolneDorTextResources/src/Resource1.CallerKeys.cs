@@ -60,6 +60,7 @@ namespace SolneDor.TextResources {
         public static string CameraPhysics_ChipSize_Quarter => ResourceManager.GetString("CameraPhysics_ChipSize_Quarter", resourceCulture);
         public static string CameraPhysics_ChipSize_Third => ResourceManager.GetString("CameraPhysics_ChipSize_Third", resourceCulture);
         public static string Camera_Converter_Suffix => ResourceManager.GetString("Camera_Converter_Suffix", resourceCulture);
+        public static string CategoryCameraUsage => ResourceManager.GetString("CategoryCameraUsage", resourceCulture);
         public static string CategorySystem => ResourceManager.GetString("CategorySystem", resourceCulture);
         public static string CategoryUser => ResourceManager.GetString("CategoryUser", resourceCulture);
         public static string CheckBoxSysCore => ResourceManager.GetString("CheckBoxSysCore", resourceCulture);
