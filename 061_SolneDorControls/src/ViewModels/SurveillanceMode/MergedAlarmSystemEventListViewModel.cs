@@ -302,7 +302,7 @@ namespace SolneDor.Controls.ViewModels.SurveillanceMode
             }
         }
 
-        public void Init(Configuration conf)
+        public void Init(Base.Configuration.Configuration conf)
         {
             // Stored zero widths become -1 in the configuration array itself before the columns
             // are initialised.
@@ -329,7 +329,7 @@ namespace SolneDor.Controls.ViewModels.SurveillanceMode
             }
         }
 
-        public void UpdateConfiguration(Configuration conf)
+        public void UpdateConfiguration(Base.Configuration.Configuration conf)
         {
             // Saves the current column widths back to configuration.
             conf.MergedAlarmSystemListColumnWidths = ColumnInfos.GetWidths();
