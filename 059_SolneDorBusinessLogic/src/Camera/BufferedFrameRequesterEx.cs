@@ -51,6 +51,15 @@ namespace SolneDor.BusinessLogic.Camera
             _deliveryThread.Start();
         }
 
+        /// <summary>
+        /// Called before a synchronized playback of several cameras starts. Each requester here paces its own
+        /// frames by its playback timestamp and keeps no synchronizer shared between requesters, so there is
+        /// nothing to reset.
+        /// </summary>
+        public static void ClearGlobalSynchronizer()
+        {
+        }
+
         public Action<MediaFrame> NewFrameEvent { get; set; }
         public bool HardSynchronisation { get; set; }
         public float PlaybackSpeed { get; set; }
