@@ -1,6 +1,5 @@
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.Controls.TreeControl;
 using SolneDor.Controls.ViewModels.ArchiveMode;
 using SolneDor.TextResources;
 using System.Windows;

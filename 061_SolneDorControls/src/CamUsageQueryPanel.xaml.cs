@@ -5,11 +5,8 @@ using Xceed.Wpf.Toolkit;
 using System.Collections.ObjectModel;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.UserManagement;
-using SolneDor.BusinessLogic.Report;
 using System.Windows.Controls.Primitives;
 using SolneDor.Controls.ViewModels.ReportMode;
-using SolneDor.Controls.Resources;
 
 namespace SolneDor.Controls
 {

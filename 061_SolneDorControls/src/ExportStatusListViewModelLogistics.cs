@@ -5,7 +5,6 @@ namespace SolneDor.Controls
 	using System.Windows;
 	using SolneDor.Base;
 	using SolneDor.TextResources;
-	using SolneDor.Utilities;
 
 	/// <summary>
 	/// ViewModel class for a list of SolneDor export status view models with one common status window.

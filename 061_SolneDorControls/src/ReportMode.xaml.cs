@@ -1,5 +1,4 @@
 using SolneDor.Base;
-using SolneDor.DataAccess.Interfaces;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;

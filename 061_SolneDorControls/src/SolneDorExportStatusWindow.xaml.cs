@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
 using SolneDor.Controls.ViewModels.Export;
-using SolneDor.Properties;
 using Lanratra.Shared.UI.Extensions;
 
 

@@ -7,7 +7,6 @@ using SwfScreen = System.Windows.Forms.Screen;
 using SwfGraphics = System.Drawing.Graphics;
 using SwfForm = System.Windows.Forms.Form;
 using SolneDor.Base;
-using SolneDor.Base.Info.Library;
 
 namespace SolneDor.Controls
 {

@@ -2,22 +2,14 @@ using GalaSoft.MvvmLight.CommandWpf;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
 using SolneDor.BusinessLogic;
-using SolneDor.Controls.Archive.ViewModels;
-using SolneDor.Controls.Archive.ViewModels.OfflineSearch;
-using SolneDor.Controls.CustomWindow;
 using SolneDor.Controls.ViewModels;
 using SolneDor.Controls.ViewModels.Layers;
 using SolneDor.Media;
-using SolneDor.Media.EtkModule;
-using SolneDor.Media.ExportEx;
-using SolneDor.Media.ExportEx.ViewModels;
 using SolneDor.Media.GridObjects;
-using SolneDor.Media.TabPage;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using TextResources = SolneDor.Base.TextResources;
 
 namespace SolneDor.Controls.Archive
 {

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using ViewModelBase = SolneDor.Base.ViewModelBase;
 
 namespace SolneDor.Controls.Export
 {

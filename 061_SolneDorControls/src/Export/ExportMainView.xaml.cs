@@ -1,11 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using SolneDor.Controls.TreeControl;
 using SolneDor.Controls.ViewModels.Export;
 using SolneDor.Media.Adapter;
-using SolneDor.Media.Exceptions;
 using SolneDor.TextResources;
-using ViewModelBase = SolneDor.Base.ViewModelBase;
 using System.Windows.Forms;
 
 namespace SolneDor.Controls.Export

@@ -3,6 +3,7 @@ using SolneDor.Base;
 using SolneDor.Base.Helpers;
 using SolneDor.DataAccess;
 using SolneDor.TextResources;
+using Track = SolneDor.DataAccess.Track;
 
 namespace SolneDor.Controls.ViewModels
 {

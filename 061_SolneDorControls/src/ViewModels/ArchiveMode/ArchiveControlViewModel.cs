@@ -12,28 +12,12 @@ using SolneDor.BusinessLogic;
 using SolneDor.Media;
 using SolneDor.Base;
 using SolneDor.Controls.ArchiveMode;
-using SolneDor.Controls.Messages;
-using SolneDor.Controls.Resources.Common;
-using SolneDor.Controls.Annotations;
-using SolneDor.Controls.Helper;
 using SolneDor.Controls.Helpers;
-using SolneDor.Controls.LayoutHelp;
-using SolneDor.Controls.ToolTips;
-using SolneDor.Controls.ViewModels.ApplicationLog;
-using SolneDor.Controls.ViewModels.Backup;
 using SolneDor.Controls.ViewModels.Click2Track;
 using SolneDor.Controls.ViewModels.Configuration;
-using SolneDor.Controls.ViewModels.Exceptions;
-using SolneDor.Controls.ViewModels.PDPSettings;
-using SolneDor.Controls.ViewModels.TaskProgression;
-using SolneDor.Controls.Windows.AskForAuthenticationWindow;
-using SolneDor.ImageResources.Icons;
 using SolneDor.Media.GridObjects;
-using SolneDor.Controls.ViewModels.EntityTree.EntityFilters;
 
-using SolneDor.TextResources.Controls;
 using DevExpress.Data.Helpers;
-using OutOfBoundsRange = SolneDor.Media.Adapter.Common.OutOfBoundsRange;
 
 namespace SolneDor.Controls.ViewModels.ArchiveMode
 {

@@ -2,8 +2,6 @@ using SolneDor.Media.GridObjects;
 using SolneDor.Base;
 using Lanratra.Media.Contract;
 using SolneDor.BusinessLogic;
-using SolneDor.Base.AutomationLogging;
-using SolneDor.BusinessLogic.KeyboardShortcuts;
 
 namespace SolneDor.Controls.ViewModels.ArchiveMode
 {

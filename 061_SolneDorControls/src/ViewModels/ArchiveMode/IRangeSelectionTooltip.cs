@@ -1,13 +1,10 @@
 using System.Timers;
 
 using SolneDor.Base;
-using SolneDor.BusinessLogic.Advanced;
-using SolneDor.Controls.Resources.Common;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.Controls.ViewModels.GridObject;
 using SolneDor.Controls.ViewModels.TreeViews;
 
-using SolneDor.TextResources.Controls;
 
 namespace SolneDor.Controls.ViewModels.ArchiveMode
 {

@@ -13,12 +13,10 @@ using MigraDocCore.DocumentObjectModel.Tables;
 using MigraDocCore.Rendering;
 using Microsoft.Win32;
 using SolneDor.Base;
-using SolneDor.Controls.DataExport;
 using SolneDor.ImageResources;
 using SolneDor.TextResources;
 using Orientation = MigraDocCore.DocumentObjectModel.Orientation;
 using GalaSoft.MvvmLight.Ioc;
-using SolneDor.Controls.Application;
 
 namespace SolneDor.Controls.ViewModels.DataExport
 {

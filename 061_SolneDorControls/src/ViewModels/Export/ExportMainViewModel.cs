@@ -13,8 +13,6 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls.ViewModels.EntityTree;
 using SolneDor.Controls.ViewModels.EntityTree.Filters;
-using SolneDor.Controls.Internal;
-using SolneDor.Logging;
 using SolneDor.TextResources;
 
 namespace SolneDor.Controls.ViewModels.Export {
