@@ -35,7 +35,7 @@ namespace SolneDor.Controls.ViewModels.Export
     /// </summary>
     public class AdvancedExportViewModelFactory : IAdvancedExportViewModelFactory, IDisposable
     {
-        private readonly IDialogService _dialogService;
+        private readonly Lanratra.Shared.UI.Contract.Dialogs.Interfaces.IDialogService _dialogService;
         private readonly IEntityAgent _entityAgent;
         private readonly IExportController _exportController;
         private readonly IExportManagerViewModel _exportManagerViewModel;
@@ -47,7 +47,7 @@ namespace SolneDor.Controls.ViewModels.Export
         private BviServerConfig _bviServerEntity;
         private IDataService _dataService;
 
-        public AdvancedExportViewModelFactory(IDialogService dialogService, IEntityAgent entityAgent,
+        public AdvancedExportViewModelFactory(Lanratra.Shared.UI.Contract.Dialogs.Interfaces.IDialogService dialogService, IEntityAgent entityAgent,
             IExportController exportController, IExportManagerViewModel exportManagerViewModel, Action onOpenExportManager)
         {
             _dialogService = dialogService ?? throw new ArgumentNullException(nameof(dialogService));

@@ -14,7 +14,7 @@ using Lanratra.Export.Advanced.UI.ViewModels;
 using Lanratra.Export.Advanced.UI.Views;
 using Lanratra.Shared.UI.Extensions;
 using Lanratra.Export.Advanced.Export;
-using utils;
+using Sequence = Lanratra.Export.Advanced.Export.Sequence;
 
 namespace SolneDor.Controls.ViewModels.Export
 {
@@ -335,7 +335,7 @@ namespace SolneDor.Controls.ViewModels.Export
         /// Returns the previous flags in the fixed order WPF, VMR7, VMR9, EVR; RestoreRenderer
         /// reads them by the same indexes.
         /// </summary>
-        private bool[] SetWpfRenderer(Configuration conf)
+        private bool[] SetWpfRenderer(Base.Configuration.Configuration conf)
         {
             var ret = new[]
             {
@@ -349,7 +349,7 @@ namespace SolneDor.Controls.ViewModels.Export
             return ret;
         }
 
-        private void RestoreRenderer(Configuration conf, bool[] settings)
+        private void RestoreRenderer(Base.Configuration.Configuration conf, bool[] settings)
         {
             conf.ForceUseWPFRenderer = settings[0];
             conf.UseVMR7WindowlessRenderer = settings[1];
