@@ -24,6 +24,10 @@ namespace SolneDor.Base
         public static readonly Error UserUnknown = new Error(ErrorCode.CoreCallingUserUnknown);
         public static readonly Error WrongPassword = new Error(ErrorCode.CorePasswordWrong);
         public static readonly Error UserSaltMissing = new Error(ErrorCode.UserSaltMissing);
+        public static readonly Error ExportedFilesLocked = new Error(ErrorCode.ExportedFilesLocked);
+        public static readonly Error CannotCreateXpTempDir = new Error(ErrorCode.CannotCreateXpTempDir);
+        public static readonly Error CannotAccessXpTempDir = new Error(ErrorCode.CannotAccessXpTempDir);
+        public static readonly Error NoXpTempDir = new Error(ErrorCode.NoXpTempDir);
 
         /// <summary>
         /// A bare error is not OK: it stands for a failure whose cause is unknown.

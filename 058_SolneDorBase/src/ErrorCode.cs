@@ -1262,5 +1262,9 @@ namespace SolneDor.Base
         WebPage_NotExisting = -50836,
         WrongOldPassword = -50837,
         WrongParameter = -50838,
+        ExportedFilesLocked = -50839,
+        CannotCreateXpTempDir = VMS_APP_ERROR_EXPORT_CANT_CREATE_TEMP_PATH,
+        CannotAccessXpTempDir = -50840,
+        NoXpTempDir = -50841,
     }
 }

@@ -938,6 +938,11 @@ namespace SolneDor.BusinessLogic
       return GetArchiveRestriction(GetUser(CurrentUserID), GetGroupsOfCurrentUser());
     }
 
+    public bool CurrentUserUseSecureExportPassword()
+    {
+      return GetUser(CurrentUserID)?.ForceSecureExportPassword == true || GetGroupsOfCurrentUser().Any(group => group.ForceSecureExportPassword);
+    }
+
     /// <summary>
     /// The user's own limit when it has one; else the groups': none when a group has none, else the widest.
     /// </summary>

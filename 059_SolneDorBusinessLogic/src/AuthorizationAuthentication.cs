@@ -107,5 +107,10 @@ namespace SolneDor.BusinessLogic
 		long GetArchiveRestriction(IToken token);
 
 		long GetCurrentUserArchiveRestriction();
+
+		/// <summary>
+		/// Whether the current user's export passwords must be secure (the user's or one of its groups' setting).
+		/// </summary>
+		bool CurrentUserUseSecureExportPassword();
 	}
 }

@@ -8,6 +8,19 @@ namespace SolneDor.BusinessLogic
     /// </summary>
     public class ManualExportState
     {
+        /// <summary>The server exports the cameras' recordings (State).</summary>
+        public const int Preparing = 1;
+
+        /// <summary>The exported recordings are transferred to the client (State).</summary>
+        public const int Transferring = 2;
+
+        /// <summary>The two states under the names the root export view reads them by.</summary>
+        public static class ManualExportDataState
+        {
+            public const int InitialisedForClientProgress = Preparing;
+            public const int Transfering = Transferring;
+        }
+
         public int CameraCount { get; set; }
 
         public bool TransferDataToClient { get; set; }
@@ -28,5 +41,7 @@ namespace SolneDor.BusinessLogic
         public DateTime DataTransferStarted { get; set; } = DateTime.MinValue;
 
         public long DataTransferred { get; set; }
+
+        public long DataTransfered => DataTransferred;
     }
 }

@@ -502,8 +502,8 @@ namespace SolneDor.Controls
         #region Warning
         public static VmsDialogResult ShowWarning(
             string message,
-            string description,
-            Error error)
+            string description = "",
+            Error error = null)
         {
             bool check = false;
             return ShowWarning(

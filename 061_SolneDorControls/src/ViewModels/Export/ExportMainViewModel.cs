@@ -378,14 +378,14 @@ namespace SolneDor.Controls.ViewModels.Export {
                     Message = String.Format(Resource1.Export_Error_OK_Sheduled,
                         ExportStartTime.Value.ToShortDateString(), ExportStartTime.Value.ToShortTimeString());
             }
-            else if (error.Code == (int)Error.ExportedFilesLocked) {
+            else if (error.Code == Error.ExportedFilesLocked.Code) {
                 IsError = false;
                 IsFinished = true;
             }
             else {
                 // Temporary directory errors show their own dialog only for client exports, since
                 // the temporary path is used only when data is sent to the client.
-                if (!ExportToServer && (error.Code == (int)Error.CannotCreateXpTempDir || error.Code == (int)Error.CannotAccessXpTempDir || error.Code == (int)Error.NoXpTempDir)) {
+                if (!ExportToServer && (error.Code == Error.CannotCreateXpTempDir.Code || error.Code == Error.CannotAccessXpTempDir.Code || error.Code == Error.NoXpTempDir.Code)) {
                     VmsDialogs.ShowError(
                         Resource1.ImageExportErrorTempDirMsg,
                         Resource1.ImageExportErrorTempDirDesc,
