@@ -423,7 +423,7 @@ namespace SolneDor.Base {
         MultiFunctionAlarm = 100131,
         NoType = 100132,
         NrcHighLevelMailEvent = 100133,
-        NrcLogEvent = 100134,
+        NrcLogEvent = Logging,
         OBJECT_HEARTBEAT = 100135,
         OBJECTDELETED = 100136,
         ObjectVideoPluginViewError = 100137,

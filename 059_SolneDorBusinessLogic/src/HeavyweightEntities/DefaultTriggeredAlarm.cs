@@ -45,7 +45,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
 
     public bool Processed
     {
-      get { return Status == AlarmStatus.Processed; }
+      get { return Status == AlarmStatus.Processed || Status == AlarmStatus.Confirmed; }
       // Setting false always resets the status to New, whatever it was before.
       set { Status = value ? AlarmStatus.Processed : AlarmStatus.New; }
     }

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Net;
+using CoreServerStandIn;
+using NUnit.Framework;
+using SolneDor.Base;
+using SolneDor.BusinessLogic;
+using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.BusinessLogic.HeavyweightEvents;
+using SolneDor.DataAccess;
+
+namespace SolneDor.Controls.Tests
+{
+    /// <summary>
+    /// What the alarm and system-event lists of 061 rest on, logged in through the installation manager against the core
+    /// server stand-in: the alarm manager's events and the operator's actions on alarms, and the system events the
+    /// event manager shows the operator's profile.
+    /// </summary>
+    public class AlarmsJobTests
+    {
+        [OneTimeSetUp]
+        public void WithoutImageCache()
+        {
+            ProductInfo.SetCurrentProduct(Product.Axis);
+            SolneDor.BusinessLogic.Tests.WpfUnderMono.Resolve();
+        }
+
+        [TearDown]
+        public void LogOut()
+        {
+            InstallationManager.GetInstance().GetInstallationIDs().ForEach(id => InstallationManager.GetInstance().Disconnect(id));
+        }
+
+        private static VMSEntity Below(HeavyweightEntity entity, long logicalParent)
+        {
+            var vmsEntity = entity.ToVMSEntity();
+            vmsEntity.LogicalParent = logicalParent;
+            vmsEntity.PhysicalParent = -1;
+            return vmsEntity;
+        }
+
+        /// <summary>
+        /// The user "operator" in profile 30, the alarm scenarios 50 and 51, and an event manager that shows system
+        /// events of type 701 to profile 30 and those of type 702 to another profile.
+        /// </summary>
+        private static CoreServer Site()
+        {
+            var server = new CoreServer();
+            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.LogicalRoot, "Site", EntityType.Installation, -1) { Enabled = true }, -1));
+            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.PhysicalRoot, "Devices", EntityType.PathDevices, -1) { Enabled = true }, -1));
+            server.AddEntity(Below(new Profile { ID = 30, Name = "Operators", Type = EntityType.UserGroup, Enabled = true }, 0));
+            server.AddUser(Below(new User { ID = 20, Name = "operator", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
+            server.AddEntity(Below(new Alarm { ID = 50, Name = "Gate forced", Type = EntityType.Alarm, Enabled = true }, 0));
+            server.AddEntity(Below(new Alarm { ID = 51, Name = "Fire", Type = EntityType.Alarm, Enabled = true }, 0));
+            var eventManager = new EventManager { ID = 4, Name = "Events", Type = EntityType.EventManager, Enabled = true };
+            eventManager.EventNotification.EventNotifications.Add(new EventNotificationDetail { EventType = 701, UserIDsForClientNotificationPanel = { 30 } });
+            eventManager.EventNotification.EventNotifications.Add(new EventNotificationDetail { EventType = 702, UserIDsForClientNotificationPanel = { 31 } });
+            server.AddEntity(Below(eventManager, 0));
+            // The type tree a client keeps from its first login of a server version, as the other sites here give it.
+            server.SetParentType(EntityType.VideoInput, EntityType.VideoSource);
+            server.SetParentType(EntityType.VideoSource, EntityType.Camera);
+            server.Start(0);
+            return server;
+        }
+
+        private static Guid LogIn(CoreServer server)
+        {
+            var login = InstallationManager.GetInstance().Init(new ClientLoginInfo
+                { Host = IPAddress.Loopback.ToString(), Port = server.Port, User = "operator", Password = "secret" });
+            Assert.AreEqual(Error.OK, login.Result);
+            return login.ReturnValue;
+        }
+
+        private static T Next<T>(BlockingCollection<T> items)
+        {
+            Assert.IsTrue(items.TryTake(out var item, TimeSpan.FromSeconds(10)), "nothing came");
+            return item;
+        }
+
+        /// <summary>
+        /// An alarm triggered on the server reaches the alarm manager's listeners as the created alarm the alarm list
+        /// adds; confirming all alarms announces each open one as confirmed, and the alarm then counts as processed,
+        /// which lets the list drop it.
+        /// </summary>
+        [Test]
+        public void TriggeredAlarmsReachTheAlarmListAsCreatedAndConfirmingAllConfirmsEachOpenOne()
+        {
+            using (var server = Site())
+            {
+                var installationID = LogIn(server);
+                var alarmManager = InstallationManager.GetInstance().AlarmManager;
+                var alarmEvents = new BlockingCollection<HeavyweightEvent>();
+                alarmManager.AlarmEvent += alarmEvents.Add;
+                try
+                {
+                    server.Raise(new VMSEvent { Type = EventType.ALARM_TRIGGERED, SourceID = 50 });
+                    server.Raise(new VMSEvent { Type = EventType.ALARM_TRIGGERED, SourceID = 51 });
+                    var created = new[] { Next(alarmEvents), Next(alarmEvents) };
+                    Assert.That(created.Select(e => e.Type), Is.All.EqualTo(EventType.AlarmCreated));
+                    var alarms = created.Select(e => alarmManager.GetTriggeredAlarm(installationID, e.EventID)).ToList();
+                    Assert.That(alarms.Select(a => a.AlarmID), Is.EquivalentTo(new[] { 50L, 51L }));
+
+                    alarmManager.AllAlarmsConfirmed();
+
+                    Assert.That(new[] { Next(alarmEvents), Next(alarmEvents) }.Select(e => e.Type), Is.All.EqualTo(EventType.AlarmConfirmed));
+                    Assert.That(alarms.Select(a => a.Processed), Is.All.True);
+                    Assert.That(server.Events.Where(e => e.Type == EventType.ALARM_CONFIRMED).Select(e => e.SourceID), Is.EquivalentTo(new[] { 50L, 51L }));
+                }
+                finally
+                {
+                    alarmManager.AlarmEvent -= alarmEvents.Add;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A system event reaches the notification list only when the event manager shows its type to the operator's
+        /// profile, with that notification's settings; the events read for a time span are filtered the same way.
+        /// </summary>
+        [Test]
+        public void OnlySystemEventsTheEventManagerShowsTheProfileReachTheList()
+        {
+            using (var server = Site())
+            {
+                var installationID = LogIn(server);
+                using (var handler = new SystemEventHandler(new SystemEventHandlerInformationProviderImpl()))
+                {
+                    var shown = new BlockingCollection<Tuple<Logging, EventNotificationDetail>>();
+                    handler.SystemEvent += (evt, detail) => shown.Add(Tuple.Create(evt, detail));
+                    var from = DateTime.Now.AddMinutes(-1);
+
+                    server.Raise(new VMSEvent { Type = EventType.Logging, SourceID = 40, CauseID = 702, TimeAsLong = TimeConversion.DateTimeToLong(DateTime.Now) });
+                    server.Raise(new VMSEvent { Type = EventType.Logging, SourceID = 40, CauseID = 701, TimeAsLong = TimeConversion.DateTimeToLong(DateTime.Now) });
+
+                    var first = Next(shown);
+                    Assert.AreEqual(701, first.Item1.CauseEventType);
+                    Assert.AreEqual(701, first.Item2.EventType);
+                    Assert.IsFalse(shown.TryTake(out _, TimeSpan.FromSeconds(1)));
+
+                    var read = handler.GetEventsForInstallation(installationID, from, DateTime.Now.AddMinutes(1));
+                    Assert.AreEqual(Error.OK, read.Result);
+                    Assert.That(read.ReturnValue.Select(e => e.CauseEventType), Is.EqualTo(new[] { 701L }));
+                }
+            }
+        }
+    }
+}
