@@ -3,6 +3,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Timers;
 using SolneDor.Base;
+using HID = SolneDor.Controls.ViewModels.AccessControl.CardReader.HIDWinScard;
 
 namespace SolneDor.Controls.ViewModels.AccessControl.CardReader
 {
