@@ -50,7 +50,7 @@ namespace SolneDor.Controls.ViewModels
             this.FillBandwidthList();
 
             // The VOIP licence is read from the first installation only.
-            LicenseAgent licAgent = InstallationManager.GetInstance().GetInstallation(instIds[0]).LicenseAgent;
+            ILicenseAgent licAgent = InstallationManager.GetInstance().GetInstallation(instIds[0]).LicenseAgent;
 
             // The SSI variant never enables SIP, whatever the licence says.
             if (!OemResources.IsOnSSIVersion)
