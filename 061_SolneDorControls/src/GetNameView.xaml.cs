@@ -3,7 +3,7 @@ using System.Windows;
 namespace SolneDor.Controls
 {
     /// <summary>
-    /// Asks for the name of an entity (GetNameViewModel); OK closes it with DialogResult true, Cancel with false.
+    /// Dialog asking for a name (or other line of text) through a GetNameViewModel.
     /// </summary>
     public partial class GetNameView : Window
     {
