@@ -10,6 +10,7 @@ using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Media;
 using SolneDor.TextResources;
 using Button = SolneDor.BusinessLogic.HeavyweightEntities.Button;
+using SolneDor.Controls.ViewModels.Map;
 
 #endregion
 

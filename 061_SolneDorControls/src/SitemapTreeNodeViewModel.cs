@@ -3,6 +3,7 @@ using SolneDor.BusinessLogic;
 using SolneDor.Controls;
 using System;
 using System.Collections.Generic;
+using SolneDor.Controls.ViewModels.TreeViews;
 
 namespace SolneDor.Controls
 {

@@ -4,6 +4,7 @@ using SolneDor.TextResources;
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using SolneDor.Controls.ViewModels.TreeViews;
 
 namespace SolneDor.Controls
 {

@@ -1,4 +1,5 @@
 using SolneDor.Controls;
+using SolneDor.Controls.ViewModels.TreeViews;
 
 namespace SolneDor.Controls
 {
