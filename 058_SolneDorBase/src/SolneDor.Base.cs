@@ -2206,6 +2206,28 @@ namespace SolneDor.Base {
         DEINHIBIT = 13 // 0x0000000D
     }
 
+    /// <summary>
+    /// The commands of the intrusion panel's area and rule menus as SPCHelper.SetState sends them: the area commands
+    /// of SpcAreaCommand and the rule commands of SpcRuleCommand under one name.
+    /// </summary>
+    public enum SpcActionType : int {
+        Set = (int)SpcAreaCommand.SET,
+        Unset = (int)SpcAreaCommand.UNSET,
+        Forceset = (int)SpcAreaCommand.FORCE_SET,
+        Isolate = (int)SpcRuleCommand.ISOLATE,
+        Deisolate = (int)SpcRuleCommand.DEISOLATE,
+        Inhibit = (int)SpcRuleCommand.INHIBIT,
+        Deinhibit = (int)SpcRuleCommand.DEINHIBIT
+    }
+
+    /// <summary>
+    /// The status of an event interface's contact input: normal, or in alarm.
+    /// </summary>
+    public enum SensorType : int {
+        Normal = 0,
+        Alarm = 1
+    }
+
     public enum SpcRuleStatus : int {
         CLOSED = 0, // 0x00000000
         ISOLATE = 1, // 0x00000001
@@ -2226,7 +2248,7 @@ namespace SolneDor.Base {
         Discon = DISCON,
         Disconnected = 12,
         Inhibited = INHIBIT,
-        Isolated = 13,
+        Isolated = ISOLATE,
         Masked = MASKED,
         Offline = OFFLINE,
         Open = OPEN,

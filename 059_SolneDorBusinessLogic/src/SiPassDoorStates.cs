@@ -19,5 +19,9 @@ namespace SolneDor.BusinessLogic
         OPEN_TOO_LONG = 256,
         ALARMED = 512,
         TAMPERED = 1024,
+        // Names that callers use beside the ones above.
+        Unknown = UNKNOWN,
+        Locked = LOCKED,
+        Unlocked = UNLOCKED,
     }
 }

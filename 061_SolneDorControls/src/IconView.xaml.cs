@@ -2,6 +2,7 @@ using SolneDor.Base;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using SolneDor.Controls.ViewModels.Map;
 
 namespace SolneDor.Controls
 {
@@ -9,7 +10,7 @@ namespace SolneDor.Controls
 	{
 		#region private fields
 
-		private static readonly Logger Log = LoggerFactory.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+		private static readonly ILogger Log = LoggerFactory.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
 		#endregion
 

@@ -1,5 +1,6 @@
 using System.Windows.Input;
 using System.Windows.Controls;
+using SolneDor.Controls.ViewModels.Map;
 
 namespace SolneDor.Controls
 {

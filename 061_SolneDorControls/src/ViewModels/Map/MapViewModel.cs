@@ -50,7 +50,7 @@ namespace SolneDor.Controls.ViewModels.Map
 
     private bool _showFieldOfView = true;
     private MemoryStream _entityImageStream;
-    private BitmapImage _entityImage;
+    private BitmapSource _entityImage;
     private double _oldImageWidth;
     private double _oldImageHeight;
     private double _width;
@@ -99,7 +99,7 @@ namespace SolneDor.Controls.ViewModels.Map
       MapGridObject = gridObject;
       MapGridObject.AddMapObjectEvent += OnAddMapObjects;
       MapGridObject.ClearMapObjectEvent += OnClearMapObjects;
-      MapGridObject.UpdateEntityImageEvent += OnUpdateEntityImage;
+      MapGridObject.UpdateBackgroundImageEvent += OnUpdateEntityImage;
 
       gridObject.Init(isConfigMode);
 
@@ -303,7 +303,7 @@ namespace SolneDor.Controls.ViewModels.Map
     {
       List<CustomMediaEntry> customIconList = null;
       // This assumes GetInstallation returns a non-null installation for the given ID.
-      var requestEntityResult = InstallationManager.GetInstance().GetInstallation(installationID).EntityAgent.GetHeavyweightEntityByID<CustomMediaInfo>((long)HeavyweightID.CustomMediaInfo);
+      var requestEntityResult = InstallationManager.GetInstance().GetInstallation(installationID).EntityAgent.GetHeavyweightEntityByID<CustomMediaInfo>((long)SolneDor.Base.EntityID.CustomMediaInfo);
 
       if (requestEntityResult.Result == Error.OK && requestEntityResult.ReturnValue != null)
       {
@@ -352,7 +352,7 @@ namespace SolneDor.Controls.ViewModels.Map
 
 
 
-    public BitmapImage EntityImage
+    public BitmapSource EntityImage
     {
       get
       {
@@ -694,12 +694,12 @@ namespace SolneDor.Controls.ViewModels.Map
     /// <summary>
     /// Is called by the MapGridObject when a map object was added.
     /// </summary>
-    protected virtual void OnAddMapObjects(MapObject newMapObject)
+    protected virtual void OnAddMapObjects(IMapObject newMapObject)
     {
       // Dispatch the event handling, so it actually gets executed
       if (!DelegateUtils.CheckAccess())
       {
-        DelegateUtils.Invoke(new Action<MapObject>(OnAddMapObjects), newMapObject);
+        DelegateUtils.Invoke(new Action<IMapObject>(OnAddMapObjects), newMapObject);
         return;
 
       }
@@ -1063,7 +1063,7 @@ namespace SolneDor.Controls.ViewModels.Map
         // this disposed view model.
         MapGridObject.AddMapObjectEvent -= OnAddMapObjects;
         MapGridObject.ClearMapObjectEvent -= OnClearMapObjects;
-        MapGridObject.UpdateEntityImageEvent -= OnUpdateEntityImage;
+        MapGridObject.UpdateBackgroundImageEvent -= OnUpdateEntityImage;
         MapGridObject.Dispose();
       }
 

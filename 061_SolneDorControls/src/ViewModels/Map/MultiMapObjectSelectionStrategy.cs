@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using SolneDor.Base;
 using SolneDor.Controls.Helpers;
 
 namespace SolneDor.Controls.ViewModels.Map

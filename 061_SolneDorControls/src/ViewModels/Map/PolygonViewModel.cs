@@ -5,6 +5,7 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using GalaSoft.MvvmLight;
 using GongSolutions.Wpf.DragDrop;
+using utils;
 using Point = System.Windows.Point;
 
 namespace SolneDor.Controls.ViewModels.Map

@@ -666,6 +666,15 @@ namespace SolneDor.Controls.ViewModels.Map.Advanced
             }
         }
 
+        /// <summary>
+        /// The map places its icons by their geographic position, not by the size of a picture, so a resize keeps
+        /// the icon's point.
+        /// </summary>
+        public Point? GetRelativeCenterPointOfIcon(double oldImageWidth, double oldImageHeight)
+        {
+            return null;
+        }
+
         public void SetButtonHelper(IButtonHelper buttonHelper)
         {
             _buttonHelper = buttonHelper;

@@ -7,7 +7,6 @@ namespace SolneDor.Controls.ViewModels.Map.SpecificMapObject
     using SolneDor.Base;
     using SolneDor.BusinessLogic;
     using SolneDor.BusinessLogic.HeavyweightEntities;
-    using SolneDor.BusinessLogic.HeavyweightEntities.EventInterfaces;
     using SolneDor.Media.GridObjects;
 
     using EntityType = SolneDor.Base.EntityType;

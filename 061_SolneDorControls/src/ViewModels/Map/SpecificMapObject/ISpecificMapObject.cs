@@ -1,4 +1,5 @@
 using JetBrains.Annotations;
+using PureAttribute = System.Diagnostics.Contracts.PureAttribute;
 
 namespace SolneDor.Controls.ViewModels.Map.SpecificMapObject
 {

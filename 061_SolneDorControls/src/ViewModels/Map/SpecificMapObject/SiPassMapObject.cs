@@ -1,6 +1,9 @@
 namespace SolneDor.Controls.ViewModels.Map.SpecificMapObject
 {
     using SolneDor.Base;
+    using SpcStateType = SolneDor.BusinessLogic.SiPassDoorStates;
+    using SiPassDoorEvent = SolneDor.BusinessLogic.SiPassDoorStates;
+    using SiPassEvent = SolneDor.BusinessLogic.SiPassDoorStates;
     using SolneDor.BusinessLogic;
     using SolneDor.BusinessLogic.HeavyweightEntities;
     using SolneDor.Media.GridObjects;

@@ -1,6 +1,7 @@
 namespace SolneDor.Controls.ViewModels.Map.SpecificMapObject
 {
     using SolneDor.BusinessLogic;
+    using SpcStateType = SolneDor.Base.SpcRuleStatus;
     using SolneDor.Controls.ViewModels.Map;
     using SolneDor.Media.GridObjects;
     using SolneDor.Base;

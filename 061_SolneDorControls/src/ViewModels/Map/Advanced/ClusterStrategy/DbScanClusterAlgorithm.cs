@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using SolneDor.Base;
 
 namespace SolneDor.Controls.ViewModels.Map.Advanced.ClusterStrategy
 {
