@@ -416,8 +416,8 @@ namespace SolneDor.Controls
         }
         public static VmsDialogResult ShowQuestion(
             string message,
-            string description,
-            bool cancelAvailable)
+            string description = "",
+            bool cancelAvailable = false)
         {
             return ShowQuestion(
                 OwnerWindow,
@@ -493,8 +493,8 @@ namespace SolneDor.Controls
 
         public static VmsDialogResult ShowError(
             string message,
-            string description,
-            Error error)
+            string description = "",
+            Error error = null)
         {
             return ShowError(OwnerWindow, message, description, error);
         }
@@ -568,7 +568,7 @@ namespace SolneDor.Controls
 
         public static VmsDialogResult ShowInfo(
             string message,
-            string description)
+            string description = "")
         {
             bool isChecked = false;
             return ShowInfo(

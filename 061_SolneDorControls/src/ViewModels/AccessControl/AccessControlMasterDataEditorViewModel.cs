@@ -131,7 +131,7 @@ namespace SolneDor.Controls.ViewModels.AccessControl
 			WindowPositionTop = ConfigurationManager.Conf.AccessControlMasterDataEditorLocation.Top;
 			WindowHeight = ConfigurationManager.Conf.AccessControlMasterDataEditorLocation.Height;
 			WindowWidth = ConfigurationManager.Conf.AccessControlMasterDataEditorLocation.Width;
-			WindowState = ConfigurationManager.Conf.AccessControlMasterDataEditorState;
+			WindowState = (WindowState)ConfigurationManager.Conf.AccessControlMasterDataEditorState;
 			// ShowImages is assigned through its setter, so reading the stored value here also
 			// writes it straight back to the configuration.
 			ShowImages = ConfigurationManager.Conf.AccessControlMasterDataEditorShowImages;
@@ -688,7 +688,7 @@ namespace SolneDor.Controls.ViewModels.AccessControl
 		{
 			base.StoreNewWindowState();
 			// ReSharper disable once PossibleNullReferenceException
-			ConfigurationManager.Conf.AccessControlMasterDataEditorState = WindowState;
+			ConfigurationManager.Conf.AccessControlMasterDataEditorState = (int)WindowState;
 		}
 
 		#endregion
