@@ -6797,5 +6797,9 @@ namespace SolneDor.Base
         SMARTLIC_VIDEOSOURCE = VideoSource,
         ARCHIVESERVER = VideoServer_ARCHIVE,
         ACCESS_UNIT_PERIPHERAL_DEVICE = 272340,
+        // The analysis channel types the counting settings list rules of (as SolneDorEntityType.*): own values, as
+        // no declared member stands for them.
+        SolneDorVideoAnalysisChannelType = 272900,
+        WSVideoAnalysisChannelType = 272901,
 	}
 }

@@ -446,7 +446,7 @@ namespace SolneDor.Base {
         SYSTEM_REGDENIED = 100173,
         SYSTEM_TIME = 100174,
         SystemSimpleLogin = 100175,
-        TemplateDataChanged = 100176,
+        TemplateDataChanged = CountingTemplateChanged,
         ThirdPartyStopped = 100177,
         TimeConfirmedAlarm = 100178,
         TooManyThreads = 100179,

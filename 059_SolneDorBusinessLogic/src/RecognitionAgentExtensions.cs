@@ -8,6 +8,7 @@ namespace SolneDor.BusinessLogic
     /// The plate list as the client's master data editor and file import/export use it: entries as LPRMasterData, over
     /// the agent's LprMasterData calls to the core. The core keeps the current entries only, with no trash and no
     /// history, so a plate put in the trash is deleted, and the list with or without deleted entries is the same.
+    /// And the counting templates and data of the counting screens.
     /// </summary>
     public static class RecognitionAgentExtensions
     {
@@ -81,6 +82,37 @@ namespace SolneDor.BusinessLogic
                 ? new MethodResult<List<GenericDataFieldHeader>>(result.ReturnValue.Take(count).ToList())
                 : result;
         }
+
+        /// <summary>
+        /// The counting scenarios and templates the core keeps: none, as the core stores no counting data (its gateway
+        /// answers the counting operations as unsupported too).
+        /// </summary>
+        public static List<CountingTemplates> GetAllTemplateData(this IRecognitionAgent agent)
+        {
+            return new List<CountingTemplates>();
+        }
+
+        public static Error AddTemplateData(this IRecognitionAgent agent, CountingTemplates template)
+        {
+            return CountingUnsupported;
+        }
+
+        public static Error UpdateTemplateData(this IRecognitionAgent agent, string query)
+        {
+            return CountingUnsupported;
+        }
+
+        public static Error DeleteCountingTemplates(this IRecognitionAgent agent, string query)
+        {
+            return CountingUnsupported;
+        }
+
+        public static MethodResult<IEnumerable<CountingEventData>> GetCountingQueryData(this IRecognitionAgent agent, string query)
+        {
+            return new MethodResult<IEnumerable<CountingEventData>>(CountingUnsupported);
+        }
+
+        private static Error CountingUnsupported => new Error(ErrorCode.FunctionUnsupported);
 
         private static LPRMasterData ToLPRMasterData(LprMasterData data)
         {

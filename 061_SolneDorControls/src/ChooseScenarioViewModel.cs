@@ -1,4 +1,5 @@
 using System;
+using SolneDor.Controls.ViewModels.Counting;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -12,6 +13,7 @@ using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls;
 using SolneDor.BusinessLogic.HeavyweightEvents;
 using SolneDor.TextResources;
+using VideoAnalysisLibraryEvents = SolneDor.Base.EventType;
 
 using MigraDocCore.DocumentObjectModel;
 using MigraDocCore.DocumentObjectModel.Shapes;
@@ -29,8 +31,8 @@ namespace SolneDor.Controls
 		/// The installation whose agents supply templates and events for this list.
 		/// </summary>
 		private Guid InstallationID;
-		public RecognitionAgent RecAgent;
-		private EventAgent EventAgent;
+		public IRecognitionAgent RecAgent;
+		private IEventAgent EventAgent;
 		public NewScenario Scenario;
 		private NewScenarioViewModel NewScenarioViewModel;
 		public List<CountingTemplates> SavedTemplates;

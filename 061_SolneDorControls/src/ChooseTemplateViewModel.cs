@@ -1,4 +1,5 @@
 using System;
+using SolneDor.Controls.ViewModels.Counting;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -27,8 +28,8 @@ namespace SolneDor.Controls
         #region INTERNAL
 
         private Guid InstallationID;
-        public RecognitionAgent RecAgent;
-        private EventAgent EventAgent;
+        public IRecognitionAgent RecAgent;
+        private IEventAgent EventAgent;
         public NewTemplate Template;
         private NewScenarioViewModel NewTemplateViewModel;
 

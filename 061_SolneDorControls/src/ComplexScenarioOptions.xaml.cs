@@ -5,14 +5,9 @@ using System.Text.RegularExpressions;
 using System.Windows.Controls;
 using System.Windows.Input;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.LightweightEntity;
+using SolneDor.BusinessLogic;
 using SolneDor.Controls.ViewModels.Counting;
-using SolneDor.Controls.ViewModels.SiPass.Doors;
-using SolneDor.Media.Common;
-using SolneDor.TextResources.SiPass;
 using DataObject = System.Windows.DataObject;
-using SolneDor.Media.Controls.Runtime;
-using SolneDor.TextResources.CameraConfiguration;
 using System.Windows.Media;
 using System.Windows;
 

@@ -3,20 +3,10 @@
 using System.Windows;
 using System.Windows.Controls;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.LightweightEntity;
+using SolneDor.BusinessLogic;
 using SolneDor.Controls.ViewModels.Counting;
-using SolneDor.Controls.ViewModels.SiPass.Doors;
-using SolneDor.Media.Common;
-using SolneDor.TextResources.SiPass;
 using DataObject = System.Windows.DataObject;
-using SolneDor.TextResources.CameraConfiguration;
-using SolneDor.Media.Controls.Runtime;
-using SolneDor.TextResources.Localization;
-using SolneDor.BusinessLogic.DataActions.ActiveDirectory;
 using System.Security.Principal;
-using SolneDor.BusinessLogic.Modules.MappingService.RemoteObjects;
-using SolneDor.BusinessLogic.Modules.MappingService;
-using SolneDor.BusinessLogic.HeavyweightEntities.Dashboard;
 
 #endregion
 

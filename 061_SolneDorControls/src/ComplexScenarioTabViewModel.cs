@@ -1,4 +1,5 @@
 using SolneDor.Base;
+using SolneDor.Controls.ViewModels.Counting;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEvents;
 using SolneDor.Controls;

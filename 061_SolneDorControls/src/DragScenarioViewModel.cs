@@ -6,6 +6,7 @@ namespace SolneDor.Controls
      #region Using Directives
 
     using SolneDor.Base;
+    using SolneDor.Controls.ViewModels.Counting;
     using SolneDor.BusinessLogic;
     using SolneDor.BusinessLogic.HeavyweightEntities;
     using SolneDor.TextResources;

@@ -6,6 +6,7 @@ namespace SolneDor.Controls
     #region Using Directives
 
     using SolneDor.Base;
+    using SolneDor.Controls.ViewModels.Counting;
     using System.Collections.ObjectModel;
 
     #endregion

@@ -1,4 +1,5 @@
 using System;
+using SolneDor.Controls.ViewModels.Counting;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Drawing;
@@ -30,7 +31,7 @@ namespace SolneDor.Controls
         /// </summary>
         public ObservableCollection<Tuple<string, string, DateTime, DateTime, long, Tuple<Color>>> Data { get; set; }
 
-        public RecognitionAgent RecAgent;
+        public IRecognitionAgent RecAgent;
 
         /// <summary>
         /// The agent is resolved through the installation manager on every access.

@@ -62,6 +62,10 @@ namespace SolneDor.Controls
                 WindowField = value;
             }
         }
+
+        /// <summary>The name the counting and configuration dialogs use for <see cref="OwnerWindow"/>.</summary>
+        public static Window DefaultWindow => OwnerWindow;
+
         public static void Show(Window window)
         {
             Show(OwnerWindow, window);

@@ -10,10 +10,9 @@ using System.Windows.Shapes;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.Controls.Converters;
-using SolneDor.Controls.ViewModels.Basics;
-using SolneDor.Controls.ViewModels.Player;
 using SolneDor.ImageResources;
 using SolneDor.TextResources;
+using ExtendedWidthConverter = SolneDor.Controls.Converters.AdditionConverter;
 
 namespace SolneDor.Controls.ViewModels.Counting
 {

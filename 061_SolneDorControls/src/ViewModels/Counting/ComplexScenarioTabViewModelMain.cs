@@ -9,7 +9,7 @@ namespace SolneDor.Controls.ViewModels.Counting
 
         protected Guid InstallationId;
 
-        public RecognitionAgent RecAgent;
+        public IRecognitionAgent RecAgent;
 
         public ComplexScenarioDropViewModel DropViewModel { get; protected set; }
 

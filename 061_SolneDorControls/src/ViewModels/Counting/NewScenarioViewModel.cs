@@ -744,7 +744,7 @@ namespace SolneDor.Controls.ViewModels.Counting
             }
         }
 
-        public RecognitionAgent RecAgent;
+        public IRecognitionAgent RecAgent;
 
         public bool IsTemplate;
 

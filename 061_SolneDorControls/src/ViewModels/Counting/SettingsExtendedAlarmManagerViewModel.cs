@@ -7,6 +7,7 @@ using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Base;
 
 using Resources = SolneDor.TextResources.Resource1;
+using SolneDorEntityType = SolneDor.Base.EntityType;
 using SolneDor.BusinessLogic.LightweightEntities;
 
 namespace SolneDor.Controls.ViewModels.Counting
