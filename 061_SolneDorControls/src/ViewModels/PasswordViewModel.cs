@@ -6,7 +6,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using SolneDor.BusinessLogic.ViewerCore;
-using SolneDor.Controls.Annotations;
+using JetBrains.Annotations;
 
 namespace SolneDor.Controls.ViewModels
 {

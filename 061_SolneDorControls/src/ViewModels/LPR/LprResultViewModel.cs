@@ -1,10 +1,10 @@
 using GalaSoft.MvvmLight;
 using Microsoft.Win32;
-using Lanratra.Analytics.Contract.Data;
 using Lanratra.Analytics.Contract.Enums;
+using Color = System.Windows.Media.Color;
+using CountryCode = SolneDor.Base.CountryCode;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.Controls.Base;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
 using SolneDor.TextResources;
