@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using SolneDor.BusinessLogic.DevicePlugins;
 using SolneDor.Base;
 using SolneDor.TextResources;
 

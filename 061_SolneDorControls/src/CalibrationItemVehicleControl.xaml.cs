@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Media.Animation;
 using System.Windows.Controls;
-using SolneDor.BusinessLogic.DevicePlugins;
 using SolneDor.Base;
 using SolneDor.TextResources;
 

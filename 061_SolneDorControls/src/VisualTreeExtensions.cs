@@ -6,7 +6,7 @@ using System.Windows.Media;
 namespace SolneDor.Controls
 {
     /// <summary>
-    /// Finds elements of a type below an element in the visual tree, depth first in child order.
+    /// Finds elements of a type below an element in the visual tree (depth first in child order), or above it.
     /// </summary>
     public static class VisualTreeExtensions
     {
@@ -14,6 +14,17 @@ namespace SolneDor.Controls
         public static T GetVisualDescendent<T>(this DependencyObject element) where T : DependencyObject
         {
             return element.GetVisualDescendents<T>().FirstOrDefault();
+        }
+
+        /// <summary>The nearest ancestor of the type, null when there is none.</summary>
+        public static T GetVisualAncestor<T>(this DependencyObject element) where T : DependencyObject
+        {
+            for (var parent = VisualTreeHelper.GetParent(element); parent != null; parent = VisualTreeHelper.GetParent(parent))
+            {
+                if (parent is T match)
+                    return match;
+            }
+            return null;
         }
 
         public static IEnumerable<T> GetVisualDescendents<T>(this DependencyObject element) where T : DependencyObject
