@@ -7,11 +7,12 @@ using SolneDor.Base.Configuration;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.PTZ;
 using SolneDor.Controls.ViewModels;
-using SolneDor.Controls.ViewModels.EntityViewModels;
+using WaveFormat = Ozeki.Media.WaveFormat;
 using SolneDor.Media.GridObjects;
 using GalaSoft.MvvmLight;
 using Microphone = Ozeki.Media.Microphone;
 using SolneDor.Base;
+using SolneDor.Base.Statistics;
 using SolneDor.TextResources;
 using SolneDor.Base.Configuration;
 

@@ -1219,8 +1219,8 @@ namespace SolneDor.Controls.SIP
                                 if (!alreadyExists)
                                 {
                                     AudioObject audioObject = new AudioObject(methodResult2.ReturnValue, audioSourceEntity, installationKey, settings.Proxy, settings.OutboundProxy);
-                                    MethodResult<bool> methodResult3 =
-                                        authAgent.IsUserAuthorizedForAny(authAgent.CurrentUserID, audioSourceEntity.ID, RightType.PlayLive);
+                                    MethodResult<bool> methodResult3 = new MethodResult<bool>(
+                                        authAgent.IsUserAuthorizedForAny(authAgent.CurrentUserID, audioSourceEntity.ID, RightType.PlayLive));
                                     // A failed or null authorization check counts as not
                                     // authorized. Such sources go to the hidden list, and their
                                     // right changes are still watched so they appear once granted.
