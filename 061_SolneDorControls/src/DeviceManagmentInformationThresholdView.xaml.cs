@@ -1,16 +1,12 @@
-using SolneDor.BusinessLogic.Data.AuthenticationAndAuthorization;
-using SolneDor.DataAccess.Repositories;
 using System;
 using System.Collections.Generic;
 using System.Net.NetworkInformation;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using SolneDor.BusinessLogic.Data.Display;
 using SolneDor.Base.Configuration;
 using SolneDor.ImageResources;
 using SolneDor.Base;
-using SolneDor.Media.VideoStreaming.Quality.Recording;
 
 namespace SolneDor.Controls
 {

@@ -8,6 +8,8 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Media;
+using SolneDor.Media.GridObjects;
+using CameraGridObject = SolneDor.Media.GridObjects.ICameraGridObject;
 
 namespace SolneDor.Controls
 {
@@ -21,7 +23,7 @@ namespace SolneDor.Controls
         {
             // The archive entity is looked up once here; later stream objects are built from it on
             // every show.
-            this.CameraHeavyweightEntity = EntityAgentExtensions.GetHeavyweightEntityByID<VideoSourceEntity>(InstallationManager.GetInstance().GetInstallation(cameraLight.InstallationID).EntityAgent, cameraLight.ID).ReturnValue;
+            this.CameraHeavyweightEntity = InstallationManager.GetInstance().GetInstallation(cameraLight.InstallationID).EntityAgent.GetHeavyweightEntityByID<VideoSourceEntity>(cameraLight.ID).ReturnValue;
             this.ThumbnailInfo = new List<ThumbnailInfo>();
             this.ThumbnailImages = new ObservableCollection<BitmapSource>
                                        {
@@ -283,7 +285,7 @@ namespace SolneDor.Controls
             return new Rect(width_Left, 0, width_Right, 45);
         }
 
-        static Logger Log = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        static ILogger Log = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         protected virtual void Update()
         {

@@ -13,7 +13,6 @@ namespace SolneDor.Controls.ViewModels
 
     using Archive;
 
-    using Archive.ArchiveMode;
 
     using ArchiveMode;
     using Controls.ArchiveMode;
