@@ -151,6 +151,11 @@ namespace SolneDor.Controls
         {
             return ShowDialog(owner, window, interval, true);
         }
+
+        public static bool? ShowDialogCenteredOnOwner(Window owner, Window window)
+        {
+            return ShowDialogCenteredOnOwner(owner, window, TimeSpan.FromSeconds(-1));
+        }
         /// <summary>
         /// Shared implementation for modal windows. Owner, sizing pass, positioning and the
         /// on-screen check happen in that order before ShowDialog blocks.
@@ -403,8 +408,8 @@ namespace SolneDor.Controls
         public static VmsDialogResult ShowQuestion(
             Window owner,
             string message,
-            string description,
-            bool cancelAvailable,
+            string description = "",
+            bool cancelAvailable = false,
             TimeSpan timeout = default(TimeSpan))
         {
             bool check = false;
@@ -420,8 +425,8 @@ namespace SolneDor.Controls
         }
         public static VmsDialogResult ShowQuestion(
             string message,
-            string description,
-            bool cancelAvailable)
+            string description = "",
+            bool cancelAvailable = false)
         {
             return ShowQuestion(
                 OwnerWindow,
@@ -474,8 +479,8 @@ namespace SolneDor.Controls
         public static VmsDialogResult ShowError(
             Window owner,
             string message,
-            string description,
-            Error error)
+            string description = "",
+            Error error = null)
         {
             VmsDialogButtons buttons = Base.VmsDialogButtons.OkOnly;
 
@@ -497,8 +502,8 @@ namespace SolneDor.Controls
 
         public static VmsDialogResult ShowError(
             string message,
-            string description,
-            Error error)
+            string description = "",
+            Error error = null)
         {
             return ShowError(OwnerWindow, message, description, error);
         }
@@ -506,8 +511,8 @@ namespace SolneDor.Controls
         #region Warning
         public static VmsDialogResult ShowWarning(
             string message,
-            string description,
-            Error error)
+            string description = "",
+            Error error = null)
         {
             bool check = false;
             return ShowWarning(
@@ -572,7 +577,7 @@ namespace SolneDor.Controls
 
         public static VmsDialogResult ShowInfo(
             string message,
-            string description)
+            string description = "")
         {
             bool isChecked = false;
             return ShowInfo(
