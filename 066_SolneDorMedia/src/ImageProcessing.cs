@@ -143,6 +143,35 @@ namespace SolneDor.Media
 
         public static Image ConvertFilterImageToImage(FilterImage filterImage)
         {
+            return ConvertBgrbyteArrayToImage(FilterImageToBgr(filterImage), false, filterImage.Width, filterImage.Height);
+        }
+
+        /// <summary>A frozen WPF bitmap of a filter image; a grey image is shown grey.</summary>
+        public static BitmapSource ConvertFilterImageBitmapSource(FilterImage filterImage)
+        {
+            return ConvertByteArrayToBitmapSource(FilterImageToBgr(filterImage), false, filterImage.Width, filterImage.Height);
+        }
+
+        /// <summary>
+        /// A BGR image of a difference mask, one pixel per mask entry: the colour where the mask is set, black elsewhere.
+        /// </summary>
+        public static byte[] CreateDifferenceImage(bool[] mask, System.Drawing.Color color)
+        {
+            byte[] bgr = new byte[mask.Length * Bgr];
+            for (int i = 0; i < mask.Length; i++)
+            {
+                if (mask[i])
+                {
+                    bgr[i * Bgr] = color.B;
+                    bgr[i * Bgr + 1] = color.G;
+                    bgr[i * Bgr + 2] = color.R;
+                }
+            }
+            return bgr;
+        }
+
+        private static byte[] FilterImageToBgr(FilterImage filterImage)
+        {
             byte[] bgr = filterImage.ImageData;
             if (filterImage.NumberOfChannels == 1)
             {
@@ -152,7 +181,7 @@ namespace SolneDor.Media
                     bgr[i * Bgr] = bgr[i * Bgr + 1] = bgr[i * Bgr + 2] = filterImage.ImageData[i];
                 }
             }
-            return ConvertBgrbyteArrayToImage(bgr, false, filterImage.Width, filterImage.Height);
+            return bgr;
         }
 
         public static void RgbToRgba(byte[] rgb, int width, int height, ref byte[] rgba)

@@ -27,6 +27,7 @@ namespace SolneDor.Controls.ViewModels
     using TextResources;
     using Base;
     using Base.Configuration;
+    using OemResources = SolneDor.ImageResources.OemResources;
 
     using Tuple = System.Tuple;
     using System.Drawing.Imaging;
@@ -358,8 +359,8 @@ namespace SolneDor.Controls.ViewModels
             _cameraInitTimer = new Timer();
 
             // init
-            DisplayReferenceImage = OemResources.BackgroundImageWaiting;
-            DisplayLiveImage = OemResources.BackgroundImageWaiting;
+            DisplayReferenceImage = (BitmapSource)OemResources.BackgroundImageWaiting;
+            DisplayLiveImage = (BitmapSource)OemResources.BackgroundImageWaiting;
             CreateReferenceImageCommand = new RelayCommand(DoCreateNewReferenceImage, IsCreateReferenceImageEnabled);
             DeleteReferenceImageCommand = new RelayCommand(DoDeleterefImage, IsDeleteReferenceImageEnabled);
             JumpToDateTimeCommand = new RelayCommand(DoJumpToDateTime);
@@ -378,8 +379,8 @@ namespace SolneDor.Controls.ViewModels
             FrameCounter = 0;
             _cameraHeavyweightEntity = cameraEntity;
             IsComparisonEnabled = true;
-            DisplayLiveImage = OemResources.BackgroundImageWaiting;
-            DisplayReferenceImage = OemResources.BackgroundImageWaiting;
+            DisplayLiveImage = (BitmapSource)OemResources.BackgroundImageWaiting;
+            DisplayReferenceImage = (BitmapSource)OemResources.BackgroundImageWaiting;
             InitializeStream(classification);
             // The lightweight entity is looked up after the stream has started. It is needed for
             // the comparison, the rights checks and the reference-image relations.
@@ -460,7 +461,7 @@ namespace SolneDor.Controls.ViewModels
             ReferenceImageCreator = new ReferenceImageCreator(CameraGridObjectInstance, _installationID);
             ReferenceImageCreator.StartReferenceImageCreation();
             ReferenceImageCreator.Finished += FinishReferenceImageCreation;
-            DisplayReferenceImage = OemResources.BackgroundImageWaiting;
+            DisplayReferenceImage = (BitmapSource)OemResources.BackgroundImageWaiting;
         }
 
         protected bool DeleteRefImageConfirmed()
@@ -475,10 +476,10 @@ namespace SolneDor.Controls.ViewModels
 
         protected virtual void DoDeleterefImage(object param)
         {
-            BlobEntityRelationManager.ClearReferences(_installationID, _cameraLightweightEntity.ID, BlobEntityRelationType.ReferenceImage);
+            new BlobEntityRelationManager(InstallationManager.GetInstance()).ClearReferences(_installationID, _cameraLightweightEntity.ID, BlobEntityRelationType.ReferenceImage);
             // The stored relation is cleared first. The local state is then reset so that delete
             // becomes disabled and the comparison switches off.
-            DisplayReferenceImage = OemResources.BackgroundImageWaiting;
+            DisplayReferenceImage = (BitmapSource)OemResources.BackgroundImageWaiting;
             ReferenceImage = null;
             MediaDateTime = DateTime.MinValue;
             CheckCreateAndDeleteEnabled();
@@ -930,7 +931,7 @@ namespace SolneDor.Controls.ViewModels
             _archiveGridObject = new ArchiveCameraGridObject(
                 CameraGridObjectInstance,
                 new MediaSourceAgent(CameraGridObjectInstance.InstallationID, CameraGridObjectInstance.Entity.ID),
-                new ArchiveTimeRestrictionCheck(CameraGridObjectInstance.InstallationID));
+                new ArchiveTimeRestrictionCheck(_cameraLightweightEntity));
             //if user left ArchiveMode without closing ReferenceImageViewModel desiredArchiveDate has been changed to entry time
             // so it has to be set to 5 seconds ago to load an archived frame
             if (DesiredArchiveDateTime == 0)
@@ -1046,7 +1047,7 @@ namespace SolneDor.Controls.ViewModels
                 return false;
             }
 
-            return BlobEntityRelationManager.HasReference(_installationID, _cameraLightweightEntity.ID, BlobEntityRelationType.ReferenceImage);
+            return new BlobEntityRelationManager(InstallationManager.GetInstance()).HasReference(_installationID, _cameraLightweightEntity.ID, BlobEntityRelationType.ReferenceImage);
         }
 
         private void CheckCreateAndDeleteEnabled()

@@ -818,6 +818,11 @@ namespace SolneDor.Media.GridObjects
             }
         }
 
+        /// <summary>A live stream of the camera.</summary>
+        public CameraGridObjectImpl(HeavyweightEntity entity) : this(entity, StreamMode.Live)
+        {
+        }
+
         public CameraGridObjectImpl(HeavyweightEntity entity, StreamMode streamType, PrivacyWarmup privacyWarmup = null, IInstallationRepository installationRepository = null) : base(entity)
         {
             this._cameraStreamTypeProperty = streamType;
