@@ -9,7 +9,6 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls;
-using SolneDor.Controls.Utilities;
 using SolneDor.Controls.ViewModels;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.Controls.ViewModels.TreeViews;

@@ -7,7 +7,6 @@ using SolneDor.ConfigurationUI.ViewModels.Analytics;
 using SolneDor.ConfigurationUI.ViewModels.Video;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.ConfigurationUI.ViewModels.Patrol;
-using SolneDor.Controls.ViewModels.Sequence;
 using SolneDor.ConfigurationUI.ViewModels.Sequence;
 using SolneDor.ConfigurationUI.ViewModels.Server;
 using SolneDor.ConfigurationUI.ViewModels.User;

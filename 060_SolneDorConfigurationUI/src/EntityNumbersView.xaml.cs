@@ -2,7 +2,6 @@ using SolneDor.Controls.ViewModels;
 using SolneDor.Controls;
 using System.Windows.Controls;
 using System.Windows;
-using SolneDor.Controls.ViewModels.FixedUsers;
 using SolneDor.Controls.Converters;
 
 namespace SolneDor.ConfigurationUI

@@ -7,8 +7,6 @@ using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.TextResources;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
-using SolneDor.Controls.Controls.EventCloseControls.DefinedEventCloseParameters;
-using SolneDor.Controls.Controls.EventCloseControls.DefinedEventCloseParameters.BasisDefinitions;
 using SolneDor.Controls.Converters;
 using SolneDor.Base;
 using GalaSoft.MvvmLight.Command;

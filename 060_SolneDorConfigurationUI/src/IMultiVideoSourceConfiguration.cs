@@ -3,7 +3,6 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.ConfigurationUI.ViewModels.Video;
 using SolneDor.Controls;
-using SolneDor.Controls.Grid;
 using SolneDor.ImageResources;
 using System.Collections.Generic;
 using System.Windows.Media;

@@ -2,7 +2,6 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.ConfigurationUI.ViewModels.Video;
-using SolneDor.Controls.Grid;
 using System.Collections.Generic;
 
 

@@ -5,7 +5,6 @@ using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.LightweightEntities;
 using SolneDor.ConfigurationUI.ViewModels.Video;
 using SolneDor.Controls;
-using SolneDor.Controls.ApplicationViewModel;
 using SolneDor.Controls.ViewModels.ListViewModels;
 using SolneDor.ImageResources;
 using SolneDor.TextResources;

@@ -6,9 +6,6 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls.ViewModels.Configuration;
-using SolneDor.Controls.Views;
-using SolneDor.Controls.Wizards;
-using SolneDor.Controls.Wizards.PagingViewModel;
 using SolneDor.TextResources;
 
 namespace SolneDor.ConfigurationUI

@@ -3,7 +3,6 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
-using SolneDor.Controls.ViewModels.Masks;
 using SolneDor.TextResources;
 using System;
 using System.Windows;

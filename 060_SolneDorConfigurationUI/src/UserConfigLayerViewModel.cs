@@ -9,7 +9,6 @@ using SolneDor.BusinessLogic.HeavyweightEvents;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.Base;
-using SolneDor.Controls.ViewModels.Configuration.GroupConfig;
 using SolneDor.ConfigurationUI.ViewModels.User;
 
 namespace SolneDor.ConfigurationUI

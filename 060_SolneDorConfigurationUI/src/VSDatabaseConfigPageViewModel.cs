@@ -12,7 +12,6 @@ using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.Controls.ViewModels;
 using SolneDor.Controls.ViewModels.TreeViews;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.Controls.ViewModels.Filtering;
 
 namespace SolneDor.ConfigurationUI
 {

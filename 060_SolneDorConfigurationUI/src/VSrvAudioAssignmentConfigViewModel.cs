@@ -3,7 +3,6 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Base;
 using SolneDor.Controls;
-using SolneDor.Controls.Helper;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.TextResources;
 

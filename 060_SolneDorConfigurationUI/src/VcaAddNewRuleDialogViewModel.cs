@@ -3,7 +3,6 @@ using GalaSoft.MvvmLight;
 using SolneDor.Base;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls;
-using SolneDor.Controls.ViewModels.VideoAnalysis.VcaAddNewRuleDialog;
 using SolneDor.TextResources;
 using System;
 using System.Collections.Generic;

@@ -13,8 +13,6 @@ using SolneDor.Controls.Archive;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.ImageResources;
 using SolneDor.Media;
-using SolneDor.Controls.VideoAnalysis.MotionDetection;
-using SolneDor.Controls.Windows;
 using SolneDor.TextResources;
 using Resource = SolneDor.Base.Resource;
 

@@ -2,7 +2,6 @@ using System.Windows.Controls;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.ConfigurationUI.ViewModels.Group;
 using SolneDor.Controls.ViewModels;
-using SolneDor.Controls.ViewModels.Person;
 
 // ReSharper disable once CheckNamespace
 namespace SolneDor.ConfigurationUI.Group

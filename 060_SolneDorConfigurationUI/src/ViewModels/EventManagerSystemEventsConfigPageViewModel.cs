@@ -9,7 +9,6 @@ using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.Controls.ViewModels.ListViewModels;
 using SolneDor.Controls.ViewModels.TreeViews;
-using SolneDor.Controls.Windows;
 using SolneDor.TextResources;
 
 namespace SolneDor.ConfigurationUI.ViewModels

@@ -11,7 +11,6 @@ using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.TextResources;
 using System.Windows;
-using SolneDor.Controls.BindingHelper;
 
 namespace SolneDor.ConfigurationUI.ViewModels.Analytics
 {

@@ -6,7 +6,6 @@ using SolneDor.BusinessLogic.Camera;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls;
 using SolneDor.Controls.Archive;
-using SolneDor.Controls.Dialogs;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.ImageResources;
 using SolneDor.Media;

@@ -1,5 +1,4 @@
 using SolneDor.Base;
-using SolneDor.Controls.Configuration;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.TextResources;
 using System;

@@ -6,7 +6,6 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.LightweightEntities;
 using SolneDor.Controls;
-using SolneDor.Controls.Dialogs.ClientMonitorArrangementDialog.ViewModels;
 using SolneDor.Controls.ViewModels;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.TextResources;

@@ -2,7 +2,6 @@ using System;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls;
-using SolneDor.Controls.Dialogs.ClientMonitorArrangementDialog.ViewModels;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.TextResources;
 using HeavyweightEntities = SolneDor.BusinessLogic.HeavyweightEntities;

@@ -7,9 +7,7 @@ using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls;
 using SolneDor.ImageResources;
 using SolneDor.TextResources;
-using SolneDor.Controls.Image;
 using SolneDor.Controls.ViewModels;
-using SolneDor.Controls.ViewModels.Grid;
 
 namespace SolneDor.ConfigurationUI.ViewModels.Video
 {
