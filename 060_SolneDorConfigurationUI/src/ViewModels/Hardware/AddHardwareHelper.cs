@@ -11,6 +11,12 @@ using SolneDor.TextResources;
 
 namespace SolneDor.ConfigurationUI.ViewModels.Hardware
 {
+    // The digital inputs and outputs of a device, high and low, by the bases they share; SPS is the entity, not the
+    // SPS pages' namespace beside this one.
+    using DigitalInput = SolneDor.BusinessLogic.HeavyweightEntities.TwoStateInputTrigger;
+    using DigitalOutput = SolneDor.BusinessLogic.HeavyweightEntities.ActionEntity;
+    using SPS = SolneDor.BusinessLogic.HeavyweightEntities.SPS;
+
     public class AddHardwareHelper
     {
         private static readonly SolneDor.Base.ILogger Log = SolneDor.Base.LoggerFactory.GetLogger(typeof(AddHardwareHelper));
