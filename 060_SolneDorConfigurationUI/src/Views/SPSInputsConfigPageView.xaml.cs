@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace SolneDor.ConfigurationUI
+{
+    /// <summary>
+    /// The page ConfigPageFactory shows for its view model (the DataContext).
+    /// </summary>
+    public partial class SPSInputsConfigPageView : UserControl
+    {
+        public SPSInputsConfigPageView()
+        {
+            InitializeComponent();
+        }
+    }
+}
