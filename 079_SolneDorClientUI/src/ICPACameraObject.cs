@@ -4,15 +4,7 @@ namespace SolneDor.ClientUI
     using System.Windows;
     using System.Windows.Controls;
     using SolneDor.BusinessLogic;
-    using SolneDor.BusinessLogic.Administration;
-    using SolneDor.BusinessLogic.Administration.Configurations;
-    using SolneDor.BusinessLogic.Administration.Configurations.ConstraintTracking;
-    using SolneDor.BusinessLogic.Administration.Environment;
-    using SolneDor.BusinessLogic.Administration.Users;
     using SolneDor.ClientUI;
-    using SolneDor.ClientUI.Enums;
-    using SolneDor.ClientUI.Notification;
-    using SolneDor.ClientUI.Notification.NotificationEvent;
     using SolneDor.ClientUI.Properties;
     using SolneDor.DataAccess;
     using System.Runtime.CompilerServices;

@@ -6,18 +6,11 @@ namespace SolneDor.ClientUI
     using System.Windows.Input;
     using System.Windows.Forms;
     using System.Windows.Threading;
-    using SolneDor.BusinessLogic.Administration.Configurations;
-    using SolneDor.ClientUI.Notification;
-    using SolneDor.BusinessLogic.Administration;
-    using SolneDor.BusinessLogic.Administration.Users;
     using SolneDor.BusinessLogic;
     using SolneDor.DataAccess;
-    using SolneDor.ClientUI.Notification.NotificationEvent;
     using Xceed.Wpf.Toolkit.PropertyGrid;
     using Xceed.Wpf.Toolkit;
-    using SolneDor.ClientUI.AutomaticSetup;
     using System.IO.Compression;
-    using SolneDor.BusinessLogic.Exceptions;
     using SolneDor.Base;
 
     using SolneDor.Controls;

@@ -1,5 +1,6 @@
 using System;
 using SolneDor.BusinessLogic;
+using SolneDor.BusinessLogic.License;
 using System.Windows;
 using SolneDor.Base;
 

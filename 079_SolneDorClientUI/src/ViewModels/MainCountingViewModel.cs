@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Linq;
 using System.Collections.Generic;
 using SolneDor.Base;
-using SolneDor.Controls.Counting;
 using SolneDor.Controls.ViewModels.Counting;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic;

@@ -5,6 +5,7 @@ using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls.ViewModels;
 using SolneDor.Controls.ViewModels.TreeViews;
 using SolneDor.Media;
+using SolneDor.Media.ServerBasedMotionDetection;
 using System;
 
 

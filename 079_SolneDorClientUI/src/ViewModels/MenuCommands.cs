@@ -7,30 +7,19 @@ using System.Windows;
 using System.Windows.Controls;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
-using SolneDor.Base.Importer;
-using SolneDor.Base.Media;
 using SolneDor.Controls;
 using SolneDor.Controls.ISearch;
 using SolneDor.Controls.LPR;
 using SolneDor.Controls.ViewModels;
-using SolneDor.Controls.ViewModels.ClientConfig;
-using SolneDor.Controls.ViewModels.CountingReports;
 using SolneDor.Controls.ViewModels.LPR;
 using SolneDor.Media;
-using SolneDor.ClientUI.ViewModels.ExportReport;
 using SolneDor.ClientUI.ViewModels.ManualReferenceComparison;
 using SolneDor.ClientUI.ManualReferenceComparison;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.TextResources;
-using SolneDor.Controls.ViewModels.DesktopMasterdata;
-using SolneDor.Controls.AccessControl;
 using SolneDor.Controls.ViewModels.AccessControl;
-using SolneDor.Base.Schedules;
-using SolneDor.BusinessLogic.Interfaces;
 using SolneDor.ImageResources;
-using SolneDor.Controls.MultiExportEmergencyReport;
-using SolneDor.Controls.MultiExport;
 
 namespace SolneDor.ClientUI.ViewModels
 {

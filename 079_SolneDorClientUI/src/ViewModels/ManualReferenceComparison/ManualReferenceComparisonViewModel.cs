@@ -3,13 +3,10 @@ using System.Diagnostics.CodeAnalysis;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.ClientUI.Controls;
-using SolneDor.ClientUI.Controls.Camera;
-using SolneDor.ClientUI.Views;
 using SolneDor.Controls.ViewModels;
 using SolneDor.Media;
+using SolneDor.Media.ServerBasedMotionDetection;
 using SolneDor.TextResources;
-using ReferenceImageView = SolneDor.ClientUI.Views.ManualReferenceComparison.ReferenceImageView;
 
 namespace SolneDor.ClientUI.ViewModels.ManualReferenceComparison
 {

@@ -9,7 +9,6 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.ClientUI.Extensions;
 using SolneDor.ClientUI.TreeHelper;
-using SolneDor.ClientUI.UIElements;
 using SolneDor.Controls.ViewModels;
 using SolneDor.Media;
 

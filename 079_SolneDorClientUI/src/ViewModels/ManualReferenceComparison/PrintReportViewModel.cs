@@ -7,7 +7,6 @@ using System.Globalization;
 using System.Reflection;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.ClientUI.Utils;
 using SolneDor.Controls.ViewModels;
 using SolneDor.TextResources;
 using Font = System.Drawing.Font;
