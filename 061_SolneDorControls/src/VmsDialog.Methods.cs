@@ -498,6 +498,11 @@ namespace SolneDor.Controls
         {
             return ShowError(OwnerWindow, message, description, error);
         }
+
+        public static VmsDialogResult ShowError(Window owner, string message)
+        {
+            return ShowError(owner, message, string.Empty, null);
+        }
         #endregion
         #region Warning
         public static VmsDialogResult ShowWarning(
