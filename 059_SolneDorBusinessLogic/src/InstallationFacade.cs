@@ -290,6 +290,8 @@ namespace SolneDor.BusinessLogic
             var tokenAgent = (TokenAgent)TokenAgent;
             tokenAgent.DeregisterForTokenRefresh(tokenAgent.Token, tokenAgent);
             tokenAgent.Init(login.ReturnValue.Item3);
+            // The installation is connected again, on the new connection.
+            OnConnectionStateChanged(ConnectionState.CONNECTED);
             return Error.OK;
         }
 

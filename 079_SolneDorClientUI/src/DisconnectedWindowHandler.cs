@@ -9,6 +9,7 @@ using SolneDor.ClientUI;
 using SolneDor.ClientUI.ViewModels;
 using SolneDor.Controls;
 using SolneDor.TextResources;
+using ReconnectHandling = SolneDor.BusinessLogic.ReconnectHandler;
 
 namespace SolneDor.ClientUI
 {
