@@ -1198,9 +1198,10 @@ namespace SolneDor.Base
         S_UNEXPECTED_MESSAGE_RECEIVED = -50777,
         SafeZoneSetupToolNotExistent = -50778,
         SD_NO_VALID_USER_CREDENTIALS = -50779,
-        SERVER_AUTHORIZATION_INCORRECT_INSTALLATION_CREDENTIALS = -50780,
-        SERVER_AUTHORIZATION_INSUFFICIENT_USER_RIGHTS = -50781,
-        SERVER_AUTHORIZATION_LOGIN_FAILED_DOMAIN = -50782,
+        // The core's refusals of a login (-50404 to -50406), under the names the client's start reads them.
+        SERVER_AUTHORIZATION_INCORRECT_INSTALLATION_CREDENTIALS = CorePasswordWrong,
+        SERVER_AUTHORIZATION_INSUFFICIENT_USER_RIGHTS = CoreUserDeactivated,
+        SERVER_AUTHORIZATION_LOGIN_FAILED_DOMAIN = CoreUserNotAutheticated,
         Server_InternalError = -50783,
         SERVERDISCONNECT = -50784,
         ServerInvalidCredentials = -50785,
