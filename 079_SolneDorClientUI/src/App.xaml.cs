@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
@@ -268,6 +269,76 @@ namespace SolneDor.ClientUI
         {
             ConfigurationManager.SetSolneDorLocalAppData();
             LoggerFactory.InitFromFileOrDefault("client.log4net.xml", Path.Combine(EnvironmentUtils.GetClientLoggingDirectory(), "client.log"));
+        }
+
+        /// <summary>
+        /// After the login: the application view model over the logged-in installations, which takes its configuration
+        /// layers from the configuration UI, then the main window for its main window view model and a side window for
+        /// each further window it holds; the disconnect and inactivity handling start. OnMainWindowClosing undoes this.
+        /// </summary>
+        private void InitViewModelsAndShowMainWindow(bool offlineMode)
+        {
+            var applicationViewModel = new ApplicationViewModel(new DefaultDispatcherWrapper(), ButtonHelper.GetInstance(), false, offlineMode);
+            ApplicationViewModel.ViewModel = applicationViewModel;
+            applicationViewModel.GetConfigLayerViewModel = ConfigLayerViewModelFactory.CreateViewModel;
+            applicationViewModel.Init(offlineMode);
+            applicationViewModel.Windows.CollectionChanged += OnWindowsChanged;
+            applicationViewModel.Init(ConfigurationManager.Conf);
+
+            var mainWindow = new VmsMainWindow { DataContext = applicationViewModel.MainWindow };
+            applicationViewModel.MainWindow.View = mainWindow;
+            mainWindow.Closing += OnMainWindowClosing;
+            MainWindow = mainWindow;
+            VmsDialogs.OwnerWindow = mainWindow;
+            MenuCommands.Owner = mainWindow;
+            mainWindow.Show();
+            DelegateUtils.SetMainWindowHandle(new WindowInteropHelper(mainWindow).Handle);
+
+            foreach (SolneDor.Controls.ViewModels.VmsWindowViewModel windowViewModel in applicationViewModel.Windows)
+            {
+                ShowSideWindow(windowViewModel);
+            }
+
+            new DisconnectedWindowHandler().Init();
+            ActivityTrackerHandler.CheckInactivityTimeout();
+        }
+
+        /// <summary>
+        /// A window that leaves the application view model's windows is hidden (once it has finished closing, if the user
+        /// closed it); one that comes in is shown.
+        /// </summary>
+        private void OnWindowsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            foreach (SolneDor.Controls.ViewModels.VmsWindowViewModel windowViewModel in e.NewItems ?? new object[0])
+            {
+                ShowSideWindow(windowViewModel);
+            }
+            foreach (SolneDor.Controls.ViewModels.VmsWindowViewModel windowViewModel in e.OldItems ?? new object[0])
+            {
+                Dispatcher.BeginInvoke(new Action(() => windowViewModel.Window?.Hide()));
+            }
+        }
+
+        /// <summary>
+        /// A window view model without a window gets a side window (the alarm window view model the alarm side window),
+        /// which its view model finds by its DataContext; a hidden one is shown again.
+        /// </summary>
+        private void ShowSideWindow(SolneDor.Controls.ViewModels.VmsWindowViewModel windowViewModel)
+        {
+            Window window = windowViewModel.Window;
+            if (window == null)
+            {
+                if (windowViewModel is VmsAlarmWindowViewModel)
+                {
+                    window = new AlarmSideWindow { DataContext = windowViewModel };
+                }
+                else
+                {
+                    window = new SideWindow { DataContext = windowViewModel };
+                    window.Closing += ApplicationViewModel.ViewModel.OnWindowClosing;
+                }
+            }
+            window.Show();
         }
 
         private void ProhibitMultipleClients()
