@@ -353,6 +353,27 @@ namespace SolneDor.Base {
         EventUsrLockPerson = 100085,
         EventUsrLockStart = 100086,
         EventUsrLockStop = 100087,
+        EVT_CLIENT_ALARM_RECORDING = ClientAlarmRecording,
+        EVT_CLIENT_ARCHIVE_CTRLOP = ArchiveOperation,
+        EVT_CLIENT_ARCHIVE_START = ArchivePlay,
+        EVT_CLIENT_ARCHIVE_STOP = ArchiveStop,
+        EVT_CLIENT_BUTTON = ClientButtonPressed,
+        EVT_CLIENT_EXPORT = ImageExportUserSequence,
+        EVT_CLIENT_EXPORT_PICTURE = ImageExportUserSingle,
+        EVT_CLIENT_IMAGES_DELETED = ImagesDeleted,
+        EVT_CLIENT_LOGGEDOFF = ClientLoggedOff,
+        EVT_CLIENT_LOGGEDON = ClientLoggedOn,
+        EVT_CLIENT_MODE_CHANGED = ClientModeChanged,
+        EVT_CLIENT_PATROL_CTRLPOINT = ClientPatrolControlPoint,
+        EVT_CLIENT_PATROL_PAUSE = ClientPatrolPaused,
+        EVT_CLIENT_PATROL_START = ClientPatrolStarted,
+        EVT_CLIENT_PATROL_STOP = ClientPatrolStopped,
+        EVT_CONFIG_EVENTSTORAGECONFIGURED = EventStorageChanged,
+        EVT_CONFIG_EVENTSTORAGEDELETED = EventStorageDeleted,
+        EVT_CONFIG_GROUPCONFIGURATION = GroupConfigured,
+        EVT_CONFIG_KAMSOURCECONFIGURED = VideoSourceConfigured,
+        EVT_CONFIG_KAMSOURCEDELETED = VideoSourceDeleted,
+        EVT_CONFIG_USERCONFIGURATION = UserConfigured,
         EVT_VCA_TRIGGER = 100088,
         ExportFixCoreSourceEntities = 100089,
         extensionstartup = 100090,
@@ -402,7 +423,7 @@ namespace SolneDor.Base {
         MultiFunctionAlarm = 100131,
         NoType = 100132,
         NrcHighLevelMailEvent = 100133,
-        NrcLogEvent = 100134,
+        NrcLogEvent = Logging,
         OBJECT_HEARTBEAT = 100135,
         OBJECTDELETED = 100136,
         ObjectVideoPluginViewError = 100137,
@@ -446,7 +467,7 @@ namespace SolneDor.Base {
         SYSTEM_REGDENIED = 100173,
         SYSTEM_TIME = 100174,
         SystemSimpleLogin = 100175,
-        TemplateDataChanged = 100176,
+        TemplateDataChanged = CountingTemplateChanged,
         ThirdPartyStopped = 100177,
         TimeConfirmedAlarm = 100178,
         TooManyThreads = 100179,
@@ -2206,6 +2227,28 @@ namespace SolneDor.Base {
         DEINHIBIT = 13 // 0x0000000D
     }
 
+    /// <summary>
+    /// The commands of the intrusion panel's area and rule menus as SPCHelper.SetState sends them: the area commands
+    /// of SpcAreaCommand and the rule commands of SpcRuleCommand under one name.
+    /// </summary>
+    public enum SpcActionType : int {
+        Set = (int)SpcAreaCommand.SET,
+        Unset = (int)SpcAreaCommand.UNSET,
+        Forceset = (int)SpcAreaCommand.FORCE_SET,
+        Isolate = (int)SpcRuleCommand.ISOLATE,
+        Deisolate = (int)SpcRuleCommand.DEISOLATE,
+        Inhibit = (int)SpcRuleCommand.INHIBIT,
+        Deinhibit = (int)SpcRuleCommand.DEINHIBIT
+    }
+
+    /// <summary>
+    /// The status of an event interface's contact input: normal, or in alarm.
+    /// </summary>
+    public enum SensorType : int {
+        Normal = 0,
+        Alarm = 1
+    }
+
     public enum SpcRuleStatus : int {
         CLOSED = 0, // 0x00000000
         ISOLATE = 1, // 0x00000001
@@ -2226,7 +2269,7 @@ namespace SolneDor.Base {
         Discon = DISCON,
         Disconnected = 12,
         Inhibited = INHIBIT,
-        Isolated = 13,
+        Isolated = ISOLATE,
         Masked = MASKED,
         Offline = OFFLINE,
         Open = OPEN,

@@ -4,12 +4,9 @@ using System.Windows.Threading;
 
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.EventActions;
 using SolneDor.TextResources;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
-using SolneDor.Controls.Controls.EventCloseControls.DefinedEventCloseParameters;
-using SolneDor.Controls.Controls.EventCloseControls.DefinedEventCloseParameters.BasisDefinitions;
 using SolneDor.Controls.Converters;
 using SolneDor.Base;
 using GalaSoft.MvvmLight.Command;

@@ -3,9 +3,7 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.ConfigurationUI.ViewModels.Video;
 using SolneDor.Controls;
-using SolneDor.Controls.Grid;
 using SolneDor.ImageResources;
-using SolneDor.Media.Interfaces;
 using System.Collections.Generic;
 using System.Windows.Media;
 

@@ -4,12 +4,8 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic.Exceptions;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls.ViewModels.Configuration;
-using SolneDor.Controls.Views;
-using SolneDor.Controls.Wizards;
-using SolneDor.Controls.Wizards.PagingViewModel;
 using SolneDor.TextResources;
 
 namespace SolneDor.ConfigurationUI

@@ -7,16 +7,12 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
-using SolneDor.ConfigurationUI.Exceptions;
 using SolneDor.Controls;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls.Archive;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.ImageResources;
 using SolneDor.Media;
-using SolneDor.Base.MotionDetection;
-using SolneDor.Controls.VideoAnalysis.MotionDetection;
-using SolneDor.Controls.Windows;
 using SolneDor.TextResources;
 using Resource = SolneDor.Base.Resource;
 

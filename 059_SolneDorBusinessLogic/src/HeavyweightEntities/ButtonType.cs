@@ -21,7 +21,12 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         ExecuteProgram,
         StartPatrol,
         // A button whose action runs on press and whose second action runs on release.
-        PUSH_BUTTON
+        PUSH_BUTTON,
+        // The names of the button and alarm pages.
+        Url = URL,
+        Program = ExecuteProgram,
+        Alarm = StartAlarm,
+        LOCAL = EndAlarm
     }
 
 }

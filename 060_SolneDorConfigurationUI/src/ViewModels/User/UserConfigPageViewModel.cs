@@ -6,13 +6,11 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.LightweightEntities;
 using SolneDor.Controls;
-using SolneDor.Controls.Dialogs.ClientMonitorArrangementDialog.ViewModels;
 using SolneDor.Controls.ViewModels;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.TextResources;
 using Tulpep.ActiveDirectoryObjectPicker;
 using SolneDor.Base;
-using SolneDor.BusinessLogic.LightweightEntities.Rights;
 using System.Security.Principal;
 using HeavyweightEntities = SolneDor.BusinessLogic.HeavyweightEntities;
 

@@ -1,9 +1,7 @@
 using System;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.BusinessLogic.LightweightEntities.Rights;
 using SolneDor.Controls;
-using SolneDor.Controls.Dialogs.ClientMonitorArrangementDialog.ViewModels;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.TextResources;
 using HeavyweightEntities = SolneDor.BusinessLogic.HeavyweightEntities;

@@ -4,14 +4,10 @@ using System.Linq;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
-using SolneDor.ConfigurationUI.ViewModels.Advancedconfiguration;
-using SolneDor.ConfigurationUI.ViewModels.Standardrecording;
 using SolneDor.Controls;
 using SolneDor.ImageResources;
 using SolneDor.TextResources;
-using SolneDor.Controls.Image;
 using SolneDor.Controls.ViewModels;
-using SolneDor.Controls.ViewModels.Grid;
 
 namespace SolneDor.ConfigurationUI.ViewModels.Video
 {
