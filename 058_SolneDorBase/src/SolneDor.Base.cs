@@ -500,6 +500,8 @@ namespace SolneDor.Base {
         VMSEvent = 100205,
         WARNING_10 = 100206,
         WindowMessage = 100207,
+        // The LPR details react to a change of a plate group (its name or colour).
+        LicensePlateGroupChanged = 100240,
     }
 
     /// <summary>

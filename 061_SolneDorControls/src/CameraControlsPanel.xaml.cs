@@ -86,7 +86,7 @@ namespace SolneDor.Controls
         /// <param name="e">The <see cref="System.Windows.Input.MouseButtonEventArgs"/> instance containing the event data.</param>
         private void IsearchMenuButton_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-            var ancestor = (e.Source as FrameworkElement).GetVisualAncestor<MenuItem>();
+            var ancestor = (e.Source as FrameworkElement).GetVisualAncestor<System.Windows.Controls.MenuItem>();
             var cameraGridObjectViewModel = DataContext as CameraGridObjectViewModel;
             var gridObjectViewModel = DataContext as GridObjectViewModel;
             // Without a camera view model none of the state updates can run, so the press is
@@ -101,7 +101,7 @@ namespace SolneDor.Controls
                 // A menu item whose parent is the menu bar is the top-level image search button,
                 // so only a press there toggles image search; a press on a sub-item just syncs the
                 // activation state.
-                if (ancestor.Parent is Menu)
+                if (ancestor.Parent is System.Windows.Controls.Menu)
                 {
                     cameraGridObjectViewModel.ToggleISearchCommandHandler();
                 }

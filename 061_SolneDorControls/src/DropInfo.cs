@@ -7,9 +7,10 @@ namespace SolneDor.Controls
     /// <summary>
     /// What DragDropBehaviour hands a drop target while something is dragged over it or dropped:
     /// the data, the drag it comes from (null for drags from other programs), the element and item
-    /// under the pointer and the position there. The handler answers with Effects.
+    /// under the pointer and the position there. The handler answers with Effects. It is also the
+    /// IDropInfo the map's polygons (GongSolutions' IDropTarget) are handed.
     /// </summary>
-    public class DropInfo
+    public class DropInfo : GongSolutions.Wpf.DragDrop.IDropInfo
     {
         public DropInfo(object sender, DragEventArgs e, DragInfo dragInfo, string dataFormat)
         {

@@ -22,7 +22,7 @@ namespace SolneDor.Controls
         /// <summary>
         /// Class-wide logger; the first argument of each Warn call names the method that logged it.
         /// </summary>
-        private static readonly Logger Log = LoggerFactory.GetLogger(typeof(LprModeResultDetailsViewModel));
+        private static readonly ILogger Log = LoggerFactory.GetLogger(typeof(LprModeResultDetailsViewModel));
 
         /// <summary>
         /// Registered without property metadata, so the default is false; Init sets it to true and
@@ -45,7 +45,8 @@ namespace SolneDor.Controls
         /// archive jumps below.
         /// </summary>
         public static readonly DependencyProperty SelectedCamOrViewProperty =
-            DependencyProperty.Register("SelectedCamOrView", typeof(Tuple<LightweightEntity,long,long>), typeof(LprModeResultDetailsViewModel));
+            DependencyProperty.Register("SelectedCamOrView", typeof(Tuple<LightweightEntity,long,long>), typeof(LprModeResultDetailsViewModel),
+                new PropertyMetadata(null, (d, e) => ((LprModeResultDetailsViewModel)d).OnSelectedCamOrViewChanged()));
 
         #endregion
 
@@ -138,7 +139,7 @@ namespace SolneDor.Controls
             get { return InstallationManager.GetInstance().GetInstallation(InstallationID).EntityAgent; }
         }
 
-        private RecognitionAgent RecAgent
+        private IRecognitionAgent RecAgent
         {
             get { return InstallationManager.GetInstance().GetInstallation(InstallationID).RecognitionAgent; }
         }
@@ -349,7 +350,7 @@ namespace SolneDor.Controls
                 Task<MethodResult<IEnumerable<LPREventData>>> updateTask = new Task<MethodResult<IEnumerable<LPREventData>>>
                 (() =>
                 {
-                    return RecAgent.GetLprEventsForCam(camID, start, stop);
+                    return GetLprEventsForCam(camID, start, stop);
                 });
 
                 updateTask.ContinueWith(task =>
@@ -394,7 +395,7 @@ namespace SolneDor.Controls
         {
             switch (obj.Type)
             {
-                case (long)SolneDor.THEvent.LicensePlateGroupChanged:
+                case EventType.LicensePlateGroupChanged:
                     if (EventData != null)
                     {
                         Update(EventData);
@@ -532,6 +533,75 @@ namespace SolneDor.Controls
             initGroupColorTask.Start();
         }
 
+        /// <summary>
+        /// The rows of the event: its camera, then the other cameras and the views (layers) of its lane, each from the
+        /// lane's pre-trigger time before the event to its post-trigger time after it. With jumpToTime the first row is
+        /// selected, which takes the archive to the event.
+        /// </summary>
+        private void InitCamsAndViewsData(LPREventData eventData, bool jumpToTime)
+        {
+            var camsAndViews = new Collection<Tuple<LightweightEntity, long, long>>();
+            long start = eventData.TimeAsLong;
+            long stop = eventData.TimeAsLong;
+            LPRLane lane = null;
+            try
+            {
+                lane = eventData.LaneID > 0 ? RecAgent.GetLprLane(eventData.LaneID) : null;
+            }
+            catch (Exception ex)
+            {
+                Log.Warn("InitCamsAndViewsData", "Lane " + eventData.LaneID + " not read: " + ex.Message);
+            }
+            if (lane != null)
+            {
+                start -= lane.PreTriggerTime;
+                stop += lane.PostTriggerTime;
+            }
+
+            var ids = new List<long> { eventData.CamID };
+            if (lane != null)
+            {
+                ids.AddRange(lane.Cams ?? new List<long>());
+                ids.AddRange(lane.Layers ?? new List<long>());
+            }
+            foreach (long id in ids.Distinct())
+            {
+                LightweightEntity entity = EntAgent.GetLightweightEntity(id);
+                if (entity != null)
+                {
+                    camsAndViews.Add(new Tuple<LightweightEntity, long, long>(entity, start, stop));
+                }
+            }
+
+            UpdateCamsAndViewsDataBinding(camsAndViews);
+            if (jumpToTime && camsAndViews.Count > 0)
+            {
+                Dispatcher.Invoke(() => SelectedCamOrView = camsAndViews[0]);
+            }
+        }
+
+        /// <summary>
+        /// A camera's plate events of a time range, as the result list shows them.
+        /// </summary>
+        private MethodResult<IEnumerable<LPREventData>> GetLprEventsForCam(long camID, long start, long stop)
+        {
+            MethodResult<List<LprEventData>> result = RecAgent.GetLprEventDataForCam(null, camID, start, stop);
+            if (result.Result != Error.OK)
+            {
+                return new MethodResult<IEnumerable<LPREventData>>(result.Result);
+            }
+            IEnumerable<LPREventData> events = (result.ReturnValue ?? new List<LprEventData>()).Select(ToLprEvent).ToList();
+            return new MethodResult<IEnumerable<LPREventData>>(events);
+        }
+
+        private static LPREventData ToLprEvent(LprEventData data)
+        {
+            return new LPREventData(
+                data.GroupNames?.FirstOrDefault() ?? "", data.GroupIds?.Count > 0 ? data.GroupIds[0] : -1,
+                data.LaneName, data.LaneId, -1, data.TriggerId, data.LP, data.GroupNames?.FirstOrDefault() ?? "",
+                data.CameraId, data.TimeAsLong, "", data.CameraName, data.Confidence, data.Unknown, -1, data.CountryCode);
+        }
+
         private void UpdateCamsAndViewsDataBinding(Collection<Tuple<LightweightEntity, long, long>> camsAndViews)
         {
             if (!Dispatcher.CheckAccess())
@@ -565,7 +635,7 @@ namespace SolneDor.Controls
         /// </summary>
         private void InitLprMasterData(LPREventData eventData)
         {
-            var masterDataResult = RecAgent.GetLPRMasterData(eventData.LP);
+            var masterDataResult = RecAgent.GetLprMasterData(eventData.LP);
 
             InitLprMasterDataSync(masterDataResult);
         }
@@ -574,7 +644,7 @@ namespace SolneDor.Controls
         /// Builds one row per generic field whose header title is non-empty, pairing header field i
         /// with data field i.
         /// </summary>
-        private void InitLprMasterDataSync(MethodResult<LPRMasterData> masterDataResult)
+        private void InitLprMasterDataSync(MethodResult<LprMasterData> masterDataResult)
         {
             if (!Dispatcher.CheckAccess())
             {
@@ -598,7 +668,7 @@ namespace SolneDor.Controls
                         for (int i = 0; i < genericFieldProps.Count; i++)
                         {
                             genericFieldTitle = genericFieldProps[i].Title;
-                            genericFieldText = data.GenericFields[i];
+                            genericFieldText = data.GenericFields != null && i < data.GenericFields.Count ? data.GenericFields[i] : "";
                             if (genericFieldTitle != "")
                             {
                                 var item = new Tuple<string, string>(genericFieldTitle, genericFieldText);

@@ -20,12 +20,16 @@ namespace SolneDor.Controls
         private PreviewWindowViewModel _previewWindowViewModel;
         private long _cameraID = -1;
 
-        public void PreviewWindowMouseMove(PlaybackSetting playbackSetting, Point mousePosition, FrameworkElement view)
+        /// <summary>
+        /// Shows the preview of the setting's camera beside the pointer; EntityNotFound when no installation knows the
+        /// camera (no preview then).
+        /// </summary>
+        public Error PreviewWindowMouseMove(PlaybackSetting playbackSetting, Point mousePosition, FrameworkElement view)
         {
             if (playbackSetting == null)
             {
                 HidePreviewWindow();
-                return;
+                return Error.OK;
             }
             if (_previewWindow == null || _cameraID != playbackSetting.CameraID)
             {
@@ -33,7 +37,7 @@ namespace SolneDor.Controls
                 var entity = playbackSetting.Entity ?? FindEntity(playbackSetting.CameraID);
                 if (entity == null)
                 {
-                    return;
+                    return new Error(ErrorCode.EntityNotFound);
                 }
                 _cameraID = playbackSetting.CameraID;
                 int width = PreviewWidths[System.Math.Max(0, System.Math.Min(PreviewWidths.Length - 1, ConfigurationManager.Conf.PreviewWindowSizeIndex))];
@@ -52,6 +56,7 @@ namespace SolneDor.Controls
             _previewWindow.Left = screenPosition.X + PointerOffset;
             _previewWindow.Top = screenPosition.Y + PointerOffset;
             _previewWindow.Show();
+            return Error.OK;
         }
 
         public void HidePreviewWindow()

@@ -19,6 +19,13 @@ namespace SolneDor.Controls
         private Guid _installationID;
 
         /// <summary>
+        /// Report mode disposes its panels when it closes; a panel that holds nothing has nothing to free.
+        /// </summary>
+        public virtual void Dispose()
+        {
+        }
+
+        /// <summary>
         /// The most events a query returns, as the client configuration sets it.
         /// </summary>
         public static int MaxEventCount => ConfigurationManager.Conf.MaxEventsInReport;

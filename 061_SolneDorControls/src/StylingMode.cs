@@ -7,6 +7,9 @@ namespace SolneDor.Controls
     {
         Day,
         Night,
-        OEM
+        OEM,
+        // Names the report and alarm lists use for the light (day) scheme.
+        LIGHT = Day,
+        White = Day
     }
 }

@@ -241,6 +241,11 @@ namespace SolneDor.Media
             // 25 %.
             var progress = (double)(referenceFrame.TimeStamp - SearchStart) / (SearchEnd - SearchStart);
             Progress.ProgressPercentage = (int)(progress * 100);
+            // The frames of the whole range, from the rate so far: 500 frames at 25 % give 2000.
+            if (progress > 0)
+            {
+                Progress.NumberOfFramesToBeProcessed = (long)(Progress.NumberOfFramesProcessed / progress);
+            }
 
             var durationSinceStart = DateTime.Now - SearchStartedTime;
 

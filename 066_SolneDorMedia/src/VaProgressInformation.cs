@@ -10,6 +10,9 @@ namespace SolneDor.Media
 
         public long NumberOfFramesProcessed { get; set; }
 
+        /// <summary>The frames the whole search range holds, as far as the search can tell yet.</summary>
+        public long NumberOfFramesToBeProcessed { get; set; }
+
         public int NumberOfEvents { get; set; }
 
         public int MilliWorkingFramerate { get; set; }
@@ -19,6 +22,7 @@ namespace SolneDor.Media
         {
             ProgressPercentage = 0;
             NumberOfFramesProcessed = 0;
+            NumberOfFramesToBeProcessed = 0;
             NumberOfEvents = 0;
             MilliWorkingFramerate = 0;
         }

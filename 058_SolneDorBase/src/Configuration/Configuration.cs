@@ -255,6 +255,7 @@ namespace SolneDor.Base.Configuration
         public bool PreventAutoScanInDeviceFinder { get; set; }
         public int PreviewWindowSizeIndex { get; set; }
         public bool ProhibitMultipleClients { get; set; }
+        public int[] ReportModeTableColumnWidths { get; set; }
         public bool PTZClickToCenterMode { get; set; }
         public List<AbsolutBandwidthLimit> REBandwidthLimits { get; set; } = new List<AbsolutBandwidthLimit>();
         public int ReconnectFirstWait { get; set; }

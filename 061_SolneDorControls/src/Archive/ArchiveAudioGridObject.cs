@@ -177,6 +177,43 @@ namespace SolneDor.Controls.Archive
         public VsEdgeStorage EdgeStorageConfig { get; } = new VsEdgeStorage();
 
         /// <summary>
+        /// Audio has no picture to mask.
+        /// </summary>
+        public bool SuppressPrivacyMask { get; set; }
+
+        /// <summary>
+        /// An audio tile has no camera.
+        /// </summary>
+        public ICameraGridObject CameraGridObject => null;
+
+        #pragma warning disable 67
+        /// <summary>
+        /// Audio tiles show no error overlays or recording states.
+        /// </summary>
+        public event Action<IArchiveGridObject, ImageOverlay, Uri, Error> ErrorOccurred;
+        public event Action<IArchiveGridObject, RecordingState> RecordingStateChanged;
+        #pragma warning restore 67
+
+        /// <summary>
+        /// Single frames are read for pictures; an audio tile has none.
+        /// </summary>
+        public void RequestArchiveFrames(Action<MediaFrame> singleFrameReadyCallback, MediaFrameTargetFormat targetFormat, List<FrameType> mediaTypes, int track, long @from, long to,
+            float speed)
+        {
+            throw new NotSupportedException();
+        }
+
+        public MediaFrame RequestArchiveFrame(GotoMode gotoMode, long timeStamp, MediaFrameTargetFormat targetFormat)
+        {
+            throw new NotSupportedException();
+        }
+
+        public MediaFrame RequestArchiveFrame(GotoMode gotoMode, long timeStamp, MediaFrameTargetFormat targetFormat, VmsTimeout timeout)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
         /// Creats an AudioGridOject With Archiveinformations
         /// </summary>
         /// <param name="gridObject">The gridobject to add the Archive Info to.</param>
@@ -400,17 +437,31 @@ namespace SolneDor.Controls.Archive
         /// <summary>
         /// The recording ranges for the selected entity.
         /// </summary>
-        public IReadOnlyCollection<Range> CummulatedRanges => _archiveMediaInfo.GetCumulatedRanges(Restrictions);
+        public IReadOnlyCollection<Range> CummulatedRanges => Restrict(_archiveMediaInfo.GetCumulatedRanges(), false);
 
         /// <summary>
         /// The alarm ranges for the selected entity.
         /// </summary>
-        public IReadOnlyCollection<Range> AlarmRanges => _archiveMediaInfo.GetAlarmRanges(Restrictions);
+        public IReadOnlyCollection<Range> AlarmRanges => Restrict(_archiveMediaInfo.GetAlarmRanges(), true);
 
         /// <summary>
         /// The normal ranges for the selected entity.
         /// </summary>
-        public IReadOnlyCollection<Range> NormalRanges => _archiveMediaInfo.GetNormalRanges(Restrictions);
+        public IReadOnlyCollection<Range> NormalRanges => Restrict(_archiveMediaInfo.GetNormalRanges(), false);
+
+        /// <summary>
+        /// The ranges as each current restriction lets them through (alarm ranges through the alarm filter, the
+        /// others through the normal one).
+        /// </summary>
+        private List<Range> Restrict(List<Range> ranges, bool alarm)
+        {
+            ranges = ranges ?? new List<Range>();
+            foreach (IArchiveRestriction restriction in Restrictions ?? Enumerable.Empty<IArchiveRestriction>())
+            {
+                ranges = alarm ? restriction.FilterAlarmRanges(ranges) : restriction.FilterNormalRanges(ranges);
+            }
+            return ranges;
+        }
 
         /// <summary>
         /// The Collection of comments for the gridobject.

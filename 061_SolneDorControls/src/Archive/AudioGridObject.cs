@@ -144,6 +144,16 @@ namespace SolneDor.Controls.Archive
         public bool IsFocusTile { get; set; }
 
         public bool IsAlarmTile { get; set; }
+
+        /// <summary>
+        /// An audio source has no picture, so the tile is always audio only.
+        /// </summary>
+        public bool IsAudioOnly
+        {
+            get { return true; }
+            set { }
+        }
+
         public bool Visibility { get; set; }
         public bool AuthGranted { get { return false; } }
 
@@ -167,6 +177,10 @@ namespace SolneDor.Controls.Archive
         }
 
         public void Update(EventType ev)
+        {
+        }
+
+        public void UpdateContent(HeavyweightEntity entity, EventType ev)
         {
         }
         #endregion
@@ -206,6 +220,38 @@ namespace SolneDor.Controls.Archive
             get { return AudioMode.AllPlaying; }
         }
 
+        /// <summary>
+        /// The volume from 0 to 100, set on the shared sound player.
+        /// </summary>
+        public int Volume
+        {
+            get
+            {
+                if (_soundPlayer == null) return 0;
+                return (int)Math.Round(100 * (_soundPlayer.Volume - SoundPlayer.MinVolume) / (SoundPlayer.MaxVolume - SoundPlayer.MinVolume));
+            }
+            set
+            {
+                if (_soundPlayer == null) return;
+                _soundPlayer.Volume = value * (SoundPlayer.MaxVolume - SoundPlayer.MinVolume) / 100f + SoundPlayer.MinVolume;
+            }
+        }
+
+        public bool Mute
+        {
+            get { return _soundPlayer?.Mute ?? false; }
+            set
+            {
+                if (_soundPlayer == null) return;
+                _soundPlayer.Mute = value;
+            }
+        }
+
+        /// <summary>
+        /// The archive audio plays whenever the tile plays, so the permanent-on setting is only kept.
+        /// </summary>
+        public bool AudioPermanentOn { get; set; } = true;
+
 
         public float Speed
         {
@@ -239,7 +285,7 @@ namespace SolneDor.Controls.Archive
         #region IArchiveGridObject implementation
         public bool IsArchiveMode { get; set; }
 
-        public Error Goto(GotoMode mode, long time)
+        public Error Goto(GotoMode mode, long time, long precision = 1)
         {
             // Goto only moves the stored time and reports it; it does not read audio.
             _audioActualTime = time;

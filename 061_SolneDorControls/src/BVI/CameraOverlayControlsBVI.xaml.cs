@@ -13,7 +13,7 @@ namespace SolneDor.Controls.BVI
     /// </summary>
     public partial class CameraOverlayControlsBVI : System.Windows.Controls.UserControl
     {
-        private static readonly SolneDor.Base.Logger Log = SolneDor.Base.LoggerFactory.GetLogger((System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType));
+        private static readonly SolneDor.Base.ILogger Log = SolneDor.Base.LoggerFactory.GetLogger((System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType));
 
         /// Timer für den Playercontrols Fade.
         private DispatcherTimer fadePlayerControlsTimer;

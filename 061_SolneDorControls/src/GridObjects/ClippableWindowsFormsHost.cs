@@ -484,5 +484,14 @@ namespace SolneDor.Controls.GridObjects
     /// a double tap.
     /// </summary>
     public event Action TouchTap;
+  
+    private static class NativeMethods
+    {
+      /// <summary>
+      /// Gives the window the region as its visible part; the system owns the region afterwards.
+      /// </summary>
+      [System.Runtime.InteropServices.DllImport("user32.dll")]
+      public static extern int SetWindowRgn(IntPtr hWnd, IntPtr hRgn, bool bRedraw);
+    }
   }
 }

@@ -879,8 +879,8 @@ namespace SolneDor.Controls.ViewModels
 			// Any previous handler is disposed before it is replaced, so only one handler holds
 			// the trees. On the first call the field is null.
 			_userEntityTreeEventHandler?.Dispose();
-			_userEntityTreeEventHandler = new UserEntityTreeEventHandler(InstallationManager.GetInstance(), SurveillenceTree,
-				ArchiveTree, LPRTree);
+			_userEntityTreeEventHandler = new UserEntityTreeEventHandler(InstallationManager.GetInstance(),
+				new IUpdateableTreeViewModel[] { SurveillenceTree, ArchiveTree, LPRTree });
 
 			StaticStopwatch.Stop(StaticStopwatch.CategoryStartup, "ViewModel trees");
 		}

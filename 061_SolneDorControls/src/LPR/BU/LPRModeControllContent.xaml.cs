@@ -56,7 +56,7 @@ namespace SolneDor.Controls.LPR.BU
             // otherwise they are ignored.
             if (DataContext is LprModeResultDetailsViewModel)
             {
-                ((LprModeResultDetailsViewModel) DataContext).CameraListView_MouseLeftButtonUp(e);
+                ((LprModeResultDetailsViewModel) DataContext).CameraListView_MouseLeftButtonUp(sender, e);
             }
         }
 

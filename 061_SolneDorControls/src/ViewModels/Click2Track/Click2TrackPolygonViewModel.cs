@@ -43,8 +43,13 @@ namespace SolneDor.Controls.ViewModels.Click2Track
             Highlight = false;
         }
 
-        public override void DragOver(DropInfo dropInfo)
+        public override void DragOver(GongSolutions.Wpf.DragDrop.IDropInfo info)
         {
+            // The in-house drag and drop hands its DropInfo; another drop info carries nothing to read.
+            if (!(info is DropInfo dropInfo))
+            {
+                return;
+            }
             // Dragging over counts as hovering, so the drop target lights up; OnDragLeave undoes
             // it.
             OnMouseEnter();
@@ -63,8 +68,12 @@ namespace SolneDor.Controls.ViewModels.Click2Track
             }
         }
 
-        public override void Drop(DropInfo dropInfo)
+        public override void Drop(GongSolutions.Wpf.DragDrop.IDropInfo info)
         {
+            if (!(info is DropInfo dropInfo))
+            {
+                return;
+            }
             MapTreeNodeViewModel mapTreeNodeViewModel = GetMapTreeNodeViewModel(dropInfo.DragInfo);
             if (mapTreeNodeViewModel == null)
             {

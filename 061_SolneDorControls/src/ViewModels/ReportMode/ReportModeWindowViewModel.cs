@@ -683,7 +683,7 @@ namespace SolneDor.Controls.ViewModels.ReportMode
             ResultListSecondColumnName = Resource1.HeaderAlarm;
             InitQueryPanels();
             SelectedQueryTypeIndex = 0;
-            Templates = SolneDor.Controls.ViewModels.ReportMode.TemplateListViewModel.CreateViewModel(new ReportModeTemplates());
+            Templates = TemplateListViewModel.CreateViewModel(new ReportModeTemplates());
 
             // Subscriptions to the installation manager and the application view model are made
             // here; Dispose only disposes the panel view models.
@@ -800,7 +800,7 @@ namespace SolneDor.Controls.ViewModels.ReportMode
 
         #endregion
 
-        public void Init(Configuration configuration)
+        public void Init(Base.Configuration.Configuration configuration)
         {
             // These are the default widths in pixels for the three result columns: time, second
             // column and description.
@@ -808,7 +808,7 @@ namespace SolneDor.Controls.ViewModels.ReportMode
             ColumnInfos.InitColumnWidth(3, configuration.ReportModeTableColumnWidths, defaultWidths);
         }
 
-        public void UpdateConfiguration(Configuration configuration)
+        public void UpdateConfiguration(Base.Configuration.Configuration configuration)
         {
             configuration.ReportModeTableColumnWidths = ColumnInfos.GetWidths();
         }
