@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using System.Xml.Serialization;
 
 namespace SolneDor.BusinessLogic.HeavyweightEntities
 {
@@ -17,6 +18,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
 
         public string Name { get; set; }
 
+        // WPF's Point, in its own XML namespace: the entity also holds System.Drawing points, of the same XML type name.
+        [XmlArrayItem(Namespace = "http://schemas.microsoft.com/winfx/2006/xaml/presentation")]
         public List<Point> Points { get; set; } = new List<Point>();
 
         public override bool Equals(object obj)
