@@ -27,6 +27,29 @@ namespace SolneDor.Controls
 
         private IPTZManager PTZManager => _ptzManager ?? (_ptzManager = PTZManagerFactory.GetInstance());
 
+        /// <summary>
+        /// The metadata a PTZ camera's metadata frame carries (the CameraMetadata XML, as the sequence information
+        /// stores it, with the preset position the camera stands at); null for no data or data that is no metadata.
+        /// </summary>
+        public static CameraMetadata DeserializeCameraMetadata(byte[] data)
+        {
+            if (data == null || data.Length == 0)
+            {
+                return null;
+            }
+            try
+            {
+                using (var stream = new System.IO.MemoryStream(data))
+                {
+                    return (CameraMetadata)new System.Xml.Serialization.XmlSerializer(typeof(CameraMetadata)).Deserialize(stream);
+                }
+            }
+            catch (InvalidOperationException)
+            {
+                return null;
+            }
+        }
+
         /// <summary>A configuration page hands in its own manager, whose camera it registered.</summary>
         public void SetPTZManager(IPTZManager ptzManager)
         {

@@ -21,6 +21,12 @@ namespace SolneDor.Controls.ViewModels.Layers
 
         protected HeavyweightEntity HeavyweightEntityProperty;
 
+        /// <summary>
+        /// The grid object a layer without tiles plays itself (the archive audio panel's audio source); null for
+        /// the others.
+        /// </summary>
+        protected IGridObject GridObjectProperty { get; set; }
+
         private int _numRowsProperty;
         private int _numColumsProperty;
 
