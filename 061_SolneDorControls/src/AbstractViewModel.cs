@@ -28,7 +28,7 @@ namespace SolneDor.Controls
 
     public static readonly DependencyProperty IsSelectedProperty =
       DependencyProperty.Register("IsSelected", typeof(bool), typeof(AbstractViewModel),
-      new UIPropertyMetadata(OnChange));
+      new UIPropertyMetadata(OnSelectionChange));
 
     public bool IsSelected
     {
@@ -59,11 +59,29 @@ namespace SolneDor.Controls
     protected virtual void OnChange()
     {
     }
+
+    protected static void OnSelectionChange(DependencyObject source, DependencyPropertyChangedEventArgs e)
+    {
+      ((AbstractViewModel)source).OnSelectionChange();
+    }
+
+    /// <summary>
+    /// A change of IsSelected; unless a list entry tells it apart, a change like the others.
+    /// </summary>
+    protected virtual void OnSelectionChange()
+    {
+      OnChange();
+    }
     public event PropertyChangedEventHandler PropertyChanged;
 
     protected void RaisePropertyChanged([CallerMemberName] string propertyName = null)
     {
       PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+    }
+
+    protected void OnPropertyChanged(string propertyName)
+    {
+      RaisePropertyChanged(propertyName);
     }
 
     /// <summary>
