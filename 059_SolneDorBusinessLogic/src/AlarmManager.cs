@@ -42,6 +42,23 @@ namespace SolneDor.BusinessLogic
 
         private static IInstallationRepository Installations => InstallationManager.GetInstance();
 
+        /// <summary>
+        /// The alarm manager as views that read the alarm configuration use it (GetAlarms).
+        /// </summary>
+        public static AlarmManager GetConfigurationInstance()
+        {
+            return GetInstance();
+        }
+
+        /// <summary>
+        /// The alarm scenarios of all connected installations.
+        /// </summary>
+        public List<Alarm> GetAlarms()
+        {
+            return Installations.GetInstallationIDs()
+                .SelectMany(id => Installations.GetInstallation(id)?.AlarmAgent?.GetAllAlarmScenarios() ?? new List<Alarm>()).ToList();
+        }
+
         private AlarmEventFactory EventFactory => _eventFactory ?? (_eventFactory = new AlarmEventFactory(new DefaultTimeService(), Installations));
 
         /// <summary>

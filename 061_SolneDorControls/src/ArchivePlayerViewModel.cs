@@ -61,5 +61,10 @@ namespace SolneDor.Controls
         /// Holds whether setting a selected range is currently allowed.
         /// </summary>
         bool IsSetSelectedRangeEnabledResult { get; set; }
+
+        /// <summary>
+        /// Exports the selected range as video; the export status list refreshes it when exports come and go.
+        /// </summary>
+        SolneDor.Base.RelayCommand VideoDataExportCommand { get; }
     }
 }

@@ -494,7 +494,7 @@ namespace SolneDor.Controls
         public static VmsDialogResult ShowError(
             string message,
             string description,
-            Error error)
+            Error error = null)
         {
             return ShowError(OwnerWindow, message, description, error);
         }

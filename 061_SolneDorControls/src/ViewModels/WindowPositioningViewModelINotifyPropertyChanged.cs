@@ -8,7 +8,7 @@ namespace SolneDor.Controls.ViewModels
     /// Restores window bounds from a WindowBounds object and writes them back; subclasses persist
     /// each change through the StoreNew hooks.
     /// </summary>
-    public class WindowPositioningViewModel : ObservableObject
+    public class WindowPositioningViewModel : ViewModelBase
     {
         private double _windowPositionLeft;
         private double _windowPositionTop;

@@ -16,6 +16,7 @@ using SolneDor.Base;
 using SolneDor.ImageResources;
 using SolneDor.TextResources;
 using Orientation = MigraDocCore.DocumentObjectModel.Orientation;
+using OemResources = SolneDor.ImageResources.OemResources;
 using GalaSoft.MvvmLight.Ioc;
 
 namespace SolneDor.Controls.ViewModels.DataExport
