@@ -1,18 +1,10 @@
 namespace SolneDor.Controls
 {
     /// <summary>
-    /// The data export of the counting window: the formats it writes, and whether the chart changed since the
-    /// queries were exported.
+    /// The data export of the counting window: whether the chart changed since the queries were exported.
     /// </summary>
     public class ExportDataViewModel
     {
-        public enum ExportType
-        {
-            PDF,
-            CSV,
-            EXCEL
-        }
-
         private QuerysViewModel _querysViewModel;
         private CountingTabControlViewModel _countingTabControlViewModel;
         private NewQueryViewModel _newQueryViewModel;

@@ -15,6 +15,7 @@ namespace SolneDor.Controls
     using PdfSharpCore.Pdf;
     using PdfSharpCore.Pdf.Advanced;
     using TextResources;
+    using ExportType = ViewModels.DataExport.ExportType;
 
     #endregion
 
@@ -25,7 +26,7 @@ namespace SolneDor.Controls
     {
         #region Attributes
 
-        private static Logger Log = LoggerFactory.GetLogger(typeof(ExportDataViewModel));
+        private static ILogger Log = LoggerFactory.GetLogger(typeof(ExportDataViewModel));
 
         public static readonly DependencyProperty OutputMessageProperty = DependencyProperty.Register("OutputMessage", typeof(string), typeof(ExportFinishedViewModel), new UIPropertyMetadata(string.Empty));
 
@@ -63,7 +64,7 @@ namespace SolneDor.Controls
         /// Ending must be set before any file command runs. The output message shows only FileName
         /// and Path.
         /// </summary>
-        public ExportFinishedViewModel(string fileName, string path, ExportDataViewModel.ExportType exportType)
+        public ExportFinishedViewModel(string fileName, string path, ExportType exportType)
         {
             FileName = fileName;
             Path = path;
@@ -116,18 +117,18 @@ namespace SolneDor.Controls
             OutputMessage = string.Format(TextResources.Resource1.CountingExport_OutputMessage, FileName, Path);
         }
 
-        private void SetEnding(ExportDataViewModel.ExportType exportType)
+        private void SetEnding(ExportType exportType)
         {
-            if (exportType == ExportDataViewModel.ExportType.CSV)
+            if (exportType == ExportType.CSV)
             {
                 Ending = ".csv";
             }
-            else if (exportType == ExportDataViewModel.ExportType.EXCEL)
+            else if (exportType == ExportType.EXCEL)
             {
                 // The extension is chosen by starting Excel through COM and reading its version.
                 Ending = CheckForExcelVersion();
             }
-            else if (exportType == ExportDataViewModel.ExportType.PDF)
+            else if (exportType == ExportType.PDF)
             {
                 Ending = ".pdf";
             }

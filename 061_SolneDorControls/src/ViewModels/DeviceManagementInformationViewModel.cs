@@ -6,6 +6,7 @@ using SolneDor.Base;
 using SolneDor.DataAccess;
 using SolneDor.Controls.ViewModels.DataExport;
 using SolneDor.TextResources;
+using Track = SolneDor.DataAccess.Track;
 
 namespace SolneDor.Controls.ViewModels
 {
@@ -68,7 +69,7 @@ namespace SolneDor.Controls.ViewModels
 
             var info = dbZoneCamera.ReturnValue;
 
-            foreach (var zone in info.Zones.Zone)
+            foreach (MdbZone zone in info.Zones.Zone)
             {
                 // The zone's status is passed as the inverse of IsStartup.
                 zones.Add(new DeviceManagementInformationZone(zone.ZonePath, !zone.IsStartup, zone.IsWritable, zone.Quota, zone.UsedSpace));
@@ -91,7 +92,7 @@ namespace SolneDor.Controls.ViewModels
             long preAlarmAmountOfFrames = 0;
             long totalPacketLossRatio = 0;
 
-            foreach (var content in info.Contents.Content)
+            foreach (MdbContent content in info.Contents.Content)
             {
                 //Older version
                 if (content.PreAlarmTrack == null)
