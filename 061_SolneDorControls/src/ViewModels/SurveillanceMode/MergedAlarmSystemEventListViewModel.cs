@@ -223,7 +223,7 @@ namespace SolneDor.Controls.ViewModels.SurveillanceMode
         {
             // Only the white styling mode gets the light theme. Every other mode falls back to the
             // dark theme.
-            Theme = ApplicationViewModel.ViewModel.CurrentStylingMode == AppConstants.StylingMode.White ? "Office2016White" : "Office2019Black";
+            Theme = ApplicationViewModel.ViewModel.CurrentStylingMode == StylingMode.White ? "Office2016White" : "Office2019Black";
         }
 
         private void ApplicationViewModelOnPropertyChanged(object sender, PropertyChangedEventArgs e)
