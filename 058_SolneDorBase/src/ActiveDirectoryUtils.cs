@@ -329,7 +329,7 @@ namespace SolneDor.Base
         /// <summary>
         /// Test if there is access to an Active Directory domain
         /// </summary>
-        public bool IsDomainAvailable()
+        public static bool IsDomainAvailable()
         {
             try
             {

@@ -25,7 +25,7 @@ namespace SolneDor.BusinessLogic
 
         /// <summary>Sets the password without a token.</summary>
         public static Error SetPasswordWithPlainPass(this IAuthorizationAgent agent, long userID, string password, string password2, string salt,
-            bool updateUserEntity, VmsTimeout timeout) =>
+            bool updateUserEntity = false, VmsTimeout timeout = null) =>
             agent.SetPasswordWithPlainPass(userID, password, password2, salt, updateUserEntity, null, timeout);
 
         /// <summary>Checks the passwords of the logged-in directory user again, the way the login does.</summary>

@@ -149,7 +149,7 @@ namespace SolneDor.BusinessLogic
             return repository.SetTreeLocation(treeType, id, newParentID, newIndex, VmsTimeout.Default);
         }
 
-        public static Error SetTreeLocation(this IEntityRepository repository, TreeType treeType, LightweightEntity lightweightEntity, long newParentID, int newIndex)
+        public static Error SetTreeLocation(this IEntityRepository repository, TreeType treeType, LightweightEntity lightweightEntity, long newParentID, int newIndex = -1)
         {
             return repository.SetTreeLocation(treeType, lightweightEntity, newParentID, newIndex, VmsTimeout.Default);
         }

@@ -36,6 +36,10 @@ namespace SolneDor.BusinessLogic
         Error DeleteLprMasterData(String licensePlate);
 
         Error DeleteLprMasterData(IToken token, String licensePlate, int countryCode);
+        /// <summary>
+        /// Deletes the recognitions recorded on the lane, as before the lane itself is deleted.
+        /// </summary>
+        Error DeleteLPREventDataOnLane(long laneID);
 
         Error AddOrEditLprMasterData(IToken token, LprMasterData data);
 

@@ -127,6 +127,11 @@ namespace SolneDor.BusinessLogic
             return _proxy.DeleteLprMasterData(token?.SerializedToken ?? CurrentToken, licensePlate, countryCode, VmsTimeout.Default);
         }
 
+        public Error DeleteLPREventDataOnLane(long laneID)
+        {
+            return _proxy.DeleteLprEventDataOnLane(CurrentToken, laneID, VmsTimeout.Default);
+        }
+
         public Error AddOrEditLprMasterData(IToken token, LprMasterData data)
         {
             var known = GetLprMasterData(token, data.LicensePlateText, data.CountryCode);

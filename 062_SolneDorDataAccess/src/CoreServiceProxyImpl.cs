@@ -459,6 +459,11 @@ namespace SolneDor.DataAccess
             return new DeleteLprMasterData().Handle(SenderWithToken, token, licensePlate, countryCode, timeout).Result;
         }
 
+        public Error DeleteLprEventDataOnLane(byte[] token, long laneID, VmsTimeout timeout)
+        {
+            return new DeleteLprEventDataOnLane().Handle(SenderWithToken, token, laneID, timeout).Result;
+        }
+
         public MethodResult<List<LprMasterData>> GetLprMasterData(byte[] token, string licensePlate, int countryCode, bool useLicensePlateWithWildcard, int limitStartPoint, int limitNumberOfItems, VmsTimeout timeout)
         {
             var parameters = new GetLprMasterDataParameters(licensePlate, countryCode, useLicensePlateWithWildcard, limitStartPoint, limitNumberOfItems);

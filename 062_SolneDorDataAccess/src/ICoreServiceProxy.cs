@@ -183,6 +183,7 @@ namespace SolneDor.DataAccess
         MethodResult<List<ErrorCode>> BulkSetLprMasterData(byte[] token, LprMasterDataOperation mode, IEnumerable<LprMasterData> masterData, VmsTimeout timeout);
 
         Error DeleteLprMasterData(byte[] token, string licensePlate, int countryCode, VmsTimeout timeout);
+        Error DeleteLprEventDataOnLane(byte[] token, long laneID, VmsTimeout timeout);
 
         /// <summary>
         /// The last two ints are named as a start point and a number of items.

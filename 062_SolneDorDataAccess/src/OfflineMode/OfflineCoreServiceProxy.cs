@@ -260,6 +260,7 @@ namespace SolneDor.DataAccess.OfflineMode
         public MethodResult<byte[]> GetDefinitions(string fingerprint, VmsTimeout timeout) => NotSupportedResult<byte[]>();
         public MethodResult<List<ErrorCode>> BulkSetLprMasterData(byte[] token, LprMasterDataOperation mode, IEnumerable<LprMasterData> masterData, VmsTimeout timeout) => NotSupportedResult<List<ErrorCode>>();
         public Error DeleteLprMasterData(byte[] token, string licensePlate, int countryCode, VmsTimeout timeout) => NotSupported;
+        public Error DeleteLprEventDataOnLane(byte[] token, long laneID, VmsTimeout timeout) => NotSupported;
         public MethodResult<List<LprMasterData>> GetLprMasterData(byte[] token, string licensePlate, int countryCode, bool useLicensePlateWithWildcard, int limitStartPoint, int limitNumberOfItems, VmsTimeout timeout) => NotSupportedResult<List<LprMasterData>>();
         public MethodResult<List<ErrorCode>> BulkSetLprEventData(byte[] token, IEnumerable<LprEventData> lprEventData, VmsTimeout timeout) => NotSupportedResult<List<ErrorCode>>();
         public MethodResult<List<LprEventData>> GetLprEventData(byte[] token, GetLprEventDataParameters parameters, VmsTimeout timeout) => NotSupportedResult<List<LprEventData>>();

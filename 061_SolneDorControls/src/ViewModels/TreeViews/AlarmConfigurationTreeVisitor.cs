@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows;
+using CopyAlarmInfo = SolneDor.BusinessLogic.CopyAlarmInfo;
 
 namespace SolneDor.Controls.ViewModels.TreeViews
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using SolneDor.BusinessLogic;
 using SolneDor.ImageResources;
 using SolneDor.TextResources;
+using OemResources = SolneDor.TextResources.OemResources;
 using SolneDor.Base;
 
 namespace SolneDor.Controls.ViewModels.TreeViews

@@ -46,8 +46,8 @@ namespace SolneDor.Controls.ViewModels.TreeViews
             }
             else if (types.Exists(t => EntityTypeLists.Group.Contains(t)))
             {
-                // Only the group and user visitors read installationFacade; other branches work
-                // even when it is null.
+                // Only the group, user and map visitors read installationFacade; other branches
+                // work even when it is null.
                 visitorToCreate = new GroupConfigurationTreeVisitor(installationFacade.EventAgent, installationFacade.AuthAgent, installationFacade.EntityAgent);
             }
             else if (types.Exists(t => EntityTypeLists.User.Contains(t)))
@@ -92,7 +92,7 @@ namespace SolneDor.Controls.ViewModels.TreeViews
             }
             else if (types.Exists(t => EntityTypeLists.Map.Contains(t)))
             {
-                visitorToCreate = new MapConfigurationTreeVisitor();
+                visitorToCreate = new MapConfigurationTreeVisitor(installationFacade.LicenseAgent);
             }
             else if (types.Exists(t => EntityTypeLists.Layer.Contains(t)))
             {

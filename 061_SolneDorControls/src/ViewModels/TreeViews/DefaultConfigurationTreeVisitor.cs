@@ -54,6 +54,14 @@ namespace SolneDor.Controls.ViewModels.TreeViews
         }
 
         /// <summary>
+        /// Whether the installation is licensed for directory (Active Directory) users and groups.
+        /// </summary>
+        protected bool CheckLicenceForAd()
+        {
+            return IsLicensed(license => license.EnableActiveDirectoryLogin);
+        }
+
+        /// <summary>
         /// The validity check is always made against the system cameras tree type, whatever
         /// kind of entity this visitor handles.
         /// </summary>

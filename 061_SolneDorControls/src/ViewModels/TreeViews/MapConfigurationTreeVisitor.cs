@@ -49,7 +49,7 @@ namespace SolneDor.Controls.ViewModels.TreeViews
             get { return EntityRightCombinationValid(RightType.t_AssignChildrenEntities) && CurrentUserHasRight(RightType.t_AssignChildrenEntities); }
         }
 
-        public MapConfigurationTreeVisitor(LicenseAgent licenseAgent)
+        public MapConfigurationTreeVisitor(ILicenseAgent licenseAgent)
         {
             CreateNewEntityActions.Add(new EntityActionItem { Action = new System.Action(CreateStandardMap), IsEnabled = true, Name = "Standard Map", Key = "standard" });
             // The advanced option exists only when the license allows it. Without it the single
