@@ -299,7 +299,7 @@ namespace SolneDor.Controls
         /// The event takes its source from the current selection. Callers must announce it before
         /// clearing SelectedEntry. Nothing is announced if the installation is not loaded.
         /// </summary>
-        private void UpdateAndAnnounceEvent(ClientEventArgs evt)
+        private void UpdateAndAnnounceEvent(ClientEvent evt)
         {
             var installation = InstallationManager.GetInstance().GetInstallation(this.SelectedEntryInstallationID);
             if (installation != null)
