@@ -2,22 +2,14 @@ using GalaSoft.MvvmLight.CommandWpf;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
 using SolneDor.BusinessLogic;
-using SolneDor.Controls.Archive.ViewModels;
-using SolneDor.Controls.Archive.ViewModels.OfflineSearch;
-using SolneDor.Controls.CustomWindow;
 using SolneDor.Controls.ViewModels;
 using SolneDor.Controls.ViewModels.Layers;
 using SolneDor.Media;
-using SolneDor.Media.EtkModule;
-using SolneDor.Media.ExportEx;
-using SolneDor.Media.ExportEx.ViewModels;
 using SolneDor.Media.GridObjects;
-using SolneDor.Media.TabPage;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using TextResources = SolneDor.Base.TextResources;
 
 namespace SolneDor.Controls.Archive
 {
@@ -28,6 +20,9 @@ namespace SolneDor.Controls.Archive
         /// player.
         /// </summary>
         private static ArchiveAudioPanel AudioPanel;
+
+        /// <summary>The entities this panel plays: audio sources opened in archive mode come here, not into a grid layer.</summary>
+        public const EntityType VirtualAudioID = EntityType.AudioSource;
         private readonly ILogger _log = LoggerFactory.GetLogger(typeof(ArchiveAudioPanel));
         private AudioSettings _settings;
         private bool _archivePanelRegistered;
