@@ -69,6 +69,33 @@ namespace SolneDor.BusinessLogic
             return new MethodResult<List<EntityReferenceSearchResult>>(Error.OK, results);
         }
 
+        /// <summary>
+        /// The references to the entities in a tree of heavyweight entities already read, such as
+        /// GetHeavyweightEntitiesAsTree gives.
+        /// </summary>
+        public MethodResult<List<EntityReferenceSearchResult>> GetReferences(HeavyweightEntity root, long[] entityIDs)
+        {
+            var installation = InstallationManager.GetInstance().GetInstallation(root.InstallationID);
+            if (installation == null)
+            {
+                return new MethodResult<List<EntityReferenceSearchResult>>(new Error(ErrorCode.MISSING_PARAMETER));
+            }
+            var results = new List<EntityReferenceSearchResult>();
+            var entities = new Stack<HeavyweightEntity>();
+            entities.Push(root);
+            while (entities.Count > 0)
+            {
+                var entity = entities.Pop();
+                var searcher = _searchers.FirstOrDefault(pair => pair.Key.IsInstanceOfType(entity)).Value;
+                if (searcher != null && searcher.IsType(entity))
+                {
+                    searcher.Search(installation.EntityAgent, entityIDs, entity, results);
+                }
+                entity.Children.ForEach(entities.Push);
+            }
+            return new MethodResult<List<EntityReferenceSearchResult>>(Error.OK, results);
+        }
+
         private static bool IsBelow(LightweightEntity entity, long rootEntityID)
         {
             for (var current = entity; current != null; current = current.GetLogicalParent())

@@ -6,6 +6,7 @@ using NUnit.Framework;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.Controls.ViewModels.EntityTree;
 using SolneDor.Controls.ViewModels.EntityTree.Filters;
 using SolneDor.DataAccess;
@@ -92,6 +93,46 @@ namespace SolneDor.Controls.Tests
                 building.Children[0].IsChecked = false;
                 Assert.AreEqual(41, tree.GetCheckedEntities().Single().Item1.ID);
                 tree.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// An installation whose branches "North" (60) and "South" (70) each hold a sub-core service, and North, in a bad
+        /// configuration, a second one.
+        /// </summary>
+        private static CoreServer Branches(bool secondCoreInNorth)
+        {
+            var server = new CoreServer();
+            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.LogicalRoot, "Site", EntityType.Installation, -1) { Enabled = true }, -1));
+            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.PhysicalRoot, "Devices", EntityType.PathDevices, -1) { Enabled = true }, -1));
+            server.AddEntity(Below(new Profile { ID = 30, Name = "Operators", Type = EntityType.UserGroup, Enabled = true }, 0));
+            server.AddUser(Below(new User { ID = 20, Name = "operator", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
+            server.AddEntity(Below(new HeavyweightEntity(60, "North", EntityType.Branch, -1) { Enabled = true }, 0));
+            server.AddEntity(Below(new HeavyweightEntity(70, "South", EntityType.Branch, -1) { Enabled = true }, 0));
+            server.AddEntity(Below(new HeavyweightEntity(61, "North core", EntityType.SubCoreService, -1) { Enabled = true }, 60));
+            server.AddEntity(Below(new HeavyweightEntity(71, "South core", EntityType.SubCoreService, -1) { Enabled = true }, 70));
+            if (secondCoreInNorth)
+            {
+                server.AddEntity(Below(new HeavyweightEntity(62, "North spare core", EntityType.SubCoreService, -1) { Enabled = true }, 60));
+            }
+            server.Start(0);
+            return server;
+        }
+
+        [TestCase(false, new long[0])]
+        [TestCase(true, new long[] { 61, 62 })]
+        public void TheIntegrityCheckReportsTwoSubCoreServicesInOneBranchOnly(bool secondCoreInNorth, long[] reported)
+        {
+            using (var server = Branches(secondCoreInNorth))
+            {
+                var login = InstallationManager.GetInstance().Init(new ClientLoginInfo
+                    { Host = IPAddress.Loopback.ToString(), Port = server.Port, User = "operator", Password = "secret" });
+                Assert.AreEqual(Error.OK, login.Result);
+
+                var results = new ConfigModeIntegrityCheck().Check(InstallationManager.GetInstance().GetInstallationFacade(login.ReturnValue).EntityAgent);
+
+                CollectionAssert.AreEqual(reported, results.SelectMany(result => new[] { result.EntityA.ID, result.EntityB.ID }).OrderBy(id => id));
+                Assert.IsTrue(results.All(result => result.ResultType == ConfigModeIntegrityCheckResultType.TwoSubCoreServices));
             }
         }
     }
