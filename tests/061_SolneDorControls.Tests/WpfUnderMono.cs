@@ -3,7 +3,8 @@ using System;
 // Mono has no PresentationCore or PresentationFramework. Where the business layer only names a WPF type on the way of a
 // job (the product colour of the text resources, which the entities' shown names read; the recognition agent's plate
 // colour; the application whose exit a demux follows, of which a test has none; the blank image a media stream shows
-// for a frame it can't read), the test assembly is taken for those assemblies and these stand in for the types.
+// for a frame it can't read; the progress window of the LPR master data files), the test assembly is taken for those
+// assemblies and these stand in for the types.
 namespace System.Windows.Media
 {
     public struct Color
@@ -32,6 +33,26 @@ namespace System.Windows
         public static Application Current => null;
 
         public event ExitEventHandler Exit;
+
+        public static void LoadComponent(object component, Uri resourceLocator)
+        {
+        }
+    }
+
+    public class FrameworkElement : System.Windows.Threading.DispatcherObject
+    {
+        public object DataContext { get; set; }
+    }
+
+    public class Window : FrameworkElement
+    {
+        public void Show()
+        {
+        }
+
+        public void Close()
+        {
+        }
     }
 }
 

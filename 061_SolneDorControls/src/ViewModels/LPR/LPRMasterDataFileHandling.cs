@@ -240,7 +240,7 @@ namespace SolneDor.Controls.ViewModels.LPR
 
         private void ParseGenericFields(string[] elements, int i, LPRMasterData res)
         {
-            if (res.GenericFields.Count > i + 1)
+            if (i < _numberOfGenericFieldsInFile)
             {
                 res.GenericFields[i] = UnescapeString(elements[i + 3]);
             }

@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Moq;
+using NUnit.Framework;
+using SolneDor.Base;
+using SolneDor.BusinessLogic;
+using SolneDor.BusinessLogic.JwtToken;
+using SolneDor.Controls.ViewModels.LPR;
+
+namespace SolneDor.Controls.Tests
+{
+    /// <summary>
+    /// The jobs of the counting, LPR, SIP and other views through 061's own code.
+    /// </summary>
+    public class MiscJobTests
+    {
+        [OneTimeSetUp]
+        public void WithoutWpf()
+        {
+            // The CSV handler opens its progress window (see WpfUnderMono.cs) while it reads and writes.
+            SolneDor.BusinessLogic.Tests.WpfUnderMono.Resolve();
+        }
+
+        private static LprMasterData Plate(string text, string firstField, string lastField)
+        {
+            var plate = new LprMasterData(text) { EmailAction = "desk@site.example", ValidFrom = new DateTime(2024, 1, 1), ValidTill = new DateTime(2030, 1, 1) };
+            plate.GenericFields[0] = firstField;
+            plate.GenericFields[9] = lastField;
+            return plate;
+        }
+
+        private static LPRMasterDataCsvHandler Handler(IRecognitionAgent agent)
+        {
+            var facade = new Mock<IInstallationFacade>();
+            facade.Setup(f => f.EntityAgent).Returns(new Mock<IEntityAgent>().Object);
+            facade.Setup(f => f.AuthAgent).Returns(new Mock<IAuthorizationAgent>().Object);
+            // The constructor that takes the facade and the agent is the one the Guid constructor leads to.
+            return (LPRMasterDataCsvHandler)Activator.CreateInstance(typeof(LPRMasterDataCsvHandler), BindingFlags.Instance | BindingFlags.NonPublic,
+                null, new object[] { facade.Object, agent }, null);
+        }
+
+        private static string WaitForFile(string path, int lines)
+        {
+            for (int i = 0; i < 100; i++)
+            {
+                try
+                {
+                    var text = File.ReadAllText(path, Encoding.Unicode);
+                    if (text.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).Length >= lines)
+                        return text;
+                }
+                catch (IOException)
+                {
+                }
+                Thread.Sleep(100);
+            }
+            Assert.Fail("The CSV file was not written.");
+            return null;
+        }
+
+        [Test]
+        public void TheMasterDataWrittenToACsvFileAreReadBackWithAllTheirFieldsAndAPlateMarkedForDeletionIsTrashed()
+        {
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv");
+            try
+            {
+                var agent = new Mock<IRecognitionAgent>();
+                agent.Setup(a => a.LoadGenericFieldTitles()).Returns(new MethodResult<List<GenericDataFieldHeader>>(
+                    Enumerable.Range(1, 10).Select(i => new GenericDataFieldHeader(i - 1, "Field" + i, false, false)).ToList()));
+                agent.Setup(a => a.GetAllLprMasterData()).Returns(new MethodResult<List<LprMasterData>>(new List<LprMasterData>
+                    { Plate("AB-123", "Smith; Ltd", "tenth"), Plate("XY 9", "Jones", "") }));
+
+                var writer = Handler(agent.Object);
+                writer.Init(path);
+                Assert.AreEqual(Error.OK, writer.Export());
+                var written = WaitForFile(path, 3).Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+                Assert.AreEqual("LicencePlate;reserved;Group;Field1;Field2;Field3;Field4;Field5;Field6;Field7;Field8;Field9;Field10;" +
+                                "AlwaysValid;ValidFrom;ValidTill;Email;EmailText;TimePattern;modify", written[0]);
+                StringAssert.StartsWith("AB-123;;unknown;Smith+§ Ltd;;", written[1]);
+
+                // The test marks XY 9 for deletion (modify -1) and reads the file back.
+                File.WriteAllText(path, string.Join(Environment.NewLine, written[0], written[1], written[2].Substring(0, written[2].Length - 1) + "-1")
+                                        + Environment.NewLine, Encoding.Unicode);
+                var stored = new List<LprMasterData>();
+                var trashed = new ManualResetEventSlim();
+                agent.Setup(a => a.GetLprMasterData(null, It.IsAny<string>(), It.IsAny<int>())).Returns(new MethodResult<LprMasterData>((LprMasterData)null));
+                agent.Setup(a => a.AddOrEditLprMasterData(null, It.IsAny<LprMasterData>())).Callback<IToken, LprMasterData>((token, data) => stored.Add(data)).Returns(Error.OK);
+                agent.Setup(a => a.DeleteLprMasterData("XY 9")).Callback(trashed.Set).Returns(Error.OK);
+
+                var reader = Handler(agent.Object);
+                reader.Init(path);
+                Assert.AreEqual(Error.OK, reader.Import());
+                Assert.IsTrue(trashed.Wait(10000), "The plate marked for deletion was not trashed.");
+                var first = stored.Single(data => data.LicensePlateText == "AB-123");
+                Assert.AreEqual("Smith; Ltd", first.GenericFields[0]);
+                Assert.AreEqual("tenth", first.GenericFields[9]);
+                Assert.AreEqual("desk@site.example", first.EmailAction);
+                Assert.AreEqual(new DateTime(2030, 1, 1), first.ValidTill);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+    }
+}
