@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Media3D;
 using Lanratra.Shared.UI.Extensions;
+using TrackballTransformation = SolneDor.Controls.TrackballCS;
 
 namespace SolneDor.Controls
 {
