@@ -3,16 +3,29 @@ using System.Windows.Input;
 namespace SolneDor.Controls
 {
     /// <summary>
-    /// The modifier keys held now, and the key of a key event with Alt held (which WPF reports as the system key).
+    /// Reads a key event as the keyboard shortcuts and button hot keys compare it: the key itself
+    /// (also when Alt turns it into a system key) and the Control, Alt and Shift modifiers.
     /// </summary>
     public static class KeyboardHelper
     {
-        public static bool IsControlKeyDown() => (Keyboard.Modifiers & ModifierKeys.Control) != 0;
+        public static Key GetKey(KeyEventArgs args)
+        {
+            return args.Key == Key.System ? args.SystemKey : args.Key;
+        }
 
-        public static bool IsAltKeyDown() => (Keyboard.Modifiers & ModifierKeys.Alt) != 0;
+        public static bool IsControlKeyDown()
+        {
+            return (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control;
+        }
 
-        public static bool IsShiftKeyDown() => (Keyboard.Modifiers & ModifierKeys.Shift) != 0;
+        public static bool IsAltKeyDown()
+        {
+            return (Keyboard.Modifiers & ModifierKeys.Alt) == ModifierKeys.Alt;
+        }
 
-        public static Key GetKey(KeyEventArgs args) => args.Key == Key.System ? args.SystemKey : args.Key;
+        public static bool IsShiftKeyDown()
+        {
+            return (Keyboard.Modifiers & ModifierKeys.Shift) == ModifierKeys.Shift;
+        }
     }
 }
