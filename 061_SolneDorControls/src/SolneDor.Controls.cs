@@ -93,7 +93,6 @@ namespace SolneDor.Controls
     using System.ComponentModel;
     using System.Windows.Media.Animation;
     using System.Windows.Interop;
-    using MediaAdapter = SolneDor.Media.Adapter.MediaAdapter;
     using OSDDecorator = SolneDor.Controls.Renderer.OSDDecorator;
     using SolneDor.Controls.GridObjects;
 
