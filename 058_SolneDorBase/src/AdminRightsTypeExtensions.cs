@@ -104,7 +104,7 @@ namespace SolneDor.Base
         /// Unmapped rights return AdminRightsType.NONE rather than throwing, so a new RightType
         /// must be added above to be tied to an area.
         /// </summary>
-        public static AdminRightsType GetCorrespontingAdminRightsType(RightType rightType)
+        public static AdminRightsType GetCorrespontingAdminRightsType(this RightType rightType)
         {
             if (RightTypeToAdminRightTypeMapping.TryGetValue(rightType, out AdminRightsType adminRightsType))
             {

@@ -70,7 +70,7 @@ namespace SolneDor.ConfigurationUI
             // The general page offers every group for selection. The other pages start with only
             // the groups that already contain this user.
             _generalConfigPage.AddGroupOnInitGUI = (group) => true;
-            Func<Group, bool> temp = (group) => group.Users.Contains(LightweightEntity.ID);
+            Func<BusinessLogic.HeavyweightEntities.Group, bool> temp = (group) => group.Users.Contains(LightweightEntity.ID);
             _passwordConfigPage.AddGroupOnInitGUI = temp;
             _rightOptionsConfigPage.AddGroupOnInitGUI = temp;
             _userRightsConfigPage.AddGroupOnInitGUI = temp;
@@ -224,7 +224,7 @@ namespace SolneDor.ConfigurationUI
             // stops the loop, but groups already saved stay saved.
             foreach (GroupViewModel grpVM in _generalConfigPage.GroupsVM.Elements)
             {
-                Group grp = grpVM.Group;
+                BusinessLogic.HeavyweightEntities.Group grp = grpVM.Group;
                 bool save = false;
 
                 if (grpVM.IsSelected && !grp.Users.Contains(Entity.ID))

@@ -35,7 +35,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.AccessControl
             set
             {
                 // Ordinal comparison, so a case-only edit still raises PropertyChanged.
-                if (string.Equals(Name, value, System.StringComparison.Ordinal)) return;
+                if (string.Equals(Name, value, global::System.StringComparison.Ordinal)) return;
 
                 SetValue(NameProperty, value);
                 RaisePropertyChanged("Name");
@@ -46,7 +46,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.AccessControl
             get => (string)GetValue(DeviceNameProperty);
             set
             {
-                if (string.Equals(DeviceName, value, System.StringComparison.Ordinal)) return;
+                if (string.Equals(DeviceName, value, global::System.StringComparison.Ordinal)) return;
 
                 SetValue(DeviceNameProperty, value);
                 RaisePropertyChanged("DeviceName");

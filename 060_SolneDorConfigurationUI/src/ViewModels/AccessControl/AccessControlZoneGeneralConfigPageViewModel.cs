@@ -38,7 +38,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.AccessControl
             {
                 // Ordinal comparison, so a change in letter case alone still counts as a new
                 // value.
-                if (string.Equals(Name, value, System.StringComparison.Ordinal)) return;
+                if (string.Equals(Name, value, global::System.StringComparison.Ordinal)) return;
 
                 SetValue(NameProperty, value);
                 RaisePropertyChanged("Name");
@@ -49,7 +49,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.AccessControl
             get => (string)GetValue(DeviceNameProperty);
             set
             {
-                if (string.Equals(DeviceName, value, System.StringComparison.Ordinal)) return;
+                if (string.Equals(DeviceName, value, global::System.StringComparison.Ordinal)) return;
 
                 SetValue(DeviceNameProperty, value);
                 RaisePropertyChanged("DeviceName");
@@ -60,7 +60,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.AccessControl
             get => (string)GetValue(AreaNameProperty);
             set
             {
-                if (string.Equals(AreaName, value, System.StringComparison.Ordinal)) return;
+                if (string.Equals(AreaName, value, global::System.StringComparison.Ordinal)) return;
 
                 SetValue(AreaNameProperty, value);
                 RaisePropertyChanged("AreaName");

@@ -193,7 +193,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.AlarmWizard
                 configuredInstallation.EntityAgent,
                 alarmParent,
                 EntitySelectionBranches.Camera,
-                new System.Collections.Generic.List<EntityType> { EntityType.VideoSource },
+                new global::System.Collections.Generic.List<EntityType> { EntityType.VideoSource },
                 x => false,
                 x => true,
                 showSite: false,
@@ -209,7 +209,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.AlarmWizard
                 configuredInstallation.EntityAgent,
                 alarmParent,
                 EntitySelectionBranches.Profile,
-                new System.Collections.Generic.List<EntityType>(EntityTypeLists.Profile),
+                new global::System.Collections.Generic.List<EntityType>(EntityTypeLists.Profile),
                 x => false,
                 x => true,
                 showSite: false,
@@ -249,11 +249,11 @@ namespace SolneDor.ConfigurationUI.ViewModels.AlarmWizard
         {
             ConfiguredAlarm.Name = Title;
             ConfiguredAlarm.StartTriggerIDs = AvailableTriggers.FindCheckedNodes().Select(i => i.ID).ToList();
-            ConfiguredAlarm.Duration = System.Convert.ToInt64(AlarmDuration * 1000);
+            ConfiguredAlarm.Duration = global::System.Convert.ToInt64(AlarmDuration * 1000);
             ConfiguredAlarm.PopupMessage = AdditionalText;
             // Pre-alarm is stored as 0 when disabled, whatever duration was entered; 5 s enabled
             // gives 5000 ms.
-            ConfiguredAlarm.PreAlarm = UsePreAlarm ? System.Convert.ToInt64(PreAlarmDuration * 1000) : 0;
+            ConfiguredAlarm.PreAlarm = UsePreAlarm ? global::System.Convert.ToInt64(PreAlarmDuration * 1000) : 0;
             ConfiguredAlarm.ProfileIDs = Users.Elements.Where(i => i.IsSelected).Select(i => i.ID).ToList();
             // A popup gets priority 10; without one the alarm gets 190.
             ConfiguredAlarm.Priority = ShowAlarmPopup ? 10 : 190;
@@ -271,7 +271,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.AlarmWizard
                 MethodResult<HeavyweightEntity> cameraTreeResult =
                     InstallationManager.GetInstance()
                         .GetInstallation(CameraViewModel.SelectedEntry.InstallationID)
-                        .EntityAgent.GetHeavyweightEntitiesAsTree(CameraViewModel.SelectedEntry.ID, new System.Collections.Generic.List<int>(), 2);
+                        .EntityAgent.GetHeavyweightEntitiesAsTree(CameraViewModel.SelectedEntry.ID, new global::System.Collections.Generic.List<int>(), 2);
                 if (cameraTreeResult != null && cameraTreeResult.Result == Error.OK)
                 {
                     // Find returns null when the camera lacks either service, and reading .ID then

@@ -46,7 +46,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
 
         public abstract bool SupportsResetCounter { get; protected set; }
         public abstract void ResetCounter();
-        public abstract void ResetCounter(long RuleId, System.Guid installationID);
+        public abstract void ResetCounter(long RuleId, global::System.Guid installationID);
 
         public EntityType EntityType { get; protected set; }
 

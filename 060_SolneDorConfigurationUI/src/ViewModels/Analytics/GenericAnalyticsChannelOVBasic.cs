@@ -78,7 +78,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
                Crossing = 16,
             */
 
-            return new System.Collections.ObjectModel.Collection<VcaTriggerType>
+            return new global::System.Collections.ObjectModel.Collection<VcaTriggerType>
 			{
 				VcaTriggerType.Crossing,
 			};

@@ -32,7 +32,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
         /// </summary>
         public override IEnumerable<VcaTriggerType> GetSupportedTriggerTypes()
         {
-            return new System.Collections.ObjectModel.Collection<VcaTriggerType>
+            return new global::System.Collections.ObjectModel.Collection<VcaTriggerType>
 			{
 				VcaTriggerType.Entered,
 				VcaTriggerType.Left,

@@ -47,7 +47,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
 
         public override IEnumerable<VcaRuleBaseType> GetSupportedRuleTypes()
         {
-            return new System.Collections.ObjectModel.Collection<VcaRuleBaseType>
+            return new global::System.Collections.ObjectModel.Collection<VcaRuleBaseType>
 			{
 				VcaRuleBaseType.AreaOfInterest,
 				VcaRuleBaseType.TripWire,

@@ -96,7 +96,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
         {
             // The list is built on a worker thread; UpdateRuleTypes marshals the result back to
             // the UI thread.
-            var task = new System.Threading.Tasks.Task(InitRuleTypes);
+            var task = new global::System.Threading.Tasks.Task(InitRuleTypes);
             task.Start();
         }
 
@@ -105,7 +105,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
         /// </summary>
         private void InitRuleTypes()
         {
-            var ruleTypeItems = new System.Collections.ObjectModel.Collection<VcaRuleTypeItem>();
+            var ruleTypeItems = new global::System.Collections.ObjectModel.Collection<VcaRuleTypeItem>();
 
             // Tripwire
             var ruleTypeTripwire = new VcaRuleTypeItem(Resource1.Vca_RuleType_Tripwire, VcaRuleBaseType.ABASETYPE_TRIP);
@@ -132,14 +132,14 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
         /// dispatches the rule types to the ux via dependency binding.
         /// </summary>
         /// <param name="items">call invariant from different threads.</param>
-        private void UpdateRuleTypes(System.Collections.ObjectModel.Collection<VcaRuleTypeItem> items)
+        private void UpdateRuleTypes(global::System.Collections.ObjectModel.Collection<VcaRuleTypeItem> items)
         {
             // Called from the worker task, so the collection and selection are only changed on the
             // dispatcher thread that owns them.
             if (!Dispatcher.CheckAccess())
             {
                 // Send the request to the main thread...
-                Dispatcher.Invoke(new Action<System.Collections.ObjectModel.Collection<VcaRuleTypeItem>>(UpdateRuleTypes), items);
+                Dispatcher.Invoke(new Action<global::System.Collections.ObjectModel.Collection<VcaRuleTypeItem>>(UpdateRuleTypes), items);
                 return;
             }
 

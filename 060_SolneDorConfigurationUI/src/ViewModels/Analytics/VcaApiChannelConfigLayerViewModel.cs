@@ -129,7 +129,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
             DelegateUtils.SetWaitCursor();
             // The lazy sequence from DeleteRules is only run when the callback calls ToList, which
             // happens on the UI thread after the switch below.
-            var task = new System.Threading.Tasks.Task<IEnumerable<Error>>(() => DeleteRules(thirdPartyIdsList));
+            var task = new global::System.Threading.Tasks.Task<IEnumerable<Error>>(() => DeleteRules(thirdPartyIdsList));
             task.ContinueWith(DeleteRulesCallback);
             task.Start();
         }
@@ -137,11 +137,11 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
         /// <summary>
         /// The wait cursor is reset on every path, including an empty deletion and a faulted task.
         /// </summary>
-        private void DeleteRulesCallback(System.Threading.Tasks.Task<IEnumerable<Error>> task)
+        private void DeleteRulesCallback(global::System.Threading.Tasks.Task<IEnumerable<Error>> task)
         {
             if (!DelegateUtils.CheckAccess())
             {
-                DelegateUtils.Invoke(new Action<System.Threading.Tasks.Task<IEnumerable<Error>>>(DeleteRulesCallback), task);
+                DelegateUtils.Invoke(new Action<global::System.Threading.Tasks.Task<IEnumerable<Error>>>(DeleteRulesCallback), task);
                 return;
             }
 

@@ -347,7 +347,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
                                 var result = GetUserNameAndPasswortFromCamera(videoServerLightEntity.ID);
                                 GetUserNameAndPasswortFromCameraCallback(result);
                             }
-                            catch(System.Exception e)
+                            catch(global::System.Exception e)
                             {
                                 Log.Error("GetUserNameAndPasswortFromCameraCallback", "Thread failed with error: " + e);
                             }
@@ -417,7 +417,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
                                 var result = GetHostnameFromCamera(videoServerLightEntity.ID);
                                 GetHostnameFromCameraCallback(result);
                             }
-                            catch (System.Exception e)
+                            catch (global::System.Exception e)
                             {
                                 Log.Error("GetHostnameFromCameraCallback", "Thread failed with error: " + e);
                             }
@@ -468,7 +468,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
                     // failure is logged and otherwise ignored.
                     Process.Start(urlToOpen);
                 }
-                catch (System.Exception e)
+                catch (global::System.Exception e)
                 {
                     Log.Warn("OpenConfigPageCommandHandler", "Failed to open config page with error: " + e);
                 }

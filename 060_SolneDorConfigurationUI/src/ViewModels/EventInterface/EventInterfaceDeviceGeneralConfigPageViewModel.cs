@@ -41,7 +41,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.EventInterface
                     _selectedModule = value;
                     if (!IgnoreModified)
                     {
-                        Modified(this, new System.EventArgs());
+                        Modified(this, new global::System.EventArgs());
                     }
                 }
             }
@@ -61,7 +61,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.EventInterface
 
                     if (!IgnoreModified)
                     {
-                        Modified(this, new System.EventArgs());
+                        Modified(this, new global::System.EventArgs());
                     }
                 }
             }
@@ -81,7 +81,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.EventInterface
 
                     if (!IgnoreModified)
                     {
-                        Modified(this, new System.EventArgs());
+                        Modified(this, new global::System.EventArgs());
                     }
                 }
             }
@@ -280,7 +280,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.EventInterface
         /// <summary>
         /// Every change on this page also sets the device-level modified flag on the owning layer.
         /// </summary>
-        protected override void Modified(object sender, System.EventArgs args)
+        protected override void Modified(object sender, global::System.EventArgs args)
         {
             base.Modified(sender, args);
             SetDeviceModifiedFlag(true);

@@ -128,7 +128,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.EventInterface
             }
         }
         
-        public event System.Action Updated;
+        public event global::System.Action Updated;
         
         public IEnumerable<UnavailableItemViewModel> GetAll()
         {

@@ -24,7 +24,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.GND
             : base(null)
         {
             IsVerticalScrollableDisabledForLayer = true;
-            IsResizeable = System.Windows.Controls.ScrollBarVisibility.Visible;
+            IsResizeable = global::System.Windows.Controls.ScrollBarVisibility.Visible;
         }
 
         /// <summary>
@@ -44,16 +44,16 @@ namespace SolneDor.ConfigurationUI.ViewModels.GND
             AddConfigPage(_outputsConfigPage);
 
             IsVerticalScrollableDisabledForLayer = true;
-            IsResizeable = System.Windows.Controls.ScrollBarVisibility.Visible;
+            IsResizeable = global::System.Windows.Controls.ScrollBarVisibility.Visible;
         }
 
         /// <summary>
         /// Gets the right types.
         /// </summary>
         /// <returns></returns>
-        protected override System.Tuple<RightType, RightType, RightType> GetRightTypes()
+        protected override global::System.Tuple<RightType, RightType, RightType> GetRightTypes()
         {
-            return new System.Tuple<RightType, RightType, RightType>(
+            return new global::System.Tuple<RightType, RightType, RightType>(
                 RightType.GND_Edit,
                 RightType.GND_Preview,
                 RightType.GND_PTZCntrl);
@@ -66,7 +66,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.GND
             if (Application.Current.Dispatcher != null && 
                 !Application.Current.Dispatcher.CheckAccess())
             {
-                return Application.Current.Dispatcher.Invoke(new System.Func<Error>(SaveConfiguration));
+                return Application.Current.Dispatcher.Invoke(new global::System.Func<Error>(SaveConfiguration));
             }
 
             // The device's own settings are saved first. A failure there returns before any port

@@ -14,7 +14,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.GridLayerConfig
     using global::System.ComponentModel;
     using global::System.Linq;
     using TextResources;
-    using static System.String;
+    using static global::System.String;
 
     /// <summary>
     /// General page of a grid layout: name, icon, and the grid view model holding placed cameras
@@ -99,7 +99,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.GridLayerConfig
             return GridLayerViewModel.CreateGridLayer(LayerHeavyweightEntity, null, true);//neue erzeugung der vm
         }
 
-        private static readonly ILogger Log = LoggerFactory.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly ILogger Log = LoggerFactory.GetLogger(global::System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
         /// <summary>
         /// Modified tracking stays suspended for the whole load so filling fields and lists does

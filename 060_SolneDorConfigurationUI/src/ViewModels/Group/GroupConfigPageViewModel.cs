@@ -47,7 +47,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Group
         /// The entity is written through on every change while the layer is modified. UpdateEntity
         /// is empty here, so subclasses supply the writing.
         /// </summary>
-        protected override void Modified(object sender, System.EventArgs args)
+        protected override void Modified(object sender, global::System.EventArgs args)
         {
             base.Modified(sender, args);
 

@@ -285,12 +285,12 @@ namespace SolneDor.ConfigurationUI.ViewModels.Group
                 DefaultLocations = Locations.JoinedDomain,
                 MultiSelect = false,
                 ShowAdvancedView = true,
-                AttributesToFetch = new System.Collections.ObjectModel.Collection<string>
+                AttributesToFetch = new global::System.Collections.ObjectModel.Collection<string>
                {
                   "objectSid"
                }
             };
-            if (picker.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            if (picker.ShowDialog() == global::System.Windows.Forms.DialogResult.OK)
             {
                 List<LightweightEntity> customEntitites = EntityAgent.GetLightweightEntitiesByType(EntityType.GROUP);
                 // objectSid is the only attribute fetched, so index 0 is the SID bytes.

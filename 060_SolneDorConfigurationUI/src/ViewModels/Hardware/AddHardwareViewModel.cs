@@ -27,7 +27,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Hardware
     {
         #region LOG
         //logger
-        private static readonly ILogger Log = LoggerFactory.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly ILogger Log = LoggerFactory.GetLogger(global::System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         #endregion
 
         #region DEPENDENCY PROPERTIES

@@ -440,7 +440,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.LPR {
             {
                 // Error message in case of multiple errors
 
-                var additionalErrorInfo = new System.Text.StringBuilder("");
+                var additionalErrorInfo = new global::System.Text.StringBuilder("");
                 foreach (var error2 in _errorsDuringSaveLanes.Where(e => e != Error.OK).ToList())
                 {
                     additionalErrorInfo.Append(Environment.NewLine + error2);

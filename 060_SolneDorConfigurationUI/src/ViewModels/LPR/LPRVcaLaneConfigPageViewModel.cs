@@ -333,7 +333,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.LPR
             }
 
             // Validated in invariant culture so the decimal separator is always a dot.
-            DataValidResult isValid = CheckFloatInputValue(Resource1.LPR_ConfigPage_DeleteEvents, TimespanForDeletionInDays.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            DataValidResult isValid = CheckFloatInputValue(Resource1.LPR_ConfigPage_DeleteEvents, TimespanForDeletionInDays.ToString(global::System.Globalization.CultureInfo.InvariantCulture));
             if (!isValid.IsValid)
             {
                 return isValid;

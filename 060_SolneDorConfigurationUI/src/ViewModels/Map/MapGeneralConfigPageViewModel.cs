@@ -25,7 +25,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Map
     /// </summary>
     public class MapGeneralConfigPageViewModel : ConfigPageViewModel
     {
-        private static readonly ILogger Log = LoggerFactory.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly ILogger Log = LoggerFactory.GetLogger(global::System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         private readonly IGridObjectViewModelFactory _gridObjectViewModelFactory;
         private GenericListViewModel<ImageIdentifier> _availableMediaIDs;
         private string _name;
@@ -332,7 +332,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Map
             {
                 try
                 {
-                    var fileInfo = new System.IO.FileInfo(ofd.FileName);
+                    var fileInfo = new global::System.IO.FileInfo(ofd.FileName);
                     const int sizeLimitInMiB = 10;
                     // Integer division truncates, so a file up to just under 11 MiB passes. For
                     // example, 10.9 MiB gives 10, which is not over the limit.

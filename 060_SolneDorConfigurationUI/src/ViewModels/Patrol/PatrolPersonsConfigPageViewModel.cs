@@ -14,6 +14,9 @@ using System.Windows;
 
 namespace SolneDor.ConfigurationUI.ViewModels.Patrol
 {
+    // The entity types, not the configuration pages' namespaces of the same names.
+    using Profile = SolneDor.BusinessLogic.HeavyweightEntities.Profile;
+
     /// <summary>
     /// Config page that picks which profiles take part in the patrol; membership is stored on each
     /// Profile's PatrolIDs, not on the patrol.
@@ -88,7 +91,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Patrol
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine(ex);
+                global::System.Console.WriteLine(ex);
                 // The exception is written to the console and rethrown, so the caller still sees
                 // the failure.
                 throw;

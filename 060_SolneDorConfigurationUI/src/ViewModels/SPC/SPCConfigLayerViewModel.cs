@@ -64,9 +64,9 @@ namespace SolneDor.ConfigurationUI.ViewModels.SPC
         /// </summary>
         protected override Error SaveConfiguration()
         {
-            if (System.Windows.Application.Current.Dispatcher != null && !System.Windows.Application.Current.Dispatcher.CheckAccess())
+            if (global::System.Windows.Application.Current.Dispatcher != null && !global::System.Windows.Application.Current.Dispatcher.CheckAccess())
             {
-                return System.Windows.Application.Current.Dispatcher.Invoke(SaveConfiguration);
+                return global::System.Windows.Application.Current.Dispatcher.Invoke(SaveConfiguration);
             }
 
             // The base save runs first. Any failure stops here, before the areas, rules or outputs

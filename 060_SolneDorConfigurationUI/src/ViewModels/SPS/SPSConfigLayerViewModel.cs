@@ -80,11 +80,11 @@ namespace SolneDor.ConfigurationUI.ViewModels.SPS
 
             // When called off the UI thread, the whole save is rerun on the dispatcher thread and
             // its result returned.
-            if (System.Windows.Application.Current.Dispatcher != null
-                && !System.Windows.Application.Current.Dispatcher.CheckAccess())
+            if (global::System.Windows.Application.Current.Dispatcher != null
+                && !global::System.Windows.Application.Current.Dispatcher.CheckAccess())
             {
                 // datacontext is in another thread (GUI)
-                return System.Windows.Application.Current.Dispatcher.Invoke<Error>(SaveConfiguration);
+                return global::System.Windows.Application.Current.Dispatcher.Invoke<Error>(SaveConfiguration);
             }
 
             // A failed base save stops here, before any input or output entity is written.

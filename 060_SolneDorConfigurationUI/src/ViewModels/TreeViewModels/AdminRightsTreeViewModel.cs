@@ -12,6 +12,10 @@ using System.Windows.Data;
 
 namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 {
+    // The entity types, not the configuration pages' namespaces of the same names.
+    using Group = SolneDor.BusinessLogic.HeavyweightEntities.Group;
+    using User = SolneDor.BusinessLogic.HeavyweightEntities.User;
+
     /// <summary>
     /// Tree of branches and branch groups whose category children hold create/delete, edit and view
     /// values; loads rights into the nodes and reads them back as Right objects.

@@ -87,7 +87,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
         /// </summary>
         public static readonly DependencyProperty CameraLiveColorProperty =
             DependencyProperty.Register("CameraLiveColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color CameraLiveColor
         {
@@ -140,7 +140,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty CameraRecordedColorProperty =
             DependencyProperty.Register("CameraRecordedColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color CameraRecordedColor
         {
@@ -193,7 +193,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty CameraRecordedDeleteColorProperty =
             DependencyProperty.Register("CameraRecordedDeleteColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color CameraRecordedDeleteColor
         {
@@ -246,7 +246,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty CameraWriteProtectionColorProperty =
             DependencyProperty.Register("CameraWriteProtectionColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
         
         public Color CameraWriteProtectionColor
         {
@@ -299,7 +299,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty CameraPTZColorProperty =
             DependencyProperty.Register("CameraPTZColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color CameraPTZColor
         {
@@ -352,7 +352,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty CameraPTZPriorityColorProperty =
             DependencyProperty.Register("CameraPTZPriorityColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color CameraPTZPriorityColor
         {
@@ -405,7 +405,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty CameraPresetColorProperty =
             DependencyProperty.Register("CameraPresetColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color CameraPresetColor
         {
@@ -458,7 +458,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty CameraPresetCreateColorProperty =
             DependencyProperty.Register("CameraPresetCreateColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color CameraPresetCreateColor
         {
@@ -511,7 +511,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty CameraExportSolneDorColorProperty =
             DependencyProperty.Register("CameraExportSolneDorColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color CameraExportSolneDorColor
         {
@@ -564,7 +564,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty CameraExportAVIColorProperty =
             DependencyProperty.Register("CameraExportAVIColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color CameraExportAVIColor
         {
@@ -617,7 +617,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty PrivacyZonesColorProperty =
             DependencyProperty.Register("PrivacyZonesColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color PrivacyZonesColor
         {
@@ -670,7 +670,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty MpegAudioColorProperty =
             DependencyProperty.Register("MpegAudioColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
         
         public Color MpegAudioColor
         {
@@ -723,7 +723,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty ReferenceImageCreateColorProperty =
             DependencyProperty.Register("ReferenceImageCreateColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color ReferenceImageCreateColor
         {
@@ -776,7 +776,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty EventInterfaceColorProperty =
             DependencyProperty.Register("EventInterfaceColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color EventInterfaceColor
         {
@@ -829,7 +829,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty AccessControlUseDataEditorColorProperty =
             DependencyProperty.Register("AccessControlUseDataEditorColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color AccessControlUseDataEditorColor
         {
@@ -894,7 +894,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty EventInterfaceCommandsColorProperty =
             DependencyProperty.Register("EventInterfaceCommandsColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color EventInterfaceCommandsColor
         {
@@ -947,7 +947,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty IntrusionDetectionColorProperty =
             DependencyProperty.Register("IntrusionDetectionColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color IntrusionDetectionColor
         {
@@ -1000,7 +1000,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty MapUseColorProperty =
             DependencyProperty.Register("MapUseColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color MapUseColor
         {
@@ -1053,7 +1053,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty LayerUseColorProperty =
             DependencyProperty.Register("LayerUseColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color LayerUseColor
         {
@@ -1106,7 +1106,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty ButtonUseColorProperty =
             DependencyProperty.Register("ButtonUseColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color ButtonUseColor
         {
@@ -1159,7 +1159,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty ReportModeColorProperty =
             DependencyProperty.Register("ReportModeColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color ReportModeColor
         {
@@ -1212,7 +1212,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty ReportModeTemplatesColorProperty =
             DependencyProperty.Register("ReportModeTemplatesColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color ReportModeTemplatesColor
         {
@@ -1265,7 +1265,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty CountingDataInterpretationColorProperty =
             DependencyProperty.Register("CountingDataInterpretationColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color CountingDataInterpretationColor
         {
@@ -1318,7 +1318,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty LPGroupUseColorProperty =
             DependencyProperty.Register("LPGroupUseColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
 
         public Color LPGroupUseColor
         {
@@ -1371,7 +1371,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
         public static readonly DependencyProperty LPGroupChangeColorProperty =
             DependencyProperty.Register("LPGroupChangeColor", typeof(Color),
-            ThisType, new UIPropertyMetadata(System.Drawing.Color.Black));
+            ThisType, new UIPropertyMetadata(global::System.Drawing.Color.Black));
             
         public Color LPGroupChangeColor
         {

@@ -1,4 +1,5 @@
 using GalaSoft.MvvmLight.CommandWpf;
+using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls.ViewModels.TreeViews;
@@ -9,6 +10,10 @@ using System.Linq;
 
 namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 {
+    // The entity types, not the configuration pages' namespaces of the same names.
+    using Group = SolneDor.BusinessLogic.HeavyweightEntities.Group;
+    using User = SolneDor.BusinessLogic.HeavyweightEntities.User;
+
     /// <summary>
     /// Permission tree for one user or one group. Each node holds one long per right: 0 means the
     /// right is held directly by the user (or by the single group being edited), a group ID means

@@ -7,6 +7,9 @@ using HeavyweightEntities = SolneDor.BusinessLogic.HeavyweightEntities;
 
 namespace SolneDor.ConfigurationUI.ViewModels.User
 {
+    // The entity types, not the configuration pages' namespaces of the same names.
+    using Group = SolneDor.BusinessLogic.HeavyweightEntities.Group;
+
     public static class GroupRightsHelper
     {
         /// <summary>

@@ -16,6 +16,9 @@ using HeavyweightEntities = SolneDor.BusinessLogic.HeavyweightEntities;
 
 namespace SolneDor.ConfigurationUI.ViewModels.User
 {
+    // The entity types, not the configuration pages' namespaces of the same names.
+    using Group = SolneDor.BusinessLogic.HeavyweightEntities.Group;
+
     public class UserConfigPageViewModel : ConfigPageViewModel
     {
         /// <summary>
@@ -143,7 +146,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.User
         {
         }
 
-        protected override void OnPropertyChanged(bool ignoreModified = false, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+        protected override void OnPropertyChanged(bool ignoreModified = false, [global::System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
             base.OnPropertyChanged(ignoreModified,propertyName);
 

@@ -6,6 +6,9 @@ using SolneDor.Controls.ViewModels;
 
 namespace SolneDor.ConfigurationUI.ViewModels.User
 {
+    // The entity types, not the configuration pages' namespaces of the same names.
+    using Group = SolneDor.BusinessLogic.HeavyweightEntities.Group;
+
     public class UserListViewModel : AbstractListViewModel<UserViewModel>
     {
         private Action _onChangeCallback;

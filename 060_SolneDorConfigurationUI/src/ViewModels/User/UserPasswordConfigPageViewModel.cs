@@ -12,6 +12,9 @@ using TimeConversion = SolneDor.Base.TimeConversion;
 
 namespace SolneDor.ConfigurationUI.ViewModels.User
 {
+    // The entity types, not the configuration pages' namespaces of the same names.
+    using Group = SolneDor.BusinessLogic.HeavyweightEntities.Group;
+
     /// <summary>
     /// Settings page for a user's password rules; optionally sets a new primary and secondary
     /// password, validated before saving.
@@ -291,11 +294,11 @@ namespace SolneDor.ConfigurationUI.ViewModels.User
             return result;
         }
 
-        public override System.Windows.Controls.ScrollBarVisibility IsResizeable
+        public override global::System.Windows.Controls.ScrollBarVisibility IsResizeable
         {
             get
             {
-                return System.Windows.Controls.ScrollBarVisibility.Disabled;
+                return global::System.Windows.Controls.ScrollBarVisibility.Disabled;
             }
         }
 

@@ -445,7 +445,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
                     {
                         // Each source receives its own ArrayList copy, so later edits to one
                         // source's list do not reach the others.
-                        vs.StandardRecording.PreconditionIDs = new System.Collections.ArrayList(value.Value);
+                        vs.StandardRecording.PreconditionIDs = new global::System.Collections.ArrayList(value.Value);
                     }
                 }
                 else if (value.IsAvailable && value.IsUndefined == false && value.ChangeOnMultiConfig == false)
