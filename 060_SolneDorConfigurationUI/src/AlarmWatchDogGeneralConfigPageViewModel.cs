@@ -5,6 +5,7 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.TextResources;
+using SolneDor.BusinessLogic.HeavyweightEntities;
 
 namespace SolneDor.ConfigurationUI
 {

@@ -13,6 +13,7 @@ using SolneDor.ImageResources;
 using SolneDor.TextResources;
 using SolneDor.Controls.ViewModels.ListViewModels;
 using SolneDor.Controls.ViewModels;
+using OemResources = SolneDor.TextResources.OemResources;
 
 namespace SolneDor.ConfigurationUI
 {

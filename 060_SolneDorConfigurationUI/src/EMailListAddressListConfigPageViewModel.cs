@@ -11,6 +11,7 @@ using SolneDor.Base.Configuration;
 using SolneDor.TextResources;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
+using SolneDor.BusinessLogic.HeavyweightEntities;
 
 #endregion
 

@@ -9,6 +9,7 @@ using SolneDor.Base;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.TextResources;
+using SolneDor.BusinessLogic.HeavyweightEntities;
 
 #endregion
 

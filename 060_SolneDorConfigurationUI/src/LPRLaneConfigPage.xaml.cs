@@ -16,6 +16,7 @@ using SolneDor.Controls;
 using SolneDor.Controls.Archive;
 using SolneDor.Media;
 using SolneDor.TextResources;
+using SolneDor.Media.GridObjects;
 
 using Point = System.Windows.Point;
 

@@ -13,6 +13,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using Xceed.Wpf.Toolkit;
+using OemResources = SolneDor.TextResources.OemResources;
 
 namespace SolneDor.ConfigurationUI
 {

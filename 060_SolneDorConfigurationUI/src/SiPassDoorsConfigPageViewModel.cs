@@ -10,6 +10,7 @@ namespace SolneDor.ConfigurationUI
     using SolneDor.ImageResources;
     using SolneDor.TextResources;
     using System;
+    using SiPassDoorStates = SolneDor.BusinessLogic.HeavyweightEntities.SiPassDoorStates;
     using static SolneDor.Controls.ViewModels.Configuration.ConfigPageViewModel;
 
     public class SiPassDoorsConfigPageViewModel : ConfigPageViewModel
@@ -109,7 +110,7 @@ namespace SolneDor.ConfigurationUI
                     {
                         if (statusVM.SelectedIcon != null)
                         {
-                            GenericStatusBlobIdMapping<SiPassDoorStates> statusBlobIdMapping = new GenericStatusBlobIdMapping<SiPassDoorStates>(statusVM.DoorState, statusVM.SelectedIcon.MediaID);
+                            var statusBlobIdMapping = new BusinessLogic.HeavyweightEntities.GenericStatusBlobIdMapping<SiPassDoorStates>(statusVM.DoorState, statusVM.SelectedIcon.MediaID);
                             siPassDoor.GenericStatusBlobIdMappings.Add(statusBlobIdMapping);
                         }
                     }
@@ -137,7 +138,7 @@ namespace SolneDor.ConfigurationUI
                 doorVM.Changed += Door_Changed;
                 doorVM.Deleted += Door_Deleted;
                 doorVM.ExpandedChanged += Door_ExpandedChanged;
-                foreach (GenericStatusBlobIdMapping<SiPassDoorStates> doorState in door.GenericStatusBlobIdMappings)
+                foreach (var doorState in door.GenericStatusBlobIdMappings)
                 {
                     // Each stored mapping selects the matching state row. A blob id that is not in
                     // StatusImages leaves that row's icon null.

@@ -8,6 +8,7 @@ using System.Windows;
 
 using System.Windows.Input;
 using SolneDor.Base;
+using SiPassDoorStates = SolneDor.BusinessLogic.HeavyweightEntities.SiPassDoorStates;
 
 namespace SolneDor.ConfigurationUI
 {

@@ -8,6 +8,7 @@ namespace SolneDor.ConfigurationUI
     using SolneDor.Media;
     using SolneDor.ImageResources;
     using SolneDor.TextResources;
+    using SolneDor.Media.GridObjects;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

@@ -14,6 +14,8 @@ using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.ImageResources;
 using SolneDor.Media;
 using SolneDor.TextResources;
+using SolneDor.Media.GridObjects;
+using OemResources = SolneDor.ImageResources.OemResources;
 using Resource = SolneDor.Base.Resource;
 
 namespace SolneDor.ConfigurationUI

@@ -18,6 +18,7 @@ namespace SolneDor.ConfigurationUI
 {
     using System.Linq.Expressions;
     using System.Windows;
+    using OemResources = SolneDor.TextResources.OemResources;
 
     public class VideoConfigLayerViewModel : ConfigLayerViewModel
     {

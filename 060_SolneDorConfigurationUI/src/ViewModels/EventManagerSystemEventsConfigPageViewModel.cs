@@ -13,6 +13,8 @@ using SolneDor.TextResources;
 
 namespace SolneDor.ConfigurationUI.ViewModels
 {
+    using EventManager = SolneDor.BusinessLogic.HeavyweightEntities.EventManager;
+
     public class EventManagerSystemEventsConfigPageViewModel : ConfigPageViewModel
     {
         #region Members

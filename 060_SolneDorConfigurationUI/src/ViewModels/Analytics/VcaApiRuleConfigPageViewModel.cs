@@ -10,6 +10,7 @@ using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.ImageResources;
 using SolneDor.Media;
 using SolneDor.TextResources;
+using SolneDor.Media.GridObjects;
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;

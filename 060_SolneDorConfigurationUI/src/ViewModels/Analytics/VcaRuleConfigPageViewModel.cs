@@ -9,6 +9,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
     using SolneDor.Controls.ViewModels.Configuration;
     using SolneDor.Media;
     using SolneDor.TextResources;
+    using SolneDor.Media.GridObjects;
     using global::System;
     using global::System.Collections.Generic;
     using global::System.Collections.ObjectModel;

@@ -12,6 +12,7 @@ using System.Windows;
 using SolneDor.Media;
 using SolneDor.ImageResources;
 using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.Media.GridObjects;
 using VideoCameraDefinition = SolneDor.Base.VideoCameraDefinition;
 
 namespace SolneDor.ConfigurationUI.ViewModels.Video
