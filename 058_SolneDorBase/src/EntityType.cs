@@ -6163,6 +6163,7 @@ namespace SolneDor.Base
         MultiDVR = 271752,
         MultiHeadClientCounting = 271753,
         MultiLayout = 271754,
+        MULTIMEDIADB = MultimediaDatabase,
         MultimediaDatabase = 271755,
         MultiMediaDatabaseV2 = 271756,
         MVIServer = 271757,
@@ -6658,6 +6659,8 @@ namespace SolneDor.Base
         VIDEO_ECMOUTPUT_EX = 272218,
         VIDEO_SERVER = VideoServer,
         VIDEO_SOURCE = VideoSource,
+        VIDEO_SOURCE_ALARM_REC_START = AlertRecordingStart,
+        VIDEO_SOURCE_ALARM_REC_STOP = AlertRecordingStop,
         VIDEO_SOURCE_CAMERA = 272219,
         VIDEO_STREAM = 272220,
         VIDEO_VIDEOSERVER_INTERCAM = 272221,
@@ -6798,5 +6801,9 @@ namespace SolneDor.Base
         SMARTLIC_VIDEOSOURCE = VideoSource,
         ARCHIVESERVER = VideoServer_ARCHIVE,
         ACCESS_UNIT_PERIPHERAL_DEVICE = 272340,
+        // The analysis channel types the counting settings list rules of (as SolneDorEntityType.*): own values, as
+        // no declared member stands for them.
+        SolneDorVideoAnalysisChannelType = 272900,
+        WSVideoAnalysisChannelType = 272901,
 	}
 }

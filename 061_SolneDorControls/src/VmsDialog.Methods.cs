@@ -62,6 +62,10 @@ namespace SolneDor.Controls
                 WindowField = value;
             }
         }
+
+        /// <summary>The name the counting and configuration dialogs use for <see cref="OwnerWindow"/>.</summary>
+        public static Window DefaultWindow => OwnerWindow;
+
         public static void Show(Window window)
         {
             Show(OwnerWindow, window);
@@ -146,6 +150,11 @@ namespace SolneDor.Controls
             TimeSpan interval)
         {
             return ShowDialog(owner, window, interval, true);
+        }
+
+        public static bool? ShowDialogCenteredOnOwner(Window owner, Window window)
+        {
+            return ShowDialogCenteredOnOwner(owner, window, TimeSpan.FromSeconds(-1));
         }
         /// <summary>
         /// Shared implementation for modal windows. Owner, sizing pass, positioning and the
@@ -399,8 +408,8 @@ namespace SolneDor.Controls
         public static VmsDialogResult ShowQuestion(
             Window owner,
             string message,
-            string description,
-            bool cancelAvailable,
+            string description = "",
+            bool cancelAvailable = false,
             TimeSpan timeout = default(TimeSpan))
         {
             bool check = false;
@@ -416,8 +425,8 @@ namespace SolneDor.Controls
         }
         public static VmsDialogResult ShowQuestion(
             string message,
-            string description,
-            bool cancelAvailable)
+            string description = "",
+            bool cancelAvailable = false)
         {
             return ShowQuestion(
                 OwnerWindow,
@@ -470,8 +479,8 @@ namespace SolneDor.Controls
         public static VmsDialogResult ShowError(
             Window owner,
             string message,
-            string description,
-            Error error)
+            string description = "",
+            Error error = null)
         {
             VmsDialogButtons buttons = Base.VmsDialogButtons.OkOnly;
 
@@ -493,17 +502,22 @@ namespace SolneDor.Controls
 
         public static VmsDialogResult ShowError(
             string message,
-            string description,
-            Error error)
+            string description = "",
+            Error error = null)
         {
             return ShowError(OwnerWindow, message, description, error);
+        }
+
+        public static VmsDialogResult ShowError(Window owner, string message)
+        {
+            return ShowError(owner, message, string.Empty, null);
         }
         #endregion
         #region Warning
         public static VmsDialogResult ShowWarning(
             string message,
-            string description,
-            Error error)
+            string description = "",
+            Error error = null)
         {
             bool check = false;
             return ShowWarning(
@@ -568,7 +582,7 @@ namespace SolneDor.Controls
 
         public static VmsDialogResult ShowInfo(
             string message,
-            string description)
+            string description = "")
         {
             bool isChecked = false;
             return ShowInfo(
