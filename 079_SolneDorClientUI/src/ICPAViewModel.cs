@@ -20,6 +20,8 @@ namespace SolneDor.ClientUI
     using SolneDor.Controls;
     using SolneDor.ImageResources;
     using SolneDor.Media;
+    using SolneDor.Media.GridObjects;
+    using CameraGridObject = SolneDor.Media.GridObjects.ICameraGridObject;
     using SolneDor.TextResources;
 
     using Image = System.Drawing.Image;
