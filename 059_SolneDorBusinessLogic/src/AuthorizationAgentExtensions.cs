@@ -56,6 +56,20 @@ namespace SolneDor.BusinessLogic
         public static bool CanManuallyRecord(this IAuthorizationAgent agent, long userID) =>
             agent.GetUser(userID)?.CanManuallyRecord ?? false;
 
+        /// <summary>
+        /// Whether the current user may configure in the branch: an administrator may, and so may a user with a
+        /// configuration right (the blocks of three from 100 to 372, as HasCurrentUserAnyConfigurationRights counts
+        /// them) on the branch or on an entity in it.
+        /// </summary>
+        public static bool HasCurrentUserConfigurationRightsOnBranch(this IAuthorizationAgent agent, long branchID) =>
+            agent.CurrentUserIsAdmin || (agent.GetAllValidRightsForCurrentUser()?.Any(right =>
+                (long)right.Type >= 100 && (long)right.Type <= 372 && (long)right.Type % 10 <= 2 &&
+                (right.EntityID == branchID || InstallationManager.GetLightweightEntity(agent.InstallationID, right.EntityID)?.GetBranchID() == branchID)) ?? false);
+
+        /// <summary>The same for a branch entity, through the authorization agent of its installation.</summary>
+        public static bool HasCurrentUserConfigurationRightsOnBranch(this LightweightEntity branch) =>
+            InstallationManager.GetInstance().GetInstallationFacade(branch.InstallationID)?.AuthAgent.HasCurrentUserConfigurationRightsOnBranch(branch.ID) ?? false;
+
         /// <summary>Null for a password that is not given.</summary>
         private static string Hash(string salt, string password) =>
             string.IsNullOrEmpty(password) ? null : StringUtils.ByteArrayToStringHex(new Sha512Algorithm().CalculateHash(salt + password));

@@ -53,7 +53,7 @@ namespace SolneDor.Controls
             _editCallback = editCallback;
 
             // delay alarm collection change handler, because it then handles all bulk changes within the time of delay
-            _delayedExecution = new DelayedExecutionWithTimer(DelayedAlarmCollectionChanged, 250);
+            _delayedExecution = new DelayedExecutionWithTimer(DelayedAlarmCollectionChanged, 250, 100000);
 
             AlarmsBinding = new ObservableCollection<AlarmViewModel>();
             ApplicationViewModel.ViewModel.MainWindow.AlarmList.Elements.CollectionChanged += OnAlarmCollectionChanged;

@@ -1,5 +1,7 @@
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
+using SolneDor.Base.Statistics;
+using EventAgent = SolneDor.BusinessLogic.IEventAgent;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.HeavyweightEvents;

@@ -319,6 +319,13 @@ namespace SolneDor.Base.Configuration
         public bool UseRenderBufferWithWPFRenderer { get; set; }
         public bool UseSameCredentialsForAllInstallations { get; set; }
         public bool UseVMR7Renderer { get; set; }
+        public bool UseVMR9WindowlessRenderer { get; set; }
+        /// <summary>The VMR7 renderer under the name the export designer saves and restores it by.</summary>
+        [XmlIgnore]
+        public bool UseVMR7WindowlessRenderer { get => UseVMR7Renderer; set => UseVMR7Renderer = value; }
+        /// <summary>The EVR renderer under the name the export designer saves and restores it by.</summary>
+        [XmlIgnore]
+        public bool UseEVRWindowlessRenderer { get => UseEVRRenderer; set => UseEVRRenderer = value; }
         public bool VideowallDispatcherMode { get; set; }
         public bool VideowallDisplayAgentMode { get; set; }
         public string WebBrowser { get; set; }
