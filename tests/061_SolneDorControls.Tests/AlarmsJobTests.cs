@@ -1,14 +1,19 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using CoreServerStandIn;
+using Moq;
+using Range = SolneDor.Base.Range;
 using NUnit.Framework;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.HeavyweightEvents;
+using SolneDor.Controls.Archive;
 using SolneDor.DataAccess;
+using SolneDor.Media.GridObjects;
 
 namespace SolneDor.Controls.Tests
 {
@@ -143,6 +148,44 @@ namespace SolneDor.Controls.Tests
                     Assert.That(read.ReturnValue.Select(e => e.CauseEventType), Is.EqualTo(new[] { 701L }));
                 }
             }
+        }
+
+        /// <summary>
+        /// Archive mode's controller on a camera recorded from 500 to 900 and from 5000 to 9000: a new archive time
+        /// sends the camera there, play starts it at that time at the chosen speed, pause stops it, and outside the
+        /// recordings jumping the gap goes to the start of the next recorded range and plays from there.
+        /// </summary>
+        [Test]
+        public void TheArchiveControllerGoesToATimePlaysPausesAndJumpsToTheNextRecordedRange()
+        {
+            var camera = new Mock<IArchiveGridObject>();
+            camera.SetupProperty(c => c.Speed);
+            camera.SetupProperty(c => c.IsSelected);
+            camera.Setup(c => c.TargetTime).Returns(1000);
+            camera.Setup(c => c.CummulatedRanges).Returns(new List<Range> { new Range(Guid.Empty, 41, true, 500, 900), new Range(Guid.Empty, 41, true, 5000, 9000) });
+            var sentTo = new BlockingCollection<long>();
+            camera.Setup(c => c.Goto(It.IsAny<GotoMode>(), It.IsAny<long>(), It.IsAny<long>())).Callback<GotoMode, long, long>((mode, time, precision) => sentTo.Add(time));
+            var manager = new Mock<IGridObjectManager>();
+            manager.Setup(m => m.HandledGridObjects()).Returns(() => new List<IArchiveGridObject> { camera.Object });
+            var controller = new ArchiveControllerEx(manager.Object) { Speed = 1 };
+            var reported = new List<string>();
+            controller.OnPlayForward += () => reported.Add("play");
+            controller.OnPause += () => reported.Add("pause");
+
+            controller.CurrentArchiveTime = 2000;
+            Assert.AreEqual(2000, Next(sentTo));
+
+            controller.StartPlayForward();
+            camera.Verify(c => c.Play(2000));
+            Assert.AreEqual(1, camera.Object.Speed);
+
+            controller.Pause();
+            Assert.AreEqual(0, camera.Object.Speed);
+
+            controller.JumpGapForward(camera.Object);
+            Assert.AreEqual(5000, Next(sentTo));
+            camera.Verify(c => c.Play(5000));
+            Assert.AreEqual(new[] { "play", "pause" }, reported);
         }
     }
 }

@@ -10,6 +10,11 @@ namespace System.Windows.Media
     {
         public static Color FromRgb(byte r, byte g, byte b) => new Color();
     }
+
+    /// <summary>The colour a recorded range is drawn in (058's Range keeps one).</summary>
+    public abstract class Brush
+    {
+    }
 }
 
 namespace System.Windows.Media.Imaging
