@@ -4,7 +4,7 @@ namespace SolneDor.Controls
 {
     /// <summary>
     /// Reads a key event as the keyboard shortcuts and button hot keys compare it: the key itself
-    /// (also when Alt turns it into a system key) and the Control and Alt modifiers.
+    /// (also when Alt turns it into a system key) and the Control, Alt and Shift modifiers.
     /// </summary>
     public static class KeyboardHelper
     {
@@ -21,6 +21,11 @@ namespace SolneDor.Controls
         public static bool IsAltKeyDown()
         {
             return (Keyboard.Modifiers & ModifierKeys.Alt) == ModifierKeys.Alt;
+        }
+
+        public static bool IsShiftKeyDown()
+        {
+            return (Keyboard.Modifiers & ModifierKeys.Shift) == ModifierKeys.Shift;
         }
     }
 }
