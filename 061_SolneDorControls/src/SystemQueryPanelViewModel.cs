@@ -16,8 +16,19 @@ namespace SolneDor.Controls
     {
         #region Fields
 
-        private EventType[] _sysCoreTypes;
-        private EventType[] _sysRETypes;
+        // The system events that the result rows describe: those of the core and its services, and those of the
+        // recording engines (recording, databases, video lines, analytics).
+        private EventType[] _sysCoreTypes =
+        {
+            EventType.SYSTEM_REGDENIED, EventType.SYSTEM_TIME, EventType.SSCM_OUT, EventType.SSCM_NOCON, EventType.SSCM_NOSRC,
+            EventType.SSCM_STARTED, EventType.SSCM_STOPPED, EventType.SUBCORE_UNREACHABLE, EventType.DEVICEMANAGER_FAILOVER,
+            EventType.DEVICEMANAGER_FAILOVER_ACTIVE
+        };
+        private EventType[] _sysRETypes =
+        {
+            EventType.RE_FAILURE, EventType.MDB_NOMOUNT, EventType.MDB_FULL, EventType.MDB_NOREST, EventType.MDB_OUT,
+            EventType.MDB_EDGE_RECORDING_FETCHED, EventType.MDEXPORT, EventType.LINEIN, EventType.LINEOK, EventType.VA_FAULT, EventType.VA_OK
+        };
 
         #endregion
 
