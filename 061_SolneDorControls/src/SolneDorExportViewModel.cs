@@ -356,6 +356,39 @@ namespace SolneDor.Controls
             QueueNewManualExporter(manualExportInfo);
         }
 
+        /// <summary>
+        /// The export as the manual exporter takes it: the selected cameras over the chosen time range and
+        /// recordings, to the server's export path or, through the client, to the chosen folder; a scheduled export
+        /// starts on the server at the chosen time.
+        /// </summary>
+        private ManualExportInfo GetManualExportInfo(bool isServer)
+        {
+            var info = new ManualExportInfo
+            {
+                StandardRecording = StandardRecording,
+                AlarmRecording = AlarmRecording,
+                Start = TimeConversion.DateTimeToLong(StartMediaTime.Value),
+                End = TimeConversion.DateTimeToLong(EndMediaTime.Value),
+                UseStandardPassword = UseStandardPassword,
+                Password = Password,
+                TransferDataToClient = !isServer,
+                ServerExportPath = isServer ? ExportPath : null,
+                ClientExportPath = isServer ? null : ExportPath,
+                ServerSideExportTimestamp = isServer && Schedule ? TimeConversion.DateTimeToLong(Export) : 0,
+                BandwidthLimit = UseBandwidthLimit ? BandwidthLimit : 0,
+                CreateSubDirectories = CreateSubDirectories,
+                MaximumSize = Split ? MaximumSize : 0
+            };
+            foreach (EntitySelectionViewModel camera in CameraListModel.Elements)
+            {
+                if (camera.IsSelected)
+                {
+                    info.Cameras.Add(Tuple.Create(camera.InstallationID, camera.ID));
+                }
+            }
+            return info;
+        }
+
         private void QueueNewManualExporter(ManualExportInfo manualExportInfo)
         {
             //We need to create a new Manualexporter for every Queue (at least currently since a Manualexporter only can export one camera at the same time)
