@@ -6805,5 +6805,8 @@ namespace SolneDor.Base
         // no declared member stands for them.
         SolneDorVideoAnalysisChannelType = 272900,
         WSVideoAnalysisChannelType = 272901,
+        // The configuration tree's names for an access-controlled door and for a keyboard, whose buttons are TYPE_KBD_BUTTON.
+        TYPE_CAC_DOOR = ACCESS_CONTROLLED_DOOR,
+        TYPE_KBD = 272902,
 	}
 }

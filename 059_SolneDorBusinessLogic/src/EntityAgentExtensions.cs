@@ -54,6 +54,22 @@ namespace SolneDor.BusinessLogic
             return new MethodResult<long>(error, user.ID);
         }
 
+        /// <summary>
+        /// Creates a grid layer with the name in the branch, as CreateEntity does, with the cells, rows and columns of
+        /// the template.
+        /// </summary>
+        public static MethodResult<long> CreateGridLayer(this IEntityAgent agent, long branchID, string name, HeavyweightEntities.GridLayerEntity template)
+        {
+            var cells = new System.Collections.Generic.List<HeavyweightEntities.GridElement>(template.GridElements);
+            var layer = new HeavyweightEntities.GridLayerEntity(agent.NextId, name, template.MediaID, cells, EntityType.GridLayer, template.NumberRows, template.NumberColums)
+            {
+                Enabled = true,
+                InstallationID = agent.InstallationID
+            };
+            Error error = agent.AddEntityWithoutPhysicalParent(layer, GetParentInBranch(agent, branchID, EntityType.GridLayer));
+            return new MethodResult<long>(error, layer.ID);
+        }
+
         private static HeavyweightEntity NewEntity(IEntityAgent agent, EntityType type, string name)
         {
             HeavyweightEntity entity = HeavyweightEntity.FromVMSEntity(new VMSEntity { Type = (long)type, Name = name, Enabled = true }, agent.GetParentEntityType);

@@ -6,6 +6,8 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using System.ComponentModel;
 using System.Reflection;
+using Configuration = SolneDor.Base.Configuration;
+using HeavyweightEntities = SolneDor.BusinessLogic.HeavyweightEntities;
 
 namespace SolneDor.Controls
 {

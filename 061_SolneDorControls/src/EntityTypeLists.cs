@@ -13,6 +13,11 @@ namespace SolneDor.Controls
     public static class EntityTypeLists
     {
         /// <summary>
+        /// The entity kind that stands for "no list chosen yet" in the configuration tree; no entity has it.
+        /// </summary>
+        public const EntityType TYPELIST_NONE = EntityType.None;
+
+        /// <summary>
         /// The top-level folders of the configuration tree. They are all built by the default
         /// visitor, which takes no input from the installation.
         /// </summary>

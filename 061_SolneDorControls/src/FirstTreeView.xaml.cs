@@ -65,7 +65,7 @@ namespace SolneDor.Controls
 
                 if (treenode != null)
                 {
-                    InstallationService ins = InstallationManager.GetInstance().GetInstallation(treenode.InstallationID);
+                    InstallationFacade ins = InstallationManager.GetInstance().GetInstallation(treenode.InstallationID);
                     if (ins == null)
                     {
                         ApplicationViewModel.ViewModel.PreviewWindowHandling.HidePreviewWindow();

@@ -4,6 +4,7 @@ using SolneDor.TextResources;
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.Controls.ViewModels.TreeViews;
 
 namespace SolneDor.Controls
@@ -14,20 +15,24 @@ namespace SolneDor.Controls
   /// </summary>
   public class SitemapTreeViewModel : ExtendedEntityTreeViewModel, DropTarget
   {
-    public static readonly DependencyProperty IsFullViewEnabledProperty = DependencyProperty.Register("IsFullViewEnabled", typeof (bool), typeof (SitemapTreeViewModel), (PropertyMetadata) new UIPropertyMetadata((object) false, new PropertyChangedCallback(SitemapTreeViewModel.OnIsFullViewEnabledChanged)));
-    public static readonly DependencyProperty IsHierarchicalViewEnabledProperty = DependencyProperty.Register("IsHierarchicalViewEnabled", typeof (bool), typeof (SitemapTreeViewModel), (PropertyMetadata) new UIPropertyMetadata((object) true, new PropertyChangedCallback(SitemapTreeViewModel.OnIsHierarchicalViewEnabledChanged)));
-    public static readonly DependencyProperty DialogResultProperty = DependencyProperty.Register("DialogResult", typeof (bool?), typeof (SitemapTreeViewModel));
     private DropTarget DropTarget;
+    private bool _isFullViewEnabled;
+    private bool _isHierarchicalViewEnabled = true;
+    private bool? _dialogResult;
 
+    /// <summary>
+    /// True shows the full view and false the regular view.
+    /// </summary>
     public bool IsFullViewEnabled
     {
       get
       {
-        return (bool) this.GetValue(SitemapTreeViewModel.IsFullViewEnabledProperty);
+        return this._isFullViewEnabled;
       }
       set
       {
-        this.SetValue(SitemapTreeViewModel.IsFullViewEnabledProperty, (object) value);
+        if (this.Set(ref this._isFullViewEnabled, value))
+          this.SetViewMode(value ? VmsViewMode.Full : VmsViewMode.Regular);
       }
     }
 
@@ -35,11 +40,12 @@ namespace SolneDor.Controls
     {
       get
       {
-        return (bool) this.GetValue(SitemapTreeViewModel.IsHierarchicalViewEnabledProperty);
+        return this._isHierarchicalViewEnabled;
       }
       set
       {
-        this.SetValue(SitemapTreeViewModel.IsHierarchicalViewEnabledProperty, (object) value);
+        if (this.Set(ref this._isHierarchicalViewEnabled, value))
+          this.HierarchicalView = value;
       }
     }
 
@@ -47,11 +53,11 @@ namespace SolneDor.Controls
     {
       get
       {
-        return (bool?) this.GetValue(SitemapTreeViewModel.DialogResultProperty);
+        return this._dialogResult;
       }
       set
       {
-        this.SetValue(SitemapTreeViewModel.DialogResultProperty, (object) value);
+        this.Set(ref this._dialogResult, value);
       }
     }
 
@@ -83,28 +89,10 @@ namespace SolneDor.Controls
       this.MultiConfig = new RelayCommand((Action<object>) (param => this.MultiConfigExecute()), (Predicate<object>) (param => this.MultiConfigCanExecute()));
       this.ExpandAll = new RelayCommand((Action<object>) (param => this.ExpandAllExecute()));
       this.CollapseAll = new RelayCommand((Action<object>) (param => this.CollapseAllExecute()));
-      // Both properties are set to their registered defaults, which does not raise the change
-      // callbacks. The root therefore starts with the node's default view mode.
+      // Both properties are set to their defaults, which raises no change. The root therefore
+      // starts with the node's default view mode.
       this.IsFullViewEnabled = false;
       this.IsHierarchicalViewEnabled = true;
-    }
-
-    private static void OnIsFullViewEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-    {
-      SitemapTreeViewModel viewModel = d as SitemapTreeViewModel;
-      // True means full view and false means regular view.
-      VmsViewMode newViewMode = (bool) e.NewValue ? VmsViewMode.Full : VmsViewMode.Regular;
-      if (viewModel == null)
-        return;
-      viewModel.SetViewMode(newViewMode);
-    }
-
-    private static void OnIsHierarchicalViewEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-    {
-      SitemapTreeViewModel viewModel = d as SitemapTreeViewModel;
-      if (viewModel == null)
-        return;
-      viewModel.HierarchicalView = (bool) e.NewValue;
     }
 
     private void SetViewMode(VmsViewMode newViewMode)
@@ -172,7 +160,7 @@ namespace SolneDor.Controls
         ConfigLayerViewModel viewModel = ApplicationViewModel.ViewModel.GetConfigLayerViewModel(selection[0]);
         if (viewModel != null)
         {
-          Error error = viewModel.Init((IList<LightweightEntity>) selection);
+          Error error = viewModel.Init(selection);
           if (error != Error.OK)
             VmsDialogs.ShowError(Resource1.Configuration_CannotOpen, string.Empty, error);
           else

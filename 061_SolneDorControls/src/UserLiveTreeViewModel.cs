@@ -1,3 +1,4 @@
+using SolneDor.Base;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.TreeViews;
 

@@ -858,7 +858,7 @@ namespace SolneDor.Controls.ViewModels.Configuration
                 {
                     try
                     {
-                        page.UpdateEntity();
+                        page.UpdateEntity(EntityAgent);
                     }
                     catch (Exception e)
                     {

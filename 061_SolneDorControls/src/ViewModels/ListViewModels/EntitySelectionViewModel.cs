@@ -18,6 +18,20 @@ namespace SolneDor.Controls.ViewModels.ListViewModels
 
         public Guid InstallationID => Entity.InstallationID;
 
+        /// <summary>
+        /// The entity's type, by name, as the list's search matches it.
+        /// </summary>
+        public string Type => Entity.Type.ToString();
+
+        public string FullPath => Entity.GetFullPath();
+
+        public string PathWithinBranch => Entity.GetPathWithinBranch();
+
+        /// <summary>
+        /// A second text of the row, which the search also matches; none by default.
+        /// </summary>
+        public string Text2 { get; set; }
+
         public static readonly DependencyProperty IsVisibleProperty =
             DependencyProperty.Register("IsVisible", typeof(bool), typeof(EntitySelectionViewModel), new PropertyMetadata(true, OnChange));
 

@@ -212,7 +212,7 @@ namespace SolneDor.Controls.ViewModels.Patrol
 		{
 			if (_displayHandler.IsVideowallDispatcherMode)
 			{
-				DisplayMapping[] displayMappings = myProfile.DisplayMappings;
+				List<DisplayMapping> displayMappings = myProfile.DisplayMappings;
 				foreach (DisplayMapping displayMapping in displayMappings)
 				{
 					if (displayMapping.PopUpDisplay == window)

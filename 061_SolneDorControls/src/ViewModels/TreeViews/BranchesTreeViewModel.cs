@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Threading.Tasks;
 using SolneDor.Base;
+using SolneDor.Base.Statistics;
 using SolneDor.BusinessLogic;
 
 namespace SolneDor.Controls.ViewModels.TreeViews

@@ -347,18 +347,18 @@ namespace SolneDor.Controls.ViewModels.TreeViews
 
                 // If the selection contains even one door, nothing at all is deleted and only the
                 // notice is shown. The checked nodes also stay checked.
-                if (types.Contains(SolneDor.BusinessLogic.EntityType.TYPE_CAC_DOOR))
+                if (types.Contains(SolneDor.Base.EntityType.TYPE_CAC_DOOR))
                 {
                     VmsDialogs.ShowInfo(VmsDialogs.OwnerWindow, Resource1.AccessControl_WarningDeleteDoors, "");
                 }
-                else if (types.Contains(SolneDor.BusinessLogic.EntityType.TYPE_KBD))
+                else if (types.Contains(SolneDor.Base.EntityType.TYPE_KBD))
                 {
                     foreach (var selectedNode in checkedModels)
                     {
                         // The buttons are removed before their parent keyboard. Only logical
                         // children of the keyboard-button type are deleted; other children are
                         // left alone.
-                        foreach (var kbdButton in selectedNode.EntityModel.GetLogicalChildren().Where(c => c.Type == SolneDor.BusinessLogic.EntityType.TYPE_KBD_BUTTON))
+                        foreach (var kbdButton in selectedNode.EntityModel.GetLogicalChildren().Where(c => c.Type == SolneDor.Base.EntityType.TYPE_KBD_BUTTON))
                         {
                             _currentVisitor.DeleteEntity(kbdButton);
                         }

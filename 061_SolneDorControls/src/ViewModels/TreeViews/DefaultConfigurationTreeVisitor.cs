@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
+using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.TextResources;
 
 namespace SolneDor.Controls.ViewModels.TreeViews
@@ -17,7 +18,7 @@ namespace SolneDor.Controls.ViewModels.TreeViews
     /// </summary>
     internal class DefaultConfigurationTreeVisitor : DependencyObject, IConfigurationTreeVisitor
     {
-        private static SolneDor.Base.Logger Log = Base.LoggerFactory.GetLogger(typeof(DefaultConfigurationTreeVisitor));
+        protected static readonly SolneDor.Base.ILogger Log = Base.LoggerFactory.GetLogger(typeof(DefaultConfigurationTreeVisitor));
 
         private const long ProtectedSystemEntityID = 1022;
         private const long ProtectedSystemRootID = 1001;

@@ -26,6 +26,9 @@ namespace SolneDor.Controls.ViewModels.TreeViews
     public enum TreeVisibilityLogic
     {
         TOP_DOWN,
-        BOTTOM_UP
+        BOTTOM_UP,
+        // Names that callers use beside the ones above.
+        TopDown = TOP_DOWN,
+        BottomUp = BOTTOM_UP
     }
 }
