@@ -500,6 +500,8 @@ namespace SolneDor.Base {
         VMSEvent = 100205,
         WARNING_10 = 100206,
         WindowMessage = 100207,
+        // The LPR details react to a change of a plate group (its name or colour).
+        LicensePlateGroupChanged = 100240,
     }
 
     /// <summary>
@@ -2165,6 +2167,29 @@ namespace SolneDor.Base {
         WriteLPRGroupConfiguration = 1059,
         WriteProtection = 1060,
         WriteProtectionOperator = 1061,
+        // The names of the user rights tree: another spelling points at that member, the others take values that no member had.
+        LiveCamAccess = CameraLive,
+        RecordedCamAccess = CameraRecorded,
+        RecordedCamAccess_Delete = CameraRecordedDelete,
+        PTZAccess = CameraPTZ,
+        PTZ_Priority = CameraPTZPriority,
+        PresetAccess = CameraPreset,
+        Create_Preset_Image = CameraPresetCreate,
+        ExportSgtAccess = CameraExportSolneDor,
+        ExportAviAccess = CameraExportAVI,
+        PrivacyMasksUse = PrivacyZones,
+        Play_Mpeg = MpegAudio,
+        Create_Reference_Image = ReferenceImageCreate,
+        Create_Motion_Test_Image = 1062,
+        ButtonAccess = ButtonUse,
+        ReportCamAccess = ReportMode,
+        ReportCamAccess_Manage_Templates = ReportModeTemplates,
+        Counting_Data_Interpretation = CountingDataInterpretation,
+        LicensePlateGroup_Use = LPGroupUse,
+        LicensePlateGroup_Change = LPGroupChange,
+        Write_Protection = CameraWriteProtection,
+        RuleEvents = 1063,
+        RuleActions = 1064,
     }
 
     /// <summary>

@@ -8,7 +8,7 @@ namespace SolneDor.Controls
     /// Player view model over all visible media sources; playback commands act on the selected or
     /// synchronized sources.
     /// </summary>
-    public interface ArchivePlayerViewModel
+    public interface ArchivePlayerViewModel : IArchivePlayerViewModel
     {
         event EventHandler VisibleMediaSourcesChanged;
 
@@ -61,5 +61,10 @@ namespace SolneDor.Controls
         /// Holds whether setting a selected range is currently allowed.
         /// </summary>
         bool IsSetSelectedRangeEnabledResult { get; set; }
+
+        /// <summary>
+        /// Exports the selected range as video; the export status list refreshes it when exports come and go.
+        /// </summary>
+        SolneDor.Base.RelayCommand VideoDataExportCommand { get; }
     }
 }

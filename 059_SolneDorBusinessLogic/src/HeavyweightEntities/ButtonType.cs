@@ -20,6 +20,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         EndAlarm,
         ExecuteProgram,
         StartPatrol,
+        // A button whose action runs on press and whose second action runs on release.
+        PUSH_BUTTON,
         // The names of the button and alarm pages.
         Url = URL,
         Program = ExecuteProgram,
