@@ -388,6 +388,7 @@ namespace SolneDor.Base {
         LicenseChanged = 100099,
         LicenseChangeFailed = 100100,
         LicenseChangeSucceeded = 100101,
+        LicenseChangeSuccess = LicenseChangeSucceeded,
         LicensePlateMasterDataChanged = 100102,
         LicensePlateRecognitionMailReport = 100103,
         LicenseSettingsChanged = 100104,

@@ -322,7 +322,7 @@ namespace SolneDor.Controls
         {
             // Only the two license-change types are handled. Both sides are cast to long so the
             // event's type and EventTypeHeavyweight are compared by numeric value.
-            if ((long)heavyEvent.Type == (long)BusinessLogic.EventTypeHeavyweight.LicenseChangeFailed || (long)heavyEvent.Type == (long)BusinessLogic.EventTypeHeavyweight.LicenseChangeSuccess)
+            if ((long)heavyEvent.Type == (long)Base.EventType.LicenseChangeFailed || (long)heavyEvent.Type == (long)Base.EventType.LicenseChangeSuccess)
             {
                 //raise LicenseChangedEvent
 
@@ -341,7 +341,7 @@ namespace SolneDor.Controls
                 System.Threading.Tasks.Task showDialog = new System.Threading.Tasks.Task(new Action(
                     delegate
                     {
-                        ShowInformations(heavyEvent.InstallationID, ((long)heavyEvent.Type == (long)BusinessLogic.EventTypeHeavyweight.LicenseChangeSuccess) ? true : false);
+                        ShowInformations(heavyEvent.InstallationID, ((long)heavyEvent.Type == (long)Base.EventType.LicenseChangeSuccess) ? true : false);
                     }));
                 showDialog.Start();
             }
