@@ -8,7 +8,8 @@ namespace SolneDor.BusinessLogic
     /// The plate list as the client's master data editor and file import/export use it: entries as LPRMasterData, over
     /// the agent's LprMasterData calls to the core. The core keeps the current entries only, with no trash and no
     /// history, so a plate put in the trash is deleted, and the list with or without deleted entries is the same.
-    /// And the counting templates and data of the counting screens.
+    /// And the recognitions and their statistics of the LPR mode, and the counting templates and data of the counting
+    /// screens.
     /// </summary>
     public static class RecognitionAgentExtensions
     {
@@ -83,6 +84,39 @@ namespace SolneDor.BusinessLogic
                 : result;
         }
 
+        /// <summary>The recognitions the query finds, as the client's LPR mode lists them.</summary>
+        public static MethodResult<IEnumerable<LPREventData>> GetLprEvents(this IRecognitionAgent agent, GetEventsQueryParameters parameters)
+        {
+            var result = agent.GetLprEventData(null, parameters);
+            return result.Result == Error.OK
+                ? new MethodResult<IEnumerable<LPREventData>>(result.ReturnValue.Select(ToLPREventData).ToList())
+                : new MethodResult<IEnumerable<LPREventData>>(result.Result);
+        }
+
+        /// <summary>
+        /// The number of recognitions in the time range (ms since 1970) per plate text, group, lane or country (the
+        /// column named in <paramref name="groupBy"/>: LP_TEXT, GROUP_ID, LANE_ID, COUNTRY_CODE), each as a row of
+        /// the key and the count. The core's statistics take no filter on the user-defined fields, so
+        /// <paramref name="masterData"/> does not narrow them.
+        /// </summary>
+        public static MethodResult<List<List<string>>> GetLprStatistics(this IRecognitionAgent agent, string licensePlate, IEnumerable<long> groups,
+            IEnumerable<long> lanes, IDictionary<int, string> masterData, long startTime, long stopTime, string groupBy)
+        {
+            var parameters = new GetEventsQueryParameters
+            {
+                LicensePlate = licensePlate ?? string.Empty, GroupIds = groups ?? new long[0], LaneIds = lanes ?? new long[0],
+                MinimumTime = TimeConversion.LongToDateTime(startTime), MaximumTime = TimeConversion.LongToDateTime(stopTime)
+            };
+            var mode = groupBy == "GROUP_ID" ? LprFilterMode.BY_GROUP
+                : groupBy == "LANE_ID" ? LprFilterMode.BY_LANE
+                : groupBy == "COUNTRY_CODE" ? LprFilterMode.BY_COUNTRY_CODE
+                : LprFilterMode.BY_LICENSE_PLATE_TEXT;
+            var result = agent.GetLprStatistics(null, parameters, mode);
+            return result.Result == Error.OK
+                ? new MethodResult<List<List<string>>>(result.ReturnValue.Select(row => new List<string> { row.Key, row.Value.ToString() }).ToList())
+                : new MethodResult<List<List<string>>>(result.Result);
+        }
+
         /// <summary>
         /// The counting scenarios and templates the core keeps: none, as the core stores no counting data (its gateway
         /// answers the counting operations as unsupported too).
@@ -113,6 +147,13 @@ namespace SolneDor.BusinessLogic
         }
 
         private static Error CountingUnsupported => new Error(ErrorCode.FunctionUnsupported);
+
+        private static LPREventData ToLPREventData(LprEventData data)
+        {
+            return new LPREventData(data.GroupNames.FirstOrDefault() ?? string.Empty, data.GroupIds.DefaultIfEmpty(LprConstants.NO_GROUP_ID).First(),
+                data.LaneName, data.LaneId, -1, data.TriggerId, data.LP, string.Empty, data.CameraId, data.TimeAsLong, string.Empty,
+                data.CameraName, data.Confidence, data.Unknown, 0, data.CountryCode);
+        }
 
         private static LPRMasterData ToLPRMasterData(LprMasterData data)
         {
