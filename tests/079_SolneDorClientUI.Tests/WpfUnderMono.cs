@@ -1,10 +1,8 @@
 using System;
-using System.Windows.Threading;
 
-// Mono has no PresentationCore or PresentationFramework. The client's login names a few of their types on its way (the
-// application whose dispatcher its login callback returns to and whose exit a demux follows, the wait cursor it shows,
-// the recognition agent's plate colour, the blank image of a media stream): the test assembly is taken for those
-// assemblies and these stand in for the types.
+// Mono has no PresentationCore or PresentationFramework. The login names a few of their types on its way (the
+// application whose exit a demux follows, the recognition agent's plate colour, the blank image of a media stream):
+// the test assembly is taken for those assemblies and these stand in for the types.
 namespace System.Windows.Media
 {
     public struct Color
@@ -27,28 +25,11 @@ namespace System.Windows
 
     public delegate void ExitEventHandler(object sender, ExitEventArgs e);
 
-    public class Application : DispatcherObject
+    public class Application : System.Windows.Threading.DispatcherObject
     {
-        public static Application Current { get; set; }
+        public static Application Current => null;
 
         public event ExitEventHandler Exit;
-    }
-}
-
-namespace System.Windows.Input
-{
-    public class Cursor
-    {
-    }
-
-    public static class Cursors
-    {
-        public static Cursor Wait { get; } = new Cursor();
-    }
-
-    public static class Mouse
-    {
-        public static Cursor OverrideCursor { get; set; }
     }
 }
 
