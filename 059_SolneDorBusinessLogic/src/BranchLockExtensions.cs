@@ -100,6 +100,12 @@ namespace SolneDor.BusinessLogic
             }
         }
 
+        /// <summary>The branch's lock entity, whose changes the branch tree follows; null when it has none.</summary>
+        public static LightweightEntity GetBranchLockEntity(this IEntityAgent entityAgent, long branchID)
+        {
+            return GetLock(entityAgent, branchID);
+        }
+
         private static LightweightEntity GetLock(IEntityAgent entityAgent, long branchID)
         {
             return entityAgent.GetLightweightEntity(branchID)?.GetPhysicalChildren()

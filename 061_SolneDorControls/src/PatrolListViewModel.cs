@@ -10,6 +10,8 @@ using SolneDor.Base;
 using System.Windows;
 using SolneDor.Base.Configuration;
 using SolneDor.TextResources;
+using SolneDor.Controls.ViewModels.Layers;
+using SolneDor.Controls.ViewModels.Patrol;
 
 namespace SolneDor.Controls
 {
@@ -162,6 +164,7 @@ namespace SolneDor.Controls
         /// closed by the patrol.
         /// </summary>
         private readonly Dictionary<int, long> _patrolActionsOpened = new Dictionary<int, long>();
+        private readonly PatrolStepHandler _patrolStepHandler;
 
         /// <summary>
         /// Returns Guid.Empty when nothing is selected. UpdateStateFromConfiguration treats that
@@ -200,6 +203,14 @@ namespace SolneDor.Controls
         #endregion  // private members
 
         #region constructor
+
+        /// <summary>
+        /// A patrol list whose entries are shown by the step handler.
+        /// </summary>
+        public PatrolListViewModel(PatrolStepHandler patrolStepHandler) : this()
+        {
+            _patrolStepHandler = patrolStepHandler;
+        }
 
         public PatrolListViewModel()
         {
@@ -278,6 +289,33 @@ namespace SolneDor.Controls
         /// opened and clears the selection. Only then is the requested patrol selected and started.
         /// An unknown installation/ID pair leaves the current patrol untouched.
         /// </summary>
+        /// <summary>
+        /// Stops the patrol when it is the one selected.
+        /// </summary>
+        public void StopPatrol(Guid installationID, long patrolID)
+        {
+            if (SelectedEntry != null && SelectedEntryInstallationID.Equals(installationID) && SelectedEntryID == patrolID)
+            {
+                this.ExecutStopCommand();
+            }
+        }
+
+        /// <summary>
+        /// Selects the patrol to start once the active alarm has ended.
+        /// </summary>
+        public void WaitPatrol(Guid installationID, long patrolID)
+        {
+            PatrolViewModel pvm = this.Elements.Find(p => p.InstallationID.Equals(installationID) && p.ID == patrolID);
+            if (pvm == null)
+            {
+                return;
+            }
+
+            this.SelectedEntry = pvm;
+            this._restartPatrolAfterAlarm = true;
+            this._patrolOnAlarmStart = new EntityIdentifier(installationID, patrolID);
+        }
+
         public void StartPatrol(Guid installationID, long patrolID)
         {
             PatrolViewModel pvm = this.Elements.Find(p => p.InstallationID.Equals(installationID) && p.ID == patrolID);
@@ -497,6 +535,11 @@ namespace SolneDor.Controls
                             _waitStarted = DateTime.Now;
                             this.HandleWait((PatrolWaitEntry)vm.Model);
                         }
+                    }
+                    else if (_patrolStepHandler != null)
+                    {
+                        // Actions, layers, cameras, layouts and presets are shown by the step handler.
+                        _patrolStepHandler.Handle(SelectedEntryInstallationID, vm.Model);
                     }
                     else if (vm.Model is PatrolActionEntry)
                     {
@@ -829,6 +872,7 @@ namespace SolneDor.Controls
             IsStateStop = true;
             this.StopTimer();
 
+            _patrolStepHandler?.PatrolStopped(SelectedEntryInstallationID);
             _patrolActionsOpened.ForEach((windowId) =>
             {
                 ApplicationViewModel.ViewModel.RemoveAndDisposeGridLayer(SelectedEntryInstallationID, windowId.Value, DisplayMode.OnYouScreenStayOpen);

@@ -18,8 +18,8 @@ namespace SolneDor.Controls
         /// handed to the base unchanged.
         /// </summary>
         public SingleEntitySelectionListViewModel(LightweightEntity entity,
-                                            bool loadAdditionalInformations,
-                                            Action onChange)
+                                            bool loadAdditionalInformations = false,
+                                            Action onChange = null)
             : base(new List<LightweightEntity>() { entity }, false, _ => true, _ => true, loadAdditionalInformations, onChange)
         { }
     }

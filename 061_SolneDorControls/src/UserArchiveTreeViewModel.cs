@@ -1,9 +1,14 @@
 using SolneDor.Controls;
+using SolneDor.Controls.ViewModels.TreeViews;
 
 namespace SolneDor.Controls
 {
   public class UserArchiveTreeViewModel : UserEntityTreeViewModel
   {
+    public UserArchiveTreeViewModel(bool offlineMode) : base(offlineMode)
+    {
+    }
+
     protected override EntityTreeNodeViewModel CreateEntityTreeNodeViewModel()
     {
       return (EntityTreeNodeViewModel) new UserArchiveTreeNodeViewModel();

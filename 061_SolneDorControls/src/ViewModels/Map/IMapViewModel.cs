@@ -18,6 +18,11 @@ namespace SolneDor.Controls.ViewModels.Map
 
         bool ShowFieldOfView { get; set; }
 
+        /// <summary>
+        /// Whether a click on a map object opens the object in a layer of its own.
+        /// </summary>
+        bool Show1x1LayerAllowed { get; set; }
+
         double Width { get; set; }
 
         double Height { get; set; }

@@ -357,10 +357,10 @@ namespace SolneDor.Controls.ViewModels.Map
                 return;
             }
 
-            if (!SuppressOpenNewGridLayer())
+            if (MapViewModel.Show1x1LayerAllowed && !SuppressOpenNewGridLayer())
             {
                 ApplicationViewModel.ViewModel.ShowGridLayer(MapObject.Entity.InstallationID, MapObject.Entity.ID,
-                    ApplicationViewModel.ViewModel.CurrentDisplayMode);
+                    ApplicationViewModel.ViewModel.CurrentDisplayMode, -1);
             }
 
             if (ContextMenuViewModel?.Items.Count > 0 && (_specificMapObject?.HasRightForContextMenu ?? true))

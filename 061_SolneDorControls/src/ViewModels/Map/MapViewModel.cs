@@ -468,6 +468,8 @@ namespace SolneDor.Controls.ViewModels.Map
       }
     }
 
+    public bool Show1x1LayerAllowed { get; set; } = true;
+
     public bool EyeOptionsAvailable
     {
       get

@@ -408,10 +408,10 @@ namespace SolneDor.Controls.ViewModels.Map.Advanced
                 return;
             }
 
-            if (!SuppressOpenNewGridLayer())
+            if (AdvancedMapViewModel.Show1x1LayerAllowed && !SuppressOpenNewGridLayer())
             {
                 ApplicationViewModel.ViewModel.ShowGridLayer(MapObject.Entity.InstallationID, MapObject.Entity.ID,
-                    ApplicationViewModel.ViewModel.CurrentDisplayMode);
+                    ApplicationViewModel.ViewModel.CurrentDisplayMode, -1);
             }
 
             if (!AdvancedMapViewModel.SurroundingGridLayer.IsConfigMode)

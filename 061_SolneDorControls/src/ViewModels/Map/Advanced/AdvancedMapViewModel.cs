@@ -69,6 +69,8 @@ namespace SolneDor.Controls.ViewModels.Map.Advanced
 		private bool _eyeOptionsAvailable = true;
 		private bool _showFieldOfView = true;
 
+		public bool Show1x1LayerAllowed { get; set; } = true;
+
 		public bool EyeOptionsAvailable
 		{
 			get { return _eyeOptionsAvailable; }

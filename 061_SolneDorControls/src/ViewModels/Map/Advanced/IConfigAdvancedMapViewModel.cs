@@ -12,6 +12,11 @@ namespace SolneDor.Controls.ViewModels.Map.Advanced
     /// </summary>
     public interface IConfigAdvancedMapViewModel : IAdvancedMapViewModel
     {
+        /// <summary>
+        /// The layer the map is a tile of.
+        /// </summary>
+        Layers.IGridLayerViewModel SurroundingGridLayer { get; }
+
         ICommand DeleteSelectedObjectCommand { get; }
 
         ObservableCollection<IMapObjectViewModel> SelectedObjects { get; }
