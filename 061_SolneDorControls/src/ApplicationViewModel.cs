@@ -2641,7 +2641,7 @@ namespace SolneDor.Controls
             _gridLayerHandler.ShowGridLayer(installationID, entityID, mode, windowIndex, false, digitalPresetID, null);
         }
 
-        public void ShowGridLayer(Guid installationID, long entityID, DisplayMode mode, int windowIndex, bool suppressLayerSelectionChange = false)
+        public void ShowGridLayer(Guid installationID, long entityID, DisplayMode mode, int windowIndex = -1, bool suppressLayerSelectionChange = false)
         {
             ShowGridLayer(installationID, entityID, mode, windowIndex, suppressLayerSelectionChange, null);
         }
