@@ -7,6 +7,7 @@ using SolneDor.Controls.ViewModels.Configuration;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using SolneDor.DataAccess;
@@ -209,7 +210,7 @@ namespace SolneDor.ConfigurationUI
         /// <summary>
         /// Updates the Entity
         /// </summary>
-        public override void UpdateEntity()
+        public override void UpdateEntity(IEntityAgent entityAgent)
         {
             // The name is trimmed before it is stored. LastIP is written only when LastIp has more
             // than one character, so an empty or one-character host keeps the stored value.
@@ -469,7 +470,7 @@ namespace SolneDor.ConfigurationUI
         /// Initilize the view model.
         /// </summary>
         /// <returns>Error, which occures during Init</returns>
-        public override Error Init()
+        public override Task Init(IEntityAgent entityAgent, out Error error)
         {
             // The commands are created here, not in the constructor, so they exist only after
             // Init.
@@ -477,7 +478,8 @@ namespace SolneDor.ConfigurationUI
             this.InitCommands();
             this.IgnoreModified = false;
 
-            return Error.OK;
+            error = Error.OK;
+            return Task.CompletedTask;
         }
 
         #endregion

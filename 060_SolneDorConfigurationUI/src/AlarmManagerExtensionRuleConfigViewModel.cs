@@ -326,6 +326,10 @@ namespace SolneDor.ConfigurationUI
       }
     }
 
+    public override void UpdateEntity(IEntityAgent entityAgent)
+    {
+    }
+
     /// <summary>
     /// Handles the SaveRuleCommand
     /// </summary>

@@ -259,7 +259,7 @@ namespace SolneDor.ConfigurationUI
 
             AvailableMediadIDs = new GenericListViewModel<ImageIdentifier>();
 
-            (DependencyPropertyDescriptor.FromProperty(GenericListViewModel<ImageIdentifier>.SelectedItemProperty, typeof(GenericListViewModel<ImageIdentifier>))).AddValueChanged(AvailableMediadIDs, OnPropertyChanged);
+            AvailableMediadIDs.SelectionChanged += item => OnPropertyChanged(AvailableMediadIDs, EventArgs.Empty);
 
             this.IgnoreModified = false;
         }

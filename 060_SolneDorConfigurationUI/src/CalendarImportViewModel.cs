@@ -9,16 +9,15 @@ namespace SolneDor.ConfigurationUI
     /// </summary>
     public class CalendarImportViewModel : GenericCheckableListViewModel<string>
     {
-        public static readonly DependencyProperty ReplaceExistingEntriesProperty =
-            DependencyProperty.Register("ReplaceExistingEntries", typeof(bool), typeof(CalendarImportViewModel), new UIPropertyMetadata(false));
+        private bool _replaceExistingEntries;
 
         /// <summary>
         /// If set, exisiting entries will be overwritten.
         /// </summary>
         public bool ReplaceExistingEntries
         {
-            get { return (bool)GetValue(ReplaceExistingEntriesProperty); }
-            set { SetValue(ReplaceExistingEntriesProperty, value); }
+            get { return _replaceExistingEntries; }
+            set { Set(ref _replaceExistingEntries, value); }
         }
     }
 }

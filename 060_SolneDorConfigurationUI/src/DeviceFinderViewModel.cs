@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
+using JetBrains.Annotations;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
 using SolneDor.BusinessLogic;
@@ -26,7 +27,7 @@ namespace SolneDor.ConfigurationUI
     /// </summary>
     /// <seealso cref="SolneDor.Controls.WindowPositioningViewModel" />
     /// <seealso cref="System.ComponentModel.INotifyPropertyChanged" />
-    public class DeviceFinderViewModel : SolneDor.Controls.WindowPositioningViewModel, INotifyPropertyChanged
+    public class DeviceFinderViewModel : SolneDor.Controls.ViewModels.WindowPositioningViewModel, INotifyPropertyChanged
     {
         #region Fields
 

@@ -6,6 +6,7 @@ using System.Windows;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls;
 using SolneDor.Base;
+using SolneDor.BusinessLogic;
 using SolneDor.Base.Configuration;
 using SolneDor.TextResources;
 

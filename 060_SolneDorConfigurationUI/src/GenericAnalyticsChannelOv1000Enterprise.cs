@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Base;
+using SolneDor.ConfigurationUI.ViewModels.Analytics;
 
 namespace SolneDor.ConfigurationUI
 {
@@ -21,6 +22,32 @@ namespace SolneDor.ConfigurationUI
         }
 
         #region Supported Rule-, Trigger- and Target-Types
+        // Not asked of this channel type, as of the premium one beside it.
+        public override HeavyweightEntity ConvertToEntity()
+        {
+            throw new NotImplementedException();
+        }
+
+        public override IEnumerable<VcaRuleBaseType> GetSupportedRuleTypes()
+        {
+            throw new NotImplementedException();
+        }
+
+        public override IEnumerable<TrackingDataTargetClassification> GetSupportedTargetTypes()
+        {
+            throw new NotImplementedException();
+        }
+
+        public override IEnumerable<VcaSceneChangeTypes> GetSupportedSceneChangeTypes()
+        {
+            throw new NotImplementedException();
+        }
+
+        public override IEnumerable<VcaAdditionalFilterTypes> GetSupportedAdditionalFilterTypes()
+        {
+            throw new NotImplementedException();
+        }
+
         /// <summary>
         /// Gets a list with all supported trigger types.
         /// </summary>

@@ -136,6 +136,10 @@ namespace SolneDor.ConfigurationUI
             IgnoreModified = false;
         }
 
+        public override void UpdateEntity(IEntityAgent entityAgent)
+        {
+        }
+
         /// <summary>
         /// Only the first failure is returned. For each entry the checks run in this order:
         /// duplicate key, then empty hosts, then ports. An empty list goes straight to the base

@@ -1218,10 +1218,10 @@ namespace SolneDor.ConfigurationUI
 
       // These handlers are hooked before any element is selected, so the first selection made in
       // Init already raises OnStreamingModeChanged.
-      DependencyPropertyDescriptor.FromProperty(GenericListViewModel<string>.SelectedItemProperty, typeof(GenericListViewModel<string>)).AddValueChanged(StreamingMode, OnStreamingModeChanged);
-      DependencyPropertyDescriptor.FromProperty(GenericListViewModel<CameraResolution>.SelectedItemProperty, typeof(GenericListViewModel<CameraResolution>)).AddValueChanged(Resolutions, OnResolutionsChanged);
-      DependencyPropertyDescriptor.FromProperty(GenericListViewModel<string>.SelectedItemProperty, typeof(GenericListViewModel<string>)).AddValueChanged(StreamingModeAlarmRecording, OnStreamingModeAlarmRecordingChanged);
-      DependencyPropertyDescriptor.FromProperty(GenericListViewModel<CameraResolution>.SelectedItemProperty, typeof(GenericListViewModel<CameraResolution>)).AddValueChanged(ResolutionsAlarmRecording, OnResolutionsAlarmRecordingChanged);
+      StreamingMode.SelectionChanged += item => OnStreamingModeChanged(StreamingMode, EventArgs.Empty);
+      Resolutions.SelectionChanged += item => OnResolutionsChanged(Resolutions, EventArgs.Empty);
+      StreamingModeAlarmRecording.SelectionChanged += item => OnStreamingModeAlarmRecordingChanged(StreamingModeAlarmRecording, EventArgs.Empty);
+      ResolutionsAlarmRecording.SelectionChanged += item => OnResolutionsAlarmRecordingChanged(ResolutionsAlarmRecording, EventArgs.Empty);
 
 
       // The three recording-limit setters below also raise OnLimitStandardChanged or

@@ -11,6 +11,8 @@ using SolneDor.Base.Configuration;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls;
+using SolneDor.Controls.ViewModels.Configuration;
+using SolneDor.ConfigurationUI.ViewModels.Sequence;
 
 namespace SolneDor.ConfigurationUI
 {
@@ -157,9 +159,9 @@ namespace SolneDor.ConfigurationUI
         #endregion
 
         #region Overrides
-        public override void UpdateViewModel()
+        public override void UpdateViewModel(IEntityAgent entityAgent, bool ignoreModified)
         {
-            base.UpdateViewModel();
+            base.UpdateViewModel(entityAgent, ignoreModified);
             // Loading values into the dependency properties must not mark the page as modified, so
             // IgnoreModified stays set until the view models are built.
             IgnoreModified = true;
@@ -185,9 +187,8 @@ namespace SolneDor.ConfigurationUI
 
         }
 
-        public override void UpdateEntity()
+        public override void UpdateEntity(IEntityAgent entityAgent)
         {
-            base.UpdateEntity();
             // Converts seconds back to milliseconds, e.g. 5 becomes 5000. This undoes the division
             // in UpdateViewModel.
             SequenceEntity.DeadTime = DeadTime * 1000;
@@ -542,7 +543,7 @@ namespace SolneDor.ConfigurationUI
         }
 
 
-        public EntityAgent GetEntityAgent()
+        public IEntityAgent GetEntityAgent()
         {
             return (InstallationManager.GetInstance().GetInstallation(LayerHeavyweightEntity.InstallationID).EntityAgent);
         }

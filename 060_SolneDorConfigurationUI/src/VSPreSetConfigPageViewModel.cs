@@ -8,6 +8,7 @@ using System.Windows.Input;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.BusinessLogic.PTZ;
 using SolneDor.Controls;
 using SolneDor.Controls.Archive;
 using SolneDor.TextResources;
@@ -31,7 +32,7 @@ namespace SolneDor.ConfigurationUI
 
         #endregion
 
-        private PTZManager _ptzManager;
+        private IPTZManager _ptzManager;
 		internal VideoSourceEntity CameraEntity;
 
         public bool PresetEnabled

@@ -12,6 +12,7 @@ using System.Windows.Input;
 using System.Windows.Input.StylusPlugIns;
 using System.Windows.Shapes;
 using SolneDor.DataAccess;
+using SolneDor.DataAccess.Cameras;
 using SolneDor.Media.GridObjects;
 using System.IO;
 using System.Windows.Media.Imaging;

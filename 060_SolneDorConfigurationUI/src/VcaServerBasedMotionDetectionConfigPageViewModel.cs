@@ -6,6 +6,7 @@ using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.ConfigurationUI.ViewModels.Analytics;
 using SolneDor.Base;
 using SolneDor.Media;
+using SolneDor.Media.ServerBasedMotionDetection;
 using SolneDor.TextResources;
 using System;
 using System.Collections.Generic;

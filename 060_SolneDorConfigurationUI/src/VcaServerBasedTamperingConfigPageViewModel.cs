@@ -13,10 +13,10 @@ using SolneDor.Controls.Archive;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.ImageResources;
 using SolneDor.Media;
+using SolneDor.Media.ServerBasedMotionDetection;
 using SolneDor.TextResources;
 using SolneDor.Media.GridObjects;
 using OemResources = SolneDor.ImageResources.OemResources;
-using Resource = SolneDor.Base.Resource;
 
 namespace SolneDor.ConfigurationUI
 {

@@ -202,8 +202,7 @@ namespace SolneDor.ConfigurationUI
             // A change of the selected SGS in the list counts as a page change. The list's own
             // dependency property is watched because its changes do not pass through this page's
             // properties.
-            DependencyPropertyDescriptor.FromProperty(GenericListViewModel<LightweightEntity>.SelectedItemProperty, typeof(GenericListViewModel<LightweightEntity>))
-                                        .AddValueChanged(AvailableSGSs, OnPropertyChanged);
+            AvailableSGSs.SelectionChanged += item => OnPropertyChanged(AvailableSGSs, EventArgs.Empty);
 
             IgnoreModified = false;
         }

@@ -65,8 +65,7 @@ namespace SolneDor.ConfigurationUI
 
             // Selecting a different icon in the list raises OnPropertyChanged, which is how an
             // icon change counts as an edit of the page.
-            DependencyPropertyDescriptor.FromProperty(GenericListViewModel<ImageIdentifier>.SelectedItemProperty,
-                typeof (GenericListViewModel<ImageIdentifier>)).AddValueChanged(AvailableMediadIDs, OnPropertyChanged);
+            AvailableMediadIDs.SelectionChanged += item => OnPropertyChanged(AvailableMediadIDs, EventArgs.Empty);
 
             IgnoreModified = false;
         }

@@ -5,7 +5,7 @@ namespace SolneDor.Controls
     /// <summary>
     /// The client's dialog windows whose size the user sets and the client keeps: resizable, with a grip.
     /// </summary>
-    public class ResizableWindowBase : Window
+    public class ResizableWindowBase : DefaultWindowBase
     {
         public ResizableWindowBase()
         {

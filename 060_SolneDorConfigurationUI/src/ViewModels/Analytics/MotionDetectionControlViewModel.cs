@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Media;
 using SolneDor.Base;
 using SolneDor.Media;
+using SolneDor.Media.ServerBasedMotionDetection;
 
 
 namespace SolneDor.ConfigurationUI.ViewModels.Analytics

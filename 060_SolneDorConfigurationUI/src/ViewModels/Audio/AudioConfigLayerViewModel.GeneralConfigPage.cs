@@ -260,7 +260,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Audio
             // page.
             AvailableSolneDorButtons = new GenericListViewModel<LightweightEntity>();
             //handle property change over the changed event of the selected item (needed for handling changed information)
-            DependencyPropertyDescriptor.FromProperty(GenericListViewModel<LightweightEntity>.SelectedItemProperty, typeof(GenericListViewModel<LightweightEntity>)).AddValueChanged(AvailableSolneDorButtons, OnPropertyChanged);
+            AvailableSolneDorButtons.SelectionChanged += item => OnPropertyChanged(AvailableSolneDorButtons, EventArgs.Empty);
 
             IgnoreModified = false;
         }

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
+using SolneDor.BusinessLogic.License;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.ImageResources;

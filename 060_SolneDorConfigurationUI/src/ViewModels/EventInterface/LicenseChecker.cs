@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
+using SolneDor.BusinessLogic.License;
 using SolneDor.Controls;
 using SolneDor.TextResources;
 

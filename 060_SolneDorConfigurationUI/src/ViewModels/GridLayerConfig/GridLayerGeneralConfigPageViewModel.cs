@@ -88,8 +88,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.GridLayerConfig
             AvailableMediaIDs = new GenericListViewModel<ImageIdentifier>();
 
             // Picking a different icon raises a change, so choosing one marks the page modified.
-            DependencyPropertyDescriptor.FromProperty(GenericListViewModel<ImageIdentifier>.SelectedItemProperty, typeof(GenericListViewModel<ImageIdentifier>))
-             .AddValueChanged(AvailableMediaIDs, OnPropertyChanged);
+            AvailableMediaIDs.SelectionChanged += item => OnPropertyChanged(AvailableMediaIDs, EventArgs.Empty);
         }
 
         

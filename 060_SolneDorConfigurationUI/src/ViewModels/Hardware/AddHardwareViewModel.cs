@@ -23,7 +23,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Hardware
     /// <summary>
     /// View model to create new device
     /// </summary>
-    public class AddHardwareViewModel : WindowPositioningViewModel
+    public class AddHardwareViewModel : SolneDor.Controls.ViewModels.WindowPositioningViewModel
     {
         #region LOG
         //logger
@@ -577,14 +577,12 @@ namespace SolneDor.ConfigurationUI.ViewModels.Hardware
             IPInstaller = new GenericListViewModel<IPUtilityInfo>(listIPInstaller);
             IPInstallerCommand = new RelayCommand(param => IPInstallerExecute());
 
-            // Selection changes inside the list view models are watched through property
-            // descriptors, because those properties belong to the child objects and their changes
-            // do not reach this view model's own callbacks.
-            DependencyPropertyDescriptor.FromProperty(GenericListViewModel<string>.SelectedItemProperty, typeof(GenericListViewModel<string>))
-                .AddValueChanged(AvailableHardwareManufacturers, OnManufacturerPropertyChanged);
+            // Selection changes inside the list view models are watched through their
+            // SelectionChanged events, because those properties belong to the child objects and
+            // their changes do not reach this view model's own callbacks.
+            AvailableHardwareManufacturers.SelectionChanged += item => OnManufacturerPropertyChanged(AvailableHardwareManufacturers, EventArgs.Empty);
 
-            DependencyPropertyDescriptor.FromProperty(GenericListViewModel<DeviceDefinition>.SelectedItemProperty, typeof(GenericListViewModel<DeviceDefinition>))
-                .AddValueChanged(AvailableHardwareManufacturersDefinitions, OnDeviceDefinitionPropertyChanged);
+            AvailableHardwareManufacturersDefinitions.SelectionChanged += item => OnDeviceDefinitionPropertyChanged(AvailableHardwareManufacturersDefinitions, EventArgs.Empty);
 
             DeviceManagements = new EntitySelectionListViewModel(
                            InstallationManager.GetInstance().GetInstallation(_installationID).EntityAgent,
