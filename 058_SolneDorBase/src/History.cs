@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace SolneDor.ClientUI
+namespace SolneDor.Base
 {
     /// <summary>
     /// The last used entries of a text field (the login comments), most recent first, at most maxSize of them; the list is
