@@ -64,6 +64,12 @@ namespace SolneDor.BusinessLogic
             return Error.STD_ERR_METH_NOT_IMPL;
         }
 
+        /// <summary>The earlier states of the plate's entry: none, as the core keeps no history of changed entries.</summary>
+        public static List<LPRMasterData> GetMasterDataHistory(this IRecognitionAgent agent, LPRMasterData entry)
+        {
+            return new List<LPRMasterData>();
+        }
+
         /// <summary>Putting a plate in the trash deletes it; the core keeps no trash to take it back from.</summary>
         public static Error TrashMasterData(this IRecognitionAgent agent, string licensePlate, bool trash)
         {

@@ -1,6 +1,7 @@
 using System;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
+using SolneDor.Base.Statistics;
 using SolneDor.Controls.ViewModels.LPR;
 
 namespace SolneDor.Controls.ViewModels.LPR
