@@ -64,6 +64,12 @@ namespace SolneDor.BusinessLogic
             return Error.STD_ERR_METH_NOT_IMPL;
         }
 
+        /// <summary>The earlier versions of the plate's entry: none, as the core keeps no history.</summary>
+        public static IEnumerable<LPRMasterData> GetMasterDataHistory(this IRecognitionAgent agent, LPRMasterData data)
+        {
+            return Enumerable.Empty<LPRMasterData>();
+        }
+
         /// <summary>Putting a plate in the trash deletes it; the core keeps no trash to take it back from.</summary>
         public static Error TrashMasterData(this IRecognitionAgent agent, string licensePlate, bool trash)
         {

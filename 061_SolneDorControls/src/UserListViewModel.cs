@@ -25,7 +25,7 @@ namespace SolneDor.Controls
             // per user of the installation.
             allUsers.RemoveAll(u => InstallationManager.GetInstance().GetInstallation(u.InstallationID).EntityAgent.GetLightweightEntity(u.ID).GetBranchID() != branchID);
 
-            allUsers.Sort((entry1, entry2) => EntityComparer.Compare(entry1, entry2));
+            allUsers.Sort((entry1, entry2) => EntityComparer.Compare(entry1, entry2, -1, false));
 
             foreach(var user in allUsers)
             {

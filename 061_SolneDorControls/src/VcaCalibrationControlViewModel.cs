@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Input;
 using SolneDor.Base;
 using SolneDor.Media;
+using SolneDor.Media.GridObjects;
 using SolneDor.TextResources;
 
 namespace SolneDor.Controls

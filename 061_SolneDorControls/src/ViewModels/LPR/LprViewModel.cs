@@ -1,5 +1,6 @@
 using System;
 using SolneDor.Base;
+using SolneDor.Base.Statistics;
 using SolneDor.BusinessLogic;
 using SolneDor.Controls.ViewModels.LPR;
 
