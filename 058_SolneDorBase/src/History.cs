@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace SolneDor.ClientUI
+namespace SolneDor.Base
 {
     /// <summary>
     /// The last used entries of a text field (the login comments), most recent first, at most maxSize of them; the list is
@@ -26,9 +26,10 @@ namespace SolneDor.ClientUI
         }
 
         /// <summary>
-        /// Puts the entry first; an equal older entry goes, and so do the oldest beyond the maximum size.
+        /// Puts the entry first; an equal older entry goes, and so do the oldest beyond the maximum size. The list is
+        /// written back where it is kept unless save is false.
         /// </summary>
-        public void SetLastUsed(string entry)
+        public void SetLastUsed(string entry, bool save = true)
         {
             List<string> entries = GetAllLastUsed();
             entries.Remove(entry);
@@ -37,7 +38,10 @@ namespace SolneDor.ClientUI
             {
                 entries.RemoveRange(_maxSize, entries.Count - _maxSize);
             }
-            _setEntries(entries);
+            if (save)
+            {
+                _setEntries(entries);
+            }
         }
     }
 }
