@@ -26,9 +26,10 @@ namespace SolneDor.Base
         }
 
         /// <summary>
-        /// Puts the entry first; an equal older entry goes, and so do the oldest beyond the maximum size.
+        /// Puts the entry first; an equal older entry goes, and so do the oldest beyond the maximum size. The list is
+        /// written back where it is kept unless save is false.
         /// </summary>
-        public void SetLastUsed(string entry)
+        public void SetLastUsed(string entry, bool save = true)
         {
             List<string> entries = GetAllLastUsed();
             entries.Remove(entry);
@@ -37,7 +38,10 @@ namespace SolneDor.Base
             {
                 entries.RemoveRange(_maxSize, entries.Count - _maxSize);
             }
-            _setEntries(entries);
+            if (save)
+            {
+                _setEntries(entries);
+            }
         }
     }
 }
