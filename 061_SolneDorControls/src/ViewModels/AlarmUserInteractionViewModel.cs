@@ -21,7 +21,7 @@ namespace SolneDor.Controls.ViewModels
         /// <summary>
         /// Stores the last used comments.
         /// </summary>
-        private SolneDor.ClientUI.History _autoCompleteHistory;
+        private Base.History _autoCompleteHistory;
 
         /// <summary>
         /// The alarm entity.
