@@ -202,7 +202,7 @@ namespace SolneDor.Controls.ViewModels
             // Reading and writing go through lambdas so the history always works against the
             // current configuration's AlarmCommentHistory, capped at AlarmCommentHistoryMaxSize
             // entries.
-            _autoCompleteHistory = new SolneDor.ClientUI.History(ConfigurationManager.Conf.AlarmCommentHistoryMaxSize, () => { return ConfigurationManager.Conf.AlarmCommentHistory; }, entries => ConfigurationManager.Conf.AlarmCommentHistory = entries);
+            _autoCompleteHistory = new History(ConfigurationManager.Conf.AlarmCommentHistoryMaxSize, () => { return ConfigurationManager.Conf.AlarmCommentHistory; }, entries => ConfigurationManager.Conf.AlarmCommentHistory = entries);
 
             AutoCompleteList = new ObservableCollection<string>();
             // Filled once at construction; comments saved while this pop-up is open do not show
