@@ -5,6 +5,7 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
+using SolneDor.Controls.ViewModels.ListViewModels;
 using SolneDor.Base;
 using SolneDor.Controls.ViewModels;
 using SolneDor.TextResources;

@@ -44,13 +44,14 @@ namespace SolneDor.ConfigurationUI
         /// Same as Save but keeps the layer open. Only rule pages are saved here; the General page
         /// is not touched.
         /// </summary>
-        protected override void Apply()
+        protected override ErrorCode Apply()
         {
             foreach (ConfigPageViewModel ach in ConfigPages)
             {
                 if (ach is AlarmManagerExtensionRuleConfigViewModel rule3)
                     rule3.SaveRuleHandler();
             }
+            return ErrorCode.OK;
         }
 
         protected override void CreateConfigPages()

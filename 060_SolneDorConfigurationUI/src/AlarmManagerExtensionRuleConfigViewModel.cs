@@ -7,6 +7,7 @@ using System.Windows.Input;
 using SolneDor.Base;
 using System.Linq;
 using SolneDor.Controls;
+using SolneDor.Controls.ViewModels.Counting;
 using SolneDor.TextResources;
 using System.Windows.Controls;
 

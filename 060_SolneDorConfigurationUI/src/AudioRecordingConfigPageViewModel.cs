@@ -8,6 +8,7 @@ using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
+using SolneDor.Controls.ViewModels.ListViewModels;
 using SolneDor.Controls.ViewModels.TreeViews;
 using SolneDor.TextResources;
 using System.Text;

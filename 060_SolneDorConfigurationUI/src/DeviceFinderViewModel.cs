@@ -27,7 +27,7 @@ namespace SolneDor.ConfigurationUI
     /// </summary>
     /// <seealso cref="SolneDor.Controls.WindowPositioningViewModel" />
     /// <seealso cref="System.ComponentModel.INotifyPropertyChanged" />
-    public class DeviceFinderViewModel : SolneDor.Controls.ViewModels.WindowPositioningViewModel, INotifyPropertyChanged
+    public class DeviceFinderViewModel : SolneDor.Controls.WindowPositioningViewModel, INotifyPropertyChanged
     {
         #region Fields
 

@@ -12,6 +12,14 @@ namespace SolneDor.ConfigurationUI
    /// </summary>
    public class EntityNumbersMapsConfigPageViewModel : EntityNumbersConfigPageViewModel
    {
+       /// <summary>
+       /// The numbers the page shows and saves are the entity numbers' MapNumbers.
+       /// </summary>
+       protected override System.Collections.Generic.List<BusinessLogic.HeavyweightEntities.EntityNumberEntry> GetEntityNumbersList()
+       {
+           return ((BusinessLogic.HeavyweightEntities.EntityNumbers)LayerHeavyweightEntity).MapNumbers;
+       }
+
       protected override EntityType GetEntityType()
       {
          return EntityType.sssEntityNumbersMaps;

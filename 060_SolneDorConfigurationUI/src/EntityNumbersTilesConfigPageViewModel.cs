@@ -84,6 +84,14 @@ namespace SolneDor.ConfigurationUI
         #region Entity specific methods
 
         /// <summary>
+        /// The tile numbers of the entity numbers, which the page shows and saves.
+        /// </summary>
+        protected List<TileNumberEntry> GetEntityNumbersList()
+        {
+            return ((EntityNumbers)LayerHeavyweightEntity).TileNumbers;
+        }
+
+        /// <summary>
         /// Gets EntityType e.g. Camera.
         /// </summary>
         /// <returns></returns>

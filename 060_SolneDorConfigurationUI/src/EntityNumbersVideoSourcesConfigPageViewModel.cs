@@ -7,6 +7,14 @@ namespace SolneDor.ConfigurationUI
     public class EntityNumbersVideoSourcesConfigPageViewModel : EntityNumbersConfigPageViewModel
     {
         /// <summary>
+        /// The numbers the page shows and saves are the entity numbers' VideoSourceNumbers.
+        /// </summary>
+        protected override System.Collections.Generic.List<BusinessLogic.HeavyweightEntities.EntityNumberEntry> GetEntityNumbersList()
+        {
+            return ((BusinessLogic.HeavyweightEntities.EntityNumbers)LayerHeavyweightEntity).VideoSourceNumbers;
+        }
+
+        /// <summary>
         /// The caption is set again here although the base constructor already uses the same
         /// GetPageCaption override.
         /// </summary>

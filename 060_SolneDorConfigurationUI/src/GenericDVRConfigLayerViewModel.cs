@@ -1,6 +1,7 @@
 using System;
 
 using SolneDor.Controls;
+using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.Base;
 using SolneDor.TextResources;
 

@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using SolneDor.Base;
+using SolneDor.BusinessLogic;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.TextResources;

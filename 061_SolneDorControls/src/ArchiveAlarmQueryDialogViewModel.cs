@@ -17,7 +17,7 @@ namespace SolneDor.Controls
     /// scenarios and alarm classifications across all installations, persisted per installation
     /// through UpdateConfig and reloaded by ApplyConfig.
     /// </summary>
-    public class ArchiveAlarmQueryDialogViewModel : WindowPositioningViewModel
+    public class ArchiveAlarmQueryDialogViewModel : ViewModels.WindowPositioningViewModel
     {
         private bool _isAdditionalInfoSelected;
         private string _additionalInfo;

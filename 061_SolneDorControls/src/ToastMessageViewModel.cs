@@ -13,7 +13,7 @@ namespace SolneDor.Controls
   /// View model for one corner pop-up; its size is fixed by the constructors and its vertical
   /// fly-in range is derived from the visible screen area.
   /// </summary>
-  public class ToastMessageViewModel : WindowPositioningViewModel, IDisposable
+  public class ToastMessageViewModel : ViewModels.WindowPositioningViewModel, IDisposable
   {
     private double _flyInFromTop;
     private double _flyInToTop;

@@ -16,6 +16,7 @@ using SolneDor.Controls;
 using SolneDor.Controls.Properties;
 using SolneDor.Controls.ViewModels;
 using SolneDor.Controls.ViewModels.Configuration;
+using SolneDor.Controls.ViewModels.ListViewModels;
 using SolneDor.Controls.ViewModels.TreeViews;
 using SolneDor.TextResources;
 using Tulpep.ActiveDirectoryObjectPicker;

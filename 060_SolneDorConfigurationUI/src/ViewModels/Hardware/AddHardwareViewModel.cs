@@ -23,7 +23,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Hardware
     /// <summary>
     /// View model to create new device
     /// </summary>
-    public class AddHardwareViewModel : SolneDor.Controls.ViewModels.WindowPositioningViewModel
+    public class AddHardwareViewModel : WindowPositioningViewModel
     {
         #region LOG
         //logger

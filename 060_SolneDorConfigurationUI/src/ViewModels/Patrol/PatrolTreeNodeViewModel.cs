@@ -8,7 +8,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Patrol
     /// Tree node that shows only patrol-related entities; child nodes are created as this same type
     /// so the filter applies at every depth.
     /// </summary>
-    public class PatrolTreeNodeViewModel : SolneDor.Controls.ViewModels.TreeViews.ExtendedEntityTreeNodeViewModel
+    public class PatrolTreeNodeViewModel : SolneDor.Controls.ExtendedEntityTreeNodeViewModel
     {
         public PatrolTreeNodeViewModel()
         {

@@ -6,7 +6,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Patrol
     /// <summary>
     /// Tree with a single root, built from the given entity and expanded at construction.
     /// </summary>
-    public class PatrolTreeViewModel : SolneDor.Controls.ViewModels.TreeViews.ExtendedEntityTreeViewModel
+    public class PatrolTreeViewModel : SolneDor.Controls.ExtendedEntityTreeViewModel
     {
         public PatrolTreeViewModel(LightweightEntity rootNode)
         {

@@ -4,7 +4,7 @@ using SolneDor.BusinessLogic;
 
 namespace SolneDor.ConfigurationUI.ViewModels.Sequence
 {
-    public class SequenceTreeNodeViewModel : Controls.ViewModels.TreeViews.ExtendedEntityTreeNodeViewModel
+    public class SequenceTreeNodeViewModel : Controls.ExtendedEntityTreeNodeViewModel
     {
         protected override EntityTreeNodeViewModel CreateNewTreeNodeViewModel()
         {

@@ -6,7 +6,7 @@ using SolneDor.Controls.ViewModels.TreeViews;
 
 namespace SolneDor.ConfigurationUI.ViewModels.Sequence
 {
-    public class SequenceTreeViewModel : Controls.ViewModels.TreeViews.ExtendedEntityTreeViewModel, DragSource
+    public class SequenceTreeViewModel : Controls.ExtendedEntityTreeViewModel, DragSource
     {
         /// <summary>
         /// Builds one expanded root from the given entity and loads it with the logic for

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows;
 using SolneDor.BusinessLogic;
+using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.TreeViews;
 
 namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels

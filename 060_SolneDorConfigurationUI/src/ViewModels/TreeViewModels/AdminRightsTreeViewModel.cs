@@ -1,6 +1,7 @@
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.TreeViews;
 using System;
 using System.Collections.Generic;

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows;
 using SolneDor.BusinessLogic;
 using SolneDor.Base;
+using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.TreeViews;
 
 namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels

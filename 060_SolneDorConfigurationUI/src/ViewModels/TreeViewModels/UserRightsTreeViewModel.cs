@@ -2,6 +2,7 @@ using GalaSoft.MvvmLight.CommandWpf;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.TreeViews;
 using System;
 using System.Collections.Generic;

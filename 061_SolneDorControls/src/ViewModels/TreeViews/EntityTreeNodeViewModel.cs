@@ -9,12 +9,36 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Windows;
 using SolneDor.TextResources;
 
 namespace SolneDor.Controls.ViewModels.TreeViews
 {
-    public class EntityTreeNodeViewModel : ObservableObject, IDisposable
+    /// <summary>
+    /// A DependencyObject, as the rights trees' nodes keep their rights in dependency properties; its own values
+    /// notify through PropertyChanged as an ObservableObject's do.
+    /// </summary>
+    public class EntityTreeNodeViewModel : DependencyObject, INotifyPropertyChanged, IDisposable
     {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected virtual void RaisePropertyChanged([CallerMemberName] string propertyName = null)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        protected bool Set<T>(ref T field, T newValue, [CallerMemberName] string propertyName = null)
+        {
+            if (EqualityComparer<T>.Default.Equals(field, newValue))
+            {
+                return false;
+            }
+            field = newValue;
+            RaisePropertyChanged(propertyName);
+            return true;
+        }
+
         public EntityTreeNodeViewModel()
         {
             Nodes = new ObservableCollection<EntityTreeNodeViewModel>();
