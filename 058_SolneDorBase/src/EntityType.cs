@@ -6808,5 +6808,7 @@ namespace SolneDor.Base
         // The configuration tree's names for an access-controlled door and for a keyboard, whose buttons are TYPE_KBD_BUTTON.
         TYPE_CAC_DOOR = ACCESS_CONTROLLED_DOOR,
         TYPE_KBD = 272902,
+        // The rights tree's web client, whose rights the rights check limits: an own value, as no declared member stands for it.
+        ClientWeb = 272903,
 	}
 }

@@ -149,6 +149,14 @@ namespace SolneDor.BusinessLogic
 			return cam;
 		}
 
+		/// <summary>
+		/// The device definition of a device type, as the definitions hold it.
+		/// </summary>
+		public static DeviceDefinition GetDeviceDefinition(EntityType type)
+		{
+			return Definitions.GetDeviceDefinition(type);
+		}
+
 		public DeviceDefinition GetCopyOfDeviceDefinition(EntityType type)
 		{
 			var definition = Definitions.GetDeviceDefinition(type);

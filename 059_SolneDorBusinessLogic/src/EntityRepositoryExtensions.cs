@@ -163,6 +163,23 @@ namespace SolneDor.BusinessLogic
             return repository.GetLightweightEntitiesByType(type).Where(entity => entity.GetBranchID() == branchID).ToList();
         }
 
+        /// <summary>The entities of the type (or a subtype) that belong to the branch or to a branch below it.</summary>
+        public static List<LightweightEntity> GetLightweightEntitiesByTypeInBranchAndBelow(this IEntityRepository repository, EntityType type, long branchID)
+        {
+            return repository.GetLightweightEntitiesByType(type).Where(entity =>
+            {
+                for (LightweightEntity branch = entity.GetBranch(), above; branch != null; branch = above == branch ? null : above)
+                {
+                    if (branch.ID == branchID)
+                    {
+                        return true;
+                    }
+                    above = branch.GetLogicalParent()?.GetBranch();
+                }
+                return false;
+            }).ToList();
+        }
+
         /// <summary>
         /// Returns a list of entities of a specific type
         /// </summary>

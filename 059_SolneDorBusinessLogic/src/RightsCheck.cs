@@ -17,6 +17,15 @@ namespace SolneDor.BusinessLogic
         }
 
         /// <summary>
+        /// The same for an entity of an installation, by its type; false for an entity that isn't known.
+        /// </summary>
+        public static bool EntityRightCombinationValid(Guid installationID, long entityID, RightType rightType)
+        {
+            var entity = InstallationManager.GetInstance().GetInstallation(installationID)?.EntityAgent?.GetLightweightEntity(entityID);
+            return entity != null && EntityRightCombinationValid(entity.Type, rightType);
+        }
+
+        /// <summary>
         /// False for an installation or entity that isn't known.
         /// </summary>
         public static bool CurrentUserHasRight(Guid installationID, long entityID, RightType rightType)

@@ -118,8 +118,8 @@ namespace SolneDor.ConfigurationUI
 
             for (int i = 1; i <= 64; i++)
             {
-                SPCAreaActiveTrigger activeTriggerTemp = (SPCAreaActiveTrigger)ats.Find(t => t.AreaNumber == i && t.Type == 9815L);
-                SPCAreaInactiveTrigger inactiveTriggerTemp = (SPCAreaInactiveTrigger)ats.Find(t => t.AreaNumber == i && t.Type == 9816L);
+                SPCAreaActiveTrigger activeTriggerTemp = (SPCAreaActiveTrigger)ats.Find(t => t.AreaNumber == i && (long)t.Type == 9815L);
+                SPCAreaInactiveTrigger inactiveTriggerTemp = (SPCAreaInactiveTrigger)ats.Find(t => t.AreaNumber == i && (long)t.Type == 9816L);
 
                 if (activeTriggerTemp != null && inactiveTriggerTemp != null)
                 {

@@ -151,7 +151,7 @@ namespace SolneDor.ConfigurationUI
             WindowPositionTop = ConfigurationManager.Conf.CameraConverterLocation.Top;
             WindowHeight = ConfigurationManager.Conf.CameraConverterLocation.Height;
             WindowWidth = ConfigurationManager.Conf.CameraConverterLocation.Width;
-            WindowState = ConfigurationManager.Conf.CameraConverterWindowState;
+            WindowState = (WindowState)ConfigurationManager.Conf.CameraConverterWindowState;
             InitCommands();
         }
 
@@ -578,7 +578,7 @@ namespace SolneDor.ConfigurationUI
         protected override void StoreNewWindowState()
         {
             base.StoreNewWindowState();
-            ConfigurationManager.Conf.CameraConverterWindowState = WindowState;
+            ConfigurationManager.Conf.CameraConverterWindowState = (int)WindowState;
         }
 
         #endregion

@@ -5,6 +5,7 @@ using SolneDor.TextResources;
 using System;
 using System.ComponentModel;
 using System.Windows;
+using License = SolneDor.BusinessLogic.License.License;
 
 namespace SolneDor.ConfigurationUI
 {
@@ -385,7 +386,7 @@ namespace SolneDor.ConfigurationUI
     /// </summary>
     private Boolean Check(Guid installationID, Func<License, Boolean> check)
     {
-      Boolean isLicensed = LicenseCheck.IsLicensed(installationID, check);
+      Boolean isLicensed = new LicenseCheck().IsLicensed(installationID, check);
       return isLicensed;
     }
 

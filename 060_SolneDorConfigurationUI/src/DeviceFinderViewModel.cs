@@ -165,7 +165,7 @@ namespace SolneDor.ConfigurationUI
             WindowPositionTop = ConfigurationManager.Conf.DeviceFinderLocation.Top;
             WindowHeight = ConfigurationManager.Conf.DeviceFinderLocation.Height;
             WindowWidth = ConfigurationManager.Conf.DeviceFinderLocation.Width;
-            WindowState = ConfigurationManager.Conf.DeviceFinderWindowState;
+            WindowState = (WindowState)ConfigurationManager.Conf.DeviceFinderWindowState;
 
             WindowText = Resource1.DeviceFinderTitle;
 
@@ -228,10 +228,10 @@ namespace SolneDor.ConfigurationUI
                 InstallationManager.GetInstance().GetInstallation(InstallationID).EntityAgent
                     .IsEqualOrSubtypeOf(
                         EntityType.AlarmServer,
-                        p.EntityType)
+                        (EntityType)p.EntityType)
                 || InstallationManager.GetInstance().GetInstallation(InstallationID).EntityAgent
                     .IsEqualOrSubtypeOf(EntityType.VideoServer,
-                        p.EntityType));
+                        (EntityType)p.EntityType));
 
             var relevantManufacturers = MANUFACTURERS.GetList()
                 .FindAll(item => relevantDeviceDefinitions.Find(p => p.Manufacturer.Equals(item)) != null);
@@ -1757,7 +1757,7 @@ namespace SolneDor.ConfigurationUI
         protected override void StoreNewWindowState()
         {
             base.StoreNewWindowState();
-            ConfigurationManager.Conf.DeviceFinderWindowState = WindowState;
+            ConfigurationManager.Conf.DeviceFinderWindowState = (int)WindowState;
         }
 
         #endregion

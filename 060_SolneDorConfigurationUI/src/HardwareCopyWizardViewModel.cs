@@ -515,7 +515,7 @@ namespace SolneDor.ConfigurationUI
             // the copy count is still the default 1, so the end address just mirrors the start.
             IPAddressStart = sourceEntity.HardwareHost;
             _deviceDefinition =
-                DeviceDefinitionHelper.GetVideoServerDeviceDefinition(lightweightSource, (EntityType) (-1));
+                new DeviceDefinitionHelper().GetVideoServerDeviceDefinition(lightweightSource, alternativeVideoServerEntityType: (EntityType) (-1));
             // Setting 1 again does not raise a change callback, because 1 is already the
             // registered default value.
             NumberOfCopies = 1;

@@ -3009,7 +3009,7 @@ namespace SolneDor.ConfigurationUI
 
         // Only a single generic MJPEG camera shows its RTSP URL. Otherwise the field is undefined
         // and hidden.
-        if (VideoProfiles.Count == 1 && VideoSources[0].Type == (uint)DeviceTypes.GenericCameraMJPEG)
+        if (VideoProfiles.Count == 1 && (uint)VideoSources[0].Type == (uint)DeviceTypes.GenericCameraMJPEG)
         {
           resultvalue.Value = VideoProfiles[0].GenericRTSPUrl;
           resultvalue.IsUndefined = false;
@@ -3261,21 +3261,21 @@ namespace SolneDor.ConfigurationUI
           if (device.Manufacturer == "Basler")
           {
             if (
-              device.Type == (uint) Base.DeviceTypes.AHDBasler_BIP2_1340_AP ||
-              device.Type == (uint) Base.DeviceTypes.AHDBasler_BIP2_1340_ANFP ||
-              device.Type == (uint) Base.DeviceTypes.AHDBasler_BIP2_1340_ANFPR ||
+              (uint)device.Type == (uint)Base.DeviceTypes.AHDBasler_BIP2_1340_AP ||
+              (uint)device.Type == (uint)Base.DeviceTypes.AHDBasler_BIP2_1340_ANFP ||
+              (uint)device.Type == (uint)Base.DeviceTypes.AHDBasler_BIP2_1340_ANFPR ||
 
-              device.Type == (uint)Base.DeviceTypes.AHDBasler_BIP2_1340_OP_6mm ||
-              device.Type == (uint)Base.DeviceTypes.AHDBasler_BIP2_1340_OP_4mm ||
-              device.Type == (uint)Base.DeviceTypes.AHDBasler_BIP2_1340_OPR_4mm ||
+              (uint)device.Type == (uint)Base.DeviceTypes.AHDBasler_BIP2_1340_OP_6mm ||
+              (uint)device.Type == (uint)Base.DeviceTypes.AHDBasler_BIP2_1340_OP_4mm ||
+              (uint)device.Type == (uint)Base.DeviceTypes.AHDBasler_BIP2_1340_OPR_4mm ||
 
-              device.Type == (uint)Base.DeviceTypes.AHDBasler_BIP2_1340_OA_2_8_12mm ||
+              (uint)device.Type == (uint)Base.DeviceTypes.AHDBasler_BIP2_1340_OA_2_8_12mm ||
 
-              device.Type == (uint) Base.DeviceTypes.AHDBasler_BIP2_1340_VP_2_8_12mm ||
-              device.Type == (uint) Base.DeviceTypes.AHDBasler_BIP2_1340_VPR_2_8_12mm ||
+              (uint)device.Type == (uint)Base.DeviceTypes.AHDBasler_BIP2_1340_VP_2_8_12mm ||
+              (uint)device.Type == (uint)Base.DeviceTypes.AHDBasler_BIP2_1340_VPR_2_8_12mm ||
 
-              device.Type == (uint) Base.DeviceTypes.AHDBasler_BIP2_1340_BP_2_8_12mm ||
-              device.Type == (uint) Base.DeviceTypes.AHDBasler_BIP2_1340_BPR_2_8_12mm)
+              (uint)device.Type == (uint)Base.DeviceTypes.AHDBasler_BIP2_1340_BP_2_8_12mm ||
+              (uint)device.Type == (uint)Base.DeviceTypes.AHDBasler_BIP2_1340_BPR_2_8_12mm)
             {
               if (VideoProfiles[countIndex].StreamingMode.IsStreamingCodec())
               {

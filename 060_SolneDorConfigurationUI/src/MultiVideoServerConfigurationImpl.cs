@@ -1108,7 +1108,7 @@ namespace SolneDor.ConfigurationUI
                         {
                             // For this camera type, only ONVIF event types whose name contains
                             // "input" (ignoring case) are offered.
-                            if (DeviceDefinitions[0].Type == (long)EntityType.CameraIPSony110 && !onviveEventDef.EventType.ToLower().Contains("input"))
+                            if (DeviceDefinitions[0].Type == EntityType.CameraIPSony110 && !onviveEventDef.EventType.ToLower().Contains("input"))
                             {
                                 continue;
                             }

@@ -11,6 +11,11 @@ namespace SolneDor.ConfigurationUI
 	/// </summary>
 	public class ProfileConfigPageViewModel : ConfigPageViewModel
 	{
+		/// <summary>
+		/// The profile the page edits.
+		/// </summary>
+		protected new Profile LayerHeavyweightEntity => (Profile)base.LayerHeavyweightEntity;
+
 		public static readonly DependencyProperty IsAdministratorProperty = DependencyProperty.Register(nameof(IsAdministrator), typeof(Boolean), typeof(ProfileConfigPageViewModel), new UIPropertyMetadata(false));
 		public static readonly DependencyProperty IsAdministratorProfileProperty = DependencyProperty.Register(nameof(IsAdministratorProfile), typeof(Boolean), typeof(ProfileConfigPageViewModel), new UIPropertyMetadata(false, OnIsAdministratorProfileChange));
 

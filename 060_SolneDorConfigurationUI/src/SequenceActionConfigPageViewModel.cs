@@ -240,7 +240,7 @@ namespace SolneDor.ConfigurationUI
                         {
                             LightweightEntity actionLightwightEntity = InstallationManager.GetLightweightEntity(ApplicationViewModel.ViewModel.ConfigModeInstallationID, tourActionEntry.ActionID);
                             if (actionLightwightEntity != null
-                                && actionLightwightEntity.Type == (long)EntityTypeShort.Preset_9931)
+                                && actionLightwightEntity.Type == EntityTypeShort.Preset_9931)
                             {
                                 //this is a preset action
                                 //search now for the next wait and check if at least one preset action is being requested before the wait action
@@ -260,7 +260,7 @@ namespace SolneDor.ConfigurationUI
                                     {
                                         LightweightEntity tempActionLightwightEntity = InstallationManager.GetLightweightEntity(ApplicationViewModel.ViewModel.ConfigModeInstallationID, nextTourActionEntry.ActionID);
                                         if (tempActionLightwightEntity != null
-                                            && tempActionLightwightEntity.Type == (long)EntityTypeShort.Preset_9931)
+                                            && tempActionLightwightEntity.Type == EntityTypeShort.Preset_9931)
                                         {
                                             // A missing device entity still yields a warning,
                                             // named with the "unknown" text.

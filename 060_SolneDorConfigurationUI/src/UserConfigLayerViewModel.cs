@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using SolneDor.BusinessLogic;
+using SolneDor.BusinessLogic.License;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.HeavyweightEvents;
 using SolneDor.Controls;

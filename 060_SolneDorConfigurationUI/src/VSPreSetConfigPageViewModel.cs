@@ -276,7 +276,7 @@ namespace SolneDor.ConfigurationUI
                 // Video server has the capability to import presets.
                 // User has the right to import presets.
                 // Preset are enabled in config for this camera.
-                var deviceDefinition = DeviceDefinitionHelper.GetVideoServerDeviceDefinition(CameraEntity);
+                var deviceDefinition = new DeviceDefinitionHelper().GetVideoServerDeviceDefinition(CameraEntity);
                 // Import needs all four checks to pass: not digital zoom, the camera-capability
                 // right, presets enabled, and a video server in the preset-from-camera device
                 // group.

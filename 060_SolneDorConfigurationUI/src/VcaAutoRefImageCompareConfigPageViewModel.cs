@@ -142,14 +142,14 @@ namespace SolneDor.ConfigurationUI
             {
                 // Without the licence, every get returns a new all-false wrapper, so bindings show
                 // the feature off and the stored wrapper is never exposed.
-                if (!LicenseCheck.IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => l.EnableTamperingAndReferences)) return new MultiConfigViewModel<bool>(new MultiConfigEx<bool>(false, false, false));
+                if (!new LicenseCheck().IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => l.EnableTamperingAndReferences)) return new MultiConfigViewModel<bool>(new MultiConfigEx<bool>(false, false, false));
                 return _enableRefImageComparisonProperty;
             }
             set
             {
                 // Without the licence, the value passed in is dropped and an all-false wrapper is
                 // stored instead.
-                if (!LicenseCheck.IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => l.EnableTamperingAndReferences)) 
+                if (!new LicenseCheck().IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => l.EnableTamperingAndReferences)) 
                 {
                     _enableRefImageComparisonProperty = new MultiConfigViewModel<bool>(new MultiConfigEx<bool>(false, false, false));
 	                OnPropertyChanged(false, nameof(EnableRefImageComparison));
@@ -167,7 +167,7 @@ namespace SolneDor.ConfigurationUI
         {
             get
             {
-                return LicenseCheck.IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => l.EnableTamperingAndReferences);
+                return new LicenseCheck().IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => l.EnableTamperingAndReferences);
             }
         }
 
@@ -253,7 +253,7 @@ namespace SolneDor.ConfigurationUI
 		            IgnoreModified = false;
 		            return;
 	            }
-	            if (!LicenseCheck.IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => l.EnableTamperingAndReferences))
+	            if (!new LicenseCheck().IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => l.EnableTamperingAndReferences))
 	            {
 		            IgnoreModified = false;
 		            Log.Info("PageShow", "no license for Tampering and/or reference image comparison");

@@ -251,7 +251,7 @@ namespace SolneDor.ConfigurationUI
         {
             get
             {
-                if (LicenseCheck.IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => l.EnableTamperingAndReferences))
+                if (new LicenseCheck().IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => l.EnableTamperingAndReferences))
                 {
                     EnablePage = true;
                     return (MultiConfigViewModel<bool>)GetValue(EnableTamperingProperty);
@@ -262,7 +262,7 @@ namespace SolneDor.ConfigurationUI
             }
             set
             {
-                if (LicenseCheck.IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => l.EnableTamperingAndReferences))
+                if (new LicenseCheck().IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => l.EnableTamperingAndReferences))
                 {
                     SetValue(EnableTamperingProperty, value);
                     return;

@@ -199,15 +199,15 @@ namespace SolneDor.ConfigurationUI
 
                 foreach (HeavyweightEntity child in this.ServerConfiguration.OriginalVideoServers[i].Children)
                 {
-                    if (child.Type == (long)EntityType.DigitalInputHigh)
+                    if (child.Type == EntityType.DigitalInputHigh)
                     {
                         originalNumOfInput++;
                     }
-                    else if (child.Type == (long)EntityType.DigitalOutputHigh)
+                    else if (child.Type == EntityType.DigitalOutputHigh)
                     {
                         originalNumOfOutput++;
                     }
-                    else if (child.Type == (long)EntityType.GenericEventTriggerInput)
+                    else if (child.Type == EntityType.GenericEventTriggerInput)
                     {
                         genericEventTriggerList.Add(child);
                         LightweightEntity triggerToCheck = EntityAgent.GetLightweightEntity(child.ID);
@@ -231,11 +231,11 @@ namespace SolneDor.ConfigurationUI
                         }
                     }
 
-                    List<HeavyweightEntity> digInTrigger = this.ServerConfiguration.OriginalVideoServers[i].Children.FindAll(p => p.Type == (long)EntityType.DigitalInputHigh);
+                    List<HeavyweightEntity> digInTrigger = this.ServerConfiguration.OriginalVideoServers[i].Children.FindAll(p => p.Type == EntityType.DigitalInputHigh);
                     int diff = (originalNumOfInput - newNumOfInput);
                     if (diff > 0)
                     {
-                        List<HeavyweightEntity> digInLowTrigger = this.ServerConfiguration.OriginalVideoServers[i].Children.FindAll(p => p.Type == (long)EntityType.DigitalInputLow);
+                        List<HeavyweightEntity> digInLowTrigger = this.ServerConfiguration.OriginalVideoServers[i].Children.FindAll(p => p.Type == EntityType.DigitalInputLow);
                         // Inputs are taken by position. If the original server had 4 high inputs
                         // and the new definition allows 2, then positions 2 and 3 of the high
                         // list, and the same positions of the low list, are the ones that will
@@ -266,11 +266,11 @@ namespace SolneDor.ConfigurationUI
                         }
                     }
 
-                    List<HeavyweightEntity> digOutTrigger = this.ServerConfiguration.OriginalVideoServers[i].Children.FindAll(p => p.Type == (long)EntityType.DigitalOutputHigh);
+                    List<HeavyweightEntity> digOutTrigger = this.ServerConfiguration.OriginalVideoServers[i].Children.FindAll(p => p.Type == EntityType.DigitalOutputHigh);
                     int diff = (originalNumOfOutput - newNumOfOutput);
                     if (diff > 0)
                     {
-                        List<HeavyweightEntity> digOutLowTrigger = this.ServerConfiguration.OriginalVideoServers[i].Children.FindAll(p => p.Type == (long)EntityType.DigitalOutputLow);
+                        List<HeavyweightEntity> digOutLowTrigger = this.ServerConfiguration.OriginalVideoServers[i].Children.FindAll(p => p.Type == EntityType.DigitalOutputLow);
                         for (int j = newNumOfOutput; j < (newNumOfOutput + diff); j++)
                         {
                             LightweightEntity digHigh = EntityAgent.GetLightweightEntity(digOutTrigger[j].ID);
@@ -296,19 +296,19 @@ namespace SolneDor.ConfigurationUI
 
                     foreach (HeavyweightEntity child in this.SourceConfigurations[i].OriginalVideoSources[j].Children)
                     {
-                        if (child.Type == (long)EntityType.HWMotionDetectionInput)
+                        if (child.Type == EntityType.HWMotionDetectionInput)
                         {
                             originalHwmdNumOfInput++;
                         }
-                        else if (child.Type == (long)EntityType.VideoAnalysis_VideoLossTrigger)
+                        else if (child.Type == EntityType.VideoAnalysis_VideoLossTrigger)
                         {
                             videoLossTrigger = child;
                         }
-                        else if (child.Type == (long)EntityType.VideoAnalysis_ReferenceImageDeviationTrigger)
+                        else if (child.Type == EntityType.VideoAnalysis_ReferenceImageDeviationTrigger)
                         {
                             refImageDeviation = child;
                         }
-                        else if (child.Type == (long)EntityType.GenericEventTriggerInput)
+                        else if (child.Type == EntityType.GenericEventTriggerInput)
                         {
                             genericEventTriggerList.Add(child);
                             LightweightEntity triggerToCheck = EntityAgent.GetLightweightEntity(child.ID);
@@ -345,7 +345,7 @@ namespace SolneDor.ConfigurationUI
 
                     if (originalHwmdNumOfInput > newHwmdNumOfInput)
                     {
-                        List<HeavyweightEntity> hwmdInTrigger = this.SourceConfigurations[i].OriginalVideoSources[j].Children.FindAll(p => p.Type == (long)EntityType.HWMotionDetectionInput);
+                        List<HeavyweightEntity> hwmdInTrigger = this.SourceConfigurations[i].OriginalVideoSources[j].Children.FindAll(p => p.Type == EntityType.HWMotionDetectionInput);
                         int diff = (originalHwmdNumOfInput - newHwmdNumOfInput);
 
                         if (diff > 0)
@@ -1106,7 +1106,7 @@ namespace SolneDor.ConfigurationUI
                                     VideoSourceConfigurations[0].DeviceDefinitions.Add(videoSourceDeviceDefinitionCopy);
                                     VideoSourceConfigurations[0].VideoCameraDefinitions.Add(videoCameraDefinition);
 
-                                    HeavyweightEntity motionDetectionChannelAsHeavyweight = child.Children.Find(item => item.Type == (long)SolneDor.Base.EntityType.VideoAnalysis_ReferenceImageAndTamperDetection);
+                                    HeavyweightEntity motionDetectionChannelAsHeavyweight = child.Children.Find(item => item.Type == SolneDor.Base.EntityType.VideoAnalysis_ReferenceImageAndTamperDetection);
                                     if (motionDetectionChannelAsHeavyweight != null)
                                     {
                                         VideoAnalysisMotionDetectionChannel motionDetectionChannel = motionDetectionChannelAsHeavyweight as VideoAnalysisMotionDetectionChannel;
@@ -1145,7 +1145,7 @@ namespace SolneDor.ConfigurationUI
                             multiVsConfig.VideoCameraDefinitions.Clear();
                             multiVsConfig.VideoCameraDefinitions.Add(videoCameraDefinition);
 
-                            HeavyweightEntity motionDetectionChannelAsHeavyweight = child.Children.Find(item => item.Type == (long)SolneDor.Base.EntityType.VideoAnalysis_ReferenceImageAndTamperDetection);
+                            HeavyweightEntity motionDetectionChannelAsHeavyweight = child.Children.Find(item => item.Type == SolneDor.Base.EntityType.VideoAnalysis_ReferenceImageAndTamperDetection);
                             if (motionDetectionChannelAsHeavyweight != null)
                             {
                                 VideoAnalysisMotionDetectionChannel motionDetectionChannel =
@@ -2300,7 +2300,7 @@ namespace SolneDor.ConfigurationUI
                 }
 
                 // With 5 stored inputs and 3 now supported, the callback receives fromNr 4.
-                int hwmdInCounterOriginal = vs.Children.Count(entity => entity.Type == (long)EntityType.HWMotionDetectionInput);
+                int hwmdInCounterOriginal = vs.Children.Count(entity => entity.Type == EntityType.HWMotionDetectionInput);
                 int hwmdInCounterNew = multiVideoSourceConfiguration.BaseProfileStandard.GetSelectedStreams()[vsCounter].NoOfHWMDInputs;
 
                 //Discover devices aren't relevant yet
@@ -2531,7 +2531,7 @@ namespace SolneDor.ConfigurationUI
                 // change between load and save.
                 for (int j = 0; j < VideoServerConfiguration.VideoServers[i].Children.Count; j++)
                 {
-                    if (VideoServerConfiguration.VideoServers[i].Children[j].Type == (long)EntityType.DigitalInputHigh)
+                    if (VideoServerConfiguration.VideoServers[i].Children[j].Type == EntityType.DigitalInputHigh)
                     {
                         DigitalInputHigh tempDigInHigh = (DigitalInputHigh)VideoServerConfiguration.VideoServers[i].Children[j];
                         DigitalInputHigh tempDigInHighOriginal = (DigitalInputHigh)VideoServerConfiguration.OriginalVideoServers[i].Children[j];
@@ -2544,7 +2544,7 @@ namespace SolneDor.ConfigurationUI
                             }
                         }
                     }
-                    else if (VideoServerConfiguration.VideoServers[i].Children[j].Type == (long)EntityType.DigitalInputLow)
+                    else if (VideoServerConfiguration.VideoServers[i].Children[j].Type == EntityType.DigitalInputLow)
                     {
                         DigitalInputLow tempDigInLow = (DigitalInputLow)VideoServerConfiguration.VideoServers[i].Children[j];
                         DigitalInputLow tempDigInLowOriginal = (DigitalInputLow)VideoServerConfiguration.OriginalVideoServers[i].Children[j];
@@ -2557,7 +2557,7 @@ namespace SolneDor.ConfigurationUI
                             }
                         }
                     }
-                    else if (VideoServerConfiguration.VideoServers[i].Children[j].Type == (long)EntityType.DigitalOutputHigh)
+                    else if (VideoServerConfiguration.VideoServers[i].Children[j].Type == EntityType.DigitalOutputHigh)
                     {
                         DigitalOutputHigh tempDigOutHigh = (DigitalOutputHigh)VideoServerConfiguration.VideoServers[i].Children[j];
                         DigitalOutputHigh tempDigOutHighOriginal = (DigitalOutputHigh)VideoServerConfiguration.OriginalVideoServers[i].Children[j];
@@ -2570,7 +2570,7 @@ namespace SolneDor.ConfigurationUI
                             }
                         }
                     }
-                    else if (VideoServerConfiguration.VideoServers[i].Children[j].Type == (long)EntityType.DigitalOutputLow)
+                    else if (VideoServerConfiguration.VideoServers[i].Children[j].Type == EntityType.DigitalOutputLow)
                     {
                         DigitalOutputLow tempDigOutHigh = (DigitalOutputLow)VideoServerConfiguration.VideoServers[i].Children[j];
                         DigitalOutputLow tempDigOutHighOriginal = (DigitalOutputLow)VideoServerConfiguration.OriginalVideoServers[i].Children[j];
@@ -2583,7 +2583,7 @@ namespace SolneDor.ConfigurationUI
                             }
                         }
                     }
-                    else if (VideoServerConfiguration.VideoServers[i].Children[j].Type == (long)EntityType.GenericEventTriggerInput)
+                    else if (VideoServerConfiguration.VideoServers[i].Children[j].Type == EntityType.GenericEventTriggerInput)
                     {
                         GenericEventTriggerInput tempGenericEventInput = (GenericEventTriggerInput)VideoServerConfiguration.VideoServers[i].Children[j];
                         GenericEventTriggerInput tempGenericEventInputOriginal = (GenericEventTriggerInput)VideoServerConfiguration.OriginalVideoServers[i].Children[j];
@@ -2648,7 +2648,7 @@ namespace SolneDor.ConfigurationUI
                     {
                         HeavyweightEntity childEntityOfSource = vsc.VideoSources[j].Children[k];
 
-                        if (childEntityOfSource.Type == (long)EntityType.HWMotionDetectionInput)
+                        if (childEntityOfSource.Type == EntityType.HWMotionDetectionInput)
                         {
                             HWMotionDetectionInput hwmdInput = (HWMotionDetectionInput)childEntityOfSource;
                             HWMotionDetectionInput original = null;
@@ -2667,7 +2667,7 @@ namespace SolneDor.ConfigurationUI
                             }
                         }
 
-                        if (childEntityOfSource.Type == (long)EntityType.GenericEventTriggerInput)
+                        if (childEntityOfSource.Type == EntityType.GenericEventTriggerInput)
                         {
                             GenericEventTriggerInput genericEventInput = (GenericEventTriggerInput)childEntityOfSource;
                             GenericEventTriggerInput original = null;
@@ -2686,7 +2686,7 @@ namespace SolneDor.ConfigurationUI
                             }
                         }
 
-                        if (childEntityOfSource.Type == (long)EntityType.Action_GlobalSoftwareTrigger)
+                        if (childEntityOfSource.Type == EntityType.Action_GlobalSoftwareTrigger)
                         {
                             var swTrigger = (ActionEntity)childEntityOfSource;
                             ActionEntity originalSwTrigger = null;
@@ -2705,7 +2705,7 @@ namespace SolneDor.ConfigurationUI
                             }
                         }
 
-                        if (childEntityOfSource.Type == (long)EntityType.Action_VideoStreamStop || childEntityOfSource.Type == (long)EntityType.Action_VideoStreamStart)
+                        if (childEntityOfSource.Type == EntityType.Action_VideoStreamStop || childEntityOfSource.Type == EntityType.Action_VideoStreamStart)
                         {
                             var streamAction = (ActionEntity)childEntityOfSource;
                             ActionEntity originalStreamAction = null;

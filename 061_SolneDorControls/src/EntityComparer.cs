@@ -29,7 +29,7 @@ namespace SolneDor.Controls
 			return Compare(entity1L, entity2L, SortRequestingEntity, IsFlat);
 		}
 
-		public static int Compare(HeavyweightEntity entity1H, HeavyweightEntity entity2H, long sortRequestingEntity, bool isFlat)
+		public static int Compare(HeavyweightEntity entity1H, HeavyweightEntity entity2H, long sortRequestingEntity, bool isFlat = false)
 		{
 			// Both entities are resolved to their lightweight form through their own installation,
 			// so the light comparison below is the single source of the ordering.

@@ -267,7 +267,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.AccessControl
 						Log.Warn("InitCams", $"{item.Name} {item.ID.FormatAsIDWithOriginalValue()} has no physical parent. PhysicalParentID is {item.PhysicalParentID}");
 						continue;
 					}
-					DeviceDefinition videoServerDeviceDefinition = DeviceDefinitionHelper.GetVideoServerDeviceDefinition(item.GetPhysicalParent());
+					DeviceDefinition videoServerDeviceDefinition = new DeviceDefinitionHelper().GetVideoServerDeviceDefinition(item.GetPhysicalParent());
 					// Items on a device of the recording-engine group are left out; items with no
 					// device definition are kept.
 					if (videoServerDeviceDefinition == null || !videoServerDeviceDefinition.IsMemberOfDeviceGroup(DeviceGroups.TYPE_RECORDING_ENGINE))

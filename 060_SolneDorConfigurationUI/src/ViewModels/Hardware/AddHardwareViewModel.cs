@@ -1141,34 +1141,34 @@ namespace SolneDor.ConfigurationUI.ViewModels.Hardware
 
             #region filter based on licensing options
             // ReSharper disable once SimplifyLinqExpression
-            if (!LicenseCheck.IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => { return l.EnableVcaChannels; }))
+            if (!new LicenseCheck().IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => { return l.EnableVcaChannels; }))
             {
                 // Remove(Find(...)) removes only the first matching definition, and when none
                 // matches it passes null, which List.Remove treats as a no-op.
                 availableHardwareManufacturersDefinitions.Remove(availableHardwareManufacturersDefinitions.Find(d => d.Type.Equals(EntityType.RuntimeVcaChannelGeneric)));
             }
             // ReSharper disable once SimplifyLinqExpression
-            if (!LicenseCheck.IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => { return l.EnableIntrusionDetectionSystems; }))
+            if (!new LicenseCheck().IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => { return l.EnableIntrusionDetectionSystems; }))
             {
                 availableHardwareManufacturersDefinitions.Remove(availableHardwareManufacturersDefinitions.Find(d => d.Type.Equals(EntityType.RuntimeIntrusion)));
             }
             // ReSharper disable once SimplifyLinqExpression
-            if (!LicenseCheck.IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => { return l.EnableSiemensSistoreCX; }))
+            if (!new LicenseCheck().IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => { return l.EnableSiemensSistoreCX; }))
             {
                 availableHardwareManufacturersDefinitions.Remove(availableHardwareManufacturersDefinitions.Find(d => d.Type.Equals(EntityType.DeviceStorageDeviceSistoreCx)));
             }
             // ReSharper disable once SimplifyLinqExpression
-            if (!LicenseCheck.IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => { return l.EnableAccessControl; }))
+            if (!new LicenseCheck().IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => { return l.EnableAccessControl; }))
             {
                 availableHardwareManufacturersDefinitions.Remove(availableHardwareManufacturersDefinitions.Find(d => d.Type.Equals(EntityType.DeviceAccessControlTdsi)));
             }
             // ReSharper disable once SimplifyLinqExpression
-            if (!LicenseCheck.IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => { return l.EnableIntercom; }))
+            if (!new LicenseCheck().IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => { return l.EnableIntercom; }))
             {
                 availableHardwareManufacturersDefinitions.Remove(availableHardwareManufacturersDefinitions.Find(d => d.Type.Equals(EntityType.DeviceIntercom)));
             }
             // ReSharper disable once SimplifyLinqExpression
-            if (!LicenseCheck.IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => { return l.EnableAnalyticsServer3DDevices; }))
+            if (!new LicenseCheck().IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => { return l.EnableAnalyticsServer3DDevices; }))
             {
                 availableHardwareManufacturersDefinitions.Remove(availableHardwareManufacturersDefinitions.Find(d => d.Type.Equals(EntityType.RuntimeVcaApi3DServer)));
             }

@@ -86,15 +86,15 @@ namespace SolneDor.ConfigurationUI.ViewModels.Server
             IgnoreModified = true;
 
             Name = LayerHeavyweightEntity.Name;
-            if (LayerLightweightEntity.Type == (long)EntityType.CSE_RUNTIME_MASTER)
+            if (LayerLightweightEntity.Type == EntityType.CSE_RUNTIME_MASTER)
             {
                 Role = Resource1.CoreServiceConfigurationRoleMaster;
             }
-            else if (LayerLightweightEntity.Type == (long)EntityType.CSE_RUNTIME_SLAVE)
+            else if (LayerLightweightEntity.Type == EntityType.CSE_RUNTIME_SLAVE)
             {
                 Role = Resource1.CoreServiceConfigurationRoleSlave;
             }
-            else if (LayerLightweightEntity.Type == (long)EntityType.CSE_RUNTIME_SLAVE_NEWLY_ADDED)
+            else if (LayerLightweightEntity.Type == EntityType.CSE_RUNTIME_SLAVE_NEWLY_ADDED)
             {
                 Role = Resource1.CoreServiceConfigurationRoleSlaveNewlyAdded;
             }
@@ -122,7 +122,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Server
         protected override bool CanExecuteDelete(object obj)
         {
             // A primary server can never be deleted from this page.
-            if (LayerLightweightEntity.Type == (long)EntityType.CSE_RUNTIME_MASTER) return false;
+            if (LayerLightweightEntity.Type == EntityType.CSE_RUNTIME_MASTER) return false;
             
             return base.CanExecuteDelete(obj);
         }
@@ -148,7 +148,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Server
         {
             // Only a regular secondary in branch 0 arms the promotion check, because the callback
             // searches only branch 0 for newly added secondaries.
-            if (LayerLightweightEntity.Type == (long)EntityType.CSE_RUNTIME_SLAVE &&
+            if (LayerLightweightEntity.Type == EntityType.CSE_RUNTIME_SLAVE &&
                 LayerLightweightEntity.GetBranchID() == 0)
             {
                 _checkSlaveAfterDelete = true;

@@ -281,7 +281,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Server
 
             foreach (var child in entityAgent.GetHeavyweightEntitiesAsTree(this.LayerHeavyweightEntity.ID).ReturnValue.Children)
             {
-                if (child.Type == (long)EntityType.CS_RUNTIME_TRANSCONDING_GATEWAY_CHANNEL)
+                if (child.Type == EntityType.CS_RUNTIME_TRANSCONDING_GATEWAY_CHANNEL)
                 {
                     childEntityTypes.Add(child.ID);
                 }

@@ -8,6 +8,7 @@ using SolneDor.Controls;
 using SolneDor.ImageResources;
 using SolneDor.TextResources;
 using SolneDor.Controls.ViewModels;
+using SolneDor.Controls.ViewModels.ListViewModels;
 
 namespace SolneDor.ConfigurationUI.ViewModels.Video
 {

@@ -97,7 +97,7 @@ namespace SolneDor.Controls.ViewModels.Configuration
         /// Has the PropertyChangedCallback signature, so dependency properties can use it to mark
         /// the layer modified. The cast throws if the source does not derive from this class.
         /// </summary>
-        public static void OnPagePropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
+        public static void OnPagePropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs e = default)
         {
             ConfigPageViewModel vm = (ConfigPageViewModel)source;
             if (!vm.IgnoreModified)
@@ -337,6 +337,14 @@ namespace SolneDor.Controls.ViewModels.Configuration
         /// The layer is marked modified only when neither the instance-wide IgnoreModified nor the
         /// per-call ignoreModified is set.
         /// </summary>
+        /// <summary>
+        /// The form the pages that name their property use: the same as RaisePropertyChanged.
+        /// </summary>
+        protected void OnPropertyChanged(string propertyName)
+        {
+            OnPropertyChanged(false, propertyName);
+        }
+
         protected virtual void OnPropertyChanged(bool ignoreModified = false,[CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

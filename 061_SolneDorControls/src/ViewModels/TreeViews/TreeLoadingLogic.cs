@@ -17,7 +17,10 @@ namespace SolneDor.Controls.ViewModels.TreeViews
         /// <summary>
         /// <code>Path</code> <br />Only load a specific path, given by parameter.
         /// </summary>
-        Path
+        Path,
+        // Names the rights trees use: the whole tree, and the nodes reached as they are expanded.
+        Everything = All,
+        LoadExpanded = Branch
     }
 
     /// <summary>
@@ -29,6 +32,10 @@ namespace SolneDor.Controls.ViewModels.TreeViews
         BOTTOM_UP,
         // Names that callers use beside the ones above.
         TopDown = TOP_DOWN,
-        BottomUp = BOTTOM_UP
+        BottomUp = BOTTOM_UP,
+        // The rights trees' names: every node that passes its own check shown, or a branch hidden unless a node below it
+        // is shown.
+        ShowAll = TOP_DOWN,
+        HideAll = BOTTOM_UP
     }
 }
