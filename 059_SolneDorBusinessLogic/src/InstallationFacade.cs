@@ -340,6 +340,11 @@ namespace SolneDor.BusinessLogic
             RecognitionAgent = collection.RecognitionAgent;
             InstallationID = EntityAgent.InstallationID;
             CustomMediaManager = new CustomMediaManager { EntityAgent = EntityAgent };
+            // The core the client logged in at, which the main window's header and the login's warnings name.
+            if (LoginInfo != null)
+            {
+                EntityAgent.CoreServiceAddress = new ServerAddress(LoginInfo.Host, LoginInfo.Port);
+            }
 
             EventAgent.HeavyweightEventReceived += OnHeavyweightEventReceived;
             EventAgent.ProfileChanged += OnProfileChanged;

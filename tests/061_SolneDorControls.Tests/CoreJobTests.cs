@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Net;
 using CoreServerStandIn;
 using NUnit.Framework;
@@ -11,9 +12,11 @@ namespace SolneDor.Controls.Tests
 {
     /// <summary>
     /// The core job (ApplicationViewModel created as the program creates it, switching display modes, opening a grid
-    /// layer with a camera) runs through WPF windows, brushes and controls, which Mono has not, so it is followed through
-    /// the code. Tested here is the rule its mode change rests on that loads under Mono: whether the change asks the
-    /// logged-in user for a comment, logged in through the installation manager against the core server stand-in.
+    /// layer with a camera) runs through WPF windows, brushes and controls, which Mono has not (the main and side
+    /// window view models keep a WindowState and Visibility, the grid object view models a UserControl, and the layer
+    /// factories create their views), so it is followed through the code. Tested here are the rules its mode change
+    /// rests on that load under Mono: which modes the main window offers the logged-in user, and whether the change asks
+    /// for a comment, logged in through the installation manager against the core server stand-in.
     /// </summary>
     public class CoreJobTests
     {
@@ -30,11 +33,11 @@ namespace SolneDor.Controls.Tests
             InstallationManager.GetInstance().GetInstallationIDs().ForEach(id => InstallationManager.GetInstance().Disconnect(id));
         }
 
-        private static VMSEntity Below(HeavyweightEntity entity, long logicalParent)
+        private static VMSEntity Below(HeavyweightEntity entity, long logicalParent, long physicalParent = -1)
         {
             var vmsEntity = entity.ToVMSEntity();
             vmsEntity.LogicalParent = logicalParent;
-            vmsEntity.PhysicalParent = -1;
+            vmsEntity.PhysicalParent = physicalParent;
             return vmsEntity;
         }
 
@@ -49,6 +52,14 @@ namespace SolneDor.Controls.Tests
             server.AddEntity(Below(new Profile { ID = 30, Name = "Operators", Type = EntityType.UserGroup, Enabled = true }, 0));
             server.AddUser(Below(new User { ID = 20, Name = "auditor", Type = EntityType.User, Enabled = true, ProfileID = 30, CommentNecessaryForArchiveMode = true }, 0), "secret");
             server.AddUser(Below(new User { ID = 21, Name = "operator", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
+            var viewer = new User { ID = 22, Name = "viewer", Type = EntityType.User, Enabled = true, ProfileID = 30 };
+            viewer.Rights.Add(new Right(RightType.Live, 41));
+            viewer.Rights.Add(new Right(RightType.Read, 41));
+            server.AddUser(Below(viewer, 0), "secret");
+            server.AddEntity(Below(new VideoServerEntity { ID = 40, Name = "Encoder", Type = EntityType.VideoServer, Enabled = true }, 0, 1));
+            server.AddEntity(Below(new VideoSourceEntity { ID = 41, Name = "Gate", Type = EntityType.VideoInput, Enabled = true }, 0, 40));
+            server.SetParentType(EntityType.VideoInput, EntityType.VideoSource);
+            server.SetParentType(EntityType.VideoSource, EntityType.Camera);
             server.Start(0);
             return server;
         }
@@ -58,6 +69,75 @@ namespace SolneDor.Controls.Tests
             var login = InstallationManager.GetInstance().Init(new ClientLoginInfo
                 { Host = IPAddress.Loopback.ToString(), Port = server.Port, User = user, Password = "secret" });
             Assert.AreEqual(Error.OK, login.Result);
+        }
+
+        /// <summary>The main window's mode and menu flags, which the properties updater sets.</summary>
+        private class MainWindowProperties : IVmsMainWindowViewModelProperties
+        {
+            public DisplayMode CurrentDisplayMode { get; set; }
+            public bool IsOfflineMode { get; set; }
+            public string DisplayUserName { get; set; }
+            public string DisplayServerIP { get; set; }
+            public bool SurveillanceModeAvailable { get; set; }
+            public string SurveillanceModeToolTip { get; set; }
+            public bool ArchiveModeAvailable { get; set; }
+            public string ArchiveModeToolTip { get; set; }
+            public bool ReportModeAvailable { get; set; }
+            public string ReportModeToolTip { get; set; }
+            public bool ConfigModeAvailable { get; set; }
+            public string ConfigModeToolTip { get; set; }
+            public bool LPRModeAvailable { get; set; }
+            public string LPRModeToolTip { get; set; }
+            public bool MultiInstallationLoginAvailable { get; set; }
+            public bool ClientConfigurationAvailable { get; set; }
+            public bool GetProductIDAvailable { get; set; }
+            public bool UploadLicenseAvailable { get; set; }
+            public bool ActivateLicenseAvailable { get; set; }
+            public bool ChangePasswordAvailable { get; set; }
+            public bool CameraSharingAvailable { get; set; }
+            public bool LPRMasterDataEditingModeAvailable { get; set; }
+            public bool CustomFontColorsAvailable { get; set; }
+            public bool SequentialAlarmWindowAvailable { get; set; }
+            public bool ShowWriteProtectionAvailable { get; set; }
+            public bool MultiExportAvailable { get; set; }
+            public bool AccessControlDataEditorAvailable { get; set; }
+        }
+
+        /// <summary>
+        /// The modes the main window offers, as its properties update handler works them out after a login: from each
+        /// logged-in installation's licence and the user's rights (InstallationInfoAdapter), joined by the updater.
+        /// </summary>
+        private static MainWindowProperties ModesAfterLogIn(CoreServer server, string user)
+        {
+            LogIn(server, user);
+            var properties = new MainWindowProperties();
+            var installation = new InstallationInfoAdapter(InstallationManager.GetInstance().GetInstallationFacade(InstallationManager.GetInstance().GetInstallationIDs()[0]));
+            installation.Update();
+            var updater = new VmsMainWindowViewModelPropertiesUpdater(properties);
+            updater.UpdateUserNameAndServerIP(new List<IInstallationFacade> { InstallationManager.GetInstance().GetInstallationFacade(installation.InstallationId) });
+            updater.UpdateAvailabilityAndToolTips(new List<IInstallationInfo> { installation });
+            return properties;
+        }
+
+        [Test]
+        public void TheMainWindowNamesTheCoreAndOffersTheArchiveOnlyToAUserWhoMayReadTheRecordings()
+        {
+            using (var server = Site())
+            {
+                var viewer = ModesAfterLogIn(server, "viewer");
+                Assert.AreEqual("viewer", viewer.DisplayUserName);
+                Assert.AreEqual(IPAddress.Loopback.ToString(), viewer.DisplayServerIP);
+                Assert.IsTrue(viewer.SurveillanceModeAvailable);
+                Assert.IsTrue(viewer.ArchiveModeAvailable);
+                // No configuration right.
+                Assert.IsFalse(viewer.ConfigModeAvailable);
+                LogOut();
+
+                var operatorWithoutRights = ModesAfterLogIn(server, "operator");
+                Assert.IsTrue(operatorWithoutRights.SurveillanceModeAvailable);
+                Assert.IsFalse(operatorWithoutRights.ArchiveModeAvailable);
+                Assert.AreEqual(SolneDor.TextResources.Resource1.TooltipNotAuthorized, operatorWithoutRights.ArchiveModeToolTip);
+            }
         }
 
         [Test]
