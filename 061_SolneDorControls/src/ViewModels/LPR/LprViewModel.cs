@@ -2,7 +2,6 @@ using System;
 using SolneDor.Base;
 using SolneDor.Base.Statistics;
 using SolneDor.BusinessLogic;
-using SolneDor.Base.Statistics;
 using SolneDor.Controls.ViewModels.LPR;
 
 namespace SolneDor.Controls.ViewModels.LPR
