@@ -202,7 +202,7 @@ namespace SolneDor.Controls.ViewModels
             // Reading and writing go through lambdas so the history always works against the
             // current configuration's AlarmCommentHistory, capped at AlarmCommentHistoryMaxSize
             // entries.
-            _autoCompleteHistory = new SolneDor.ClientUI.History(ConfigurationManager.Conf.AlarmCommentHistoryMaxSize, () => { return ConfigurationManager.Conf.AlarmCommentHistory; }, entries => ConfigurationManager.Conf.AlarmCommentHistory = entries);
+            _autoCompleteHistory = new History(ConfigurationManager.Conf.AlarmCommentHistoryMaxSize, () => { return ConfigurationManager.Conf.AlarmCommentHistory; }, entries => ConfigurationManager.Conf.AlarmCommentHistory = entries);
 
             AutoCompleteList = new ObservableCollection<string>();
             // Filled once at construction; comments saved while this pop-up is open do not show
@@ -226,7 +226,7 @@ namespace SolneDor.Controls.ViewModels
                 // meaningful.
                 if (!string.IsNullOrWhiteSpace(Comment))
                 {
-                    _autoCompleteHistory.SetLastUsed(Comment);
+                    _autoCompleteHistory.SetLastUsed(Comment, true);
                 }
                ConfirmAlarmCallback();
             }
@@ -241,7 +241,7 @@ namespace SolneDor.Controls.ViewModels
             {
                 if (!string.IsNullOrWhiteSpace(Comment))
                 {
-                    _autoCompleteHistory.SetLastUsed(Comment);
+                    _autoCompleteHistory.SetLastUsed(Comment, true);
                 }
                 DeferAlarmCallback();
             }  
@@ -256,7 +256,7 @@ namespace SolneDor.Controls.ViewModels
             {
                if (!string.IsNullOrWhiteSpace(Comment))
                 {
-                    _autoCompleteHistory.SetLastUsed(Comment);
+                    _autoCompleteHistory.SetLastUsed(Comment, true);
                 }
                 RejectAlarmCallback();
             }
