@@ -42,6 +42,19 @@ namespace SolneDor.Controls.ViewModels.TreeViews
         }
 
         /// <summary>
+        /// The form in which the configuration pages give their action filter: a check of the entity type.
+        /// </summary>
+        public ActionTreeNodeViewModel(ActionTreeViewModel rootList, bool hideSubBranches, Func<EntityType, bool> isValidAction)
+            : this(rootList, hideSubBranches, null, EntityTypePredicateFilterProvider.From(isValidAction))
+        {
+        }
+
+        public ActionTreeNodeViewModel(ActionTreeViewModel rootList, bool hideSubBranches, Action<ActivityTreeNodeViewModel> checkedChanged, Func<EntityType, bool> isValidAction)
+            : this(rootList, hideSubBranches, checkedChanged, EntityTypePredicateFilterProvider.From(isValidAction))
+        {
+        }
+
+        /// <summary>
         /// Creates a sub node for this node.
         /// </summary>
         /// <returns>The <see cref="ActionTreeNodeViewModel"/> sub node</returns>
@@ -92,6 +105,19 @@ namespace SolneDor.Controls.ViewModels.TreeViews
             // Kept on the tree so that the root node and, through it, every sub node use the same
             // filter.
             FilterProvider = filterProvider;
+        }
+
+        /// <summary>
+        /// The form in which the configuration pages give their action filter: a check of the entity type.
+        /// </summary>
+        public ActionTreeViewModel(bool allowMultiCheck, bool hideSubBranches, Func<EntityType, bool> isValidAction)
+            : this(allowMultiCheck, hideSubBranches, null, EntityTypePredicateFilterProvider.From(isValidAction))
+        {
+        }
+
+        public ActionTreeViewModel(bool allowMultiCheck, bool hideSubBranches, Action<ActivityTreeNodeViewModel> checkedChanged, Func<EntityType, bool> isValidAction)
+            : this(allowMultiCheck, hideSubBranches, checkedChanged, EntityTypePredicateFilterProvider.From(isValidAction))
+        {
         }
 
         /// <summary>

@@ -23,6 +23,19 @@ namespace SolneDor.Controls.ViewModels.TreeViews
             this._filterProvider = filterProvider;
         }
 
+        /// <summary>
+        /// The form in which the configuration pages give their trigger filter: a check of the entity type.
+        /// </summary>
+        public TriggerTreeNodeViewModel(TriggerTreeViewModel rootList, bool hideSubBranches, System.Func<EntityType, bool> isValidTrigger)
+            : this(rootList, hideSubBranches, null, EntityTypePredicateFilterProvider.From(isValidTrigger))
+        {
+        }
+
+        public TriggerTreeNodeViewModel(TriggerTreeViewModel rootList, bool hideSubBranches, System.Action<ActivityTreeNodeViewModel> checkedChanged, System.Func<EntityType, bool> isValidTrigger)
+            : this(rootList, hideSubBranches, checkedChanged, EntityTypePredicateFilterProvider.From(isValidTrigger))
+        {
+        }
+
         protected override EntityTreeNodeViewModel CreateNewTreeNodeViewModel()
         {
             // Children get the same root, sub-branch setting, callback and filter, so every level

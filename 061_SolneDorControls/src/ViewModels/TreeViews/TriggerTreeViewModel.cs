@@ -1,3 +1,4 @@
+using SolneDor.Base;
 using SolneDor.Controls.ViewModels.EntityTree.Filters;
 
 namespace SolneDor.Controls.ViewModels.TreeViews
@@ -18,6 +19,19 @@ namespace SolneDor.Controls.ViewModels.TreeViews
             : base(allowMultiCheck, hideSubBranches, checkedChanged)
         {
             this._filterProvider = filterProvider;
+        }
+
+        /// <summary>
+        /// The form in which the configuration pages give their trigger filter: a check of the entity type.
+        /// </summary>
+        public TriggerTreeViewModel(bool allowMultiCheck, bool hideSubBranches, System.Func<EntityType, bool> isValidTrigger)
+            : this(allowMultiCheck, hideSubBranches, null, EntityTypePredicateFilterProvider.From(isValidTrigger))
+        {
+        }
+
+        public TriggerTreeViewModel(bool allowMultiCheck, bool hideSubBranches, System.Action<ActivityTreeNodeViewModel> checkedChanged, System.Func<EntityType, bool> isValidTrigger)
+            : this(allowMultiCheck, hideSubBranches, checkedChanged, EntityTypePredicateFilterProvider.From(isValidTrigger))
+        {
         }
 
         protected override EntityTreeNodeViewModel CreateEntityTreeNodeViewModel()
