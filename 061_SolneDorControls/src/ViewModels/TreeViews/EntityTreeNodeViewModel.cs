@@ -305,6 +305,15 @@ namespace SolneDor.Controls.ViewModels.TreeViews
         }
 
         /// <summary>
+        /// The form in which the configuration pages set up the root of their trigger and action trees: all
+        /// loaded, bottom-up visibility, as <see cref="TreeViewModelHelper"/> sets up those trees.
+        /// </summary>
+        public void SetModel(LightweightEntity userEntity)
+        {
+            SetModel(userEntity, null, TreeLoadingLogic.All, TreeVisibilityLogic.BOTTOM_UP);
+        }
+
+        /// <summary>
         /// Sets the model.
         /// </summary>
         /// <param name="userEntity">The user entity.</param>
