@@ -11,9 +11,12 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.HeavyweightEvents;
+using SolneDor.Base.Configuration;
 using SolneDor.Controls.Archive;
+using SolneDor.Controls.ViewModels.Export;
 using SolneDor.DataAccess;
 using SolneDor.Media.GridObjects;
+using SolneDor.TextResources;
 
 namespace SolneDor.Controls.Tests
 {
@@ -186,6 +189,39 @@ namespace SolneDor.Controls.Tests
             Assert.AreEqual(5000, Next(sentTo));
             camera.Verify(c => c.Play(5000));
             Assert.AreEqual(new[] { "play", "pause" }, reported);
+        }
+
+        /// <summary>
+        /// The export view's time check, on the export view model as the program opens it for the site: an empty or
+        /// reversed range is refused, a range in the past is taken, and one that starts after now is refused unless
+        /// the export is scheduled to start later.
+        /// </summary>
+        [Test]
+        public void TheExportTimeCheckRefusesAnEmptyOrReversedRangeAndTakesAGoodOne()
+        {
+            using (var server = Site())
+            {
+                var installationID = LogIn(server);
+                var root = InstallationManager.GetInstance().GetInstallationFacade(installationID).EntityAgent.GetLightweightEntity(0);
+                var export = new ExportMainViewModel(InstallationManager.GetInstance(), root, new LightweightEntity[0], new SolneDorExportSettings());
+                var now = new DateTime(2024, 5, 1, 12, 0, 0);
+                var validator = new ExportMainViewModelValidator(Mock.Of<ITimeService>(t => t.Now == now));
+                string Check(DateTime from, DateTime till)
+                {
+                    export.ExportMediaTime.From.Value = from;
+                    export.ExportMediaTime.Till.Value = till;
+                    return validator.ValidateTime(export);
+                }
+
+                Assert.AreEqual(Resource1.Export_Validation_StartEndInvalid, Check(now.AddHours(-1), now.AddHours(-1)));
+                Assert.AreEqual(Resource1.Export_Validation_StartEndInvalid, Check(now.AddHours(-1), now.AddHours(-2)));
+                Assert.AreEqual("", Check(now.AddHours(-2), now.AddHours(-1)));
+                Assert.AreEqual(Resource1.Export_Validation_StartInFuture, Check(now.AddHours(1), now.AddHours(2)));
+
+                export.Schedule = true;
+                export.ExportStartTime = new ViewModels.DateAndTimeOfDayViewModel { Value = now.AddHours(3) };
+                Assert.AreEqual("", Check(now.AddHours(1), now.AddHours(2)));
+            }
         }
     }
 }

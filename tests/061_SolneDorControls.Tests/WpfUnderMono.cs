@@ -27,6 +27,14 @@ namespace System.Windows.Media.Imaging
 
 namespace System.Windows
 {
+    /// <summary>The state a view model keeps of its window (061's window positioning).</summary>
+    public enum WindowState
+    {
+        Normal,
+        Minimized,
+        Maximized
+    }
+
     public class ExitEventArgs : EventArgs
     {
     }
