@@ -69,6 +69,46 @@ namespace System.Windows
     }
 }
 
+namespace System.Windows
+{
+    /// <summary>The metadata of 061's dependency properties (LoginTimeoutViewModel's Timeout).</summary>
+    public class UIPropertyMetadata : PropertyMetadata
+    {
+        public UIPropertyMetadata(object defaultValue) : base(defaultValue)
+        {
+        }
+    }
+}
+
+namespace System.Windows.Data
+{
+    /// <summary>The converter contract that 061's converters implement.</summary>
+    public interface IValueConverter
+    {
+        object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture);
+
+        object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture);
+    }
+
+    public sealed class ValueConversionAttribute : Attribute
+    {
+        public ValueConversionAttribute(Type sourceType, Type targetType)
+        {
+        }
+    }
+}
+
+/// <summary>The first commit's tests of 061 run before any fixture registers the stand-ins.</summary>
+[NUnit.Framework.SetUpFixture]
+public class WpfUnderMonoSetUp
+{
+    [NUnit.Framework.OneTimeSetUp]
+    public void Resolve()
+    {
+        SolneDor.BusinessLogic.Tests.WpfUnderMono.Resolve();
+    }
+}
+
 namespace SolneDor.BusinessLogic.Tests
 {
     internal static class WpfUnderMono

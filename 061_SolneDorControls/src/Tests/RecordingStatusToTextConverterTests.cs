@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using NUnit.Framework;
 using SolneDor.TextResources;
+using SolneDor.Controls.Converters;
 
 namespace SolneDor.Controls.Tests
 {
