@@ -226,7 +226,7 @@ namespace SolneDor.Controls.ViewModels
                 // meaningful.
                 if (!string.IsNullOrWhiteSpace(Comment))
                 {
-                    _autoCompleteHistory.SetLastUsed(Comment);
+                    _autoCompleteHistory.SetLastUsed(Comment, true);
                 }
                ConfirmAlarmCallback();
             }
@@ -241,7 +241,7 @@ namespace SolneDor.Controls.ViewModels
             {
                 if (!string.IsNullOrWhiteSpace(Comment))
                 {
-                    _autoCompleteHistory.SetLastUsed(Comment);
+                    _autoCompleteHistory.SetLastUsed(Comment, true);
                 }
                 DeferAlarmCallback();
             }  
@@ -256,7 +256,7 @@ namespace SolneDor.Controls.ViewModels
             {
                if (!string.IsNullOrWhiteSpace(Comment))
                 {
-                    _autoCompleteHistory.SetLastUsed(Comment);
+                    _autoCompleteHistory.SetLastUsed(Comment, true);
                 }
                 RejectAlarmCallback();
             }
