@@ -35,6 +35,14 @@ namespace SolneDor.BusinessLogic
             return Error.OK;
         }
 
+        /// <summary>
+        /// Has the core run the alarm scenario as a test.
+        /// </summary>
+        public Error TestAlarm(long alarmID)
+        {
+            return _proxy.TestAlarm(alarmID, VmsTimeout.Default);
+        }
+
         public Alarm GetAlarmScenario(long id)
         {
             return _alarmScenarios?.Get(id);

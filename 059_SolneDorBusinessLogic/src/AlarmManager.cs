@@ -264,6 +264,14 @@ namespace SolneDor.BusinessLogic
         }
 
         /// <summary>
+        /// The alarm page's test run of a saved alarm scenario, by the core of its installation.
+        /// </summary>
+        public Error TestAlarm(Guid installationID, long alarmID)
+        {
+            return Installations.GetInstallation(installationID)?.AlarmAgent?.TestAlarm(alarmID) ?? new Error(ErrorCode.ObjectNotFound);
+        }
+
+        /// <summary>
         /// A button starts an alarm: its trigger is announced to the installation, which starts the alarms it triggers.
         /// </summary>
         public void TriggerAlarmStart(Guid installationID, long alarmID, long buttonID)

@@ -15,13 +15,13 @@ namespace SolneDor.ConfigurationUI
     /// </summary>
     public class ActivityChoiceViewModel : ObservableObject
     {
-        public ActivityChoiceViewModel(ConfigLayerViewModel configLayerViewModel, ActivityTreeViewModel activities)
+        public ActivityChoiceViewModel(IConfigLayerViewModel configLayerViewModel, ActivityTreeViewModel activities)
         {
             ConfigLayerViewModel = configLayerViewModel;
             Activities = activities;
         }
 
-        public ConfigLayerViewModel ConfigLayerViewModel { get; private set; }
+        public IConfigLayerViewModel ConfigLayerViewModel { get; private set; }
 
         public ActivityTreeViewModel Activities { get; private set; }
 

@@ -172,6 +172,14 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
             get { return _alarmInformation.IsLowPriority(Priority); }
         }
 
+        /// <summary>
+        /// Whether an alarm of this priority is a low priority one (the alarm pages check a priority not saved yet).
+        /// </summary>
+        public static bool IsLowPriority(int priority)
+        {
+            return new AlarmInformation().IsLowPriority(priority);
+        }
+
         [XmlIgnore]
         public bool IsMiddlePriorityAlarm
         {

@@ -148,7 +148,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
                     // Only branch and branch group nodes can own a right; the search compares the
                     // node ID with the right's EntityID.
-                    branch = this.FindNode(n => (n.EntityModel != null && ((n.EntityModel.Type == (long)EntityTypes.BRANCH) || (n.EntityModel.Type == (long)EntityTypes.BRANCHGROUP)) && n.ID == r.EntityID), false) as AdminRightsTreeNodeViewModel;
+                    branch = this.FindNode(n => (n.EntityModel != null && (((long)n.EntityModel.Type == (long)EntityTypes.BRANCH) || ((long)n.EntityModel.Type == (long)EntityTypes.BRANCHGROUP)) && n.ID == r.EntityID), false) as AdminRightsTreeNodeViewModel;
 
                     if (branch != null)
                     {
@@ -250,8 +250,8 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
             var rights = new List<Right>();
 
             foreach (var n in this.FindAllNodes(n => 
-                n.EntityModel?.Type == (long)EntityTypes.BRANCH 
-                || n.EntityModel?.Type == (long)EntityTypes.BRANCHGROUP, true))
+                (long?)n.EntityModel?.Type == (long)EntityTypes.BRANCH 
+                || (long?)n.EntityModel?.Type == (long)EntityTypes.BRANCHGROUP, true))
             {
                 AdminRightsTreeNodeViewModel branchNode;
 
