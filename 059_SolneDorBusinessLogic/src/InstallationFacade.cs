@@ -377,13 +377,30 @@ namespace SolneDor.BusinessLogic
                 return error;
             }
             ClientId = userID;
+            return SetCurrentProfile(userID, loginInfo.GetProfile, false);
+        }
 
+        /// <summary>
+        /// The change-profile menu command: the current user's profile chosen again as at the login; a choice that is
+        /// cancelled changes nothing.
+        /// </summary>
+        public Error ChangeProfile(Func<List<Profile>, Profile> getProfile)
+        {
+            return SetCurrentProfile(AuthAgent.CurrentUserID, getProfile, true);
+        }
+
+        private Error SetCurrentProfile(long userID, Func<List<Profile>, Profile> getProfile, bool cancelable)
+        {
             var profile = new ProfileProvider(this).GetUserProfile(userID, TokenAgent.Token);
             if (profile.Result != Error.OK)
             {
                 return profile.Result;
             }
-            var chosen = loginInfo.GetProfile != null ? loginInfo.GetProfile(new List<Profile> { profile.ReturnValue }) : profile.ReturnValue;
+            var chosen = getProfile != null ? getProfile(new List<Profile> { profile.ReturnValue }) : profile.ReturnValue;
+            if (chosen == null && cancelable)
+            {
+                return new Error(ErrorCode.UserCancel);
+            }
             var details = new UserLoginDetails
             {
                 UserID = userID,

@@ -152,6 +152,17 @@ namespace SolneDor.BusinessLogic
             return new MethodResult<IEnumerable<CountingEventData>>(CountingUnsupported);
         }
 
+        /// <summary>The counting data of a rule (the counting window's test data): none is kept, as above.</summary>
+        public static Error AddCountEventData(this IRecognitionAgent agent, CountingEventData data)
+        {
+            return CountingUnsupported;
+        }
+
+        public static Error DeleteCountingData(this IRecognitionAgent agent, long ruleUniqueID)
+        {
+            return CountingUnsupported;
+        }
+
         private static Error CountingUnsupported => new Error(ErrorCode.FunctionUnsupported);
 
         private static LPREventData ToLPREventData(LprEventData data)

@@ -27,6 +27,7 @@ using SolneDor.ImageResources;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using DevExpressThemeManager = DevExpress.Xpf.Core.ApplicationThemeHelper;
 using SolneDor.TextResources;
+using Configuration = SolneDor.Base.Configuration.Configuration;
 
 namespace SolneDor.ClientUI
 {
@@ -280,7 +281,8 @@ namespace SolneDor.ClientUI
         {
             var applicationViewModel = new ApplicationViewModel(new DefaultDispatcherWrapper(), ButtonHelper.GetInstance(), false, offlineMode);
             ApplicationViewModel.ViewModel = applicationViewModel;
-            applicationViewModel.GetConfigLayerViewModel = ConfigLayerViewModelFactory.CreateViewModel;
+            SetConfigurationViews(applicationViewModel);
+            applicationViewModel.CloseDeviceFinderView = () => _deviceFinderView?.Close();
             applicationViewModel.Init(offlineMode);
             applicationViewModel.Windows.CollectionChanged += OnWindowsChanged;
             applicationViewModel.Init(ConfigurationManager.Conf);
@@ -302,6 +304,15 @@ namespace SolneDor.ClientUI
             new DisconnectedWindowHandler().Init();
             ActivityTrackerHandler.CheckInactivityTimeout();
         }
+
+        /// <summary>
+        /// The configuration mode's views, which the configuration UI has: its configuration layers, the add-hardware and
+        /// copy wizards, the alarm wizards and the device finder (App.ConfigurationUI.cs).
+        /// </summary>
+        partial void SetConfigurationViews(ApplicationViewModel applicationViewModel);
+
+        /// <summary>The open device finder, which leaving the configuration mode closes.</summary>
+        private Window _deviceFinderView;
 
         /// <summary>
         /// A window that leaves the application view model's windows is hidden (once it has finished closing, if the user

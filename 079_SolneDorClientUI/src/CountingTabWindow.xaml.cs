@@ -165,7 +165,7 @@ namespace SolneDor.ClientUI
 
             // Clicks anywhere on the grid are forwarded to the chart line handler of the tab
             // control view model.
-            vm.CountingWindow.CountingTabControlVm.ChartElementLine_MouseLeftButtonDown();
+            vm.CountingWindow.CountingTabControlVm.ChartElementLine_MouseLeftButtonDown(sender, e);
         }
 
         #region Thumb

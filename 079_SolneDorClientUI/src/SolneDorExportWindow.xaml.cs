@@ -1,6 +1,7 @@
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.Controls;
+using SolneDor.Controls.ViewModels.ListViewModels;
 using SolneDor.TextResources;
 using System;
 using System.Runtime.InteropServices;

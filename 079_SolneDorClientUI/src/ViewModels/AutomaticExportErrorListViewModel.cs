@@ -130,7 +130,7 @@ namespace SolneDor.ClientUI.ViewModels
                         return new SolneDor.Base.Error(ErrorCode.ALoose_GeneralFailure);
                     if (find.InstallationID.Equals(automaticexporterror.InstallationID))
                     {
-                        if(find.ID.Equals(automaticexporterror.MultimediaDatabaseID)) 
+                        if(find.ID.Equals(automaticexporterror.DeviceManagerID)) 
                         {
                             return model.RetryAutomaticExportError(automaticexporterror);
                         }
@@ -158,7 +158,7 @@ namespace SolneDor.ClientUI.ViewModels
                         return new SolneDor.Base.Error(ErrorCode.ALoose_GeneralFailure);
                     if (find.InstallationID.Equals(automaticexporterror.InstallationID))
                     {
-                        if (find.ID.Equals(automaticexporterror.MultimediaDatabaseID))
+                        if (find.ID.Equals(automaticexporterror.DeviceManagerID))
                         {
                             return model.DiscardAutomaticExportError(automaticexporterror);
                         }

@@ -22,7 +22,7 @@ namespace SolneDor.ClientUI.ViewModels
         public MethodResult<List<AutomaticExportError>> GetAutomaticExportErrors()
         {
             // Walks entity to CASE child to CASEMULTIMEDIADATABASECONTAINER child. The container's
-            // installation and ID address the MultimediaDatabaseAgent. If either step is missing,
+            // installation and ID address the ImportExportAgent. If either step is missing,
             // a general failure is returned instead of calling the server.
             var find = base.LightweightEntity.GetLogicalChildren().Find(c => c.IsEqualOrSubtypeOf(EntityType.CASE));
             if (find == null)
@@ -33,7 +33,7 @@ namespace SolneDor.ClientUI.ViewModels
 
             // Runs on a worker task when called from the list's Query, so it must not touch UI
             // state.
-            var result = new MultimediaDatabaseAgent(find.InstallationID, find.ID).GetAutomaticExportErrors(VmsTimeout.Default);
+            var result = new ImportExportAgent(find.InstallationID, find.ID).GetAutomaticExportErrors(VmsTimeout.Default);
             return result;
         }
 
@@ -49,7 +49,7 @@ namespace SolneDor.ClientUI.ViewModels
             
             // Follows the same entity path as GetAutomaticExportErrors. The error object is passed
             // to the server as given.
-            return new MultimediaDatabaseAgent(find.InstallationID, find.ID).RetryAutomaticExportError(automaticexporterror, VmsTimeout.Default);
+            return new ImportExportAgent(find.InstallationID, find.ID).RetryAutomaticExportError(automaticexporterror, VmsTimeout.Default);
         }
 
         public Error DiscardAutomaticExportError(AutomaticExportError automaticexporterror)
@@ -63,7 +63,7 @@ namespace SolneDor.ClientUI.ViewModels
 
 
             // Follows the same entity path as GetAutomaticExportErrors.
-            return new MultimediaDatabaseAgent(find.InstallationID, find.ID).DiscardAutomaticExportError(automaticexporterror, VmsTimeout.Default);
+            return new ImportExportAgent(find.InstallationID, find.ID).DiscardAutomaticExportError(automaticexporterror, VmsTimeout.Default);
         }
     }
 }

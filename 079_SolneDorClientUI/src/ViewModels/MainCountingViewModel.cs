@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Linq;
 using System.Collections.Generic;
 using SolneDor.Base;
+using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Counting;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic;
@@ -160,7 +161,7 @@ namespace SolneDor.ClientUI.ViewModels
             this.CountingWindow.DelegateSaveTemplate = delegate (NewQueryViewModel data)
             {
                 var dialog = new SolneDor.Controls.Counting.Dialogs.ChooseTemplateScenario();
-                var dialogViewModel = new SolneDor.Controls.ViewModels.Counting.DialogViewModel.ChooseTemplateScenarioViewModel();
+                var dialogViewModel = new SolneDor.Controls.ChooseTemplateScenarioViewModel();
                 dialog.DataContext = dialogViewModel;
                 SolneDor.Controls.VmsDialogs.ShowDialog(dialog);
                 if (!dialogViewModel.Abort)
@@ -378,7 +379,7 @@ namespace SolneDor.ClientUI.ViewModels
 
             if ((end.Month - start.Month) != 0)
             {
-                selected = NewScenarioViewModel.PeriodTypes.Month;
+                selected = NewScenarioViewModel.PeriodTypes.MONTHS;
                 // Example: 1 Jan to 31 Mar is 89 days; 89/30 = 2, which differs from the 3 of the
                 // month difference + 1, and the end day 31 is above 15, so the count is 2.
                 if (range.Days / 30 == (end.Month - start.Month) + 1)
@@ -390,24 +391,24 @@ namespace SolneDor.ClientUI.ViewModels
             }
             else if ((end.DayOfYear - start.DayOfYear) / 7 >= 1 && (end.DayOfYear - start.DayOfYear) / 7 <= 4 && (WeekDifInt == 0 || WeekDifInt == 1 || WeekDifInt == 6))
             {
-                selected = NewScenarioViewModel.PeriodTypes.Week;
+                selected = NewScenarioViewModel.PeriodTypes.WEEKS;
                 start_value = range.Days / 7 - 1;
             }
             // calc rest of days
             else if (end.Day - start.Day > 0)
             {
-                selected = NewScenarioViewModel.PeriodTypes.Day;
+                selected = NewScenarioViewModel.PeriodTypes.DAYS;
                 start_value = range.Days - 1;
             }
             // calc rest of hours
             else if (end.Hour - start.Hour > 0)
             {
-                selected = NewScenarioViewModel.PeriodTypes.Hour;
+                selected = NewScenarioViewModel.PeriodTypes.HOURS;
                 start_value = range.Hours - 1;
             }
             else
             {
-                selected = NewScenarioViewModel.PeriodTypes.Minute;
+                selected = NewScenarioViewModel.PeriodTypes.MINUTES;
                 start_value = range.Minutes - 1;
             }
             return new Tuple<NewScenarioViewModel.PeriodTypes, int>(selected, start_value);

@@ -66,7 +66,7 @@ namespace SolneDor.ClientUI.ViewModels
 
 			LightweightEntity camera = cameraObject.EntityModel;
 
-			if (camera.IsEqualOrSubtypeOf(ClassIDs.EntityVideoSource))
+			if (camera.IsEqualOrSubtypeOf(EntityType.VideoSource))
 			{
 				// The lookup result is cast without checking its error code; the
 				// IsEqualOrSubtypeOf check above is what limits this to video sources.

@@ -20,6 +20,7 @@ using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.TextResources;
 using SolneDor.Controls.ViewModels.AccessControl;
 using SolneDor.ImageResources;
+using OemResources = SolneDor.TextResources.OemResources;
 
 namespace SolneDor.ClientUI.ViewModels
 {
@@ -418,7 +419,7 @@ namespace SolneDor.ClientUI.ViewModels
                 Splash = new SplashWindow { DataContext = splashVM };
                 // Design mode is set again right before login, because the user may have been able
                 // to change mode while the splash was open.
-                splashVM.BeforeLogin = () => ApplicationViewModel.ViewModel.SetDisplayMode(DisplayMode.Design);
+                splashVM.BeforeLogin = () => ApplicationViewModel.ViewModel.SetDisplayMode(DisplayMode.Design, null);
                 splashVM.LoginFinished = ChangeUserCallback;
 
                 Splash.ShowDialog();
@@ -714,7 +715,7 @@ namespace SolneDor.ClientUI.ViewModels
                                 GetProfile = ShowProfileDialog
                             };
             Splash = new SplashWindow { DataContext = splashVM };
-            splashVM.BeforeLogin = () => ApplicationViewModel.ViewModel.SetDisplayMode(DisplayMode.Design);
+            splashVM.BeforeLogin = () => ApplicationViewModel.ViewModel.SetDisplayMode(DisplayMode.Design, null);
             splashVM.LoginFinished = DisconnectCallback;
 
             Splash.ShowDialog();
@@ -1193,7 +1194,7 @@ namespace SolneDor.ClientUI.ViewModels
             // Only installations licensed for LPR mode are offered.
             Predicate<Guid> filter = installationID1 =>
                 {
-                    return LicenseCheck.IsLicensed(installationID1, l => l.EnableLPRMode);
+                    return new LicenseCheck().IsLicensed(installationID1, l => l.EnableLPRMode);
                 };
 
             var instID = SolneDor.Controls.InstallationChoice.InstallationID(VmsDialogs.OwnerWindow, filter);
@@ -1232,7 +1233,7 @@ namespace SolneDor.ClientUI.ViewModels
             // branch.
             Predicate<Guid> filter = installationID1 =>
             {
-                var accessControlLicenseEnabled = SolneDor.BusinessLogic.LicenseCheck.IsLicensed(installationID1, l => l.EnableAccessControl);
+                var accessControlLicenseEnabled = new SolneDor.BusinessLogic.LicenseCheck().IsLicensed(installationID1, l => l.EnableAccessControl);
                 var installationFacade = InstallationManager.GetInstance().GetInstallation(installationID1);
                 var branchID = installationFacade.EntityAgent.GetLightweightEntity(installationFacade.AuthAgent.CurrentUserID).GetBranchID();
                 var accessControlRightEnabled = RightsCheck.CurrentUserHasRight(installationID1, branchID, RightType.AccessControl);
@@ -1243,7 +1244,7 @@ namespace SolneDor.ClientUI.ViewModels
             if (!instID.Equals(Guid.Empty))
             {
                 var accessControlDataEditor = new AccessControlMasterDataEditor();
-                var viewModel = new AccessControlMasterDataEditorViewModel(instID);
+                var viewModel = new AccessControlMasterDataEditorViewModel();
                 accessControlDataEditor.DataContext = viewModel;
                 // Closed is subscribed before the window is shown, so the guard flag is always
                 // cleared.

@@ -307,7 +307,7 @@ namespace SolneDor.ClientUI.ViewModels
         /// <summary>
         /// OK is always allowed; there is no selection to validate in this dialog.
         /// </summary>
-        protected override bool OKCanExecute()
+        protected override bool OkCanExecute()
         {
             return true;
         }
