@@ -93,6 +93,7 @@ namespace CoreServerStandIn
                 ["Announce"] = (session, request) => Record(VMSEvent.FromGObject(request)),
                 ["GetEvents"] = GetEvents,
                 ["GetEventSlices"] = GetEvents,
+                ["SetPassword"] = SetPassword,
                 ["Login"] = (session, request) => IsUser(Arg(request, 2).AsInt8) ? Answer(null) : Failure(ErrorCode.CoreCallingUserUnknown),
                 ["OpenContentStream"] = OpenContentStream,
                 ["SetStreamParameter"] = (session, request) => Answer(null),
@@ -141,7 +142,7 @@ namespace CoreServerStandIn
             AddEntity(user);
             lock (_lock)
             {
-                _passwords[user.ID] = password;
+                _passwords[user.ID] = password == null ? null : CryptUtils.CreateHashFromSaltAndPass(Salt, password);
             }
         }
 
@@ -390,7 +391,7 @@ namespace CoreServerStandIn
             }
             error = string.IsNullOrEmpty(userName) ? ErrorCode.CoreUserNotAutheticated
                 : user == null ? ErrorCode.CoreCallingUserUnknown
-                : password == null || !string.Equals(CryptUtils.CreateHashFromSaltAndPass(Salt, password), hashedPassword, StringComparison.OrdinalIgnoreCase) ? ErrorCode.CorePasswordWrong
+                : password == null || !string.Equals(password, hashedPassword, StringComparison.OrdinalIgnoreCase) ? ErrorCode.CorePasswordWrong
                 : ErrorCode.OK;
             return error == ErrorCode.OK ? user : null;
         }
@@ -474,6 +475,23 @@ namespace CoreServerStandIn
             var payload = $"{{\"uid\":{user.ID},\"name\":{HttpUtility.JavaScriptStringEncode(user.Name, true)},\"gids\":[],\"exp\":{expiry},\"host\":\"{IPAddress.Loopback}\"}}";
             var token = Base64Url(Encoding.UTF8.GetBytes("{\"alg\":\"HS256\",\"typ\":\"JWT\"}")) + "." + Base64Url(Encoding.UTF8.GetBytes(payload));
             return Encoding.UTF8.GetBytes(token + "." + Signature(token));
+        }
+
+        /// <summary>
+        /// A logged-in user's new password (hashed with the salt) for a known user: the next login checks it.
+        /// </summary>
+        private MethodResult<GObject> SetPassword(Session session, GObject request)
+        {
+            long userId = Arg(request, 1).AsInt8;
+            lock (_lock)
+            {
+                if (session.UserId < 0 || !_passwords.ContainsKey(userId))
+                {
+                    return Failure(ErrorCode.CoreCallingUserUnknown);
+                }
+                _passwords[userId] = Arg(request, 2).AsString;
+            }
+            return Answer(null);
         }
 
         private MethodResult<GObject> NewToken(long userId)
