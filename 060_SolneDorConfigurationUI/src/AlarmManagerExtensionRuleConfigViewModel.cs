@@ -7,6 +7,7 @@ using System.Windows.Input;
 using SolneDor.Base;
 using System.Linq;
 using SolneDor.Controls;
+using SolneDor.Controls.ViewModels.Counting;
 using SolneDor.TextResources;
 using System.Windows.Controls;
 
@@ -324,6 +325,10 @@ namespace SolneDor.ConfigurationUI
         SolneDor.Controls.VmsDialogs.ShowInfo(SolneDor.Controls.VmsDialogs.DefaultWindow, Resource1.AlarmManagerExtenion_RuleVaAndReport
           , Resource1.AlarmManagerExtension_RuleVaAndReportDesc);
       }
+    }
+
+    public override void UpdateEntity(IEntityAgent entityAgent)
+    {
     }
 
     /// <summary>

@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
+using JetBrains.Annotations;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
 using SolneDor.BusinessLogic;

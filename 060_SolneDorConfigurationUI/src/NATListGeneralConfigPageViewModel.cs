@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using SolneDor.Base;
+using SolneDor.BusinessLogic;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.TextResources;
@@ -134,6 +135,10 @@ namespace SolneDor.ConfigurationUI
             IgnoreModified = true;
             PageCaption = Resource1.Common_General; //Evil Hack: Main page caption has to be set sometime... we abuse the fact that pages are initialized here
             IgnoreModified = false;
+        }
+
+        public override void UpdateEntity(IEntityAgent entityAgent)
+        {
         }
 
         /// <summary>
