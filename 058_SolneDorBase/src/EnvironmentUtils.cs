@@ -119,6 +119,12 @@ namespace SolneDor.Base
             }
         }
 
+        /// <summary>True if the address is a loopback address or one of this machine's addresses.</summary>
+        public static bool IsLocal(this IPAddress address)
+        {
+            return IPAddress.IsLoopback(address) || IsLocal(address.ToString());
+        }
+
         /// <summary>True if the host is this machine: a loopback address, its name or one of its addresses.</summary>
         public static bool IsLocal(string host)
         {

@@ -86,6 +86,18 @@ namespace SolneDor.BusinessLogic
 
         MethodResult<Boolean> GetEnableXmlExportUnknown();
 
+        MethodResult<Color> GetUnknownPlatesTextColor();
+
+        Error SetEnableXmlExportUnknown(bool enable);
+
+        Error SetEnableAdHockMode(bool enable);
+
+        Error SetEnableOutdatedAdHockMode(bool enable);
+
+        Error SetUnknownPlatesBackColor(Color color);
+
+        Error SetUnknownPlatesTextColor(Color color);
+
         HeavyweightEntities.LPRLane GetLprLane(Int64 id);
 
         HeavyweightEntities.LprVcaLane GetLprVcaLane(Int64 id);

@@ -115,6 +115,11 @@ namespace SolneDor.BusinessLogic
 
         public LocateServiceResult PreferredCoreServiceLocation => null;
 
+        /// <summary>The core the installation is connected to (the main core's location where it is known), or null before
+        /// the login.</summary>
+        public LocateServiceResult CoreServiceMasterLocation => MainCoreServiceLocation ??
+            (EntityAgent?.CoreServiceAddress is ServerAddress core ? new LocateServiceResult(-1, core.Host, core.Port) : null);
+
         public bool IsMainCoreServiceAvailable => EntityAgent?.IsMainCoreServiceAvailable ?? false;
 
         /// <summary>Set by the client's login, which compares the core's version with its own.</summary>

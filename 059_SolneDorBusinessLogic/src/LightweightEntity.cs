@@ -308,7 +308,7 @@ namespace SolneDor.BusinessLogic
             PhysicalChildrenIDs.CollectionChanged += (o, args) => OnPhysicalChildrenIDsOnCollectionChanged();
         }
 
-        public LightweightEntity(Guid installationID, long id, string name, EntityType type, long mediaID, bool enabled, int status, string description = "")
+        public LightweightEntity(Guid installationID, long id, string name, EntityType type, long mediaID = -1, bool enabled = true, int status = 0, string description = "")
             : this()
         {
             InstallationID = installationID;

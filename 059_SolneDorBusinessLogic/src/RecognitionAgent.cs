@@ -28,9 +28,10 @@ namespace SolneDor.BusinessLogic
         public RecognitionAgent(IInstallationRepository installationRepository)
         {
             _installationRepository = installationRepository;
+            Header = new RecognitionDataHeader { Store = StoreGenericFieldTitles };
         }
 
-        public RecognitionDataHeader Header { get; } = new RecognitionDataHeader();
+        public RecognitionDataHeader Header { get; }
 
         public string ModuleGuid => _entityAgent?.InstallationID.ToString();
 
@@ -102,6 +103,66 @@ namespace SolneDor.BusinessLogic
             return FromSettings(settings => string.IsNullOrEmpty(settings.UnknownLicensePlate?.BackgroundColor)
                 ? Colors.Transparent
                 : (Color)ColorConverter.ConvertFromString(settings.UnknownLicensePlate.BackgroundColor));
+        }
+
+        public MethodResult<Color> GetUnknownPlatesTextColor()
+        {
+            return FromSettings(settings => string.IsNullOrEmpty(settings.UnknownLicensePlate?.FontColor)
+                ? Colors.Black
+                : (Color)ColorConverter.ConvertFromString(settings.UnknownLicensePlate.FontColor));
+        }
+
+        /// <summary>
+        /// Changes the global OCR settings entity and stores it on the core.
+        /// </summary>
+        private Error ChangeSettings(Action<GlobalOcrSettings> change)
+        {
+            var settings = GetSettings();
+            if (settings.Result != Error.OK)
+            {
+                return settings.Result;
+            }
+            change(settings.ReturnValue);
+            return _entityAgent.SetEntity(settings.ReturnValue, VmsTimeout.Default);
+        }
+
+        private static UnknownLicensePlate Unknown(GlobalOcrSettings settings)
+        {
+            return settings.UnknownLicensePlate ?? (settings.UnknownLicensePlate = new UnknownLicensePlate());
+        }
+
+        public Error SetEnableXmlExportUnknown(bool enable)
+        {
+            return ChangeSettings(settings => Unknown(settings).EnableXmlExport = enable);
+        }
+
+        public Error SetEnableAdHockMode(bool enable)
+        {
+            return ChangeSettings(settings => Unknown(settings).EnableAdHocModeForUnknownLicensePlate = enable);
+        }
+
+        public Error SetEnableOutdatedAdHockMode(bool enable)
+        {
+            return ChangeSettings(settings => (settings.InvalidTicket ?? (settings.InvalidTicket = new InvalidTicket())).EnableAdHocModeForInvalidTicket = enable);
+        }
+
+        public Error SetUnknownPlatesBackColor(Color color)
+        {
+            return ChangeSettings(settings => Unknown(settings).BackgroundColor = color.ToString());
+        }
+
+        public Error SetUnknownPlatesTextColor(Color color)
+        {
+            return ChangeSettings(settings => Unknown(settings).FontColor = color.ToString());
+        }
+
+        /// <summary>
+        /// Stores the user defined master data fields in the order of their indexes.
+        /// </summary>
+        private Error StoreGenericFieldTitles(IEnumerable<GenericDataFieldHeader> headers)
+        {
+            return ChangeSettings(settings => settings.UserDefinedMasterDataFields = headers.OrderBy(h => h.Index)
+                .Select(h => new UserDefinedMasterDataField { Title = h.Title, Required = h.Obligation, Searchable = h.Searchable }).ToList());
         }
 
         public MethodResult<List<GenericDataFieldHeader>> LoadGenericFieldTitles()

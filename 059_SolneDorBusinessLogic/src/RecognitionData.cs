@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using SolneDor.Base;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 
@@ -65,6 +66,22 @@ namespace SolneDor.BusinessLogic {
 		/// Property - List of additional masterdata fields
 		/// </summary>
 		public IEnumerable<GenericDataFieldHeader> GenericFieldProperties => _genericFieldPropertiesProperty.AsReadOnly();
+
+		/// <summary>
+		/// Where the headers are stored; set by the recognition agent that owns this header.
+		/// </summary>
+		internal Func<IEnumerable<GenericDataFieldHeader>, Error> Store { get; set; }
+
+		/// <summary>
+		/// Stores the edited headers and takes them as this header's fields.
+		/// </summary>
+		public Error StoreGenericFieldProperties(List<GenericDataFieldHeader> headers) {
+			Error result = Store?.Invoke(headers) ?? Error.OK;
+			if (result == Error.OK) {
+				_genericFieldPropertiesProperty = headers.OrderBy(h => h.Index).ToList();
+			}
+			return result;
+		}
 
 		#endregion
 	}

@@ -19,7 +19,7 @@ namespace SolneDor.ConfigurationUI
     public class AlarmManagerExtensionConfigLayerViewModel : ConfigLayerViewModel
     {
         #region Properties
-        public RecognitionAgent RecAgent => InstallationManager.GetInstance().GetInstallation(this.InstallationID).RecognitionAgent;
+        public IRecognitionAgent RecAgent => InstallationManager.GetInstance().GetInstallation(this.InstallationID).RecognitionAgent;
         public IEntityAgent EntAgent => InstallationManager.GetInstance().GetInstallation(this.InstallationID).EntityAgent;
         #endregion
 

@@ -106,7 +106,7 @@ namespace SolneDor.ConfigurationUI
                 return InstallationManager.GetInstance().GetInstallation(this.LayerLightweightEntity.InstallationID).EntityAgent;
             }
         }
-        public RecognitionAgent RecAgent
+        public IRecognitionAgent RecAgent
         {
             get
             {

@@ -152,7 +152,7 @@ namespace SolneDor.ConfigurationUI
     }
     #endregion viewmodels
 
-    public RecognitionAgent RecAgent
+    public IRecognitionAgent RecAgent
     {
       get
       {

@@ -227,7 +227,7 @@ namespace SolneDor.ConfigurationUI
                 return;
             }
 
-            var agent = new MultimediaDatabaseAgent(multimediaDatabase.InstallationID, multimediaDatabase.ID);
+            var agent = new ImportExportAgent(multimediaDatabase.InstallationID, multimediaDatabase.ID);
             var result = agent.GetImportPaths(this.Path, VmsTimeout.Default);
             if (result.Result == Error.OK)
             {
@@ -412,7 +412,7 @@ namespace SolneDor.ConfigurationUI
                 return;
             }
 
-            var agent = new MultimediaDatabaseAgent(multimediaDatabase.InstallationID, multimediaDatabase.ID);
+            var agent = new ImportExportAgent(multimediaDatabase.InstallationID, multimediaDatabase.ID);
             var result = agent.GetImportInfo(this.Path, password, VmsTimeout.Default);
             if (result.Result == Error.OK)
             {

@@ -278,7 +278,7 @@ namespace SolneDor.ConfigurationUI
             {
                 VmsDialogs.ShowInfo(Resource1.Export_Error_OK, Path.Combine(BackupDestinationFolder, BackupFileName));
             }
-            else if (task.Result.Code == -50330)
+            else if (task.Result.Code == ErrorCode.CoreBackupDirectoryInvalid)
             {
                 VmsDialogs.ShowError(Resource1.Error_Default, Resource1.Backup_Config_PathError_Desc, task.Result);
             }

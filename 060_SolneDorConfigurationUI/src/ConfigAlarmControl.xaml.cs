@@ -13,6 +13,7 @@ using SolneDor.Controls.ViewModels;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.Controls.ViewModels.TreeViews;
 using SolneDor.TextResources;
+using SolneDor.BusinessLogic.License;
 using Button = SolneDor.BusinessLogic.HeavyweightEntities.Button;
 
 namespace SolneDor.ConfigurationUI
@@ -80,7 +81,7 @@ namespace SolneDor.ConfigurationUI
     {
       bool result = false;
 
-      IInstallation installation = InstallationManager.GetInstance().GetInstallation(LayerLightweightEntity.InstallationID);
+      IInstallationFacade installation = InstallationManager.GetInstance().GetInstallation(LayerLightweightEntity.InstallationID);
       License license = installation.LicenseAgent.CurrentLicense;
       if (license != null && license.EnableComplexAlarmTriggers)
         result = true;

@@ -194,14 +194,14 @@ namespace SolneDor.ConfigurationUI
 
         private ControlCompanyCommands()
         {
-            CreateBranchGroupCommand = new RelayCommand(delegate { CreateBranchGroup(); },
+            CreateBranchGroupCommand = new RelayCommand(delegate (object obj) { CreateBranchGroup(); },
                 delegate { return CreateBranchGroupAvailable(); });
-            CreateBranchCommand = new RelayCommand(delegate { CreateBranch(); },
+            CreateBranchCommand = new RelayCommand(delegate (object obj) { CreateBranch(); },
                 delegate { return CreateBranchAvailable(); });
-            RenameEntryCommand = new RelayCommand(delegate { RenameEntry(); }, delegate { return RenameEntryAvailable(); });
-            DeleteEntryCommand = new RelayCommand(delegate { DeleteEntry(); }, delegate { return DeleteEntryAvailable(); });
+            RenameEntryCommand = new RelayCommand(delegate (object obj) { RenameEntry(); }, delegate { return RenameEntryAvailable(); });
+            DeleteEntryCommand = new RelayCommand(delegate (object obj) { DeleteEntry(); }, delegate { return DeleteEntryAvailable(); });
             // The sitemap needs admin rights but no selected node.
-            SitemapCommand = new RelayCommand(delegate { Sitemap(); }, delegate { return _isAdmin; });
+            SitemapCommand = new RelayCommand(delegate (object obj) { Sitemap(); }, delegate { return _isAdmin; });
 
             // Both notifications can come from worker threads. InstallationChanged marshals them
             // to the dispatcher.

@@ -601,7 +601,7 @@ namespace SolneDor.ConfigurationUI
         /// </summary>
         public MethodResult<long> CheckDirectory(string path)
         {
-            return new MultimediaDatabaseAgent(MDBLightweightEntity.InstallationID, MDBLightweightEntity.ID).CheckDirectory(path, VmsTimeout.Default);
+            return new ImportExportAgent(MDBLightweightEntity.InstallationID, MDBLightweightEntity.ID).CheckDirectory(path, VmsTimeout.Default);
         }
 
         public override void PageShow()

@@ -227,7 +227,7 @@ namespace SolneDor.ConfigurationUI
         /// Gets the recognition agent.
         /// </summary>
         /// <value>The recognition agent.</value>
-        private RecognitionAgent RecAgent
+        private IRecognitionAgent RecAgent
         {
             // Resolved on every access, so each use looks up the installation again; callers that
             // use it several times pay that cost each time.

@@ -659,7 +659,7 @@ namespace SolneDor.ConfigurationUI
 
 
         #region Dependency Properties
-        private static readonly Logger Log = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        private static readonly ILogger Log = LoggerFactory.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         public static readonly DependencyProperty SelectedEntryProperty = DependencyProperty.Register("SelectedEntry", typeof(object), typeof(SequenceActionConfigPageViewModel), new UIPropertyMetadata(OnSelectedEntryChanged));
         public static readonly DependencyProperty EnableNewPauseProperty = DependencyProperty.Register("EnableNewPause", typeof(bool), typeof(SequenceActionConfigPageViewModel), new UIPropertyMetadata(false));
         public static readonly DependencyProperty EnableUpProperty = DependencyProperty.Register("EnableUp", typeof(bool), typeof(SequenceActionConfigPageViewModel), new UIPropertyMetadata(false));

@@ -458,7 +458,7 @@ namespace SolneDor.ConfigurationUI
                 if (mainStream.ImageSize.EqualsOnlyResolution(CameraResolution.HD_720p) &&
                     !additionalStream.ImageSize.IsResolutionInList(allowedResolutions720))
                 {
-                    return new DataValidResult(false, string.Format(warningMsgAdditionalStreamToLag, mainStreamName, additionalStreamName, String.Join(",", allowedResolutions720)));
+                    return new DataValidResult(false, string.Format(warningMsgAdditionalStreamToLag, mainStreamName, additionalStreamName, String.Join<CameraResolution>(",", allowedResolutions720)));
                 }
                 if (mainStream.ImageSize.EqualsOnlyResolution(CameraResolution.HD_1080p) &&
                     !additionalStream.ImageSize.EqualsOnlyResolution(minExpectedResolution))
@@ -638,7 +638,7 @@ namespace SolneDor.ConfigurationUI
                         if (!videoSource.VideoProfiles[0].ImageSize.IsResolutionInList(validResolutions720))
                         {
                             return new DataValidResult(false,
-                                string.Format(Resource1.VideoSource_MultistreamingSecondResolution, mainStreamName, additionalStreamName, string.Join(",", validResolutions720)));
+                                string.Format(Resource1.VideoSource_MultistreamingSecondResolution, mainStreamName, additionalStreamName, string.Join<CameraResolution>(",", validResolutions720)));
                         }
                     }
                     else if (videoSource.BaseProfileStandard.ImageSize.IsResolutionInList(validResolutionsCif) &&
@@ -647,7 +647,7 @@ namespace SolneDor.ConfigurationUI
                         if (!videoSource.VideoProfiles[0].ImageSize.IsResolutionInList(validResolutionsCif))
                         {
                             return new DataValidResult(false,
-                                string.Format(Resource1.VideoSource_MultistreamingSecondResolution, mainStreamName, additionalStreamName, string.Join(",", validResolutionsCif)));
+                                string.Format(Resource1.VideoSource_MultistreamingSecondResolution, mainStreamName, additionalStreamName, string.Join<CameraResolution>(",", validResolutionsCif)));
                         }
                     }
                     else if (videoSource.BaseProfileStandard.ImageSize.IsResolutionInList(validResolutionsCifNTSC) &&
@@ -656,7 +656,7 @@ namespace SolneDor.ConfigurationUI
                         if (!videoSource.VideoProfiles[0].ImageSize.IsResolutionInList(validResolutionsCifNTSC))
                         {
                             return new DataValidResult(false,
-                                string.Format(Resource1.VideoSource_MultistreamingSecondResolution, mainStreamName, additionalStreamName, string.Join(",", validResolutionsCifNTSC)));
+                                string.Format(Resource1.VideoSource_MultistreamingSecondResolution, mainStreamName, additionalStreamName, string.Join<CameraResolution>(",", validResolutionsCifNTSC)));
                         }
                     }
                     else
@@ -681,7 +681,7 @@ namespace SolneDor.ConfigurationUI
                             !videoSource.BaseProfileAlarm.ImageSize.IsResolutionInList(validResolutions720))
                         {
                             return new DataValidResult(false,
-                                string.Format(Resource1.VideoSource_MultistreamingSecondResolution, mainStreamName, additionalStreamName, string.Join(",", validResolutions720)));
+                                string.Format(Resource1.VideoSource_MultistreamingSecondResolution, mainStreamName, additionalStreamName, string.Join<CameraResolution>(",", validResolutions720)));
                         }
                     }
                     else if (videoSource.VideoProfiles[0].ImageSize.IsResolutionInList(validResolutionsCif))
@@ -690,7 +690,7 @@ namespace SolneDor.ConfigurationUI
                             !videoSource.BaseProfileAlarm.ImageSize.IsResolutionInList(validResolutionsCif))
                         {
                             return new DataValidResult(false,
-                                string.Format(Resource1.VideoSource_MultistreamingSecondResolution, mainStreamName, additionalStreamName, string.Join(",", validResolutionsCif)));
+                                string.Format(Resource1.VideoSource_MultistreamingSecondResolution, mainStreamName, additionalStreamName, string.Join<CameraResolution>(",", validResolutionsCif)));
                         }
                     }
                     else if (videoSource.VideoProfiles[0].ImageSize.IsResolutionInList(validResolutionsCifNTSC))
@@ -699,7 +699,7 @@ namespace SolneDor.ConfigurationUI
                             !videoSource.BaseProfileAlarm.ImageSize.IsResolutionInList(validResolutionsCifNTSC))
                         {
                             return new DataValidResult(false,
-                                string.Format(Resource1.VideoSource_MultistreamingSecondResolution, mainStreamName, additionalStreamName, string.Join(",", validResolutionsCifNTSC)));
+                                string.Format(Resource1.VideoSource_MultistreamingSecondResolution, mainStreamName, additionalStreamName, string.Join<CameraResolution>(",", validResolutionsCifNTSC)));
                         }
                     }
                     else

@@ -119,7 +119,7 @@ namespace SolneDor.ConfigurationUI
 
             #region Commands
 
-            LoadBackgroundCommand = new RelayCommand(delegate { LoadBackgroundImage(); });
+            LoadBackgroundCommand = new RelayCommand(delegate (object obj) { LoadBackgroundImage(); });
 
             #endregion Commands
 

@@ -13,7 +13,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.AccessControl
     {
         #region Private Fields
 
-        private static Base.Logger Log = Base.LoggerFactory.GetLogger(typeof(AccessControlAreaGeneralConfigPageViewModel));
+        private static Base.ILogger Log = Base.LoggerFactory.GetLogger(typeof(AccessControlAreaGeneralConfigPageViewModel));
 
         #endregion Private Fields
         #region Public Properties

@@ -14,7 +14,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.AccessControl
     {
         #region Private Fields
 
-        private static Base.Logger Log = Base.LoggerFactory.GetLogger(typeof(AccessControlZoneGeneralConfigPageViewModel));
+        private static Base.ILogger Log = Base.LoggerFactory.GetLogger(typeof(AccessControlZoneGeneralConfigPageViewModel));
 
         #endregion Private Fields
 

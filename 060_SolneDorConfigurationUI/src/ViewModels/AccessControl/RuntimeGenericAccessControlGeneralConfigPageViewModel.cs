@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
+using SolneDor.BusinessLogic.License;
 
 namespace SolneDor.ConfigurationUI.ViewModels.AccessControl
 {
@@ -154,7 +155,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.AccessControl
 
 		protected void InitCommands()
 		{
-			RemoveModuleCommand = new RelayCommand(delegate
+			RemoveModuleCommand = new RelayCommand(delegate (object obj)
 			{
 				RemoveModuleHandler();
 			});

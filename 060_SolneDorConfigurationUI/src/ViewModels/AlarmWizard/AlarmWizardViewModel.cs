@@ -170,7 +170,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.AlarmWizard
         /// </summary>
         public AlarmWizardViewModel(Alarm alarm)
         {
-            IInstallation configuredInstallation =
+            IInstallationFacade configuredInstallation =
                 InstallationManager.GetInstance().GetInstallation(alarm.InstallationID);
             long alarmParent = configuredInstallation.EntityAgent.GetLightweightEntity(alarm.ID).GetBranchID();
             ConfiguredAlarm = alarm;

@@ -91,7 +91,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
 
             InitCommands();
 
-            Installation installation = InstallationManager.GetInstance().GetInstallation(Device.InstallationID);
+            InstallationFacade installation = InstallationManager.GetInstance().GetInstallation(Device.InstallationID);
             _entityAgent = installation.EntityAgent;
             // The setup tool needs a third-party ID, so the button stays disabled until the device
             // has one.

@@ -9,6 +9,7 @@ using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.TextResources;
 using System.Diagnostics.CodeAnalysis;
+using SolneDor.BusinessLogic.License;
 
 namespace SolneDor.ConfigurationUI.ViewModels.Group
 {

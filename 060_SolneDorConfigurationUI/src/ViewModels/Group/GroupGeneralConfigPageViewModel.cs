@@ -25,6 +25,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Group
 {
     using Group = SolneDor.BusinessLogic.HeavyweightEntities.Group;
     using User = SolneDor.BusinessLogic.HeavyweightEntities.User;
+    using UserListViewModel = SolneDor.ConfigurationUI.ViewModels.User.UserListViewModel;
 
     /// <summary>
     /// General settings of a group: activation, name, description, time range, trigger, colour,

@@ -7,6 +7,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Group
     using GalaSoft.MvvmLight.CommandWpf;
 
     using SolneDor.BusinessLogic;
+    using SolneDor.BusinessLogic.License;
     using SolneDor.BusinessLogic.HeavyweightEntities;
     using SolneDor.TextResources;
 
@@ -217,7 +218,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Group
                 }
 
                 //check if ad support available for group
-                Installation installation = InstallationManager.GetInstance().GetInstallation(LayerLightweightEntity.InstallationID);
+                InstallationFacade installation = InstallationManager.GetInstance().GetInstallation(LayerLightweightEntity.InstallationID);
                 License currentLicense = installation.LicenseAgent.CurrentLicense;
 
                 // A missing licence counts as having no directory login.

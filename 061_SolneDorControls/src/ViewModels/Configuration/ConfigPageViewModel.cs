@@ -334,6 +334,14 @@ namespace SolneDor.Controls.ViewModels.Configuration
         }
 
         /// <summary>
+        /// The form the pages that name their property by a lambda use: the same as RaisePropertyChanged.
+        /// </summary>
+        protected void RaisePropertyChanged<T>(System.Linq.Expressions.Expression<Func<T>> property)
+        {
+            RaisePropertyChanged(((System.Linq.Expressions.MemberExpression)property.Body).Member.Name);
+        }
+
+        /// <summary>
         /// The layer is marked modified only when neither the instance-wide IgnoreModified nor the
         /// per-call ignoreModified is set.
         /// </summary>

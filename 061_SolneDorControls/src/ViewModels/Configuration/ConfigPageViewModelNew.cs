@@ -138,6 +138,14 @@ namespace SolneDor.Controls.ViewModels.Configuration
             }
         }
 
+        /// <summary>
+        /// The event-handler form the pages call and subscribe to the editors' Modified events with.
+        /// </summary>
+        protected void Modified(object sender, EventArgs args)
+        {
+            Modified();
+        }
+
         public virtual DataValidResult DataValid(IEntityAgent entityAgent)
         {
             return DataValid();
