@@ -71,6 +71,8 @@ namespace SolneDor.Base
         Loiters = 1048576,
         Loitery = 2097152,
         Occupancy = OCCUPANCY,
+        VcaNotifyOccupy = OCCUPANCY,
+        VcaNotifyDwell = DWELLTIME,
         Occupies = 4194304,
         Removed = 8388608,
         ResourceId30193 = 16777216,

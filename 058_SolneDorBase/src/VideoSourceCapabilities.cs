@@ -17,6 +17,8 @@ namespace SolneDor.Base
         public List<CameraResolution> Resolutions;
         public List<DeviceGroups> DeviceGroupMemberships;
         public List<EdgeStoragePlaybackSpeed> SupportedEdgeStoragePlaybackSpeeds;
+        /// <summary>Whether this source is offered at all; a device may list a slot it does not enable.</summary>
+        public bool VideoSourceEnabled = true;
 
         public VideoSourceCapabilities Copy()
         {
@@ -29,7 +31,8 @@ namespace SolneDor.Base
                 MiscVideoServerCapabilities = MiscVideoServerCapabilities?.Copy(),
                 Resolutions = Resolutions?.Select(r => r.Copy()).ToList(),
                 DeviceGroupMemberships = DeviceGroupMemberships == null ? null : new List<DeviceGroups>(DeviceGroupMemberships),
-                SupportedEdgeStoragePlaybackSpeeds = SupportedEdgeStoragePlaybackSpeeds?.Select(s => s.Copy()).ToList()
+                SupportedEdgeStoragePlaybackSpeeds = SupportedEdgeStoragePlaybackSpeeds?.Select(s => s.Copy()).ToList(),
+                VideoSourceEnabled = VideoSourceEnabled
             };
         }
     }

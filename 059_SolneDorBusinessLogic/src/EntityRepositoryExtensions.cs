@@ -74,6 +74,14 @@ namespace SolneDor.BusinessLogic
             return repository.AddEntity(entity, physicalParentID, physicalIndex, logicalParentID, logicalIndex, VmsTimeout.Default);
         }
 
+        /// <summary>
+        /// Adds the entity at the end of one parent's children in both trees.
+        /// </summary>
+        public static Error AddEntity(this IEntityRepository repository, HeavyweightEntity entity, long parentID)
+        {
+            return repository.AddEntity(entity, parentID, -1, parentID, -1);
+        }
+
         #endregion
 
         #region Set / Get Status(es)

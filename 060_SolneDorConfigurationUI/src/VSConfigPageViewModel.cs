@@ -116,6 +116,30 @@ namespace SolneDor.ConfigurationUI
 			}
 		}
 
+		/// <summary>
+		/// Adds a child that a page found missing: on the core, to the edited entity, and (as a second instance with the
+		/// same ID) to its original copy, so that the save, which compares the two child by child, takes it for no edit.
+		/// </summary>
+		protected Error AddMissingChild(Func<long, HeavyweightEntity> create, HeavyweightEntity parent, HeavyweightEntity originalParent)
+		{
+			HeavyweightEntity child = create(EntityAgent.NextId);
+			child.InstallationID = parent.InstallationID;
+			Error error = EntityAgent.AddEntity(child, parent.ID, -1, parent.ID, -1);
+			if (error != Error.OK)
+			{
+				Log.Error("AddMissingChild", "Error adding " + child + ": " + error);
+				return error;
+			}
+			parent.AddChild(child);
+			if (originalParent != null)
+			{
+				HeavyweightEntity copy = create(child.ID);
+				copy.InstallationID = parent.InstallationID;
+				originalParent.AddChild(copy);
+			}
+			return error;
+		}
+
 		#endregion
 	}
 }

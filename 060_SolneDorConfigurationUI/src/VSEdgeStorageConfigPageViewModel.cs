@@ -156,6 +156,23 @@ namespace SolneDor.ConfigurationUI
             }
         }
 
+        /// <summary>
+        /// Gives each source of an edge storage device its edge storage action (disabled), where it has none, as the
+        /// add-hardware helper creates it.
+        /// </summary>
+        private void GenerateMissingEdgeStorageAction()
+        {
+            for (int index = 0; index < VideoSource.VideoSources.Count; index++)
+            {
+                if (VideoSource.DeviceDefinitions[index].IsMemberOfDeviceGroup(SolneDor.Base.DeviceGroups.EdgeStorage)
+                    && !VideoSource.VideoSources[index].Children.Exists(c => c.Type == SolneDor.Base.EntityType.EdgeStorageAction))
+                {
+                    AddMissingChild(id => new ActionEntity(id, "EdgeStorage", SolneDor.Base.EntityType.EdgeStorageAction, 10024L) { Enabled = false },
+                        VideoSource.VideoSources[index], VideoSource.OriginalVideoSources[index]);
+                }
+            }
+        }
+
         public override void UpdateViewModel(IEntityAgent entityAgent, bool ignoreModified)
         {
             // Everything below is loading, not user editing, so IgnoreModified is on until the end

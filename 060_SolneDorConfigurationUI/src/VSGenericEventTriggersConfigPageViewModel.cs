@@ -426,6 +426,27 @@ namespace SolneDor.ConfigurationUI
             }
         }
 
+        /// <summary>
+        /// Creates a generic event trigger (disabled) for each definition: on the device for the definitions of source
+        /// number 0, else on the video source, at the index of both lists.
+        /// </summary>
+        private Error CreateMissingGenericEventTriggerEntities(int index, List<GenericEventDefinition> definitions)
+        {
+            foreach (GenericEventDefinition definition in definitions)
+            {
+                bool onServer = definition.SourceNumber == 0;
+                HeavyweightEntity parent = onServer ? (HeavyweightEntity)MultiVideoServer.VideoServers[index] : MultiVideoSource.VideoSources[index];
+                HeavyweightEntity originalParent = onServer ? (HeavyweightEntity)MultiVideoServer.OriginalVideoServers[index] : MultiVideoSource.OriginalVideoSources[index];
+                Error error = AddMissingChild(id => new GenericEventTriggerInput(id, definition.EventType)
+                    { GenericEventType = definition.EventType, SourceNumber = definition.SourceNumber, Enabled = false }, parent, originalParent);
+                if (error != Error.OK)
+                {
+                    return error;
+                }
+            }
+            return Error.OK;
+        }
+
         internal static List<GenericEventTriggerInput> CheckExistingGenericEventTriggerEntities(IMultiVideoSourceConfiguration multiVideoSourceConfiguration, int index, bool searchInVideoServerEntity)
         {
             var missingEvents = new List<GenericEventTriggerInput>();

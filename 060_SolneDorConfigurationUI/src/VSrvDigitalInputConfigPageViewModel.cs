@@ -143,7 +143,7 @@ namespace SolneDor.ConfigurationUI
                 int highEntityCount = 0;
                 foreach (HeavyweightEntity highEntity in server.Children)
                 {
-                    if (highEntity.Type == (uint)SolneDorEntity.eDigitalInputHigh)
+                    if (highEntity.Type == EntityType.DigitalInputHigh)
                     {
                         highEntityCount++;
                     }
@@ -152,7 +152,7 @@ namespace SolneDor.ConfigurationUI
                 int lowEntityCount = 0;
                 foreach (HeavyweightEntity lowEntity in server.Children)
                 {
-                    if (lowEntity.Type == (uint)SolneDorEntity.eDigitalInputLow)
+                    if (lowEntity.Type == EntityType.DigitalInputLow)
                     {
                         lowEntityCount++;
                     }
@@ -289,7 +289,7 @@ namespace SolneDor.ConfigurationUI
                 int highEntityCount = 0;
                 foreach (HeavyweightEntity highEntity in server.Children)
                 {
-                    if (highEntity.Type == (uint)SolneDorEntity.eDigitalInputHigh)
+                    if (highEntity.Type == EntityType.DigitalInputHigh)
                     {
                         highEntityCount++;
                     }
@@ -298,7 +298,7 @@ namespace SolneDor.ConfigurationUI
                 int lowEntityCount = 0;
                 foreach (HeavyweightEntity lowEntity in server.Children)
                 {
-                    if (lowEntity.Type == (uint)SolneDorEntity.eDigitalInputLow)
+                    if (lowEntity.Type == EntityType.DigitalInputLow)
                     {
                         lowEntityCount++;
                     }

@@ -391,7 +391,7 @@ namespace SolneDor.ConfigurationUI
 
                 // A single search covers all collected IDs. Only entities that are actually
                 // referenced elsewhere come back, and each result produces one "used" warning.
-                EntityReferenceSearchResult[] results = new EntityReferenceSearch().GetReferences(ApplicationViewModel.ViewModel.ConfigModeInstallationID, 0, ids.ToArray()).ReturnValue;
+                List<EntityReferenceSearchResult> results = new EntityReferenceSearch().GetReferences(ApplicationViewModel.ViewModel.ConfigModeInstallationID, 0, ids.ToArray()).ReturnValue;
                 foreach (EntityReferenceSearchResult result in results)
                 {
                     // The result's FoundEntity is used as the dictionary key. This relies on it
@@ -493,6 +493,19 @@ namespace SolneDor.ConfigurationUI
                 }
             }
             return resultViewModel;
+        }
+
+        /// <summary>
+        /// After the camera's PTZ setting changed, each preset page takes the kind it would be created with: a source
+        /// without PTZ on a core of version 6.5 or later has digital presets, with their caption.
+        /// </summary>
+        public void UpdatePresetPageName()
+        {
+            foreach (VSPreSetConfigPageViewModel page in ConfigPages.OfType<VSPreSetConfigPageViewModel>())
+            {
+                page.IsDigitalPresetConfigPage = page.CameraEntity != null && !page.CameraEntity.PTZEnabled
+                    && this.EntityAgent is EntityAgentImpl agent && agent.ServerVersion >= new Version("6.5");
+            }
         }
 
         /// <summary>

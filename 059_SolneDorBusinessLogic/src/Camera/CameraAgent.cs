@@ -57,6 +57,15 @@ namespace SolneDor.BusinessLogic.Camera
 
         public StreamMode StreamType => CamStreamType;
 
+        /// <summary>True once Init has brought the agent to its camera's service.</summary>
+        public bool Initialized => Connected;
+
+        /// <summary>Has the camera's service read the device's generic event triggers again.</summary>
+        public Error ReqUpdateGenericEventTrigger()
+        {
+            return CamProxy.ReqUpdateGenericEventTrigger();
+        }
+
         public bool WaitForNextFullFrame
         {
             get => MediaStream?.WaitForNextFullFrame ?? false;

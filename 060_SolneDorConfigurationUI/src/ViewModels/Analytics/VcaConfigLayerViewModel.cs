@@ -1,7 +1,9 @@
 namespace SolneDor.ConfigurationUI.ViewModels.Analytics
 {
     using Base;
+    using BusinessLogic;
     using BusinessLogic.HeavyweightEntities;
+    using TriggerType = Base.VcaTriggerType;
     using Controls.ViewModels.Configuration;
     using global::System;
     using global::System.Collections.Generic;

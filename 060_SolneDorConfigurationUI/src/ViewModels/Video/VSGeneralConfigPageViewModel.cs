@@ -698,7 +698,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             // stored IDs no longer resolve, or empty when the setting is not available.
             if (InactivityAction.IsUndefined)
             {
-                LightweightEntity undefined = new LightweightEntity(Guid.Empty, -1, Resource1.Configuration_Undefined, EntityTypes.UndefinedComponent, -1, false);
+                LightweightEntity undefined = new LightweightEntity(Guid.Empty, -1, Resource1.Configuration_Undefined, (EntityType)EntityTypes.UndefinedComponent, -1, false);
                 InactivityActionItems = new Tuple<LightweightEntity, LightweightEntity>(null, undefined);
                 // Unlike the other fields, InactivityActionTimeout is rebuilt on every load from
                 // the action it belongs to, so its handler is attached again each time. When the
@@ -748,7 +748,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             {
                 if (NetworkFailureAction.IsUndefined)
                 {
-                    LightweightEntity undefined = new LightweightEntity(Guid.Empty, -1, Resource1.Configuration_Undefined, EntityTypes.UndefinedComponent, -1, false);
+                    LightweightEntity undefined = new LightweightEntity(Guid.Empty, -1, Resource1.Configuration_Undefined, (EntityType)EntityTypes.UndefinedComponent, -1, false);
                     NetworkFailureActionItems = new Tuple<LightweightEntity, LightweightEntity>(null, undefined);
                 }
                 else
@@ -766,7 +766,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             }
             else
             {
-                LightweightEntity undefined = new LightweightEntity(Guid.Empty, -1, "", EntityTypes.UndefinedComponent, -1, false);
+                LightweightEntity undefined = new LightweightEntity(Guid.Empty, -1, "", (EntityType)EntityTypes.UndefinedComponent, -1, false);
                 NetworkFailureActionItems = new Tuple<LightweightEntity, LightweightEntity>(null, undefined);
             }
 
@@ -774,7 +774,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             {
                 if (VideoStreamingStartAction.IsUndefined)
                 {
-                    LightweightEntity undefined = new LightweightEntity(Guid.Empty, -1, Resource1.Configuration_Undefined, EntityTypes.UndefinedComponent, -1, false);
+                    LightweightEntity undefined = new LightweightEntity(Guid.Empty, -1, Resource1.Configuration_Undefined, (EntityType)EntityTypes.UndefinedComponent, -1, false);
                     VideoStreamingStartActionItems = new Tuple<LightweightEntity, LightweightEntity>(null, undefined);
                 }
                 else
@@ -792,7 +792,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             }
             else
             {
-                LightweightEntity undefined = new LightweightEntity(Guid.Empty, -1, "", EntityTypes.UndefinedComponent, -1, false);
+                LightweightEntity undefined = new LightweightEntity(Guid.Empty, -1, "", (EntityType)EntityTypes.UndefinedComponent, -1, false);
                 VideoStreamingStartActionItems = new Tuple<LightweightEntity, LightweightEntity>(null, undefined);
             }
 
@@ -800,7 +800,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             {
                 if (VideoStreamingStopAction.IsUndefined)
                 {
-                    LightweightEntity undefined = new LightweightEntity(Guid.Empty, -1, Resource1.Configuration_Undefined, EntityTypes.UndefinedComponent, -1, false);
+                    LightweightEntity undefined = new LightweightEntity(Guid.Empty, -1, Resource1.Configuration_Undefined, (EntityType)EntityTypes.UndefinedComponent, -1, false);
                     VideoStreamingStopActionItems = new Tuple<LightweightEntity, LightweightEntity>(null, undefined);
                 }
                 else
@@ -818,7 +818,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             }
             else
             {
-                LightweightEntity undefined = new LightweightEntity(Guid.Empty, -1, "", EntityTypes.UndefinedComponent, -1, false);
+                LightweightEntity undefined = new LightweightEntity(Guid.Empty, -1, "", (EntityType)EntityTypes.UndefinedComponent, -1, false);
                 VideoStreamingStopActionItems = new Tuple<LightweightEntity, LightweightEntity>(null, undefined);
             }
 
@@ -1106,7 +1106,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
                 return new DataValidResult(false, CommonStrings.GetInputNotValidMessage(Resource1.VsGeneralConfigPageView_Name_Colon));
             // The name must be unique among cameras. The source's own entity ID is passed in so
             // the camera's current name is not treated as a clash with itself.
-            if (!entityAgent.CheckNameIsUniqueForEntityType(Name.Value, EntityTypes.Camera, VideoSource.EntityID.Value))
+            if (!entityAgent.CheckNameIsUniqueForEntityType(Name.Value, (EntityType)EntityTypes.Camera, VideoSource.EntityID.Value))
                 return new DataValidResult(false, string.Format(Resource1.AddEntityNameNotUniqueCamera, Name.Value));
             if (!CamType.IsDataValid)
                 return new DataValidResult(false, CommonStrings.GetInputNotValidMessage(Resource1.VsGeneralConfigPageView_CameraType_Colon));
@@ -1184,7 +1184,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
         /// </summary>
         protected void OnMultiConfigValueCameraTypeChanged()
         {
-            if (CamType.Value != Definitions.GetVideoCameraDefinition(EntityTypes.PIPCamera))
+            if (CamType.Value != Definitions.GetVideoCameraDefinition((EntityType)EntityTypes.PIPCamera))
                 ExternalControlDevices.Value = null;
             if (CamType.Value != null)
             {
@@ -1249,6 +1249,28 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
         /// position as VideoSources. For that reason i must advance on every path, including the
         /// skip below.
         /// </summary>
+        /// <summary>
+        /// Gives each source the recording and export actions that the add-hardware helper creates with it, where one
+        /// is missing; a source of a live-view-only device has none.
+        /// </summary>
+        protected void GenerateMissingActions()
+        {
+            for (int i = 0; i < VideoSource.VideoSources.Count; i++)
+            {
+                if (VideoSource.DeviceDefinitions[i].IsMemberOfDeviceGroup(DeviceGroups.LiveViewOnly))
+                {
+                    continue;
+                }
+                foreach (var action in new[] { Tuple.Create("AlertRecordingStart", 9903L, 3003L), Tuple.Create("AlertRecordingStop", 9904L, 3003L), Tuple.Create("FtpExport", 9905L, 10024L) })
+                {
+                    if (!VideoSource.VideoSources[i].Children.Exists(c => c.Type == (EntityType)action.Item2))
+                    {
+                        AddMissingChild(id => new ActionEntity(id, action.Item1, (EntityType)action.Item2, action.Item3), VideoSource.VideoSources[i], VideoSource.OriginalVideoSources[i]);
+                    }
+                }
+            }
+        }
+
         protected void DeleteRedundantActions()
         {
             int i = 0;
@@ -1265,9 +1287,9 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
                 int iNoMax = 1;
                 if (VideoSource.DeviceDefinitions[i].IsMemberOfDeviceGroup(DeviceGroups.ContinuousPanCamera))
                     iNoMax = 0;
-                DeleteRedundantVideoSourceActions(EntityTypes.SetCameraStartPresetComponent, iNoMax, vs, VideoSource.OriginalVideoSources[i]);
-                DeleteRedundantVideoSourceActions(EntityTypes.SetCameraStopPresetComponent, iNoMax, vs, VideoSource.OriginalVideoSources[i]);
-                DeleteRedundantVideoSourceActions(EntityTypes.SetPresetClientActionComponent, iNoMax, vs, VideoSource.OriginalVideoSources[i]);
+                DeleteRedundantVideoSourceActions((EntityType)EntityTypes.SetCameraStartPresetComponent, iNoMax, vs, VideoSource.OriginalVideoSources[i]);
+                DeleteRedundantVideoSourceActions((EntityType)EntityTypes.SetCameraStopPresetComponent, iNoMax, vs, VideoSource.OriginalVideoSources[i]);
+                DeleteRedundantVideoSourceActions((EntityType)EntityTypes.SetPresetClientActionComponent, iNoMax, vs, VideoSource.OriginalVideoSources[i]);
                 i++;
             }
         }
