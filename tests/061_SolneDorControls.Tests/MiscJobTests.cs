@@ -4,13 +4,19 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Net;
 using System.Threading;
+using CoreServerStandIn;
 using Moq;
 using NUnit.Framework;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
+using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.BusinessLogic.JwtToken;
+using SolneDor.Controls.ViewModels.Layers;
 using SolneDor.Controls.ViewModels.LPR;
+using SolneDor.Controls.ViewModels.Patrol;
+using SolneDor.DataAccess;
 
 namespace SolneDor.Controls.Tests
 {
@@ -22,8 +28,16 @@ namespace SolneDor.Controls.Tests
         [OneTimeSetUp]
         public void WithoutWpf()
         {
-            // The CSV handler opens its progress window (see WpfUnderMono.cs) while it reads and writes.
+            // The CSV handler opens its progress window (see WpfUnderMono.cs) while it reads and writes; the patrol logs
+            // in as the product whose client keeps no media image cache.
+            ProductInfo.SetCurrentProduct(Product.Axis);
             SolneDor.BusinessLogic.Tests.WpfUnderMono.Resolve();
+        }
+
+        [TearDown]
+        public void LogOut()
+        {
+            InstallationManager.GetInstance().GetInstallationIDs().ForEach(id => InstallationManager.GetInstance().Disconnect(id));
         }
 
         private static LprMasterData Plate(string text, string firstField, string lastField)
@@ -105,6 +119,57 @@ namespace SolneDor.Controls.Tests
             finally
             {
                 File.Delete(path);
+            }
+        }
+        private static VMSEntity Below(HeavyweightEntity entity, long logicalParent)
+        {
+            var vmsEntity = entity.ToVMSEntity();
+            vmsEntity.LogicalParent = logicalParent;
+            vmsEntity.PhysicalParent = -1;
+            return vmsEntity;
+        }
+
+        /// <summary>
+        /// A patrol shows each step's camera in the step's window, closing what the step before opened in that window;
+        /// stopping the patrol closes what it opened last in each window.
+        /// </summary>
+        [Test]
+        public void APatrolShowsEachStepInItsWindowInPlaceOfTheStepBeforeAndStoppingClosesWhatItOpened()
+        {
+            var server = new CoreServer();
+            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.LogicalRoot, "Site", EntityType.Installation, -1) { Enabled = true }, -1));
+            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.PhysicalRoot, "Devices", EntityType.PathDevices, -1) { Enabled = true }, -1));
+            server.AddEntity(Below(new Profile { ID = 30, Name = "Operators", Type = EntityType.UserGroup, Enabled = true }, 0));
+            server.AddUser(Below(new User { ID = 20, Name = "operator", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
+            server.AddEntity(Below(new HeavyweightEntity(41, "Yard", EntityType.VideoInput, -1) { Enabled = true }, 0));
+            server.AddEntity(Below(new HeavyweightEntity(42, "Gate", EntityType.VideoInput, -1) { Enabled = true }, 0));
+            server.AddEntity(Below(new HeavyweightEntity(43, "Hall", EntityType.VideoInput, -1) { Enabled = true }, 0));
+            server.Start(0);
+            using (server)
+            {
+                var login = InstallationManager.GetInstance().Init(new ClientLoginInfo
+                    { Host = IPAddress.Loopback.ToString(), Port = server.Port, User = "operator", Password = "secret" });
+                Assert.AreEqual(Error.OK, login.Result);
+                var site = login.ReturnValue;
+
+                var calls = new List<string>();
+                var shown = new SemaphoreSlim(0);
+                var display = new Mock<IDisplayHandler>();
+                display.Setup(d => d.GetAllOpenGridLayers()).Returns(new IGridLayerViewModel[0]);
+                display.Setup(d => d.ShowGridLayer(site, It.IsAny<long>(), It.IsAny<int>()))
+                       .Callback<Guid, long, int>((id, entity, window) => { calls.Add("show " + entity + " in " + window); shown.Release(); });
+                display.Setup(d => d.RemoveAndDisposeGridLayer(site, It.IsAny<long>())).Callback<Guid, long>((id, entity) => calls.Add("close " + entity));
+
+                var steps = new PatrolStepHandler(InstallationManager.GetInstance(), new TaskAsynchronizer(), display.Object);
+                foreach (var step in new[] { new PatrolCameraEntry { CameraID = 41, Window = 0 }, new PatrolCameraEntry { CameraID = 42, Window = 0 },
+                                             new PatrolCameraEntry { CameraID = 43, Window = 1 } })
+                {
+                    steps.Handle(site, step);
+                    Assert.IsTrue(shown.Wait(10000), "The patrol step was not shown.");
+                }
+                steps.PatrolStopped(site);
+
+                CollectionAssert.AreEqual(new[] { "show 41 in 0", "close 41", "show 42 in 0", "show 43 in 1", "close 42", "close 43" }, calls);
             }
         }
     }
