@@ -70,6 +70,29 @@ namespace SolneDor.BusinessLogic
             return new MethodResult<long>(error, layer.ID);
         }
 
+        /// <summary>
+        /// Creates a branch with the name under the node of the branches tree, and returns its ID.
+        /// </summary>
+        public static MethodResult<long> CreateBranch(this IEntityAgent agent, string name, long parentID)
+        {
+            return CreateUnder(agent, EntityType.Branch, name, parentID);
+        }
+
+        /// <summary>
+        /// Creates a branch group with the name under the node of the branches tree, and returns its ID.
+        /// </summary>
+        public static MethodResult<long> CreateBranchGroup(this IEntityAgent agent, string name, long parentID)
+        {
+            return CreateUnder(agent, EntityType.BranchGroup, name, parentID);
+        }
+
+        private static MethodResult<long> CreateUnder(IEntityAgent agent, EntityType type, string name, long parentID)
+        {
+            HeavyweightEntity entity = NewEntity(agent, type, name);
+            Error error = agent.AddEntityWithoutPhysicalParent(entity, parentID);
+            return new MethodResult<long>(error, entity.ID);
+        }
+
         private static HeavyweightEntity NewEntity(IEntityAgent agent, EntityType type, string name)
         {
             HeavyweightEntity entity = HeavyweightEntity.FromVMSEntity(new VMSEntity { Type = (long)type, Name = name, Enabled = true }, agent.GetParentEntityType);

@@ -18,7 +18,7 @@ namespace SolneDor.Controls.ViewModels.ListViewModels
 		/// <param name="installationID">Installation id</param>
 		/// <param name="branchID">Branch id</param>
 		/// <param name="onChange">action called on change</param>
-		public TimeRangeListViewModel(Guid installationID, long branchID, Action onChange)
+		public TimeRangeListViewModel(Guid installationID, long branchID, Action onChange = null)
 			: base(GetTimeRanges(installationID, branchID), false, t => false, t=> true, false, onChange)
 		{
 		}
