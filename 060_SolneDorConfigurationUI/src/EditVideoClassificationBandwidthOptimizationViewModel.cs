@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
+using BandwidthOptimization = SolneDor.Base.Constants.BandwidthOptimization;
 using SolneDor.Controls.ViewModels.Configuration;
 
 namespace SolneDor.ConfigurationUI
@@ -97,8 +98,8 @@ namespace SolneDor.ConfigurationUI
          {
             vm.Name = String.Empty;
             vm.BandwidthOptimizationResolution = BandwidthOptimization.Resolutions.First();
-            vm.FrameRate = BandwidthOptimization.DefaultFrameRate;
-            vm.Quality = BandwidthOptimization.DefaultQuality;
+            vm.FrameRate = BandwidthOptimization.DEFAULT_FRAME_RATE;
+            vm.Quality = BandwidthOptimization.DEFAULT_QUALITY;
          }
          else
          {

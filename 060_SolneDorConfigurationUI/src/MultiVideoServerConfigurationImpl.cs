@@ -1428,7 +1428,7 @@ namespace SolneDor.ConfigurationUI
                 if (this.VideoServers[0] != null)
                     return InstallationManager.GetInstance().GetInstallation(this.VideoServers[0].InstallationID).EntityAgent; 
                 else
-                    return InstallationManager.GetInstance().GetInstallation(ViewModel.ConfigModeInstallationID).EntityAgent;
+                    return InstallationManager.GetInstance().GetInstallation(ApplicationViewModel.ViewModel.ConfigModeInstallationID).EntityAgent;
             }
         }
 

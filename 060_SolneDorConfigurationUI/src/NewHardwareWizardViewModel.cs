@@ -1619,7 +1619,7 @@ namespace SolneDor.ConfigurationUI
         VideoSourceConfigured args = _vSourceEntity.CreateVideoSourceConfiguredEvent();
         if (args != null)
         {
-          EventAgent eventAgent = InstallationManager.GetInstance().GetInstallation(_vSourceEntity.InstallationID).EventAgent;
+          IEventAgent eventAgent = InstallationManager.GetInstance().GetInstallation(_vSourceEntity.InstallationID).EventAgent;
 
           // Announce runs on a pool thread, so UpdateEntity returns without waiting for it. The
           // captured eventAgent and args are read before the task starts, so nothing from the view

@@ -137,7 +137,7 @@ namespace SolneDor.ConfigurationUI
             }
 
             // Get the presets from camera.
-            var cameraPresets = await GridObjectVM.GridObject.MediaAgent.GetExistingPresetsFromCameraAsync();
+            var cameraPresets = await GridObjectVM.CameraGridObject.MediaAgent.GetExistingPresetsFromCameraAsync();
             // A null list from the camera ends the import with no server change and no log entry.
             if (cameraPresets == null)
             {
@@ -154,7 +154,7 @@ namespace SolneDor.ConfigurationUI
             await Task.WhenAll(preSetDeletionTask, preSetAdditionTask);
 
             // Get the presets from camera again.
-            var presetsImported = await GridObjectVM.GridObject.MediaAgent.GetExistingPresetsFromCameraAsync();
+            var presetsImported = await GridObjectVM.CameraGridObject.MediaAgent.GetExistingPresetsFromCameraAsync();
             if (presetsImported == null)
             {
                 return;
@@ -171,7 +171,7 @@ namespace SolneDor.ConfigurationUI
             // Presets existing on the server.
             var userPresetsLookup = EntityAgent.GetLightweightEntity(CameraEntity.ID)
                                                .GetLogicalChildren()
-                                               .Where(child => child.Type == DeviceGroups.CAMERA_PRESET_USER)
+                                               .Where(child => child.Type == EntityType.VS_PRESETPOSITION)
                                                .ToLookup(preset => preset.Name);
 
             // Presets which do not exist on the server.
@@ -185,7 +185,7 @@ namespace SolneDor.ConfigurationUI
                 return;
             }
 
-            await GridObjectVM.GridObject.MediaAgent.BulkAddPresetEntityAsync(presetsToAdd);
+            await GridObjectVM.CameraGridObject.MediaAgent.BulkAddPresetEntityAsync(presetsToAdd);
 
             Log.Info(nameof(UpdateServerWithNewCameras),
                 $"Following {presetsToAdd.Count} presets were added to the server from camera id {GridObjectVM.EntityID}: {string.Join(";", presetsToAdd.Select(preset => preset.Name).ToArray())}");
@@ -200,7 +200,7 @@ namespace SolneDor.ConfigurationUI
             // Presets existing on the sever.
             var serverPresets = EntityAgent.GetLightweightEntity(CameraEntity.ID)
                                            .GetLogicalChildren()
-                                           .Where(child => child.Type == DeviceGroups.CAMERA_PRESET_USER);
+                                           .Where(child => child.Type == EntityType.VS_PRESETPOSITION);
 
             // Presets existing only on the server, i.e. not on the camera.
             var presetsToDelete = serverPresets.Where(preset => !cameraPresetsLookup.Contains(preset.Name))
@@ -302,7 +302,7 @@ namespace SolneDor.ConfigurationUI
             GridObjectVM.CameraGridObject.IsSelected = true;
 
             // Register as presetviewer to retrieve preset position.
-            var camera = GridObjectVM.GridObject;
+            var camera = GridObjectVM.CameraGridObject;
             // Registering the media agent with the PTZ manager and subscribing to its frames go
             // together; PageHide undoes both, so each show is matched by one hide and the handler
             // is not attached twice.
@@ -333,7 +333,7 @@ namespace SolneDor.ConfigurationUI
 
                 // No longer a presetviewer.
                 _ptzManager.DeregisterActiveCamera();
-                GridObjectVM.GridObject.MediaAgent.NewMediaFrameEvent -= OnPreSetInfoChanged;
+                GridObjectVM.CameraGridObject.MediaAgent.NewMediaFrameEvent -= OnPreSetInfoChanged;
 
                 // Digitalzoom
                 if (IsDigitalPresetConfigPage)

@@ -20,6 +20,7 @@ using System.Timers;
 using SolneDor.BusinessLogic.Camera;
 using Color = System.Drawing.Color;
 using Point = System.Windows.Point;
+using MotionDetectionResult = SolneDor.Media.ServerBasedMotionDetection.MotionDetectionResult;
 
 namespace SolneDor.ConfigurationUI
 {
@@ -215,7 +216,7 @@ namespace SolneDor.ConfigurationUI
             {
                 // Without the license, the getter returns a new disabled config and disables the
                 // page. The setter then stores false instead of the value.
-                var licChecker = SolneDor.BusinessLogic.LicenseCheck.IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => l.EnableMotionDetection);
+                var licChecker = new SolneDor.BusinessLogic.LicenseCheck().IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => l.EnableMotionDetection);
                 if (licChecker)
                 {
                     EnablePage = true;
@@ -232,7 +233,7 @@ namespace SolneDor.ConfigurationUI
             }
             set
             {
-                var licChecker = SolneDor.BusinessLogic.LicenseCheck.IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => l.EnableMotionDetection);
+                var licChecker = new SolneDor.BusinessLogic.LicenseCheck().IsLicensed(ApplicationViewModel.ViewModel.ConfigModeInstallationID, l => l.EnableMotionDetection);
                 if (licChecker)
                 {
                     SetValue(EnableMotionDetectionProperty, value);

@@ -216,8 +216,8 @@ namespace SolneDor.ConfigurationUI
             // A new entry starts with the first resolution in the constants list; an empty list
             // makes First throw.
             BandwidthOptimizationResolution = Constants.BandwidthOptimization.Resolutions.First();
-            FrameRate = Constants.BandwidthOptimization.DefaultFrameRate;
-            Quality = Constants.BandwidthOptimization.DefaultQuality;
+            FrameRate = Constants.BandwidthOptimization.DEFAULT_FRAME_RATE;
+            Quality = Constants.BandwidthOptimization.DEFAULT_QUALITY;
             // Assigned after the properties, but no property setter calls the check, so the order
             // has no effect on validation.
             _checkName = checkName;

@@ -42,6 +42,7 @@ namespace SolneDor.TextResources {
         public static string ButtonRetry => ResourceManager.GetString("ButtonRetry", resourceCulture);
         public static string ButtonYes => ResourceManager.GetString("ButtonYes", resourceCulture);
         public static string Button_Apply => ResourceManager.GetString("Button_Apply", resourceCulture);
+        public static string CameraPhysicsTitle => ResourceManager.GetString("CameraPhysicsTitle", resourceCulture);
         public static string CCRLaneRole_Entrance => ResourceManager.GetString("CCRLaneRole_Entrance", resourceCulture);
         public static string CCRLaneRole_Exit => ResourceManager.GetString("CCRLaneRole_Exit", resourceCulture);
         public static string CCRLaneRole_Unspecified => ResourceManager.GetString("CCRLaneRole_Unspecified", resourceCulture);
@@ -121,6 +122,8 @@ namespace SolneDor.TextResources {
         public static string ComplexScenarioManager_ErrorWhileParsing => ResourceManager.GetString("ComplexScenarioManager_ErrorWhileParsing", resourceCulture);
         public static string ComplexScenario_Name => ResourceManager.GetString("ComplexScenario_Name", resourceCulture);
         public static string ComplexScenario_RuleDeleted => ResourceManager.GetString("ComplexScenario_RuleDeleted", resourceCulture);
+        public static string Config_AutoRefImageComp_ExecTime => ResourceManager.GetString("Config_AutoRefImageComp_ExecTime", resourceCulture);
+        public static string Config_AutoRefImageComp_ReferenceImageSizeNotMatch => ResourceManager.GetString("Config_AutoRefImageComp_ReferenceImageSizeNotMatch", resourceCulture);
         public static string ConfigLayer_DataInvalidMsg => ResourceManager.GetString("ConfigLayer_DataInvalidMsg", resourceCulture);
         public static string ConfigLayer_DataModifiedDesc => ResourceManager.GetString("ConfigLayer_DataModifiedDesc", resourceCulture);
         public static string ConfigLayer_DataModifiedMsg => ResourceManager.GetString("ConfigLayer_DataModifiedMsg", resourceCulture);
