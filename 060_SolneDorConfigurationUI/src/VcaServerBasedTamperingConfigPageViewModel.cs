@@ -393,7 +393,7 @@ namespace SolneDor.ConfigurationUI
                         _gridObjectVM.OnGridObjectShow();
                     }
 
-                    MethodResult<Tuple<Image, long>> mr = BlobEntityRelationManager.GetFirstImage(_installationID, FirstVideoChannel.ID, BlobEntityRelationType.TamperingReferenceImage);
+                    MethodResult<Tuple<Image, long>> mr = new BlobEntityRelationManager(InstallationManager.GetInstance()).GetFirstImage(_installationID, FirstVideoChannel.ID, BlobEntityRelationType.TamperingReferenceImage);
                     if(mr.Result != Error.OK)
                         Log.Info("ICPAViewModel", "Cannot get reference image: " + mr.Result);
                     else
@@ -504,11 +504,11 @@ namespace SolneDor.ConfigurationUI
                 if (ShowLiveImage)
                 {
                     LiveImage = ImageProcessing.ConvertByteArrayToBitmapSource(_processImage, false, _videoWidth, _videoHeight);
-                    _processImage = _tampering.GetEdgeImageNormalized(_liveImageAsByte, _videoWidth, _videoHeight, PixelValueType.Gray, false);
+                    _processImage = _tampering.GetEdgeImageNormalized(_liveImageAsByte, _videoWidth, _videoHeight, false);
                 }
                 else
                 {
-                    _processImage = _tampering.GetEdgeImageNormalized(_liveImageAsByte, _videoWidth, _videoHeight, PixelValueType.Gray, false);
+                    _processImage = _tampering.GetEdgeImageNormalized(_liveImageAsByte, _videoWidth, _videoHeight, false);
                     LiveImage = ImageProcessing.ConvertByteArrayToBitmapSource(_liveImageAsByte, false, _videoWidth, _videoHeight);
                 }
 
@@ -527,7 +527,7 @@ namespace SolneDor.ConfigurationUI
                     int countPixelDiff = 0;
                     // AnalyzeImages also reports which algorithm it used. On a positive result the
                     // difference pixels are recoloured before display.
-                    if (_tampering.AnalyzeImages(_processImage, _referenceImageAsByte, ref countPixelDiff, _videoWidth, _videoHeight, ref usedAlgo))
+                    if (_tampering.AnalyzeImages(_processImage, _referenceImageAsByte, out countPixelDiff, _videoWidth, _videoHeight, out usedAlgo))
                         ImageProcessing.ChangePixelColor(_processImage);
 
                     DiffImage = ImageProcessing.ConvertByteArrayToBitmapSource(_processImage, false, _videoWidth, _videoHeight);

@@ -818,5 +818,19 @@ namespace SolneDor.Media
                 }
             }
         }
+
+        /// <summary>In place, the white pixels (as CountWhitePixel counts them) of a BGR picture made red.</summary>
+        public static void ChangePixelColor(byte[] image)
+        {
+            for (int i = 0; i + 2 < image.Length; i += Bgr)
+            {
+                if (image[i] == 255)
+                {
+                    image[i] = 0;
+                    image[i + 1] = 0;
+                    image[i + 2] = 255;
+                }
+            }
+        }
     }
 }

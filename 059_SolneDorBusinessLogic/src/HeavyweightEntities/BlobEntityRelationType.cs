@@ -48,5 +48,6 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
 
         // Names that callers use beside the ones above take values that no member had.
         ReferenceImage,
+        TamperingReferenceImage = ReferenceImage,
     }
 }
