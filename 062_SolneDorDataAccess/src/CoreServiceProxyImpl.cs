@@ -485,6 +485,16 @@ namespace SolneDor.DataAccess
             return new GetLprStatistics().Handle(SenderWithToken, token, parameters, mode, timeout);
         }
 
+        public MethodResult<List<GObject>> LprExecuteQuery(byte[] token, string query, object[] parameters, VmsTimeout timeout)
+        {
+            return new LprExecuteQuery().Handle(SenderWithToken, token, query, parameters, timeout);
+        }
+
+        public Error LprExecuteUpdate(byte[] token, string statement, object[] parameters, VmsTimeout timeout)
+        {
+            return new LprExecuteUpdate().Handle(SenderWithToken, token, statement, parameters, timeout).Result;
+        }
+
         #endregion
 
         public Error StartBackup(string path, string file, bool zip, VmsTimeout timeout)

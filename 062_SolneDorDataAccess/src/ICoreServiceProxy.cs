@@ -199,6 +199,14 @@ namespace SolneDor.DataAccess
 
         MethodResult<List<KeyValuePair<string, int>>> GetLprStatistics(byte[] token, Handlers.GetLprEventDataParameters parameters, LprFilterMode mode, VmsTimeout timeout);
 
+        /// <summary>
+        /// SQL on the recognition database (the counting templates and data), with the values of its ? placeholders
+        /// in order: a query answers its rows, each a list of its column values.
+        /// </summary>
+        MethodResult<List<GObject>> LprExecuteQuery(byte[] token, string query, object[] parameters, VmsTimeout timeout);
+
+        Error LprExecuteUpdate(byte[] token, string statement, object[] parameters, VmsTimeout timeout);
+
         #endregion
 
         #endregion

@@ -265,6 +265,8 @@ namespace SolneDor.DataAccess.OfflineMode
         public MethodResult<List<ErrorCode>> BulkSetLprEventData(byte[] token, IEnumerable<LprEventData> lprEventData, VmsTimeout timeout) => NotSupportedResult<List<ErrorCode>>();
         public MethodResult<List<LprEventData>> GetLprEventData(byte[] token, GetLprEventDataParameters parameters, VmsTimeout timeout) => NotSupportedResult<List<LprEventData>>();
         public MethodResult<List<KeyValuePair<string, int>>> GetLprStatistics(byte[] token, GetLprEventDataParameters parameters, LprFilterMode mode, VmsTimeout timeout) => NotSupportedResult<List<KeyValuePair<string, int>>>();
+        public MethodResult<List<GObject>> LprExecuteQuery(byte[] token, string query, object[] parameters, VmsTimeout timeout) => NotSupportedResult<List<GObject>>();
+        public Error LprExecuteUpdate(byte[] token, string statement, object[] parameters, VmsTimeout timeout) => NotSupported;
         public Error StartBackup(string path, string file, bool zip, VmsTimeout timeout) => NotSupported;
         public Error SendTestEMail(string server, int port, int encryption, string user, string pass, string sender, VmsTimeout timeout) => NotSupported;
         public Error SendTestSNMP(VmsTimeout timeout) => NotSupported;
