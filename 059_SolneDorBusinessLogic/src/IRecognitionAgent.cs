@@ -82,6 +82,14 @@ namespace SolneDor.BusinessLogic
         /// </summary>
         MethodResult<List<KeyValuePair<String, Int32>>> GetLprStatistics(IToken token, GetEventsQueryParameters parameters, LprFilterMode mode);
 
+        /// <summary>
+        /// SQL on the recognition database of the core (the counting templates and data), with the values of its ?
+        /// placeholders in order: a query answers its rows, each a list of its column values.
+        /// </summary>
+        MethodResult<List<GObject>> LprExecuteQuery(String query, params Object[] parameters);
+
+        Error LprExecuteUpdate(String statement, params Object[] parameters);
+
         MethodResult<Color> GetUnknownPlatesBackColor();
 
         MethodResult<Boolean> GetEnableXmlExportUnknown();

@@ -295,6 +295,16 @@ namespace SolneDor.BusinessLogic
             return _proxy.GetLprStatistics(token?.SerializedToken ?? CurrentToken, ToParameters(parameters), mode, VmsTimeout.Default);
         }
 
+        public MethodResult<List<GObject>> LprExecuteQuery(string query, params object[] parameters)
+        {
+            return _proxy.LprExecuteQuery(CurrentToken, query, parameters, VmsTimeout.Default);
+        }
+
+        public Error LprExecuteUpdate(string statement, params object[] parameters)
+        {
+            return _proxy.LprExecuteUpdate(CurrentToken, statement, parameters, VmsTimeout.Default);
+        }
+
         private static GetLprEventDataParameters ToParameters(GetEventsQueryParameters parameters)
         {
             return new GetLprEventDataParameters(parameters.LicensePlate, parameters.GroupIds, parameters.LaneIds,

@@ -9,7 +9,7 @@ namespace SolneDor.BusinessLogic
     /// the agent's LprMasterData calls to the core. The core keeps the current entries only, with no trash and no
     /// history, so a plate put in the trash is deleted, and the list with or without deleted entries is the same.
     /// And the recognitions and their statistics of the LPR mode, and the counting templates and data of the counting
-    /// screens.
+    /// screens, over SQL on the core's recognition database (the agent's LprExecuteQuery and LprExecuteUpdate).
     /// </summary>
     public static class RecognitionAgentExtensions
     {
@@ -123,47 +123,63 @@ namespace SolneDor.BusinessLogic
                 : new MethodResult<List<List<string>>>(result.Result);
         }
 
+        /// <summary>The columns of COUNTING_TEMPLATES in the order CountingTemplates.FromGObject reads a row.</summary>
+        private const string TemplateColumns = "NAME, CHANNELID, RULEID, PERIOD, NUMBER, TIMEINTERVALL, RESTRICTIONSIGN, RESTRICTIONNUMBER, "
+            + "RESTRICTIONNUMBERBETWEEN, AVERAGE, INTERVALL, COMBSIGN, ALARM, ISENABLED, ISREPORTINGORVA, RESETTIME, RESETINTERVAL, "
+            + "ALARMCONDITION, ALARMVALUE";
+
         /// <summary>
-        /// The counting scenarios and templates the core keeps: none, as the core stores no counting data (its gateway
-        /// answers the counting operations as unsupported too).
+        /// The counting scenarios and templates of the recognition database, the rows of one name together in the
+        /// order they were added; none when the core can't be asked.
         /// </summary>
         public static List<CountingTemplates> GetAllTemplateData(this IRecognitionAgent agent)
         {
-            return new List<CountingTemplates>();
+            var result = agent.LprExecuteQuery("SELECT " + TemplateColumns + " FROM COUNTING_TEMPLATES ORDER BY NAME, ID");
+            return result.Result == Error.OK ? result.ReturnValue.Select(CountingTemplates.FromGObject).ToList() : new List<CountingTemplates>();
         }
 
         public static Error AddTemplateData(this IRecognitionAgent agent, CountingTemplates template)
         {
-            return CountingUnsupported;
+            return agent.LprExecuteUpdate("INSERT INTO COUNTING_TEMPLATES (" + TemplateColumns + ") VALUES (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)",
+                template.Name ?? string.Empty, template.ChannelID, template.RuleID, template.Period ?? string.Empty, template.Number,
+                template.TimeIntervall ?? string.Empty, template.RestrictionSign ?? string.Empty, template.RestrictionNumber ?? string.Empty,
+                template.RestrictionNumberBetween ?? string.Empty, template.Average, template.Intervall, template.CombSign ?? string.Empty,
+                template.Alarm, template.IsEnabled, template.IsReportingOrCounting, template.ResetTime, template.ResetInterval,
+                template.AlarmCondition, template.AlarmValue);
         }
 
         public static Error UpdateTemplateData(this IRecognitionAgent agent, string query)
         {
-            return CountingUnsupported;
+            return agent.LprExecuteUpdate(query);
         }
 
         public static Error DeleteCountingTemplates(this IRecognitionAgent agent, string query)
         {
-            return CountingUnsupported;
+            return agent.LprExecuteUpdate(query);
         }
 
         public static MethodResult<IEnumerable<CountingEventData>> GetCountingQueryData(this IRecognitionAgent agent, string query)
         {
-            return new MethodResult<IEnumerable<CountingEventData>>(CountingUnsupported);
+            var result = agent.LprExecuteQuery(query);
+            return result.Result == Error.OK
+                ? new MethodResult<IEnumerable<CountingEventData>>(result.ReturnValue.Select(CountingEventData.FromGObject).ToList())
+                : new MethodResult<IEnumerable<CountingEventData>>(result.Result);
         }
 
-        /// <summary>The counting data of a rule (the counting window's test data): none is kept, as above.</summary>
+        /// <summary>A count of a rule on a channel in a time range (ms since 1970).</summary>
         public static Error AddCountEventData(this IRecognitionAgent agent, CountingEventData data)
         {
-            return CountingUnsupported;
+            return agent.LprExecuteUpdate("INSERT INTO COUNTING_EVENT_DATA (DELTA, START_TIME, END_TIME, RULE_ID, CHANNEL_ID) VALUES (?, ?, ?, ?, ?)",
+                data.Delta, data.StartTime, data.EndTime, data.RuleId, data.ChannelId);
         }
 
+        /// <summary>Deletes the counts of the rule, or of all rules for -1.</summary>
         public static Error DeleteCountingData(this IRecognitionAgent agent, long ruleUniqueID)
         {
-            return CountingUnsupported;
+            return ruleUniqueID == -1
+                ? agent.LprExecuteUpdate("DELETE FROM COUNTING_EVENT_DATA")
+                : agent.LprExecuteUpdate("DELETE FROM COUNTING_EVENT_DATA WHERE RULE_ID = ?", ruleUniqueID);
         }
-
-        private static Error CountingUnsupported => new Error(ErrorCode.FunctionUnsupported);
 
         private static LPREventData ToLPREventData(LprEventData data)
         {
