@@ -4,10 +4,13 @@
 // services and events it holds and is given. A login agrees an AES key for the rest of the
 // connection and hands out a JSON web token signed with a key the server makes at start. As the
 // device manager of the cameras it holds, it streams the frames it is handed for a camera over the
-// client's media connection once the client starts live streaming. Its licence is none: it
-// reports no licence data and no trial time, and refuses any licence it is sent.
+// client's media connection once the client starts live streaming. The SQL of the recognition
+// requests (the client's counting templates and counts) runs on the recognition database it holds,
+// an SQLite database in memory made at start from RecognitionDatabase.sql beside it. Its licence is
+// none: it reports no licence data and no trial time, and refuses any licence it is sent.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Security;
@@ -15,9 +18,11 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
+using Mono.Data.Sqlite;
 using SolneDor.Base;
 using SolneDor.DataAccess;
 using SolneDor.DataAccess.Srpc;
@@ -39,6 +44,7 @@ namespace CoreServerStandIn
         private readonly Dictionary<long, long> _parentTypes = new Dictionary<long, long>();
         private readonly Dictionary<long, List<Tuple<long, FrameType, byte[]>>> _frames = new Dictionary<long, List<Tuple<long, FrameType, byte[]>>>();
         private readonly Dictionary<long, Socket> _mediaConnections = new Dictionary<long, Socket>();
+        private readonly SqliteConnection _recognitionDatabase = new SqliteConnection("Data Source=:memory:");
         private TcpListener _listener;
         private long _nextTicket;
 
@@ -62,6 +68,11 @@ namespace CoreServerStandIn
         public CoreServer(X509Certificate2 certificate = null)
         {
             _certificate = certificate;
+            _recognitionDatabase.Open();
+            using (var schema = new SqliteCommand(File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(CoreServer).Assembly.Location), "RecognitionDatabase.sql")), _recognitionDatabase))
+            {
+                schema.ExecuteNonQuery();
+            }
             _handlers = new Dictionary<string, Func<Session, GObject, MethodResult<GObject>>>
             {
                 ["Ping"] = Ping,
@@ -98,7 +109,9 @@ namespace CoreServerStandIn
                 ["OpenContentStream"] = OpenContentStream,
                 ["SetStreamParameter"] = (session, request) => Answer(null),
                 ["StartLiveStreaming"] = StartLiveStreaming,
-                ["StopStreaming"] = (session, request) => { session.Streaming?.Cancel(); return Answer(null); }
+                ["StopStreaming"] = (session, request) => { session.Streaming?.Cancel(); return Answer(null); },
+                ["LPRExecuteQuery"] = (session, request) => Execute(session, request, true),
+                ["LPRExecuteUpdate"] = (session, request) => Execute(session, request, false)
             };
             // Version 3 peers name requests by the SHA-512 identifier, version 2 peers by the MD5 one.
             foreach (var name in _handlers.Keys)
@@ -833,6 +846,66 @@ namespace CoreServerStandIn
 
         #endregion
 
+        #region Recognition database
+
+        /// <summary>
+        /// Arguments: the SQL and the values of its ? placeholders, in order. Only a logged-in user may run it. MySQL's
+        /// integer division DIV, which the client's counting queries group by, is SQLite's / on whole numbers. A query
+        /// answers its rows, each a list of its column values.
+        /// </summary>
+        private MethodResult<GObject> Execute(Session session, GObject request, bool query)
+        {
+            if (session.UserId < 0)
+            {
+                return Failure(ErrorCode.LPRSQLNoRights);
+            }
+            lock (_recognitionDatabase)
+            {
+                try
+                {
+                    using (var command = new SqliteCommand(Regex.Replace(request.GetChildAt(0).AsString, @"\bDIV\b", "/", RegexOptions.IgnoreCase), _recognitionDatabase))
+                    {
+                        foreach (var value in request.GetChildAt(1).GetChildren())
+                        {
+                            command.Parameters.Add(new SqliteParameter { Value = value.IsNull ? DBNull.Value : value.SimpleValue });
+                        }
+                        if (!query)
+                        {
+                            command.ExecuteNonQuery();
+                            return Answer(null);
+                        }
+                        var rows = new List<GObject>();
+                        using (var reader = command.ExecuteReader())
+                        {
+                            while (reader.Read())
+                            {
+                                rows.Add(List(Enumerable.Range(0, reader.FieldCount).Select(i => Column(reader.GetValue(i))).ToList()));
+                            }
+                        }
+                        return Answer(List(rows));
+                    }
+                }
+                catch (SqliteException)
+                {
+                    return Failure(query ? ErrorCode.LPRSQLQueryFail : ErrorCode.LPRSQLUpdateFail);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A column value as SRPC carries it: BOOLEAN columns as BOOLEAN, text as STRING, NULL as a null INT8, and
+        /// numbers, whole or not (an average), as INT8, as SRPC has no type for fractions.
+        /// </summary>
+        private static GObject Column(object value)
+        {
+            return value is bool flag ? new GObject(flag)
+                : value is string text ? new GObject(text)
+                : value is DBNull ? new GObject(GObject.TYPE.INT8, string.Empty, true)
+                : new GObject(Convert.ToInt64(value));
+        }
+
+        #endregion
+
         #region Media
 
         private bool IsUser(long userID)
@@ -912,6 +985,10 @@ namespace CoreServerStandIn
         public void Dispose()
         {
             _listener?.Stop();
+            lock (_recognitionDatabase)
+            {
+                _recognitionDatabase.Dispose();
+            }
             List<ICommunicationProtocol> protocols;
             lock (_lock)
             {
