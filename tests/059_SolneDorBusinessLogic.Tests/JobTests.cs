@@ -274,6 +274,29 @@ namespace SolneDor.BusinessLogic.Tests
             Assert.AreEqual(Error.OK, agent.SetContinuousPanTilt(0.5f, 0));
         }
 
+        [Test]
+        public void ACountingTemplateAddedIsListedBackAndTheCountingQuerySumsARulesCountsInItsTimeRange()
+        {
+            using (var server = Site())
+            {
+                var agent = LogIn(server).RecognitionAgent;
+                Assert.AreEqual(Error.OK, agent.AddTemplateData(new CountingTemplates { Name = "Visitors", ChannelID = 41, RuleID = 7, Average = true, AlarmValue = 50 }));
+                var template = agent.GetAllTemplateData().Single();
+                Assert.AreEqual(("Visitors", 41L, 7L, true, 50L), (template.Name, template.ChannelID, template.RuleID, template.Average, template.AlarmValue));
+
+                var start = new DateTime(2024, 5, 1, 8, 0, 0);
+                foreach (var count in new[] { (Delta: 3, Minute: 10), (Delta: 4, Minute: 50), (Delta: 5, Minute: 70) })
+                {
+                    var time = TimeConversion.DateTimeToLong(start.AddMinutes(count.Minute));
+                    Assert.AreEqual(Error.OK, agent.AddCountEventData(new CountingEventData { RuleId = 7, ChannelId = 41, Delta = count.Delta, StartTime = time, EndTime = time + 60000 }));
+                }
+                // The counting window's query of the rule over one hour as a whole, as NewQueryViewModel builds it.
+                var sum = agent.GetCountingQueryData(CountingSqlParser.BuildSqlCommand(new[] { 41L }, new[] { 7L }, new[] { start }, new[] { start.AddHours(1) }, new List<int> { 4 }, new string[0]));
+                Assert.AreEqual(Error.OK, sum.Result);
+                Assert.AreEqual((7L, 7L, 41L), (sum.ReturnValue.Single().Delta, sum.ReturnValue.Single().RuleId, sum.ReturnValue.Single().ChannelId));
+            }
+        }
+
         /// <summary>
         /// A camera agent whose entity and event agents are not looked up in the installation
         /// manager (the engine's own seams for that).
