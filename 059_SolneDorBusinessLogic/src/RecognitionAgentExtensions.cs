@@ -166,6 +166,19 @@ namespace SolneDor.BusinessLogic
                 : new MethodResult<IEnumerable<CountingEventData>>(result.Result);
         }
 
+        /// <summary>
+        /// The sum of a rule's counts on a channel whose time ranges end in the given one (ms since 1970, as the
+        /// analytics rule sums them); 0 for none.
+        /// </summary>
+        public static MethodResult<long> GetActualRuleCount(this IRecognitionAgent agent, long channelID, long ruleID, long startTime, long endTime)
+        {
+            var result = agent.LprExecuteQuery("SELECT COALESCE(SUM(DELTA), 0) FROM COUNTING_EVENT_DATA WHERE CHANNEL_ID = ? AND RULE_ID = ? AND END_TIME BETWEEN ? AND ?",
+                channelID, ruleID, startTime, endTime);
+            return result.Result == Error.OK
+                ? new MethodResult<long>(CountingEventData.FromGObject(result.ReturnValue[0]).Delta)
+                : new MethodResult<long>(result.Result);
+        }
+
         /// <summary>A count of a rule on a channel in a time range (ms since 1970).</summary>
         public static Error AddCountEventData(this IRecognitionAgent agent, CountingEventData data)
         {

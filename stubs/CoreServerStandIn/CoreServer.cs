@@ -68,7 +68,12 @@ namespace CoreServerStandIn
         public CoreServer(X509Certificate2 certificate = null)
         {
             _certificate = certificate;
-            _recognitionDatabase.Open();
+            // Opening asks for the ambient transaction, which a caller's finished WCF call can leave completed on its
+            // thread; the database takes part in none.
+            using (new System.Transactions.TransactionScope(System.Transactions.TransactionScopeOption.Suppress))
+            {
+                _recognitionDatabase.Open();
+            }
             using (var schema = new SqliteCommand(File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(CoreServer).Assembly.Location), "RecognitionDatabase.sql")), _recognitionDatabase))
             {
                 schema.ExecuteNonQuery();

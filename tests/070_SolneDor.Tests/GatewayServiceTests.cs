@@ -212,6 +212,28 @@ namespace SolneDor.VersatileApplicationBase.Tests
         }
 
         [Test]
+        public void TheCountOfARuleSumsItsCountsEndingInTheRangeForAUserWhoMayViewTheChannelsResults()
+        {
+            using (var core = new CoreServer())
+            {
+                var logic = new Mock<IGatewayServiceLogic>();
+                logic.SetupGet(l => l.InstallationID).Returns(LogIn(core));
+                logic.Setup(l => l.CheckUserRights(It.IsAny<SessionContext>(), 41, RightType.VideoAnalysis_Results_View)).Returns(true);
+                var agent = InstallationManager.GetInstance().GetInstallation(logic.Object.InstallationID).RecognitionAgent;
+                foreach (var (delta, end) in new[] { (3, 1000L), (4, 2000L), (5, 9000L) })
+                {
+                    Assert.AreEqual(Error.OK, agent.AddCountEventData(new CountingEventData { RuleId = 7, ChannelId = 41, Delta = delta, StartTime = end - 500, EndTime = end }));
+                }
+                var context = new SessionContext("s", new User { ID = 20 }, new Profile { ID = 30 }, "ip", 1000, "en", null, null);
+                var lpr = new LPRHandling(logic.Object);
+
+                Assert.AreEqual(7, lpr.Request_Number_Of_Counts(context, 41, 7, 0, 5000).Count);
+                var refused = lpr.Request_Number_Of_Counts(context, 42, 7, 0, 5000);
+                Assert.AreEqual((-1L, (int)ErrorCode.Unauthorized), (refused.Count, refused.ErrorCode));
+            }
+        }
+
+        [Test]
         public void ConfirmingAnOpenAlarmAnnouncesItToTheCoreAsTheUsersConfirmationOfItsScenario()
         {
             using (var core = new CoreServer())

@@ -533,20 +533,10 @@ namespace SolneDor.GatewayService
         public CallbackInfo Register_Callback_Recognition_Event_LPR(string sessionID, string host, int port, string url, bool https) =>
             InSession(sessionID, context => _lprHandling.Register_Callback_Recognition_Event_LPR(context, host, port, url, https));
 
-        /// <summary>The recognition agent keeps no counting rules or counts.</summary>
-        public CountingRules Request_Counting_Rules_List(string sessionID) => InSession(sessionID, context =>
-        {
-            var rules = new CountingRules();
-            rules.SetError(ErrorCode.FunctionUnsupported, context.Culture);
-            return rules;
-        });
+        public CountingRules Request_Counting_Rules_List(string sessionID) => InSession(sessionID, _lprHandling.Request_Counting_Rules_List);
 
-        public CountInfo Request_Number_Of_Counts(string sessionID, long channelID, long ruleID, long startTimestamp, long endTimestamp) => InSession(sessionID, context =>
-        {
-            var count = new CountInfo { Count = -1 };
-            count.SetError(ErrorCode.FunctionUnsupported, context.Culture);
-            return count;
-        });
+        public CountInfo Request_Number_Of_Counts(string sessionID, long channelID, long ruleID, long startTimestamp, long endTimestamp) =>
+            InSession(sessionID, context => _lprHandling.Request_Number_Of_Counts(context, channelID, ruleID, startTimestamp, endTimestamp));
 
         public Stream Request_Client_URL(string host) => _urlHandling.Request_Client_URL(host);
 

@@ -573,5 +573,114 @@ namespace SolneDor.VersatileApplicationBase.GatewayService
             }
             return ret;
         }
+
+        /// <summary>
+        /// Requests the counting rule list.
+        /// </summary>
+        public CountingRules Request_Counting_Rules_List(SessionContext context)
+        {
+            CountingRules l = new CountingRules();
+            try
+            {
+                // Counting rules are read from video-analysis channels; each visible channel is
+                // listed with its rules.
+                List<LightweightEntity> lpel = Installation.EntityAgent.GetLightweightEntitiesByType(EntityType.VideoAnalysisChannel);
+
+                if (lpel != null)
+                {
+                    l.SetError(Error.OK.Code, context.Culture);
+
+                    foreach (LightweightEntity lei in lpel)
+                        if (this.GatewayServiceLogic.CheckUserRights(context, lei.ID, RightType.VideoAnalysis_Results_View))
+                        {
+                            CountingChannelsInfo channelInfo = new CountingChannelsInfo();
+                            channelInfo.ChannelID = lei.ID;
+                            channelInfo.ChannelName = lei.LocalizedName;
+
+                            MethodResult<SolneDor.BusinessLogic.HeavyweightEntities.VideoAnalysis_OV_Channel> va = Installation.EntityAgent.GetHeavyweightEntityByID<SolneDor.BusinessLogic.HeavyweightEntities.VideoAnalysis_OV_Channel>(lei.ID);
+
+                            // A channel whose heavyweight entity cannot be loaded is still
+                            // returned, with an empty rule list.
+                            if (va != null)
+                            {
+                                if (va.Result == Error.OK)
+                                {
+                                    foreach (SolneDor.BusinessLogic.HeavyweightEntities.VideoAnalysisRuleOV6 var in va.ReturnValue.Rules)
+                                    {
+                                        CountingRuleInfo ruleInfo = new CountingRuleInfo();
+                                        ruleInfo.RuleID = var.UniqueID;
+                                        ruleInfo.RuleName = var.RuleName;
+                                        channelInfo.Rules.Add(ruleInfo);
+                                    }
+                                }
+                            }
+                            l.Channels.Add(channelInfo);
+                        } 
+                }
+            }
+            catch (Exception e)
+            {
+                Log.Error("Request_Counting_Rules_List", " Exception occured: " + e.Message);
+                l.SetError(ErrorCode.Unknown);
+            }
+
+            if (l.ErrorCode == 0)
+            {
+                Log.Info("Request_Counting_Rules_List", " Registering callback for LPR recognition events for session ID: " + context.SessionID);
+            }
+            return l;
+        }
+
+        /// <summary>
+        /// Requests the count.
+        /// </summary>
+        public CountInfo Request_Number_Of_Counts(SessionContext context, long channelID, long ruleID, long startTimestamp, long endTimestamp)
+        {
+            CountInfo count = new CountInfo();
+
+            try
+            {
+                if (RecognitionAgent != null)
+                {
+                    if (this.GatewayServiceLogic.CheckUserRights(context, channelID, RightType.VideoAnalysis_Results_View))
+                    {
+                        var c = RecognitionAgent.GetActualRuleCount(channelID, ruleID, startTimestamp, endTimestamp);
+
+                        if (c.Result == Error.OK)
+                        {
+                            count.SetError(c.Result.Code, context.Culture);
+                            long vaCount = c.ReturnValue;
+                            // Negative counts from the agent are reported as zero; -1 is kept to
+                            // signal an error or a denied request.
+                            if (vaCount < 0)
+                                vaCount = 0;
+                            count.Count = vaCount;
+                        }
+                        else
+                        {
+                            count.SetError(c.Result.Code, context.Culture);
+                            count.Count = -1;
+                        }
+                    }
+                    else
+                    {
+                        count.SetError(ErrorCode.Unauthorized, context.Culture);
+                        count.Count = -1;
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                Log.Error("Request_Counting_Rules_List", " Exception occured: " + e.Message);
+                count.SetError(ErrorCode.Unknown);
+                count.Count = -1;
+            }
+
+            if (count.ErrorCode == 0)
+            {
+                Log.Info("Request_Counting_Rules_List", " Sending counting data for rule with rule ID: " + ruleID + " and session ID: " + context.SessionID);
+            }
+            return count;
+        }
     }
 }
