@@ -5863,7 +5863,7 @@ namespace SolneDor.Base
         Flow = 271467,
         FOLDER = 271468,
         Folder = FOLDER,
-        FOLDER_VA_MOTIONDETECTION_CHANNEL = 271469,
+        FOLDER_VA_MOTIONDETECTION_CHANNEL = VideoAnalysisSMDChannel,
         FolderCameraGroup = 271470,
         FolderCompanyCalendar = 271471,
         FolderGroupGroups = 271472,

@@ -102,6 +102,9 @@ namespace CoreServerStandIn
                 ["GetEntitiesByIDList"] = GetEntitiesByIDs,
                 ["GetEntityByID"] = GetEntityByID,
                 ["SetEntity"] = SetEntity,
+                // Each entity of the list stored as SetEntity stores one; the answer pairs each ID with its result code.
+                ["BulkSetEntity"] = (session, request) => Answer(List(request.GetChildren().Select(entity =>
+                    List(new[] { new GObject(entity.GetChildAt(0).AsInt8), new GObject(SetEntity(session, entity).Result.Number) })).ToList())),
                 ["SetStatus"] = SetStatus,
                 ["DeleteEntity"] = DeleteEntity,
                 ["GetTicket"] = GetTicket,
