@@ -6811,5 +6811,9 @@ namespace SolneDor.Base
         TYPE_KBD = 272902,
         // The rights tree's web client, whose rights the rights check limits: an own value, as no declared member stands for it.
         ClientWeb = 272903,
+        // The analysis channels the add-rule dialog offers no scene change for: motion detection is the declared member,
+        // content detection, which no declared member stands for, takes an own value.
+        VIDEOANALYTICS_CHANNEL_MOTION_DETECTION = VideoAnalysisMotionDetection,
+        VIDEOANALYTICS_CHANNEL_CONTENT_DETECTION = 272904,
 	}
 }

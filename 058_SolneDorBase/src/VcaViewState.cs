@@ -35,5 +35,10 @@ namespace SolneDor.Base
         Undefined = 19,
         Unknown = 20,
         Unsupported = 21,
+        VIEW_BAD = BadSignal,
+        VIEW_UNKNOWN = UnknownView,
+        VIEW_GOOD = GoodView,
+        VIEW_INVALID = InvalidView,
+        VIEW_LEARNING = SearchingForView,
     }
 }

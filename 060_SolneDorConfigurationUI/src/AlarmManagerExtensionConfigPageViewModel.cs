@@ -256,7 +256,7 @@ namespace SolneDor.ConfigurationUI
                 // which avoids a write on every open.
                 if (!this.LastIp.Equals(this.AlarmManagerExtensionModul.LastIP))
                 {
-                    this.UpdateEntity();
+                    this.UpdateEntity(this.EntAgent);
                     this.EntAgent.SetEntity(this.LayerHeavyweightEntity);
                 }
             }

@@ -240,7 +240,7 @@ namespace SolneDor.ConfigurationUI
 
       this.AlarmList = new ObservableCollection<LightweightEntity>(
           this.EntAgent.GetLightweightEntitiesByType(
-          (EntityType)(SolneDor.DataAccess.Entities.TYP_COUNTINGTEMPLATES_VALUE)));
+          EntityType.Alarm));
 
       Settings =
             new SettingsExtendedAlarmManagerViewModel(this.InstallationId);
@@ -426,7 +426,7 @@ namespace SolneDor.ConfigurationUI
       { //All in one rule, we need to ask how to delete
         bool deleteType = false;
         VmsDialogResult result = SolneDor.Controls.VmsDialogs.ShowQuestion(Resource1.AlarmManagerExtension_DeleteAllMessage
-          , Resource1.AlarmManagerExtension_DeleteAllDesc, false, Resource1.AlarmManagerExtension_DeleteCompletely, out deleteType
+          , Resource1.AlarmManagerExtension_DeleteAllDesc, false, Resource1.AlarmManagerExtension_DeleteCompletely, ref deleteType
           );
         if(result == VmsDialogResult.Yes)
         {//Yes delete report and count

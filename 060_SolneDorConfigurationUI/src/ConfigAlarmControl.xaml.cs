@@ -580,7 +580,7 @@ namespace SolneDor.ConfigurationUI
         {
           // Each precondition stores the input state that its entity type treats as valid, so the
           // precondition is kept by entity and expected state, not just by ID.
-          StatusPreCondition sPC = new StatusPreCondition(tuple.Item1.ID, tuple.Item1.Type.GetStateOfInputThatIsConsideredValid());
+          StatusPreCondition sPC = new StatusPreCondition(tuple.Item1.ID, new InputValidator().GetStateOfInputThatIsConsideredValid(tuple.Item1, new EventInterfaceValidInputState(entityAgent)));
           entity.ComplexTriggerInfo.PreConditions.Add(sPC);
         }
 

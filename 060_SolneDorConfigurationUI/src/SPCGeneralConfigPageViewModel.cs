@@ -130,7 +130,7 @@ namespace SolneDor.ConfigurationUI
             // created; OnDeviceManagementsChange is passed so later picks by the user mark the
             // page modified.
             DeviceManagements = new EntitySelectionListViewModel(entityAgent, LayerLightweightEntity.GetBranchID(), EntitySelectionBranches.CoreServer,
-                                                             new List<Base.EntityType>{(Base.EntityType)EntityType.DEVICE_MANAGEMENT},
+                                                             new List<Base.EntityType>{Base.EntityType.DEVICE_MANAGEMENT},
                                                              dm => false, dm => true, false, OnDeviceManagementsChange, false);
             // Selects the entry whose ID matches the stored device manager; with no linked manager
             // the predicate is always false and nothing is selected.

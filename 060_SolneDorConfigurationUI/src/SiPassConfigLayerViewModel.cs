@@ -103,7 +103,7 @@ namespace SolneDor.ConfigurationUI
         // The trigger page is created in CreateConfigPages but only shown once a connection
         // succeeds.
         AddConfigPage(_triggerConfigPage);
-        _triggerConfigPage.UpdateViewModel(EntityAgent);
+        _triggerConfigPage.UpdateViewModel(EntityAgent, false);
         _triggerConfigPage.UpdateTriggers();
       }
 

@@ -110,7 +110,7 @@ namespace SolneDor.ConfigurationUI
                     {
                         if (statusVM.SelectedIcon != null)
                         {
-                            var statusBlobIdMapping = new BusinessLogic.HeavyweightEntities.GenericStatusBlobIdMapping<SiPassDoorStates>(statusVM.DoorState, statusVM.SelectedIcon.MediaID);
+                            var statusBlobIdMapping = new BusinessLogic.HeavyweightEntities.GenericStatusBlobIdMapping<SiPassDoorStates>((SiPassDoorStates)statusVM.DoorState, statusVM.SelectedIcon.MediaID);
                             siPassDoor.GenericStatusBlobIdMappings.Add(statusBlobIdMapping);
                         }
                     }
@@ -142,7 +142,7 @@ namespace SolneDor.ConfigurationUI
                 {
                     // Each stored mapping selects the matching state row. A blob id that is not in
                     // StatusImages leaves that row's icon null.
-                    AccessPointStatusIconViewModel statusIconVM = doorVM.StatusItems.Find(item => item.DoorState == doorState.Status);
+                    AccessPointStatusIconViewModel statusIconVM = doorVM.StatusItems.Find(item => item.DoorState == (BusinessLogic.SiPassDoorStates)doorState.Status);
                     if (statusIconVM != null)
                         statusIconVM.SelectedIcon = this.StatusImages.Find(item => item.MediaID == doorState.BlobID);
                     else

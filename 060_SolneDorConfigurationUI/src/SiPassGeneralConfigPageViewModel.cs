@@ -9,10 +9,10 @@ using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.Controls.ViewModels.ListViewModels;
 using SolneDor.Base;
 
-using TextResources = SolneDor.TextResources.Resource1;
-
 namespace SolneDor.ConfigurationUI
 {
+	using TextResources = SolneDor.TextResources.Resource1;
+
 	internal class SiPassGeneralConfigPageViewModel : ConfigPageViewModel
 	{
 		public static readonly DependencyProperty IsActivatedProperty = DependencyProperty.Register(

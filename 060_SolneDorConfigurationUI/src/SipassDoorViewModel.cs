@@ -73,7 +73,7 @@ namespace SolneDor.ConfigurationUI
 			{
 				if (state != SiPassDoorStates.DOORSTATE_NOTSET)
 				{
-					AccessPointStatusIconViewModel viewModel = new AccessPointStatusIconViewModel(state);
+					AccessPointStatusIconViewModel viewModel = new AccessPointStatusIconViewModel((BusinessLogic.SiPassDoorStates)state);
 					viewModel.Changed += AccessPointStatusIconViewModel_Changed;
 					StatusItems.Add(viewModel);
 				}

@@ -22,6 +22,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
       public string ValueASCII { get; set; }
       public byte[] ValueHEX { get; set; } = Array.Empty<byte>();
       public string ControlCharacter { get; set; } = GNDEntity.CONTROLCHARACTERNONE;
+      public int InputNumber { get; set; }
+      int IGNDPort.Number { get { return InputNumber; } set { InputNumber = value; } }
       public GNDInput() : this(-1,"unnamed")
       {
       }

@@ -21,6 +21,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
       public string ValueType { get; set; } = GNDEntity.VALUETYPEASCII;
       public string ValueASCII { get; set; }
       public byte[] ValueHEX { get; set; } = Array.Empty<byte>();
+      public int OutputNumber { get; set; }
+      int IGNDPort.Number { get { return OutputNumber; } set { OutputNumber = value; } }
 
       public GNDOutput() : this(-1,"unnamed")
       {

@@ -21,5 +21,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         string ValueASCII { get; set; }
 
         byte[] ValueHEX { get; set; }
+
+        /// <summary>The input's or output's number, by which a device's ports are ordered.</summary>
+        int Number { get; set; }
     }
 }

@@ -7,6 +7,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
     public class LicensePlateGroupList
     {
         public static string DefaultName = string.Empty;
+        /// <summary>The type of the trigger a list raises on its lane (a license plate in the list).</summary>
+        public const SolneDor.Base.EntityType TYPE = SolneDor.Base.EntityType.TriggerLicensePlateInList;
         public bool Enabled;
         public string Name = "";
         public List<long> LicensePlateGroups = new List<long>();

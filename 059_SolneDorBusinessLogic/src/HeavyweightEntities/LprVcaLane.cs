@@ -11,6 +11,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
     public class LprVcaLane : HeavyweightEntity, ILprLane
     {
         public const string DEFAULT_NAME = "Lane 1";
+        public const EntityType TYPE = EntityType.VcaLprLane;
 
         /// <summary>
         /// Old events are deleted by default; the cycle 2419200000 ms is 28 days.

@@ -22,7 +22,9 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
     FORCED_OPEN = 0x80,
     OPEN_TOO_LONG = 0x0100,
     ALARMED = 0x0200,
-    TAMPERED = 0x0400
+    TAMPERED = 0x0400,
+    // The unset state that the door page leaves out of its status rows.
+    DOORSTATE_NOTSET = UNKOWN
   };
 
   /// <summary>

@@ -45,5 +45,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
 
         /// <summary> Unique id of the rule </summary>
         public long UniqueID = -1;
+
+        /// <summary> How the rule's count is accumulated in live mode </summary>
+        public SolneDor.Base.VcaTypeOfAccumulation TypeOfCountingAccumulationForLiveMode;
     }
 }

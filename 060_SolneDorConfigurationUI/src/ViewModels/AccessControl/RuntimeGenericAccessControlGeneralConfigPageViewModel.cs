@@ -244,7 +244,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.AccessControl
 
 		protected void RemoveModuleHandler()
 		{
-			if (VmsDialogs.ShowQuestion(string.Format(Resource1.RE_DeleteMessage, base.LayerLightweightEntity.Name), Resource1.RE_DeleteDescription, showCancel: false) == VmsDialogResult.YES)
+			if (VmsDialogs.ShowQuestion(string.Format(Resource1.RE_DeleteMessage, base.LayerLightweightEntity.Name), Resource1.RE_DeleteDescription, cancelAvailable: false) == VmsDialogResult.YES)
 			{
 				Error error = EntAgent.DeleteEntity(base.LayerLightweightEntity.ID);
 				if (error != Error.OK)

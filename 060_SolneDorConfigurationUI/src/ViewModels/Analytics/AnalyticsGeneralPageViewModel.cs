@@ -409,7 +409,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
         {
             CamerasBinding.Clear();
             // Only cameras in the layer's branch and below are offered.
-            var allCameras = entityAgent.GetLightweightEntitiesByTypeInBranchAndBelow(EntityTypePseudo.Video, LayerLightweightEntity.GetBranchID());
+            var allCameras = entityAgent.GetLightweightEntitiesByTypeInBranchAndBelow(EntityType.Video, LayerLightweightEntity.GetBranchID());
 
             foreach (var cam in allCameras)
             {
@@ -417,7 +417,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
                 // the remaining devices become items.
                 if (!cam.IsEqualOrSubtypeOf(EntityType.VIDEO_VIDEOSERVER_INTERCAM))
                 {
-                    var device = cam.GetVideoServerDeviceDefinition();
+                    var device = new DeviceDefinitionHelper().GetVideoServerDeviceDefinition(cam);
                     if (device == null || !device.IsMemberOfDeviceGroup(DeviceGroups.HW_CLASS_VIDEO_LOCAL))
                     {
                         var physicalChildren = cam.GetPhysicalChildren();

@@ -117,13 +117,13 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
                 if (cameraResult.Result == Error.OK)
                 {
                     VideoSourceEntity selectedCamera = cameraResult.ReturnValue;
-                    if (selectedCamera.BaseProfileClassifications.Contains(SelectedClassificationType.ID))
+                    if (selectedCamera.BaseProfileClassifications.Contains((int)SelectedClassificationType.ID))
                     {
                         analyticsDevice.CameraResolution = selectedCamera.BaseProfileStandard.ImageSize;
                     }
                     else
                     {
-                        VideoProfile profile = selectedCamera.VideoProfiles.FirstOrDefault(p => p.Classifications.Contains(SelectedClassificationType.ID));
+                        VideoProfile profile = selectedCamera.VideoProfiles.FirstOrDefault(p => p.Classifications.Contains((int)SelectedClassificationType.ID));
 
                         if (profile != null)
                         {

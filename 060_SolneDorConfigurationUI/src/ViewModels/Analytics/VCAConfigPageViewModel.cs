@@ -15,6 +15,7 @@ using SolneDor.Base;
 using SolneDor.Base.Configuration;
 using SolneDor.ImageResources;
 using SolneDor.TextResources;
+using VAViewState = SolneDor.Base.VcaViewState;
 
 namespace SolneDor.ConfigurationUI.ViewModels.Analytics
 {
@@ -717,36 +718,36 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
 
                 if (CalibrationViewModel.GridObjectVM == null)
                 {
-                    if (ConfigLayerViewModel.LayerHeavyweightEntity is VideoAnalysis videoLayer)
+                    if (LayerHeavyweightEntity is VideoAnalysis videoLayer)
                     {
                         var cameraResult = EntityAgent.GetHeavyweightEntityByID<VideoSourceEntity>(videoLayer.CameraID);
                         if (cameraResult.Result == Error.OK)
                         {
                             // The new grid object gets the channel's classification and frame rate
                             // right away, so the preview matches the stored channel settings.
-                            CalibrationViewModel.GridObjectVM = GridObjectViewModel.GetInstance(cameraResult.ReturnValue);
+                            CalibrationViewModel.GridObjectVM = GridObjectViewModel.GetInstance(cameraResult.ReturnValue, null, true);
                             int classificationTypeID = VideoAnalysisChannel.VideoClassification;
-                            (CalibrationViewModel.GridObjectVM as CameraGridObjectViewModel)?.GridObject?.SetAlternativeVideoClassification(classificationTypeID);
+                            (CalibrationViewModel.GridObjectVM as CameraGridObjectViewModel)?.CameraGridObject?.SetAlternativeVideoClassification(classificationTypeID);
                             long frameRate = VideoAnalysisChannel.CameraFPS;
-                            (CalibrationViewModel.GridObjectVM as CameraGridObjectViewModel)?.GridObject?.SetFramerate(new CamSettings<int>((int)frameRate, (int)frameRate, (int)frameRate), new CamSettings<StreamingMode>(StreamingMode.SMStream1, StreamingMode.SMStream1, StreamingMode.SMStream1));
+                            (CalibrationViewModel.GridObjectVM as CameraGridObjectViewModel)?.CameraGridObject?.SetFramerate(new CamSettings<int>((int)frameRate, (int)frameRate, (int)frameRate), new CamSettings<StreamingMode>(StreamingMode.SMStream1, StreamingMode.SMStream1, StreamingMode.SMStream1));
                         }
                     }
                 }
                 else
                 {
                     int classificationTypeID = VideoAnalysisChannel.VideoClassification;
-                    (CalibrationViewModel.GridObjectVM as CameraGridObjectViewModel)?.GridObject?.SetAlternativeVideoClassification(classificationTypeID);
+                    (CalibrationViewModel.GridObjectVM as CameraGridObjectViewModel)?.CameraGridObject?.SetAlternativeVideoClassification(classificationTypeID);
                     long frameRate = VideoAnalysisChannel.CameraFPS;
-                    (CalibrationViewModel.GridObjectVM as CameraGridObjectViewModel)?.GridObject?.SetFramerate(new CamSettings<int>((int)frameRate, (int)frameRate, (int)frameRate), new CamSettings<StreamingMode>(StreamingMode.SMStream1, StreamingMode.SMStream1, StreamingMode.SMStream1));
+                    (CalibrationViewModel.GridObjectVM as CameraGridObjectViewModel)?.CameraGridObject?.SetFramerate(new CamSettings<int>((int)frameRate, (int)frameRate, (int)frameRate), new CamSettings<StreamingMode>(StreamingMode.SMStream1, StreamingMode.SMStream1, StreamingMode.SMStream1));
                 }
 
                 CalibrationViewModel.GridObjectVM?.OnGridObjectShow();
 
                 // Calibration needs tracking overlays, so they are switched on every time the page
                 // is shown.
-                if (CalibrationViewModel.GridObjectVM is CameraGridObjectViewModel cameraGridObjectVM && !cameraGridObjectVM.GridObject.ShowTrackingData)
+                if (CalibrationViewModel.GridObjectVM is CameraGridObjectViewModel cameraGridObjectVM && !cameraGridObjectVM.CameraGridObject.ShowTrackingData)
                 {
-                    cameraGridObjectVM.GridObject.ShowTrackingData = true;
+                    cameraGridObjectVM.CameraGridObject.ShowTrackingData = true;
                 }
             }
         }
@@ -1093,7 +1094,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
             MethodResult<DataAccess.LocateServiceResult> locateServiceResult = EntityAgent.LocateService(VideoAnalysisChannel.REID);
             if (locateServiceResult.Result == Error.OK)
             {
-                InstallationFacade installation = InstallationManager.GetInstance().GetInstallation(ViewModel.ConfigModeInstallationID);
+                InstallationFacade installation = InstallationManager.GetInstance().GetInstallation(ApplicationViewModel.ViewModel.ConfigModeInstallationID);
                 if(installation == null)
                 {
                     return returnValue;
@@ -1101,7 +1102,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
 
                 // Each poll opens a new connection to the located service and disposes it on every
                 // exit path below.
-                MethodResult<DataAccess.CommunicationProtocol> result = installation.CommunicationProtocolFactory.CreateClientCommunicationProtocol(locateServiceResult.ReturnValue.ServiceHost, locateServiceResult.ReturnValue.ServicePort, VideoAnalysisChannel.REID);
+                MethodResult<DataAccess.ICommunicationProtocol> result = installation.CommunicationProtocolFactory.CreateClientCommunicationProtocol(locateServiceResult.ReturnValue.ServiceHost, locateServiceResult.ReturnValue.ServicePort, VideoAnalysisChannel.REID);
                 if (result.Result != Error.OK)
                 {
                     result.ReturnValue?.Dispose();

@@ -117,8 +117,8 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
 
             // Scene change is offered only when the channel is neither motion detection nor
             // content detection; tripwire and area of interest are always offered.
-            if (_videoAnalysisChannel.Type != (int)HeavyweightEntityType.VIDEOANALYTICS_CHANNEL_MOTION_DETECTION
-                && _videoAnalysisChannel.Type != (int)HeavyweightEntityType.VIDEOANALYTICS_CHANNEL_CONTENT_DETECTION)
+            if (_videoAnalysisChannel.Type != EntityType.VIDEOANALYTICS_CHANNEL_MOTION_DETECTION
+                && _videoAnalysisChannel.Type != EntityType.VIDEOANALYTICS_CHANNEL_CONTENT_DETECTION)
             {
                 // RuleTypeSceneChange
                 var ruleTypeSceneChange = new VcaRuleTypeItem(Resource1.Vca_RuleType_SceneChange, VcaRuleBaseType.ABASETYPE_SCENECHANGE);

@@ -176,7 +176,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
 
             Manufacturer = ApiModule.PluginManufacturer;
             Type = ApiModule.PluginType;
-            Version = ApiModule.Version;
+            Version = ApiModule.PluginVersion;
 
             UseAuthentication = ApiModule.UseAuthentication;
             // Credentials and host/port are loaded only when their feature is on; otherwise the

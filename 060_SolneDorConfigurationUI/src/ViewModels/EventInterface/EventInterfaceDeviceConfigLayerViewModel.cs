@@ -45,7 +45,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.EventInterface
       /// Null when the installation is not found; GetCurrentLicense dereferences it without a
       /// check.
       /// </summary>
-      protected virtual LicenseAgent LicenseAgent =>
+      protected virtual ILicenseAgent LicenseAgent =>
          InstallationManager.GetInstance().GetInstallation(InstallationID)?.LicenseAgent;
 
       //--------------------------------------------------------

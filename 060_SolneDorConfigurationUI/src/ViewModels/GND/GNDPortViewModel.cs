@@ -426,7 +426,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.GND
                case 1:
                    // The hex payload is edited as a string. ToTrigger parses it back with
                    // StringToByteArrayHex.
-                   Text = trigger.ValueHEX.ByteArrayToStringHex();
+                   Text = StringUtils.ByteArrayToStringHex(trigger.ValueHEX);
                    break;
            }
 
@@ -470,7 +470,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.GND
                 case 1:
                     Trigger.ValueType = "HEX";
                     Trigger.ValueASCII = string.Empty;
-                    Trigger.ValueHEX = Text.StringToByteArrayHex();
+                    Trigger.ValueHEX = StringUtils.StringToByteArrayHex(Text);
                     break;
             }
 
