@@ -1422,6 +1422,8 @@ namespace SolneDor.Base {
         [XmlEnum("210")] SequenceCreate = 210L,
         [XmlEnum("211")] SequenceConfigure = 211L,
         [XmlEnum("212")] SequenceSeeConfiguration = 212L,
+        SequenceRead = SequenceSeeConfiguration,
+        SequenceWrite = SequenceConfigure,
         [XmlEnum("310")] UserCreate = 310L,
         [XmlEnum("311")] UserConfigure = 311L,
         [XmlEnum("312")] UserSeeConfiguration = 312L,

@@ -234,6 +234,17 @@ namespace SolneDor.ConfigurationUI
             return task;
         }
 
+        /// <summary>
+        /// Runs on a pool thread, so it reads the saved summary settings of the entity, not the page's
+        /// properties: the file is named from its prefix, the time range, its postfix and extension.
+        /// </summary>
+        private Error CreateSummaryLog(DateTime start, DateTime end)
+        {
+            var summary = ((CoreService)LayerHeavyweightEntity).FlatFileLoggingSummary;
+            string filename = summary.Prefix + start.ToString("yyyyMMddHHmm") + "-" + end.ToString("yyyyMMddHHmm") + summary.Postfix + summary.FileExtension;
+            return new CoreServiceAgent(LayerHeavyweightEntity.InstallationID, LayerHeavyweightEntity.ID).CreateSummaryLogfile(start, end, filename, VmsTimeout.Default);
+        }
+
         private void CreateSummaryLogCallback(Task<Error> task)
         {
             // The continuation runs on a pool thread, and the cursor and dialogs need the

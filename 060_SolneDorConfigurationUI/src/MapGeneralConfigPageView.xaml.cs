@@ -1,6 +1,7 @@
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.Controls;
+using SolneDor.ConfigurationUI.ViewModels.Map;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

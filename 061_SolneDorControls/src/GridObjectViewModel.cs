@@ -51,7 +51,7 @@ namespace SolneDor.Controls
         /// Builds the tile for an entity as a layer does (camera, map, web page ... or an empty
         /// tile for none); with a grid object manager a camera plays its archive.
         /// </summary>
-        public static GridObjectViewModel GetInstance(HeavyweightEntity entity, IGridObjectManager gridObjectManager, bool configMode)
+        public static GridObjectViewModel GetInstance(HeavyweightEntity entity, IGridObjectManager gridObjectManager = null, bool configMode = true)
         {
             return new GridObjectViewModelFactory(new CameraGridObjectFactory()).CreateGridObjectViewModel(
                 entity, gridObjectManager, configMode, new GridPosition(), DetailedAlarmviewType.Default, -1);

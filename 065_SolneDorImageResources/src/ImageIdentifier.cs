@@ -46,6 +46,11 @@ namespace SolneDor.ImageResources
             ImageName = imageName;
         }
 
+        public ImageIdentifier(Guid installationID, long mediaID, string imageName)
+            : this(installationID, mediaID, imageName, Empty.Size)
+        {
+        }
+
         public ImageIdentifier(Guid installationID, long mediaID, int size)
         {
             this.InstallationID = installationID;

@@ -134,6 +134,7 @@ namespace SolneDor.TextResources {
         public static string ConfigLayersView_ConfigModeNameAnalyticsServer3D => ResourceManager.GetString("ConfigLayersView_ConfigModeNameAnalyticsServer3D", resourceCulture);
         public static string Configuration_BandwithControl => ResourceManager.GetString("Configuration_BandwithControl", resourceCulture);
         public static string Configuration_CoreService_FlatFileLogging_Summary_ManualCreate_TimeMismatch => ResourceManager.GetString("Configuration_CoreService_FlatFileLogging_Summary_ManualCreate_TimeMismatch", resourceCulture);
+        public static string Configuration_SNMP_ApplicationTrapOID => ResourceManager.GetString("Configuration_SNMP_ApplicationTrapOID", resourceCulture);
         public static string Configuration_SiPass_DeleteDoor_Msg => ResourceManager.GetString("Configuration_SiPass_DeleteDoor_Msg", resourceCulture);
         public static string Configuration_SiPass_Doors => ResourceManager.GetString("Configuration_SiPass_Doors", resourceCulture);
         public static string CoreServiceConfigurationRoleMaster => ResourceManager.GetString("CoreServiceConfigurationRoleMaster", resourceCulture);

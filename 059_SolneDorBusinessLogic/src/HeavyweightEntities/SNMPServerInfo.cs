@@ -59,6 +59,11 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         public string EnterpriseOID = "1.3.6.1.4.1.23151";
 
         /// <summary>
+        /// Application trap OID
+        /// </summary>
+        public string ApplicationTrapOID = "";
+
+        /// <summary>
         /// Local Trap Send Port
         /// </summary>
         public int LocalTrapSendPort = 161;

@@ -302,7 +302,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Audio
             // The loop stops at the first enabled command. CommandEnabled takes the value of each
             // command it visits, so if none is enabled it ends as the last command's value. If
             // there are no commands, it is left unchanged.
-            foreach (var commandButton in commandButtons)
+            foreach (AudioCommandButton commandButton in commandButtons)
             {
                 CommandEnabled = commandButton.Enabled;
                 if (commandButton.Enabled)
@@ -369,14 +369,14 @@ namespace SolneDor.ConfigurationUI.ViewModels.Audio
             ((AudioSourceEntity)LayerHeavyweightEntity).StopCommand.Enabled = AssignDTMFSequenceOnEnd;
             ((AudioSourceEntity)LayerHeavyweightEntity).StopCommand.DTMFSequence = AssignedDTMFSequenceOnEnd;
             
-            ((AudioSourceEntity)LayerHeavyweightEntity).Commands[0].Enabled = CommandEnabled;
-            ((AudioSourceEntity)LayerHeavyweightEntity).Commands[0].UseDTMF = AssignDTMFSequence;
-            ((AudioSourceEntity)LayerHeavyweightEntity).Commands[0].DTMFSequence = AssignedDTMFSequence;
+            (((AudioSourceEntity)LayerHeavyweightEntity).Commands[0] as AudioCommandButton).Enabled = CommandEnabled;
+            (((AudioSourceEntity)LayerHeavyweightEntity).Commands[0] as AudioCommandButton).UseDTMF = AssignDTMFSequence;
+            (((AudioSourceEntity)LayerHeavyweightEntity).Commands[0] as AudioCommandButton).DTMFSequence = AssignedDTMFSequence;
             // With no button selected, the stored button ID keeps its previous value instead of
             // being cleared.
             if (AvailableSolneDorButtons.SelectedItem != null)
             {
-                ((AudioSourceEntity)LayerHeavyweightEntity).Commands[0].SolneDorButtonID = AvailableSolneDorButtons.SelectedItem.ID;
+                (((AudioSourceEntity)LayerHeavyweightEntity).Commands[0] as AudioCommandButton).SolneDorButtonID = AvailableSolneDorButtons.SelectedItem.ID;
             }
 
             

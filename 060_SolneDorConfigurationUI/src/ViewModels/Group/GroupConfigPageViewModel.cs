@@ -100,7 +100,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Group
             
             // IsAdministratorGroup is only set to true here, never back to false, so the flag
             // stays set if another group is loaded later.
-            if (LayerHeavyweightEntity != null && LayerHeavyweightEntity.ID == (long)StaticGroups.Administrators)
+            if (LayerHeavyweightEntity != null && LayerHeavyweightEntity.ID == (long)SolneDor.Base.EntityID.AdministratorsGroup)
             {
                 IsAdministratorGroup = true;
             }

@@ -248,7 +248,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Map
             var branchEntry = entityAgent.GetLightweightEntity(LayerLightweightEntity.GetBranchID());
             MapTreeViewModel = new MapTreeViewModel(branchEntry);
 
-            var res = entityAgent.GetHeavyweightEntityByID<CustomMediaInfo>((long)StaticPrivileges.CustomIcons);
+            var res = entityAgent.GetHeavyweightEntityByID<CustomMediaInfo>((long)EntityID.CustomMediaInfo);
             if (res.Result == Error.OK && res.ReturnValue != null)
             {
                 if (_customIconsList == null)

@@ -87,7 +87,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Patrol
                 // Create profile list
                 this.Profiles =
                     new Controls.ViewModels.ListViewModels.EntitySelectionListViewModel(entityAgent, this.LayerLightweightEntity.GetBranchID(),
-                    Controls.EntitySelectionBranches.WholeBranch, new List<EntityType>(Controls.EntityTypeLists.Profile), IsSelected, p => true, false, ProfilesChange, false);
+                    Controls.ViewModels.ListViewModels.EntitySelectionBranches.WholeBranch, new List<EntityType>(Controls.EntityTypeLists.Profile), IsSelected, p => true, false, ProfilesChange, false);
             }
             catch (Exception ex)
             {

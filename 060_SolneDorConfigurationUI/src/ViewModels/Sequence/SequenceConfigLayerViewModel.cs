@@ -7,6 +7,7 @@ using SolneDor.Controls.ViewModels.Configuration;
 using DataValidResult = SolneDor.Controls.DataValidResult;
 using Resource1 = SolneDor.TextResources.Resource1;
 using OemResources = SolneDor.TextResources.OemResources;
+using ResourceMaster = SolneDor.Base.RightType;
 
 namespace SolneDor.ConfigurationUI.ViewModels.Sequence
 {

@@ -324,7 +324,7 @@ namespace SolneDor.Controls.ViewModels.Configuration
         /// <summary>
         /// Takes the name explicitly and marks the layer modified unless IgnoreModified is set.
         /// </summary>
-        protected void RaisePropertyChanged(string propertyName)
+        protected void RaisePropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
             if (!IgnoreModified)

@@ -25,8 +25,8 @@ namespace SolneDor.Controls.ViewModels.Map
 
         protected override bool CheckVisibility(EntityTreeNodeViewModel requester, LightweightEntity entity)
         {
-            // A null entity counts as visible rather than being passed to the check.
-            if (entity == null) return true;
+            // A null entity counts as visible rather than being passed to the check; without a check every entity shows.
+            if (entity == null || _visibilityCheck == null) return true;
 
             return _visibilityCheck.IsVisible(entity);
         }
@@ -40,6 +40,11 @@ namespace SolneDor.Controls.ViewModels.Map
     public class MapTreeViewModel : ExtendedEntityTreeViewModel
     {
         private readonly IEntityVisibilityCheck _visibilityCheck;
+
+        /// <summary>The whole branch, unfiltered.</summary>
+        public MapTreeViewModel(LightweightEntity rootNode) : this(rootNode, null)
+        {
+        }
 
         public MapTreeViewModel(LightweightEntity rootNode, IEntityVisibilityCheck visibilityCheck)
         {
