@@ -39,10 +39,9 @@ namespace SolneDor.ConfigurationUI.Tests
         }
 
         [OneTimeSetUp]
-        public void WithoutWpf()
+        public void WithoutImageCache()
         {
             ProductInfo.SetCurrentProduct(Product.Axis);
-            SolneDor.BusinessLogic.Tests.WpfUnderMono.Resolve();
         }
 
         [TearDown]
