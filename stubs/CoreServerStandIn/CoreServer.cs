@@ -665,7 +665,7 @@ namespace CoreServerStandIn
                     pairs.Add(List(new[] { new GObject(type), new GObject(parent) }));
                 };
                 add((long)EntityType.Entity);
-                foreach (var type in Enum.GetValues(typeof(EntityType)).Cast<long>().Concat(_entities.Values.Select(entity => entity.Type)).Where(type => type > 0))
+                foreach (var type in Enum.GetValues(typeof(EntityType)).Cast<long>().Concat(_entities.Values.Select(entity => entity.Type)).Concat(_parentTypes.Keys).Where(type => type > 0))
                 {
                     add(type);
                 }
@@ -825,7 +825,14 @@ namespace CoreServerStandIn
             {
                 var notify = VMSEvent.ToGObject(evt);
                 notify.Name = "Notify";
-                Task.Run(() => subscriber.SendREQ(notify, true, false, VmsTimeout.Default));
+                // One at a time to a subscriber: a bulk store raises many at once, which sent side by side broke its link.
+                Task.Run(() =>
+                {
+                    lock (subscriber)
+                    {
+                        subscriber.SendREQ(notify, true, false, VmsTimeout.Default);
+                    }
+                });
             }
             return Answer(null);
         }

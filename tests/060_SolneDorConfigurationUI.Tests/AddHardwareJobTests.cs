@@ -67,7 +67,9 @@ namespace SolneDor.ConfigurationUI.Tests
             server.AddEntity(Below(new Profile { ID = 30, Name = "Administrators", Type = EntityType.UserGroup, Enabled = true }, 0));
             server.AddUser(Below(new User { ID = 20, Name = "admin", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
             server.SetParentType(Encoder, EntityType.VideoServer);
-            server.SetParentType(EncoderCamera, EntityType.VideoSource);
+            server.SetParentType(EncoderCamera, EntityType.VideoInput);
+            server.SetParentType(EntityType.VideoInput, EntityType.VideoSource);
+            server.SetParentType(EntityType.VideoAnalysisSMDChannel, EntityType.RuntimeVmd);
             server.Start(0);
             return server;
         }
@@ -107,7 +109,7 @@ namespace SolneDor.ConfigurationUI.Tests
                 var installation = LogIn(server);
                 var helper = new ConfigModeHelper(installation);
 
-                var info = new CreateDeviceInfo { Type = Encoder, Name = "Gate", Host = "127.0.0.1", Channels = -1, ReID = -1 };
+                var info = new CreateDeviceInfo { Type = Encoder, Name = "Gate", Host = "127.0.0.1", Channels = -1, ReID = -1, ActivateRecordOnMotion = true };
                 Assert.AreEqual(Error.OK, helper.CreateDevice(info, out DeviceEntity device, out IEnumerable<TreeLocation> locations));
                 Assert.AreEqual(Error.OK, helper.StoreDevice(device, locations));
 
@@ -120,6 +122,10 @@ namespace SolneDor.ConfigurationUI.Tests
                 CollectionAssert.IsSubsetOf(new[] { (EntityType)9903L, (EntityType)9904L, (EntityType)9905L, (EntityType)270700L, (EntityType)9814L }, ChildTypes(camera));
                 Assert.AreEqual(1, camera.Children.OfType<Tampering>().Count());
                 Assert.AreEqual(1, camera.Children.OfType<VideoLoss>().Count());
+                // Recording on motion was asked for: the camera's motion detection channel detects.
+                Assert.IsTrue(((VideoSourceEntity)camera).RecordOnMotion);
+                var motionDetection = camera.Children.OfType<VideoAnalysisMotionDetectionChannel>().Single();
+                Assert.IsTrue(motionDetection.Enabled && motionDetection.PerformMotiondetection);
 
                 Assert.AreEqual(Error.OK, helper.CopyDevice(new CopyDeviceInfo { OriginalDeviceID = device.ID, NewName = "Gate 2" }, out DeviceEntity copy, out IEnumerable<TreeLocation> copyLocations));
                 Assert.AreEqual(Error.OK, helper.StoreDevice(copy, copyLocations));
@@ -129,7 +135,9 @@ namespace SolneDor.ConfigurationUI.Tests
                 Assert.AreEqual("Gate 2", copied.Name);
                 var copiedCamera = copied.Children.Single(child => child.Type == EncoderCamera);
                 Assert.AreNotEqual(camera.ID, copiedCamera.ID);
-                CollectionAssert.AreEquivalent(ChildTypes(camera), ChildTypes(copiedCamera));
+                // The copy takes the actions and triggers under new IDs; its motion detection is not copied.
+                CollectionAssert.AreEquivalent(new[] { (EntityType)9903L, (EntityType)9904L, (EntityType)9905L, EntityType.Tampering, EntityType.VideoLoss }, ChildTypes(copiedCamera));
+                CollectionAssert.IsEmpty(copiedCamera.Children.Select(child => child.ID).Intersect(camera.Children.Select(child => child.ID)));
                 // The original stays as it was.
                 Assert.AreEqual("Gate", installation.EntityAgent.GetHeavyweightEntitiesAsTree(device.ID, null, 2).ReturnValue.Name);
             }
