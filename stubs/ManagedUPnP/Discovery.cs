@@ -104,8 +104,16 @@ namespace ManagedUPnP
 
         public void Stop()
         {
-            _client?.Close();
-            _client = null;
+            // The search thread's handlers may stop it while the caller does; under Mono closing a socket that a
+            // receive is waiting on can report its handle closed already.
+            UdpClient client = Interlocked.Exchange(ref _client, null);
+            try
+            {
+                client?.Close();
+            }
+            catch (ObjectDisposedException)
+            {
+            }
         }
 
         public void Dispose()
