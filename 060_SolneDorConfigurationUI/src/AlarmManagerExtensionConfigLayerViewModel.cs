@@ -8,6 +8,7 @@ using SolneDor.BusinessLogic;
 using SolneDor.Base;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
+using SolneDor.Controls.ViewModels.Counting;
 using SolneDor.TextResources;
 
 namespace SolneDor.ConfigurationUI

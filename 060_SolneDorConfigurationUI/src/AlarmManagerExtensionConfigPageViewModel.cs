@@ -4,6 +4,7 @@ using SolneDor.Base;
 using SolneDor.Controls;
 using SolneDor.TextResources;
 using SolneDor.Controls.ViewModels.Configuration;
+using SolneDor.Controls.ViewModels.Counting;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

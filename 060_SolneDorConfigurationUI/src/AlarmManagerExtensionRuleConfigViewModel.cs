@@ -8,6 +8,7 @@ using SolneDor.Base;
 using System.Linq;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Counting;
+using SolneDor.Controls.ViewModels.Counting.DialogViewModel;
 using SolneDor.TextResources;
 using System.Windows.Controls;
 
