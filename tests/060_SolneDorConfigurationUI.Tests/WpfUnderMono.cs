@@ -21,6 +21,10 @@ namespace System.Windows
     /// <summary>The metadata of the pages' dependency properties.</summary>
     public class UIPropertyMetadata : PropertyMetadata
     {
+        public UIPropertyMetadata(object defaultValue) : base(defaultValue)
+        {
+        }
+
         public UIPropertyMetadata(object defaultValue, PropertyChangedCallback propertyChangedCallback) : base(defaultValue, propertyChangedCallback)
         {
         }
