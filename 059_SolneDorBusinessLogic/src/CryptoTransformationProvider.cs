@@ -19,13 +19,14 @@ namespace SolneDor.BusinessLogic
 		/// </summary>
 		protected object DecryptionLock;
 		/// <summary>
-		/// Encryption.
+		/// Encryption, a new transform for each message: each message starts from the IV, also where a transform
+		/// can't be reused (Mono's chains one message to the last, so they decrypt only in the order they were made).
 		/// </summary>
-		protected ICryptoTransform Encryptor;
+		protected Func<ICryptoTransform> Encryptor;
 		/// <summary>
-		/// Decryption.
+		/// Decryption, a new transform for each message.
 		/// </summary>
-		protected ICryptoTransform Decryptor;
+		protected Func<ICryptoTransform> Decryptor;
 		/// <summary>
 		/// The initialization data.
 		/// </summary>
@@ -48,7 +49,7 @@ namespace SolneDor.BusinessLogic
 			lock (EncryptionLock)
 			{
 				MemoryStream encryptedMemoryStream = new MemoryStream(data.Length + 8); //just to be sure
-				using (CryptoStream encryptionStream = new CryptoStream(encryptedMemoryStream, Encryptor, CryptoStreamMode.Write))
+				using (CryptoStream encryptionStream = new CryptoStream(encryptedMemoryStream, Encryptor(), CryptoStreamMode.Write))
 				{
 					encryptionStream.Write(data, 0, data.Length);
 					encryptionStream.FlushFinalBlock();
@@ -70,7 +71,7 @@ namespace SolneDor.BusinessLogic
 				MemoryStream decryptedMemoryStream = new MemoryStream(data.Length);
 				try
 				{
-					using (CryptoStream decryptionStream = new CryptoStream(decryptedMemoryStream, Decryptor, CryptoStreamMode.Write))
+					using (CryptoStream decryptionStream = new CryptoStream(decryptedMemoryStream, Decryptor(), CryptoStreamMode.Write))
 					{
 						decryptionStream.Write(data, 0, data.Length);
 						decryptionStream.FlushFinalBlock();

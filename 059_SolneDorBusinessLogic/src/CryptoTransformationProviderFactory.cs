@@ -43,12 +43,12 @@ namespace SolneDor.BusinessLogic
 				TripleDESCryptoServiceProvider provider = new TripleDESCryptoServiceProvider();
 				provider.Mode = CipherMode.CBC;
 				provider.Padding = PaddingMode.PKCS7;
-				Encryptor = provider.CreateEncryptor(key, iv);
+				Encryptor = () => provider.CreateEncryptor(key, iv);
 
 				provider = new TripleDESCryptoServiceProvider();
 				provider.Mode = CipherMode.CBC;
 				provider.Padding = PaddingMode.PKCS7;
-				Decryptor = provider.CreateDecryptor(key, iv);
+				Decryptor = () => provider.CreateDecryptor(key, iv);
 			}
 		}
 
@@ -81,9 +81,9 @@ namespace SolneDor.BusinessLogic
 				provider.Padding = PaddingMode.PKCS7;
 				provider.IV = IV;
 				provider.Key = Key;
-				Encryptor = provider.CreateEncryptor();
+				Encryptor = () => provider.CreateEncryptor();
 
-				Decryptor = provider.CreateDecryptor();
+				Decryptor = () => provider.CreateDecryptor();
 			}
 		}
 

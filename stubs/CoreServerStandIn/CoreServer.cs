@@ -447,19 +447,19 @@ namespace CoreServerStandIn
             session.UserId = user.ID;
             var aes = Aes.Create();
             aes.KeySize = 128;
-            // The answer itself still goes unencrypted, as the request came. Each direction keeps
-            // one transform for all its messages, as the client does.
-            session.Protocol.SendTransformation = Transform(aes.CreateEncryptor());
-            session.Protocol.ReceiveTransformation = Transform(aes.CreateDecryptor());
+            // The answer itself still goes unencrypted, as the request came. Each message is
+            // encrypted on its own from the IV, as the client does.
+            session.Protocol.SendTransformation = Transform(aes.CreateEncryptor);
+            session.Protocol.ReceiveTransformation = Transform(aes.CreateDecryptor);
             session.Protocol.EncryptTraffic = true;
             return Answer(List(new[] { new GObject("AES"), new GObject(aes.IV.Concat(aes.Key).ToArray()), new GObject(CreateToken(user)) }));
         }
 
-        private static Func<byte[], byte[]> Transform(ICryptoTransform transform)
+        private static Func<byte[], byte[]> Transform(Func<ICryptoTransform> create)
         {
             return data =>
             {
-                lock (transform)
+                using (var transform = create())
                 {
                     return transform.TransformFinalBlock(data, 0, data.Length);
                 }
@@ -825,14 +825,7 @@ namespace CoreServerStandIn
             {
                 var notify = VMSEvent.ToGObject(evt);
                 notify.Name = "Notify";
-                // One at a time to a subscriber: a bulk store raises many at once, which sent side by side broke its link.
-                Task.Run(() =>
-                {
-                    lock (subscriber)
-                    {
-                        subscriber.SendREQ(notify, true, false, VmsTimeout.Default);
-                    }
-                });
+                Task.Run(() => subscriber.SendREQ(notify, true, false, VmsTimeout.Default));
             }
             return Answer(null);
         }
