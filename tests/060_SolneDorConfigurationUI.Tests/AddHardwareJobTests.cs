@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using CoreServerStandIn;
 using NUnit.Framework;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.ConfigurationUI.ViewModels.Hardware;
-using SolneDor.DataAccess;
 
 namespace SolneDor.ConfigurationUI.Tests
 {
@@ -17,7 +15,7 @@ namespace SolneDor.ConfigurationUI.Tests
     /// Mono can't load (it keeps WPF windows and brushes); the helper below takes them from the logged-in installation
     /// and the site's roots instead, and everything else runs as the program runs it.
     /// </summary>
-    public class AddHardwareJobTests
+    public class AddHardwareJobTests : CoreStandInJobTests
     {
         private const EntityType Encoder = (EntityType)200901L;
         private const EntityType EncoderCamera = (EntityType)210901L;
@@ -38,34 +36,10 @@ namespace SolneDor.ConfigurationUI.Tests
             protected override long BranchPathID => (long)EntityID.LogicalRoot;
         }
 
-        [OneTimeSetUp]
-        public void WithoutImageCache()
-        {
-            ProductInfo.SetCurrentProduct(Product.Axis);
-        }
-
-        [TearDown]
-        public void LogOut()
-        {
-            InstallationManager.GetInstance().GetInstallationIDs().ForEach(id => InstallationManager.GetInstance().Disconnect(id));
-        }
-
-        private static VMSEntity Below(HeavyweightEntity entity, long logicalParent, long physicalParent = -1)
-        {
-            var vmsEntity = entity.ToVMSEntity();
-            vmsEntity.LogicalParent = logicalParent;
-            vmsEntity.PhysicalParent = physicalParent;
-            return vmsEntity;
-        }
-
         /// <summary>A site with an administrator and the type tree the helper asks about.</summary>
         private static CoreServer Site()
         {
-            var server = new CoreServer();
-            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.LogicalRoot, "Site", EntityType.Installation, -1) { Enabled = true }, -1));
-            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.PhysicalRoot, "Devices", EntityType.PathDevices, -1) { Enabled = true }, -1));
-            server.AddEntity(Below(new Profile { ID = 30, Name = "Administrators", Type = EntityType.UserGroup, Enabled = true }, 0));
-            server.AddUser(Below(new User { ID = 20, Name = "admin", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
+            var server = NewSite();
             server.SetParentType(Encoder, EntityType.VideoServer);
             server.SetParentType(EncoderCamera, EntityType.VideoInput);
             server.SetParentType(EntityType.VideoInput, EntityType.VideoSource);
@@ -88,14 +62,6 @@ namespace SolneDor.ConfigurationUI.Tests
             var camera = new VideoCameraDefinition { Type = EncoderCamera, Name = "Encoder camera" };
             Definitions.InitDefinitions(new Dictionary<EntityType, DeviceDefinition> { [Encoder] = device },
                                         new Dictionary<EntityType, VideoCameraDefinition> { [EncoderCamera] = camera });
-        }
-
-        private static IInstallationFacade LogIn(CoreServer server)
-        {
-            var login = InstallationManager.GetInstance().Init(new ClientLoginInfo
-                { Host = IPAddress.Loopback.ToString(), Port = server.Port, User = "admin", Password = "secret" });
-            Assert.AreEqual(Error.OK, login.Result);
-            return InstallationManager.GetInstance().GetInstallationFacade(login.ReturnValue);
         }
 
         private static List<EntityType> ChildTypes(HeavyweightEntity entity) => entity.Children.Select(child => child.Type).ToList();

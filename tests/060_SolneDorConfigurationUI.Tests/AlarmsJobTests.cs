@@ -1,13 +1,10 @@
 using System.Linq;
-using System.Net;
 using CoreServerStandIn;
-using Moq;
 using NUnit.Framework;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls.ViewModels.Configuration;
-using SolneDor.DataAccess;
 
 namespace SolneDor.ConfigurationUI.Tests
 {
@@ -15,31 +12,8 @@ namespace SolneDor.ConfigurationUI.Tests
     /// The triggers of an alarm (set B of 060: alarms, analytics, access control, LPR, devices) through 060's own
     /// code, logged in through the installation manager against the core server stand-in.
     /// </summary>
-    public class AlarmsJobTests
+    public class AlarmsJobTests : CoreStandInJobTests
     {
-        [OneTimeSetUp]
-        public void WithoutImageCache()
-        {
-            // WPF is not there under Mono: the product whose client keeps no media image cache, and the WPF types
-            // that the job names on its way (see WpfUnderMono.cs).
-            ProductInfo.SetCurrentProduct(Product.Axis);
-            WpfUnderMono.Resolve();
-        }
-
-        [TearDown]
-        public void LogOut()
-        {
-            InstallationManager.GetInstance().GetInstallationIDs().ForEach(id => InstallationManager.GetInstance().Disconnect(id));
-        }
-
-        private static VMSEntity Below(HeavyweightEntity entity, long logicalParent, long physicalParent = -1)
-        {
-            var vmsEntity = entity.ToVMSEntity();
-            vmsEntity.LogicalParent = logicalParent;
-            vmsEntity.PhysicalParent = physicalParent;
-            return vmsEntity;
-        }
-
         /// <summary>
         /// A site whose branch "North" holds the alarm 50, started in complex mode when the door contact 46 (an
         /// external binary input) and the door sensor 47 (a DAL input) are in their valid state and the trigger 45
@@ -47,11 +21,7 @@ namespace SolneDor.ConfigurationUI.Tests
         /// </summary>
         private static CoreServer Site()
         {
-            var server = new CoreServer();
-            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.LogicalRoot, "Site", EntityType.Installation, -1) { Enabled = true }, -1));
-            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.PhysicalRoot, "Devices", EntityType.PathDevices, -1) { Enabled = true }, -1));
-            server.AddEntity(Below(new Profile { ID = 30, Name = "Administrators", Type = EntityType.UserGroup, Enabled = true }, 0));
-            server.AddUser(Below(new User { ID = 20, Name = "admin", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
+            var server = NewSite();
             server.AddEntity(Below(new HeavyweightEntity(60, "North", EntityType.Branch, -1) { Enabled = true }, 0));
             server.AddEntity(Below(new TriggerEntity(45, "Gate opened", EntityType.TriggerCountingMachineStart, 3004) { Enabled = true }, 60));
             server.AddEntity(Below(new HeavyweightEntity(46, "Door contact", EntityType.InputBinaryExtern, -1) { Enabled = true }, 60));
@@ -64,14 +34,6 @@ namespace SolneDor.ConfigurationUI.Tests
             server.AddEntity(Below(alarm, 60));
             server.Start(0);
             return server;
-        }
-
-        private static IInstallationFacade LogIn(CoreServer server)
-        {
-            var login = InstallationManager.GetInstance().Init(new ClientLoginInfo
-                { Host = IPAddress.Loopback.ToString(), Port = server.Port, User = "admin", Password = "secret" });
-            Assert.AreEqual(Error.OK, login.Result);
-            return InstallationManager.GetInstance().GetInstallationFacade(login.ReturnValue);
         }
 
         /// <summary>
@@ -87,11 +49,7 @@ namespace SolneDor.ConfigurationUI.Tests
             {
                 var installation = LogIn(server);
                 var alarm = installation.EntityAgent.GetHeavyweightEntityByID<Alarm>(50).ReturnValue;
-                var layer = new Mock<IConfigLayerViewModel>();
-                layer.Setup(l => l.InstallationID).Returns(installation.InstallationID);
-                layer.Setup(l => l.LightweightEntity).Returns(installation.EntityAgent.GetLightweightEntity(50));
-                layer.Setup(l => l.HeavyweightEntity).Returns(alarm);
-                var page = new AlarmStartConfigPageViewModel { ConfigLayerViewModel = layer.Object };
+                var page = new AlarmStartConfigPageViewModel { ConfigLayerViewModel = LayerOf(installation, alarm) };
                 page.UpdateViewModel(installation.EntityAgent, true);
                 Assert.IsTrue(page.UseComplexMode);
                 CollectionAssert.AreEqual(new[] { 46L, 47L }, page.ComplexModeInitTriggers.Select(t => t.Item1.ID));

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using CoreServerStandIn;
 using Moq;
 using Range = SolneDor.Base.Range;
@@ -25,39 +24,15 @@ namespace SolneDor.Controls.Tests
     /// server stand-in: the alarm manager's events and the operator's actions on alarms, and the system events the
     /// event manager shows the operator's profile.
     /// </summary>
-    public class AlarmsJobTests
+    public class AlarmsJobTests : CoreStandInJobTests
     {
-        [OneTimeSetUp]
-        public void WithoutImageCache()
-        {
-            ProductInfo.SetCurrentProduct(Product.Axis);
-            SolneDor.BusinessLogic.Tests.WpfUnderMono.Resolve();
-        }
-
-        [TearDown]
-        public void LogOut()
-        {
-            InstallationManager.GetInstance().GetInstallationIDs().ForEach(id => InstallationManager.GetInstance().Disconnect(id));
-        }
-
-        private static VMSEntity Below(HeavyweightEntity entity, long logicalParent)
-        {
-            var vmsEntity = entity.ToVMSEntity();
-            vmsEntity.LogicalParent = logicalParent;
-            vmsEntity.PhysicalParent = -1;
-            return vmsEntity;
-        }
-
         /// <summary>
         /// The user "operator" in profile 30, the alarm scenarios 50 and 51, and an event manager that shows system
         /// events of type 701 to profile 30 and those of type 702 to another profile.
         /// </summary>
         private static CoreServer Site()
         {
-            var server = new CoreServer();
-            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.LogicalRoot, "Site", EntityType.Installation, -1) { Enabled = true }, -1));
-            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.PhysicalRoot, "Devices", EntityType.PathDevices, -1) { Enabled = true }, -1));
-            server.AddEntity(Below(new Profile { ID = 30, Name = "Operators", Type = EntityType.UserGroup, Enabled = true }, 0));
+            var server = NewSite();
             server.AddUser(Below(new User { ID = 20, Name = "operator", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
             server.AddEntity(Below(new Alarm { ID = 50, Name = "Gate forced", Type = EntityType.Alarm, Enabled = true }, 0));
             server.AddEntity(Below(new Alarm { ID = 51, Name = "Fire", Type = EntityType.Alarm, Enabled = true }, 0));
@@ -70,14 +45,6 @@ namespace SolneDor.Controls.Tests
             server.SetParentType(EntityType.VideoSource, EntityType.Camera);
             server.Start(0);
             return server;
-        }
-
-        private static Guid LogIn(CoreServer server)
-        {
-            var login = InstallationManager.GetInstance().Init(new ClientLoginInfo
-                { Host = IPAddress.Loopback.ToString(), Port = server.Port, User = "operator", Password = "secret" });
-            Assert.AreEqual(Error.OK, login.Result);
-            return login.ReturnValue;
         }
 
         private static T Next<T>(BlockingCollection<T> items)

@@ -18,38 +18,14 @@ namespace SolneDor.Controls.Tests
     /// rests on that load under Mono: which modes the main window offers the logged-in user, and whether the change asks
     /// for a comment, logged in through the installation manager against the core server stand-in.
     /// </summary>
-    public class CoreJobTests
+    public class CoreJobTests : CoreStandInJobTests
     {
-        [OneTimeSetUp]
-        public void WithoutImageCache()
-        {
-            ProductInfo.SetCurrentProduct(Product.Axis);
-            SolneDor.BusinessLogic.Tests.WpfUnderMono.Resolve();
-        }
-
-        [TearDown]
-        public void LogOut()
-        {
-            InstallationManager.GetInstance().GetInstallationIDs().ForEach(id => InstallationManager.GetInstance().Disconnect(id));
-        }
-
-        private static VMSEntity Below(HeavyweightEntity entity, long logicalParent, long physicalParent = -1)
-        {
-            var vmsEntity = entity.ToVMSEntity();
-            vmsEntity.LogicalParent = logicalParent;
-            vmsEntity.PhysicalParent = physicalParent;
-            return vmsEntity;
-        }
-
         /// <summary>
         /// A site with the user "auditor", whose access to the archive must be commented, and the user "operator".
         /// </summary>
         private static CoreServer Site()
         {
-            var server = new CoreServer();
-            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.LogicalRoot, "Site", EntityType.Installation, -1) { Enabled = true }, -1));
-            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.PhysicalRoot, "Devices", EntityType.PathDevices, -1) { Enabled = true }, -1));
-            server.AddEntity(Below(new Profile { ID = 30, Name = "Operators", Type = EntityType.UserGroup, Enabled = true }, 0));
+            var server = NewSite();
             server.AddUser(Below(new User { ID = 20, Name = "auditor", Type = EntityType.User, Enabled = true, ProfileID = 30, CommentNecessaryForArchiveMode = true }, 0), "secret");
             server.AddUser(Below(new User { ID = 21, Name = "operator", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
             var viewer = new User { ID = 22, Name = "viewer", Type = EntityType.User, Enabled = true, ProfileID = 30 };
@@ -62,13 +38,6 @@ namespace SolneDor.Controls.Tests
             server.SetParentType(EntityType.VideoSource, EntityType.Camera);
             server.Start(0);
             return server;
-        }
-
-        private static void LogIn(CoreServer server, string user)
-        {
-            var login = InstallationManager.GetInstance().Init(new ClientLoginInfo
-                { Host = IPAddress.Loopback.ToString(), Port = server.Port, User = user, Password = "secret" });
-            Assert.AreEqual(Error.OK, login.Result);
         }
 
         /// <summary>The main window's mode and menu flags, which the properties updater sets.</summary>

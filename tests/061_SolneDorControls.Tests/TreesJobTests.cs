@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
 using CoreServerStandIn;
 using NUnit.Framework;
 using SolneDor.Base;
@@ -17,41 +16,15 @@ namespace SolneDor.Controls.Tests
     /// The jobs of the entity trees through 061's own code, logged in through the installation manager against the
     /// core server stand-in.
     /// </summary>
-    public class TreesJobTests
+    public class TreesJobTests : CoreStandInJobTests
     {
-        [OneTimeSetUp]
-        public void WithoutImageCache()
-        {
-            // WPF is not there under Mono: the product whose client keeps no media image cache, and the WPF types
-            // that the jobs name on their way (see WpfUnderMono.cs).
-            ProductInfo.SetCurrentProduct(Product.Axis);
-            SolneDor.BusinessLogic.Tests.WpfUnderMono.Resolve();
-        }
-
-        [TearDown]
-        public void LogOut()
-        {
-            InstallationManager.GetInstance().GetInstallationIDs().ForEach(id => InstallationManager.GetInstance().Disconnect(id));
-        }
-
-        private static VMSEntity Below(HeavyweightEntity entity, long logicalParent, long physicalParent = -1)
-        {
-            var vmsEntity = entity.ToVMSEntity();
-            vmsEntity.LogicalParent = logicalParent;
-            vmsEntity.PhysicalParent = physicalParent;
-            return vmsEntity;
-        }
-
         /// <summary>
         /// A site with the folder "Building A" holding the cameras 41 "Yard" and 42 "Gate" of the encoder 40 and an
         /// alarm, and the folder "Empty" holding only an alarm.
         /// </summary>
         private static CoreServer Site()
         {
-            var server = new CoreServer();
-            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.LogicalRoot, "Site", EntityType.Installation, -1) { Enabled = true }, -1));
-            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.PhysicalRoot, "Devices", EntityType.PathDevices, -1) { Enabled = true }, -1));
-            server.AddEntity(Below(new Profile { ID = 30, Name = "Operators", Type = EntityType.UserGroup, Enabled = true }, 0));
+            var server = NewSite();
             server.AddUser(Below(new User { ID = 20, Name = "operator", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
             server.AddEntity(Below(new HeavyweightEntity(60, "Building A", EntityType.Folder, -1) { Enabled = true }, 0));
             server.AddEntity(Below(new HeavyweightEntity(70, "Empty", EntityType.Folder, -1) { Enabled = true }, 0));
@@ -71,10 +44,8 @@ namespace SolneDor.Controls.Tests
         {
             using (var server = Site())
             {
-                var login = InstallationManager.GetInstance().Init(new ClientLoginInfo
-                    { Host = IPAddress.Loopback.ToString(), Port = server.Port, User = "operator", Password = "secret" });
-                Assert.AreEqual(Error.OK, login.Result);
-                var agent = InstallationManager.GetInstance().GetInstallationFacade(login.ReturnValue).EntityAgent;
+                var installationID = LogIn(server);
+                var agent = InstallationManager.GetInstance().GetInstallationFacade(installationID).EntityAgent;
                 var gate = agent.GetLightweightEntity(42);
 
                 var tree = new FilterableEntityTreeViewModel(new List<ILightweightEntity> { agent.GetLightweightEntity(0) }, true, false,
@@ -102,10 +73,7 @@ namespace SolneDor.Controls.Tests
         /// </summary>
         private static CoreServer Branches(bool secondCoreInNorth)
         {
-            var server = new CoreServer();
-            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.LogicalRoot, "Site", EntityType.Installation, -1) { Enabled = true }, -1));
-            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.PhysicalRoot, "Devices", EntityType.PathDevices, -1) { Enabled = true }, -1));
-            server.AddEntity(Below(new Profile { ID = 30, Name = "Operators", Type = EntityType.UserGroup, Enabled = true }, 0));
+            var server = NewSite();
             server.AddUser(Below(new User { ID = 20, Name = "operator", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
             server.AddEntity(Below(new HeavyweightEntity(60, "North", EntityType.Branch, -1) { Enabled = true }, 0));
             server.AddEntity(Below(new HeavyweightEntity(70, "South", EntityType.Branch, -1) { Enabled = true }, 0));
@@ -125,11 +93,9 @@ namespace SolneDor.Controls.Tests
         {
             using (var server = Branches(secondCoreInNorth))
             {
-                var login = InstallationManager.GetInstance().Init(new ClientLoginInfo
-                    { Host = IPAddress.Loopback.ToString(), Port = server.Port, User = "operator", Password = "secret" });
-                Assert.AreEqual(Error.OK, login.Result);
+                var installationID = LogIn(server);
 
-                var results = new ConfigModeIntegrityCheck().Check(InstallationManager.GetInstance().GetInstallationFacade(login.ReturnValue).EntityAgent);
+                var results = new ConfigModeIntegrityCheck().Check(InstallationManager.GetInstance().GetInstallationFacade(installationID).EntityAgent);
 
                 CollectionAssert.AreEqual(reported, results.SelectMany(result => new[] { result.EntityA.ID, result.EntityB.ID }).OrderBy(id => id));
                 Assert.IsTrue(results.All(result => result.ResultType == ConfigModeIntegrityCheckResultType.TwoSubCoreServices));
