@@ -20,6 +20,8 @@ namespace SolneDor.Controls
  public AccessControlModeControlContent()
         {
             InitializeComponent();
+            // The arrow images come from the client's image resources.
+            Resources.AddStyleResources();
             // The stored stage is read under the LPRModeControlContentState setting, so this panel
             // shares one remembered state with whatever else reads that setting.
             this.minimizeStage = SolneDor.Base.Configuration.ConfigurationManager.Conf.LPRModeControlContentState;

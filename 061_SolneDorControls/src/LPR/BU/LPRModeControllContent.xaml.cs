@@ -21,6 +21,8 @@ namespace SolneDor.Controls.LPR.BU
         public LPRModeControllContent()
         {
             InitializeComponent();
+            // The arrow images come from the client's image resources.
+            Resources.AddStyleResources();
             // Values other than 0, 1 or 2 match no branch and leave the XAML layout unchanged.
             _minimizeStage = ConfigurationManager.Conf.LPRModeControlContentState;
             if (_minimizeStage == 0)
