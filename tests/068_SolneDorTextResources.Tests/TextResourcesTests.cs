@@ -1,4 +1,3 @@
-using System;
 using NUnit.Framework;
 using SolneDor.TextResources;
 
@@ -26,8 +25,6 @@ namespace SolneDor.TextResources.Tests
         [Test]
         public void OemResourcesTakesTheProductNameFromResource1()
         {
-            if (Type.GetType("System.Windows.Media.Color, PresentationCore, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35") == null)
-                Assert.Ignore("OemResources needs WPF (PresentationCore), which this runtime lacks.");
             Assert.AreEqual(Resource1.ProductName, OemResources.ProductName);
         }
     }
