@@ -796,7 +796,7 @@ namespace SolneDor.ClientUI
 
             if (askPassword)
             {
-                EnterPasswordForConfirmationWindow enterPassword = new EnterPasswordForConfirmationWindow(customInstallation);
+                PasswordCheckView enterPassword = new PasswordCheckView(customInstallation);
                 // Value throws if the dialog returns null.
                 shutDown = VmsDialogs.ShowDialog(MainWindow, enterPassword).Value;
                 e.Cancel = !shutDown;

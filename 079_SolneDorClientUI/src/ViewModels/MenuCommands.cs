@@ -679,7 +679,7 @@ namespace SolneDor.ClientUI.ViewModels
             // false cancels, so a null dialog result still continues.
             if (needPasswordForLogoff)
             {
-                var result = VmsDialogs.ShowDialog(new EnterPasswordForConfirmationWindow(instIDOfCurUser));
+                var result = VmsDialogs.ShowDialog(new PasswordCheckView(instIDOfCurUser));
                 if (result.HasValue && result.Value == false)
                 {
                     return;
