@@ -17,6 +17,7 @@ using SolneDor.Base;
 using SolneDor.Base.Statistics;
 using SolneDor.ClientUI.ViewModels;
 using SolneDor.Controls;
+using SolneDor.Controls.Archive;
 using SolneDor.ConfigurationUI;
 using SolneDor.Media;
 using SolneDor.Media.DirectShowRenderer;
@@ -283,9 +284,14 @@ namespace SolneDor.ClientUI
             ApplicationViewModel.ViewModel = applicationViewModel;
             SetConfigurationViews(applicationViewModel);
             applicationViewModel.CloseDeviceFinderView = () => _deviceFinderView?.Close();
+            // The archive and LPR modes play the archive tiles of their layers; Init hands the archive's tiles to the
+            // SIP audio panel.
+            applicationViewModel.ArchiveController = new ArchiveControllerEx(new GridObjectManagerImpl());
+            applicationViewModel.LPRController = new ArchiveControllerEx(new GridObjectManagerImpl()) { IsLprMode = true };
             applicationViewModel.Init(offlineMode);
             applicationViewModel.Windows.CollectionChanged += OnWindowsChanged;
             applicationViewModel.Init(ConfigurationManager.Conf);
+            applicationViewModel.AddStoredLayers(ConfigurationManager.Conf);
 
             var mainWindow = new VmsMainWindow { DataContext = applicationViewModel.MainWindow };
             applicationViewModel.MainWindow.View = mainWindow;
