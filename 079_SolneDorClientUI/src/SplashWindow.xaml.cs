@@ -20,7 +20,31 @@ namespace SolneDor.ClientUI
 
         private void OnDataContextChanged()
         {
+            // The password box shows the selected entry's password (a stored one, or the next installation's in a
+            // multi-installation login); what the user types there is the entry's password, which the login takes.
+            if (DataContext is LoginWindowViewmodel viewModel)
+            {
+                viewModel.PropertyChanged += (s, e) =>
+                {
+                    if (e.PropertyName == nameof(LoginWindowViewmodel.SelectedEntry)) ShowPassword();
+                };
+                ShowPassword();
+            }
             Userbox.Focus();
+        }
+
+        private void ShowPassword()
+        {
+            Passwordbox.Password = (DataContext as LoginWindowViewmodel)?.SelectedEntry?.Pass ?? string.Empty;
+        }
+
+        private void Passwordbox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            var entry = (DataContext as LoginWindowViewmodel)?.SelectedEntry;
+            if (entry != null)
+            {
+                entry.Pass = Passwordbox.Password;
+            }
         }
 
         private void Drag(object sender, MouseButtonEventArgs e)
