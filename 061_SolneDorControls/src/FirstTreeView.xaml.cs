@@ -28,12 +28,12 @@ namespace SolneDor.Controls
 
         private void OnPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            (this.DataContext as UserEntityTreeViewModel)?.OnMouseDown(sender, e);
+            (this.DataContext as EntityTreeViewModel)?.OnMouseDown(sender, e);
         }
 
         private void OnMouseUp(object sender, MouseButtonEventArgs e)
         {
-            (this.DataContext as UserEntityTreeViewModel)?.OnMouseUp(sender, e);
+            (this.DataContext as EntityTreeViewModel)?.OnMouseUp(sender, e);
         }
 
         /// <summary>
