@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using System.Windows.Input;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.DigitalZoom;
@@ -58,14 +59,19 @@ namespace SolneDor.Controls
             camGridObject.StatusControlLock = OnStatusControlLock;
             RenderWindowViewModel = new RenderWindowViewModel();
             RenderWindowViewModel.VideoImageSizeChanged = OnVideoImageSizeChanged;
+            // Made before the render view, whose click-to-track overlay binds it.
+            Click2TrackViewModel = new Click2TrackViewModel(this);
             RenderView = new RenderView { DataContext = this };
             RenderWindowViewModel.Init(RenderView.ClippableWindowsFormsHost);
             camGridObject.SetRenderWindowViewModel(RenderWindowViewModel);
             _digitalZoomCalculator = new DigitalZoomCalculator(_dispatcherWrapper, new DigitalZoomControlAdapter(this));
-            Click2TrackViewModel = new Click2TrackViewModel(this);
+            // The zoom menu switches between digital zoom and PTZ, each press to the other.
+            DigitalZoomModeCommand = new RelayCommand(param => SetDigitalZoomMode(!IsDigitalZoomEnabled));
+            ZoomToDigitalPresetCommand = new RelayCommand(param => ZoomToDigitalPreset((DigitalPresetPositionEntity)param));
             ISearch = new ISearchViewModel();
             ISearch.Results.Entity = camGridObject.LightEntity;
             ISearch.Results.JumpToTimeInArchive = time => CameraGridObject.Goto(GotoMode.Exactly, time);
+            DisableISearchCommand = new RelayCommand(param => SetISearchActivationState(false));
         }
 
         #region Camera
@@ -141,6 +147,11 @@ namespace SolneDor.Controls
         {
             VideoImageWidth = width;
             VideoImageHeight = height;
+            // The camera's click-to-track regions lie over the picture, in its size; they are laid
+            // out from their relative points once a size is known.
+            Click2TrackViewModel.Width = width;
+            Click2TrackViewModel.Height = height;
+            Click2TrackViewModel.UpdateClick2TrackRegions(CameraGridObject.VideoSourceEntity?.Click2TrackRegions ?? new List<Click2TrackRegion>());
             RenderVideoSizeChangedAction?.Invoke(new Size(width, height), VideoWidth, VideoHeight);
         }
 
@@ -216,6 +227,7 @@ namespace SolneDor.Controls
             RaisePropertyChanged(nameof(IsOpticalZoomEnabled));
             RaisePropertyChanged(nameof(IsDigitalZoomEnabled));
             RaisePropertyChanged(nameof(PTZLockStatus));
+            RaisePropertyChanged(nameof(DigitalPresets));
         }
 
         public bool IsIsearchAllowed
@@ -226,6 +238,9 @@ namespace SolneDor.Controls
 
         /// <summary>The image search over this camera's archive and its results.</summary>
         public ISearchViewModel ISearch { get; private set; }
+
+        /// <summary>The image search menu's entry that turns the search of this tile off.</summary>
+        public ICommand DisableISearchCommand { get; private set; }
 
         public void ToggleISearchCommandHandler()
         {
@@ -444,6 +459,12 @@ namespace SolneDor.Controls
             get { return _preSetLabelText; }
             private set { Set(ref _preSetLabelText, value); }
         }
+
+        /// <summary>The camera's digital presets, as the tile's preset menu lists them.</summary>
+        public List<DigitalPresetPositionEntity> DigitalPresets => GetDigitalPresets().ToList();
+
+        /// <summary>Shows the digital preset given as parameter.</summary>
+        public ICommand ZoomToDigitalPresetCommand { get; private set; }
 
         public void ClearCurrentPreset()
         {

@@ -20,12 +20,23 @@ namespace SolneDor.Controls
         private CameraGridObjectViewModel _digitalZoomCamera;
         private double _translateX;
         private double _translateY;
+        private double _zoom;
         private bool _presetsActivated;
         private bool _userPresetMode = true;
         private string _presetName;
         private PresetPositionEntity _selectedPreset;
 
-        private IPTZManager PTZManager => _ptzManager ?? (_ptzManager = PTZManagerFactory.GetInstance());
+        private IPTZManager PTZManager
+        {
+            get
+            {
+                if (_ptzManager == null)
+                {
+                    SetPTZManager(PTZManagerFactory.GetInstance());
+                }
+                return _ptzManager;
+            }
+        }
 
         /// <summary>
         /// The metadata a PTZ camera's metadata frame carries (the CameraMetadata XML, as the sequence information
@@ -53,7 +64,30 @@ namespace SolneDor.Controls
         /// <summary>A configuration page hands in its own manager, whose camera it registered.</summary>
         public void SetPTZManager(IPTZManager ptzManager)
         {
+            SubscribePresetsChanged(false);
             _ptzManager = ptzManager;
+            SubscribePresetsChanged(true);
+        }
+
+        /// <summary>The list of presets follows the active camera and its presets.</summary>
+        private void SubscribePresetsChanged(bool subscribe)
+        {
+            if (_ptzManager == null)
+            {
+                return;
+            }
+            _ptzManager.ActiveCameraChanged -= OnPresetsChanged;
+            _ptzManager.ActiveCameraPresetsChanged -= OnPresetsChanged;
+            if (subscribe)
+            {
+                _ptzManager.ActiveCameraChanged += OnPresetsChanged;
+                _ptzManager.ActiveCameraPresetsChanged += OnPresetsChanged;
+            }
+        }
+
+        private void OnPresetsChanged()
+        {
+            RaisePropertyChanged(nameof(Presets));
         }
 
         /// <summary>The trackball's horizontal deflection, -100 .. 100: the camera pans at that speed.</summary>
@@ -82,6 +116,19 @@ namespace SolneDor.Controls
             }
         }
 
+        /// <summary>The zoom slider's deflection, -1 .. 1: the camera zooms out or in at that speed, 0 stops it.</summary>
+        public double Zoom
+        {
+            get { return _zoom; }
+            set
+            {
+                if (Set(ref _zoom, value))
+                {
+                    PTZManager.PTZCameraProxy?.ContinuousZoom((float)value);
+                }
+            }
+        }
+
         public bool PresetsActivated
         {
             get { return _presetsActivated; }
@@ -103,10 +150,34 @@ namespace SolneDor.Controls
             set { Set(ref _presetName, value); }
         }
 
+        /// <summary>The preset chosen: the camera moves to it (digital: the tile shows its view).</summary>
         public PresetPositionEntity SelectedPreset
         {
             get { return _selectedPreset; }
-            set { Set(ref _selectedPreset, value); }
+            set
+            {
+                if (Set(ref _selectedPreset, value) && value != null)
+                {
+                    MoveToPreset(value);
+                }
+            }
+        }
+
+        private void MoveToPreset(PresetPositionEntity preset)
+        {
+            if (IsDigitalZoomMode)
+            {
+                ZoomToDigitalPreset(preset);
+            }
+            else
+            {
+                PTZManager.PTZCameraProxy?.MoveToPreset(preset.Name);
+            }
+        }
+
+        private void ZoomToDigitalPreset(PresetPositionEntity preset)
+        {
+            _digitalZoomCamera.ZoomToDigitalPreset((DigitalPresetPositionEntity)preset);
         }
 
         public IEnumerable<PresetPositionEntity> Presets =>
@@ -199,6 +270,7 @@ namespace SolneDor.Controls
 
         public void Dispose()
         {
+            SubscribePresetsChanged(false);
             if (TranslateX != 0 || TranslateY != 0)
             {
                 _ptzManager?.PTZCameraProxy?.ContinuousPanTilt(0, 0);
