@@ -64,6 +64,8 @@ namespace SolneDor.Controls
             RenderView = new RenderView { DataContext = this };
             RenderWindowViewModel.Init(RenderView.ClippableWindowsFormsHost);
             camGridObject.SetRenderWindowViewModel(RenderWindowViewModel);
+            // The camera calls this once its renderer shows a picture, which may be after the tile was shown.
+            camGridObject.ShowVideoWindow = RenderWindowViewModel.Show;
             _digitalZoomCalculator = new DigitalZoomCalculator(_dispatcherWrapper, new DigitalZoomControlAdapter(this));
             // The zoom menu switches between digital zoom and PTZ, each press to the other.
             DigitalZoomModeCommand = new RelayCommand(param => SetDigitalZoomMode(!IsDigitalZoomEnabled));
@@ -616,6 +618,7 @@ namespace SolneDor.Controls
                 ToggleAlarmRecording();
             }
             CameraGridObject.StatusControlLock = null;
+            CameraGridObject.ShowVideoWindow = null;
             RenderWindowViewModel.VideoImageSizeChanged = null;
             DigitalZoomModeSwitchedEvent = null;
             RenderVideoSizeChangedAction = null;
