@@ -108,7 +108,7 @@ namespace SolneDor.Controls
                 cameraGridObjectViewModel.SetISearchActivationState(cameraGridObjectViewModel.ISearch.IsISearchEnabled);
                 gridObjectViewModel.IsIsearch = true;
             }
-            else if (e.Source is MenuItem)
+            else if (e.Source is System.Windows.Controls.MenuItem)
             {
                 // Any menu item other than the disable entry turns image search on; the disable
                 // entry runs its command and turns it off.
