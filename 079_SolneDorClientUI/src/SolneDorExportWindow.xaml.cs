@@ -219,6 +219,15 @@ namespace SolneDor.ClientUI
             }
         }
 
+        /// <summary>
+        /// A password box can't be bound: both boxes are copied into the view model, which Validation reads.
+        /// </summary>
+        private void Password_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ExportModel.Password = Password.Password;
+            ExportModel.PasswordRepeat = PasswordRepeat.Password;
+        }
+
         private void FolderSize_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (ExportModel != null)
