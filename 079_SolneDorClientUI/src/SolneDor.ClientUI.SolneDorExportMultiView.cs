@@ -267,6 +267,10 @@ namespace SolneDor.ClientUI
 
 		private void Export_Click( object sender, System.Windows.RoutedEventArgs e )
 		{
+			// The password boxes hand their text to the model, which checks and exports it.
+			this.ExportModel.Password = this.Password.Password;
+			this.ExportModel.PasswordRepeat = this.PasswordRepeat.Password;
+
 			// On a failed validation the configuration is not saved and no export starts.
 			if ( this.ExportModel.Validate( ) == false )
 			{

@@ -1,7 +1,8 @@
 // Stand-ins for the Extended WPF Toolkit's value editors (Xceed.Wpf.Toolkit.IntegerUpDown, DoubleUpDown, DecimalUpDown,
 // TimePicker and DateTimePicker). The up-downs and the time picker are text boxes that hold a typed Value: Enter or
 // leaving the box takes the typed text, the Up/Down keys and the mouse wheel step the value, and each change of Value
-// raises ValueChanged. The date-time picker is WPF's date picker; the callers pair it with a time picker.
+// raises ValueChanged. The date-time picker is WPF's date picker, its Value the selected date; the callers pair it with
+// a time picker.
 using System;
 using System.Globalization;
 using System.Windows;
@@ -145,7 +146,23 @@ namespace Xceed.Wpf.Toolkit
         protected override DateTime Step(DateTime value, int direction) => (value == default(DateTime) ? DateTime.Today : value).AddMinutes(direction);
     }
 
+    /// <summary>A date; its Value is the picked date, kept in step with the date picker's SelectedDate.</summary>
     public class DateTimePicker : DatePicker
     {
+        public static readonly DependencyProperty ValueProperty = DependencyProperty.Register(
+            nameof(Value), typeof(DateTime?), typeof(DateTimePicker),
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
+                (d, e) => d.SetCurrentValue(SelectedDateProperty, e.NewValue)));
+
+        public DateTimePicker()
+        {
+            SelectedDateChanged += (sender, e) => SetCurrentValue(ValueProperty, SelectedDate);
+        }
+
+        public DateTime? Value
+        {
+            get { return (DateTime?)GetValue(ValueProperty); }
+            set { SetValue(ValueProperty, value); }
+        }
     }
 }
