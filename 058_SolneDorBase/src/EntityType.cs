@@ -5261,7 +5261,7 @@ namespace SolneDor.Base
         ACCESS_CONTROL_LOCK = 270904,
         ACCESS_CONTROL_UNLOCK = 270905,
         ACCESS_CONTROLLED_DOOR = 270906,
-        ACCESS_GROUP_USER = 270907,
+        ACCESS_GROUP_USER = User,
         ACCESS_POINT_MODULE = 270908,
         AccessControl = 270909,
         AccessControl_Door = 270910,

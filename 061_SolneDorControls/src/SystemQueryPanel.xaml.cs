@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using SolneDor.Base;
@@ -58,6 +59,19 @@ namespace SolneDor.Controls
         public void Init(Guid installationID)
         {
             InstallationID = installationID;
+        }
+
+        /// <summary>
+        /// Checks every item of the panel's list, so the query takes them all.
+        /// </summary>
+        private void SelectAll_Click(object sender, RoutedEventArgs e)
+        {
+            _viewModel.SetCheckedItemIDs(_viewModel.PanelItemsBinding.Select(item => item.ID).ToList());
+        }
+
+        private void DeselectAll_Click(object sender, RoutedEventArgs e)
+        {
+            _viewModel.SetCheckedItemIDs(null);
         }
 
         public void ApplyConfig()

@@ -1,5 +1,6 @@
 using SolneDor.Controls.ViewModels.ReportMode;
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -56,6 +57,19 @@ namespace SolneDor.Controls
         {
             _viewModel = vm;
             this.DataContext = _viewModel;
+        }
+
+        /// <summary>
+        /// Checks every item of the panel's list, so the query takes them all.
+        /// </summary>
+        private void SelectAll_Click(object sender, RoutedEventArgs e)
+        {
+            _viewModel.SetCheckedItemIDs(_viewModel.PanelItemsBinding.Select(item => item.ID).ToList());
+        }
+
+        private void DeselectAll_Click(object sender, RoutedEventArgs e)
+        {
+            _viewModel.SetCheckedItemIDs(null);
         }
 
         public void ApplyConfig()

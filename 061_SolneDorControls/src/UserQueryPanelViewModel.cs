@@ -14,6 +14,26 @@ namespace SolneDor.Controls
     /// </summary>
     public class UserQueryPanelViewModel : QueryPanelViewModel
     {
+        /// <summary>
+        /// The groups of user events the panel offers, each with the event types the result rows describe for it.
+        /// </summary>
+        public UserQueryPanelViewModel()
+        {
+            EventTypes = new ObservableCollection<EventTypeViewModel>
+            {
+                new EventTypeViewModel(Resource1.ReportMode_UserEvents_Logon, new[] { EventType.EVT_CLIENT_LOGGEDON, EventType.EVT_CLIENT_LOGGEDOFF }),
+                new EventTypeViewModel(Resource1.ReportMode_UserEvents_FailedLogOn, new[] { EventType.FailedLoginAttempt, EventType.UserDeactivatedAfterFailedLoginAttempts }),
+                new EventTypeViewModel(Resource1.ReportMode_UserEvents_Mode, new[] { EventType.EVT_CLIENT_MODE_CHANGED }),
+                new EventTypeViewModel(Resource1.ReportMode_UserEvents_Actions, new[] { EventType.EVT_CLIENT_BUTTON, EventType.EVT_CLIENT_ALARM_RECORDING }),
+                new EventTypeViewModel(Resource1.ReportMode_UserEvents_Archive, new[] { EventType.EVT_CLIENT_ARCHIVE_START, EventType.EVT_CLIENT_ARCHIVE_STOP, EventType.EVT_CLIENT_ARCHIVE_CTRLOP }),
+                new EventTypeViewModel(Resource1.ReportMode_UserEvents_Export, new[] { EventType.EVT_CLIENT_EXPORT_PICTURE, EventType.EVT_CLIENT_EXPORT, EventType.EVT_CLIENT_IMAGES_DELETED }),
+                new EventTypeViewModel(Resource1.ReportMode_UserEvents_Patrols, new[] { EventType.EVT_CLIENT_PATROL_START, EventType.EVT_CLIENT_PATROL_PAUSE, EventType.EVT_CLIENT_PATROL_STOP, EventType.EVT_CLIENT_PATROL_CTRLPOINT }),
+                new EventTypeViewModel(Resource1.ReportMode_UserEvents_CameraConfiguration, new[] { EventType.EVT_CONFIG_KAMSOURCECONFIGURED, EventType.EVT_CONFIG_KAMSOURCEDELETED }),
+                new EventTypeViewModel(Resource1.ReportMode_UserEvents_Restriction, new[] { EventType.RestrictingChanged, EventType.RestrictionCreated, EventType.RestrictionEdited, EventType.RestrictionDeleted }),
+                new EventTypeViewModel(Resource1.ReportMode_UserEvents_Sharing, new[] { EventType.SharingChanged, EventType.SharingChangedLocal, EventType.SharingCreated, EventType.SharingEdited, EventType.SharingDeleted })
+            };
+        }
+
         #region public methods
         public override EventType[] GetEventTypes()
         {
