@@ -1,8 +1,7 @@
 // Stand-ins for the Extended WPF Toolkit's value editors (Xceed.Wpf.Toolkit.IntegerUpDown, DoubleUpDown, DecimalUpDown,
 // TimePicker and DateTimePicker). The up-downs and the time picker are text boxes that hold a typed Value: Enter or
 // leaving the box takes the typed text, the Up/Down keys and the mouse wheel step the value, and each change of Value
-// raises ValueChanged. The date-time picker is WPF's date picker, its Value the selected date; the callers pair it with
-// a time picker.
+// raises ValueChanged. The date-time picker is WPF's date picker over its Value; the callers pair it with a time picker.
 using System;
 using System.Globalization;
 using System.Windows;
@@ -146,7 +145,7 @@ namespace Xceed.Wpf.Toolkit
         protected override DateTime Step(DateTime value, int direction) => (value == default(DateTime) ? DateTime.Today : value).AddMinutes(direction);
     }
 
-    /// <summary>A date; its Value is the picked date, kept in step with the date picker's SelectedDate.</summary>
+    /// <summary>A date and time: picking another day keeps the Value's time of day.</summary>
     public class DateTimePicker : DatePicker
     {
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register(
@@ -156,7 +155,13 @@ namespace Xceed.Wpf.Toolkit
 
         public DateTimePicker()
         {
-            SelectedDateChanged += (sender, e) => SetCurrentValue(ValueProperty, SelectedDate);
+            SelectedDateChanged += (sender, e) =>
+            {
+                if (SelectedDate?.Date != Value?.Date)
+                {
+                    SetCurrentValue(ValueProperty, SelectedDate?.Date + Value?.TimeOfDay ?? SelectedDate);
+                }
+            };
         }
 
         public DateTime? Value
