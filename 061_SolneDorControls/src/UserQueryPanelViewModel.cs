@@ -15,7 +15,8 @@ namespace SolneDor.Controls
     public class UserQueryPanelViewModel : QueryPanelViewModel
     {
         /// <summary>
-        /// The groups of user events the panel offers, each with the event types the result rows describe for it.
+        /// The groups of user events the panel offers, under the names the text resources hold for them, each with the
+        /// event types it stands for.
         /// </summary>
         public UserQueryPanelViewModel()
         {
