@@ -25,5 +25,14 @@ namespace SolneDor.ConfigurationUI
 				((ButtonActionConfigPageViewModel)DataContext).ProgramName = openFileDialog.FileName;
 			}
 		}
+
+		/// <summary>
+		/// A password box can't be bound: its text goes to the view model as it is typed. Untouched, the box leaves the
+		/// stored password as it is.
+		/// </summary>
+		private void UrlPassword_PasswordChanged(object sender, RoutedEventArgs e)
+		{
+			((ButtonActionConfigPageViewModel)DataContext).UrlPassword = UrlPasswordBox.Password;
+		}
 	}
 }
