@@ -287,6 +287,10 @@ namespace SolneDor.ConfigurationUI
             {
                 return new LPRGlobalSettingsConfigLayerViewModel();
             }
+            else if (entity.IsEqualOrSubtypeOf(Base.EntityType.VersatileRuntimeEntity_GenericDVR))
+            {
+                return new GenericDVRConfigLayerViewModel();
+            }
             else if (entity.IsEqualOrSubtypeOf(Base.EntityType.WebPage))
             {
                 return new WebpageConfigLayerViewModel();

@@ -237,6 +237,9 @@ namespace SolneDor.ConfigurationUI
             else if (viewModel is LPRModuleConfigPageViewModel)
                 return new LprModuleConfigePageView { DataContext = viewModel };
 
+            else if (viewModel is GenericDVRConfigPageViewModel)
+                return new GenericDVRConfigPageView { DataContext = viewModel };
+
             else if (viewModel is VcaConfigPageViewModel)
                 return new VcaConfigPageView { DataContext = viewModel };
 

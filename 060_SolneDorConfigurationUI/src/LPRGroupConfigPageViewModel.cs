@@ -8,6 +8,7 @@ using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.TextResources;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace SolneDor.ConfigurationUI
 {
@@ -27,9 +28,9 @@ namespace SolneDor.ConfigurationUI
 
         public KeyValuePair<string, Color> SelectedTextColor
         {
-            // The key is the colour's ARGB text, not the Colors property name, so it can differ
-            // from the key of the matching MyColors entry.
-            get { return new KeyValuePair<string, Color>(_selectedTextColor.ToString(), _selectedTextColor); }
+            // The MyColors entry of the colour, which the colour list shows as selected; a colour
+            // that no entry has is keyed by its ARGB text.
+            get { return NamedColor(_selectedTextColor); }
             set
             {
                 // Only the colour value is compared and kept; a pair with another key but the same
@@ -45,7 +46,7 @@ namespace SolneDor.ConfigurationUI
 
         public KeyValuePair<string, Color> SelectedBackgroundColor
         {
-            get { return new KeyValuePair<string, Color>(_selectedBackgroundColor.ToString(), _selectedBackgroundColor); }
+            get { return NamedColor(_selectedBackgroundColor); }
             set
             {
                 if (value.Value != this._selectedBackgroundColor)
@@ -55,6 +56,12 @@ namespace SolneDor.ConfigurationUI
                     this.OnPropertyChanged(false, "SelectedBackgroundColor");
                 }
             }
+        }
+
+        private KeyValuePair<string, Color> NamedColor(Color color)
+        {
+            var named = MyColors.FirstOrDefault(c => c.Value == color);
+            return named.Key != null ? named : new KeyValuePair<string, Color>(color.ToString(), color);
         }
 
         public string Name
