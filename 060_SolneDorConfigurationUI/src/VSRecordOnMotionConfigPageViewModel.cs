@@ -17,11 +17,10 @@ namespace SolneDor.ConfigurationUI
         #region Fields
 
         /// <summary>
-        /// The registered names differ from the CLR property names, so WPF bindings must use the
-        /// names given here. Each change calls OnPagePropertyChanged.
+        /// Each change calls OnPagePropertyChanged.
         /// </summary>
         public static readonly DependencyProperty RecordOnMotionEnabledProperty =
-            DependencyProperty.Register("RecordOnMotionChecked",
+            DependencyProperty.Register("RecordOnMotionEnabled",
                 typeof(MultiConfigViewModel<bool>),
                 typeof(VSRecordOnMotionConfigPageViewModel), new UIPropertyMetadata(OnPagePropertyChanged));
 
