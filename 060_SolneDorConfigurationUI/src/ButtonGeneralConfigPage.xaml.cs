@@ -48,7 +48,7 @@ namespace SolneDor.ConfigurationUI
             DependencyProperty.Register("HotKeyTextBoxEnabled", typeof(bool), typeof(ButtonGeneralConfigPageViewModel), new UIPropertyMetadata(false, OnPagePropertyChanged));
 
         public static readonly DependencyProperty HotKeyValueProperty =
-           DependencyProperty.Register("HotKey", typeof(Key), typeof(ButtonGeneralConfigPageViewModel), new UIPropertyMetadata(Key.None, OnPagePropertyChanged));
+           DependencyProperty.Register("HotKeyValue", typeof(Key), typeof(ButtonGeneralConfigPageViewModel), new UIPropertyMetadata(Key.None, OnPagePropertyChanged));
 
         public static readonly DependencyProperty HotKeyModifierAltProperty =
           DependencyProperty.Register("HotKeyModifierAlt", typeof(bool), typeof(ButtonGeneralConfigPageViewModel), new UIPropertyMetadata(false, OnPagePropertyChanged));
