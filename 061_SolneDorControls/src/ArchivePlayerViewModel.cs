@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using SolneDor.Controls.ViewModels.ArchiveMode;
+using SolneDor.Media.GridObjects;
 
 namespace SolneDor.Controls
 {
@@ -15,9 +17,9 @@ namespace SolneDor.Controls
         /// <summary>
         /// Raises VisibleMediaSourcesChanged when the set of shown sources is replaced.
         /// </summary>
-        ObservableCollection<ArchiveMediaSourceViewModel> VisibleMediaSources { get; }
+        ObservableCollection<IArchiveMediaSourceViewModel> VisibleMediaSources { get; }
 
-        ArchiveMediaSourceViewModel SelectedMediaSource { get; }
+        IArchiveMediaSourceViewModel SelectedMediaSource { get; }
 
         /// <summary>
         /// Current media time of the selected source, for display or export start.
@@ -51,7 +53,7 @@ namespace SolneDor.Controls
         void StartAviExport();
 
 
-        void Update(IList<ArchiveProxy> archiveObjects);
+        void Update(IList<IArchiveGridObject> archiveObjects);
 
         void Goto(long time);
 

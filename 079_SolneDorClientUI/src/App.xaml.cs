@@ -289,6 +289,9 @@ namespace SolneDor.ClientUI
             applicationViewModel.ArchiveController = new ArchiveControllerEx(new GridObjectManagerImpl());
             applicationViewModel.LPRController = new ArchiveControllerEx(new GridObjectManagerImpl()) { IsLprMode = true };
             applicationViewModel.Init(offlineMode);
+            // The main window's players of the archive and LPR modes, each over its mode's controller.
+            applicationViewModel.MainWindow.ArchivePlayerViewModel = new ArchivePlayerViewModelImpl(new DefaultDispatcherWrapper(), applicationViewModel.ArchiveController);
+            applicationViewModel.MainWindow.LPRPlayerViewModel = new ArchivePlayerViewModelImpl(new DefaultDispatcherWrapper(), applicationViewModel.LPRController);
             applicationViewModel.Windows.CollectionChanged += OnWindowsChanged;
             applicationViewModel.Init(ConfigurationManager.Conf);
             applicationViewModel.AddStoredLayers(ConfigurationManager.Conf);
