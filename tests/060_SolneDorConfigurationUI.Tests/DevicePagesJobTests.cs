@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CoreServerStandIn;
+using Moq;
+using NUnit.Framework;
+using SolneDor.BusinessLogic;
+using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.ConfigurationUI.ViewModels.GND;
+using SolneDor.Controls.ViewModels.Configuration;
+
+namespace SolneDor.ConfigurationUI.Tests
+{
+    /// <summary>
+    /// The device pages whose views now reach their view models' commands and flags (the GND's inputs, the TDSI's
+    /// event groups and triggers), through 060's own code; what they hand on is what the device's layer stores (config
+    /// layers don't load under Mono, see SystemAndShellJobTests).
+    /// </summary>
+    public class DevicePagesJobTests : CoreStandInJobTests
+    {
+        private static IConfigLayerViewModel LayerHolding(HeavyweightEntity device, Guid installationID = default)
+        {
+            var layer = new Mock<IConfigLayerViewModel>();
+            layer.Setup(l => l.InstallationID).Returns(installationID);
+            layer.Setup(l => l.HeavyweightEntity).Returns(device);
+            return layer.Object;
+        }
+
+        /// <summary>
+        /// A GND input's activation clicked and another's shift-clicked (the view's IsShiftDown) activates the inputs
+        /// between; a flagged input dropped by Delete leaves the others numbered from 1, which the layer stores, and the
+        /// dropped one is no longer among those it keeps.
+        /// </summary>
+        [Test]
+        public void AShiftClickOnAGndInputSetsTheInputsBetweenAndDeleteNumbersTheRestFromOne()
+        {
+            var gnd = new GNDEntity();
+            for (int number = 1; number <= 4; number++)
+            {
+                gnd.AddChild(new GNDInput(60 + number, "Input " + number) { InputNumber = number });
+            }
+            var page = new GNDInputsConfigPageViewModel { ConfigLayerViewModel = LayerHolding(gnd) };
+            page.UpdateViewModel(null, true);
+
+            page.Items[0].Enabled = true;
+            page.IsShiftDown = true;
+            page.Items[3].Enabled = true;
+            Assert.IsTrue(page.Items.All(i => i.Enabled));
+
+            page.IsShiftDown = false;
+            page.Items[1].Delete = true;
+            page.Delete.Execute(null);
+
+            var stored = page.Items.Convert<GNDInputViewModel, GNDInput>(false).ToList();
+            CollectionAssert.AreEqual(new[] { 61L, 63L, 64L }, stored.Select(i => i.ID));
+            CollectionAssert.AreEqual(new[] { 1, 2, 3 }, stored.Select(i => i.InputNumber));
+            Assert.IsTrue(stored.All(i => i.Enabled));
+        }
+
+        /// <summary>
+        /// A TDSI event group added on its page (with a new ID from the core) is offered to the triggers on the
+        /// trigger page; a trigger added there and given the group stores its ID, and the group page stores the group
+        /// with its event types. (Mono's DependencyObject has no Equals, so the groups are told apart by reference and
+        /// the group is given to a trigger that had none.)
+        /// </summary>
+        [Test]
+        public void ATdsiEventGroupAddedIsOfferedToTheTriggersAndStoredWithTheTriggerThatTakesIt()
+        {
+            using (var server = NewSite())
+            {
+                server.Start(0);
+                var installation = LogIn(server);
+                var tdsi = new TDSIDevice();
+                tdsi.EventGroups.Add(new TDSIEventGroup { ID = 71, Name = "Doors", EventTypes = new List<long>() });
+                tdsi.AddChild(new TDSITrigger { ID = 81, Name = "Gate", EventGroupID = 71 });
+                var layer = LayerHolding(tdsi, installation.InstallationID);
+                var groupsPage = new TDSIEventGroupsConfigPageViewModel { ConfigLayerViewModel = layer };
+                var triggersPage = new TDSITriggerConfigPageViewModel(groupsPage) { ConfigLayerViewModel = layer };
+                groupsPage.UpdateViewModel(installation.EntityAgent, true);
+                triggersPage.UpdateViewModel(installation.EntityAgent, true);
+                var gate = triggersPage.Triggers.Single();
+                Assert.AreEqual("Doors", gate.EventGroup.Name);
+
+                groupsPage.AddCommand.Execute(null);
+                var added = groupsPage.EventGroups.SelectedItem;
+                added.Name = "Alarms";
+                added.EventTypes.Elements[2].IsChecked = true;
+                Assert.IsTrue(gate.EventGroups.Any(g => ReferenceEquals(g, added)));
+                Assert.AreEqual("Doors", gate.EventGroup.Name);
+
+                triggersPage.AddCommand.Execute(null);
+                var alarm = triggersPage.Triggers.Last();
+                alarm.EventGroup = alarm.EventGroups.Single(g => ReferenceEquals(g, added));
+
+                Assert.Greater(added.ID, 0);
+                Assert.AreEqual(added.ID, alarm.ToTrigger().EventGroupID);
+                groupsPage.UpdateEntity(installation.EntityAgent);
+                var storedGroup = tdsi.EventGroups.Single(g => g.ID == added.ID);
+                Assert.AreEqual("Alarms", storedGroup.Name);
+                CollectionAssert.AreEqual(new[] { added.EventTypes.Elements[2].Value.Value }, storedGroup.EventTypes);
+            }
+        }
+    }
+}
