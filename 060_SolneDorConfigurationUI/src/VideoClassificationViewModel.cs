@@ -13,6 +13,11 @@ namespace SolneDor.ConfigurationUI
 
         public VideoClassification VideoClassification { get; }
 
+        /// <summary>
+        /// The classification's ID, by which the profile image page selects it (the classification holds it in a field).
+        /// </summary>
+        public int ID => VideoClassification.ID;
+
         public VideoClassificationViewModel(VideoClassification videoClassification, bool isSelected, Action onChange)
         {
             VideoClassification = videoClassification;
