@@ -6,6 +6,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using SolneDor.Base;
 using SolneDor.BusinessLogic;
+using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
 using SolneDor.TextResources;
@@ -134,11 +135,30 @@ namespace SolneDor.ConfigurationUI
         {
             IgnoreModified = true;
             PageCaption = Resource1.Common_General; //Evil Hack: Main page caption has to be set sometime... we abuse the fact that pages are initialized here
+            Add = new RelayCommand(OnAdd);
+            Add10 = new RelayCommand(OnAdd10);
+            Delete = new RelayCommand(OnDelete);
             IgnoreModified = false;
         }
 
+        /// <summary>
+        /// The layer's entity is the NAT list; its entries are edited as wrappers.
+        /// </summary>
+        public override void UpdateViewModel(IEntityAgent entityAgent, bool ignoreModified)
+        {
+            base.UpdateViewModel(entityAgent, ignoreModified);
+            IgnoreModified = true;
+            Entries = new ObservableCollection<NATListEntryWrapper>(NATListEntryWrapper.Convert(((NatList)LayerHeavyweightEntity).Entries, OnEntriesChange));
+            Entries.CollectionChanged += OnEntriesCollectionChanged;
+            IgnoreModified = false;
+        }
+
+        /// <summary>
+        /// The list is stored whole, so deleted entries leave it.
+        /// </summary>
         public override void UpdateEntity(IEntityAgent entityAgent)
         {
+            ((NatList)LayerHeavyweightEntity).Entries = NATListEntryWrapper.Convert(new List<NATListEntryWrapper>(Entries), false);
         }
 
         /// <summary>
