@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace SolneDor.ConfigurationUI
@@ -10,6 +11,20 @@ namespace SolneDor.ConfigurationUI
         public SNMPGeneralConfigPageView()
         {
             InitializeComponent();
+        }
+
+        private SNMPGeneralConfigPageViewModel ViewModel => (SNMPGeneralConfigPageViewModel)DataContext;
+
+        // A password box can't be bound: its text goes to the view model as it is typed. Untouched, a box leaves the
+        // stored password as it is.
+        private void AuthenticationPassword_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ViewModel.AuthenticationPassword = AuthenticationPasswordInput.Password;
+        }
+
+        private void EncryptionPassword_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ViewModel.EncryptionPassword = EncryptionPasswordInput.Password;
         }
     }
 }
