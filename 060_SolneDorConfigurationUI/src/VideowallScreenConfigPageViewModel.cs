@@ -35,11 +35,7 @@ namespace SolneDor.ConfigurationUI
             set { SetValue(NameProperty, value); }
         }
 
-        /// <summary>
-        /// The registered name "AvailableVideoSources" differs from the CLR property AvailableSGSs.
-        /// Bindings and metadata use the registered name.
-        /// </summary>
-        public static readonly DependencyProperty AvailableSGSsProperty = DependencyProperty.Register("AvailableVideoSources",
+        public static readonly DependencyProperty AvailableSGSsProperty = DependencyProperty.Register("AvailableSGSs",
                     typeof(GenericListViewModel<LightweightEntity>),
                     typeof(VideowallScreenConfigPageViewModel),
                     new UIPropertyMetadata(OnPagePropertyChanged));
@@ -100,10 +96,9 @@ namespace SolneDor.ConfigurationUI
             new UIPropertyMetadata(OnPagePropertyChanged));
 
         /// <summary>
-        /// It is registered as "SGSEnabledEnabled" with no change callback, so changes to it never
-        /// go through OnPagePropertyChanged.
+        /// It has no change callback, so changes to it never go through OnPagePropertyChanged.
         /// </summary>
-        public static readonly DependencyProperty SGSEnabledProperty = DependencyProperty.Register("SGSEnabledEnabled",
+        public static readonly DependencyProperty SGSEnabledProperty = DependencyProperty.Register("SGSEnabled",
             typeof(bool),
             typeof(VideowallScreenConfigPageViewModel),
             new UIPropertyMetadata(false));

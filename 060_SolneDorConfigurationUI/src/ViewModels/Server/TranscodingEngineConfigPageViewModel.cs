@@ -108,15 +108,12 @@ namespace SolneDor.ConfigurationUI.ViewModels.Server
         {
             get
             {
-                // This property reads and writes the dependency property registered by
-                // LPRModuleConfigPageViewModel, not the FailoverAvailableProperty declared in this
-                // class.
-                return (bool)GetValue(LPRModuleConfigPageViewModel.FailoverAvailableProperty);
+                return (bool)GetValue(FailoverAvailableProperty);
             }
 
             set
             {
-                this.SetValue(LPRModuleConfigPageViewModel.FailoverAvailableProperty, value);
+                this.SetValue(FailoverAvailableProperty, value);
             }
         }
         public GenericListViewModel<LightweightEntity> AvailableFailoverREs { get; }
