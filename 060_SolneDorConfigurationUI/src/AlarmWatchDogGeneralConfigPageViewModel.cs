@@ -22,19 +22,19 @@ namespace SolneDor.ConfigurationUI
                                      new UIPropertyMetadata(12000, OnPagePropertyChanged));
 
       public static readonly DependencyProperty TcpServerProperty =
-         DependencyProperty.Register("TcpServer", typeof(string), typeof(AlarmWatchDogGeneralConfigPageViewModel),
+         DependencyProperty.Register("TcpHost", typeof(string), typeof(AlarmWatchDogGeneralConfigPageViewModel),
                                      new UIPropertyMetadata(string.Empty, OnPagePropertyChanged));
 
       public static readonly DependencyProperty CayugaServerProperty =
-         DependencyProperty.Register("CayugaServer", typeof(string), typeof(AlarmWatchDogGeneralConfigPageViewModel),
+         DependencyProperty.Register("TcpSolneDorHost", typeof(string), typeof(AlarmWatchDogGeneralConfigPageViewModel),
                                      new UIPropertyMetadata(string.Empty, OnPagePropertyChanged));
 
       public static readonly DependencyProperty CayugaPortProperty =
-         DependencyProperty.Register("CayugaPort", typeof(int), typeof(AlarmWatchDogGeneralConfigPageViewModel),
+         DependencyProperty.Register("TcpSolneDorPort", typeof(int), typeof(AlarmWatchDogGeneralConfigPageViewModel),
                                      new UIPropertyMetadata(60000, OnPagePropertyChanged));
 
       public static readonly DependencyProperty UserProperty =
-         DependencyProperty.Register("User", typeof(string), typeof(AlarmWatchDogGeneralConfigPageViewModel),
+         DependencyProperty.Register("SolneDorUser", typeof(string), typeof(AlarmWatchDogGeneralConfigPageViewModel),
                                      new UIPropertyMetadata(string.Empty, OnPagePropertyChanged));
 
       public static readonly DependencyProperty PasswordProperty =
@@ -42,7 +42,7 @@ namespace SolneDor.ConfigurationUI
                                      new UIPropertyMetadata(string.Empty, OnPagePropertyChanged));
 
       public static readonly DependencyProperty UserProfileProperty =
-         DependencyProperty.Register("UserProfile", typeof(string), typeof(AlarmWatchDogGeneralConfigPageViewModel),
+         DependencyProperty.Register("SolneDorProfile", typeof(string), typeof(AlarmWatchDogGeneralConfigPageViewModel),
                                      new UIPropertyMetadata(string.Empty, OnPagePropertyChanged));
 
       public static readonly DependencyProperty DescriptionProperty =
