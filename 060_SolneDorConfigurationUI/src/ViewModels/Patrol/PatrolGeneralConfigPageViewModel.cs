@@ -67,6 +67,8 @@ namespace SolneDor.ConfigurationUI.ViewModels.Patrol
         private static void OnSelectedEntryChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
         {
             PatrolGeneralConfigPageViewModel si = (PatrolGeneralConfigPageViewModel)source;
+            // The tree's selection is the patrol's selected group or step, which the buttons act on.
+            si.PatrolViewModel.SelectedViewModel = e.NewValue;
             si.OnExtendedTreeSelectedEntryChanged();
         }
 
