@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace SolneDor.ConfigurationUI
@@ -10,6 +11,15 @@ namespace SolneDor.ConfigurationUI
         public EMailSMTPGeneralConfigPageView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// A password box can't be bound: its text goes to the view model as it is typed. Untouched, the box leaves the
+        /// stored password as it is.
+        /// </summary>
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((EMailSmtpGeneralConfigPageViewModel)DataContext).Password = PasswordBox.Password;
         }
     }
 }
