@@ -32,7 +32,7 @@ namespace SolneDor.ConfigurationUI
                                                                                                                    new UIPropertyMetadata(true, OnUseAutomatedBackupPropertyChanged));
         private static readonly DependencyProperty RolloverLastBackupProperty = DependencyProperty.Register("RolloverLastBackup", typeof(bool), typeof(BackupGeneralConfigPageViewModel),
                                                                                                                    new UIPropertyMetadata(true, OnPagePropertyChanged));
-        private static readonly DependencyProperty BackupDestinationProperty = DependencyProperty.Register("BackupDestination", typeof(string), typeof(BackupGeneralConfigPageViewModel),
+        private static readonly DependencyProperty BackupDestinationProperty = DependencyProperty.Register("BackupDestinationFolder", typeof(string), typeof(BackupGeneralConfigPageViewModel),
                                                                                                                    new UIPropertyMetadata(string.Empty, OnPagePropertyChanged));
 
         public static readonly DependencyProperty EnableChooseFolderBtnProperty =

@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace SolneDor.ConfigurationUI
@@ -10,6 +11,20 @@ namespace SolneDor.ConfigurationUI
         public BackupConfigPageGeneralView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// A password box can't be bound: its text goes to the view model as it is typed. Untouched, the boxes leave the
+        /// stored password as it is.
+        /// </summary>
+        private void PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((BackupGeneralConfigPageViewModel)DataContext).BackupPassword = PasswordBox.Password;
+        }
+
+        private void PasswordRepeatBox_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((BackupGeneralConfigPageViewModel)DataContext).BackupPasswordRepeat = PasswordRepeatBox.Password;
         }
     }
 }
