@@ -21,6 +21,10 @@ namespace System.Windows
     /// <summary>The metadata of the pages' dependency properties.</summary>
     public class UIPropertyMetadata : PropertyMetadata
     {
+        public UIPropertyMetadata(PropertyChangedCallback propertyChangedCallback) : base(propertyChangedCallback)
+        {
+        }
+
         public UIPropertyMetadata(object defaultValue) : base(defaultValue)
         {
         }

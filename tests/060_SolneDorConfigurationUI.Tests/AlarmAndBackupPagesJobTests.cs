@@ -1,0 +1,109 @@
+using System.Linq;
+using CoreServerStandIn;
+using NUnit.Framework;
+using SolneDor.Base;
+using SolneDor.BusinessLogic;
+using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.TextResources;
+
+namespace SolneDor.ConfigurationUI.Tests
+{
+    /// <summary>
+    /// Configuration pages whose views were empty placeholders and now reach their view models' members: what a user
+    /// enters there is stored as the layer's save stores it (config layers don't load under Mono, see
+    /// SystemAndShellJobTests), through 060's own code against the core server stand-in.
+    /// </summary>
+    public class AlarmAndBackupPagesJobTests : CoreStandInJobTests
+    {
+        /// <summary>
+        /// A site whose branch "North" holds the profiles Guards (81) and Operators (82), the alarm 50 that notifies
+        /// the guards with a sound on its activation, and the management database's backup 96, run on Tuesdays into
+        /// D:\old with the password "first".
+        /// </summary>
+        private static CoreServer Site()
+        {
+            var server = NewSite();
+            server.AddEntity(Below(new HeavyweightEntity(60, "North", EntityType.Branch, -1) { Enabled = true }, 0));
+            server.AddEntity(Below(new Profile { ID = 81, Name = "Guards", Type = EntityType.CameraGroup, Enabled = true }, 60));
+            server.AddEntity(Below(new Profile { ID = 82, Name = "Operators", Type = EntityType.CameraGroup, Enabled = true }, 60));
+            var alarm = new Alarm { ID = 50, Name = "Door forced", Type = EntityType.Alarm, Enabled = true, SoundOnActivate = true };
+            alarm.ProfileIDs.Add(81);
+            server.AddEntity(Below(alarm, 60));
+            var backup = new Backup { ID = 96, Name = "Backup", Type = EntityType.Backup, Enabled = true, Frequency = 2, Location = @"D:\old", BackupPassword = "first" };
+            server.AddEntity(Below(backup, 0));
+            server.Start(0);
+            return server;
+        }
+
+        /// <summary>
+        /// The alarm's persons page shows the sound on activation and the guards ticked; sounding on each trigger
+        /// instead, the operators ticked in place of the guards and a popup message are stored.
+        /// </summary>
+        [Test]
+        public void ThePersonsPageStoresTheSoundOnEachTriggerTheProfilesTickedAndTheMessage()
+        {
+            using (var server = Site())
+            {
+                var installation = LogIn(server);
+                var alarm = installation.EntityAgent.GetHeavyweightEntityByID<Alarm>(50).ReturnValue;
+                var page = new AlarmPersonsConfigPageViewModel { ConfigLayerViewModel = LayerOf(installation, alarm) };
+                page.UpdateViewModel(installation.EntityAgent, true);
+                Assert.IsTrue(page.UseSound);
+                Assert.AreEqual(1, page.SoundType);
+                CollectionAssert.AreEquivalent(new[] { "Guards:True", "Operators:False" }, page.Profiles.Elements.Select(p => p.Text + ":" + p.IsSelected));
+
+                page.SoundType = 2;
+                page.Profiles.Elements.Single(p => p.ID == 81).IsSelected = false;
+                page.Profiles.Elements.Single(p => p.ID == 82).IsSelected = true;
+                page.PopupMessage = "Check the gate";
+
+                page.UpdateEntity(installation.EntityAgent);
+                Assert.AreEqual(Error.OK, installation.EntityAgent.SetEntity(alarm));
+                LogOut();
+                var saved = LogIn(server).EntityAgent.GetHeavyweightEntityByID<Alarm>(50).ReturnValue;
+                Assert.IsFalse(saved.SoundOnActivate);
+                Assert.IsTrue(saved.SoundOnTrigger);
+                CollectionAssert.AreEqual(new[] { 82L }, saved.ProfileIDs);
+                Assert.AreEqual("Check the gate", saved.PopupMessage);
+            }
+        }
+
+        /// <summary>
+        /// The backup page refuses a new password whose repetition differs; typed twice alike, the password is stored
+        /// with the new destination, and the automatic backup switched off is stored as no frequency.
+        /// </summary>
+        [Test]
+        public void TheBackupPageRefusesADifferingRepetitionAndStoresThePasswordTypedTwiceWithTheDestination()
+        {
+            using (var server = Site())
+            {
+                var installation = LogIn(server);
+                var backup = installation.EntityAgent.GetHeavyweightEntityByID<Backup>(96).ReturnValue;
+                var page = new BackupGeneralConfigPageViewModel { ConfigLayerViewModel = LayerOf(installation, backup) };
+                page.UpdateViewModel(installation.EntityAgent, true);
+                Assert.IsTrue(page.UseAutomatedBackup);
+                Assert.AreEqual(2, page.Frequency);
+                Assert.AreEqual(@"D:\old", page.BackupDestinationFolder);
+
+                page.BackupPassword = "second";
+                page.BackupPasswordRepeat = "secnod";
+                var refused = page.DataValid();
+                Assert.IsFalse(refused.IsValid);
+                Assert.AreEqual(Resource1.Common_PasswordsNotEqual, refused.Message);
+
+                page.BackupPasswordRepeat = "second";
+                Assert.IsTrue(page.DataValid().IsValid);
+                page.BackupDestinationFolder = @"E:\backups";
+                page.UseAutomatedBackup = false;
+
+                page.UpdateEntity(installation.EntityAgent);
+                Assert.AreEqual(Error.OK, installation.EntityAgent.SetEntity(backup));
+                LogOut();
+                var saved = LogIn(server).EntityAgent.GetHeavyweightEntityByID<Backup>(96).ReturnValue;
+                Assert.AreEqual("second", saved.BackupPassword);
+                Assert.AreEqual(@"E:\backups", saved.Location);
+                Assert.AreEqual(-1, saved.Frequency);
+            }
+        }
+    }
+}
