@@ -50,12 +50,8 @@ namespace SolneDor.ConfigurationUI
 
         public IMultiVideoSourceConfiguration VideoSource = null;
 
-        /// <summary>
-        /// This property is registered under the name "TimeRange". The accessors use the field
-        /// itself, so they do not depend on that name.
-        /// </summary>
         public static readonly DependencyProperty AutomaticExportTimeRangeProperty =
-          DependencyProperty.Register("TimeRange", typeof(MultiConfigViewModel<LightweightEntity>),
+          DependencyProperty.Register(nameof(AutomaticExportTimeRange), typeof(MultiConfigViewModel<LightweightEntity>),
           typeof(VSExportConfigPageViewModel), new UIPropertyMetadata(OnPagePropertyChanged));
 
         /// <summary>
