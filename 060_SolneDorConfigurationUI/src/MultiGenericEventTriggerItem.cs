@@ -67,12 +67,8 @@ namespace SolneDor.ConfigurationUI
         }
 
 
-        /// <summary>
-        /// Registered as "Type" rather than the wrapper's name. Registered names must be unique per
-        /// owner type.
-        /// </summary>
         private static readonly DependencyProperty TriggerTypeProperty =
-          DependencyProperty.Register("Type",
+          DependencyProperty.Register(nameof(GenericTriggerType),
               typeof(string),
               typeof(MultiGenericEventTriggerItem),
               new UIPropertyMetadata(OnItemPropertyChanged));
@@ -89,12 +85,9 @@ namespace SolneDor.ConfigurationUI
                 SetValue(TriggerEnabledProperty, value);
             }
         }
-        
-        /// <summary>
-        /// Registered as "Activated" although the wrapper is Enabled.
-        /// </summary>
+
         private static readonly DependencyProperty TriggerEnabledProperty =
-           DependencyProperty.Register("Activated",
+           DependencyProperty.Register(nameof(Enabled),
                typeof(bool),
                typeof(MultiGenericEventTriggerItem),
                new UIPropertyMetadata(OnItemPropertyChanged));
