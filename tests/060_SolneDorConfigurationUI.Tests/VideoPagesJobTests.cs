@@ -2,6 +2,7 @@ using System.Linq;
 using CoreServerStandIn;
 using NUnit.Framework;
 using SolneDor.Base;
+using SolneDor.Base.Configuration;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 
@@ -46,6 +47,53 @@ namespace SolneDor.ConfigurationUI.Tests
                 LogOut();
                 var saved = LogIn(server).EntityAgent.GetHeavyweightEntityByID<VideoClassifications>(96).ReturnValue;
                 Assert.AreEqual("7 Night 3 5 60", string.Join(";", saved.BandwidthOptimizations.Select(o => $"{o.ID} {o.Name} {o.ResolutionID} {o.FrameRate} {o.Quality}")));
+            }
+        }
+
+        /// <summary>
+        /// The video classifications' general page: its delete (the view's button, which nothing reached before)
+        /// removes the classifications marked for deletion but keeps a predefined one marked too, and the page stores
+        /// the others with the default second stream as the layer's save stores them.
+        /// </summary>
+        [Test]
+        public void TheClassificationsPageDeletesTheMarkedOnesButThePredefinedAndStoresTheOthers()
+        {
+            var server = NewSite();
+            var classifications = new VideoClassifications { ID = 96, Name = "Classifications", Type = EntityType.VideoClassifications, Enabled = true };
+            // (Class 5 first: the entity adds class 5 to a list read without it, as Mono's serializer reads it while filling it.)
+            classifications.Classifications.Add(new VideoClassification { ID = 5, Name = "[Default_Classification_5]", DefaultValue = true });
+            classifications.Classifications.Add(new VideoClassification { ID = 1, Name = "[Default_Classification_1]", DefaultValue = true });
+            classifications.Classifications.Add(new VideoClassification { ID = 6, Name = "Lobby" });
+            server.AddEntity(Below(classifications, 0));
+            server.Start(0);
+            var configuration = ConfigurationManager.Conf;
+            ConfigurationManager.Conf = new SolneDor.Base.Configuration.Configuration();
+            try
+            {
+                using (server)
+                {
+                    var installation = LogIn(server);
+                    var entity = installation.EntityAgent.GetHeavyweightEntityByID<VideoClassifications>(96).ReturnValue;
+                    var page = new VideoClassificationsGeneralConfigPageViewModel { ConfigLayerViewModel = LayerOf(installation, entity) };
+                    page.UpdateViewModel(installation.EntityAgent, true);
+
+                    page.Entries[0].Delete = false;
+                    page.Entries[1].Delete = true;
+                    page.Entries[2].Delete = true;
+                    page.Delete.Execute(null);
+                    page.DefaultSecondStream = true;
+
+                    page.UpdateEntity(installation.EntityAgent);
+                    Assert.AreEqual(Error.OK, installation.EntityAgent.SetEntity(entity));
+                    LogOut();
+                    var saved = LogIn(server).EntityAgent.GetHeavyweightEntityByID<VideoClassifications>(96).ReturnValue;
+                    CollectionAssert.AreEqual(new[] { 5, 1 }, saved.Classifications.Select(c => c.ID));
+                    Assert.IsTrue(saved.DefaultSecondStream);
+                }
+            }
+            finally
+            {
+                ConfigurationManager.Conf = configuration;
             }
         }
     }
