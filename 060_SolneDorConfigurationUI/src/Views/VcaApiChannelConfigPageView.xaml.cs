@@ -1,4 +1,6 @@
+using System.Windows;
 using System.Windows.Controls;
+using SolneDor.ConfigurationUI.ViewModels.Analytics;
 
 namespace SolneDor.ConfigurationUI
 {
@@ -10,6 +12,15 @@ namespace SolneDor.ConfigurationUI
         public VcaApiChannelConfigPageView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// A password box can't be bound: its text goes to the view model as it is typed. Untouched, the box leaves the
+        /// stored password as it is.
+        /// </summary>
+        private void Password_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((VcaApiChannelConfigPageViewModel)DataContext).Password = PasswordBox.Password;
         }
     }
 }

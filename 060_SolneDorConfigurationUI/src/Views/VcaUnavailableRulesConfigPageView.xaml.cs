@@ -1,4 +1,6 @@
+using System.Linq;
 using System.Windows.Controls;
+using SolneDor.ConfigurationUI.ViewModels.Analytics;
 
 namespace SolneDor.ConfigurationUI
 {
@@ -10,6 +12,14 @@ namespace SolneDor.ConfigurationUI
         public VcaUnavailableRulesConfigPageView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// A list's selected items can't be bound: the rules chosen go to the view model, whose delete command takes them.
+        /// </summary>
+        private void RulesList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ((VcaUnavailableRulesConfigPageViewModel)DataContext).SelectedRules = RulesList.SelectedItems.Cast<UnavailableRuleViewModel>().ToList();
         }
     }
 }
