@@ -114,13 +114,8 @@ namespace SolneDor.ConfigurationUI
             }
         }
 
-        /// <summary>
-        /// The registered name "ContPixeDiff" does not match the CLR property name. Bindings by
-        /// name resolve against the CLR property, so the two must be kept consistent wherever the
-        /// registered name is used.
-        /// </summary>
         public static readonly DependencyProperty ContPixelDiffProperty =
-            DependencyProperty.Register("ContPixeDiff", typeof(int), typeof(VcaServerBasedTamperingConfigPageViewModel), new UIPropertyMetadata(0));
+            DependencyProperty.Register("CountPixelDiff", typeof(int), typeof(VcaServerBasedTamperingConfigPageViewModel), new UIPropertyMetadata(0));
 
         public BitmapSource LiveImage
         {
@@ -240,7 +235,7 @@ namespace SolneDor.ConfigurationUI
             }
         }
 
-        public static readonly DependencyProperty ThresholdMultiProperty = DependencyProperty.Register("ThresholdMultiProperty", typeof(MultiConfigViewModel<int>), typeof(VcaServerBasedTamperingConfigPageViewModel), new UIPropertyMetadata(OnPagePropertyChanged));
+        public static readonly DependencyProperty ThresholdMultiProperty = DependencyProperty.Register("ThresholdMulti", typeof(MultiConfigViewModel<int>), typeof(VcaServerBasedTamperingConfigPageViewModel), new UIPropertyMetadata(OnPagePropertyChanged));
 
         /// <summary>
         /// Without the tampering licence, the getter hands out a fresh all-false config that is

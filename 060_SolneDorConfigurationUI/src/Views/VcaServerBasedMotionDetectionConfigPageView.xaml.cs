@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace SolneDor.ConfigurationUI
@@ -10,6 +11,18 @@ namespace SolneDor.ConfigurationUI
         public VcaServerBasedMotionDetectionConfigPageView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// The measured motion's bars are laid out in the area they are shown in, whose size only the view knows.
+        /// </summary>
+        private void TestResults_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            if (DataContext is VcaServerBasedMotionDetectionConfigPageViewModel viewModel)
+            {
+                viewModel.TestResultVM.CurrentWidth = e.NewSize.Width;
+                viewModel.TestResultVM.CurrentHeight = e.NewSize.Height;
+            }
         }
     }
 }
