@@ -1404,6 +1404,7 @@ namespace SolneDor.ConfigurationUI
 
         MultiConfigViewModel<MultiHWMotionDetectionItem> viewModel = new MultiConfigViewModel<MultiHWMotionDetectionItem>(motionDetection);
         viewModel.ValueChanged += NumberOfMotionDetectionPropertyChangedEvent;
+        viewModel.Value.PropertyChangedEvent = item => NumberOfMotionDetectionPropertyChangedEvent();
 
         WindowList.Add(viewModel);
       }
