@@ -796,16 +796,19 @@ namespace SolneDor.Base {
         VIDEO = 1, // 0x00000001
         EVENT_INTERFACE = 2, // 0x00000002
         OTHER = 3, // 0x00000003
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
-        ACCESSCONTROL = 4,
-        AccessSystem = 5,
-        Camera = 6,
+        // Names that callers use beside the ones above, each pointing at the category it stands for: the video
+        // configuration tree's cameras and video servers and the camera converter's IP cameras are video devices, the
+        // access control trees' systems are event interfaces (as the add-hardware dialog takes access control devices),
+        // the other hardware tree's sensors are other hardware.
+        ACCESSCONTROL = EVENT_INTERFACE,
+        AccessSystem = EVENT_INTERFACE,
+        Camera = VIDEO,
         EventInterfaces = EVENT_INTERFACE,
-        IpCamera = 7,
+        IpCamera = VIDEO,
         Other = OTHER,
-        Sensor = 8,
-        VIDEOSERVER = 9,
-        VideoSources = 10,
+        Sensor = OTHER,
+        VIDEOSERVER = VIDEO,
+        VideoSources = VIDEO,
     }
 
     public interface IArchiveExtractor {
