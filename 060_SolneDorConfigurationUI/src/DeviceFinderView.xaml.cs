@@ -1,4 +1,5 @@
 using System.Windows;
+using System.Windows.Input;
 
 namespace SolneDor.ConfigurationUI
 {
@@ -10,6 +11,12 @@ namespace SolneDor.ConfigurationUI
         public DeviceFinderView()
         {
             InitializeComponent();
+        }
+
+        // The view model adds the selected device on Enter (Ctrl+Enter also opens its configuration).
+        private void Devices_KeyDown(object sender, KeyEventArgs e)
+        {
+            ((DeviceFinderViewModel)DataContext).OnKeyPressed(e);
         }
     }
 }
