@@ -149,6 +149,10 @@ namespace SolneDor.Controls
         {
             ConfigLayerViewModels.Add(viewModel);
             viewModel.ConfigLayersViewModel = this;
+            viewModel.OnGetInput = VmsDialogs.ShowInput;
+            viewModel.OnShowError = (message, error, description) => VmsDialogs.ShowError(message, description, error);
+            viewModel.OnShowInfo = (message, description) => VmsDialogs.ShowInfo(message, description);
+            viewModel.OnShowQuestion = VmsDialogs.ShowQuestion;
             // A newly added tab always becomes the selected one.
             SelectedConfigLayerViewModel = ConfigLayerViewModels.Last();
             IsEmpty = ConfigLayerViewModels.Count == 0;
