@@ -485,7 +485,7 @@ namespace SolneDor.Controls.ViewModels
             return configuration.Windows.FirstOrDefault(window => window.Index == WindowIndex);
         }
 
-        /// <summary>Takes this window's place, state and live-mode setting from the client configuration.</summary>
+        /// <summary>Takes this window's place, state, visibility and live-mode setting from the client configuration.</summary>
         public virtual void Init(Base.Configuration.Configuration configuration)
         {
             var stored = GetStoredWindow(configuration);
@@ -501,6 +501,7 @@ namespace SolneDor.Controls.ViewModels
                 Height = stored.Height;
                 WindowState = (WindowState)stored.WindowState;
             }
+            Visible = stored.Visible;
             FullScreenMode = stored.FullScreen;
             StayInLiveMode |= stored.StayInLiveMode;
         }
