@@ -281,11 +281,11 @@ namespace SolneDor.ConfigurationUI.ViewModels.EventInterface
          foreach (ConfigLayerNodeEntry n in ConfigLayerNodes)
          {
             // The items page stays edit-enabled so its tree can still be expanded and browsed;
-            // AllowEditing carries the layer's edit state to the items themselves.
+            // AllowEditing false blocks changes to the items themselves.
             if (n.ConfigPageViewModel is EventInterfaceDeviceItemsConfigPageViewModel p)
             {
                n.ConfigPageViewModel.IsEditEnabled = true;
-               p.AllowEditing = IsEditEnabled;
+               p.AllowEditing = false;
             }
             else if (n.ConfigPageViewModel != null)
             {
