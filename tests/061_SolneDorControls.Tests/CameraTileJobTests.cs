@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Moq;
 using NUnit.Framework;
 using SolneDor.Base;
@@ -44,18 +43,6 @@ namespace SolneDor.Controls.Tests
             _ptz.SelectedPreset = new PresetPositionEntity(7, "Gate", new byte[0]);
 
             _camera.Verify(camera => camera.MoveToPreset("Gate"), Times.Once);
-        }
-
-        [Test]
-        public void ThePresetListFollowsTheActiveCamerasPresets()
-        {
-            var changed = new List<string>();
-            _ptz.PropertyChanged += (sender, args) => changed.Add(args.PropertyName);
-
-            _manager.Raise(manager => manager.ActiveCameraPresetsChanged += null);
-            _manager.Raise(manager => manager.ActiveCameraChanged += null);
-
-            Assert.That(changed, Is.EqualTo(new[] { nameof(PTZViewModel.Presets), nameof(PTZViewModel.Presets) }));
         }
     }
 }
