@@ -42,15 +42,19 @@ namespace SolneDor.Base
 
         /// <summary>Cancel- and Ignore-Button</summary>
         CancelIgnore = Cancel | Ignore,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
-        AGREE = 1,
-        DISAGREE = 128,
-        IGNORE_RETRY_CANCEL = 256,
+        // Names that callers use beside the ones above, each pointing at the set it stands for: the error, warning and
+        // info boxes' OkOnly is OK, and RetryOnly is Retry; the dialog view model shows AGREE as a lone Yes, DISAGREE as a
+        // lone No and OK_RETRY_CANCEL as OK, Retry and Cancel; IGNORE_RETRY_CANCEL is the Ignore | Retry that the error box
+        // with ignore passes, whose Ignore and Cancel its callers test. YES_NO_CANCEL_IGNORE, which nothing passes and
+        // whose case shows a lone Cancel, takes a value that no member had.
+        AGREE = Yes,
+        DISAGREE = No,
+        IGNORE_RETRY_CANCEL = Ignore | Retry,
         OK_CANCEL = OkCancel,
-        OK_RETRY_CANCEL = 512,
-        OkOnly = 1024,
+        OK_RETRY_CANCEL = OkCancelRetry,
+        OkOnly = OK,
         RETRY = Retry,
-        RetryOnly = 2048,
+        RetryOnly = Retry,
         YES_NO = YesNo,
         YES_NO_CANCEL = YesNoCancel,
         YES_NO_CANCEL_IGNORE = 4096,
@@ -67,13 +71,14 @@ namespace SolneDor.Base
         Question = 0x00000020,
         Warning = 0x00000030,
         Information = 0x00000040,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        // Names that callers use beside the ones above, each pointing at the image it stands for: another spelling, the
+        // warning that the generic event trigger list and the device check show (Exclamation, WarningImage).
         ERROR = Error,
-        Exclamation = 65,
-        INFO = 66,
+        Exclamation = Warning,
+        INFO = Information,
         QUESTION = Question,
         WARNING = Warning,
-        WarningImage = 67,
+        WarningImage = Warning,
     }
 
     /// <summary>
@@ -108,7 +113,8 @@ namespace SolneDor.Base
 
         /// <summary>Unbekanntes Ergebnis</summary>
         Unknown = 8,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        // Names that callers use beside the ones above: another spelling points at that member; SaveScenario, which the
+        // counting window tests and no dialog returns, takes a value that no member had.
         CANCEL = Cancel,
         IGNORE = Ignore,
         NO = No,
@@ -132,8 +138,8 @@ namespace SolneDor.Base
         /// Full look and functionality
         /// </summary>
         Full = 1,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
-        Regular = 2,
+        // Names that callers use beside the ones above: the site map tree's Regular, the view that is not Full, is Reduced.
+        Regular = Reduced,
     }
 
     /// <summary>

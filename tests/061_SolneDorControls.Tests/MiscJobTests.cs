@@ -172,5 +172,27 @@ namespace SolneDor.Controls.Tests
                 CollectionAssert.AreEqual(new[] { "show 41 in 0", "close 41", "show 42 in 0", "show 43 in 1", "close 42", "close 43" }, calls);
             }
         }
+
+        /// <summary>
+        /// An error box (a refused login's among them) offers its OK button, which answers OK, under the error caption and
+        /// icon; an info box gets the info caption and icon. The view models are those VmsDialogs.ShowMessageBox makes of
+        /// ShowError's and ShowInfo's buttons and image.
+        /// </summary>
+        [Test]
+        public void AnErrorBoxOffersItsOkButtonAndAnInfoBoxItsCaptionAndIcon()
+        {
+            var error = new VmsDialogViewModel(string.Empty, string.Empty, "Login refused", string.Empty, VmsDialogButtons.OkOnly, VmsDialogImage.Error);
+            Assert.IsTrue(error.AgreeCommandVisible);
+            Assert.AreEqual(TextResources.Resource1.ButtonOK, error.AgreeCommandCaption);
+            error.AgreeCommand.Execute(null);
+            Assert.AreEqual(VmsDialogResult.OK, error.Result);
+            Assert.AreEqual(TextResources.Resource1.Common_Caption_Error, error.Caption);
+            StringAssert.EndsWith("dialog_error.png", error.ImageSource);
+
+            var info = new VmsDialogViewModel(string.Empty, "No data", string.Empty, string.Empty, VmsDialogButtons.OkOnly, VmsDialogImage.Information);
+            Assert.IsTrue(info.AgreeCommandVisible);
+            Assert.AreEqual(TextResources.Resource1.Common_Caption_Info, info.Caption);
+            StringAssert.EndsWith("dialog_info.png", info.ImageSource);
+        }
     }
 }
