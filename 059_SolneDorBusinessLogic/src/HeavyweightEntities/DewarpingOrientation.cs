@@ -66,17 +66,19 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         BoschCeiling = 21,
         BoschGround = 22,
 
-        // Names that callers use beside the ones above take values that no member had.
-        Wall = 23,
-        Floor = 24,
-        Ceiling = 25,
+        // Names that callers use beside the ones above. The mounts of the renderer's Grandeye code point at the GrandEye
+        // angles (a table mount is the floor), those of its Vivotek fisheye code at the Vivotek mounts; the others take
+        // values that no member had.
+        Wall = GrandEyeWall,
+        Floor = GrandEyeTable,
+        Ceiling = GrandEyeCeiling,
         WallFront = 26,
         WallInvers = 27,
         CeilingMounted = 28,
         CeilingInvers = 29,
-        FisheyeWall = 30,
-        FisheyeFloor = 31,
-        FisheyeCeiling = 32,
+        FisheyeWall = VivotekWall,
+        FisheyeFloor = VivotekFloor,
+        FisheyeCeiling = VivotekCeiling,
 
         // The mount names of the configuration pages: the same orientation where one stands above, else a value of its own.
         GrandeyeCeiling = GrandEyeCeiling,

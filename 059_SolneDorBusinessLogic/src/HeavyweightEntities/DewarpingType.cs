@@ -38,7 +38,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         Bosch_panoramic = 36,
         Bosch_doublePanoramic = 37,
         Bosch_ptzOverview = 38,
-        // Names that callers use beside the ones above take values that no member had.
+        // Names that callers use beside the ones above. The Vivotek fisheye views of the renderer point at the Vivotek
+        // types, the Bosch dual panorama at the Bosch double panoramic; the others take values that no member had.
         Dewarping4 = 39,
         Dewarping24 = 40,
         FourPerspectives = 41,
@@ -46,11 +47,11 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         ImageCorrection = 43,
         ImageCorrectionReal = 44,
         RawImage = 45,
-        FisheyeCeilingRectangular = 46,
-        FisheyeCeilingFullViewPanorama = 47,
-        FisheyeCeilingDualViewPanorama = 48,
+        FisheyeCeilingRectangular = Vivotek_Rectlinear,
+        FisheyeCeilingFullViewPanorama = Vivotek_FullviewPanorama,
+        FisheyeCeilingDualViewPanorama = Vivotek_DualviewPanorama,
         AXISCARD = 49,
-        BOSCHDUAL = 50,
+        BOSCHDUAL = Bosch_doublePanoramic,
 
         // The vendor and mode names of the configuration pages: the same type where one stands above, else a value of its own.
         Grandeye = 51,

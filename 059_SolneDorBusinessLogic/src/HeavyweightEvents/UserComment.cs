@@ -35,9 +35,10 @@ namespace SolneDor.BusinessLogic.HeavyweightEvents
             /// </summary>
             FILE_READER_TRIGGER_TIME = 3,
 
-            // Names that callers use beside the ones above take values that no member had.
-            AlarmRecordingStarted = 4,
-            AlarmRecordingStopped = 5,
+            // Names that callers use beside the ones above: the comment that a camera tile sends after it starts or
+            // stops a manual alarm recording is the manual recording start or stop that ManualAlarmRecording reads.
+            AlarmRecordingStarted = MANUAL_RECORDING_START,
+            AlarmRecordingStopped = MANUAL_RECORDING_STOP,
         }
 
         /// <summary>
