@@ -740,14 +740,19 @@ namespace SolneDor.Base {
         Next = 0, // 0x00000000
         Previous = 1, // 0x00000001
         None = 2, // 0x00000002
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
-        AbsoluteBackward = 3,
-        AbsoluteDirectionForward = 4,
+        // Names that callers use beside the ones above. A direction that a caller reads or steps in points at that member:
+        // forward at Next (the camera engine follows Next with the next GOP that the agent's forward pick needs, the sequence
+        // finder's forward case, the audio player's reads from one tick on), backward at Previous (the camera proxy reads the
+        // previous frame for PREV alone: the archive controller's step and seek back, the frame before a time of the gateway
+        // and the search, an archive's start at the end of its last recording); the archive tile's step tests Fastforward for
+        // the controller's Forwards. The others take values that no member had.
+        AbsoluteBackward = Previous,
+        AbsoluteDirectionForward = Next,
         ARCHIVE = 5,
-        BACKWARD = 6,
+        BACKWARD = Previous,
         Backward = BACKWARD,
-        Backwards = 7,
-        BEFORE = 8,
+        Backwards = Previous,
+        BEFORE = Previous,
         Current = 9,
         Delete = 10,
         DISTINCT = 11,
@@ -756,8 +761,8 @@ namespace SolneDor.Base {
         Exactly = 14,
         ExactMatch = 15,
         ExactTime = 16,
-        Fastforward = 17,
-        FORWARD = 18,
+        Fastforward = Forwards,
+        FORWARD = Next,
         Forward = FORWARD,
         Forwards = 19,
         From = 20,
@@ -773,14 +778,14 @@ namespace SolneDor.Base {
         NEXT = Next,
         NextIFrame = 30,
         NEXTKEYFRAME = 31,
-        Null = 32,
+        Null = Next,
         Play = 33,
-        PREV = 34,
+        PREV = Previous,
         Prev = PREV,
         PrevIFrame = 35,
         PREVIOUS = Previous,
         Record = 36,
-        Rewind = 37,
+        Rewind = Previous,
         SameOrNext = 38,
         SameOrPrevious = 39,
         SPECIFIED = 40,
@@ -1052,24 +1057,26 @@ namespace SolneDor.Base {
         Error_Video,
         Error_Network,
         Audio_Only,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
-        AccessDenied = 11,
+        // Names that callers use beside the ones above. Another spelling, or another word for an overlay that the overlay
+        // image switch shows with that member's picture (Error_Client.png for ClientError, and so on; no permission as access
+        // denied), points at that member; the others take values that no member had.
+        AccessDenied = AccesDenied,
         ArchiveError = 12,
         AudioOnly = Audio_Only,
-        ClientError = 13,
+        ClientError = Error_Client,
         ConnectionLost = 14,
         EdgeStorageError = 15,
         Error = 16,
-        NetworkError = 17,
-        NoAudio = 18,
+        NetworkError = Error_Network,
+        NoAudio = Error_Audio,
         NoErrorOccured = 19,
-        NoImage = 20,
-        NoPermission = 21,
+        NoImage = NoImageAvailable,
+        NoPermission = AccesDenied,
         NoSignal = 22,
         NotAvailable = 23,
-        ServerError = 24,
-        UnknownError = 25,
-        VideoError = 26,
+        ServerError = Error_Server,
+        UnknownError = Error_Unknown,
+        VideoError = Error_Video,
         VideoNotValid = 27,
     }
 
@@ -1081,11 +1088,13 @@ namespace SolneDor.Base {
         [XmlEnum("0")] Input = 0, // 0x00000000
         [XmlEnum("1")] Output = 1, // 0x00000001
         [XmlEnum("2")] Both = 2, // 0x00000002
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        // Names that callers use beside the ones above. The multi-server page counts a device definition's inputs and outputs
+        // as UIInput and UIOutput, which are its Input and Output entries (the ones the add-hardware helper makes digital
+        // inputs and outputs for); the others take values that no member had.
         DigitalInput = 3,
         DigitalOutput = 4,
-        UIInput = 5,
-        UIOutput = 6,
+        UIInput = Input,
+        UIOutput = Output,
     }
 
     /// <summary>
@@ -1105,7 +1114,8 @@ namespace SolneDor.Base {
         ChangeMode = 9, // 0x00000009
         GridObject = 10, // 0x0000000A
         Audio = 11, // 0x0000000B
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        // Names that callers use beside the ones above. SolneDorAction, which the button list reads as the SolneDorButtonAction
+        // whose category is SolneDorButton, points at that member; the others take values that no member had.
         BackgroundAction = 12,
         CameraAction = 13,
         EventAction = 14,
@@ -1117,7 +1127,7 @@ namespace SolneDor.Base {
         PtzAction = PTZAction,
         ScreenLayers = 20,
         ScreenMgmt = 21,
-        SolneDorAction = 22,
+        SolneDorAction = SolneDorButton,
         SystemDesk = 23,
         UserInterfaceControlCommand = 24,
         ViewPreset = 25,
@@ -1170,44 +1180,49 @@ namespace SolneDor.Base {
         GridObjectShowInFocusTile = 38, // 0x00000026
         GridObjectSelectForm = 39, // 0x00000027
         TalkToCamera = 40, // 0x00000028
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
-        AutoFocus = 41,
-        AutoIris = 42,
+        // Names that callers use beside the ones above. The name that a handler tests for a configured action points at the
+        // action's member: the PTZ manager's Home, zoom, zero lux, focus, iris and PreSet (read as the PreSetAction, whose
+        // type is PTZPreset) at the PTZ actions, the mouse emulator's buttons at the mouse emulation actions, the button
+        // list's PreSetSelect and grid object indexes at the actions it reads them from, the grid layer's focus tile action,
+        // the main window's show-entity actions and its SolneDor button (read as the SolneDorButtonAction). The others take
+        // values that no member had.
+        AutoFocus = PTZAutoFocusOn,
+        AutoIris = PTZAutoIrisOn,
         ContinuousMouseMove = 43,
-        EnableMouseEmulation = 44,
-        FocusMinus = 45,
-        FocusPlus = 46,
+        EnableMouseEmulation = MouseEmulation,
+        FocusMinus = PTZFocusMinus,
+        FocusPlus = PTZFocusPlus,
         GridobjectSelect = GridObjectSelect,
         GridobjectSelectform = GridObjectSelectForm,
-        GridObjectSelectFormIndex = 47,
-        GridObjectSelectIndex = 48,
-        GridobjectToFocustile = 49,
-        Home = 50,
-        INVOKE_SOLNEDOR_BUTTON_ACTION = 51,
-        IrisMinus = 52,
-        IrisPlus = 53,
+        GridObjectSelectFormIndex = GridObjectSelectForm,
+        GridObjectSelectIndex = GridObjectSelect,
+        GridobjectToFocustile = GridObjectShowInFocusTile,
+        Home = PTZHome,
+        INVOKE_SOLNEDOR_BUTTON_ACTION = SolneDorButton,
+        IrisMinus = PTZIrisMinus,
+        IrisPlus = PTZIrisPlus,
         JogWheelLeft = 54,
         JogWheelRight = 55,
         MouseEmulationLeftButton = 56,
         MouseEmulationRightButton = 57,
         MouseEmulationStart = 58,
-        MouseLeftButton = 59,
-        MouseRightButton = 60,
+        MouseLeftButton = MouseEmulationClickLeft,
+        MouseRightButton = MouseEmulationClickRight,
         None = 61,
-        PreSet = 62,
-        PreSetSelect = 63,
+        PreSet = PTZPreset,
+        PreSetSelect = PTZPreset,
         PressMouseLeft = 64,
         PressMouseRight = 65,
         SET_MICROPHONE_ENABLED = 66,
         SET_WINDOW_IN_FOREGROUND = 67,
-        SHOW_SPECIFIC_CAMERA = 68,
+        SHOW_SPECIFIC_CAMERA = ShowCamera,
         SHOW_SPECIFIC_FORM = 69,
-        SHOW_SPECIFIC_LAYER = 70,
-        SHOW_SPECIFIC_MAP = 71,
-        ZeroLuxOff = 72,
-        ZeroLuxOn = 73,
-        ZoomIn = 74,
-        ZoomOut = 75,
+        SHOW_SPECIFIC_LAYER = ShowLayer,
+        SHOW_SPECIFIC_MAP = ShowMap,
+        ZeroLuxOff = PTZ0LuxOff,
+        ZeroLuxOn = PTZ0LuxOn,
+        ZoomIn = PTZContinousZoomPlus,
+        ZoomOut = PTZContinousZoomMinus,
     }
 
     public enum LprFilterMode : int {
@@ -1242,7 +1257,10 @@ namespace SolneDor.Base {
         Static = 64, // 0x00000040
         MovingObjects = 128, // 0x00000080
         OfficeMode = 256, // 0x00000100
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        // Names that callers use beside the ones above. The mask's static, moving-objects and office bits under the names of
+        // the multi-camera privacy page (stationary, scrambling "trance", office) and of the image processor (masking static,
+        // masking objects) point at those members, which the player's privacy also reads; the others take values that no
+        // member had.
         BlackenStaticObjects = 1,
         ContinousMotion = 2,
         FILL = 4,
@@ -1250,12 +1268,12 @@ namespace SolneDor.Base {
         JumpInMotion = 16,
         movement = 32,
         None = 0,
-        PRIVACY_OFFICE = 512,
-        PRIVACY_STATIONARY = 1024,
-        PRIVACY_TRANCE = 2048,
-        PRIVACYMODEMASKINGOBJECTS = 4096,
+        PRIVACY_OFFICE = OfficeMode,
+        PRIVACY_STATIONARY = Static,
+        PRIVACY_TRANCE = MovingObjects,
+        PRIVACYMODEMASKINGOBJECTS = MovingObjects,
         PRIVACYMODEMASKINGPTZAREAS = 8192,
-        PRIVACYMODEMASKINGSTATIC = 16384,
+        PRIVACYMODEMASKINGSTATIC = Static,
         ScrambleMovingObjects = 32768,
     }
 
@@ -2211,11 +2229,13 @@ namespace SolneDor.Base {
         MULTILINE_POLYGON = 16, // 0x00000010
         MULTISEGMENT = 32, // 0x00000020
         CALIBRATION = 64, // 0x00000040
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
-        eArea = 128,
+        // Names that callers use beside the ones above. Another spelling points at that member; the analytics rule page's area
+        // and multi-line tripwire are the shape drawer's polygon and polyline, as the page reads the drawn polyline back as
+        // eMultiLine. The others take values that no member had.
+        eArea = POLYGON,
         eLine = LINE,
         Ellipse = ELLIPSE,
-        eMultiLine = 256,
+        eMultiLine = Polyline,
         eRectangle = RECTANGLE,
         Line = LINE,
         MULTILINE = eMultiLine,
@@ -2311,7 +2331,10 @@ namespace SolneDor.Base {
     public enum StreamMode : int {
         Archive = 0, // 0x00000000
         Live = 1, // 0x00000001
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        // Names that callers use beside the ones above. Another spelling, or another word for live or archive, points at that
+        // member: the camera tile's live mode (the tile factory makes live cameras as Live), play (the gateway's channel plays
+        // live for streaming mode 1, the grid layer starts a replaced live tile), the privacy warmup's playback. The others
+        // take values that no member had.
         Alarm = 2,
         ARCHIVE = Archive,
         ArchiveOnly = 3,
@@ -2326,13 +2349,13 @@ namespace SolneDor.Base {
         LIVE = Live,
         LIVE_AND_ARCHIVE = 12,
         LiveOrArchive = 13,
-        LiveStreaming = 14,
+        LiveStreaming = Live,
         LOW_QUALITY = 15,
         Main = 16,
         MODE_CONFIG = 17,
         NORMAL_LIVE = 18,
-        Play = 19,
-        PLAYBACK = 20,
+        Play = Live,
+        PLAYBACK = Archive,
         Playback = PLAYBACK,
         PlaybackOnly = 21,
         Primary = 22,
@@ -2383,10 +2406,12 @@ namespace SolneDor.Base {
         ONE_HOUR = 1, // 0x00000001
         ONE_DAY = 2, // 0x00000002
         ONE_WEEK = 3, // 0x00000003
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
-        Last24Hours = 4,
+        // Names that callers use beside the ones above. Another spelling, or the same span under another name (the device
+        // management panel's last 24 hours and last 7 days, which the range's name and length switches know as a day and a
+        // week), points at that member; the others take values that no member had.
+        Last24Hours = ONE_DAY,
         Last30Days = 5,
-        Last7Days = 6,
+        Last7Days = ONE_WEEK,
         OneDay = ONE_DAY,
         OneHour = ONE_HOUR,
         OneMonth = 7,

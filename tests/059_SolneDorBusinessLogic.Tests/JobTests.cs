@@ -251,6 +251,39 @@ namespace SolneDor.BusinessLogic.Tests
         }
 
         [Test]
+        public void AStepBackInTheOfflineViewerShowsTheFrameBefore()
+        {
+            var directory = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(directory);
+            try
+            {
+                var exporter = Exporter.Create();
+                exporter.OpenFile(Path.Combine(directory, "gate.spt"), "pass", "Gate");
+                exporter.AddImageData(new byte[] { 1 }, "first", new DateTime(2024, 1, 1, 8, 0, 0), 0);
+                exporter.AddImageData(new byte[] { 2 }, "second", new DateTime(2024, 1, 1, 8, 0, 0), 40);
+                exporter.AddImageData(new byte[] { 3 }, "third", new DateTime(2024, 1, 1, 8, 0, 0), 80);
+                exporter.CloseFile();
+                var fileSystem = new FileSystem();
+                Assert.IsTrue(new ContentCreator(fileSystem).TryCreateSequence(fileSystem.DirectoryInfo.New(directory), out var sequence));
+                Assert.IsTrue(sequence.CheckPass("pass"));
+
+                // The archive controller steps back from the frame at 80 as Backwards, one tick before it.
+                using (var agent = new OfflineAgent(sequence))
+                {
+                    var frames = new BlockingCollection<MediaFrame>();
+                    agent.NewMediaFrameEvent += frames.Add;
+                    Assert.AreEqual(Error.OK, agent.ReadFrame(GotoMode.Backwards, 79).Error);
+                    Assert.IsTrue(frames.TryTake(out var frame, TimeSpan.FromSeconds(10)));
+                    Assert.AreEqual(40, frame.TimeStamp);
+                }
+            }
+            finally
+            {
+                Directory.Delete(directory, true);
+            }
+        }
+
+        [Test]
         public void AUserWithoutTheRightIsRefusedTheActionThatNeedsIt()
         {
             // The user may watch the camera live but not steer it.
