@@ -60,7 +60,8 @@ namespace SolneDor.Base
 		/// The failover state has changed
 		/// </summary>
 		FAILOVER_STATE_CHANGED,
-		// Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+		// Names that callers use beside the ones above: another spelling points at that member (the alarm list's Diconnected
+		// at the Disconnected that a removed installation reports), the others take values that no member had.
 		Aborted = 11,
 		Authorized = 12,
 		BackedUp = 13,
@@ -85,7 +86,7 @@ namespace SolneDor.Base
 		DataConnected = 30,
 		DataConnectError = 31,
 		DataReConnected = 32,
-		Diconnected = 33,
+		Diconnected = DISCONNECTED,
 		DISCONNECTED = 34,
 		Disconnected = DISCONNECTED,
 		DISCONNECTED_WITHOUT_ADAPTER = 35,

@@ -10,9 +10,10 @@ namespace SolneDor.Base
 		DISPOSING,
 
 		DISPOSED,
-		// Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+		// Names that callers use beside the ones above: another spelling, or the not yet disposed state that Disposable starts
+		// in, points at that member.
 		Disposed = DISPOSED,
 		Disposing = DISPOSING,
-		NotDisposed = 3,
+		NotDisposed = ALIVE,
 	}
 }

@@ -11,11 +11,13 @@ namespace SolneDor.Base
         MODE_ON_TIME_DAY = 1,
 
         MODE_DAYS_PER_WEEK = 2,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
-        Daily = 3,
+        // Names that callers use beside the ones above. The reference image comparison's modes point at the modes that its
+        // configuration page stores (an interval of minutes, a time of day, days of the week); the others take values that no
+        // member had.
+        Daily = MODE_ON_TIME_DAY,
         Hourly = 4,
-        Interval = 5,
+        Interval = MODE_ALL_MINUTE,
         interval = Interval,
-        Weekly = 6,
+        Weekly = MODE_DAYS_PER_WEEK,
     }
 }

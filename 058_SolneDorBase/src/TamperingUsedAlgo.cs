@@ -11,11 +11,14 @@ namespace SolneDor.Base
 
         /// <summary>The not set.</summary>
         NOT_SET,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
-        Case1 = 3,
-        Case2 = 4,
-        CompareImageEdges = 5,
-        CompareImageValues = 6,
+        // Names that callers use beside the ones above. The tampering detection's two cases and the configuration page's two
+        // comparisons point at the member they stand for: the ratio against a reference with edges (Case1, CompareImageValues)
+        // and the absolute count against a nearly empty reference (Case2, CompareImageEdges); the others take values that no
+        // member had.
+        Case1 = EDGE_IN_BG_IMAGE,
+        Case2 = EMPTY_BG_IMAGE,
+        CompareImageEdges = EMPTY_BG_IMAGE,
+        CompareImageValues = EDGE_IN_BG_IMAGE,
         None = 7,
         NotClear = 8,
         NoneNeeded = 9,

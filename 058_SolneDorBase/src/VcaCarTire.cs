@@ -14,11 +14,12 @@ namespace SolneDor.Base
 
         /// <summary>The rear left.</summary>
         REAR_LEFT,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
-        CAR_TIRE_FRONT_LEFT = 4,
-        CAR_TIRE_FRONT_RIGHT = 5,
-        CAR_TIRE_REAR_LEFT = 6,
-        CAR_TIRE_REAR_RIGHT = 7,
+        // Names that callers use beside the ones above. Another spelling, or the calibration drawing's tire positions, points
+        // at that member; the others take values that no member had.
+        CAR_TIRE_FRONT_LEFT = FRONT_LEFT,
+        CAR_TIRE_FRONT_RIGHT = FRONT_RIGHT,
+        CAR_TIRE_REAR_LEFT = REAR_LEFT,
+        CAR_TIRE_REAR_RIGHT = REAR_RIGHT,
         Front = 8,
         FrontLeft = FRONT_LEFT,
         FrontRight = FRONT_RIGHT,

@@ -11,7 +11,8 @@ namespace SolneDor.Base
         EXACTLY,
 
         NOT_MORE_THAN,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        // Names that callers use beside the ones above. Another spelling, or the rule page's "not more than", points at that
+        // member; the others take values that no member had.
         Arrival = 3,
         AtLeast = AT_LEAST,
         atLeast = AT_LEAST,
@@ -21,7 +22,7 @@ namespace SolneDor.Base
         exactly = EXACTLY,
         LessThan = 6,
         More = 7,
-        noMoreThan = 8,
+        noMoreThan = NOT_MORE_THAN,
         NotMoreThan = NOT_MORE_THAN,
         Occupancy = 9,
     }

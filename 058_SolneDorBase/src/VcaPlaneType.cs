@@ -11,10 +11,11 @@ namespace SolneDor.Base
 
         /// <summary>IMAGE_PLANE.</summary>
         IMAGE_PLANE,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        // Names that callers use beside the ones above. Another spelling, or the rule page's ground and image planes, points
+        // at that member; the others take values that no member had.
         Ceiling = 2,
-        eGround = 3,
-        eImage = 4,
+        eGround = GROUND_PLANE,
+        eImage = IMAGE_PLANE,
         Floor = 5,
         Ground = eGround,
         Image = eImage,

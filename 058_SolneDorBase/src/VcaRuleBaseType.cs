@@ -17,14 +17,16 @@ namespace SolneDor.Base
 
         /// <summary>The scene change.</summary>
         SCENE_CHANGE = 0b_0000_1000,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        // Names that callers use beside the ones above. Another spelling, or another name for a tripwire (the add-rule
+        // dialog's tripwire, an analytics plug-in's line) or an area of interest (a plug-in's area or region of interest, the
+        // tracking overlay's area), points at that member; the others take values that no member had.
         ABASETYPE_AOI = AOI,
         ABASETYPE_MISC = MISC,
         ABASETYPE_SCENECHANGE = SCENE_CHANGE,
-        ABASETYPE_TRIP = 16,
+        ABASETYPE_TRIP = TRIPWIRE,
         Aoi = AOI,
-        Area = 32,
-        AreaOfInterest = 64,
+        Area = AOI,
+        AreaOfInterest = AOI,
         Box = 128,
         CalibrationHelperValues = 256,
         CountTripwire = 512,
@@ -44,9 +46,9 @@ namespace SolneDor.Base
         ResourceId30160 = 131072,
         ResourceId30161 = 262144,
         ResourceId30163 = 524288,
-        RULE_BASE_TYPE_LINE = 1048576,
+        RULE_BASE_TYPE_LINE = TRIPWIRE,
         RULE_BASE_TYPE_PROCESSING_REGION = 2097152,
-        RULE_BASE_TYPE_REGION_OF_INTEREST = 4194304,
+        RULE_BASE_TYPE_REGION_OF_INTEREST = AOI,
         SceneChange = SCENE_CHANGE,
         SetPerspectionRatio = 8388608,
         Shapewire = 16777216,

@@ -20,11 +20,12 @@ namespace SolneDor.Base
 
         /// <summary>VCA_SCENE_CHANGE_ANY</summary>
         ANY_CHANGE = 0x10,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
-        Any = 32,
+        // Names that callers use beside the ones above. Another spelling, or the rule page's any change, light on or off and
+        // unknown event, points at that member; the others take values that no member had.
+        Any = ANY_CHANGE,
         eAny = Any,
-        eGlobalMotionChange = 64,
-        eLight = 128,
+        eGlobalMotionChange = UNKNOWN_EVENT,
+        eLight = LIGHT_ON_OR_OFF,
         eLightOff = LIGHT_OFF,
         eLightOn = LIGHT_ON,
         eTampering = TAMPERING,

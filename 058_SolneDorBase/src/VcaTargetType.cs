@@ -20,9 +20,10 @@ namespace SolneDor.Base
 
         /// <summary>Everything that the system detects.</summary>
         ANYTHING = HUMAN | VEHICLE | UNKNOWN,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        // Names that callers use beside the ones above. Another spelling, or the rule page's Any, which ticks humans, vehicles
+        // and unknown objects together, points at that member; the others take values that no member had.
         All = 8,
-        eAny = 16,
+        eAny = ANYTHING,
         eHuman = HUMAN,
         eUnknown = UNKNOWN,
         eVehicle = VEHICLE,

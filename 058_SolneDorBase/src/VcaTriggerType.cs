@@ -38,7 +38,9 @@ namespace SolneDor.Base
 
         /// <summary>The dwelltime.</summary>
         DWELLTIME = 0b_00000010_00000000,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        // Names that callers use beside the ones above. Another spelling, or the rule page's occupancy and dwell counting
+        // (the rules that the configuration layer gives a trigger as occupancy and dwell rules), points at that member; the
+        // others take values that no member had.
         AOI_STATIC_ENTER = 1024,
         Appears = APPEARS,
         CrossedLeftToRight = 2048,
@@ -48,8 +50,8 @@ namespace SolneDor.Base
         Dwell = 16384,
         Dwells = Dwell,
         eAppear = APPEARS,
-        eCountDwells = 32768,
-        eCountOccupancy = 65536,
+        eCountDwells = DWELLTIME,
+        eCountOccupancy = OCCUPANCY,
         eDisappear = DISAPPEARS,
         eEnter = ENTERS,
         eExit = EXITS,

@@ -14,15 +14,16 @@ namespace SolneDor.Base
 
         /// <summary>In the second tripwire's direction.</summary>
         DIRECTION_B,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        // Names that callers use beside the ones above. Another spelling, or the rule page's directions A and B, points at
+        // that member; the others take values that no member had.
         Any = ANY,
         ANY_OPPOSITE = 3,
         BothDirections = 4,
         DirectionAToDirectionB = 5,
         DirectionBToDirectionA = 6,
         eAny = ANY,
-        eFirstLegal = 7,
-        eSecondLegal = 8,
+        eFirstLegal = DIRECTION_A,
+        eSecondLegal = DIRECTION_B,
         FIRST_TO_SECOND = 9,
         FromLeftToRight = 10,
         FromRightToLeft = 11,

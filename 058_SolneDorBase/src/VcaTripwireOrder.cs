@@ -11,14 +11,15 @@ namespace SolneDor.Base
 
         /// <summary>FIRST_TW_FIRST.</summary>
         FIRST_TW_FIRST,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        // Names that callers use beside the ones above. Another spelling, or the rule page's crossing order "tripwire 1
+        // first", points at that member; the others take values that no member had.
         Any = ANY,
         AToB = 2,
         BothLinesAnyOrder = 3,
         BothLinesFixedOrder = 4,
         BToA = 5,
         eAny = ANY,
-        eFirstLegal = 6,
+        eFirstLegal = FIRST_TW_FIRST,
         TripwireABFirst = 7,
     }
 }

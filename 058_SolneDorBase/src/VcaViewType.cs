@@ -11,9 +11,10 @@ namespace SolneDor.Base
         WHOLE_FRAME = 0, 
 
         PARTIAL,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        // Names that callers use beside the ones above. Another spelling, or the rule page's section of the frame, points at
+        // that member; the others take values that no member had.
         Camera = 2,
-        eSection = 3,
+        eSection = PARTIAL,
         eWholeFrame = WHOLE_FRAME,
         PerspectiveView = 4,
         Section = eSection,

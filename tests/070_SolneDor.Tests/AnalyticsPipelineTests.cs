@@ -5,6 +5,7 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.DataAccess;
+using SolneDor.Media.ServerBasedMotionDetection;
 using SolneDor.VersatileApplicationBase.AnalyticsPipeline;
 
 namespace SolneDor.VersatileApplicationBase.Tests
@@ -31,6 +32,9 @@ namespace SolneDor.VersatileApplicationBase.Tests
             protected override void SignalEventMethod(long triggerId) => Triggers.Add(triggerId);
 
             protected override VideoSourceEntity GetVideoSourceEntity() => null;
+
+            /// <summary>The comparison for a camera with no stored reference image, against which every frame differs.</summary>
+            protected override void InitRefImageComparison() => RefImageComparison = RefImageComparison ?? new ReferenceImageComparison();
 
             public void Frame(byte brightness, bool withObject, long timeStamp)
             {
@@ -76,6 +80,19 @@ namespace SolneDor.VersatileApplicationBase.Tests
             device.Frame(40, true, 3200);
             device.Frame(40, true, 3400);
             CollectionAssert.AreEqual(new[] { 42L }, device.Triggers);
+        }
+
+        [Test]
+        public void TheReferenceImageCheckOnATimeIntervalComparesTheFirstFrame()
+        {
+            var channel = new VideoAnalysisMotionDetectionChannel { ID = 8, Name = "Gate", Enabled = true, PerformAutomaticReferenceImageCheck = true };
+            // The configuration page's "time interval" choice.
+            channel.VARefImageCompareProperties.ExecutionMode = ExecuteModeEnum.MODE_ALL_MINUTE;
+            channel.VARefImageCompareProperties.TriggerID = 43;
+            var device = StartDevice(channel);
+
+            device.Frame(40, false, 1000);
+            CollectionAssert.AreEqual(new[] { 43L }, device.Triggers);
         }
     }
 }

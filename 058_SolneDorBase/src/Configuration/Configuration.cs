@@ -59,8 +59,9 @@ namespace SolneDor.Base.Configuration
         SMALL,
         MEDIUM,
         LARGE,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
-        Full = 3,
+        // Names that callers use beside the ones above: another spelling, or the full size, for which the camera engine asks
+        // the large streams, points at that member.
+        Full = LARGE,
         Medium = MEDIUM,
         Small = SMALL,
     }
@@ -80,11 +81,12 @@ namespace SolneDor.Base.Configuration
         Fullscreen = 6,
         PushToTalk = 7,
         ToggleClick2Track = 8,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
-        CLICK_TO_TRACK = 9,
+        // Names that callers use beside the ones above. Another spelling, or the handler's name for an action that the default
+        // shortcuts bind (Click2Track, push-to-talk), points at that member; the others take values that no member had.
+        CLICK_TO_TRACK = ToggleClick2Track,
         EXIT_ACTION = 10,
         FULLSCREEN = Fullscreen,
-        MIC_ON_OR_OFF = 11,
+        MIC_ON_OR_OFF = PushToTalk,
         NONE = 0,
         SWITCH_DATA_EXPAND_COLLAPSE = 12,
         SWITCH_OVERVIEW_EXPAND_COLLAPSE = 13,

@@ -8,7 +8,8 @@ namespace SolneDor.Base.ManufacturerInfos
         HIGH = 0,
         NORMAL = 1,
         EXCLUDE = 2,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
-        CENTRAL = 3,
+        // Names that callers use beside the ones above: the manufacturer list's central names, which it takes from the high
+        // priority infos, point at that member.
+        CENTRAL = HIGH,
     }
 }
