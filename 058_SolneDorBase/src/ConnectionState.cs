@@ -61,7 +61,8 @@ namespace SolneDor.Base
 		/// </summary>
 		FAILOVER_STATE_CHANGED,
 		// Names that callers use beside the ones above: another spelling points at that member (the alarm list's Diconnected
-		// at the Disconnected that a removed installation reports), the others take values that no member had.
+		// at the Disconnected that a removed installation reports, the generic DVR plug-in's NetworkConnection at the
+		// Connected that its SRPC dispatcher reports for an accepted connection), the others take values that no member had.
 		Aborted = 11,
 		Authorized = 12,
 		BackedUp = 13,
@@ -105,7 +106,7 @@ namespace SolneDor.Base
 		ListenModeBroken = 46,
 		Login = 47,
 		Lost = 48,
-		NetworkConnection = 49,
+		NetworkConnection = CONNECTED,
 		NetworkConnectionDown = 50,
 		NetworkDisconnected = NETWORK_DISCONNECTED,
 		NotAuthorized = 51,
