@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Runtime.Serialization;
 using CoreServerStandIn;
 using Moq;
 using NUnit.Framework;
@@ -14,8 +15,8 @@ namespace SolneDor.Controls.Tests
 {
     /// <summary>
     /// What the client's start (079's App) sets on the application view model and the modes its callers change to, as far
-    /// as their code loads under Mono: the archive controller over the archive tiles of the mode's layers, and the
-    /// export designer's mode change.
+    /// as their code loads under Mono: the archive controller over the archive tiles of the mode's layers, the export
+    /// designer's mode change, and the side windows it opens again.
     /// </summary>
     public class StartJobTests : CoreStandInJobTests
     {
@@ -74,6 +75,35 @@ namespace SolneDor.Controls.Tests
             Assert.AreEqual(52, controller.SelectedCamID);
             manager.Deregister(gate.Object);
             Assert.AreEqual(-1, controller.SelectedCamID);
+        }
+
+        /// <summary>
+        /// A side window left open is written into the client configuration as the client closes and taken back visible
+        /// by the window that the next start creates for it, which the start then opens (ApplicationViewModel.Init).
+        /// The application view model can't be created under Mono (its dispatcher wrapper names a WindowsBase type Mono
+        /// lacks); the windows' configuration wizard only follows its changes, so an empty one stands for it.
+        /// </summary>
+        [Test]
+        public void ASideWindowLeftOpenComesBackVisible()
+        {
+            ApplicationViewModel.ViewModel = (ApplicationViewModel)FormatterServices.GetUninitializedObject(typeof(ApplicationViewModel));
+            try
+            {
+                var configuration = new Base.Configuration.Configuration();
+                using (var leftOpen = new VmsWindowViewModel(2) { Visible = true })
+                {
+                    leftOpen.UpdateConfiguration(configuration);
+                }
+                using (var nextStart = new VmsWindowViewModel(2))
+                {
+                    nextStart.Init(configuration);
+                    Assert.IsTrue(nextStart.Visible);
+                }
+            }
+            finally
+            {
+                ApplicationViewModel.ViewModel = null;
+            }
         }
     }
 }

@@ -98,6 +98,26 @@ namespace System.Windows.Data
     }
 }
 
+namespace System.Windows.Controls
+{
+    /// <summary>The types a window view model's layers name in their fields and signatures (a tile's content, a layer's single image, a configuration layer's scroll bars).</summary>
+    public class UserControl : FrameworkElement
+    {
+    }
+
+    public class Image : FrameworkElement
+    {
+    }
+
+    public enum ScrollBarVisibility
+    {
+        Disabled,
+        Auto,
+        Hidden,
+        Visible
+    }
+}
+
 /// <summary>The first commit's tests of 061 run before any fixture registers the stand-ins.</summary>
 [NUnit.Framework.SetUpFixture]
 public class WpfUnderMonoSetUp
