@@ -12,9 +12,9 @@ namespace SolneDor.Controls.Tests
 {
     /// <summary>
     /// The core job (ApplicationViewModel created as the program creates it, switching display modes, opening a grid
-    /// layer with a camera) runs through WPF windows, brushes and controls, which Mono has not (the main and side
-    /// window view models keep a WindowState and Visibility, the grid object view models a UserControl, and the layer
-    /// factories create their views), so it is followed through the code. Tested here are the rules its mode change
+    /// layer with a camera) runs through WPF windows, brushes and controls, which Mono has not (its default dispatcher
+    /// wrapper names DispatcherOperation&lt;TResult&gt;, and the layer factories create their views), so it is followed
+    /// through the code. Tested here are the rules its mode change
     /// rests on that load under Mono: which modes the main window offers the logged-in user, and whether the change asks
     /// for a comment, logged in through the installation manager against the core server stand-in.
     /// </summary>
