@@ -323,16 +323,18 @@ namespace SolneDor.Base
         /// </summary>
         EntityLabelList = 1072,
         #endregion
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
-        EID_PATH_ALARMS = 1073,
-        EID_PATH_AUTH = 1074,
-        EID_PATH_EBUES = 1075,
-        EID_PATH_EMAILS = 1076,
-        EID_PATH_ENTITYLABELLIST = 1077,
-        EID_PATH_ENTITYNUMBER = 1078,
-        EID_PATH_EVENTS = 1079,
-        EID_PATH_LPR = 1080,
-        EID_PATH_USER = 1081,
+        // Names that callers use beside the ones above: another spelling points at that member (the entity name mapper's
+        // paths at the entries they name, the ones that have no EntityName resource of their own), the others take values
+        // that no member had.
+        EID_PATH_ALARMS = AlarmMgr,
+        EID_PATH_AUTH = AuthorizationMgr,
+        EID_PATH_EBUES = EbuesServer,
+        EID_PATH_EMAILS = EMailList,
+        EID_PATH_ENTITYLABELLIST = EntityLabelList,
+        EID_PATH_ENTITYNUMBER = EntityNumbers,
+        EID_PATH_EVENTS = EventMgr,
+        EID_PATH_LPR = GlobalOcrSettings,
+        EID_PATH_USER = Users,
         EID_VERSION = 1082,
     }
 }

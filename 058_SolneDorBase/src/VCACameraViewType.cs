@@ -26,14 +26,16 @@ namespace SolneDor.Base
         /// <summary>All - The views are identified automaticall</summary>
         [LocalizedDescription("VcaCameraViewTypeAny")]
         Any,
-        // Names that callers use beside the ones above: another spelling points at that member, the others take values that no member had.
+        // Names that callers use beside the ones above: another spelling points at that member (the VCA page's calibration
+        // check reads PeopleBased and VehicleBased as the human only and the no human view), the others take values that no
+        // member had.
         CameraViewType_People_Only = 5,
         CameraViewType_Vehicle_Only = 6,
         Front = 7,
         Intrusion = 8,
         LandscapeCamera = 9,
         Other = 10,
-        PeopleBased = 11,
+        PeopleBased = IndoorHumanOnly,
         Plain = 12,
         RuleOfThreeAndTwoThirds = 13,
         TargetsAlledSized = 14,
@@ -43,7 +45,7 @@ namespace SolneDor.Base
         Top_Wide = 18,
         Unknown = 19,
         VCA_CAMERA_VIEW_OBLIQUE = 20,
-        VehicleBased = 21,
+        VehicleBased = OutdoorNoHuman,
         VehicleCamera = 22,
         Wide = 23,
     }

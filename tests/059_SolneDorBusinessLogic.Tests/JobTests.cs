@@ -141,6 +141,17 @@ namespace SolneDor.BusinessLogic.Tests
         }
 
         [Test]
+        public void TheEventManagerOfTheTreeIsShownUnderTheNameOfItsPath()
+        {
+            using (var server = Site())
+            {
+                server.AddEntity(Below(new HeavyweightEntity((long)EntityID.EventMgr, "EventMgr", EntityType.EventMgr, -1) { Enabled = true }, 0));
+                var installation = LogIn(server);
+                Assert.AreEqual(SolneDor.TextResources.Resource1.EntityNameEvents, installation.EntityAgent.GetLightweightEntity((long)EntityID.EventMgr).LocalizedName);
+            }
+        }
+
+        [Test]
         public void AnAlarmRaisedOnTheServerReachesTheEventAgentAndTheOperatorConfirmsIt()
         {
             using (var server = Site())

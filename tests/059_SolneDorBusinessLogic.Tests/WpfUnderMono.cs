@@ -1,13 +1,14 @@
 using System;
 
 // Mono has no PresentationCore or PresentationFramework. Where the business layer only names a WPF type on the way of a
-// job (the recognition agent's plate colour; the application whose exit a demux follows, of which a test has none; the
-// blank image a media stream shows for a frame it can't read), the test assembly is taken for those assemblies and these
-// stand in for the types.
+// job (the recognition agent's plate colour; the product colour that the text resources keep beside an entity's name; the
+// application whose exit a demux follows, of which a test has none; the blank image a media stream shows for a frame it
+// can't read), the test assembly is taken for those assemblies and these stand in for the types.
 namespace System.Windows.Media
 {
     public struct Color
     {
+        public static Color FromRgb(byte r, byte g, byte b) => new Color();
     }
 }
 
