@@ -62,7 +62,8 @@ namespace SolneDor.Base
 		FAILOVER_STATE_CHANGED,
 		// Names that callers use beside the ones above: another spelling points at that member (the alarm list's Diconnected
 		// at the Disconnected that a removed installation reports, the generic DVR plug-in's NetworkConnection at the
-		// Connected that its SRPC dispatcher reports for an accepted connection), the others take values that no member had.
+		// Connected that its SRPC dispatcher reports for an accepted connection, the client's CONNECTED_ONLINE at the CONNECTED
+		// that an installation reports when it is logged in or connected again), the others take values that no member had.
 		Aborted = 11,
 		Authorized = 12,
 		BackedUp = 13,
@@ -73,7 +74,7 @@ namespace SolneDor.Base
 		CONNECTED = 18,
 		Connected = CONNECTED,
 		CONNECTED_OFFLINE = 19,
-		CONNECTED_ONLINE = 20,
+		CONNECTED_ONLINE = CONNECTED,
 		Connecting = 21,
 		ConnectingFailed = 22,
 		ConnectionClosed = 23,
