@@ -63,7 +63,9 @@ namespace SolneDor.Base
 		// Names that callers use beside the ones above: another spelling points at that member (the alarm list's Diconnected
 		// at the Disconnected that a removed installation reports, the generic DVR plug-in's NetworkConnection at the
 		// Connected that its SRPC dispatcher reports for an accepted connection, the client's CONNECTED_ONLINE at the CONNECTED
-		// that an installation reports when it is logged in or connected again), the others take values that no member had.
+		// that an installation reports when it is logged in or connected again, the NetworkDisconnected that the generic DVR
+		// plug-in and the camera engine wait for at the Closed that an SRPC connection reports when it ends), the others take
+		// values that no member had.
 		Aborted = 11,
 		Authorized = 12,
 		BackedUp = 13,
@@ -109,7 +111,7 @@ namespace SolneDor.Base
 		Lost = 48,
 		NetworkConnection = CONNECTED,
 		NetworkConnectionDown = 50,
-		NetworkDisconnected = NETWORK_DISCONNECTED,
+		NetworkDisconnected = Closed,
 		NotAuthorized = 51,
 		NotConnected = 52,
 		NotReady = 53,

@@ -1,3 +1,6 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using NUnit.Framework;
 using SolneDor.Base;
 using SolneDor.DataAccess;
@@ -23,6 +26,31 @@ namespace SolneDor.VersatileApplicationBase.Tests
             var init = host.SrpcCallBack(new GenericDVRInitReq { VideoServerEntityID = 31 }.ToGObject(), 31);
             Assert.AreEqual(Error.Unknown, init.Result);
             Assert.IsNull(host.Plugin);
+        }
+
+        /// <summary>
+        /// A DVR server that connects to the host's port and closes its connection again lets the host go, so that the
+        /// runtime drops it from its running plug-ins.
+        /// </summary>
+        [Test]
+        public void TheHostLetsItselfGoWhenItsDvrServerClosesTheConnection()
+        {
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            var host = new GenericDVRActivePlugin { VideoServerEntityID = 32, Port = port };
+            var closed = new ManualResetEventSlim();
+            host.OnConnectionClosed += plugin => closed.Set();
+            Assert.AreEqual(Error.OK, host.Init());
+
+            using (var dvrServer = SocketFactory.CreateConnectedSrpcSocket("127.0.0.1", port, 32))
+            {
+                Thread.Sleep(500);
+                Assert.IsFalse(closed.IsSet);
+            }
+
+            Assert.IsTrue(closed.Wait(10000));
         }
     }
 }
