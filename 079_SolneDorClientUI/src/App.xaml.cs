@@ -309,6 +309,11 @@ namespace SolneDor.ClientUI
             {
                 ShowSideWindow(windowViewModel);
             }
+            // An alarm window left open gets its alarm layer and cameras as the menu's alarm window does.
+            if (applicationViewModel.Windows.OfType<VmsAlarmWindowViewModel>().Any())
+            {
+                applicationViewModel.AddAlarmWindow();
+            }
 
             new DisconnectedWindowHandler().Init();
             ActivityTrackerHandler.CheckInactivityTimeout();
