@@ -64,8 +64,13 @@ namespace SolneDor.Base
 		// at the Disconnected that a removed installation reports, the generic DVR plug-in's NetworkConnection at the
 		// Connected that its SRPC dispatcher reports for an accepted connection, the client's CONNECTED_ONLINE at the CONNECTED
 		// that an installation reports when it is logged in or connected again, the NetworkDisconnected that the generic DVR
-		// plug-in and the camera engine wait for at the Closed that an SRPC connection reports when it ends), the others take
-		// values that no member had.
+		// plug-in and the camera engine wait for at the Closed that an SRPC connection reports when it ends, the PTZ manager's
+		// NotConnected at the DISCONNECTED of a removed installation, the licence notification's OpenSuccess at the CONNECTED
+		// of an added one, the import-export agent's ConnectionClosedByPeer and NetworkConnectionDown at the Lost that an SRPC
+		// connection reports when its server ends it); an SRPC connection's Interrupted (it lost its server and tries again)
+		// is the INSTALLATION_DISCONNECTED and its Reconnecting (it got its server back) the INSTALLATION_RECONNECTED that a
+		// module's runtime waits for, and the Reconnected that the lists and the licence notification wait for is that one
+		// too. The others take values that no member had.
 		Aborted = 11,
 		Authorized = 12,
 		BackedUp = 13,
@@ -80,7 +85,7 @@ namespace SolneDor.Base
 		Connecting = 21,
 		ConnectingFailed = 22,
 		ConnectionClosed = 23,
-		ConnectionClosedByPeer = 24,
+		ConnectionClosedByPeer = Lost,
 		ConnectionEstablished = 25,
 		ConnectionEstablishedToAllServers = 26,
 		ConnectionFailed = 27,
@@ -103,24 +108,24 @@ namespace SolneDor.Base
 		Initializing = 42,
 		InstallationAdded = INSTALLATION_ADDED,
 		InstallationRemoved = INSTALLATION_REMOVED,
-		Interrupted = 43,
+		Interrupted = INSTALLATION_DISCONNECTED,
 		InterruptedAuthorized = 44,
 		InterruptedNotAuthorized = 45,
 		ListenModeBroken = 46,
 		Login = 47,
 		Lost = 48,
 		NetworkConnection = CONNECTED,
-		NetworkConnectionDown = 50,
+		NetworkConnectionDown = Lost,
 		NetworkDisconnected = Closed,
 		NotAuthorized = 51,
-		NotConnected = 52,
+		NotConnected = DISCONNECTED,
 		NotReady = 53,
 		Opened = 54,
-		OpenSuccess = 55,
+		OpenSuccess = CONNECTED,
 		ReadTimeoutMethodSend = 56,
 		Ready = 57,
-		Reconnected = 58,
-		Reconnecting = 59,
+		Reconnected = INSTALLATION_RECONNECTED,
+		Reconnecting = INSTALLATION_RECONNECTED,
 		ReconnectingToAllServers = 60,
 		Removed = 61,
 		ShutDown = 62,

@@ -318,6 +318,51 @@ namespace SolneDor.BusinessLogic.Tests
             Assert.AreEqual(Error.OK, agent.SetContinuousPanTilt(0.5f, 0));
         }
 
+        /// <summary>
+        /// The PTZ manager lets go of the camera it steers once the camera's installation is logged out.
+        /// </summary>
+        [Test]
+        public void ThePtzManagerLetsGoOfItsCameraWhenItsInstallationIsLoggedOut()
+        {
+            using (var server = Site())
+            using (var ptz = PTZ.PTZManagerFactory.GetNewInstance())
+            {
+                var installation = LogIn(server);
+                var camera = installation.EntityAgent.GetHeavyweightEntityByID<VideoSourceEntity>(41).ReturnValue;
+                using (var agent = MediaAgentFactory.CreateMediaAgentInstance(camera))
+                {
+                    ptz.RegisterActiveCamera(agent);
+                    Assert.AreEqual(41, ptz.ActiveEntity.ID);
+
+                    InstallationManager.GetInstance().Disconnect(installation.InstallationID);
+
+                    Assert.IsNull(ptz.ActiveEntity);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The import-export agent of a recorder drops its connection when the recorder ends it, so that its next call
+        /// connects anew.
+        /// </summary>
+        [Test]
+        public void TheImportExportAgentDropsItsConnectionWhenTheRecorderEndsIt()
+        {
+            using (var server = Site())
+            {
+                // A recorder of a server before 7.4: its data pool, with the SRPC endpoint the agent connects to.
+                server.AddEntity(Below(new HeavyweightEntity(60, "Recorder", EntityType.DataPool, -1) { Enabled = true }, 0));
+                server.AddEntity(Below(new HeavyweightEntity(61, "Export", EntityType.SRPCEndpoint, -1) { Enabled = true }, 60));
+                var agent = new ImportExportAgent(LogIn(server).InstallationID, 60);
+                Assert.AreEqual(Error.OK, agent.CreateProxyEx());
+                Assert.AreEqual(IPAddress.Loopback.ToString(), agent.Host);
+
+                server.Dispose();
+
+                Assert.IsTrue(SpinWait.SpinUntil(() => agent.Host == string.Empty, 10000));
+            }
+        }
+
         [Test]
         public void ACountingTemplateAddedIsListedBackAndTheCountingQuerySumsARulesCountsInItsTimeRange()
         {

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Net;
 using CoreServerStandIn;
@@ -16,7 +18,8 @@ namespace SolneDor.Controls.Tests
     /// wrapper names DispatcherOperation&lt;TResult&gt;, and the layer factories create their views), so it is followed
     /// through the code. Tested here are the rules its mode change
     /// rests on that load under Mono: which modes the main window offers the logged-in user, and whether the change asks
-    /// for a comment, logged in through the installation manager against the core server stand-in.
+    /// for a comment, and the licence notification it listens to, logged in through the installation manager against the
+    /// core server stand-in.
     /// </summary>
     public class CoreJobTests : CoreStandInJobTests
     {
@@ -125,6 +128,33 @@ namespace SolneDor.Controls.Tests
 
                 LogIn(server, "operator");
                 Assert.IsFalse(comments.IsUserCommentRequired(DisplayMode.Archive));
+            }
+        }
+
+        /// <summary>
+        /// A licence change on a core logged in after the licence notification started reaches the notification's
+        /// listeners (the main window's properties among them), with the core's installation.
+        /// </summary>
+        [Test]
+        public void ALicenceChangeOnACoreLoggedInLaterReachesTheLicenceNotificationsListeners()
+        {
+            var notification = LicenseChangeNotification.GetInstance();
+            var changed = new BlockingCollection<Guid>();
+            notification.LicenseChanged += changed.Add;
+            try
+            {
+                using (var server = Site())
+                {
+                    var installationID = LogIn(server, "operator");
+                    server.Raise(new VMSEvent { Type = EventType.LicenseChangeSuccess });
+
+                    Assert.IsTrue(changed.TryTake(out var installation, 10000));
+                    Assert.AreEqual(installationID, installation);
+                }
+            }
+            finally
+            {
+                notification.LicenseChanged -= changed.Add;
             }
         }
     }

@@ -22,7 +22,8 @@ namespace SolneDor.VersatileApplicationBase.Tests
 {
     /// <summary>
     /// The gateway service's parts that are built: the web client's start page, the REST endpoint's query string
-    /// lists, the session log-on and its licence check, who receives an alarm and the dewarping of a JPEG stream.
+    /// lists, the session log-on and its licence check, the module's loss and return of its core, who receives an alarm
+    /// and the dewarping of a JPEG stream.
     /// </summary>
     [TestFixture]
     public class GatewayServiceTests
@@ -98,7 +99,9 @@ namespace SolneDor.VersatileApplicationBase.Tests
         }
 
         /// <summary>Starts a core stand-in that holds a user "mobile" (password "secret", with the rights) and the entities.</summary>
-        private static void Hold(CoreServer core, HeavyweightEntity[] entities, params Right[] rights)
+        private static void Hold(CoreServer core, HeavyweightEntity[] entities, params Right[] rights) => Hold(core, 0, entities, rights);
+
+        private static void Hold(CoreServer core, int port, HeavyweightEntity[] entities, params Right[] rights)
         {
             ProductInfo.SetCurrentProduct(Product.Axis);
             BusinessLogic.Tests.WpfUnderMono.Resolve();
@@ -112,7 +115,7 @@ namespace SolneDor.VersatileApplicationBase.Tests
             {
                 core.AddEntity(Below(entity, 0));
             }
-            core.Start(0);
+            core.Start(port);
         }
 
         private static int FreePort()
@@ -182,6 +185,51 @@ namespace SolneDor.VersatileApplicationBase.Tests
                     Assert.AreEqual((int)ErrorCode.GS_SESSION_NOT_EXISTING, gateway.Ping(logon.SessionID).ErrorCode, "a closed session is gone");
                     Assert.IsNull(gateway.Request_Bare_Live_JPEG(logon.SessionID, 601, 320));
                 }
+            }
+        }
+
+        /// <summary>
+        /// A gateway module whose core goes away refuses logins, and once its connection to the core is back it registers
+        /// at the core again and sets its status there.
+        /// </summary>
+        [Test]
+        public void TheGatewayRefusesLoginsWhileItsCoreIsAwayAndRegistersAgainWhenItIsBack()
+        {
+            var conf = SolneDor.Base.Configuration.ConfigurationManager.Conf;
+            var (retries, wait) = (conf.ReconnectMaxRetries, conf.ReconnectFollowingWaits);
+            (conf.ReconnectMaxRetries, conf.ReconnectFollowingWaits) = (20, 500);
+            var core = new CoreServer();
+            Hold(core, new HeavyweightEntity[0]);
+            var config = new VAConfigGatewayService(new System.IO.Abstractions.FileSystem())
+            {
+                ServiceID = 700, ServerIP = IPAddress.Loopback.ToString(), ServerPort = core.Port, ModulPort = FreePort()
+            };
+            var configFactory = new Mock<IConfigFactory>();
+            configFactory.Setup(f => f.Create(7)).Returns(config);
+            try
+            {
+                using (var starter = new Starter(7, configFactory.Object, InstallationManager.GetInstance()))
+                {
+                    using (core)
+                    {
+                        Assert.IsTrue((bool)typeof(Runtime).GetMethod("ConnectAsService", BindingFlags.Instance | BindingFlags.NonPublic)
+                            .Invoke(starter, new object[] { config.ServerIP, config.ServerPort }));
+                    }
+                    Assert.IsTrue(SpinWait.SpinUntil(() => !starter.ConnectedToSolneDorServices, 10000));
+                    GatewayServiceLogic gateway = starter;
+                    Assert.AreEqual((int)ErrorCode.ConnectionFail, gateway.Connect(Base64("mobile"), Base64("secret"), (int)CLIENTTYPE.MobileClient).ErrorCode);
+
+                    using (core = new CoreServer())
+                    {
+                        Hold(core, config.ServerPort, new[] { new HeavyweightEntity(700, "Gateway", EntityType.gatewayService, -1) { Enabled = true } });
+                        Assert.IsTrue(SpinWait.SpinUntil(() => starter.ConnectedToSolneDorServices, 10000));
+                        Assert.IsTrue(core.Events.Any(e => e.Type == EventType.EntityStatusChanged && e.SourceID == 700), "the module set its status at the core again");
+                    }
+                }
+            }
+            finally
+            {
+                (conf.ReconnectMaxRetries, conf.ReconnectFollowingWaits) = (retries, wait);
             }
         }
 
