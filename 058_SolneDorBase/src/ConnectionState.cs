@@ -70,7 +70,8 @@ namespace SolneDor.Base
 		// connection reports when its server ends it); an SRPC connection's Interrupted (it lost its server and tries again)
 		// is the INSTALLATION_DISCONNECTED and its Reconnecting (it got its server back) the INSTALLATION_RECONNECTED that a
 		// module's runtime waits for, and the Reconnected that the lists and the licence notification wait for is that one
-		// too. The others take values that no member had.
+		// too; the lists' InstallationAdded is the CONNECTED of an added installation, as the entity trees read it. The
+		// others take values that no member had.
 		Aborted = 11,
 		Authorized = 12,
 		BackedUp = 13,
@@ -106,7 +107,7 @@ namespace SolneDor.Base
 		Halted = 40,
 		Initialized = 41,
 		Initializing = 42,
-		InstallationAdded = INSTALLATION_ADDED,
+		InstallationAdded = CONNECTED,
 		InstallationRemoved = INSTALLATION_REMOVED,
 		Interrupted = INSTALLATION_DISCONNECTED,
 		InterruptedAuthorized = 44,
