@@ -53,10 +53,11 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         AXISCARD = 49,
         BOSCHDUAL = Bosch_doublePanoramic,
 
-        // The vendor and mode names of the configuration pages: the same type where one stands above, else a value of its own.
+        // The vendor and mode names of the configuration pages: the same type where one stands above (the Grandeye PTZ mode
+        // is the GrandEye virtual camera, the Bosch/VCS panorama the Bosch panoramic), else a value of its own.
         Grandeye = 51,
         GrandeyeOpenMP = 52,
-        GrandeyePtz = 53,
+        GrandeyePtz = GrandEyeVCam,
         Vivotek = 54,
         VivotekCenterAndPanorama = 55,
         VivotekDualPanorama = Vivotek_DualviewPanorama,
@@ -73,7 +74,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         AxisPanorama = 65,
         Bosch = 66,
         SDKVCSFisheye = 67,
-        SDKVCSPanorama = 68,
+        SDKVCSPanorama = Bosch_panoramic,
         ImmerVisionOpenMP = 69
     }
 }
