@@ -1059,7 +1059,8 @@ namespace SolneDor.Base {
         Audio_Only,
         // Names that callers use beside the ones above. Another spelling, or another word for an overlay that the overlay
         // image switch shows with that member's picture (Error_Client.png for ClientError, and so on; no permission as access
-        // denied), points at that member; the others take values that no member had.
+        // denied; the archive tile's no-image overlay, NotAvailable, as no image), points at that member; the others take
+        // values that no member had.
         AccessDenied = AccesDenied,
         ArchiveError = 12,
         AudioOnly = Audio_Only,
@@ -1073,7 +1074,7 @@ namespace SolneDor.Base {
         NoImage = NoImageAvailable,
         NoPermission = AccesDenied,
         NoSignal = 22,
-        NotAvailable = 23,
+        NotAvailable = NoImageAvailable,
         ServerError = Error_Server,
         UnknownError = Error_Unknown,
         VideoError = Error_Video,
@@ -1184,8 +1185,9 @@ namespace SolneDor.Base {
         // action's member: the PTZ manager's Home, zoom, zero lux, focus, iris and PreSet (read as the PreSetAction, whose
         // type is PTZPreset) at the PTZ actions, the mouse emulator's buttons at the mouse emulation actions, the button
         // list's PreSetSelect and grid object indexes at the actions it reads them from, the grid layer's focus tile action,
-        // the main window's show-entity actions and its SolneDor button (read as the SolneDorButtonAction). The others take
-        // values that no member had.
+        // the main window's show-entity actions and its SolneDor button (read as the SolneDorButtonAction), and the main
+        // window's microphone, switched on while the button is held, at TalkToCamera. The others take values that no member
+        // had.
         AutoFocus = PTZAutoFocusOn,
         AutoIris = PTZAutoIrisOn,
         ContinuousMouseMove = 43,
@@ -1213,7 +1215,7 @@ namespace SolneDor.Base {
         PreSetSelect = PTZPreset,
         PressMouseLeft = 64,
         PressMouseRight = 65,
-        SET_MICROPHONE_ENABLED = 66,
+        SET_MICROPHONE_ENABLED = TalkToCamera,
         SET_WINDOW_IN_FOREGROUND = 67,
         SHOW_SPECIFIC_CAMERA = ShowCamera,
         SHOW_SPECIFIC_FORM = 69,
