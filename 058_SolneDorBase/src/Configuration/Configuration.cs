@@ -219,7 +219,7 @@ namespace SolneDor.Base.Configuration
         public bool GridElementShowMillisecondsInTitle { get; set; }
         public int GridElementTitlebarFontSize { get; set; }
         public int InternalDecoderLogLevel { get; set; }
-        public bool InternalDragAndDropEnabled { get; set; }
+        public bool InternalDragAndDropEnabled { get; set; } = true;
         public int InternalEncoderLogLevel { get; set; }
         public bool IsAnywhereClient { get; set; }
         public bool IsEmbedded { get; set; }
