@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Net;
+using System.Threading;
 using CoreServerStandIn;
 using NUnit.Framework;
 using SolneDor.Base;
@@ -17,8 +18,8 @@ namespace SolneDor.Controls.Tests
     /// layer with a camera) runs through WPF windows, brushes and controls, which Mono has not (its default dispatcher
     /// wrapper names DispatcherOperation&lt;TResult&gt;, and the layer factories create their views), so it is followed
     /// through the code. Tested here are the rules its mode change
-    /// rests on that load under Mono: which modes the main window offers the logged-in user, and whether the change asks
-    /// for a comment, and the licence notification it listens to, logged in through the installation manager against the
+    /// rests on that load under Mono: which modes the main window offers the logged-in user, whether the change asks
+    /// for a comment, the mode buttons' change leaving the UI thread free, and the licence notification it listens to, logged in through the installation manager against the
     /// core server stand-in.
     /// </summary>
     public class CoreJobTests : CoreStandInJobTests
@@ -129,6 +130,26 @@ namespace SolneDor.Controls.Tests
                 LogIn(server, "operator");
                 Assert.IsFalse(comments.IsUserCommentRequired(DisplayMode.Archive));
             }
+        }
+
+        /// <summary>
+        /// A mode button's change, as the main window joins it to the application view model's TryChangeMode, returns to
+        /// the UI thread while the change waits for that thread to be free (as leaving configuration mode waits for a
+        /// layer's save, which goes through the dispatcher), and the change then goes on to the button's mode.
+        /// </summary>
+        [Test, Timeout(20000)]
+        public void AModeButtonsChangeLeavesTheUiThreadFreeForTheSaveItWaitsOn()
+        {
+            var uiThreadFree = new ManualResetEventSlim();
+            var changedTo = new BlockingCollection<DisplayMode>();
+            var buttons = new ModeButtonsProperties(new DisplayModeManagerAdapter(() => DisplayMode.Configuration,
+                mode => { uiThreadFree.Wait(); changedTo.Add(mode); return true; }));
+
+            buttons.ChangeModeCommand.Execute(DisplayMode.Live);
+            uiThreadFree.Set();
+
+            Assert.IsTrue(changedTo.TryTake(out var mode, 10000));
+            Assert.AreEqual(DisplayMode.Live, mode);
         }
 
         /// <summary>

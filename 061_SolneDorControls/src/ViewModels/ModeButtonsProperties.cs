@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using System.Windows.Input;
 using SolneDor.Base;
 
@@ -14,7 +15,9 @@ namespace SolneDor.Controls.ViewModels
         public ModeButtonsProperties(IDisplayModeManager displayModeManager)
         {
             _displayModeManager = displayModeManager;
-            ChangeModeCommand = new RelayCommand(param => _displayModeManager.TrySetDisplayMode((DisplayMode)param));
+            // The change can wait on the configuration layers' saves, which go through the dispatcher, so it runs on
+            // a task, as the client's other mode changes do.
+            ChangeModeCommand = new RelayCommand(param => Task.Factory.StartNew(() => _displayModeManager.TrySetDisplayMode((DisplayMode)param)));
         }
 
         public DisplayMode CurrentDisplayMode => _displayModeManager.CurrentDisplayMode;
