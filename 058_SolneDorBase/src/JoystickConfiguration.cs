@@ -46,5 +46,10 @@ namespace SolneDor.Base
         public bool ZAxisEnabled = true;
         // y axis reverted
         public bool YAxisReverted;
+
+        /// <summary>
+        /// The joystick's name, as the client settings' joystick page lists it (a field can't be bound).
+        /// </summary>
+        public override string ToString() => Name;
     }
 }
