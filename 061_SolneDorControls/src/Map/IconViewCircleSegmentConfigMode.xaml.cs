@@ -17,6 +17,14 @@ namespace SolneDor.Controls.Map
         }
 
         /// <summary>
+        /// Pressing the icon selects it, as a click on the user mode's icon does.
+        /// </summary>
+        private void Thumb_DragStarted(object sender, DragStartedEventArgs e)
+        {
+            (DataContext as IconViewModel)?.OnMouseClick();
+        }
+
+        /// <summary>
         /// Throws if the sender is not a Thumb or its data context is not an IconViewModel; drag
         /// offsets go to the view model as they are.
         /// </summary>

@@ -459,6 +459,9 @@ namespace SolneDor.Controls.ViewModels.Map
             // A resize is no edit of the user's.
             _ignoreModified = true;
             CalculateLabelHeight();
+            // The icon's side is one percent of the map's width; its view scales it by RelativeSize (a percent).
+            IconViewModel.Width = MapViewModel.Width / 100;
+            IconViewModel.Height = IconViewModel.Width;
             IconViewModel.OnMapSizeChanged(MapViewModel.Width, MapViewModel.Height);
             PolygonViewModel.Width = MapViewModel.Width;
             PolygonViewModel.Height = MapViewModel.Height;
