@@ -68,5 +68,23 @@ namespace SolneDor.Controls.Map
             _pressedOnMap = false;
             ViewModel?.OnMouseUp();
         }
+
+        private void OnItemMouseEnter(object sender, MouseEventArgs e)
+        {
+            var icon = (sender as FrameworkElement)?.DataContext as IconViewModel;
+            if (icon?.MapObjectViewModel != null)
+            {
+                ViewModel?.OnMouseEnterIcon(icon.MapObjectViewModel);
+            }
+        }
+
+        private void OnItemMouseLeave(object sender, MouseEventArgs e)
+        {
+            var icon = (sender as FrameworkElement)?.DataContext as IconViewModel;
+            if (icon?.MapObjectViewModel != null)
+            {
+                ViewModel?.OnMouseLeaveIcon(icon.MapObjectViewModel);
+            }
+        }
     }
 }
