@@ -1,4 +1,5 @@
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
 using SolneDor.ClientUI.ViewModels;
 
@@ -57,6 +58,25 @@ namespace SolneDor.ClientUI
         {
         
             this.DialogResult = true;
+        }
+
+        /// <summary>
+        /// A password box can't be bound: it shows the chosen entry's second password (its data context).
+        /// </summary>
+        private void Password2_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            ((PasswordBox)sender).Password = (e.NewValue as LoginEntryViewModel)?.Pass2 ?? string.Empty;
+        }
+
+        /// <summary>
+        /// The second password typed goes to the chosen entry, whose change the view model follows (OnPassword2Changed).
+        /// </summary>
+        private void Password2_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (((PasswordBox)sender).DataContext is LoginEntryViewModel entry)
+            {
+                entry.Pass2 = ((PasswordBox)sender).Password;
+            }
         }
 
         private void ComboBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
