@@ -1,5 +1,6 @@
 namespace SolneDor.Controls
 {
+    using System.ComponentModel;
     using System.Windows;
     using System.Windows.Input;
 
@@ -11,6 +12,16 @@ namespace SolneDor.Controls
         public ClientConfigBandwidthLimitEditDialogView()
         {
             this.InitializeComponent();
+            // The view model's OK and Cancel commands set its DialogResult, which closes the dialog with it; the
+            // network page applies the limit only on true.
+            this.DataContextChanged += (sender, e) =>
+            {
+                if (e.NewValue is ClientConfigBandwidthLimitEditDialogViewModel viewModel)
+                {
+                    DependencyPropertyDescriptor.FromProperty(ClientConfigBandwidthLimitEditDialogViewModel.DialogResultProperty, typeof(ClientConfigBandwidthLimitEditDialogViewModel))
+                        .AddValueChanged(viewModel, (o, a) => this.DialogResult = viewModel.DialogResult);
+                }
+            };
         }
 
         /// <summary>
