@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Windows;
+using System.Windows.Controls;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels;
 namespace SolneDor.ClientUI
@@ -21,6 +22,25 @@ namespace SolneDor.ClientUI
                         .AddValueChanged(viewModel, (o, a) => DialogResult = viewModel.DialogResult);
                 }
             };
+        }
+
+        /// <summary>
+        /// A password box can't be bound: it shows the display agent's stored password.
+        /// </summary>
+        private void DisplayAgentPassword_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            ((PasswordBox)sender).Password = (e.NewValue as ClientConfigViewModel)?.DisplayAgentLoginPassword ?? string.Empty;
+        }
+
+        /// <summary>
+        /// The password typed is the display agent's, which OK stores.
+        /// </summary>
+        private void DisplayAgentPassword_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is ClientConfigViewModel viewModel)
+            {
+                viewModel.DisplayAgentLoginPassword = ((PasswordBox)sender).Password;
+            }
         }
     }
 }
