@@ -713,7 +713,7 @@ namespace SolneDor.ConfigurationUI
         public static readonly DependencyProperty IsGroupingActivatedProperty = DependencyProperty.Register(
             "IsGroupingActivated",
             typeof(bool), typeof(DeviceFinderViewModel),
-            new UIPropertyMetadata(false));
+            new UIPropertyMetadata(false, OnIsGroupingActivatedChanged));
 
         public static readonly DependencyProperty IsBonjourRunningProperty = DependencyProperty.Register(
             "IsBonjourRunning",
@@ -1094,6 +1094,20 @@ namespace SolneDor.ConfigurationUI
             if (deviceFinderViewModel != null)
             {
                 deviceFinderViewModel.FireSelectedDeviceChanged();
+            }
+        }
+
+        /// <summary>
+        /// While grouping is on, the list groups the devices by their manufacturer.
+        /// </summary>
+        private static void OnIsGroupingActivatedChanged(DependencyObject source, DependencyPropertyChangedEventArgs args)
+        {
+            var deviceFinderViewModel = (DeviceFinderViewModel) source;
+            var groupDescriptions = deviceFinderViewModel.FilteredDevices.GroupDescriptions;
+            groupDescriptions.Remove(deviceFinderViewModel._grouping);
+            if ((bool) args.NewValue)
+            {
+                groupDescriptions.Add(deviceFinderViewModel._grouping);
             }
         }
 
