@@ -119,6 +119,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.CustomMedia
                 // passed the size check.
                 this.NewSoundPath = dlg.FileName;
                 this.SoundPath = dlg.FileName;
+                this.SoundChanged = true;
                 if (File.Exists(SoundPath))
                 {
                     this.PlayEnabled = true;
@@ -128,8 +129,6 @@ namespace SolneDor.ConfigurationUI.ViewModels.CustomMedia
                     this.PlayEnabled = false;
                 }
             }
-            // Set on every call, including a cancelled picker or an oversized file.
-            this.SoundChanged = true;
         }
 
         private void AbortHandler()
