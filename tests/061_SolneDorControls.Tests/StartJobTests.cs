@@ -16,7 +16,7 @@ namespace SolneDor.Controls.Tests
     /// <summary>
     /// What the client's start (079's App) sets on the application view model and the modes its callers change to, as far
     /// as their code loads under Mono: the archive controller over the archive tiles of the mode's layers, the export
-    /// designer's mode change, and the side windows it opens again.
+    /// designer's mode change, the side windows it opens again and the place the windows come back to.
     /// </summary>
     public class StartJobTests : CoreStandInJobTests
     {
@@ -98,6 +98,39 @@ namespace SolneDor.Controls.Tests
                 {
                     nextStart.Init(configuration);
                     Assert.IsTrue(nextStart.Visible);
+                }
+            }
+            finally
+            {
+                ApplicationViewModel.ViewModel = null;
+            }
+        }
+
+        /// <summary>
+        /// Full screen (F10, an alarm's layer action) maximises the window; the window, maximised, gives its view model
+        /// the screen's place, but the client stores the place before full screen and the window gets it back after.
+        /// </summary>
+        [Test]
+        public void FullScreenKeepsTheWindowsPlace()
+        {
+            ApplicationViewModel.ViewModel = (ApplicationViewModel)FormatterServices.GetUninitializedObject(typeof(ApplicationViewModel));
+            try
+            {
+                var configuration = new Base.Configuration.Configuration();
+                using (var window = new VmsWindowViewModel(2) { Left = 100, Top = 50, Width = 640, Height = 480 })
+                {
+                    window.ToggleFullScreenMode();
+                    Assert.AreEqual(System.Windows.WindowState.Maximized, window.WindowState);
+                    window.Left = window.Top = 0;
+                    window.Width = 1920;
+                    window.Height = 1080;
+                    window.UpdateConfiguration(configuration);
+                    var stored = configuration.Windows.Single();
+                    Assert.AreEqual(new[] { 100, 50, 640, 480, (int)System.Windows.WindowState.Normal }, new[] { stored.Left, stored.Top, stored.Width, stored.Height, stored.WindowState });
+                    Assert.IsTrue(stored.FullScreen);
+                    window.ToggleFullScreenMode();
+                    Assert.AreEqual(new double[] { 100, 50, 640, 480 }, new[] { window.Left, window.Top, window.Width, window.Height });
+                    Assert.AreEqual(System.Windows.WindowState.Normal, window.WindowState);
                 }
             }
             finally

@@ -29,6 +29,8 @@ namespace SolneDor.Controls.ViewModels
         private double _top;
         private double _width = 800;
         private double _height = 600;
+        /// <summary>The place and state the window had before full screen: it gets them back after it, and they are stored meanwhile.</summary>
+        private Tuple<double, double, double, double, WindowState> _placeBeforeFullScreen;
 
         public VmsWindowViewModel(int windowIndex)
         {
@@ -91,10 +93,34 @@ namespace SolneDor.Controls.ViewModels
         /// <summary>A window that stays in live mode whatever mode the client is in (the alarm window).</summary>
         public bool StayInLiveMode { get; set; }
 
+        /// <summary>
+        /// While set, the window is borderless and maximised. It passes through the normal state both ways, as one
+        /// maximised with its border would keep out of the task bar, and it comes back to its place and state.
+        /// </summary>
         public bool FullScreenMode
         {
             get { return _fullScreenMode; }
-            private set { Set(ref _fullScreenMode, value); }
+            private set
+            {
+                if (value == _fullScreenMode)
+                {
+                    return;
+                }
+                if (value)
+                {
+                    _placeBeforeFullScreen = Tuple.Create(Left, Top, Width, Height, WindowState);
+                }
+                WindowState = WindowState.Normal;
+                Set(ref _fullScreenMode, value);
+                if (!value)
+                {
+                    Left = _placeBeforeFullScreen.Item1;
+                    Top = _placeBeforeFullScreen.Item2;
+                    Width = _placeBeforeFullScreen.Item3;
+                    Height = _placeBeforeFullScreen.Item4;
+                }
+                WindowState = value ? WindowState.Maximized : _placeBeforeFullScreen.Item5;
+            }
         }
 
         public ICommand FullScreenModeCommand { get; private set; }
@@ -506,7 +532,7 @@ namespace SolneDor.Controls.ViewModels
             StayInLiveMode |= stored.StayInLiveMode;
         }
 
-        /// <summary>Writes this window's place, state and open live layers into the client configuration.</summary>
+        /// <summary>Writes this window's place and state (those before full screen while it is full screen) and open live layers into the client configuration.</summary>
         public virtual void UpdateConfiguration(Base.Configuration.Configuration configuration)
         {
             var stored = GetStoredWindow(configuration);
@@ -517,11 +543,12 @@ namespace SolneDor.Controls.ViewModels
             }
             stored.Initialized = true;
             stored.Visible = Visible;
-            stored.Left = (int)Left;
-            stored.Top = (int)Top;
-            stored.Width = (int)Width;
-            stored.Height = (int)Height;
-            stored.WindowState = (int)WindowState;
+            var place = FullScreenMode ? _placeBeforeFullScreen : Tuple.Create(Left, Top, Width, Height, WindowState);
+            stored.Left = (int)place.Item1;
+            stored.Top = (int)place.Item2;
+            stored.Width = (int)place.Item3;
+            stored.Height = (int)place.Item4;
+            stored.WindowState = (int)place.Item5;
             stored.FullScreen = FullScreenMode;
             stored.StayInLiveMode = StayInLiveMode;
             stored.SurveillenceModeLayers = SurveillenceModeGridLayers.GridLayerViewModels
