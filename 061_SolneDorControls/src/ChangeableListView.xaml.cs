@@ -65,6 +65,10 @@ namespace SolneDor.Controls
                     case ControlMode.VideoWall:
                         DispatcherButton.IsChecked = true;
                         break;
+                    // The phone's mode, which its dialling also switches to.
+                    case ControlMode.SIP:
+                        PhoneModeButton.IsChecked = true;
+                        break;
                 }
             }
 	    }
@@ -122,6 +126,11 @@ namespace SolneDor.Controls
         private void VideoWall_Click(object sender, RoutedEventArgs e)
         {
             ApplicationViewModel.ViewModel.CurrentControlMode = ControlMode.VideoWall;
+        }
+
+        private void PhoneModeButton_Click(object sender, RoutedEventArgs e)
+        {
+            ApplicationViewModel.ViewModel.CurrentControlMode = ControlMode.SIP;
         }
     }
 }

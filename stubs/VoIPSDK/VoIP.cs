@@ -1,9 +1,11 @@
 // Stand-in for the SIP side of the Ozeki VoIP SDK (Ozeki.VoIP). No SIP server can be had here: no server answers a
-// line's registration, so it reports RegistrationFailed; a call dials and, with no one to answer it, reports Error;
-// hanging up or rejecting completes it. No incoming call ever arrives, and no audio flows.
+// line's registration, so a second after each registration the line reports RegistrationFailed; a call dials and, with
+// no one to answer it, reports Error; hanging up or rejecting completes it. No incoming call ever arrives, and no
+// audio flows.
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using Ozeki.Media;
 
 namespace Ozeki.VoIP
@@ -203,7 +205,9 @@ namespace Ozeki.VoIP
 
         public IPhoneLine CreatePhoneLine(SIPAccount account) => new PhoneLine(account);
 
-        public void RegisterPhoneLine(IPhoneLine line) => ((PhoneLine)line).SetState(RegState.RegistrationFailed);
+        /// <summary>As over a network, the answer comes later: here, the wait for it ends a second on.</summary>
+        public void RegisterPhoneLine(IPhoneLine line) =>
+            Task.Delay(1000).ContinueWith(task => ((PhoneLine)line).SetState(RegState.RegistrationFailed));
 
         public void UnregisterPhoneLine(IPhoneLine line) => ((PhoneLine)line).SetState(RegState.NotRegistered);
 
@@ -227,13 +231,11 @@ namespace Ozeki.VoIP
 
         public event EventHandler<RegistrationStateChangedArgs> RegistrationStateChanged;
 
+        /// <summary>Each registration and unregistration reports its outcome, the same as the one before or not.</summary>
         internal void SetState(RegState state)
         {
-            if (state != RegState)
-            {
-                RegState = state;
-                RegistrationStateChanged?.Invoke(this, new RegistrationStateChangedArgs(state));
-            }
+            RegState = state;
+            RegistrationStateChanged?.Invoke(this, new RegistrationStateChangedArgs(state));
         }
     }
 

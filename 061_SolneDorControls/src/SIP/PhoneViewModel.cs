@@ -404,6 +404,8 @@ namespace SolneDor.Controls.SIP
             this.Callees.AddRange(this._phone.Callees);
             this._phone.CalleesChanged += new Phone.CallesChanged(this.Phone_OnCalleesChanged);
             this._phone.StatusChange += new Phone.StatusChanged(this.Phone_OnStatusChanged);
+            // What the phone said before this listened: its line's registration, a microphone or speaker to check.
+            this.StatusText = this._phone.StatusText;
             this.ActivateFunctionButton = false;
             // Authorization and license changes both re-run the license check. The installation id
             // is ignored and every installation is checked again.
