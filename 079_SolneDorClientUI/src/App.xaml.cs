@@ -12,6 +12,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media;
+using SolneDor.AdvancedMapBase;
 using SolneDor.BusinessLogic;
 using SolneDor.Base;
 using SolneDor.Base.Statistics;
@@ -116,6 +117,7 @@ namespace SolneDor.ClientUI
 
             //set manager to optimize bandwidth requirements for id rendering
             BandwidthOptimizationManagerFactory.Manager = new BandwidthOptimizationManagerImpl();
+            new AdvancedMapFactoryLocator().SetAdvancedMapFactory(new AdvancedMapFactory());
 
             Configuration conf;
             // If loading fails, the default file is copied over and loading is tried again. If
