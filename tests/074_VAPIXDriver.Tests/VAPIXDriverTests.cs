@@ -119,7 +119,7 @@ namespace VAPIXDriver.Tests
             ptz.ZoomRect(0.25f, 0.25f, 0.5f, 0.75f);
             Until(() => _device.AreaZoom == "375,500,200");
             ptz.ZoomRect(0.5f, 0.25f, 0.505f, 0.75f);
-            Until(() => _device.Requests.Any(r => r.Contains("center=500,250&")));
+            Until(() => { lock (_device) return _device.Requests.Any(r => r.Contains("center=500,250&")); });
         }
 
         [Test]
