@@ -49,15 +49,7 @@ namespace SolneDor.AdvancedMapBase
         public Uri MapUri
         {
             get { return _mapUri; }
-            set
-            {
-                if (Equals(_mapUri, value))
-                {
-                    return;
-                }
-                _mapUri = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(MapUri)));
-            }
+            set { Set(ref _mapUri, value, nameof(MapUri)); }
         }
 
         private double MetresPerPixel
@@ -97,9 +89,9 @@ namespace SolneDor.AdvancedMapBase
                 Y - (screen.Y - _mapControl.ActualHeight / 2) * metresPerPixel);
         }
 
-        private void Set(ref double field, double value, string propertyName)
+        private void Set<T>(ref T field, T value, string propertyName)
         {
-            if (field == value)
+            if (Equals(field, value))
             {
                 return;
             }
