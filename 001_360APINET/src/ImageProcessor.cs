@@ -202,12 +202,13 @@ namespace _360API.NET
         /// </summary>
         private void ImageCallbackProc(IntPtr sender, ref ImageDataBase image, bool isPanorama, IntPtr param)
         {
-            if (_imageReady != null)
+            var handler = _imageReady;
+            if (handler != null)
             {
                 var eventArgs = new ImageEventArgs();
                 eventArgs.Image = image;
                 eventArgs.IsPanorama = isPanorama;
-                _imageReady(this, eventArgs);
+                handler(this, eventArgs);
             }
         }
     }
