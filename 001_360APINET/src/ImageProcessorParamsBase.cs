@@ -76,12 +76,14 @@ namespace _360API.NET {
 				/// Indictates whether the output image buffer is dynamically allocated and owned by an image processor.
 				/// </summary>
 				[FieldOffset(44)]
+				[MarshalAs(UnmanagedType.U1)]
 				public bool OutputImageOwnData;
 
 				/// <summary>
 				/// Indicates whether a cached mapping table is used for the output image of an image processor.
 				/// </summary>
 				[FieldOffset(45)]
+				[MarshalAs(UnmanagedType.U1)]
 				public bool UseOutputImageMapCache;
 
 				/// <summary>
@@ -118,12 +120,14 @@ namespace _360API.NET {
 				/// Indictates whether the output panorama image buffer is dynamically allocated and owned by an image processor.
 				/// </summary>
 				[FieldOffset(68)]
+				[MarshalAs(UnmanagedType.U1)]
 				public bool OutputPanoramaImageOwnData;
 
 				/// <summary>
 				/// Indicates whether a cached mapping table is used for the output panorama image of an image processor.
 				/// </summary>
 				[FieldOffset(69)]
+				[MarshalAs(UnmanagedType.U1)]
 				public bool UseOutputPanoramaImageMapCache;
 
 				/// <summary>
