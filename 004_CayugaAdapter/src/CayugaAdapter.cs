@@ -1308,8 +1308,9 @@ namespace CayugaAdapter
                 var cam = _install.EntityAgent.GetLightweightEntity(cameraID);
                 var dev = _install.EntityAgent.GetLightweightEntity(cam.PhysicalParentID);
                 string key = CreateCameraID(dev.ID, cam.ID);
-                ICamera iterCam2 = _cameraMap[key];
-                a._cameras.Add(iterCam2);
+                ICamera iterCam2;
+                if (_cameraMap.TryGetValue(key, out iterCam2))
+                    a._cameras.Add(iterCam2);
             }
         }
 
@@ -1939,7 +1940,7 @@ namespace CayugaAdapter
             foreach (ICamera cam in this._cameraMap.Values)
             {
                 var ccam = cam as CayugaCamera;
-                if (ccam._lwVideoEntity.ID == cameraID)
+                if (ccam._lwVideoEntity != null && ccam._lwVideoEntity.ID == cameraID)
                     return ccam;
             }
 
@@ -2176,6 +2177,14 @@ namespace CayugaAdapter
                 }
             }
             GetDefinitionsFromEntities(videoSourcesWithWrongDeviceDefinitionType);
+            foreach (var item in entities)
+            {
+                LightweightEntity source;
+                DeviceDefinition serverDefinition;
+                if (videoSourcesWithWrongDeviceDefinitionType.TryGetValue(item.Value.ID, out source) && source.ID != item.Key.ID
+                    && DeviceDefinitions.TryGetValue(source.ID, out serverDefinition))
+                    DeviceDefinitions[item.Key.ID] = serverDefinition.Copy();
+            }
 
         }
 
@@ -2394,6 +2403,11 @@ namespace CayugaAdapter
                     return false;
      
                 List<ICamera> badCameras = new List<ICamera>();
+                foreach (KeyValuePair<string, ICamera> kvp in _cameraMap)
+                {
+                    if (((CayugaCamera)kvp.Value)._lwVideoEntity == null)
+                        badCameras.Add(kvp.Value);
+                }
                 foreach (ICamera cam in badCameras)
                     _cameraMap.Remove(cam.GetID());
                 if (!LoadMics())
@@ -2867,9 +2881,15 @@ namespace CayugaAdapter
             
         }
 
+        [ThreadStatic]
+        private static bool _resolvingAssembly;
+
         private Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
         {
             //This handler is called only when the common language runtime tries to bind to the assembly and fails.
+            if (_resolvingAssembly)
+                return null;
+            _resolvingAssembly = true;
             try
             {
                 Assembly MyAssembly = Assembly.Load(args.Name);
@@ -2886,6 +2906,10 @@ namespace CayugaAdapter
                 string file = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + parts[0].Trim() + ".dll";
 
                 return Assembly.LoadFrom(file);
+            }
+            finally
+            {
+                _resolvingAssembly = false;
             }
         }
 
