@@ -835,19 +835,22 @@ namespace CayugaAdapter
         {
           Error err;
           _ownCameraAgent = CreateCamAgent( );
-          // A failed Init or Start leaves _ownCameraAgent set, so the next call returns that
-          // unstarted agent instead of retrying.
+          // A failed Init or Start releases the agent, so the next call creates a new one.
           if ( _ownCameraAgent == null )
             return null;
 
           err = _ownCameraAgent.Init( StreamMode.Playback );
           if ( err.Code != ErrorCode.OK )
           {
+            _ownCameraAgent.Dispose( );
+            _ownCameraAgent = null;
             return null;
           }
 
           if ( _ownCameraAgent.Start( ).Error != Error.OK )
           {
+            _ownCameraAgent.Dispose( );
+            _ownCameraAgent = null;
             return null;
           }
         }
@@ -2071,15 +2074,17 @@ namespace CayugaAdapter
         _pickupScheduled = true;
         _pickupStartTime = DateTimeOffset.UtcNow;
 
-        // The agent and thread are created together, so a null _msa also means no worker is
-        // running. If the range handler disposes the agent after an error, the next pickup starts
-        // a second thread while the first still waits on the same event.
+        // A null _msa means a new agent is needed; a worker thread is only started when none is
+        // still running, so a worker left after the range handler drops the agent is reused.
         if ( _msa == null )
         {
           _bStopGrabingTimeline = false;
           _msa = new MediaSourceAgent( _adapter.Install.InstallationID, CayugaID );
-          _pickupThread = new Thread( new ThreadStart(grabTimeline) );
-          _pickupThread.Start();
+          if ( _pickupThread == null || !_pickupThread.IsAlive )
+          {
+            _pickupThread = new Thread( new ThreadStart(grabTimeline) );
+            _pickupThread.Start();
+          }
         }
         // AutoResetEvent releases a single waiting worker per Set, so each scheduled pickup runs
         // exactly one pass.
@@ -2159,8 +2164,8 @@ namespace CayugaAdapter
     public List<AlarmTimeSpan> GetAlarmTimeSpans(long startTime, long endTime)
     {
       List<AlarmTimeSpan> alarmTimes = new List<AlarmTimeSpan>();
-      // This loop runs without the _blocks2 lock, unlike the other readers, so it can overlap a
-      // rebuild.
+      // This loop holds the _blocks2 lock like the other readers, so it never overlaps a rebuild.
+      lock ( _blocks2 )
       foreach(CayugaTimelineClip i in _blocks2)
       {
         if(i.Mode() == 2)
