@@ -280,13 +280,13 @@ namespace CayugaAdapter
             {
                 if (item.Type == EntityType.DeviceInputState)
                 {
-                    // A change on the already current state is ignored, so a state switching off
-                    // only updates _currentState when a different state reports.
-                    if (this._currentState == null || !this._currentState.Equals(item))
+                    // A change on the already current state is ignored, and only a different state
+                    // becoming enabled updates _currentState.
+                    if ((this._currentState == null || !this._currentState.Equals(item)) && item.Status.Equals(EnabledState))
                     {
                         this._currentState = item;
-                        // Only a state becoming enabled is reported; a state turning off is
-                        // recorded as current but raises no event.
+                        // Only a state becoming enabled is reported; a state turning off
+                        // raises no event.
                         if (this._currentState.Status.Equals(EnabledState))
                         {
                             if (OnEventInterfaceItemStateChanged != null)
