@@ -322,6 +322,7 @@ namespace CayugaAdapter
             if (_metadataBoxes.Count > 0)
             {
                 String metaData = "";
+                lock (_metadataBoxes)
                 foreach (MetadataBox md in _metadataBoxes)
                 {
                     // A box older than 1500 ms is sent as "id:" with no coordinates, which clears
@@ -928,6 +929,8 @@ namespace CayugaAdapter
                         {
                             TrackingDataContainer container = TrackingData.CreateContainerFromTFrame(obj.FrameData as byte[]);
 
+                            lock (_metadataBoxes)
+                            {
                                 // forget the previous metadata when drawn on the screen
                                 List<MetadataBox> removeMetabox = new List<MetadataBox>();
                                 foreach (MetadataBox metabox in _metadataBoxes)
@@ -962,6 +965,7 @@ namespace CayugaAdapter
                                     }
                                     _metadataBoxes.Add(new MetadataBox(target.BoundingBox, target.Id, DateTimeOffset.Now.ToUnixTimeMilliseconds(), true));
                                 }
+                            }
                             
 
                         }
