@@ -131,7 +131,7 @@ namespace CayugaAdapter
                     case var codec when codec == SolneDor.Base.MediaCodec.G711µLaw || codec == SolneDor.Base.MediaCodec.G711aLaw:
                         // G.711 carries 8000 one-byte samples per second, so bytes * 1000 / 8000
                         // gives milliseconds; 1600 bytes give 200 ms.
-                        long duration = (1000 * this.DataSize) / (8000);
+                        long duration = (1000 * (_allData == null ? _size : this.DataSize)) / (8000);
                         return TimeConversion.LongToDateTime(_frame.TimeStamp + duration, TimeZoneInfo.Utc).ToFileTime();
                     default:
                         // Other audio codecs get a fixed 64 added to the timestamp.
