@@ -24,6 +24,10 @@ namespace CayugaAdapter
             {
                 //length of payload is always followed by payload
                 byte[] t = data.Skip(pos).Take(4).ToArray();
+                if (t.Length < 4)
+                {
+                    return results.ToArray();
+                }
                 // The length bytes are reversed before conversion because they arrive big-endian
                 // while BitConverter reads in machine order.
                 var sizeInt32 = BitConverter.ToInt32(Enumerable.Reverse(t).ToArray(), 0);
