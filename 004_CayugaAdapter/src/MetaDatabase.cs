@@ -134,12 +134,15 @@ namespace CayugaAdapter
             // Integer division truncates to the containing minute, e.g. 125000 ms gives minute 2.
             long unixMinute = when / OneMinuteMilliseconds;
             // First check the sequence of frames for the containing sessions
-            if (_sequences.ContainsKey(unixMinute))
+            lock (_taskToKey)
             {
-                return _sequences[unixMinute];
+                if (_sequences.ContainsKey(unixMinute))
+                {
+                    return _sequences[unixMinute];
+                }
+                else if (_requestInFlight)
+                    return null;
             }
-            else if (_requestInFlight)
-                return null;
 
             // The data for this sequence are not there. Start a request to fetch the data.
             List<SolneDor.Base.FrameType> frameType = new List<SolneDor.Base.FrameType> { SolneDor.Base.FrameType.TFrameV500 };
