@@ -264,6 +264,8 @@ namespace CayugaAdapter
                         gridElements, rows, cols);                    
                    
                     Error err = m_install.EntityAgent.AddEntityWithoutPhysicalParent( gridLayer, 0, -1);
+                    if (err.Code != ErrorCode.NoError)
+                        continue;
 
                     // Grants the current user the right that Parse checks for, so the saved layout
                     // appears on the next load.
