@@ -742,7 +742,7 @@ namespace ConfigView
                     mi_delete.Click += new EventHandler(miDelete_Click);
                 }
 
-                if (configurationLogic.CanCreateNode(pid, entityType))
+                if (configurationLogic.CanCreateNode(nodeId, entityType))
                 {
                     RadMenuItem mi_add = new RadMenuItem(myTranslator.GetString(this, "pictAdd"));
                     e.Menu.Items.Add(mi_add);
