@@ -350,7 +350,7 @@ namespace ConfigView
                     if (sqlQuery != "")
                     {
                         myCommand = _DBConnection.CreateCommand(sqlQuery);
-                        myCommand.ExecuteReader();
+                        myCommand.ExecuteNonQuery();
 
                     }
 
@@ -421,8 +421,11 @@ namespace ConfigView
 
                 if (reader.Read())
                 {
-                    return (EntityType)Convert.ToInt16(reader.GetInt16(0));
+                    EntityType parentEntity = (EntityType)Convert.ToInt16(reader.GetInt16(0));
+                    reader.Close();
+                    return parentEntity;
                 }
+                reader.Close();
 
             }
             catch (Exception ex)
