@@ -140,8 +140,8 @@ namespace Database
 		/// <summary>
 		/// Acts only when a secondary string exists and the source really changes. Moving to
 		/// secondary or none starts polling the primary, and none is recorded without raising the
-		/// event. When nothing changes, the event still fires with the requested source so that
-		/// subscribers reconnect.
+		/// event. When nothing changes, the event still fires with the requested source, unless it
+		/// is none, so that subscribers reconnect.
 		/// </summary>
 		public void SwitchDatabase(DatabaseSwitchType sourceDB)
 		{
@@ -162,7 +162,7 @@ namespace Database
 					DatabaseSwitched(this, currentDatabase);
 				}
 			}
-			else
+			else if (sourceDB != DatabaseSwitchType.none)
 			{
 
 				DatabaseSwitched(this, sourceDB); // or ping event to force reconnect
@@ -225,6 +225,10 @@ namespace Database
 				DB.log.Debug("primary still not up");
 				primaryChecker.Enabled = true;
 
+			}
+			finally
+			{
+				myDB.Dispose();
 			}
 
 		}
@@ -559,7 +563,10 @@ namespace Database
 					{
 						log.Debug("DB::Reconnect:Trying to Switch to secondary database");
 						currentDatabaseSource = DBConnectionManager.DatabaseSwitchType.none;
-						myManager.SwitchDatabase(currentDatabaseSource);
+						if (myManager != null)
+						{
+							myManager.SwitchDatabase(currentDatabaseSource);
+						}
 						if (StatusChanged != null)
 						{
 							log.Debug("DB::Reconnect:Sending event  StatusChanged");
@@ -669,6 +676,10 @@ namespace Database
 		}
 		public void Dispose()
 		{
+			if (myManager != null)
+			{
+				myManager.DatabaseSwitched -= new DBConnectionManager.DatabaseSwitchEvent(myManager_DatabaseSwitched);
+			}
 			if (myDBType == DatabaseType.SQL)
 			{
 				if (SQLConnection != null)

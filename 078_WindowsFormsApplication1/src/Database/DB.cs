@@ -149,7 +149,7 @@ namespace Database
         /// When a secondary is configured and the source really changes, this records the source
         /// and starts primary checking for secondary or none. It then raises DatabaseSwitched
         /// unless the new source is none. In every other case the event is raised with the
-        /// requested value even though nothing changed. Subscribed instances reconnect only when
+        /// requested value even though nothing changed, unless it is none. Subscribed instances reconnect only when
         /// their own source differs from the manager's.
         /// </summary>
         public void SwitchDatabase(DatabaseSwitchType sourceDB)
@@ -168,7 +168,7 @@ namespace Database
                 }
 
             }
-            else
+            else if (sourceDB != DatabaseSwitchType.none)
             {
                 DatabaseSwitched(this, sourceDB);
             }
@@ -223,6 +223,10 @@ namespace Database
             {
                 DB.log.Debug("primary still not up");
                 primaryChecker.Enabled = true;
+            }
+            finally
+            {
+                myDB.Dispose();
             }
 
         }
@@ -616,7 +620,10 @@ namespace Database
                     {
                         log.Debug("DB::Reconnect:Trying to Switch to secondary database");
                         currentDatabaseSource = DBConnectionManager.DatabaseSwitchType.none;
-                        myManager.SwitchDatabase(currentDatabaseSource);
+                        if (myManager != null)
+                        {
+                            myManager.SwitchDatabase(currentDatabaseSource);
+                        }
 
                         //pass the event only over the SQL db
                         if (StatusChanged != null)
@@ -725,6 +732,10 @@ namespace Database
 
         public void Dispose()
         {
+            if (myManager != null)
+            {
+                myManager.DatabaseSwitched -= myManager_DatabaseSwitched;
+            }
             if (myDBType == DatabaseType.SQL)
             {
                 if (SQLConnection != null)
