@@ -46,13 +46,17 @@ namespace OcularisNet
 			catch (SocketException se)
 			{
 				System.Diagnostics.Trace.WriteLine(string.Format("SocketException in OcularisNet.Dns.GetIPEndPoint - {0} {1}", hostName, se.Message));
-				var ip = IPAddress.Parse(hostName);
+				IPAddress ip;
+				if (!IPAddress.TryParse(hostName, out ip))
+					return new IPEndPoint[0];
 				return new IPEndPoint[] { new IPEndPoint(ip, port) };
 			}
 			catch (Exception ex)
 			{
 				System.Diagnostics.Trace.WriteLine(string.Format("Exception in OcularisNet.Dns.GetIPEndPoint - {0} {1}", hostName, ex.Message));
-				var ip = IPAddress.Parse(hostName);
+				IPAddress ip;
+				if (!IPAddress.TryParse(hostName, out ip))
+					return new IPEndPoint[0];
 				return new IPEndPoint[] { new IPEndPoint(ip, port) };
 			}
 		}

@@ -92,5 +92,12 @@ namespace OcularisNet.Tests
                 }
             }
         }
+
+        [Test]
+        public void AClientDoesNotConnectToAHostNameThatDoesNotResolve()
+        {
+            using (var client = new Client())
+                Assert.IsFalse(client.Connect("no-such-host.invalid", 80));
+        }
     }
 }
