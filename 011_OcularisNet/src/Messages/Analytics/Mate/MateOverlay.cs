@@ -36,8 +36,8 @@ namespace OcularisNet.Messages.Analytics.Mate
             s.Append("<X2>" + X2.ToString() + "</X2>\r\n");
             s.Append("<Y2>" + Y2.ToString() + "</Y2>\r\n");
             s.Append("<FeedID>" + FeedID.ToString() + "</FeedID>\r\n");
-            s.Append("<CameraName>" + CameraName + "</CameraName>\r\n");
-            s.Append("<CameraGuid>" + CameraGuid + "</CameraGuid>\r\n");
+            s.Append("<CameraName>" + System.Security.SecurityElement.Escape(CameraName) + "</CameraName>\r\n");
+            s.Append("<CameraGuid>" + System.Security.SecurityElement.Escape(CameraGuid) + "</CameraGuid>\r\n");
             s.Append("</MateOverlay>\r\n\r\n");
             return s.ToString();
         }
