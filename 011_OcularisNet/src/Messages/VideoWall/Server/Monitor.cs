@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Web;
 using System.Xml;
@@ -27,10 +28,10 @@ namespace OcularisNet.Messages.VideoWall.Server
       foreach (XmlElement node in eltarelLayout.SelectNodes("/eltarel_layout/viewports/viewport"))
       {
         ViewPort viewPort = new ViewPort();
-        viewPort._x = float.Parse(node.Attributes["x"].Value);
-        viewPort._y = float.Parse(node.Attributes["y"].Value);
-        viewPort._x2 = float.Parse(node.Attributes["x2"].Value);
-        viewPort._y2 = float.Parse(node.Attributes["y2"].Value);
+        viewPort._x = float.Parse(node.Attributes["x"].Value, CultureInfo.InvariantCulture);
+        viewPort._y = float.Parse(node.Attributes["y"].Value, CultureInfo.InvariantCulture);
+        viewPort._x2 = float.Parse(node.Attributes["x2"].Value, CultureInfo.InvariantCulture);
+        viewPort._y2 = float.Parse(node.Attributes["y2"].Value, CultureInfo.InvariantCulture);
         viewPort._viewportId = int.Parse(node.Attributes["id"].Value);
 
         XmlElement url = (XmlElement)node.SelectSingleNode("url");
@@ -59,10 +60,10 @@ namespace OcularisNet.Messages.VideoWall.Server
       foreach (XmlElement node in eltarelLayout.SelectNodes("/eltarel_layout/webpages/webpage"))
       {
         ViewPort viewPort = new ViewPort();
-        viewPort._x = float.Parse(node.Attributes["x"].Value);
-        viewPort._y = float.Parse(node.Attributes["y"].Value);
-        viewPort._x2 = float.Parse(node.Attributes["x2"].Value);
-        viewPort._y2 = float.Parse(node.Attributes["y2"].Value);
+        viewPort._x = float.Parse(node.Attributes["x"].Value, CultureInfo.InvariantCulture);
+        viewPort._y = float.Parse(node.Attributes["y"].Value, CultureInfo.InvariantCulture);
+        viewPort._x2 = float.Parse(node.Attributes["x2"].Value, CultureInfo.InvariantCulture);
+        viewPort._y2 = float.Parse(node.Attributes["y2"].Value, CultureInfo.InvariantCulture);
         viewPort._viewportId = int.Parse(node.Attributes["id"].Value);
         viewPort._type = ViewPort.ViewPortTypes.Web;
         viewPort._cameraName = "Web";
