@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Drawing;
+using System.Globalization;
 using System.Xml;
 using System.Web;
 using System.Xml.Serialization;
@@ -53,12 +54,12 @@ namespace OcularisNet.Messages.VideoWall
             foreach (XmlElement vpnode in doc.SelectNodes("/eltarel_layout/viewports/viewport"))
             {
                 vp = new VideoWallViewPort();
-                // float.Parse uses the current culture, so a decimal point in the layout can
-                // misparse under a locale that uses a comma.
-                vp._x = float.Parse(vpnode.Attributes["x"].Value);
-                vp._y = float.Parse(vpnode.Attributes["y"].Value);
-                vp._x2 = float.Parse(vpnode.Attributes["x2"].Value);
-                vp._y2 = float.Parse(vpnode.Attributes["y2"].Value);
+                // float.Parse uses the invariant culture, so a decimal point in the layout parses
+                // the same under any locale.
+                vp._x = float.Parse(vpnode.Attributes["x"].Value, CultureInfo.InvariantCulture);
+                vp._y = float.Parse(vpnode.Attributes["y"].Value, CultureInfo.InvariantCulture);
+                vp._x2 = float.Parse(vpnode.Attributes["x2"].Value, CultureInfo.InvariantCulture);
+                vp._y2 = float.Parse(vpnode.Attributes["y2"].Value, CultureInfo.InvariantCulture);
                 vp._viewPortID = int.Parse(vpnode.Attributes["id"].Value);
                 XmlElement xe = (XmlElement)vpnode.SelectSingleNode("url");
                 // The url and label elements are required; a missing one makes xe null and throws.
@@ -89,10 +90,10 @@ namespace OcularisNet.Messages.VideoWall
             foreach (XmlElement webpagenode in doc.SelectNodes("/eltarel_layout/webpages/webpage"))
             {
                 wp = new VideoWallViewPort();
-                wp._x = float.Parse(webpagenode.Attributes["x"].Value);
-                wp._y = float.Parse(webpagenode.Attributes["y"].Value);
-                wp._x2 = float.Parse(webpagenode.Attributes["x2"].Value);
-                wp._y2 = float.Parse(webpagenode.Attributes["y2"].Value);
+                wp._x = float.Parse(webpagenode.Attributes["x"].Value, CultureInfo.InvariantCulture);
+                wp._y = float.Parse(webpagenode.Attributes["y"].Value, CultureInfo.InvariantCulture);
+                wp._x2 = float.Parse(webpagenode.Attributes["x2"].Value, CultureInfo.InvariantCulture);
+                wp._y2 = float.Parse(webpagenode.Attributes["y2"].Value, CultureInfo.InvariantCulture);
                 wp._viewPortID = int.Parse(webpagenode.Attributes["id"].Value);
                 wp._contentTypeID = 4;
                 wp._cameraName = "Web";
