@@ -255,7 +255,7 @@ namespace DortaVo {
                         FileInfo fileInf = new FileInfo(filePath);
                         if (fileInf.Exists) {
                             long fileSize = fileInf.Length;
-                            if (fileSize > Limit) {    // keep only last 100 lines
+                            if (fileSize > Limit && streamMemory != null) {    // keep only last 100 lines
                                 int count = 0;
                                 int cutoff = 0;
                                 string tstr;

@@ -82,5 +82,17 @@ namespace DortaVo.Tests
             Assert.IsTrue(lines.First().StartsWith("old 1900"));
             StringAssert.Contains("new entry", lines.Last());
         }
+
+        [Test]
+        public void ASecondCloseLeavesAnOversizedFileAsItIs()
+        {
+            var log = new OLogger("DortaVoTestTwice", true);
+            log.LogSize = 1;
+            log.Close();
+            File.WriteAllLines(LogOf("DortaVoTestTwice"), Enumerable.Range(0, 2000).Select(i => "old " + i + new string('x', 100)));
+            log.Close();    // as the finalizer does
+
+            Assert.AreEqual(2000, File.ReadAllLines(LogOf("DortaVoTestTwice")).Length);
+        }
     }
 }
