@@ -70,6 +70,7 @@ namespace SolneDor.SEIPluginConfiguration
                 throw new ArgumentException("Key already contained: " + key);
 
             CustomProperties.Add(new CustomProperty(key, value));
+            _propertiesDictionary = null;
         }
 
         private Dictionary<string, string> CustomPropertiesToDict()
