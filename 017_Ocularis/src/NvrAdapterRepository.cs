@@ -79,7 +79,7 @@ namespace Ocularis
                 Assembly assembly = Assembly.LoadFrom(file.FullName);
                 foreach (Type type in assembly.GetTypes())
                 {
-                    if (type.IsClass == true)
+                    if (type.IsClass == true && !type.IsAbstract)
                     {
                         // Interfaces are matched by full name, not by type identity, so an adapter
                         // built against another copy of the contract assembly is still recognised.
@@ -358,7 +358,11 @@ namespace Ocularis
             {
                 if (NVRAdpaterAssembly != null)
                 {
-                    return this.GetINVRAdapter().Protocol();
+                    INVRAdapter adapter = this.GetINVRAdapter();
+                    if (adapter != null)
+                    {
+                        return adapter.Protocol();
+                    }
                 }
 
                 return "";

@@ -14,7 +14,7 @@ using System;
 using System.Collections.Generic;
 namespace TestAdapters
 {
-    public class LoopAdapter : Ocularis.INVRAdapter, Ocularis.IInfoDispatcher
+    public abstract class LoopAdapterBase : Ocularis.INVRAdapter, Ocularis.IInfoDispatcher
     {
         public bool Detect(string host, TimeSpan timeout) { return true; }
         public Ocularis.ICamera GetCameraById(string id) { return null; }
@@ -39,6 +39,10 @@ namespace TestAdapters
         public IEnumerable<Ocularis.IRecipient> Recipients() { return new Ocularis.IRecipient[0]; }
         public event Ocularis.InfoDispatchEvent OnMessageForRecipient;
         public event EventHandler<Ocularis.RecipientsEventArgs> RecipientsChanged;
+    }
+
+    public class LoopAdapter : LoopAdapterBase
+    {
     }
 }";
 
@@ -69,7 +73,7 @@ namespace TestAdapters
         {
             var found = NvrAdapterRepository.GetAvailable();
 
-            Assert.AreEqual(1, found.Count, "the file that is no assembly is skipped");
+            Assert.AreEqual(1, found.Count, "the file that is no assembly and the abstract base are skipped");
             var description = found[0];
             Assert.AreEqual("Loop protocol", description.ToString());
             Assert.AreEqual(LoginResult.Success, description.GetINVRAdapter().Login("h", "u", "p", Authentication.BASIC, TimeSpan.Zero));
@@ -90,6 +94,22 @@ namespace TestAdapters
             var clone = (NvrAdapterRepository.NVRAdapterDescription)description.Clone();
             Assert.AreNotSame(description.GetINVRAdapter(), clone.GetINVRAdapter());
             Assert.IsTrue(clone.Equals(description));
+        }
+
+        [Test]
+        public void AnAdapterOfAnotherContractCopyHasNoNameAndSortsWithTheOthers()
+        {
+            // Found by the interface's name, but not castable to this contract's interface.
+            var parameters = new CompilerParameters(new[] { "System.dll" }) { GenerateInMemory = true };
+            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters,
+                "namespace Ocularis { public interface INVRAdapter { string Protocol(); } } public class ForeignAdapter : Ocularis.INVRAdapter { public string Protocol() { return \"Foreign\"; } }");
+            Assert.IsFalse(results.Errors.HasErrors, string.Join("\n", results.Errors.Cast<CompilerError>()));
+            var foreign = new NvrAdapterRepository.NVRAdapterDescription(results.CompiledAssembly, results.CompiledAssembly.GetType("ForeignAdapter"), false, false, false, false, false, false, false, false);
+
+            var descriptions = NvrAdapterRepository.GetAvailable();
+            descriptions.Add(foreign);
+            descriptions.Sort();
+            Assert.AreEqual(new[] { "", "Loop protocol" }, descriptions.Select(d => d.ToString()));
         }
     }
 }
