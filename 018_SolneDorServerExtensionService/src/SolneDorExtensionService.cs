@@ -25,7 +25,7 @@ namespace SolneDor.ServerExtensionService
         private readonly ProcessManagement _modules = new ProcessManagement();
         private NetworkDateServer _myDateServer;
 
-        private bool _isRunning = true;
+        private volatile bool _isRunning = true;
 
         private IContainer components;
 
@@ -58,61 +58,68 @@ namespace SolneDor.ServerExtensionService
         {
             while (_isRunning)
             {
-                // Configurations are reloaded from disk on every pass so that added, changed or
-                // deleted entries are seen without restarting the service.
-                List<VideoAnalyticsConfigNumberPair> configPairs =
-                    new VersatileApplicationConfig(new System.IO.Abstractions.FileSystem())
-                        .GetAllConfigurationsAsNumberPair(false);
-
-                foreach (VideoAnalyticsConfigNumberPair config in configPairs)
+                try
                 {
-                    bool exists = false;
-                    foreach (ProcessManager module in _modules)
-                    {
-                        if (config.ConfigID == module.ConfigID)
-                        {
-                            exists = true;
-                            // A restart happens only when the stored change time is newer than the
-                            // time recorded at the last start. Updating LastStarted first means
-                            // the same change never triggers a second restart.
-                            if (config.LastChange > module.LastStarted)
-                            {
-                                module.LastStarted = config.LastChange;
-                                module.Restart();
-                            }
-                        }
-                    }
+                    // Configurations are reloaded from disk on every pass so that added, changed or
+                    // deleted entries are seen without restarting the service.
+                    List<VideoAnalyticsConfigNumberPair> configPairs =
+                        new VersatileApplicationConfig(new System.IO.Abstractions.FileSystem())
+                            .GetAllConfigurationsAsNumberPair(false);
 
-                    if (exists == false)
-                    {
-                        AddNewModuleAndStart(config);
-                        // Leaving the loop after adding a module keeps the enumeration of _modules
-                        // valid; any remaining new configurations are picked up on later passes,
-                        // at most one every ten seconds.
-                        break; // otherwise runtime error due to changed _modules
-                    }
-                }
-
-                // A module counts as stale when no configuration shares its ConfigID. Only one is
-                // stopped and removed per pass, because removing during enumeration would
-                // invalidate the loop.
-                foreach (ProcessManager module in _modules)
-                {
-                    bool exists = true;
                     foreach (VideoAnalyticsConfigNumberPair config in configPairs)
                     {
-                        if (config.ConfigID == module.ConfigID)
+                        bool exists = false;
+                        foreach (ProcessManager module in _modules)
                         {
-                            exists = false;
+                            if (config.ConfigID == module.ConfigID)
+                            {
+                                exists = true;
+                                // A restart happens only when the stored change time is newer than the
+                                // time recorded at the last start. Updating LastStarted first means
+                                // the same change never triggers a second restart.
+                                if (config.LastChange > module.LastStarted)
+                                {
+                                    module.LastStarted = config.LastChange;
+                                    module.Restart();
+                                }
+                            }
+                        }
+
+                        if (exists == false)
+                        {
+                            AddNewModuleAndStart(config);
+                            // Leaving the loop after adding a module keeps the enumeration of _modules
+                            // valid; any remaining new configurations are picked up on later passes,
+                            // at most one every ten seconds.
+                            break; // otherwise runtime error due to changed _modules
                         }
                     }
 
-                    if (exists)
+                    // A module counts as stale when no configuration shares its ConfigID. Only one is
+                    // stopped and removed per pass, because removing during enumeration would
+                    // invalidate the loop.
+                    foreach (ProcessManager module in _modules)
                     {
-                        module.Stop();
-                        _modules.Remove(module);
-                        break;
+                        bool exists = true;
+                        foreach (VideoAnalyticsConfigNumberPair config in configPairs)
+                        {
+                            if (config.ConfigID == module.ConfigID)
+                            {
+                                exists = false;
+                            }
+                        }
+
+                        if (exists)
+                        {
+                            module.Stop();
+                            _modules.Remove(module);
+                            break;
+                        }
                     }
+                }
+                catch (Exception e)
+                {
+                    Log.Error("CheckFile", e.Message);
                 }
 
                 // The loop checks _isRunning only here, so a stop request can take up to ten
@@ -235,6 +242,11 @@ namespace SolneDor.ServerExtensionService
                 // service that stops itself for lack of configuration stops at once.
                 Thread.Sleep(30000); //Give system time, to startup
 
+                if (!_isRunning)
+                {
+                    return;
+                }
+
                 foreach (VideoAnalyticsConfigNumberPair n in configPairs)
                 {
                     foundConfigs += $"Type: {n.Type} ID: {n.ConfigID}\n";
@@ -244,6 +256,11 @@ namespace SolneDor.ServerExtensionService
 
                 foreach (VideoAnalyticsConfigNumberPair np in configPairs)
                 {
+                    if (!_isRunning)
+                    {
+                        return;
+                    }
+
                     try
                     {
                         bool x64Process = EnvironmentUtils.IsWindows64();

@@ -33,11 +33,13 @@ namespace SolneDor.ServerExtensionService.Tests
             Directory.Delete(_installDir, true);
         }
 
-        [Test]
-        public void TheServiceStartsAWorkerForEachConfiguredModuleWithItsTypeAndConfigurationNumber()
+        /// <summary>
+        /// Starts the service with one configured module: a transcoding module of configuration 5, as the configuration
+        /// writes it; 32 bit, so that its worker is the VMS_VA.exe beside the service (a 64-bit one sits in the sibling
+        /// folder with "64" appended). Its worker writes the log file returned in workerLog.
+        /// </summary>
+        private Process StartServiceWithOneModule(out string workerLog)
         {
-            // A transcoding module of configuration 5, as the configuration writes it; 32 bit, so that its worker is the
-            // VMS_VA.exe beside the service (a 64-bit one sits in the sibling folder with "64" appended).
             var config = new VideoAnalyticsConfigTranscodingEngine(new FileSystem());
             config.Read(5);
             config.Force32Bit = true;
@@ -51,8 +53,14 @@ namespace SolneDor.ServerExtensionService.Tests
             // The service starts the worker as <folder>\VMS_VA.exe; Mono takes the part before the last '/' for the
             // worker's application base, so MONO_PATH names the folder its assemblies are in.
             start.EnvironmentVariables["MONO_PATH"] = TestContext.CurrentContext.TestDirectory;
-            var workerLog = Path.Combine(_installDir, "log", "VA_STE_5.log");
-            using (var service = Process.Start(start))
+            workerLog = Path.Combine(_installDir, "log", "VA_STE_5.log");
+            return Process.Start(start);
+        }
+
+        [Test]
+        public void TheServiceStartsAWorkerForEachConfiguredModuleWithItsTypeAndConfigurationNumber()
+        {
+            using (var service = StartServiceWithOneModule(out string workerLog))
             {
                 try
                 {
@@ -64,6 +72,27 @@ namespace SolneDor.ServerExtensionService.Tests
                     Assert.IsTrue(File.Exists(workerLog), "the worker of module type 3, configuration 5, was started");
                     service.StandardInput.WriteLine();
                     Assert.IsTrue(service.WaitForExit(30000), "the service stops");
+                }
+                finally
+                {
+                    if (!service.HasExited)
+                    {
+                        service.Kill();
+                    }
+                }
+            }
+        }
+
+        [Test]
+        public void AServiceStoppedWhileItWaitsForTheSystemStartsNoWorker()
+        {
+            using (var service = StartServiceWithOneModule(out string workerLog))
+            {
+                try
+                {
+                    service.StandardInput.WriteLine();
+                    Assert.IsTrue(service.WaitForExit(60000), "the service stops");
+                    Assert.IsFalse(File.Exists(workerLog), "no worker was started");
                 }
                 finally
                 {
