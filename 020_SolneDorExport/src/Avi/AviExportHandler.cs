@@ -132,9 +132,8 @@ namespace SolneDor.Export.Avi
                     _renderFacade.SoftStop();
                 }
 
-                // Only the count from the last range survives, because each range resets
-                // _framesForEncodingReceived. So an export whose last range yields no frames is
-                // reported as "no data" even if earlier ranges had frames.
+                // Both encoding passes sum the counts of all ranges, so an export is "no data" only
+                // when no range had frames.
                 var summary = _framesForEncodingReceived > 0 ? new AviExportSummary(ExportStatus.Finished) { ExportedFrames = _framesForEncodingReceived }
                                   :
                                       new AviExportSummary(new Exception("No video data available for given time range"));
@@ -180,8 +179,14 @@ namespace SolneDor.Export.Avi
                 // range gets 5000 + first.Start - second.Start.
                 var currentOffset = offset + timestamp - cameraSettings.StartTime;
 
-                await RequestFrames(cameraGridObject, frame => ReceiveFrameForAnalyzerCallback(cameraSettings, exportVideoSetupData, frame, currentOffset), GetAnalyzerVideoMediaTypes(), cameraSettings.StartTime, cameraSettings.StopTime).ConfigureAwait(false);
-                DisposeCameraGridObject(cameraGridObject);
+                try
+                {
+                    await RequestFrames(cameraGridObject, frame => ReceiveFrameForAnalyzerCallback(cameraSettings, exportVideoSetupData, frame, currentOffset), GetAnalyzerVideoMediaTypes(), cameraSettings.StartTime, cameraSettings.StopTime).ConfigureAwait(false);
+                }
+                finally
+                {
+                    DisposeCameraGridObject(cameraGridObject);
+                }
                 // Added after the offset was captured for this range, so each range sees only the
                 // durations of the ranges before it.
                 offset += cameraSettings.Duration;
@@ -199,6 +204,7 @@ namespace SolneDor.Export.Avi
             // Built once for all ranges, so the additional stream setups from the analyzer must be
             // complete at this point.
             _renderFacade = CreateRenderFacade(exportVideoSetupData);
+            var framesEncoded = 0;
 
             foreach (var cameraSettings in _settings.ExportCameraSettings)
             {
@@ -208,8 +214,15 @@ namespace SolneDor.Export.Avi
 
                 // Reset per range; see the note on the final summary in StartAsync.
                 _framesForEncodingReceived = 0;
-                await RequestFrames(cameraGridObject, frame => ReceiveFramesForEncodingCallback(cameraSettings, cameraGridObject, WriteAviFrame, frame), GetMediaTypes(), cameraSettings.StartTime, cameraSettings.StopTime);
-                DisposeCameraGridObject(cameraGridObject);
+                try
+                {
+                    await RequestFrames(cameraGridObject, frame => ReceiveFramesForEncodingCallback(cameraSettings, cameraGridObject, WriteAviFrame, frame), GetMediaTypes(), cameraSettings.StartTime, cameraSettings.StopTime);
+                }
+                finally
+                {
+                    DisposeCameraGridObject(cameraGridObject);
+                }
+                framesEncoded += _framesForEncodingReceived;
                 // Adds the duration even for a range that produced no frames, so progress keeps
                 // moving.
                 _totalExportedDuration += cameraSettings.Duration;
@@ -218,6 +231,7 @@ namespace SolneDor.Export.Avi
                     return false;
                 }
             }
+            _framesForEncodingReceived = framesEncoded;
             return true;
 
         }
@@ -228,6 +242,7 @@ namespace SolneDor.Export.Avi
         /// </summary>
         private async Task<bool> EncodeMxgExportFrames()
         {
+            var framesEncoded = 0;
             foreach (var cameraSettings in _settings.ExportCameraSettings)
             {
                 _timeStampCurrentStart = cameraSettings.StartTime;
@@ -235,14 +250,22 @@ namespace SolneDor.Export.Avi
                 var cameraGridObject = await CreateCameraGridObject(cameraSettings).ConfigureAwait(false);
 
                 _framesForEncodingReceived = 0;
-                await RequestFrames(cameraGridObject, frame => ReceiveFramesForEncodingCallback(cameraSettings, cameraGridObject, WriteMxPegFrame, frame), GetMediaTypes(), cameraSettings.StartTime, cameraSettings.StopTime);
-                DisposeCameraGridObject(cameraGridObject);
+                try
+                {
+                    await RequestFrames(cameraGridObject, frame => ReceiveFramesForEncodingCallback(cameraSettings, cameraGridObject, WriteMxPegFrame, frame), GetMediaTypes(), cameraSettings.StartTime, cameraSettings.StopTime);
+                }
+                finally
+                {
+                    DisposeCameraGridObject(cameraGridObject);
+                }
+                framesEncoded += _framesForEncodingReceived;
                 _totalExportedDuration += cameraSettings.Duration;
                 if (_cancellationTokenSource.IsCancellationRequested)
                 {
                     return false;
                 }
             }
+            _framesForEncodingReceived = framesEncoded;
             return true;
 
         }
@@ -625,10 +648,15 @@ namespace SolneDor.Export.Avi
             {
                 RestartTimer();
 
-                // On an invalid frame or cancellation the camera is disposed from inside its own
-                // callback. The enclosing method disposes it again after the wait, so the dispose
-                // must tolerate a second call.
-                if (!IsValidFrame(ref frame) || _cancellationTokenSource == null || _cancellationTokenSource.IsCancellationRequested)
+                // An invalid frame is skipped. On cancellation the camera is disposed from inside
+                // its own callback. The enclosing method disposes it again after the wait, so the
+                // dispose must tolerate a second call.
+                if (!IsValidFrame(ref frame))
+                {
+                    return;
+                }
+
+                if (_cancellationTokenSource == null || _cancellationTokenSource.IsCancellationRequested)
                 {
                     DisposeCameraGridObject(cameraGridObject);
                     return;
