@@ -81,8 +81,7 @@ namespace MessageTypes
                 {
                     try
                     {
-                        var further = new Type[1]; further[0] = typeof(FilterNode);
-                        var serializer = XmlSerializer.FromTypes(further)[0];
+                        var serializer = new XmlSerializer(typeof(FilterNode));
                         using (var memoryStream = new MemoryStream())
                         using (StreamWriter writer = new StreamWriter(memoryStream))
                         {
