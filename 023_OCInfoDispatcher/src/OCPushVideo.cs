@@ -75,6 +75,7 @@ namespace OCInfoDispatcher
                 _client.Connect(maybeEndPoints.First());
                 // assuming there was no exception, we are connected to the server and ready for the handshake
                 Handshake();
+                _wasConnected = true;
                 return (true);
             }
             catch (Exception e)
@@ -134,6 +135,7 @@ namespace OCInfoDispatcher
             // you REALLY want to call this on quit or the log doesn't get the event...
             if (_client != null)
             {
+                _client.Channel.Closed -= new EventHandler<Channel.ClosedEventArgs>(_channel_Closed);
                 _client.Channel.Disconnect();
                 _client.Dispose();
                 _client = null;
@@ -183,7 +185,7 @@ namespace OCInfoDispatcher
 
         /// <summary>
         /// OnLostConnection fires once per drop. _wasConnected is cleared here and set again only
-        /// by a successful reconnect, so repeated failed attempts don't raise it again.
+        /// by a successful connect or reconnect, so repeated failed attempts don't raise it again.
         /// </summary>
         private void ScheduleReconnect()
         {
@@ -207,6 +209,7 @@ namespace OCInfoDispatcher
             {
                 _reconnect_timer = null;
                 // A fresh client is needed because the old one was disposed when the link closed.
+                if (_client != null) _client.Dispose();
                 _client = new OcularisNet.Client();
                 if (OnReconnectAttempt != null)
                 {

@@ -84,6 +84,29 @@ namespace OCInfoDispatcher.Tests
         }
 
         [Test]
+        public void TheFirstDropOfTheLinkIsReported()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            var sender = new OCPushVideo();
+            var lost = new BlockingCollection<OCPushVideo>();
+            sender.OnLostConnection += lost.Add;
+            try
+            {
+                Assert.IsTrue(sender.Connect("127.0.0.1", port.ToString(), "Desk 4"));
+                listener.AcceptSocket().Close();
+
+                Assert.AreSame(sender, Next(lost));
+            }
+            finally
+            {
+                sender.Dispose();
+                listener.Stop();
+            }
+        }
+
+        [Test]
         public void JoinAndLeaveWithoutAServerReportFailed()
         {
             var display = new OCVideoWallServer();
