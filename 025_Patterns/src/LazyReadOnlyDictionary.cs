@@ -15,7 +15,7 @@ namespace Patterns
         {
             get
             {
-                lock( _dictionary )
+                lock( _lock )
                 {
                     if( !_dictionary.ContainsKey( key ) )
                     {
@@ -36,12 +36,13 @@ namespace Patterns
         /// </summary>
         public void Invalidate()
         {
-            lock( _dictionary )
+            lock( _lock )
                 _dictionary = new Dictionary<K, V>();
         }
 
 
         private Getter _getter;
         private Dictionary<K, V> _dictionary = new Dictionary<K, V>();
+        private readonly object _lock = new object();
     }
 }
