@@ -254,6 +254,9 @@ namespace OcularisEventServer.Tests
                 Task<string> identifiers = Task.Run(() => provider.EventIdentifiers);
                 Assert.That(identifiers.Wait(10000), Is.True);
                 Assert.That(identifiers.Result, Is.EqualTo("101\n104"));
+
+                provider.Disconnect();
+                Assert.That(provider.EventIdentifiers, Is.EqualTo("101\n104"), "kept after the pipe is let go");
             }
         }
     }

@@ -35,7 +35,7 @@ namespace OcularisEventServer
             get
             {
                 m_identifiersReceived.WaitOne();
-                m_pipeClient.Stop();
+                if (null != m_pipeClient) m_pipeClient.Stop();
                 return m_eventIdentifiers;
             }
         }
