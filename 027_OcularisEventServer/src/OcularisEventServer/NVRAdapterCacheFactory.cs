@@ -65,6 +65,7 @@ namespace OcularisEventServer
         catch (System.Exception e)
         {
           InfoForm.getInstance().showStatus("NVRAdapterCacheFactory::CreateInstance - exception caught NVRAdapterCacheFactory" + e.Message);
+          throw;
         }
       }
       // ---------------------------------------------------

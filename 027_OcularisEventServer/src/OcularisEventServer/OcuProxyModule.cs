@@ -761,6 +761,7 @@ namespace OcularisEventServer
                 catch (Exception e)
                 {
                     InfoForm.getInstance().showStatus("exception caught cOcuProxyModuleClassFactory: " + e.Message);
+                    throw;
                 }
             }
             else
