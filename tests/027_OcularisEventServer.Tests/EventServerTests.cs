@@ -133,6 +133,18 @@ namespace OcularisEventServer.Tests
         }
 
         [Test]
+        public void ConnectingAgainQueuesEachEventOnce()
+        {
+            Assert.That(_fifo.ConnectToOcularisBaseForEvents(Base.StandIn.Host, "admin", "admin", Base.Basic, 50000000), Is.True);
+            Assert.That(_fifo.ConnectToOcularisBaseForEvents(Base.StandIn.Host, "admin", "admin", Base.Basic, 50000000), Is.True);
+            Base.StandIn.Send(new CameraEventMessage { CameraID = Base.Gate, Code = 101, Name = "Motion", Occurred = DateTime.UtcNow });
+
+            Assert.That(Next().EventName, Is.EqualTo("Motion"));
+            Thread.Sleep(500);
+            Assert.That(_fifo.HasEvent(), Is.False);
+        }
+
+        [Test]
         public void AMissingOrWrongLoginDoesNotConnect()
         {
             Assert.That(_fifo.ConnectToOcularisBaseForEvents(Base.StandIn.Host, "admin", "", Base.Basic, 50000000), Is.False);

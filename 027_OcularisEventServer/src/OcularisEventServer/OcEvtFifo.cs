@@ -139,6 +139,12 @@ public class OcEvtFifo : ocul2sym.IOcEventFifo, LANRINIX.Technology.Util.ILog
 
       bool retVal = false;
 
+      if (null != m_OCAdapter)
+      {
+        m_OCAdapter.OnOcularisUpdate -= new OCAdapter.OCAdapter.OnOcularisUpdateDelegate(OnUpdateReceived);
+        Disconnect();
+      }
+
       // allocation of adapter (dev code)
       m_OCAdapter = new OCAdapter.OCAdapter();
 
