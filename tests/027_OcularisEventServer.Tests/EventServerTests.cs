@@ -189,8 +189,9 @@ namespace OcularisEventServer.Tests
         [Test]
         public void UnknownCamerasTriggersAndOffsetsGiveNothing()
         {
-            string preset = "0", trigger = "TRG-SIREN";
+            string preset = "0", trigger = "TRG-SIREN", unknownPreset = "Roof";
             Assert.That(_proxy.ProxyGoToPreset("cam-unknown", ref preset), Is.EqualTo(0));
+            Assert.That(_proxy.ProxyGoToPreset(Base.Lobby, ref unknownPreset), Is.EqualTo(0));
             Assert.That(_proxy.ProxyStartTrigger(ref trigger), Is.EqualTo(0), "trigger IDs match case-sensitively");
             Assert.That(_proxy.ProxyGetPresetName("cam-unknown", 0, out string presetGuid), Is.EqualTo("Error"));
             Assert.That(presetGuid, Is.EqualTo("Invalid"));

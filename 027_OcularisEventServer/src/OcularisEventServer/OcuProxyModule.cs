@@ -153,7 +153,18 @@ namespace OcularisEventServer
                         mBaseIPAddress, ipAddress, mBaseConnected.ToString()));
                     // This aborts the connection thread and logs out before the fields are
                     // overwritten, so the retry loop stops using the old address.
+                    bool switchingConnectedBase = mBaseConnected;
                     BaseOcuDisconnect();
+                    if (switchingConnectedBase)
+                    {
+                        mBaseConnected = false;
+                        ocul2sym.INVRAdapterCache switchCache = NVRAdapterCache.getInstance();
+                        if (switchCache != null && switchCache.UseCachedAdapter)
+                        {
+                            mOcularisAdapter.Logout();
+                            switchCache.Connected = false;
+                        }
+                    }
                     mBaseIPAddress = ipAddress;
                     mBaseUsername = username;
                     mBasePasswd = passwd;
@@ -255,7 +266,7 @@ namespace OcularisEventServer
                             curTime  = System.DateTime.Now.ToString("HH:mm:ss.fff tt");
                             InfoForm.getInstance().showStatus("attempting to login to Ocularis base at " + curTime);
 						
-                            loginResult = adaptWrap.Login(mBaseIPAddress, mBaseUsername, mBasePasswd, Authentication.Basic, new TimeSpan(0, 0, Properties.Settings.Default.timeoutToSSIConnectionSec));
+                            loginResult = adaptWrap.Login(mBaseIPAddress, mBaseUsername, mBasePasswd, mAuthenticationType, new TimeSpan(0, 0, Properties.Settings.Default.timeoutToSSIConnectionSec));
                             if (loginResult == LoginResult.Success) 
                             {
                                 // Marks the shared cache as connected, so other users of the
@@ -420,7 +431,7 @@ namespace OcularisEventServer
         public int ProxyGoToPreset(string camGUID, ref string presetGuid)
         {
             // Returns 1 once InvokePreset has been called. It returns 0 when the base is
-            // disconnected, the camera is not found, or anything throws.
+            // disconnected, the camera or preset is not found, or anything throws.
             int retVal = 0;
             InfoForm.getInstance().showStatus("ProxyGoToPreset command received, cam GUID " + camGUID + ", preset guid " + presetGuid);
 
@@ -452,13 +463,20 @@ namespace OcularisEventServer
                            presetIndex++;
                        }
 
-                       if (presetIndex > presetCount)  //map guid to global preset number
+                       if (presetIndex == presetCount && !int.TryParse(token, out presetIndex))
+                       {
+                           presetIndex = presetCount;
+                       }
+
+                       if (presetIndex < 0 || presetIndex >= presetCount)  //map guid to global preset number
                        {
                            InfoForm.getInstance().showStatus(String.Format("warning - preset count is [{0}] but preset offset [{1}] was requested", presetCount.ToString(), presetIndex.ToString()));
                        }
-
-                       iCamera.InvokePreset(presetIndex);
-                       retVal = 1;
+                       else
+                       {
+                           iCamera.InvokePreset(presetIndex);
+                           retVal = 1;
+                       }
                    }
                    else
                    {
