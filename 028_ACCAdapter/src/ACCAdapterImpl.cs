@@ -22,8 +22,6 @@ namespace ACCAdapter
         private ACCUserRights _userRights;
         private List<IMicrophone> _mics = new List<IMicrophone>();
         private List<ITrigger> _triggers = new List<ITrigger>();
-        private AutoResetEvent _detectEvent;
-        private bool? _detectResult = null;
         private List<ISpeaker> _speakers = new List<ISpeaker>();
         private List<IAlert> _alertList = new List<IAlert>();
 
@@ -52,12 +50,6 @@ namespace ACCAdapter
         }
         internal string Username { get { return _username; } }
         internal string Password { get { return _password; } }
-
-        private void onDetected(bool res)
-        {
-            _detectResult = res;
-            _detectEvent.Set();
-        }
 
         /// <summary>
         /// Returns true only if the camera callback reports success within the timeout. On failure,
@@ -90,18 +82,19 @@ namespace ACCAdapter
  
                 // A fresh event is made on every call, so a signal left over from an earlier
                 // Detect cannot release this wait.
-                _detectEvent = new AutoResetEvent(false);
+                AutoResetEvent detectEvent = new AutoResetEvent(false);
+                bool detected = false;
 
                 IPEndPoint ipe = new IPEndPoint(ipaddress, res.Port);
 
-                // onDetected stores the result before it signals the event, so _detectResult has a
-                // value once WaitOne returns true.
-                VAPIXDriver.VapixCamera.Detect(ipe, onDetected);
-                if (_detectEvent.WaitOne(timeout))
+                // The callback stores the result before it signals this call's event, so detected
+                // has a value once WaitOne returns true.
+                VAPIXDriver.VapixCamera.Detect(ipe, r => { detected = r; detectEvent.Set(); });
+                if (detectEvent.WaitOne(timeout))
                 {
-                    if(!_detectResult.Value)
+                    if(!detected)
                         LastError = "Does not seem to be an Axis Edge Recording capable device";
-                    return _detectResult.Value;
+                    return detected;
                 }
                 else
                     LastError = "No response received in " + timeout.TotalSeconds.ToString() + " seconds";
@@ -178,6 +171,8 @@ namespace ACCAdapter
         public void Logout()
         {
             _camList.Clear();
+            _triggers.Clear();
+            _mics.Clear();
             if (_camera != null && _camera.IsConnecting())
             {
                 _camera.CancelConnect();

@@ -74,6 +74,11 @@ namespace ACCAdapter.Tests
             Assert.AreSame(camera, adapter.GetCameraById(camera.GetID()));
             Assert.AreEqual("ACCC8E000001_MIC", adapter.Mics().Single().GetID());
             Assert.AreEqual("Output 1", adapter.Relays().Single().GetDisplayName());
+
+            adapter.Logout();
+            Assert.AreEqual(LoginResult.Success, adapter.Login(Host, "admin", "secret", Authentication.BASIC, TimeSpan.FromSeconds(20)));
+            Assert.AreEqual(1, adapter.Mics().Count(), "the microphone of the earlier login is gone");
+            Assert.AreEqual(1, adapter.Triggers().Count(), "the trigger of the earlier login is gone");
         }
 
         [Test]
