@@ -50,7 +50,7 @@ namespace SolneDor.BrateRio
         /// Joins the entries with no separator and truncates to 4000 characters. An empty list
         /// gives "".
         /// </summary>
-        public string ToString()
+        public override string ToString()
         {
             String s = "";
             for (int i = 0; i < Count; i++)
