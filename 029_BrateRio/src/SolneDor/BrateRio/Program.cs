@@ -331,8 +331,8 @@ namespace SolneDor.BrateRio
                     return;
             }
 
-            // Keeps the process alive while the modules run on their own threads. Running is never
-            // cleared in this file, so Main only leaves by process termination.
+            // Keeps the process alive while the modules run on their own threads. Running is cleared
+            // only when a module fails to start; otherwise Main only leaves by process termination.
             while (Running)
             {
                 System.Threading.Thread.Sleep(1000);
@@ -394,8 +394,8 @@ namespace SolneDor.BrateRio
         private static VersatileApplicationBaseClass TheVideoAnalyticsRe;
 
         /// <summary>
-        /// Every Start method catches all exceptions and writes only the message to the console. A
-        /// failed start is not logged to the log file, and Main still enters its wait loop.
+        /// Every Start method catches all exceptions, logs a failed start and clears Running, so Main
+        /// ends.
         /// </summary>
         public static void StartOV()
         {
@@ -409,6 +409,8 @@ namespace SolneDor.BrateRio
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                Log.Error("StartOV", e.ToString());
+                Running = false;
             }
         }
 
@@ -424,6 +426,8 @@ namespace SolneDor.BrateRio
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                Log.Error("StartDigitalBarriers", e.ToString());
+                Running = false;
             }
         }
 
@@ -439,6 +443,8 @@ namespace SolneDor.BrateRio
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                Log.Error("StartTG", e.ToString());
+                Running = false;
             }
         }
 
@@ -454,6 +460,8 @@ namespace SolneDor.BrateRio
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                Log.Error("StartLPR", e.ToString());
+                Running = false;
             }
         }
 
@@ -470,6 +478,8 @@ namespace SolneDor.BrateRio
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                Log.Error("StartCCR", e.ToString());
+                Running = false;
             }
         }
 
@@ -489,6 +499,8 @@ namespace SolneDor.BrateRio
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                Log.Error("StartSAG", e.ToString());
+                Running = false;
             }
         }
 
@@ -509,6 +521,8 @@ namespace SolneDor.BrateRio
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                Log.Error("StartGenericDVR", e.ToString());
+                Running = false;
             }
         }
         public static void StartAPI()
@@ -526,6 +540,8 @@ namespace SolneDor.BrateRio
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                Log.Error("StartAPI", e.ToString());
+                Running = false;
             }
         }
 
@@ -542,6 +558,8 @@ namespace SolneDor.BrateRio
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                Log.Error("StartAVExport", e.ToString());
+                Running = false;
             }
         }
 
@@ -557,6 +575,8 @@ namespace SolneDor.BrateRio
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                Log.Error("StartPipeline", e.ToString());
+                Running = false;
             }
         }
 
@@ -572,6 +592,8 @@ namespace SolneDor.BrateRio
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                Log.Error("StartAlarmExtension", e.ToString());
+                Running = false;
             }
         }
 
@@ -591,6 +613,8 @@ namespace SolneDor.BrateRio
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                Log.Error("StartGenericAccessControl", e.ToString());
+                Running = false;
             }
         }
     }
