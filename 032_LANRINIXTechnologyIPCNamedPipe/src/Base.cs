@@ -61,9 +61,9 @@ namespace LANRINIX.Technology.IPC.NamedPipe
 			bool result = PeekNamedPipe(streamHandle, aPeekBuffer, 1, ref aPeekedBytes,
 			  ref aAvailableBytes, ref aRemainingBytes);
 
-			// True only when the peek succeeds and the first peeked byte is nonzero; a failed peek
-			// leaves the buffer at zero.
-			if(result && (aPeekBuffer[0] != 0))
+			// True only when the peek succeeds and reports bytes available to read; a failed peek
+			// leaves the count at zero.
+			if(result && (aAvailableBytes != 0))
 			{
 				return true;
 			}
