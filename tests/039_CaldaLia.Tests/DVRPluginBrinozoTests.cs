@@ -175,5 +175,27 @@ namespace SolneDor.DVRBrinozo.Tests
 
             Assert.AreEqual(DVRError.ConnectionClosedByServer, Next(errors));
         }
+
+        [Test]
+        public void LiveStreamingRightAfterAnArchiveSession_StartsAndShowsEachLiveFrameOnce()
+        {
+            _device.Capture(1, Ten, new byte[] { 1 }, 640, 480);
+            _device.Capture(1, Ten.AddMilliseconds(250), new byte[] { 2 }, 640, 480);
+            var archived = new BlockingCollection<byte>();
+            var live = new BlockingCollection<byte>();
+            _plugin.OnArchiveFrameEvent += (channel, session, codec, type, width, height, data, time) => { archived.Add(data[0]); return DVRError.OK; };
+            _plugin.OnLiveFrameEvent += (channel, codec, type, width, height, data, time) => { live.Add(data[0]); return DVRError.OK; };
+            Assert.AreEqual(DVRError.OK, _plugin.Init());
+            Assert.AreEqual(DVRError.OK, _plugin.StartArchiveStreaming(0, "review", 1, Ms(Ten), null));
+            Assert.AreEqual(1, Next(archived));
+            Assert.AreEqual(DVRError.OK, _plugin.StopArchiveStreaming(0, "review"));
+
+            Assert.AreEqual(DVRError.OK, _plugin.StartLiveStreaming(0));
+            _device.Capture(1, DateTime.Now, new byte[] { 9 }, 640, 480);
+
+            Assert.AreEqual(9, Next(live));
+            byte again;
+            Assert.IsFalse(live.TryTake(out again, 1000), "the replay went on as live frames");
+        }
     }
 }

@@ -355,6 +355,11 @@ namespace SolneDor.DVRBrinozo
         /// </summary>
         public DVRError OpenLiveConnection()
         {
+            _stopArchiveTimer.Stop();
+            if (_sessionID != "")
+            {
+                CloseArchiveConnectionInternal(_sessionID);
+            }
             int ret = -1;
             int con = -1;
             _connectionHandle = -1;
