@@ -143,6 +143,19 @@ namespace SolneDor.DVRBrinozo.Tests
         }
 
         [Test]
+        public void GetRecordingInfo_WithoutTheTimelineApi_AskedFromLaterInTheDay_KeepsTheSlotTimes()
+        {
+            _device.RecCapabilities = 0;
+            _device.Capture(1, Ten, new byte[] { 1 }, 640, 480);
+            Assert.AreEqual(DVRError.OK, _plugin.Init());
+
+            List<DVRRange> ranges;
+            Assert.AreEqual(DVRError.OK, _plugin.GetRecordingInfo(0, Ms(Ten.AddMinutes(-30)), Ms(DateTime.Today.AddDays(1)) - 1, out ranges));
+
+            Assert.AreEqual(Ms(Ten), ranges.Single().Start);
+        }
+
+        [Test]
         public void ArchiveStreaming_SendsFramesFromTheStartOn_AndARestartInsideThemNeedsNoNewConnection()
         {
             var start = Ten.AddMilliseconds(500);

@@ -158,25 +158,25 @@ namespace SolneDor.DVRBrinozo
                     return error;
                 error = SetFrameFormat();
                 if (error != DVRError.NoError)
-                    return error;
+                    return LogoutAfterFailedInit(error);
 
                 // Timestamps are requested in client time format, which the TimeConverter
                 // conversions in the range code rely on.
                 if (GamsSDK.tvcc_set_time_format((int)time_format.TVCC_TIME_FORMAT_CLIENT) != (int)login_errors.TVCC_NO_ERROR)
                 {
-                    return DVRError.UnexpectedPluginError;
+                    return LogoutAfterFailedInit(DVRError.UnexpectedPluginError);
                 }
 
                 EnableArchiveStreamsAsFastAsPossible();
 
                 error = GetDeviceCapabilities();
                 if (error != DVRError.NoError)
-                    return error;
+                    return LogoutAfterFailedInit(error);
 
                 AvailibleCameras = RetreiveCameraInfo();
 
                 if (AvailibleCameras == null)
-                    return DVRError.UnexpectedPluginError;
+                    return LogoutAfterFailedInit(DVRError.UnexpectedPluginError);
 
                 //Init Range Cache
                 CachedRanges = new Dictionary<int, RangeCacheEntry>();
@@ -218,6 +218,20 @@ namespace SolneDor.DVRBrinozo
                 _initialized = true;
             }
             return DVRError.NoError;
+        }
+
+        private DVRError LogoutAfterFailedInit(DVRError error)
+        {
+            try
+            {
+                GamsSDK.tvcc_logout(_serverHandle);
+            }
+            catch (Exception e)
+            {
+                Log("Init: Logout Exception: " + e);
+            }
+            _serverHandle = -1;
+            return error;
         }
 
         public void DumpFrameToFile(int channelNumber, long frameNumber, byte[] imageData)
@@ -1006,6 +1020,7 @@ namespace SolneDor.DVRBrinozo
             DateTime start = TimeConverter.LongToDateTime(from);
             DateTime end = TimeConverter.LongToDateTime(to);
             DateTime curDate = new DateTime(start.Year, start.Month, start.Day);
+            long firstDayStart = TimeConverter.DateTimeToLong(start.Date);
             // j counts days processed and scales the day offset in the slot time formula.
             int j = 0;
             long curTime = 0;
@@ -1030,10 +1045,10 @@ namespace SolneDor.DVRBrinozo
                         // as "5 15" yields no ranges.
                         for (long k = 0; k < 60; k += granulariyInMinutes)
                         {
-                            // Each 10-minute slot's time is derived from from, not from midnight,
-                            // so ranges are offset by from's time of day. With j=1, i=2, k=30:
-                            // (1*1440 + 120 + 30) minutes * 60000 = 95,400,000 ms past from.
-                            curTime = from + ((j * 24 * 60) + (i * 60) + k) * 60 * 1000;
+                            // Each 10-minute slot's time is derived from midnight of the first
+                            // day. With j=1, i=2, k=30:
+                            // (1*1440 + 120 + 30) minutes * 60000 = 95,400,000 ms past that midnight.
+                            curTime = firstDayStart + ((j * 24 * 60) + (i * 60) + k) * 60 * 1000;
                             if (m.Contains((int)k))
                             {
                                 // A new range opens only when the list is empty or the last range
@@ -1066,7 +1081,7 @@ namespace SolneDor.DVRBrinozo
                     {
                         // An hour with no recordings closes any open range at the start of that
                         // hour, minus one millisecond.
-                        curTime = from + (j * 24 * 60 + i * 60) * 60 * 1000;
+                        curTime = firstDayStart + (j * 24 * 60 + i * 60) * 60 * 1000;
                         if (curRange.Count != 0)
                         {
                             var r = curRange[curRange.Count - 1];
@@ -1084,8 +1099,8 @@ namespace SolneDor.DVRBrinozo
             } while (curDate < end);
 
             // After the last day, any range still open is closed one millisecond before the end of
-            // the last scanned day, measured from from.
-            curTime = from + (long)j * 24 * 60 * 60 * 1000;
+            // the last scanned day, measured from midnight of the first day.
+            curTime = firstDayStart + (long)j * 24 * 60 * 60 * 1000;
             if (curRange.Count != 0)
             {
                 var r = curRange[curRange.Count - 1];
