@@ -44,9 +44,8 @@ namespace SolneDor.DVRPluginBrinozo
                 for (int i = 0; i < numberOfChannels; ++i) // Go through every cam for actual interval
                 {
                     var camList = RangesOfCameras[i]; // Ranges of actual cam form all cams dict
-                    // The shift is on an int, so the shift count wraps at 32; channels 32 and up
-                    // test a lower bit again.
-                    if (((long)standardRec & (1 << i)) != 0)
+                    // The shift is on a 64-bit value, so channels 0 to 63 each test their own bit.
+                    if ((standardRec & (1UL << i)) != 0)
                     {
                         if (camList.Count == 0) // First range entry
                         {
