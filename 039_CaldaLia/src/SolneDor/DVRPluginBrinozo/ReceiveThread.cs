@@ -180,6 +180,7 @@ namespace SolneDor.DVRPluginBrinozo
             }
             catch (Exception ex)
             {
+                _running = false;
                 Log("Exception in Receive Thread: " + ex);
             }
         }
@@ -279,6 +280,7 @@ namespace SolneDor.DVRPluginBrinozo
                 // Copy unmanaged to managed buffer
                 Marshal.Copy(framebufferPointer, managedData, 0, res);
                 Marshal.FreeHGlobal(framebufferPointer);
+                framebufferPointer = IntPtr.Zero;
 
                 imageData = managedData;
                 imageWidth = frameWidth;
