@@ -88,11 +88,12 @@ namespace SolneDor.LenelOnGuard.Connector
         }
 
         /// <summary>
-        /// The finalizer logs out, which sends a blocking HTTP request from the finalizer thread
-        /// when sending is allowed.
+        /// The finalizer turns sending off before logging out, so no HTTP request is sent from the
+        /// finalizer thread.
         /// </summary>
         ~OpenAccessClient()
         {
+            _allowSendingRequest = false;
             LogOut();
         }
 
@@ -436,14 +437,20 @@ namespace SolneDor.LenelOnGuard.Connector
 
                 DateTime reAuthTime = authenticationResponse.tokenExpirationTime;
                 // Token does not sometimes has expiry date set (LNLOGRESTWS-539)
-                if (DateTime.Now.AddHours(23) < authenticationResponse.tokenExpirationTime)
+                if (DateTime.Now.AddHours(23) < authenticationResponse.tokenExpirationTime || authenticationResponse.tokenExpirationTime <= DateTime.Now)
                 {
                     reAuthTime = DateTime.Now.AddHours(23);
                     Logger.Debug($"Token lifetime is longer than 23H. Token expires: {authenticationResponse.tokenExpirationTime}. It may break subscription. Reducing token lifetime to 23 hours");
                 }
                 // Renewal is scheduled five minutes before the chosen time, so a token expiring at
-                // 12:00 is renewed at 11:55, while the old token is still valid.
-                InitReAuthenticationTime(reAuthTime.AddMinutes(-5));
+                // 12:00 is renewed at 11:55, while the old token is still valid. A token that
+                // expires sooner is renewed halfway to its expiry.
+                DateTime renewalTime = reAuthTime.AddMinutes(-5);
+                if (renewalTime <= DateTime.Now)
+                {
+                    renewalTime = DateTime.Now.AddTicks((reAuthTime - DateTime.Now).Ticks / 2);
+                }
+                InitReAuthenticationTime(renewalTime);
                 
                 // After login the connection is reported as Unsubscribed; a subscribed status is
                 // left to the event subscriber.
@@ -688,10 +695,10 @@ namespace SolneDor.LenelOnGuard.Connector
         private void InitReAuthenticationTime(DateTime reAuthTime)
         {
             TimeSpan duration = reAuthTime - DateTime.Now;
-            int durationMs = (int)duration.TotalMilliseconds;
+            int durationMs = Math.Max(1, (int)duration.TotalMilliseconds);
             Logger.Info($"Re-Authenticating at {reAuthTime} (in {durationMs} ms).");
-            // If the renewal time is already past, durationMs is zero or negative and the Timer
-            // constructor throws; the int cast also bounds how far ahead this can schedule.
+            // If the renewal time is already past, durationMs is raised to 1 ms so renewal happens
+            // at once; the int cast also bounds how far ahead this can schedule.
             _reAuthenticationTimer = new Timer(durationMs);
             _reAuthenticationTimer.AutoReset = false;
             _reAuthenticationTimer.Elapsed += OnReAuthenticate;

@@ -101,6 +101,9 @@ namespace OpenAccessServer
 
         public IEnumerable<string> SessionTokens => _sessions.Keys;
 
+        /// <summary>How long the tokens it hands out live; null leaves the expiry out of the reply.</summary>
+        public TimeSpan? TokenLifetime { get; set; } = TimeSpan.FromHours(1);
+
         internal bool IsValidSession(string token)
         {
             return token != null && _sessions.ContainsKey(token);
@@ -218,12 +221,16 @@ namespace OpenAccessServer
 
             var token = Guid.NewGuid().ToString("N");
             _sessions[token] = _userName;
-            Respond(stream, 200, new JObject
+            var reply = new JObject
             {
                 ["session_token"] = token,
-                ["token_expiration_time"] = DateTime.Now.AddHours(1).ToString(DATE_FORMAT),
                 ["version"] = "1.0"
-            });
+            };
+            if (TokenLifetime.HasValue)
+            {
+                reply["token_expiration_time"] = DateTime.Now.Add(TokenLifetime.Value).ToString(DATE_FORMAT);
+            }
+            Respond(stream, 200, reply);
         }
 
         private void AddSubscription(JObject request, Stream stream)

@@ -74,6 +74,20 @@ namespace SolneDor.LenelOnGuard.Connector.Tests
             }
         }
 
+        [TestCase(2)]
+        [TestCase(null)]
+        public void ATokenExpiringWithinFiveMinutesOrWithoutExpiryLogsInAndIsNotRenewedAtOnce(int? lifetimeMinutes)
+        {
+            _server.TokenLifetime = lifetimeMinutes.HasValue ? TimeSpan.FromMinutes(lifetimeMinutes.Value) : (TimeSpan?)null;
+
+            using (var client = NewClient())
+            {
+                client.Connect();
+                System.Threading.Thread.Sleep(500);
+                Assert.AreEqual(1, _server.SessionTokens.Count());
+            }
+        }
+
         [Test]
         public void InstancesAreReadFromEveryPage()
         {
