@@ -243,7 +243,7 @@ namespace SolneDor.LenelOnGuard.Connector
                     this.connection.TraceLevel = this.traceLevel;
                     // Needs a non-null subscription; the file is named by subscription id, so
                     // instances with the same id share one trace file.
-                    var sw = new StreamWriter(string.Format("trace{0}.log", this.subscription.id)) { AutoFlush = true };
+                    var sw = new StreamWriter(new FileStream(string.Format("trace{0}.log", this.subscription.id), FileMode.Append, FileAccess.Write, FileShare.ReadWrite)) { AutoFlush = true };
                     this.connection.TraceWriter = sw;
                 }
                 // Closed is wired to the same handler as the bridge's lost-connection callback, so
