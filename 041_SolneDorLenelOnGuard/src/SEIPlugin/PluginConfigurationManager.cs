@@ -102,9 +102,9 @@ namespace SolneDor.LenelOnGuard.SEIPlugin
         public List<SeiActionType> GetActionsForItemType(int itemTypeId)
         {
             var result = _onGuardConfigurationManager.GetActionsForItemType(itemTypeId);
-            // The predefined result is discarded, so the list returned is always the OnGuard list.
+            // An empty OnGuard list falls through to the predefined list.
             if (_predefinedConfigurationManager != null && result.Count == 0)
-                _predefinedConfigurationManager.GetActionsForItemType(itemTypeId);
+                result = _predefinedConfigurationManager.GetActionsForItemType(itemTypeId);
 
             return result;
         }
