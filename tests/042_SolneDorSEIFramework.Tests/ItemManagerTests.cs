@@ -13,13 +13,21 @@ namespace SolneDor.SEIFramework.SEIPlugin.Items.Tests
         private class DoorItems : ItemManager<BaseSeiItem>
         {
             public readonly List<bool> Refreshes = new List<bool>();
+            public bool FailNextRefresh;
 
             public DoorItems() : base(new SeiConfigurationManagerTests.DoorConfigurationManager(SeiConfigurationManagerTests.DoorSystem()), e => { }) { }
 
             protected override void RefreshItemStates(bool raiseEvent)
             {
                 lock (Refreshes)
+                {
                     Refreshes.Add(raiseEvent);
+                    if (FailNextRefresh)
+                    {
+                        FailNextRefresh = false;
+                        throw new SeiException("The door system did not answer.");
+                    }
+                }
             }
         }
 
@@ -50,6 +58,19 @@ namespace SolneDor.SEIFramework.SEIPlugin.Items.Tests
 
             lock (items.Refreshes)
                 Assert.AreEqual(new[] { false, true, true }, items.Refreshes.GetRange(0, 3));
+        }
+
+        [Test]
+        public void ARefreshThatFailsDoesNotEndThePeriodicRefresh()
+        {
+            var items = new DoorItems { FailNextRefresh = true };
+            items.StartPeriodicStateRefresh(10);
+            for (int i = 0; i < 200 && items.Refreshes.Count < 2; i++)
+                Thread.Sleep(10);
+            items.Dispose();
+
+            lock (items.Refreshes)
+                Assert.GreaterOrEqual(items.Refreshes.Count, 2, "refreshed again after the failure");
         }
     }
 }

@@ -173,14 +173,23 @@ namespace SolneDor.SEIFramework.SEIPlugin.Items
         private void StatesRefreshElapsed(object source, ElapsedEventArgs e)
         {
             _stateRefreshTimer.Stop();
-            Stopwatch watch = new Stopwatch();
-            watch.Start();
-            // An exception thrown here skips the restart, which stops periodic refresh for good.
-            RefreshItemStates(true);
-            watch.Stop();
-            Logger.Debug($"Item states refreshed, took {watch.ElapsedMilliseconds} ms.");
-
-            _stateRefreshTimer.Start();
+            try
+            {
+                Stopwatch watch = new Stopwatch();
+                watch.Start();
+                // An exception thrown here is logged, and the timer is still restarted.
+                RefreshItemStates(true);
+                watch.Stop();
+                Logger.Debug($"Item states refreshed, took {watch.ElapsedMilliseconds} ms.");
+            }
+            catch (Exception ex)
+            {
+                Logger.Error($"Item states refresh failed: {ex}");
+            }
+            finally
+            {
+                _stateRefreshTimer.Start();
+            }
         }
 
         public void InitItemStates()
