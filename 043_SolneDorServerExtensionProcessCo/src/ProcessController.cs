@@ -122,6 +122,11 @@ namespace SolneDor.ServerExtensionProcessController
                 myProcess.BeginErrorReadLine();
                 OnProcessStarted();
             }
+            else
+            {
+                myProcess.Dispose();
+                myProcess = null;
+            }
 
             return isStarted;
         }
