@@ -261,6 +261,7 @@ namespace SolneDor.ServerExtensionProcessController
         
         private void Begin_WaitForRestart()
         {
+            myARE.Reset();
             //  Benachrichtig andere das delay started wurde
             OnRestartDelayStart();
 
@@ -341,10 +342,10 @@ namespace SolneDor.ServerExtensionProcessController
                 RestartTimer = new Timer(this.RestartCallback);
 
             DateTime buffer = NextScheduleProperty;
-            // Mode 1 is weekly and uses only the weekday of RestartMask. Every other non-negative
-            // mode is monthly and uses the day of the month. The scheduler arms RestartTimer and
+            // Mode 1 or RestartWeekly is weekly and uses only the weekday of RestartMask. Otherwise
+            // a non-negative mode is monthly and uses the day of the month. The scheduler arms RestartTimer and
             // returns the next due time.
-            NextScheduleProperty = RestartMode == 1 ? RestartScheduler.ScheduleWeekly(RestartTimer, RestartMask.DayOfWeek, RestartMask) : RestartScheduler.ScheduleMonthly(RestartTimer, RestartMask.Day, RestartMask);
+            NextScheduleProperty = (RestartMode == 1 || IsRestartWeekly) ? RestartScheduler.ScheduleWeekly(RestartTimer, RestartMask.DayOfWeek, RestartMask) : RestartScheduler.ScheduleMonthly(RestartTimer, RestartMask.Day, RestartMask);
             // Benachrichtige ManagerService
             if (NextScheduleProperty.Ticks != buffer.Ticks)
             {

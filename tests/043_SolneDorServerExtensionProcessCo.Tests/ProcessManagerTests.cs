@@ -66,5 +66,44 @@ namespace SolneDor.ServerExtensionProcessController.Tests
                 Directory.Delete(processPath, true);
             }
         }
+
+        [Test]
+        public void AFailedStartAndAStopBeforeTheNextStartLeaveTheChildToStartAndRestart()
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                Assert.Ignore("The child is the system's sleep program.");
+
+            string processPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(processPath);
+
+            ProcessManager manager = ProcessManager.CreateProcessController();
+            manager.ProcessPath = processPath;
+            manager.ProcessName = "sleep";
+            manager.ProcessArguments = "1";
+            manager.RestartMode = -1;
+            manager.RestartDelay = TimeSpan.FromMilliseconds(100);
+            var started = new Semaphore(0, 10);
+            manager.Message += (sender, e, message, error, ex) =>
+            {
+                if (message == "Process started.")
+                    started.Release();
+            };
+
+            try
+            {
+                Assert.IsFalse(manager.Start(false), "the program is not there yet");
+                manager.Stop();
+                File.Copy("/bin/sleep", Path.Combine(processPath, "sleep"));
+
+                Assert.IsTrue(manager.Start(false));
+                Assert.IsTrue(started.WaitOne(5000));
+                Assert.IsTrue(started.WaitOne(10000), "not restarted");
+            }
+            finally
+            {
+                manager.Stop();
+                Directory.Delete(processPath, true);
+            }
+        }
     }
 }
