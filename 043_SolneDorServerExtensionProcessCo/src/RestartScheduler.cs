@@ -73,10 +73,11 @@ namespace SolneDor.ServerExtensionProcessController
                 Log.Error("ScheduleMonthly", ex.Message);
             }
             // Clamps the day to the month's length. Example: day 31 in April becomes 30.
+            int dayThisMonth = dayInMonth;
             if (lastDayInMonth < dayInMonth)
-                dayInMonth = lastDayInMonth;
+                dayThisMonth = lastDayInMonth;
 
-            DateTime d = new DateTime(t.Year, t.Month, dayInMonth, time.Hour, time.Minute, time.Second);
+            DateTime d = new DateTime(t.Year, t.Month, dayThisMonth, time.Hour, time.Minute, time.Second);
             // If this month's date has passed, use the same day next month, clamped again for that
             // month. Example: day 31 on Jan 31 after the hour becomes Feb 28, or Feb 29 in a leap
             // year.
