@@ -540,7 +540,7 @@ namespace NetDVMSAdapter
             request += GetTokenXml();
             request += GetOutputIDXml(output);
             { // adding pulse duration
-                request += "<duration><MicroSeconds>" + ts.TotalMilliseconds.ToString() + "</MicroSeconds></duration>";
+                request += "<duration><MicroSeconds>" + (ts.TotalMilliseconds * 1000).ToString() + "</MicroSeconds></duration>";
             }
             request += "</OutputTrigger>";
             request += m_soapEnd;
@@ -851,6 +851,7 @@ namespace NetDVMSAdapter
                 m_matrixListener.OnNewCommand -= new NetDVMSLayoutParser.NetMatrixImpl.NewCommand(OnNetMatrixCommand);
                 m_matrixListener.Stop();
                 m_matrixListener = null;
+                m_iLastNetMatrixPort = -1;
             }
             if (m_Tokentimer != null)
             {

@@ -221,5 +221,44 @@ namespace NetDVMSAdapter.Tests
             CollectionAssert.AreEqual(new[] { "tilt-1", "pan-1" }, moves[0]);
             CollectionAssert.AreEqual(new[] { "zoom-1" }, moves[1]);
         }
+
+        [Test]
+        public void APushViewActivatedAgainAfterANewLoginTakesMatrixCommands()
+        {
+            int port = RecorderServerStandIn.FreePort();
+            _server.ViewGroups["g-1"] = "<viewgroup xmlns=''><groups><group displayname='Views' id='sub-1' shortcut=''><groups/><views>"
+                + "<view id='view-1' displayname='Wall' shortcut='1' viewlayouttype='VideoOS.RemoteClient.Application.Data.ViewLayouts.ViewLayout1x1, VideoOS.RemoteClient.Application'><viewitems>"
+                + "<viewitem id='vi-1' displayname='Push' shortcut='' type='VideoOS.RemoteClient.Plugin.Matrix.MatrixViewItem, VideoOS.RemoteClient.Plugin.Matrix'>"
+                + "<iteminfo matrixwindow='1' matrixport='" + port + "' matrixpassword='pw'/></viewitem>"
+                + "</viewitems><properties/></view></views><properties/></group></groups></viewgroup>";
+            Login();
+            Layout wall = ((ILayoutServer)_adapter).RootGroup().ChildGroups().Single().ChildGroups().Single().Layouts().Single();
+            wall.Activate();
+            _adapter.Logout();
+            Login();
+            var pushed = new ManualResetEvent(false);
+            ((IInfoDispatcher)_adapter).OnMessageForRecipient += msg => pushed.Set();
+
+            wall.Activate();
+            using (var client = new System.Net.Sockets.TcpClient("127.0.0.1", port))
+            {
+                byte[] command = Encoding.ASCII.GetBytes("a+b+pw+d+" + DoorGuid + "+f+g+h+i+NetMatrixMonitorEnd");
+                client.GetStream().Write(command, 0, command.Length);
+            }
+
+            Assert.IsTrue(pushed.WaitOne(5000));
+        }
+
+        [Test]
+        public void ARelayPulseSendsItsDurationInMicroseconds()
+        {
+            const string Recorder = "http://videoos.net/2/RecorderCommandService";
+            _server.Operations["OutputTrigger"] = op => "";
+            Login();
+
+            _adapter.Relays().Single().Pulse(TimeSpan.FromMilliseconds(1500));
+
+            Assert.AreEqual("1500000", _server.Sent("OutputTrigger").Single()["duration", Recorder]["MicroSeconds", Recorder].InnerText);
+        }
     }
 }
