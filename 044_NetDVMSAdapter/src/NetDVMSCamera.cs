@@ -2,6 +2,7 @@ using System;
 using System.Xml;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Globalization;
 using System.Collections.Generic;
 using Ocularis;
 using System.Threading;
@@ -607,21 +608,21 @@ namespace NetDVMSAdapter
             sb.Append("<speed>");
             sb.Append("<name>pan</name>");
             sb.Append("<value>");
-            sb.Append(Math.Abs(x).ToString());
+            sb.Append(Math.Abs(x).ToString(CultureInfo.InvariantCulture));
             sb.Append("</value>");
             sb.Append("</speed>");
 
             sb.Append("<speed>");
             sb.Append("<name>tilt</name>");
             sb.Append("<value>");
-            sb.Append((Math.Abs(y).ToString()));
+            sb.Append((Math.Abs(y).ToString(CultureInfo.InvariantCulture)));
             sb.Append("</value>");
             sb.Append("</speed>");
 
             sb.Append("<speed>");
             sb.Append("<name>zoom</name>");
             sb.Append("<value>");
-            sb.Append((Math.Abs(z).ToString()));
+            sb.Append((Math.Abs(z).ToString(CultureInfo.InvariantCulture)));
             sb.Append("</value>");
             sb.Append("</speed>");
 
@@ -714,7 +715,7 @@ namespace NetDVMSAdapter
             sb.Append("<refHeight>1000</refHeight>");
             sb.Append("<centerX>500</centerX>");
             sb.Append("<centerY>500</centerY>");
-            sb.Append("<zoom>" + ((float)zoom / 1000).ToString() + "</zoom>");
+            sb.Append("<zoom>" + ((float)zoom / 1000).ToString(CultureInfo.InvariantCulture) + "</zoom>");
             m_parentAdapter.PostSoapRequest("PTZCenter", sb.ToString(), System.TimeSpan.FromSeconds(2));
         }
 

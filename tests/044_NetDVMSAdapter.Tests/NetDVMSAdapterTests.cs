@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO.MemoryMappedFiles;
 using System.Text;
 using System.Linq;
@@ -259,6 +260,27 @@ namespace NetDVMSAdapter.Tests
             _adapter.Relays().Single().Pulse(TimeSpan.FromMilliseconds(1500));
 
             Assert.AreEqual("1500000", _server.Sent("OutputTrigger").Single()["duration", Recorder]["MicroSeconds", Recorder].InnerText);
+        }
+
+        [Test]
+        public void AJoystickMoveSendsItsSpeedsWithADecimalPointInACommaCulture()
+        {
+            _server.Operations["PTZMoveStart"] = op => "";
+            Login();
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                ((IPTZDevice)Door()).SetPanTiltJoystick(0.5f, -0.25f, 0f);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+
+            var speeds = _server.Sent("PTZMoveStart").Single()["ptzArgs", Server].ChildNodes.Cast<XmlNode>()
+                .Where(n => n.LocalName == "speed").Select(n => n.ChildNodes[1].InnerText);
+            CollectionAssert.AreEqual(new[] { "0.5", "0.25", "0" }, speeds);
         }
     }
 }
