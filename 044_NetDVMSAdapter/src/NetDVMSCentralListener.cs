@@ -176,14 +176,19 @@ namespace NetDVMSAdapter
             m_strUsername = strUser;
             m_strPassword = strPass;
 
-            ConnectToSystem();
+            if (m_inBuffer == null)
+            {
+                m_inBuffer = new byte[1024 * 5120];
+            }
 
             // A new timer is made on every Start and is left disabled. OnReceive enables it on the
             // first status or alarm reply, so the 12-second check only starts once the session is
-            // up.
+            // up. A failed connect in OnConnected enables it as well.
             m_watchDog = new System.Timers.Timer(1000.0);
             m_watchDog.Elapsed += m_watchDog_Elapsed;
             m_watchDog.AutoReset = true;
+
+            ConnectToSystem();
 
         }
 
@@ -304,6 +309,14 @@ namespace NetDVMSAdapter
                 }
 
                 Logger.WriteLine(e);
+
+                // The watchdog drops the socket and dials again after 12 seconds without an alive message.
+                // It is off when the first connect fails; it is started then, with the link counted dead.
+                if (m_watchDog != null && m_watchDog.Enabled == false)
+                {
+                    m_bIsAlive = false;
+                    m_watchDog.Enabled = true;
+                }
 
             }
 
@@ -503,6 +516,13 @@ namespace NetDVMSAdapter
                                     m_watchDog.Enabled = true;
                                 }
 
+                                // A further whole message already in the buffer is handled before reading more.
+                                if (Array.IndexOf(m_inBuffer, (byte)0, 0, m_iBytesRead) >= 0)
+                                {
+                                    i = -1;
+                                    continue;
+                                }
+
                                 //
                                 // Got an alert - process and then set another BeginReceive for more sock noise
                                 // Trusting here that C# behaves in a sane fashion with these arrays...
@@ -511,8 +531,8 @@ namespace NetDVMSAdapter
                                 m_connection.BeginReceive(m_inBuffer, m_iBytesRead, Math.Min((m_inBuffer.Length - m_iBytesRead), 128), System.Net.Sockets.SocketFlags.None, new AsyncCallback(OnReceive), m_connection);
                             }
 
-                            // Only one message is handled per callback. Any further whole message
-                            // left in the buffer waits for the next read.
+                            // In the earlier states only one message is handled per callback. Any
+                            // further whole message left in the buffer waits for the next read.
                             return;
 
                         }

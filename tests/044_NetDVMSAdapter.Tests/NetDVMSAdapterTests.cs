@@ -146,6 +146,21 @@ namespace NetDVMSAdapter.Tests
             Assert.IsTrue(fired.WaitOne(5000));
         }
 
+        [Test]
+        public void ACentralEventServiceOutOfReachIsReportedLostAndNotConnected()
+        {
+            _adapter.GetType().GetMethod("EnableEvents", new[] { typeof(int), typeof(string), typeof(string) })
+                .Invoke(_adapter, new object[] { RecorderServerStandIn.FreePort(), "admin", "123456" });
+            Assert.AreEqual(LoginResult.Success, Login());
+            var lost = new ManualResetEvent(false);
+            bool connected = false;
+            _adapter.Alerts().Single(a => a.GetDisplayName().StartsWith("Lost Status Connection")).OnAlertReceived += a => lost.Set();
+            _adapter.Alerts().Single(a => a.GetDisplayName().StartsWith("Got Status Connection")).OnAlertReceived += a => connected = true;
+
+            Assert.IsTrue(lost.WaitOne(5000), "the watchdog that dials again runs");
+            Assert.IsFalse(connected);
+        }
+
         static void WaitFor(Func<bool> condition)
         {
             for (int i = 0; i < 100 && !condition(); i++)
