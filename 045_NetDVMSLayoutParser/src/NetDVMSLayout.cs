@@ -88,8 +88,11 @@ namespace NetDVMSLayoutParser
 			    this.m_parentGroup = parentGroup;
 			    
 				// ParseLayout catches its own errors and returns false, and that result is
-				// ignored, so this method can still return true after a failed parse.
-				ParseLayout(layoutNode);
+				// passed on, so a failed parse makes this method return false.
+				if (!ParseLayout(layoutNode))
+				{
+					return false;
+				}
                 //Okay, now that we've done that, lets count our matrix windows here.
                 UpdateMatrixWindowList();
 				return true;
@@ -253,12 +256,15 @@ namespace NetDVMSLayoutParser
         {
             this.m_matrixViews.Remove(matrixWindow.SequenceID);
             int iSequenceId = matrixWindow.SequenceID;
-            foreach (NetDVMSPushVideoContent matrixView in this.m_matrixViews.Values)
+            List<NetDVMSPushVideoContent> remaining = new List<NetDVMSPushVideoContent>(this.m_matrixViews.Values);
+            this.m_matrixViews.Clear();
+            foreach (NetDVMSPushVideoContent matrixView in remaining)
             {
                 if (matrixView.SequenceID > iSequenceId)
                 {
                     matrixView.SequenceID -= 1;
                 }
+                this.m_matrixViews.Add(matrixView.SequenceID, matrixView);
             }   
         }
 
