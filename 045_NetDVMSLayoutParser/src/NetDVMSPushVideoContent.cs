@@ -120,7 +120,7 @@ namespace NetDVMSLayoutParser
             m_iPushSequenceID = GetPushWindowIndexCount() + 1;
             m_itemNode = netDVMSViewPort.m_viewNode.OwnerDocument.CreateElement("iteminfo");
             
-            // SetAttributes indexes these attributes directly, so they must exist first.
+            // SetAttributes indexes matrixwindow directly, so it must exist first.
             m_itemNode.Attributes.Append( m_itemNode.OwnerDocument.CreateAttribute("imagequality"));
             m_itemNode.Attributes.Append( m_itemNode.OwnerDocument.CreateAttribute("framerate"));
             m_itemNode.Attributes.Append( m_itemNode.OwnerDocument.CreateAttribute("maintainimageaspectratio"));
@@ -137,9 +137,9 @@ namespace NetDVMSLayoutParser
         {
             try
             {
-                m_itemNode.Attributes["imagequality"].Value = m_iQuality.ToString();
-                m_itemNode.Attributes["framerate"].Value = m_iFrameRate.ToString();
-                m_itemNode.Attributes["maintainimageaspectratio"].Value = m_bKeepAspect.ToString();
+                ((XmlElement)m_itemNode).SetAttribute("imagequality", m_iQuality.ToString());
+                ((XmlElement)m_itemNode).SetAttribute("framerate", m_iFrameRate.ToString());
+                ((XmlElement)m_itemNode).SetAttribute("maintainimageaspectratio", m_bKeepAspect.ToString());
                 m_itemNode.Attributes["matrixwindow"].Value = m_iPushSequenceID.ToString();
                 if (SequenceID == 1)
                 {

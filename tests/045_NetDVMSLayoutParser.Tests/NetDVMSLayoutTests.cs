@@ -178,6 +178,20 @@ namespace NetDVMSLayoutParser.Tests
         }
 
         [Test]
+        public void APushPaneWithoutTheOptionalVideoSettingsSavesANewPort()
+        {
+            var recorder = new Recorder(GroupInfo("g1", "Main", "false"));
+            recorder.Data["g1"] = GroupData(1, LobbyGroup.Replace(" imagequality='100' framerate='0' maintainimageaspectratio='True'/></viewitem></viewitems>", "/></viewitem></viewitems>"));
+            NetDVMSLayoutGroup root = recorder.Load();
+            var lobby = (NetDVMSLayout)LayoutNamed(Child(Child(root, "Main"), "Lobby views"), "Lobby");
+
+            ((NetDVMSPushVideoContent)lobby.Viewports().Last().GetContent()).MatrixPort = 5200;
+            root.Save();
+
+            Assert.AreEqual("5200", recorder.Saved.Single().SelectSingleNode("//iteminfo[@matrixwindow='1']/@matrixport").Value);
+        }
+
+        [Test]
         public void RefusedSaveKeepsTheChangesAndClearingThePushPaneEndsTheMatrix()
         {
             var recorder = new Recorder(GroupInfo("g1", "Main", "false"));
