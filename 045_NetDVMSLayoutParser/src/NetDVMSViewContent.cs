@@ -239,9 +239,9 @@ namespace NetDVMSLayoutParser
 
             //first remove all carousel nodes
             XmlNodeList nodes = m_itemNode.SelectNodes("carousel-item");
-            foreach (XmlNode node in nodes)
+            for (int i = nodes.Count - 1; i >= 0; i--)
             {
-                m_itemNode.RemoveChild(node);
+                m_itemNode.RemoveChild(nodes[i]);
             }
 
             foreach (CarouselEntry entry in m_carousel)
