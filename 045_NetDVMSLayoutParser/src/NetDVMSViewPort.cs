@@ -206,6 +206,7 @@ namespace NetDVMSLayoutParser
             {
                 // Clean the matrix list window info that this *was* a push object
                 m_parentLayout.RemoveMatrixView((NetDVMSPushVideoContent)m_content);
+                m_bIsMatrix = false;
             }
 
             // Remove anything that may have been there

@@ -214,5 +214,20 @@ namespace NetDVMSLayoutParser.Tests
             names.AddNamespace("server", ServerNs);
             Assert.AreEqual("5", recorder.Saved.Single().SelectSingleNode("//server:viewGroupdata/server:DataVersion", names).InnerText, "each try raises the version");
         }
+
+        [Test]
+        public void APushPaneTurnedIntoAWebPageCanBeChangedAgain()
+        {
+            var recorder = new Recorder(GroupInfo("g1", "Main", "false"));
+            recorder.Data["g1"] = GroupData(1, LobbyGroup);
+            var lobby = (NetDVMSLayout)LayoutNamed(Child(Child(recorder.Load(), "Main"), "Lobby views"), "Lobby");
+            ViewPort push = lobby.Viewports().Last();
+
+            push.CreateContent(NetDVMSViewPort.GetContentTypes().Single(c => c.m_strGuid.StartsWith("VideoOS.RemoteClient.Plugin.HtmlViewItem")));
+            push.SetCamera(recorder.Adapter.Object.GetCameraById("cam-2"));
+
+            Assert.IsFalse(lobby.IsNetMatrix());
+            StringAssert.Contains("rtsp://cam-2", lobby.GetAugaString());
+        }
     }
 }
