@@ -62,6 +62,12 @@ namespace NetDVMSLayoutParser
                 ZaldaliaMatrixClient client = new ZaldaliaMatrixClient();
                 client.m_clientSocket = clientSocket;
                 clientSocket.BeginReceive(client.m_inBuffer, client.m_iBytesRead, client.m_inBuffer.Length - client.m_iBytesRead, SocketFlags.None, new AsyncCallback(OnReceive), client);
+            }
+            catch (Exception)
+            {
+            }
+            try
+            {
                 m_serverSocket.BeginAccept(new AsyncCallback(OnAccept), this);
             }
             catch (Exception)
