@@ -19,6 +19,7 @@ namespace Veldezo.Tests
         RecorderServerStandIn _recorder;
         INVRAdapter _adapter;
         string _recorderUri;
+        string _addedRecorder = "";
         readonly Dictionary<string, List<string>> _sessions = new Dictionary<string, List<string>>();
         readonly List<KeyValuePair<string, string>> _pending = new List<KeyValuePair<string, string>>();
         bool _recorderDown;
@@ -88,7 +89,7 @@ namespace Veldezo.Tests
 
         string Configuration()
         {
-            return "<GetConfigurationResult><ServerId>" + ServerId + "</ServerId><Recorders><RecorderInfo><RecorderId>" + RecorderId + "</RecorderId>"
+            return "<GetConfigurationResult><ServerId>" + ServerId + "</ServerId><Recorders>" + _addedRecorder + "<RecorderInfo><RecorderId>" + RecorderId + "</RecorderId>"
                 + "<Name>Recorder 1</Name><WebServerUri>" + _recorderUri + "</WebServerUri>"
                 + "<Cameras><CameraInfo><Name>Lobby</Name><DeviceId>" + LobbyId + "</DeviceId>"
                 + "<CameraSecurity><Live>true</Live><Browse>true</Browse><PtzSecurity><ManualControl>true</ManualControl><PresetControl>true</PresetControl></PtzSecurity></CameraSecurity>"
@@ -205,6 +206,8 @@ namespace Veldezo.Tests
             StringAssert.Contains("@" + _recorder.Address + "/", Lobby().GetLiveUrl(), "a client outside the recorder's network uses its NAT address");
 
             _recorderUri = "http://127.0.0.3:8080/";
+            // A recorder added since the login stands first in the configuration; the one known is found by its ID.
+            _addedRecorder = "<RecorderInfo><RecorderId>7e000000-0000-4000-8000-000000000005</RecorderId><WebServerUri>http://127.0.0.4:8080/</WebServerUri></RecorderInfo>";
             ((IFailOverHostInfo)_adapter).UpdateFailoverRecorderInfo();
 
             StringAssert.Contains("@127.0.0.3:8080/", Lobby().GetLiveUrl());

@@ -1054,14 +1054,13 @@ namespace Ocularis
 					string[] Result = sRecorderURL.Split(Seps);
 					string sRecordedURL = Result[2];
 					
-					string sGUID = m_recorders[Counter].GetGuid();
-					string sCurrentURL = m_recorders[Counter].GetAddress();
+					NetEVSRecorder matched = m_recorders.Find(r => r.GetGuid() == sRecorderId);
 					//Check the GUID, The order could change
-					if (sRecorderId == sGUID)
+					if (matched != null)
 					{
-						if (sRecordedURL != sCurrentURL)
+						if (sRecordedURL != matched.GetAddress())
 						{
-							m_recorders[Counter].SetFailoverHost(sRecorderURL);
+							matched.SetFailoverHost(sRecorderURL);
 							
 						}
 					}
