@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace Veldezo
@@ -16,9 +17,9 @@ namespace Veldezo
                 XmlNode temp = node.SelectSingleNode(strNode, nsMgr);
                 if (temp != null)
                 {
-                    // Double.Parse uses the current culture, so "1.5" can fail to parse under a
-                    // culture that uses a comma for decimals.
-                    return Double.Parse(temp.InnerText);
+                    // Double.Parse uses the invariant culture, so "1.5" parses the same under any
+                    // current culture.
+                    return Double.Parse(temp.InnerText, CultureInfo.InvariantCulture);
                 }
                 return 0.0f;
             }
