@@ -40,7 +40,7 @@ namespace OcuEventMonitor
 
 		/// <summary>
 		/// NVR ID to the IDs of its cameras, filled once per Connect; a second Connect on the same
-		/// instance adds the same NVR IDs again and Dictionary.Add throws.
+		/// instance replaces the entries for the same NVR IDs.
 		/// </summary>
 		private System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> nvrsToCameras = new System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>>();
         private bool connected = false;
@@ -221,7 +221,7 @@ namespace OcuEventMonitor
                         }
                     }
 
-                    nvrsToCameras.Add(wrapper.ID, cameraIdsOfNvr);
+                    nvrsToCameras[wrapper.ID] = cameraIdsOfNvr;
 
                     // Subscribed before any connection is forced below, so no state change can be
                     // missed.
@@ -281,7 +281,8 @@ namespace OcuEventMonitor
 
                 Log("Attach delegate");
                 // Attached after both subscriptions, so updates arriving in that short gap have no
-                // handler.
+                // handler. A Connect again on the same adapter leaves it attached once.
+                _adapter.OnOcularisUpdate -= OnUpdateReceived;
                 _adapter.OnOcularisUpdate += OnUpdateReceived;
 
                 return true;

@@ -73,6 +73,18 @@ namespace OcuEventMonitor.Tests
         }
 
         [Test]
+        public void ASecondConnectConnectsAgainAndQueuesEachEventOnce()
+        {
+            Assert.That(_events.Connect(_base.Host, "admin", "admin", _logDirectory, false), Is.True);
+            Assert.That(_events.Connect(_base.Host, "admin", "admin", _logDirectory, false), Is.True);
+
+            _base.Send(new CameraEventMessage { CameraID = Gate, Code = 101, Name = "Motion", Occurred = DateTime.UtcNow });
+            _base.Send(new CameraEventMessage { CameraID = Lobby, Code = 101, Name = "Motion", Occurred = DateTime.UtcNow });
+
+            Assert.That(new[] { NextEvent().deviceId, NextEvent().deviceId }, Is.EqualTo(new[] { Gate, Lobby }));
+        }
+
+        [Test]
         public void ACameraStatusIsQueuedOnlyWhenItChanges()
         {
             Assert.That(_events.Connect(_base.Host, "admin", "admin", _logDirectory, true), Is.True);
