@@ -49,12 +49,12 @@ namespace OcularisSharedTools
 
                     AccessControlList acl = new AccessControlList();
 
-                    acl.Add(new AccessControlEntry(new Trustee("Everyone"), GenericAccessRights.All, StandardAccessRights.All, AccessControlEntryType.Allow));
-                    acl.Add(new AccessControlEntry(new Trustee("ANONYMOUS LOGON"), GenericAccessRights.All, StandardAccessRights.All, AccessControlEntryType.Allow));
+                    acl.Add(new MessageQueueAccessControlEntry(new Trustee("Everyone"), MessageQueueAccessRights.WriteMessage, AccessControlEntryType.Allow));
+                    acl.Add(new MessageQueueAccessControlEntry(new Trustee("ANONYMOUS LOGON"), MessageQueueAccessRights.WriteMessage, AccessControlEntryType.Allow));
                     acl.Add(new AccessControlEntry(new Trustee(Environment.UserName), GenericAccessRights.All, StandardAccessRights.All, AccessControlEntryType.Allow));
 
                     queue.SetPermissions(acl);
-                    queue.SetPermissions(new MessageQueueAccessControlEntry(new Trustee("ANONYMOUS LOGON"), MessageQueueAccessRights.FullControl, AccessControlEntryType.Allow));
+                    queue.SetPermissions(new MessageQueueAccessControlEntry(new Trustee("ANONYMOUS LOGON"), MessageQueueAccessRights.WriteMessage, AccessControlEntryType.Allow));
                 }
             }
             catch (Exception e)

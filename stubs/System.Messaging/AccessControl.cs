@@ -11,6 +11,7 @@ namespace System.Messaging
 
     public enum MessageQueueAccessRights
     {
+        WriteMessage = 0x4,
         FullControl = 0xF003F
     }
 
