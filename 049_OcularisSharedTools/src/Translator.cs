@@ -202,11 +202,13 @@ namespace OcularisSharedTools
 
         /// <summary>
         /// Matches the displayed native name exactly (case-sensitive) and returns the folder name;
-        /// unknown names and a null Languages fall back differently: unknown gives "English", but
-        /// Languages is null until Initialize runs and would throw.
+        /// unknown names give "English", and the language list is built here if Initialize has
+        /// not run yet.
         /// </summary>
         public static string GetLanguageID(string languageName)
         {
+            if (Languages == null)
+                InitLanguages();
             foreach (Language L in Languages)
             {
                 if (L.m_strName.Equals(languageName))
