@@ -42,7 +42,7 @@ namespace OculUtilities
 
     /// <summary>
     /// Creates the root key of the Symmetry plugin and overwrites its security
-    /// so everyone has full control in all subkeys
+    /// so everyone can read, write and delete values and subkeys in all subkeys
     /// </summary>
     public bool CreateRootWritable()
     {
@@ -56,7 +56,7 @@ namespace OculUtilities
         {
           RegistrySecurity fileSecurity = key.GetAccessControl();
           RegistryAccessRule rule = new RegistryAccessRule(everyone.ToString(),
-                                                                        RegistryRights.FullControl,
+                                                                        RegistryRights.ReadKey | RegistryRights.WriteKey | RegistryRights.Delete,
                                                                         InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit,
                                                                         PropagationFlags.None,
                                                                         AccessControlType.Allow);
