@@ -255,5 +255,5 @@ namespace GarneRia
 	/// Delegate for creating GUID
 	/// </summary>
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-    public delegate void CreateGuidFxn([In][MarshalAs(UnmanagedType.LPArray, SizeConst = 16)] byte[] guid);
+    public delegate void CreateGuidFxn([In, Out][MarshalAs(UnmanagedType.LPArray, SizeConst = 16)] byte[] guid);
 }
