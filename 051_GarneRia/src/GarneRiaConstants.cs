@@ -474,7 +474,7 @@ namespace GarneRia
     }
 
     /// <summary>
-    /// The explicit size of 48 exactly holds 4 bytes of count plus nine 8-byte direction entries (4
+    /// The explicit size of 48 holds 4 bytes of count plus five 8-byte direction entries (4
     /// + 9×8 = 76 would not fit), so it holds only as many entries as fit in 44 bytes;
     /// flowDescriptionCount tells how many are valid.
     /// </summary>
@@ -484,7 +484,7 @@ namespace GarneRia
         [FieldOffset(0)]
         public uint flowDescriptionCount;
         [FieldOffset(4)]
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 9)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 5)]
         public OV_FlowViolationEventDirection[] flowDirection;
     }
 
