@@ -553,9 +553,9 @@ namespace GarneRia
                 all[i, 1] = rgb[i * 3 + 1];
                 all[i, 2] = rgb[i * 3 + 2];
 
-                all[i, 3] = (byte)(0.299 * all[i, 2] + 0.587 * all[i, 1] + 0.144 * all[i, 0]);
-                all[i, 4] = (byte)(0.493 * (all[i, 0] - all[i, 4]));
-                all[i, 5] = (byte)(0.877 * (all[i, 2] - all[i, 4]));
+                all[i, 3] = (byte)(0.299 * all[i, 2] + 0.587 * all[i, 1] + 0.114 * all[i, 0]);
+                all[i, 4] = (byte)(0.493 * (all[i, 0] - all[i, 3]));
+                all[i, 5] = (byte)(0.877 * (all[i, 2] - all[i, 3]));
 
             }
 
@@ -1011,7 +1011,8 @@ namespace GarneRia
             Marshal.Copy(DefaultGuid.value, 0, pviewid, 16);
             debug = "Set ViewID " + OVLib.SetDefaultViewID(ovTheHandle, pviewid) + "\n";
             _log.Debug("SetDefaultID: " + Guid2String(DefaultGuid));
-            allPointers.Add(pviewid);
+            if (!allPointers.Contains(pviewid))
+                allPointers.Add(pviewid);
             return debug;
         }
 

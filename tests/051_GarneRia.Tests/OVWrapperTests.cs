@@ -36,5 +36,13 @@ namespace GarneRia.Tests
             Assert.AreEqual(0.675f, BitConverter.ToSingle(description, 12));
             Assert.AreEqual((int)OV_LINE_CROSS_DIRECTION.ANY_DIRECTION, BitConverter.ToInt32(description, 16));
         }
+
+        [Test]
+        public void AGreyPixelConvertsToItsGreyAsLumaAndNoChroma()
+        {
+            byte[,] all = new OVWrapper().RGBArray2All(new byte[] { 100, 100, 100 });
+
+            Assert.AreEqual(new byte[] { 100, 0, 0 }, new[] { all[0, 3], all[0, 4], all[0, 5] });
+        }
     }
 }
