@@ -769,6 +769,12 @@ namespace GarneRia
         [DllImport("ObjectVideoOnBoard.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern Int32 OV_GetRulesForView(IntPtr ovHandle, OV_GUID ViewID, out OV_Rule[] RuleBuffer, Int32 MaxRules);
 
+        /// <summary>
+        /// Gets the rules for view into a caller-sized unmanaged buffer.
+        /// </summary>
+        [DllImport("ObjectVideoOnBoard.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "OV_GetRulesForView")]
+        private static extern Int32 OV_GetRulesForViewBuffer(IntPtr ovHandle, OV_GUID ViewID, IntPtr pRuleBuffer, Int32 MaxRules);
+
 
         /// <summary>
         /// Gets the rules for view.
@@ -2367,9 +2373,25 @@ namespace GarneRia
         /// <returns>The rule buffer's count.</returns>
         public Int32 GetRulesForView(IntPtr ovHandle, OV_GUID ViewID, out OV_Rule[] RuleBuffer, int MaxRules)
         {
-            // This overload marshals the rule buffer as an out array. Use the IntPtr overload when
-            // the caller owns the memory.
-            return OV_GetRulesForView(ovHandle, ViewID, out RuleBuffer, MaxRules);
+            // This overload fills an unmanaged buffer sized for MaxRules rules and copies the
+            // returned rules into a managed array. Use the IntPtr overload when the caller owns
+            // the memory.
+            int ruleSize = Marshal.SizeOf(typeof(OV_Rule));
+            IntPtr pBuffer = Marshal.AllocHGlobal(ruleSize * MaxRules);
+            try
+            {
+                Int32 count = OV_GetRulesForViewBuffer(ovHandle, ViewID, pBuffer, MaxRules);
+                RuleBuffer = new OV_Rule[Math.Max(0, Math.Min(count, MaxRules))];
+                for (int i = 0; i < RuleBuffer.Length; i++)
+                {
+                    RuleBuffer[i] = (OV_Rule)Marshal.PtrToStructure(new IntPtr(pBuffer.ToInt64() + (long)i * ruleSize), typeof(OV_Rule));
+                }
+                return count;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(pBuffer);
+            }
         }
 
 
