@@ -93,7 +93,9 @@ namespace SolneDor.DVRPluginBase
 
         public static bool CheckValueLongToDateTime(long time)
         {
-            long value = Timebase + (time * Tickfactor);
+            long value;
+            try { value = checked(Timebase + (time * Tickfactor)); }
+            catch (OverflowException) { return false; }
             // Both bounds are exclusive, so the exact minimum and maximum DateTime values are
             // rejected.
             if ((value > DateTime.MinValue.Ticks) && (value < DateTime.MaxValue.Ticks))

@@ -101,9 +101,9 @@ namespace SolneDor.ACSPluginBase
         /// <returns></returns>
         public static bool CheckValueLongToDateTime(long time)
         { 
-		    // time * Tickfactor can overflow long silently for very large inputs, producing a
-		    // wrapped value before the range check.
-		    long dt = Timebase + (time*Tickfactor);
+		    long dt;
+		    try { dt = checked(Timebase + (time*Tickfactor)); }
+		    catch (OverflowException) { return false; }
 		    // Strict bounds reject the exact MinValue and MaxValue ticks.
 		    if( (dt>DateTime.MinValue.Ticks) && (dt<DateTime.MaxValue.Ticks) )
 		    {

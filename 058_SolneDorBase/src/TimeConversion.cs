@@ -165,9 +165,9 @@ namespace SolneDor.Base
         /// <param name="time">long value which is supposed to be a valid date time</param>
         public static bool CheckValueLongToDateTime(long time)
         {
-            // The multiplication can overflow without a check and wrap, so very large inputs can
-            // give a wrong answer.
-            long TimebaseAndTimeTickfactor = Timebase + (time * Tickfactor);
+            long TimebaseAndTimeTickfactor;
+            try { TimebaseAndTimeTickfactor = checked(Timebase + (time * Tickfactor)); }
+            catch (OverflowException) { return false; }
             return TimebaseAndTimeTickfactor > DateTime.MinValue.Ticks && TimebaseAndTimeTickfactor < DateTime.MaxValue.Ticks;
         }
 

@@ -26,6 +26,7 @@ namespace Lanratra.Shared.Tests
             Assert.AreEqual(DateTime.MinValue, TimeConversion.LongToDateTime(long.MinValue, PlusTwo));
             Assert.IsTrue(TimeConversion.CheckValueLongToDateTime(0));
             Assert.IsFalse(TimeConversion.CheckValueLongToDateTime(300000000000000));
+            Assert.IsFalse(TimeConversion.CheckValueLongToDateTime(long.MaxValue), "the maximum-time sentinel is no date");
             Assert.IsTrue(TimeConversion.IsMaxTime(TimeConversion.MaxAsLong));
             Assert.IsFalse(TimeConversion.IsMaxTime(TimeConversion.NowAsLong));
         }

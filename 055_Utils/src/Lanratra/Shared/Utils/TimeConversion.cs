@@ -73,7 +73,9 @@ namespace Lanratra.Shared.Utils
 
         public static bool CheckValueLongToDateTime(long time)
         {
-            long ticks = TimeConversion.Timebase + (time * TimeConversion.Tickfactor);
+            long ticks;
+            try { ticks = checked(TimeConversion.Timebase + (time * TimeConversion.Tickfactor)); }
+            catch (OverflowException) { return false; }
             // Both bounds are exclusive, so MinValue and MaxValue themselves report false.
             return ticks > DateTime.MinValue.Ticks && ticks < DateTime.MaxValue.Ticks;
         }
