@@ -252,26 +252,30 @@ namespace SolneDor.Base
         {
             try
             {
-                DirectorySearcher directorySearcher = new DirectorySearcher();
-                // The user-supplied value is escaped so characters like '*' or '(' cannot change
-                // the meaning of the LDAP filter.
-                directorySearcher.Filter = "(&(objectCategory=user)(" + key + "=" + EscapeLdapFilterValue(name) + "))";
-                SearchResultCollection results = directorySearcher.FindAll();
-                // Exactly one match is required; zero and several matches map to distinct error
-                // codes.
-                if (results.Count == 0)
+                using (DirectorySearcher directorySearcher = new DirectorySearcher())
                 {
-                    Log.Info(nameof(GetDirectoryEntryForUser), "No matching entry found for " + key + " = " + name);
-                    return new MethodResult<DirectoryEntry>(new Error(ErrorCode.AutPADNoEntry));
-                }
+                    // The user-supplied value is escaped so characters like '*' or '(' cannot change
+                    // the meaning of the LDAP filter.
+                    directorySearcher.Filter = "(&(objectCategory=user)(" + key + "=" + EscapeLdapFilterValue(name) + "))";
+                    using (SearchResultCollection results = directorySearcher.FindAll())
+                    {
+                        // Exactly one match is required; zero and several matches map to distinct error
+                        // codes.
+                        if (results.Count == 0)
+                        {
+                            Log.Info(nameof(GetDirectoryEntryForUser), "No matching entry found for " + key + " = " + name);
+                            return new MethodResult<DirectoryEntry>(new Error(ErrorCode.AutPADNoEntry));
+                        }
 
-                if (results.Count > 1)
-                {
-                    Log.Info(nameof(GetDirectoryEntryForUser), "Too many matching entries found for " + key + " = " + name);
-                    return new MethodResult<DirectoryEntry>(new Error(ErrorCode.AutPADManyEntries));
-                }
+                        if (results.Count > 1)
+                        {
+                            Log.Info(nameof(GetDirectoryEntryForUser), "Too many matching entries found for " + key + " = " + name);
+                            return new MethodResult<DirectoryEntry>(new Error(ErrorCode.AutPADManyEntries));
+                        }
 
-                return new MethodResult<DirectoryEntry>(results[0].GetDirectoryEntry());
+                        return new MethodResult<DirectoryEntry>(results[0].GetDirectoryEntry());
+                    }
+                }
             }
             catch (Exception e)
             {
