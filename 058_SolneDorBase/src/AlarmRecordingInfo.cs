@@ -66,7 +66,7 @@ namespace SolneDor.Base
         {
             unchecked
             {
-                return (17 * 23 + this.Start.GetHashCode()) * 23 + this.Stop.GetHashCode();
+                return 17 * 23 + this.Start.GetHashCode();
             }
         }
     }
