@@ -40,7 +40,7 @@ namespace SolneDor.Base
                         }
                     }
                     _state = ContainerState.CAN_WRITE;
-                    Monitor.Pulse(_syncRoot);
+                    Monitor.PulseAll(_syncRoot);
                     return _contentProperty;
                 }
             }
@@ -48,13 +48,13 @@ namespace SolneDor.Base
             {
                 lock (_syncRoot)
                 {
-                    if (_state != ContainerState.CAN_WRITE)
+                    while (_state != ContainerState.CAN_WRITE)
                     {
                         try
                         {
-                            // A write waits with no timeout. A single wait is not looped, so a
-                            // wake-up meant for another thread can let the write proceed while the
-                            // slot is still full.
+                            // A write waits with no timeout. The wait is repeated until the slot
+                            // is free, so a wake-up meant for another thread does not let the
+                            // write proceed while the slot is still full.
                             Monitor.Wait(_syncRoot);
                         }
                         catch (ThreadAbortException)
@@ -66,7 +66,7 @@ namespace SolneDor.Base
                     }
                     _contentProperty = value;
                     _state = ContainerState.CAN_READ;
-                    Monitor.Pulse(_syncRoot);
+                    Monitor.PulseAll(_syncRoot);
                 }
             }
         }
