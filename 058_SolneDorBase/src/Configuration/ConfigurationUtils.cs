@@ -123,6 +123,7 @@ namespace SolneDor.Base.Configuration
 			catch (Exception e)
 			{
 				Log.Error("StoreToFile", "Cannot serialize Configuration " + e);
+				return false;
 			}
 			finally
 			{
