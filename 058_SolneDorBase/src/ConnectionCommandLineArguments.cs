@@ -87,7 +87,7 @@ namespace SolneDor.Base
     public bool IsAdLoginValid { get; private set; }
 
     /// <summary>
-    /// Setting this marks it valid, so Create emits the bare switch even when the value is false.
+    /// Setting this marks it valid; Create emits the bare switch only when the value is true.
     /// </summary>
     public bool AutoActiveDirectoryLogin
     {
@@ -109,11 +109,13 @@ namespace SolneDor.Base
       User = ParseString(arguments, ARGUMENT_USER);
 
       Password = ParseString(arguments, ARGUMENT_PASSWORD);
+      PasswordProtected = ParseString(arguments, ARGUMENT_PASSWORD_PROTECTED);
       // A protected password takes over from the plain one; the plain value is passed in as the
       // fallback for when pp: is absent.
       Password = ParseStringProtected(arguments, ARGUMENT_PASSWORD_PROTECTED, Password);
 
       Password2 = ParseString(arguments, ARGUMENT_PASSWORD2);
+      PasswordProtected2 = ParseString(arguments, ARGUMENT_PASSWORD_PROTECTED2);
       // Same precedence as the first password: pp2: takes over from pass2:.
       Password2 = ParseStringProtected(arguments, ARGUMENT_PASSWORD_PROTECTED2, Password2);
 
@@ -140,16 +142,16 @@ namespace SolneDor.Base
       AppendToCreate(builder, IsAdLoginValid, ARGUMENT_ACTIVE_DIRECTORY_LOGIN, ActiveDirectoryLogin);
 
       // The switch has no value, so null is passed.
-      AppendToCreate(builder, IsAutoAdLoginValid, ARGUMENT_AUTOMATIC_ACTIVE_DIRECTORY_LOGIN, null);
+      AppendToCreate(builder, IsAutoAdLoginValid && AutoActiveDirectoryLogin, ARGUMENT_AUTOMATIC_ACTIVE_DIRECTORY_LOGIN, null);
 
       AppendToCreate(builder, IsUserValid, ARGUMENT_USER, User);
 
-      // Both the plain and the protected password are written when both are set.
-      AppendToCreate(builder, IsPasswordValid, ARGUMENT_PASSWORD, Password);
+      // A plain password is written only when no protected one is set, since the protected one takes over.
+      AppendToCreate(builder, IsPasswordValid && !IsPasswordProtectedValid, ARGUMENT_PASSWORD, Password);
 
       AppendToCreate(builder, IsPasswordProtectedValid, ARGUMENT_PASSWORD_PROTECTED, PasswordProtected);
 
-      AppendToCreate(builder, IsPassword2Valid, ARGUMENT_PASSWORD2, Password2);
+      AppendToCreate(builder, IsPassword2Valid && !IsPasswordProtected2Valid, ARGUMENT_PASSWORD2, Password2);
 
       AppendToCreate(builder, IsPasswordProtected2Valid, ARGUMENT_PASSWORD_PROTECTED2, PasswordProtected2);
     }
