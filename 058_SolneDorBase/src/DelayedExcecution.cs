@@ -23,6 +23,7 @@ namespace SolneDor.Base
 		private readonly long _delay;
 		private readonly long _maximumDelay;
 		private Timer _timer;
+		private readonly object _timerLock = new object ();
 
 		/// <summary>
 		/// Time of first request for execution (ticks = int64 = long)
@@ -72,10 +73,14 @@ namespace SolneDor.Base
 				// is left alone.
 				if ( newDueTime > 0 || !_timerRunning )
 				{
-					_timerRunning = true;
-					// Period -1 makes the timer one-shot; it fires once per scheduled due time and
-					// must be rearmed by the next request.
-					_timer.Change ( newDueTime, -1 );
+					lock ( _timerLock )
+					{
+						if ( _isDisposed || _timer == null ) return;
+						_timerRunning = true;
+						// Period -1 makes the timer one-shot; it fires once per scheduled due time and
+						// must be rearmed by the next request.
+						_timer.Change ( newDueTime, -1 );
+					}
 				}
 			}
 		}
@@ -206,15 +211,18 @@ namespace SolneDor.Base
 
 		public void Dispose ()
 		{
-			_isDisposed = true;
-
-			if ( _timer != null )
+			lock ( _timerLock )
 			{
-				// Setting the due time to zero before disposing releases the timer; the disposed
-				// flag makes any callback already queued return early.
-				_timer.Change ( 0, 0 );
-				_timer.Dispose ();
-				_timer = null;
+				_isDisposed = true;
+
+				if ( _timer != null )
+				{
+					// Setting the due time to zero before disposing releases the timer; the disposed
+					// flag makes any callback already queued return early.
+					_timer.Change ( 0, 0 );
+					_timer.Dispose ();
+					_timer = null;
+				}
 			}
 		}
 
