@@ -251,9 +251,8 @@ namespace SolneDor.Base
         /// <returns>The number of workbooks or -1 if the instance is not initialized with a <code>InitExcelReader()</code> function.</returns>
         public int GetNumberOfWorkbooks()
         {
-            // Stays -1 until SetCurrentWorkSheet has selected a sheet, even when a workbook is
-            // open.
-            if (_excelWorkSheet != null)
+            // Stays -1 until InitExcelReader has opened a workbook.
+            if (_excelWorkbook != null)
             {
                 return _excelWorkbook.Worksheets.Count;
             }
