@@ -214,9 +214,9 @@ namespace SolneDor.Base
                 {
                     _countUsedSheets++;
                     // Sheet indexes are 1-based. Existing default sheets are reused by position;
-                    // once the counter reaches the sheet count, a new sheet is appended after the
+                    // once the counter passes the sheet count, a new sheet is appended after the
                     // previous one.
-                    if (_countUsedSheets >= _excelWorkbook.Worksheets.Count)
+                    if (_countUsedSheets > _excelWorkbook.Worksheets.Count)
                     {
                         // if all sheets are used create a new sheet
                         _excelWorkSheet = (dynamic)(_excelWorkbook.Worksheets.Add(
@@ -363,7 +363,7 @@ namespace SolneDor.Base
             {
                 try
                 {
-                    Microsoft.Office.Interop.Excel.Range range = _excelWorkSheet[start, end] as Microsoft.Office.Interop.Excel.Range;
+                    Microsoft.Office.Interop.Excel.Range range = _excelWorkSheet.get_Range(start, end) as Microsoft.Office.Interop.Excel.Range;
                     range.WrapText = format.Wraptext;
 
                     range.Font.Bold = format.Bold;
@@ -450,9 +450,9 @@ namespace SolneDor.Base
                 // Close the connection with the excel sheet to unlock the excel file
                 if (_excelWorkbook != null)
                 {
-                    // Called without arguments for saving; an unsaved workbook may prompt, which
-                    // is why SaveWorkbook saves first.
-                    _excelWorkbook.Close(Type.Missing, Type.Missing, Type.Missing);
+                    // Closed without saving so no prompt appears; SaveWorkbook saves before this
+                    // is called.
+                    _excelWorkbook.Close(false, Type.Missing, Type.Missing);
                 }
 
                 // release all com-objects

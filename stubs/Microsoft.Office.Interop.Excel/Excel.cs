@@ -95,7 +95,7 @@ namespace Microsoft.Office.Interop.Excel
         Range UsedRange { get; }
 
         /// <summary>The range spanning from Cell1 to Cell2.</summary>
-        Range this[object Cell1, object Cell2] { get; }
+        Range get_Range(object Cell1, object Cell2);
     }
 
     public enum XlHAlign
