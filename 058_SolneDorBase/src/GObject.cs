@@ -83,7 +83,7 @@ namespace SolneDor.Base
                 {
                     return 0;
                 }
-                return _childValues.Count;
+                return _childValues?.Count ?? 0;
             }
         }
 
@@ -531,7 +531,7 @@ namespace SolneDor.Base
         {
             if (IsSimple)
             {
-                return SimpleValue.GetHashCode();
+                return SimpleValue?.GetHashCode() ?? 0;
             }
             else
             {
