@@ -7,6 +7,7 @@ using System.Xml.Serialization;
 using NUnit.Framework;
 using SolneDor.Base.Arh;
 using SolneDor.Base.Configuration;
+using SolneDor.Base.Joystick;
 using SolneDor.Base.PluginSystem;
 
 namespace SolneDor.Base.Tests
@@ -93,6 +94,14 @@ namespace SolneDor.Base.Tests
             Assert.IsTrue(new Error(-23000).IsInRange(-23999, -23000));
             Assert.IsFalse(new Error(-24000).IsInRange(-23999, -23000));
             StringAssert.EndsWith("(-20220)", Error.STD_ERR_COM_BADRESPONSE.ToString());
+        }
+
+        [Test]
+        public void AHidInstanceIsTheSectionBetweenTheLastTwoSeparators()
+        {
+            var id = HidInstanceIdentifier.FromDevicePathName(@"\\?\HID#VID_046D&PID_C215#7&30133f93&0&0000#{4d1e55b2-f16f-11cf-88cb-001111000030}");
+
+            Assert.AreEqual("7&30133f93&0&0000", id.ToString());
         }
 
         [Test]

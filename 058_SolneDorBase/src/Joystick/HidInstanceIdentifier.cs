@@ -40,7 +40,7 @@ namespace SolneDor.Base.Joystick
             // Start searching one character before the last '#', so the same '#' is not found
             // again and the preceding separator is located instead.
             var startIdx = devicePathName.LastIndexOf('#', endIdx - 1);
-            return new HidInstanceIdentifier(devicePathName.Substring(startIdx + 1, endIdx - startIdx));
+            return new HidInstanceIdentifier(devicePathName.Substring(startIdx + 1, endIdx - startIdx - 1));
         }
 
         public static bool TryGetFromDirectInputInstanceGuid(Guid configProductGuid, Guid configInstanceGuid, out HidInstanceIdentifier hidInstanceId)
