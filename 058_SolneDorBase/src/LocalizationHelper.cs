@@ -172,8 +172,8 @@ namespace SolneDor.Base
         {
             CultureInfo neutral = ci;
             // Walks up Parent until a neutral culture appears, so for example "de-at" resolves to
-            // "de". The invariant culture is neutral, which ends the loop at the top of the chain.
-            while (neutral != null && !neutral.IsNeutralCulture)
+            // "de". The loop also ends at the invariant culture, the top of the chain.
+            while (neutral != null && !neutral.IsNeutralCulture && !CulturesEqual(neutral, CultureInfo.InvariantCulture))
             {
                 neutral = neutral.Parent;
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.IO.Abstractions;
 using System.IO.Compression;
@@ -102,6 +103,12 @@ namespace SolneDor.Base.Tests
             var id = HidInstanceIdentifier.FromDevicePathName(@"\\?\HID#VID_046D&PID_C215#7&30133f93&0&0000#{4d1e55b2-f16f-11cf-88cb-001111000030}");
 
             Assert.AreEqual("7&30133f93&0&0000", id.ToString());
+        }
+
+        [Test, Timeout(10000)]
+        public void TheInvariantCultureGetsTheEmptyLanguageFolder()
+        {
+            Assert.AreEqual(string.Empty, LocalizationHelper.GetCultureSubDirectoryName(CultureInfo.InvariantCulture));
         }
 
         [Test]
