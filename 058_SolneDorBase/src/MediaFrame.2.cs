@@ -208,11 +208,22 @@ public struct MediaFrame
     {
         byte[] headerBuffer = CreateMediaFrameHeader(mediaFrame);
         // The new buffer is header plus payload. This requires FrameData to be a byte array
-        // holding at least DataLength bytes. When segments are set, the copy still reads from the
-        // start of FrameData and not from the segment offsets.
+        // holding at least DataLength bytes. When segments are set, the copy reads from the
+        // segment arrays at their offsets.
         byte[] dataBuffer = new byte[mediaFrame.DataLength + headerBuffer.Length];
         Buffer.BlockCopy(headerBuffer, 0, dataBuffer, 0, headerBuffer.Length);
-        Buffer.BlockCopy(mediaFrame.FrameData as byte[], 0, dataBuffer, headerBuffer.Length, mediaFrame.DataLength);
+        if (mediaFrame.MediaFrameDataArraySegment.Count > 0)
+        {
+            Buffer.BlockCopy(mediaFrame.MediaFrameDataArraySegment.Array, mediaFrame.MediaFrameDataArraySegment.Offset, dataBuffer, headerBuffer.Length, mediaFrame.MediaFrameDataArraySegment.Count);
+            if (mediaFrame.MediaFrameDataArraySegment2.Count > 0)
+            {
+                Buffer.BlockCopy(mediaFrame.MediaFrameDataArraySegment2.Array, mediaFrame.MediaFrameDataArraySegment2.Offset, dataBuffer, headerBuffer.Length + mediaFrame.MediaFrameDataArraySegment.Count, mediaFrame.MediaFrameDataArraySegment2.Count);
+            }
+        }
+        else
+        {
+            Buffer.BlockCopy(mediaFrame.FrameData as byte[], 0, dataBuffer, headerBuffer.Length, mediaFrame.DataLength);
+        }
         // After this FrameData holds the header too, so DataLength now includes the 16 header
         // bytes. Calling this method twice would nest a second header.
         mediaFrame.FrameData = dataBuffer;
