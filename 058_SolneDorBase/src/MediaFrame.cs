@@ -397,10 +397,9 @@ namespace SolneDor.Base
             ByteArraySerializer.PutIntX(65, mediaFrameHeader, 1, ref offset); // Header Version
 
             // Audio is detected by a non-zero AudioBitrate, not by frame type. The sample rate is
-            // cast to short before it is written, so rates above 32767 wrap; 44100, for example,
-            // becomes -21436.
+            // written as a full 4-byte value.
             if (mediaFrame.AudioBitrate != 0) // Placing audio sample rate instead of width and height, if it's an audio frame
-                ByteArraySerializer.PutIntX((short)mediaFrame.AudioSampleRate, mediaFrameHeader, 4, ref offset);
+                ByteArraySerializer.PutIntX(mediaFrame.AudioSampleRate, mediaFrameHeader, 4, ref offset);
             else
             {
                 ByteArraySerializer.PutIntX((short)mediaFrame.Width, mediaFrameHeader, 2, ref offset);
@@ -415,14 +414,14 @@ namespace SolneDor.Base
 
             offset += 2; // Padding: Audiobitrate is longer then 8 bit
 
-            // DataLength counts both segments when they are set, but the appending method copies
-            // from FrameData, so both must describe the same bytes.
+            // DataLength counts both segments when they are set, and the appending method then
+            // copies from those segments.
             ByteArraySerializer.PutIntX(mediaFrame.DataLength, mediaFrameHeader, 4, ref offset);
             return mediaFrameHeader;
         }
 
         /// <summary>
-        /// FrameData must be a byte[] of at least DataLength bytes, or the cast or copy throws. The
+        /// Without segments, FrameData must be a byte[] of at least DataLength bytes, or the cast or copy throws. The
         /// old array is replaced, while DataArray and the segments still point at it.
         /// </summary>
         public static void CreateAndAddMediaFrameHeader(ref MediaFrame mediaFrame)
@@ -430,7 +429,16 @@ namespace SolneDor.Base
             byte[] mediaFrameHeader = CreateMediaFrameHeader(mediaFrame);
             byte[] dataArray = new byte[mediaFrame.DataLength + mediaFrameHeader.Length];
             Buffer.BlockCopy(mediaFrameHeader, 0, dataArray, 0, mediaFrameHeader.Length);
-            Buffer.BlockCopy((byte[])mediaFrame.FrameData, 0, dataArray, mediaFrameHeader.Length, mediaFrame.DataLength);
+            ArraySegment<byte> segment1 = mediaFrame.MediaFrameDataArraySegment;
+            ArraySegment<byte> segment2 = mediaFrame.MediaFrameDataArraySegment2;
+            if (segment1.Count > 0)
+            {
+                Buffer.BlockCopy(segment1.Array, segment1.Offset, dataArray, mediaFrameHeader.Length, segment1.Count);
+                if (segment2.Count > 0)
+                    Buffer.BlockCopy(segment2.Array, segment2.Offset, dataArray, mediaFrameHeader.Length + segment1.Count, segment2.Count);
+            }
+            else
+                Buffer.BlockCopy((byte[])mediaFrame.FrameData, 0, dataArray, mediaFrameHeader.Length, mediaFrame.DataLength);
             mediaFrame.FrameData = dataArray;
         }
 

@@ -174,6 +174,25 @@ namespace SolneDor.Base.Tests
             CollectionAssert.AreEqual(new[] { 7, -8 }, read.GetChildAt(5).GetChildAt(1).AsInt4Array);
         }
 
+        [Test]
+        public void AnAudioFrameGetsItsSampleRateAndSegmentPayloadBehindTheHeader()
+        {
+            byte[] buffer = { 9, 9, 1, 2, 3, 4, 9 };
+            var frame = new MediaFrame(buffer, 0, FrameType.MPEG4_FRAME_TYPE_IFRAME, Error.OK)
+            {
+                AudioBitrate = 128,
+                AudioSampleRate = 44100,
+                MediaCodec = MediaCodec.PCM,
+                MediaFrameDataArraySegment = new ArraySegment<byte>(buffer, 2, 4)
+            };
+
+            MediaFrame.CreateAndAddMediaFrameHeader(ref frame);
+
+            byte[] data = (byte[])frame.FrameData;
+            Assert.AreEqual(44100, ByteArraySerializer.ReadInt4(data, 4));
+            CollectionAssert.AreEqual(new byte[] { 1, 2, 3, 4 }, data.Skip(16));
+        }
+
         private string CreateZip(params (string Name, string Text)[] entries)
         {
             string zip = Path.Combine(_dir, "test.zip");
