@@ -104,7 +104,7 @@ namespace SolneDor.Base
             foreach (Range c in cRanges)
             {
                 if (r == null)
-                    r = new Range(c.InstallationID, c.ID, c.IsRecording, c.Start, c.Stop);
+                    r = new Range(c.InstallationID, c.ID, c.IsRecording, c.Start, c.Stop).Combine(c);
                 else
 					// +1 because Intersects does Contains(Start, tolerance)
                     if (r.Intersects(c, tolerance + 1))
@@ -112,7 +112,7 @@ namespace SolneDor.Base
                     else
                     {
                         cRangesTemp.Add(r);
-                        r = new Range(c.InstallationID, c.ID, c.IsRecording, c.Start, c.Stop);
+                        r = new Range(c.InstallationID, c.ID, c.IsRecording, c.Start, c.Stop).Combine(c);
                     }
             }
             // The list was non-empty, so r is never null here.
