@@ -100,7 +100,7 @@ namespace SolneDor.Base
 				{
 					_timeCounter = 0;
 				}
-				foreach (var remoteTimer in _remoteObjectList)
+				foreach (var remoteTimer in _remoteObjectList.ToArray())
 				{
 					if (remoteTimer.ObjectID != UNKNOWN)
 					{
