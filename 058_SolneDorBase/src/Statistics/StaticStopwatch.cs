@@ -116,13 +116,16 @@ namespace SolneDor.Base.Statistics
         /// </summary>
         private static StopwatchWrapper GetStopwatchWrapper(string category, string name)
         {
-            var watchWrapper = Stopwatches.Find(watch => watch.Category.Equals(category) && watch.Name.Equals(name));
-            if (watchWrapper == null)
+            lock (Stopwatches)
             {
-                watchWrapper = new StopwatchWrapper(category, name);
-                Stopwatches.Add(watchWrapper);
+                var watchWrapper = Stopwatches.Find(watch => watch.Category.Equals(category) && watch.Name.Equals(name));
+                if (watchWrapper == null)
+                {
+                    watchWrapper = new StopwatchWrapper(category, name);
+                    Stopwatches.Add(watchWrapper);
+                }
+                return watchWrapper;
             }
-            return watchWrapper;
         }
 
         public static void Start(string category, string name)
@@ -151,19 +154,26 @@ namespace SolneDor.Base.Statistics
         /// </summary>
         public static void Clear(string category)
         {
-            foreach (var watch in Stopwatches.FindAll(watch => watch.Category.Equals(category)))
+            lock (Stopwatches)
             {
-                watch.Stop();
-                Stopwatches.Remove(watch);
+                foreach (var watch in Stopwatches.FindAll(watch => watch.Category.Equals(category)))
+                {
+                    watch.Stop();
+                    Stopwatches.Remove(watch);
+                }
             }
         }
 
         public static void Print(string category)
         {
-            var watches = Stopwatches.FindAll(watch => watch.Category.Equals(category));
+            List<StopwatchWrapper> watches;
+            lock (Stopwatches)
+            {
+                watches = Stopwatches.FindAll(watch => watch.Category.Equals(category));
+            }
             // Output is ordered by stop time, so watches are listed in the order they finished.
             // Watches never stopped keep DateTime.MinValue and come first.
-            watches.Sort((w1, w2) => (int)(w1.StoppedTime - w2.StoppedTime).TotalMilliseconds);
+            watches.Sort((w1, w2) => w1.StoppedTime.CompareTo(w2.StoppedTime));
             foreach (var watch in watches)
             {
                 Log.Info("Print", watch.ToString());
