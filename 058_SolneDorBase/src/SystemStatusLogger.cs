@@ -135,7 +135,7 @@ namespace SolneDor.Base
                 }
                 // Re-armed one-shot rather than periodic, so each cycle is recomputed from the
                 // current time.
-                _timer.Change(_interval, -1);
+                ChangeTimer(_interval);
                 _state = STATE_SLEEP;
             }
             else if (_state == STATE_SLEEP)
@@ -150,15 +150,27 @@ namespace SolneDor.Base
                 }
 
                 // Logs INTERVAL_MEASURE ms after this sample.
-                _timer.Change(INTERVAL_MEASURE, -1);
+                ChangeTimer(INTERVAL_MEASURE);
                 _state = STATE_MEASURE;
             }
 
             // A one-time logger stops and disposes after its single callback.
             if (_isSingularLog)
             {
-                _timer.Change(-1,-1);
+                ChangeTimer(-1);
                 Dispose();
+            }
+        }
+
+        private void ChangeTimer(int dueTime)
+        {
+            try
+            {
+                _timer.Change(dueTime, -1);
+            }
+            catch (ObjectDisposedException)
+            {
+                // The timer was disposed while the callback was running.
             }
         }
 
