@@ -95,8 +95,8 @@ namespace SolneDor.Base
             Log.Info(nameof(LogSystemEnvironment), "Environment Variables");
             foreach (System.Collections.DictionaryEntry e in Environment.GetEnvironmentVariables())
             {
-                // Writes every environment variable and its value.
-                Log.Info(nameof(LogSystemEnvironment), string.Format("  {0,-13} = {1}", e.Key, e.Value));
+                // Writes the name of every environment variable; values are not written.
+                Log.Info(nameof(LogSystemEnvironment), string.Format("  {0}", e.Key));
             }
         }
 
