@@ -102,7 +102,8 @@ namespace SolneDor.Base
             DateTime begin = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             // Fractions are truncated toward zero; for example 1970-01-01 01:00:00 local in UTC+1
             // gives 0.
-            return (long)(TimeZoneInfo.ConvertTimeToUtc(time, timeZone) - begin).TotalMilliseconds;
+            DateTime utc = time.Kind == DateTimeKind.Utc ? time : TimeZoneInfo.ConvertTimeToUtc(time, timeZone);
+            return (long)(utc - begin).TotalMilliseconds;
         }
 
 
@@ -208,7 +209,8 @@ namespace SolneDor.Base
         public static DateTime Minimum(DateTime dateTime1, DateTime dateTime2)
         {
             // Goes through local milliseconds, so the result is local time truncated to the
-            // millisecond; MinValue maps to -1 and so always counts as earliest.
+            // millisecond; MinValue is returned directly and so always counts as earliest.
+            if (dateTime1 == DateTime.MinValue || dateTime2 == DateTime.MinValue) return DateTime.MinValue;
             return LongToDateTime(Math.Min(DateTimeToLong(dateTime1), DateTimeToLong(dateTime2)));
         }
 

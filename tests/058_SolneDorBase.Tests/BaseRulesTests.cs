@@ -98,17 +98,26 @@ namespace SolneDor.Base.Tests
         }
 
         [Test]
-        public void AHidInstanceIsTheSectionBetweenTheLastTwoSeparators()
+        public void UtcTimesConvertAndTheMissingTimeStaysTheEarliest()
         {
-            var id = HidInstanceIdentifier.FromDevicePathName(@"\\?\HID#VID_046D&PID_C215#7&30133f93&0&0000#{4d1e55b2-f16f-11cf-88cb-001111000030}");
+            var zone = TimeZoneInfo.CreateCustomTimeZone("UTC+1", TimeSpan.FromHours(1), "UTC+1", "UTC+1");
 
-            Assert.AreEqual("7&30133f93&0&0000", id.ToString());
+            Assert.AreEqual(86400000L, TimeConversion.DateTimeToLong(new DateTime(1970, 1, 2, 0, 0, 0, DateTimeKind.Utc), zone));
+            Assert.AreEqual(DateTime.MinValue, TimeConversion.Minimum(new DateTime(1960, 1, 1), DateTime.MinValue));
         }
 
         [Test, Timeout(10000)]
         public void TheInvariantCultureGetsTheEmptyLanguageFolder()
         {
             Assert.AreEqual(string.Empty, LocalizationHelper.GetCultureSubDirectoryName(CultureInfo.InvariantCulture));
+        }
+
+        [Test]
+        public void AHidInstanceIsTheSectionBetweenTheLastTwoSeparators()
+        {
+            var id = HidInstanceIdentifier.FromDevicePathName(@"\\?\HID#VID_046D&PID_C215#7&30133f93&0&0000#{4d1e55b2-f16f-11cf-88cb-001111000030}");
+
+            Assert.AreEqual("7&30133f93&0&0000", id.ToString());
         }
 
         [Test]

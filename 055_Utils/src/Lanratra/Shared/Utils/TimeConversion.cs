@@ -25,7 +25,7 @@ namespace Lanratra.Shared.Utils
         public static long DateTimeToLong(DateTime time, TimeZoneInfo timeZone)
         {
             DateTime baseTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-            DateTime utc = TimeZoneInfo.ConvertTimeToUtc(time, timeZone);
+            DateTime utc = time.Kind == DateTimeKind.Utc ? time : TimeZoneInfo.ConvertTimeToUtc(time, timeZone);
             TimeSpan diff = utc - baseTime;
             // The cast truncates fractional milliseconds, so 1.9 ms becomes 1.
             return (long)diff.TotalMilliseconds;
