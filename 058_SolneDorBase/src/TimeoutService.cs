@@ -94,8 +94,11 @@ namespace SolneDor.Base
 
         public void ResetAllTimeDelay()
         {
-            TimeDelayMap.Clear();
-            Counter.Clear();
+            lock (this._thisLock)
+            {
+                TimeDelayMap.Clear();
+                Counter.Clear();
+            }
         }
     }
 }
