@@ -58,6 +58,7 @@ namespace SolneDor.Base
         /// <returns>error</returns>
         public Error Open(string fileName, WaveFormat format)
         {
+            _dataCounter = 0;
             try
             {
                 // FileMode.Create truncates any existing file. Seeking back in Close requires a

@@ -193,6 +193,23 @@ namespace SolneDor.Base.Tests
             CollectionAssert.AreEqual(new byte[] { 1, 2, 3, 4 }, data.Skip(16));
         }
 
+        [Test]
+        public void AWaveWriterOpenedAgainRecordsOnlyTheSecondFilesData()
+        {
+            var writer = new WaveWriter();
+            writer.Open(Path.Combine(_dir, "first.wav"), new WaveFormat());
+            writer.Write(new byte[10]);
+            writer.Close();
+            string second = Path.Combine(_dir, "second.wav");
+            writer.Open(second, new WaveFormat());
+            writer.Write(new byte[4]);
+            writer.Close();
+
+            byte[] wave = File.ReadAllBytes(second);
+            Assert.AreEqual(wave.Length - 8, BitConverter.ToInt32(wave, 4));
+            Assert.AreEqual(4, BitConverter.ToInt32(wave, 52));
+        }
+
         private string CreateZip(params (string Name, string Text)[] entries)
         {
             string zip = Path.Combine(_dir, "test.zip");
