@@ -402,10 +402,10 @@ namespace SolneDor.BusinessLogic
         }
       }
 
-      // A partial update wins over a full one when both apply, because ExecuteUpdate checks the
-      // partial flag first.
+      // A full update wins over a partial one when both apply, because the full update already
+      // covers the partial subtree.
       if (updateAll || onlyPartialUpdate)
-        ExecuteUpdate(sourceID, onlyPartialUpdate);
+        ExecuteUpdate(sourceID, onlyPartialUpdate && !updateAll);
     }
 
     /// <summary>
