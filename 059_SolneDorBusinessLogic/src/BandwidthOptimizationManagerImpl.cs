@@ -61,14 +61,14 @@ public class BandwidthOptimizationManagerImpl : IBandwidthOptimizationManager
 	{
 		if (connectionState == ConnectionState.Connected)
 		{
-			// On connect every known installation is counted as connected; on disconnect every one
-			// except the dropped one.
+			// On connect every known installation is counted as connected; on disconnect the dropped
+			// one is removed from the list.
 			_connectedInstallationIds = GetAllInstallationIds().ToList();
 			AddArchiveBandwidthOptimizations();
 		}
 		else if (connectionState == ConnectionState.Disconnected)
 		{
-			_connectedInstallationIds = GetAllInstallationIdsExcept(guid).ToList();
+			_connectedInstallationIds.Remove(guid);
 			AddArchiveBandwidthOptimizations();
 		}
 	}
@@ -223,9 +223,8 @@ public class BandwidthOptimizationManagerImpl : IBandwidthOptimizationManager
 
 	private void StoreArchiveBandwidthOptimizationSingleInstallation(VideoClassificationBandwidthOptimization? opt)
 	{
-		// Uses the manager's first installation, not the connected list, so the target may differ
-		// from the one Load reads.
-		Guid guid = GetInstallationManager().GetInstallationIDs().FirstOrDefault();
+		// Uses the first connected installation, the same one Load reads.
+		Guid guid = _connectedInstallationIds.FirstOrDefault();
 		if (guid != Guid.Empty)
 		{
 			InstallationSettings installationSettings = ConfigurationManager.Conf.GetInstallationSettings(guid);
@@ -265,6 +264,10 @@ public class BandwidthOptimizationManagerImpl : IBandwidthOptimizationManager
 	{
 		if (_connectedInstallationIds.Count > 1)
 		{
+			if (string.IsNullOrEmpty(ConfigurationManager.Conf.LastMultiInstallationArchiveBandwidthOptimizationName))
+			{
+				return null;
+			}
 			return LoadArchiveBandwidthOptimizationMultiInstallation();
 		}
 		return LoadArchiveBandwidthOptimizationSingleInstallation();
@@ -286,8 +289,7 @@ public class BandwidthOptimizationManagerImpl : IBandwidthOptimizationManager
 	}
 
 	/// <summary>
-	/// Always builds a new object, even from cleared values, so with several installations this
-	/// never returns null.
+	/// Always builds a new object; Load returns null instead when the saved values are cleared.
 	/// </summary>
 	private VideoClassificationBandwidthOptimization LoadArchiveBandwidthOptimizationMultiInstallation()
 	{
