@@ -161,7 +161,7 @@ namespace SolneDor.BusinessLogic
 					if (PFrameNavigationDecider.UsePFrameNavigation(moveDistance, requestedState.ReadFramePrecision,
 					                                               requestedState.GotoModeProperty))
 						frames = frames.FindAll(newMediaFrame =>
-							newMediaFrame.TimeStamp <= requestedState.ReadFramePosition && newMediaFrame.FrameType != FrameType.P);//FT_PredictedPicture
+							newMediaFrame.TimeStamp <= requestedState.ReadFramePosition);
 					else
 						frames = frames.FindAll(newMediaFrame =>
 							newMediaFrame.TimeStamp <= requestedState.ReadFramePosition && newMediaFrame.IsFullFrame);
