@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
@@ -147,7 +148,14 @@ namespace SolneDor.BusinessLogic
 				var endpoint = new IPEndPoint(ipAddress, uri.Port);
 				socket.Connect(endpoint);
 
-				var stream = new BufferedStream(new NetworkStream(socket, FileAccess.ReadWrite));
+				Stream baseStream = new NetworkStream(socket, FileAccess.ReadWrite);
+				if (uri.Scheme == Uri.UriSchemeHttps)
+				{
+					var sslStream = new SslStream(baseStream);
+					sslStream.AuthenticateAsClient(uri.Host);
+					baseStream = sslStream;
+				}
+				var stream = new BufferedStream(baseStream);
 				var writer = new StreamWriter(stream);
 				// A %5C in the path is turned back into a backslash.
 				writer.Write("GET {0} HTTP/1.1\r\n", uri.PathAndQuery.Replace("%5C", "\\"));
