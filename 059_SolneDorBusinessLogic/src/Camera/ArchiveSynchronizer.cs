@@ -464,6 +464,11 @@ namespace SolneDor.BusinessLogic.Camera
                 return waitForOutput; // paused and frame already in the past, show as fast as possible.
             }
 
+            if (playerPlaybackSpeed == 0)
+            {
+                return waitForOutput; // stopped, no speed to derive a wait from
+            }
+
             var streamTimerStart = _startTimeStamp;
             if (CurrentPlaybackSpeed == 0 || !_streamTimer.IsRunning)
             {
