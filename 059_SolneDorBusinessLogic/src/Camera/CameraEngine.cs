@@ -205,8 +205,8 @@ namespace SolneDor.BusinessLogic.Camera
                 return VideoSourceEntity.Archive.OriginalVideoServerType;
             }
 
-            LightweightEntity lw = GetEntityAgent().GetLightweightEntity(Ent.ID);
-            LightweightEntity parentLw = lw.GetPhysicalParent();
+            LightweightEntity lw = GetEntityAgent()?.GetLightweightEntity(Ent.ID);
+            LightweightEntity parentLw = lw?.GetPhysicalParent();
 
             return parentLw == null ? EntityType.Unknown : parentLw.Type;
         }
@@ -1621,9 +1621,12 @@ namespace SolneDor.BusinessLogic.Camera
                     RequestedState.ReadFramePosition = RequiredState.ReadFramePosition;
                     RequestedState.ReadFramePrecision = RequiredState.ReadFramePrecision;
                     RequestedState.TransactionIDReadFrame = RequiredState.TransactionIDReadFrame;
-                    // This stores a reference to RequestedState itself, not a copy. Dictionary.Add
-                    // throws if the same transaction ID is already present.
-                    TransactionIDToServiceStates.Add(RequestedState.TransactionIDReadFrame, RequestedState);
+                    // This stores a reference to RequestedState itself, not a copy. An entry with
+                    // the same transaction ID is replaced.
+                    lock (TransactionIDToServiceStates)
+                    {
+                        TransactionIDToServiceStates[RequestedState.TransactionIDReadFrame] = RequestedState;
+                    }
                     RequestFrame();
                 }
             }
@@ -2057,18 +2060,21 @@ namespace SolneDor.BusinessLogic.Camera
         
         private ServiceState GetRequestedState(ushort transactionID)
         {
-            ServiceState serviceState = RequestedState;
-            if (TransactionIDToServiceStates.TryGetValue(transactionID, out var currentState))
+            lock (TransactionIDToServiceStates)
             {
-                serviceState = currentState;
-            }
+                ServiceState serviceState = RequestedState;
+                if (TransactionIDToServiceStates.TryGetValue(transactionID, out var currentState))
+                {
+                    serviceState = currentState;
+                }
 
-            var keys = TransactionIDToServiceStates.Keys.ToList();
-            // Entries whose IDs are lower than the arriving transaction are pruned on every
-            // lookup, so the map only holds the current transaction and newer ones. IDs are
-            // compared as numbers, so the ushort wrap-around is not treated specially.
-            keys.Where(key => key < transactionID).ForEach(key => TransactionIDToServiceStates.Remove(key));
-            return serviceState;
+                var keys = TransactionIDToServiceStates.Keys.ToList();
+                // Entries whose IDs are lower than the arriving transaction are pruned on every
+                // lookup, so the map only holds the current transaction and newer ones. IDs are
+                // compared as numbers, so the ushort wrap-around is not treated specially.
+                keys.Where(key => key < transactionID).ForEach(key => TransactionIDToServiceStates.Remove(key));
+                return serviceState;
+            }
         }
 
         private bool CheckAccessRights()
@@ -2425,7 +2431,7 @@ namespace SolneDor.BusinessLogic.Camera
 
         private void GotPresetPositions(MethodResult<List<HeavyweightEntity>> result)
         {
-            // The flag is cleared before the result is checked, so the immediate retry below is
+            // The flag is cleared before the result is checked, so the retry below is
             // not blocked by it.
             _presetFetchingStarted = false;
             _presetPositionsList = new List<PresetPositionEntity>();
@@ -2433,8 +2439,8 @@ namespace SolneDor.BusinessLogic.Camera
             if (result.Result != Error.OK)
             {
                 OnNewPresetPositionsEvent(new PreSetPositions(_presetPositionsList));
-                // On an error the fetch is restarted at once, with no delay.
-                GetPresetPositions();
+                // On an error the fetch is restarted after a random one-shot delay.
+                _presetTimer?.Change(ReconnectRandom.RangeNumber, Timeout.Infinite);
                 return;
             }
             else if (result.ReturnValue == null)
