@@ -144,7 +144,7 @@ namespace SolneDor.BusinessLogic.Camera
             // Eviction runs before the duplicate check. A full cache therefore drops its oldest
             // GOP even when the new one is a duplicate and is not added. With maxSize 0 or less
             // the cache is emptied and then holds the single new GOP.
-            while (this._cache.Count > this._maxSize - 1)
+            while (this._cache.Count > 0 && this._cache.Count > this._maxSize - 1)
             {
                 _cache.RemoveAt(0);
             }
