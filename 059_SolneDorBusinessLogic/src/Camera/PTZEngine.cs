@@ -105,11 +105,13 @@ namespace SolneDor.BusinessLogic.Camera
             if (RequiredPTZState.AbsPan != RequestedPTZState.AbsPan ||
                 RequiredPTZState.AbsTilt != RequestedPTZState.AbsTilt)
             {
-                RequestedPTZState.AbsPan = RequiredPTZState.AbsPan;
-                RequestedPTZState.AbsTilt = RequiredPTZState.AbsTilt;
+                var absPan = RequiredPTZState.AbsPan;
+                var absTilt = RequiredPTZState.AbsTilt;
+                RequestedPTZState.AbsPan = absPan;
+                RequestedPTZState.AbsTilt = absTilt;
                 UpdatePtzValue(state =>
                 {
-                    var result = ReqSetAbsolutePanTilt(RequiredPTZState);
+                    var result = ReqSetAbsolutePanTilt(RequiredPTZState, absPan, absTilt);
                     if (result != Base.Error.OK)
                     {
                         Log.Warn(nameof(DoPTZAbsolutePanTilt), CamName + " returned [ " + result + " ]");
@@ -192,12 +194,13 @@ namespace SolneDor.BusinessLogic.Camera
         {
             if (RequiredPTZState.AbsZoom != RequestedPTZState.AbsZoom)
             {
-                RequestedPTZState.AbsZoom = RequiredPTZState.AbsZoom;
+                var absZoom = RequiredPTZState.AbsZoom;
+                RequestedPTZState.AbsZoom = absZoom;
                 UpdatePtzValue(state =>
                 {
                     var result = CamProxy.ReqSetAbsoluteZ(RequiredPTZState.UserProfile.ID,
                         RequiredPTZState.UserProfile.PTZPriority,
-                        RequiredPTZState.UserProfile.PTZPriorityTimeout, RequiredPTZState.AbsZoom);
+                        RequiredPTZState.UserProfile.PTZPriorityTimeout, absZoom);
                     if (result != Base.Error.OK)
                     {
                         Log.Warn(nameof(DoPTZAbsoluteZoom), CamName + " returned [ " + result + " ]");
@@ -311,11 +314,11 @@ namespace SolneDor.BusinessLogic.Camera
             return ptzDone;
         }
 
-        private Base.Error ReqSetAbsolutePanTilt(PTZState requiredPTZState)
+        private Base.Error ReqSetAbsolutePanTilt(PTZState requiredPTZState, int pan, int tilt)
         {
             return CamProxy.ReqSetAbsolutePanTilt(requiredPTZState.UserProfile.ID,
                 requiredPTZState.UserProfile.PTZPriority, requiredPTZState.UserProfile.PTZPriorityTimeout,
-                requiredPTZState.AbsPan, requiredPTZState.AbsTilt);
+                pan, tilt);
         }
 
         private void ReqSetAutoIris(PTZState requiredPTZState, bool newIrisValue)
