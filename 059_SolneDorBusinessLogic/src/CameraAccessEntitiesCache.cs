@@ -83,7 +83,7 @@ namespace SolneDor.BusinessLogic
             _entitiesCache[key] = entities;
             // The timer is set only after the entities are stored, matching what later SetTimer
             // calls see.
-            CameraAccessEntitiesTimer.SetTimer(entities);
+            CameraAccessEntitiesTimer.SetTimer(_entitiesCache.Values.SelectMany(cached => cached).ToArray());
             return new MethodResult<List<TEntity>>(entities.ToList());
         }
 
