@@ -196,7 +196,7 @@ namespace SolneDor.BusinessLogic
                     switch (intervall[count])
                     {
                         case 1:
-							queryString += "GROUP BY ((START_TIME + (" + TimeZone.CurrentTimeZone.GetUtcOffset(DateTime.Now).Hours + ") * 3600000) DIV 86400000),RULE_ID,CHANNEL_ID) ";
+							queryString += "GROUP BY ((START_TIME + (" + (long)TimeZone.CurrentTimeZone.GetUtcOffset(startList[count]).TotalMilliseconds + ")) DIV 86400000),RULE_ID,CHANNEL_ID) ";
                             break;
                         case 2:
 							queryString += "GROUP BY (START_TIME DIV 3600000),RULE_ID,CHANNEL_ID) ";

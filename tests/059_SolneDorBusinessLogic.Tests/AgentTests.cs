@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using CoreServerStandIn;
+using NUnit.Framework;
+using SolneDor.Base;
+using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.DataAccess;
+
+namespace SolneDor.BusinessLogic.Tests
+{
+    /// <summary>
+    /// The agents, managers, parsers and helpers of 059 on the input that a client meets.
+    /// </summary>
+    public class AgentTests
+    {
+        [OneTimeSetUp]
+        public void WithoutWpf()
+        {
+            ProductInfo.SetCurrentProduct(Product.Axis);
+            WpfUnderMono.Resolve();
+        }
+
+        [TearDown]
+        public void LogOut()
+        {
+            InstallationManager.GetInstance().GetInstallationIDs().ForEach(id => InstallationManager.GetInstance().Disconnect(id));
+            // The type tree of these sites lacks the camera types that the job tests' site has; the next login reads its own.
+            EntityTypeHierarchy.Instance.Clear();
+        }
+
+        /// <summary>An installation with the user "operator" (password "secret").</summary>
+        private static CoreServer Site()
+        {
+            var server = new CoreServer();
+            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.LogicalRoot, "Site", EntityType.Installation, -1) { Enabled = true }, -1));
+            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.PhysicalRoot, "Devices", EntityType.PathDevices, -1) { Enabled = true }, -1));
+            server.AddEntity(Below(new Profile { ID = 30, Name = "Operators", Type = EntityType.UserGroup, Enabled = true }, 0));
+            server.AddUser(Below(new User { ID = 20, Name = "operator", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
+            server.Start(0);
+            return server;
+        }
+
+        private static VMSEntity Below(HeavyweightEntity entity, long logicalParent)
+        {
+            var vmsEntity = entity.ToVMSEntity();
+            vmsEntity.LogicalParent = logicalParent;
+            vmsEntity.PhysicalParent = -1;
+            return vmsEntity;
+        }
+
+        private static IInstallationFacade LogIn(CoreServer server)
+        {
+            var login = InstallationManager.GetInstance().Init(new ClientLoginInfo { Host = IPAddress.Loopback.ToString(), Port = server.Port, User = "operator", Password = "secret" });
+            Assert.AreEqual(Error.OK, login.Result);
+            return InstallationManager.GetInstance().GetInstallationFacade(login.ReturnValue);
+        }
+
+        /// <summary>
+        /// The counting window's daily query puts counts shortly before and after midnight into their own local days, on a
+        /// winter and on a summer day alike (the tests run in Central European time), whatever the season of today.
+        /// </summary>
+        [Test]
+        public void ADailyCountingQuerySplitsCountsAtLocalMidnightInWinterAndInSummer()
+        {
+            using (var server = Site())
+            {
+                var agent = LogIn(server).RecognitionAgent;
+                foreach (var day in new[] { new DateTime(2024, 1, 10), new DateTime(2024, 7, 10) })
+                {
+                    Assert.AreEqual(Error.OK, agent.DeleteCountingData(-1));
+                    foreach (var count in new[] { (Delta: 3, Time: day.AddHours(23.5)), (Delta: 4, Time: day.AddHours(24.5)) })
+                    {
+                        var time = TimeConversion.DateTimeToLong(count.Time);
+                        Assert.AreEqual(Error.OK, agent.AddCountEventData(new CountingEventData { RuleId = 7, ChannelId = 41, Delta = count.Delta, StartTime = time, EndTime = time + 60000 }));
+                    }
+                    var days = agent.GetCountingQueryData(CountingSqlParser.BuildSqlCommand(new[] { 41L }, new[] { 7L }, new[] { day.AddHours(12) }, new[] { day.AddHours(36) }, new List<int> { 1 }, new string[0]));
+                    Assert.AreEqual(Error.OK, days.Result);
+                    CollectionAssert.AreEquivalent(new long[] { 3, 4 }, days.ReturnValue.Select(row => row.Delta), day.ToShortDateString());
+                }
+            }
+        }
+    }
+}
