@@ -63,7 +63,7 @@ namespace SolneDor.BusinessLogic
 		/// Decrypts the specified data.
 		/// </summary>
 		/// <param name="data">The data.</param>
-		/// <returns>The decrypted data.</returns>
+		/// <returns>The decrypted data, or null if it can't be decrypted.</returns>
 		public byte[] Decrypt(byte[] data)
 		{
 			lock (EncryptionLock)
@@ -83,6 +83,7 @@ namespace SolneDor.BusinessLogic
 				catch (Exception e)
 				{
 					Log.Info("Decrypt", "Exception in decrypt" + e);
+					return null;
 				}
 				return decryptedMemoryStream.ToArray();
 			}

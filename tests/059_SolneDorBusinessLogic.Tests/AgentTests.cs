@@ -81,5 +81,19 @@ namespace SolneDor.BusinessLogic.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// A message whose last block was garbled on the way decrypts to nothing, which the SRPC protocols take for a failed
+        /// decryption, rather than to the plain text of the blocks before it.
+        /// </summary>
+        [Test]
+        public void AGarbledMessageDecryptsToNothing()
+        {
+            var provider = CryptoTransformationProviderFactory.Create(CryptoTransformationProviderFactory.MethodAES, Enumerable.Range(1, 32).Select(i => (byte)i).ToArray());
+            var message = provider.Encrypt(Enumerable.Range(0, 20).Select(i => (byte)i).ToArray());
+            // The last byte of the first block turns the padding byte at the end of the second into one beyond the block.
+            message[15] ^= 0xFF;
+            Assert.IsNull(provider.Decrypt(message));
+        }
     }
 }
