@@ -101,8 +101,9 @@ namespace SolneDor.BusinessLogic
                 }
                 catch (Exception ex)
                 {
-                    // Exceptions are logged, not thrown; the caller then gets the lock result.
+                    // Exceptions are logged, not thrown; the caller then gets an error result.
                     Log.Info("Update", $"{ex.GetType().Name}: {ex.Message}");
+                    lockResult = new Error(ErrorCode.MediaCacheImageNotFound);
                 }
                 finally
                 {
