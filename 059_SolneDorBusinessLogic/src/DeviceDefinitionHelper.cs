@@ -54,7 +54,7 @@ namespace SolneDor.BusinessLogic
 			// because the check above returned otherwise.
 			var definition = Definitions.GetDeviceDefinition(useAlternativeVideoServerEntityType ? alternativeVideoServerEntityType : videoServerLightweightEntity.Type);
 			// special handling for smart device definitions
-			if (definition.IsMemberOfDeviceGroup(DeviceGroups.SmartVideoServer))
+			if (definition.IsMemberOfDeviceGroup(DeviceGroups.SmartVideoServer) && videoServerLightweightEntity != null)
 			{
 				// Smart video servers can carry a different definition per video source, so the
 				// generic definition is replaced by the one stored on the server.
@@ -205,6 +205,7 @@ namespace SolneDor.BusinessLogic
 		{
 			var definitions = new Dictionary<LightweightEntity, DeviceDefinition>();
 			var videoServerIDsToVideoSource = new Dictionary<long, LightweightEntity>();
+			var sharedServerEntities = new List<KeyValuePair<LightweightEntity, long>>();
 
 			foreach (LightweightEntity entity in entities)
 			{
@@ -214,9 +215,16 @@ namespace SolneDor.BusinessLogic
 				DeviceDefinition definition = Definitions.GetDeviceDefinition(videoServer.Type);
 				if (IsGenericVideoServer(definition))
 				{
-					// Keyed by server ID, so when several entities share one generic server only
-					// the last of them is kept and gets a result.
-					videoServerIDsToVideoSource[videoServer.ID] = entity;
+					// Keyed by server ID; further entities of the same server take a copy of
+					// its result below.
+					if (videoServerIDsToVideoSource.ContainsKey(videoServer.ID))
+					{
+						sharedServerEntities.Add(new KeyValuePair<LightweightEntity, long>(entity, videoServer.ID));
+					}
+					else
+					{
+						videoServerIDsToVideoSource[videoServer.ID] = entity;
+					}
 				}
 				else
 				{
@@ -225,6 +233,13 @@ namespace SolneDor.BusinessLogic
 			}
 
 			GetDefinitionsFromEntities(videoServerIDsToVideoSource, ref definitions);
+			foreach (var pair in sharedServerEntities)
+			{
+				if (definitions.TryGetValue(videoServerIDsToVideoSource[pair.Value], out var sharedDefinition))
+				{
+					definitions[pair.Key] = sharedDefinition.Copy();
+				}
+			}
 			return definitions;
 		}
 
