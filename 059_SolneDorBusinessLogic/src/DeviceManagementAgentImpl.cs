@@ -69,6 +69,8 @@ namespace SolneDor.BusinessLogic
 		protected virtual bool CreateProxy()
 		{
 			var installationFacade = InstallationManager.GetInstance().GetInstallation(InstallationID);
+			if (installationFacade == null)
+				return false;
 
 			var entityAgent = installationFacade.EntityAgent;
 			if (entityAgent == null)

@@ -95,5 +95,12 @@ namespace SolneDor.BusinessLogic.Tests
             message[15] ^= 0xFF;
             Assert.IsNull(provider.Decrypt(message));
         }
+
+        [Test]
+        public void TheRecordingStatisticOfAnInstallationNoLongerConnectedIsRefusedForWantOfAProxy()
+        {
+            var agent = new DeviceManagementAgentImpl(Guid.NewGuid(), 60);
+            Assert.AreEqual(ErrorCode.DM_AGENT_NO_PROXY, agent.GetCameraRecordingStatistic(60000, VmsTimeout.FromSeconds(1)).Result.Code);
+        }
     }
 }
