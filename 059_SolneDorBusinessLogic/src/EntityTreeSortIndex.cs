@@ -13,7 +13,7 @@ namespace SolneDor.BusinessLogic
         /// <summary>
         /// The singleton instance
         /// </summary>
-        public static readonly EntityTreeSortIndex Instance;
+        public static readonly EntityTreeSortIndex Instance = new EntityTreeSortIndex();
 
         /// <summary>
         /// Entrytypes of higher portance that don't differ between subtypes.
