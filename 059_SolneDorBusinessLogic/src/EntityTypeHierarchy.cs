@@ -34,6 +34,10 @@ namespace SolneDor.BusinessLogic
 			{
 				_version = version;
 				_tree = hierarchy;
+				lock (_cacheLock)
+				{
+					_cache = new Dictionary<long, Dictionary<long, bool>>(256);
+				}
 			}
 		}
 
