@@ -77,7 +77,7 @@ namespace SolneDor.BusinessLogic
                 exportData.UnknownLP = false;
                 // Each group ID is resolved to its current group. Only the first one supplies the
                 // name and colours.
-                var lightweightEntities = evtData.GroupIds.Select(_installationFacade.RecognitionAgent.GetLprGroup).ToList();
+                var lightweightEntities = evtData.GroupIds.Select(_installationFacade.RecognitionAgent.GetLprGroup).Where(g => g != null).ToList();
                 if (lightweightEntities.Any())
                 {
                     exportData.ListName = lightweightEntities.First().Name;
