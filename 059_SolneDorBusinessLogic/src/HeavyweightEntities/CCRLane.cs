@@ -85,7 +85,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         protected override HeavyweightEntity CreateCopy() { return new CCRLane(); }
         /// <summary>
         /// EventDeletion gets a new object so the copy and the source do not share one instance.
-        /// Cams, Layers, Role, dead time, hit count and TestExport are not copied here.
+        /// TestExport is not copied here.
         /// </summary>
         protected override void DoCopy(ref HeavyweightEntity copy)
         {
@@ -105,6 +105,11 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
                 cc.EventDeletion.Cycle = EventDeletion.Cycle;
                 cc.TriggerIDCodeFailedCheck = this.TriggerIDCodeFailedCheck;
                 cc.TriggerIDCorrectCode = this.TriggerIDCorrectCode;
+                cc.Cams = Cams == null ? null : new List<long>(Cams);
+                cc.Layers = Layers == null ? null : new List<long>(Layers);
+                cc.Role = this.Role;
+                cc.DeadTimeCC = this.DeadTimeCC;
+                cc.NumberOfHitsNeeded = this.NumberOfHitsNeeded;
                 base.DoCopy(ref copy);
             }
         }
