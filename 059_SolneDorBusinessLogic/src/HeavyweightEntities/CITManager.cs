@@ -91,7 +91,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
             }
             set
             {
-                CITConnector = CONNECTOR_REIS;
+                if (value)
+                    CITConnector = CONNECTOR_REIS;
             }
         }
 
@@ -104,7 +105,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
             }
             set
             {
-                CITConnector = CONNECTOR_PECUNIA;
+                if (value)
+                    CITConnector = CONNECTOR_PECUNIA;
             }
         }
 
