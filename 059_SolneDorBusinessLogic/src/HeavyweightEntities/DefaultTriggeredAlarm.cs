@@ -60,8 +60,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
 
     public override string ToString()
     {
-      // Dereferences Event directly, unlike the null-checked properties above.
-      return "[DefaultTriggeredAlarm] Installation = " + Event.InstallationID + ", AlarmID = " + AlarmID + ", EventID = " + EventID + ", Time = " + Time.ToShortTimeString() + ", " + (Alarm == null ? "Alarm not loaded" : Alarm.ToString());
+      // Uses the null-checked properties above.
+      return "[DefaultTriggeredAlarm] Installation = " + InstallationID + ", AlarmID = " + AlarmID + ", EventID = " + EventID + ", Time = " + Time.ToShortTimeString() + ", " + (Alarm == null ? "Alarm not loaded" : Alarm.ToString());
     }
 
     public override bool Equals(object obj)
