@@ -246,15 +246,15 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         }
 
         /// <summary>
-        /// Size is the furthest right and bottom edge of any element, never below 1x1. Audio tiles
-        /// at row NumberRows push the row count up by one.
+        /// Size is the furthest right and bottom edge of any element, never below 1x1. Audio-only
+        /// tiles are not counted.
         /// </summary>
         public void ReCalculateGridSize()
         {
             int maxColums = 1;
             int maxRows = 1;
 
-            foreach (var gridElement in _gridElementsProperty)
+            foreach (var gridElement in _gridElementsProperty.Where(e => !e.IsAudioOnly))
             {
                 maxColums = Math.Max(gridElement.ColumIndex + gridElement.ColumSpan, maxColums);
                 maxRows = Math.Max(gridElement.RowIndex + gridElement.RowSpan, maxRows);
