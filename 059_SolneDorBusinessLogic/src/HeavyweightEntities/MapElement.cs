@@ -236,9 +236,14 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         /// </summary>
         public object Clone()
         {
-            // A shallow copy, so the clone shares PolygonPoints with the original. Changing the
-            // points of one changes the other.
-            return MemberwiseClone();
+            // A shallow copy with its own copy of PolygonPoints. Changing the points of one does
+            // not change the other.
+            MapElement clone = (MapElement)MemberwiseClone();
+            if (PolygonPoints != null)
+            {
+                clone.PolygonPoints = new List<Point>(PolygonPoints);
+            }
+            return clone;
         }
     }
 }
