@@ -49,7 +49,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         }
 
         /// <summary>
-        /// The copy sets Description from Name, not from Description.
+        /// The copy takes every field, Description included, from this instance.
         /// </summary>
         public VideoClassificationBandwidthOptimization GetCopy()
         {
@@ -60,7 +60,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
                 ResolutionID = ResolutionID,
                 FrameRate = FrameRate,
                 Quality = Quality,
-                Description = Name
+                Description = Description
             };
         }
     }
