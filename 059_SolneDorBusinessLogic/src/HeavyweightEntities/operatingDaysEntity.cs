@@ -7,6 +7,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
     /// <summary>
     /// One weekday entry; OperatingHours holds millisecond time values in pairs.
     /// </summary>
+    [Serializable]
     public class OperatingDay
     {
         public bool Enabled { get; set; }
