@@ -19,10 +19,10 @@ namespace SolneDor.BusinessLogic.HeavyweightEvents
         }
 
         /// <summary>
-        /// This constructor sets the type to AlarmTriggered rather than AlarmRetriggered.
+        /// This constructor sets the type to AlarmRetriggered.
         /// </summary>
         public AlarmRetriggered(long eventID, long sourceID, long causeID, System.DateTime time)
-            : base(eventID, SolneDor.Base.EventType.AlarmTriggered, sourceID, causeID, time)
+            : base(eventID, SolneDor.Base.EventType.AlarmRetriggered, sourceID, causeID, time)
         {
         }
 
