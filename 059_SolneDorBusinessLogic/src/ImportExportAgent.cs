@@ -77,9 +77,14 @@ namespace SolneDor.BusinessLogic
                     entity = entity.GetLogicalChildren().Find(ent => ent.Type == EntityType.DataPool);
                 }
 
-                if (entity.Type == EntityType.DataPool)
+                if (entity?.Type == EntityType.DataPool)
                 {
                     entity = entity.GetLogicalChildren().Find(ent => ent.Type == EntityType.SRPCEndpoint);
+                    if (entity == null)
+                    {
+                        Log.Warn("FindCorrectEntity", $"No SRPC endpoint for {_installationID} / {_recorderId.FormatAsIDWithOriginalValue()}");
+                        return;
+                    }
                     // On old servers the endpoint itself becomes the service to locate, so
                     // CreateProxy resolves host and port for the endpoint rather than the
                     // recorder.
@@ -94,6 +99,11 @@ namespace SolneDor.BusinessLogic
                 // Unlike the old branch, _recorderId is kept, so the service is located for the
                 // recorder while the SRPC channel targets the endpoint.
                 entity = entity.GetLogicalChildren().Find(ent => ent.Type == EntityType.ImportExportEndpoint);
+                if (entity == null)
+                {
+                    Log.Warn("FindCorrectEntity", $"No import/export endpoint for {_installationID} / {_recorderId.FormatAsIDWithOriginalValue()}");
+                    return;
+                }
                 _srpcEndpointId = entity.ID;
             }
         }
@@ -152,7 +162,7 @@ namespace SolneDor.BusinessLogic
                 Log.Info($"CreateProxyEx", $"Could not initialize proxy for {_recorderId.FormatAsIDWithOriginalValue()}: {initResult}");
                 // Disposed before ConnectionStateChanged is attached, so no handler is left on the
                 // failed proxy.
-                Proxy.Dispose();
+                DisposeProxy();
                 return initResult;
             }
             Proxy.ConnectionStateChanged += Proxy_ConnectionStateChanged;

@@ -102,5 +102,21 @@ namespace SolneDor.BusinessLogic.Tests
             var agent = new DeviceManagementAgentImpl(Guid.NewGuid(), 60);
             Assert.AreEqual(ErrorCode.DM_AGENT_NO_PROXY, agent.GetCameraRecordingStatistic(60000, VmsTimeout.FromSeconds(1)).Result.Code);
         }
+
+        [Test]
+        public void ARecorderWithoutItsExportEndpointAnswersWithAnError()
+        {
+            using (var server = Site())
+            {
+                // A recorder of a server before 7.4 whose data pool has no SRPC endpoint yet.
+                server.AddEntity(Below(new HeavyweightEntity(60, "Recorder", EntityType.DataPool, -1) { Enabled = true }, 0));
+                var installationID = LogIn(server).InstallationID;
+                using (var agent = new ImportExportAgent(installationID, 60))
+                {
+                    // The automatic export errors view gets an error to show.
+                    Assert.AreNotEqual(Error.OK, agent.GetAutomaticExportErrors(VmsTimeout.FromSeconds(2)).Result);
+                }
+            }
+        }
     }
 }
