@@ -91,7 +91,7 @@ namespace SolneDor.BusinessLogic.Joystick
 				}
 				else if (xrot < 4000)
 				{
-					v = 2000;
+					v = 1500;
 				}
 				else if (xrot < 5000)
 				{
