@@ -638,7 +638,7 @@ namespace SolneDor.BusinessLogic
         /// </summary>
         private void OnVirtualSequenceCompleted(long joystickId, List<long> sequence)
         {
-            if (sequence.Count > 0)
+            if (sequence.Count >= 4)
             {
                 long sourceId = sequence[0];
                 long sourceIntendedTargetId = sequence[1];

@@ -690,12 +690,12 @@ namespace SolneDor.BusinessLogic.Joystick
 
         /// <summary>
         /// Expects at least 4 entries: source type, source id, target type, target id, optionally
-        /// followed by a tile marker and tile id (6 entries). A list of 1–3 entries throws on
-        /// indexing; an unknown target type raises nothing.
+        /// followed by a tile marker and tile id (6 entries). A shorter list and an unknown target
+        /// type raise nothing.
         /// </summary>
         private void OnVirtualSequenceCompleted(long joystickId, List<long> sequence)
         {
-            if (sequence.Count > 0)
+            if (sequence.Count >= 4)
             {
                 long first = sequence[0];
                 long second = sequence[1];
