@@ -177,18 +177,23 @@ namespace SolneDor.BusinessLogic.JwtToken
       // The timer is stopped during the check, so a slow refresh call cannot overlap the next
       // tick.
       _timerService.Stop();
-      lock (_registeredTokensLock)
+      try
       {
-        // A copy is iterated because an expired entry deregisters its holders and may remove
-        // itself from the dictionary. The lock is re-entrant, so that nested call does not
-        // deadlock.
-        _registeredTokens.Values.ToArray().ForEach(entry =>
-            {
-              entry.Token = CheckTokenExpiration(entry.Token, entry.RegisteredTokenHolders);
-            });
+        lock (_registeredTokensLock)
+        {
+          // A copy is iterated because an expired entry deregisters its holders and may remove
+          // itself from the dictionary. The lock is re-entrant, so that nested call does not
+          // deadlock.
+          _registeredTokens.Values.ToArray().ForEach(entry =>
+              {
+                entry.Token = CheckTokenExpiration(entry.Token, entry.RegisteredTokenHolders);
+              });
+        }
       }
-
-      _timerService.Start();
+      finally
+      {
+        _timerService.Start();
+      }
     }
 
     private IToken CheckTokenExpiration(IToken token, List<IRefreshToken> tokenHolders)
