@@ -62,9 +62,13 @@ namespace SolneDor.BusinessLogic
                     if (manualExportState.TransferDataToClient)
                     {
                         // With a client transfer the export phase maps into the first quarter of
-                        // the bar, e.g. 60 percent becomes 15. Without a transfer progress stays 0
-                        // during export, since only this branch assigns it.
+                        // the bar, e.g. 60 percent becomes 15. Without a transfer the export phase
+                        // fills the whole bar.
                         progress = currentCamerProgress * 0.25;
+                    }
+                    else
+                    {
+                        progress = currentCamerProgress;
                     }
                 }
 
