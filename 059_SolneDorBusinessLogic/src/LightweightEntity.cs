@@ -1197,11 +1197,9 @@ namespace SolneDor.BusinessLogic
 
         public static Error Sort(this LightweightEntity entity)
         {
-            // Pages are exactly the Container type, and they come first; other non-container
-            // entities follow. Each group is ordered naturally by localized name. Subtypes of
-            // Container other than Container itself match neither filter, so they are left out of
-            // the order that is sent to SetOrder.
-            List<LightweightEntity> pagesToSort = entity.GetLogicalChildren().FindAll(e => e.Type == EntityType.Container);
+            // Containers, including all Container subtypes such as pages, come first; other
+            // non-container entities follow. Each group is ordered naturally by localized name.
+            List<LightweightEntity> pagesToSort = entity.GetLogicalChildren().FindAll(e => e.IsEqualOrSubtypeOf(EntityType.Container));
             List<LightweightEntity> othersToSort = entity.GetLogicalChildren().FindAll(e => !e.IsEqualOrSubtypeOf(EntityType.Container));
             pagesToSort.Sort((entity1, entity2) => NatCompare.Compare(entity1.LocalizedName, entity2.LocalizedName));
             othersToSort.Sort((entity1, entity2) => NatCompare.Compare(entity1.LocalizedName, entity2.LocalizedName));
