@@ -478,7 +478,9 @@ namespace SolneDor.BusinessLogic.MediaStream
                 // the viewer and ends the out-of-memory state once a call completes.
                 if (_asyncResult != null)
                 {
-                    OnNewImageStream?.EndInvoke(_asyncResult);
+                    var pendingResult = _asyncResult;
+                    _asyncResult = null;
+                    OnNewImageStream?.EndInvoke(pendingResult);
                     OutOfMemory = false;
                 }
 

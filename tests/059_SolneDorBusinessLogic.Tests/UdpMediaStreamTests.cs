@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO.Abstractions;
+using System.Linq;
+using Moq;
+using NUnit.Framework;
+using SolneDor.Base;
+using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.BusinessLogic.MediaStream;
+
+namespace SolneDor.BusinessLogic.Tests
+{
+    /// <summary>
+    /// A live UDP stream as the demux feeds it: one datagram a JPEG frame, rebuilt and handed to
+    /// the viewer in frame-number order.
+    /// </summary>
+    public class UdpMediaStreamTests
+    {
+        [OneTimeSetUp]
+        public void WithoutWpf()
+        {
+            WpfUnderMono.Resolve();
+        }
+
+        private static void PutBigEndian(byte[] buffer, int offset, long value, int count)
+        {
+            for (var i = count - 1; i >= 0; i--, value >>= 8)
+            {
+                buffer[offset + i] = (byte)value;
+            }
+        }
+
+        /// <summary>
+        /// The 26-byte segment header (frame number, frame size, offset 0), then the frame: the
+        /// 20-byte content header (level 3, timestamp, frame type, data size) and one data byte.
+        /// </summary>
+        private static byte[] Segment(uint frameNr, long timestamp)
+        {
+            var segment = new byte[26 + 21];
+            PutBigEndian(segment, 0, 0x5ee7ec, 3);
+            segment[3] = 0x11;
+            PutBigEndian(segment, 14, frameNr, 4);
+            PutBigEndian(segment, 18, 21, 4);
+            PutBigEndian(segment, 26, 0x5ee7ec, 3);
+            segment[29] = 0x31;
+            PutBigEndian(segment, 30, timestamp, 8);
+            PutBigEndian(segment, 38, (long)FrameType.CONTENTV7_JPEG, 4);
+            PutBigEndian(segment, 42, 1, 4);
+            segment[46] = (byte)frameNr;
+            return segment;
+        }
+
+        private static UDPMediaStream Open(Action<MediaFrameList> viewer)
+        {
+            var installations = new Mock<IInstallationRepository>();
+            installations.Setup(repository => repository.GetInstallation(It.IsAny<Guid>())).Returns(new InstallationFacade(new FileSystem()));
+            var demuxes = new Mock<IUDPDemuxManager>();
+            demuxes.Setup(manager => manager.GetInstance(false)).Returns(new Mock<IUDPDemux>().Object);
+            var stream = new UDPMediaStream(installations.Object, demuxes.Object) { OnNewImageStream = viewer };
+            stream.Init(EntityType.VideoServer, EntityType.VideoInput, 7, Guid.NewGuid(), 41, "127.0.0.1", 5000, new VsMulticast(), true);
+            return stream;
+        }
+
+        private static long[] Receive(BlockingCollection<MediaFrame> frames, long last)
+        {
+            var received = new List<long>();
+            while (!received.Contains(last) && frames.TryTake(out var frame, TimeSpan.FromSeconds(10)))
+            {
+                received.Add(frame.TimeStamp);
+            }
+            return received.ToArray();
+        }
+
+        [Test]
+        public void AfterTheViewerFailedOnAFrameTheLaterFramesStillReachIt()
+        {
+            var frames = new BlockingCollection<MediaFrame>();
+            var first = true;
+            using (var stream = Open(list =>
+            {
+                if (first)
+                {
+                    first = false;
+                    throw new InvalidOperationException("viewer busy");
+                }
+                list.MediaFrames.ForEach(frames.Add);
+            }))
+            {
+                for (uint number = 1; number <= 5; number++)
+                {
+                    stream.EnqueueFrame(Segment(number, 1000 + number));
+                }
+                // The first frame failed in the viewer; the one whose handing on reports that
+                // failure is lost with it.
+                CollectionAssert.AreEqual(new long[] { 1003, 1004, 1005 }, Receive(frames, 1005));
+            }
+        }
+    }
+}
