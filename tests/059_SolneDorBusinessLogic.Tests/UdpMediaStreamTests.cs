@@ -73,6 +73,28 @@ namespace SolneDor.BusinessLogic.Tests
         }
 
         [Test]
+        public void AfterTheSenderNumbersItsFramesAnewTheNewFramesAreShown()
+        {
+            var frames = new BlockingCollection<MediaFrame>();
+            using (var stream = Open(list => list.MediaFrames.ForEach(frames.Add)))
+            {
+                for (uint number = 100; number <= 102; number++)
+                {
+                    stream.EnqueueFrame(Segment(number, 1000 + number));
+                }
+                CollectionAssert.AreEqual(new long[] { 1100, 1101, 1102 }, Receive(frames, 1102));
+
+                // The device manager restarts its numbering: 20 frames count as old, then the
+                // stream starts again from the next one.
+                for (uint number = 1; number <= 25; number++)
+                {
+                    stream.EnqueueFrame(Segment(number, 2000 + number));
+                }
+                CollectionAssert.AreEqual(new long[] { 2021, 2022, 2023, 2024, 2025 }, Receive(frames, 2025));
+            }
+        }
+
+        [Test]
         public void AfterTheViewerFailedOnAFrameTheLaterFramesStillReachIt()
         {
             var frames = new BlockingCollection<MediaFrame>();

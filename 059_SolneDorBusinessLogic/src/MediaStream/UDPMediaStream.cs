@@ -140,7 +140,9 @@ namespace SolneDor.BusinessLogic.MediaStream
                                             contentFrame.Delete();
                                         }
                                         _contentFramesDict.Clear();
+                                        _lastContentFrameNr = uint.MaxValue;
                                     }
+                                    _oldFrameSegmentCounter = 0;
                                     Log.Error("imageStreamThreadEx", "imageStreamThread: received more than " + 20 + " old frame segments, resetting contentFrames, EntityID:" + EntityID + " Session ID:" + SessionID);
                                 }
                                 continue;
@@ -183,14 +185,20 @@ namespace SolneDor.BusinessLogic.MediaStream
                             //everything up to that point
                             if (IsLive)
                             {
-                                // Dictionary is non-empty here because the segment was just added,
-                                // so Keys.Max and Keys.Min do not throw.
-                                var containerTimestampMax = _contentFramesDict[_contentFramesDict.Keys.Max()].Timestamp;
-                                var containerTimestampMin = _contentFramesDict[_contentFramesDict.Keys.Min()].Timestamp;
+                                lock (_contentFramesDictLock)
+                                {
+                                    // The queue may have been cleared meanwhile, so Keys.Max and
+                                    // Keys.Min are only used when the dictionary is non-empty.
+                                    if (_contentFramesDict.Count > 0)
+                                    {
+                                        var containerTimestampMax = _contentFramesDict[_contentFramesDict.Keys.Max()].Timestamp;
+                                        var containerTimestampMin = _contentFramesDict[_contentFramesDict.Keys.Min()].Timestamp;
 
-                                //Content frames span more than 250 timestamp units
-                                if ((containerTimestampMax - containerTimestampMin) > 250)
-                                    FindNewestFullframe();
+                                        //Content frames span more than 250 timestamp units
+                                        if ((containerTimestampMax - containerTimestampMin) > 250)
+                                            FindNewestFullframe();
+                                    }
+                                }
                             }
 
                             ProcessCompleteFrames();
@@ -215,8 +223,8 @@ namespace SolneDor.BusinessLogic.MediaStream
             lock (_contentFramesDictLock)
             {
                 _contentFramesDict.Clear();
+                _lastContentFrameNr = uint.MaxValue;
             }
-            _lastContentFrameNr = uint.MaxValue;
         }
 
 
@@ -295,7 +303,7 @@ namespace SolneDor.BusinessLogic.MediaStream
 
         /// <summary>
         /// Moves the cursor to just before the newest complete full frame and drops older partial
-        /// frames; runs on the media thread without taking the dictionary lock.
+        /// frames; runs on the media thread while the caller holds the dictionary lock.
         /// </summary>
         private void FindNewestFullframe()
         {
