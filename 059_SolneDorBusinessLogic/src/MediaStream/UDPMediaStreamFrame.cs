@@ -79,8 +79,11 @@ namespace SolneDor.BusinessLogic.MediaStream
             FrameNr = (int)frameNr;
             AddContentFrameSegment(data);
             TransactionID = (ushort)ByteArraySerializer.ReadIntX(data, 2, 12);	//atcTransactionID
-            Timestamp = ByteArraySerializer.ReadIntX(FrameData, 8, 4); 	//timestampService              
-            FrameType = (FrameType)ByteArraySerializer.ReadIntX(FrameData, 4, 12); 	//frameType
+            if (FrameData != null)
+            {
+                Timestamp = ByteArraySerializer.ReadIntX(FrameData, 8, 4); 	//timestampService              
+                FrameType = (FrameType)ByteArraySerializer.ReadIntX(FrameData, 4, 12); 	//frameType
+            }
         }
         /// <summary>
         /// The finalizer counts a frame that was never counted, so incomplete frames still enter
@@ -176,8 +179,8 @@ namespace SolneDor.BusinessLogic.MediaStream
                 if (Log.IsDebugEnabled())
                 {
                     var estimateCount = (int)(theFrameSize / segmentSize) + 1;
-                    // Segment bookkeeping only exists when debug logging is on; the debug checks
-                    // later rely on that list existing.
+                    // Segment bookkeeping only exists when debug logging is on; without it the
+                    // debug checks later are skipped for this frame.
                     _segmentInfos = new ArrayList(estimateCount);
                     _segmentInfos.Add(segmentInfo);
                 }
@@ -192,7 +195,7 @@ namespace SolneDor.BusinessLogic.MediaStream
                     return;
                 }
                 SegmentCount++;
-                if (Log.IsDebugEnabled()) // Only enter this block in debug mode, because this check eats a lot of performance.
+                if (Log.IsDebugEnabled() && _segmentInfos != null) // Only enter this block in debug mode, because this check eats a lot of performance.
                 {
                     for (var idx = _segmentInfos.Count - 1; idx >= 0; idx--)
                     {
@@ -231,7 +234,7 @@ namespace SolneDor.BusinessLogic.MediaStream
                 /* not ready */
                 return;
             }
-            if (Log.IsDebugEnabled()) // Only enter this block in debug mode, because this check eats a lot of performance.
+            if (Log.IsDebugEnabled() && _segmentInfos != null) // Only enter this block in debug mode, because this check eats a lot of performance.
             {
                 var sum = 0u;
                 // The segments, sorted by offset, must tile the frame with no gap: each offset has
