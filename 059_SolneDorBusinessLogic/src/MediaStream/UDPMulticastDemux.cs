@@ -65,7 +65,7 @@ namespace SolneDor.BusinessLogic.MediaStream
 
         /// <summary>
         /// Sessions on the same port share one reader. The group is joined only by the first
-        /// session using that address, and left only when its last session closes.
+        /// session using that address on that port, and left only when its last session there closes.
         /// </summary>
         public bool Open( IStreamReceiver<Byte[]> imageStream, ulong sessionID)
         {
@@ -96,7 +96,7 @@ namespace SolneDor.BusinessLogic.MediaStream
 
                 // join the multicast group
                 // Warning: when being part of more than 20 multicast groups, we will receive a SocketException
-                if (!MulticastMemberships.ContainsValue(imageStream.Multicast.Address))    // join group only once
+                if (!IsMemberOnPort(imageStream.Multicast.Address, imageStream.Multicast.Port))    // join group only once per port
                     udpReader.UDPClient.JoinMulticastGroup(IPAddress.Parse(imageStream.Multicast.Address));
 
                 // remember multicast address
@@ -162,12 +162,12 @@ namespace SolneDor.BusinessLogic.MediaStream
                 string multicastAddress = MulticastMemberships[sessionID];
                 MulticastMemberships.Remove(sessionID);
 
-                // do we need this multicast address anymore?
-                if (!MulticastMemberships.ContainsValue(multicastAddress))
-                {
-                    int port = MulticastPorts[sessionID];
+                int port = MulticastPorts[sessionID];
 
-                    // nope, this was the only one using that multicast address, so remove it from the multicast group
+                // do we need this multicast address on this port anymore?
+                if (!IsMemberOnPort(multicastAddress, port))
+                {
+                    // nope, this was the only one using that multicast address on this port, so remove it from the multicast group
                     // Warning: when being part of more than 20 multicast groups, we will receive a SocketException.
                     // but maybe we should care about that in the code using this class!
                     MulticastUDPReaders[port].UDPClient.DropMulticastGroup(IPAddress.Parse(multicastAddress));
@@ -177,6 +177,17 @@ namespace SolneDor.BusinessLogic.MediaStream
             {
                 Log.Error("RemoveMulticastMembership", "UDPMultiDemux.RemoveMulticastMembership: No such SessionID in MulticastMemberships");
             }
+        }
+
+        private static bool IsMemberOnPort(string address, int port)
+        {
+            foreach (KeyValuePair<ulong, string> membership in MulticastMemberships)
+            {
+                int memberPort;
+                if (membership.Value == address && MulticastPorts.TryGetValue(membership.Key, out memberPort) && memberPort == port)
+                    return true;
+            }
+            return false;
         }
 
         /// <summary>
