@@ -208,14 +208,17 @@ namespace SolneDor.BusinessLogic.MediaStream
 		{
 			// Remove possibly existing session with this ID.
 			// NOTE: This situation should not exist!
-			if (_mediaStreams.ContainsKey(sessionId))
+			lock (_mediaStreams)
 			{
-				_mediaStreams.Remove(sessionId);
+				if (_mediaStreams.ContainsKey(sessionId))
+				{
+					_mediaStreams.Remove(sessionId);
+				}
+
+				Log.Info(MethodBase.GetCurrentMethod().Name, "Open an stream with Session ID: " + sessionId);
+
+				_mediaStreams.Add(sessionId, new WeakReference(imageStream));
 			}
-
-			Log.Info(MethodBase.GetCurrentMethod().Name, "Open an stream with Session ID: " + sessionId);
-
-			_mediaStreams.Add(sessionId, new WeakReference(imageStream));
 
 			return true;
 		}
@@ -229,7 +232,10 @@ namespace SolneDor.BusinessLogic.MediaStream
 		{
 			try
 			{
-				_mediaStreams.Remove(sessionId);
+				lock (_mediaStreams)
+				{
+					_mediaStreams.Remove(sessionId);
+				}
 			}
 			catch (Exception ex)
 			{
@@ -269,7 +275,7 @@ namespace SolneDor.BusinessLogic.MediaStream
 		}
 		private void ReceivedData(byte[] receiveBytes, IPEndPoint remoteIpEndPoint)
 		{
-			IStreamReceiver<object> imageStream = null; 
+			IStreamReceiver<byte[]> imageStream = null; 
 			if (receiveBytes.Length < 26)
 			{
 				Log.Error("receivedData", "UdpUnicastDemux: illegal data: datagram to short");
@@ -325,9 +331,14 @@ namespace SolneDor.BusinessLogic.MediaStream
 
 			// retrieve streamid from dictionary:
 			WeakReference imageStreamReference;
-			if (_mediaStreams.TryGetValue(sessionId, out imageStreamReference) && imageStreamReference != null)
+			bool found;
+			lock (_mediaStreams)
 			{
-				imageStream = imageStreamReference.Target as IStreamReceiver<object>;
+				found = _mediaStreams.TryGetValue(sessionId, out imageStreamReference);
+			}
+			if (found && imageStreamReference != null)
+			{
+				imageStream = imageStreamReference.Target as IStreamReceiver<byte[]>;
 			}
 
 			if (imageStream == null)
@@ -354,7 +365,7 @@ namespace SolneDor.BusinessLogic.MediaStream
 			{
 				if (endPoint != null)
 				{
-				 UDPClient.Send(audioBytes, audioBytes.Length, _remotEndPoint);
+				 UDPClient.Send(audioBytes, audioBytes.Length, endPoint);
 				}
 			}
 			catch (Exception exception)
