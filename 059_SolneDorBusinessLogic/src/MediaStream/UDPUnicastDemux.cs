@@ -107,6 +107,7 @@ namespace SolneDor.BusinessLogic.MediaStream
 					}
 
 					// start the new thread
+					Exiting = false;
 					Thread = new Thread(UDPMulticastDemux.UDPDemuxThread);
 					Thread.Priority = ThreadPriority.Normal;
 					Thread.Name = "UDPUnicastDemux";

@@ -144,6 +144,7 @@ namespace SolneDor.BusinessLogic.MediaStream
                             Log.Error("GetInstance", ex.Message + ex.StackTrace);
                         }
                     }                    
+                    Exiting = false;
                     Thread = new Thread(UdpMulticastDemux.UdpDemuxThread);
                     Thread.Priority = ThreadPriority.Normal;
                     Thread.Name = "UDPUnicastDemux";
@@ -233,7 +234,10 @@ namespace SolneDor.BusinessLogic.MediaStream
         public bool IsSessionIDValid(ulong sessionId)
         {
             // True when the ID is not in use yet. The name means the ID is free for Open.
-            return !_mediaStreams.ContainsKey(sessionId);
+            lock (_mediaStreams)
+            {
+                return !_mediaStreams.ContainsKey(sessionId);
+            }
         }
 
         /// <summary>
@@ -244,16 +248,19 @@ namespace SolneDor.BusinessLogic.MediaStream
         /// <returns></returns>
         public bool Open(StreamReceiver imageStream, ulong sessionId)
         {
-            /// Remove stream from the list if already open
-            if (_mediaStreams.ContainsKey(sessionId))
+            lock (_mediaStreams)
             {
-                _mediaStreams.Remove(sessionId);
+                /// Remove stream from the list if already open
+                if (_mediaStreams.ContainsKey(sessionId))
+                {
+                    _mediaStreams.Remove(sessionId);
+                }
+                Log.Info("Open", "Open an stream with Session ID: " + sessionId);
+                // Only a weak reference is kept; a stream that is collected without Close leaves an
+                // entry whose Target is null, and its datagrams are then counted as an invalid
+                // session.
+                _mediaStreams.Add(sessionId, new WeakReference(imageStream));
             }
-            Log.Info("Open", "Open an stream with Session ID: " + sessionId);
-            // Only a weak reference is kept; a stream that is collected without Close leaves an
-            // entry whose Target is null, and its datagrams are then counted as an invalid
-            // session.
-            _mediaStreams.Add(sessionId, new WeakReference(imageStream));
 
             return true;
         }
@@ -267,13 +274,21 @@ namespace SolneDor.BusinessLogic.MediaStream
             try
             {
                 // Dictionary.Remove returns false for an unknown ID and does not throw.
-                _mediaStreams.Remove(sessionId);
+                lock (_mediaStreams)
+                {
+                    _mediaStreams.Remove(sessionId);
+                }
             }
             catch (Exception ex)
             {
                 Log.Error("Close", "Exception closing imageStream: " + ex.Message);
             }
-            Log.Debug("Close", "remaining imageStreams: " + _mediaStreams.Count);
+            int remaining;
+            lock (_mediaStreams)
+            {
+                remaining = _mediaStreams.Count;
+            }
+            Log.Debug("Close", "remaining imageStreams: " + remaining);
         }
 
         #endregion
@@ -290,7 +305,7 @@ namespace SolneDor.BusinessLogic.MediaStream
                 {
                     // Examine all the incoming data - not return until a datagram arrived
                     byte[] receiveBytes = UdpClient.Receive(ref remoteIpEndPoint);
-                    // Remembers the last sender; SendAudioData replies to this address.
+                    // Remembers the last sender.
                     _remotEndPoint = remoteIpEndPoint;
                     ReceivedData(receiveBytes, remoteIpEndPoint);
                 }
@@ -388,9 +403,12 @@ namespace SolneDor.BusinessLogic.MediaStream
 
             // Find corresponding ImageStream for the receied SessionID field
             WeakReference weakRef;
-            if (_mediaStreams.TryGetValue(sessionId, out weakRef) && weakRef != null)
+            lock (_mediaStreams)
             {
-                imageStream = weakRef.Target as StreamReceiver;
+                if (_mediaStreams.TryGetValue(sessionId, out weakRef) && weakRef != null)
+                {
+                    imageStream = weakRef.Target as StreamReceiver;
+                }
             }
             if (imageStream == null)
             {
@@ -437,9 +455,8 @@ namespace SolneDor.BusinessLogic.MediaStream
             {
                 if (endPoint != null)
                 {
-                    // Sends to the last datagram's sender, not to endPoint; endPoint is only
-                    // checked for null. sessionID is not used.
-                    UdpClient.Send(audioBytes, audioBytes.Length, _remotEndPoint);
+                    // Sends to endPoint. sessionID is not used.
+                    UdpClient.Send(audioBytes, audioBytes.Length, endPoint);
                 }
             }
             catch (Exception ex)

@@ -267,8 +267,7 @@ namespace SolneDor.MediaStream
 				try
 				{
                     byte[] receiveBytes = UDPClient.Receive(ref ipEndPoint);
-                    // The sender of the last datagram is kept; SendAudioData sends to this
-                    // address.
+                    // The sender of the last datagram is kept.
                     RemotEndPoint = ipEndPoint;
                     ReceivedData(receiveBytes, ipEndPoint);
                 }
@@ -389,11 +388,9 @@ namespace SolneDor.MediaStream
         {
             try
             {
-                // endPoint is checked only for null; the datagram goes to the last sender seen by
-                // the receive thread.
                 if (endPoint != null)
                 {
-                    UDPClient.Send(audioBytes, audioBytes.Length, RemotEndPoint);
+                    UDPClient.Send(audioBytes, audioBytes.Length, endPoint);
                 }
             }
             catch (Exception e)
