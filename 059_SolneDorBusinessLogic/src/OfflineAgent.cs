@@ -76,6 +76,7 @@ namespace SolneDor.BusinessLogic
             // which is the same path single-frame reads use.
             FrameRequester = new BufferedFrameRequesterEx(this, "OfflineAgent");
             FrameRequester.NewFrameEvent = OnNewImageStream;
+            _ptzTimer = new Timer(_ => DoDigitalPTZ(), null, Timeout.Infinite, Timeout.Infinite);
         }
 
         public Sequence Sequence
@@ -225,7 +226,13 @@ namespace SolneDor.BusinessLogic
             ServiceState.ReadFramePosition = timestampPosition;
             ServiceState.ReadFramePrecision = precision;
             ServiceState.GotoModeProperty = gotoMode;
-            var state = ServiceState;
+            var state = new ServiceState(0)
+            {
+                TransactionIDReadFrame = transactionID,
+                ReadFramePosition = timestampPosition,
+                ReadFramePrecision = precision,
+                GotoModeProperty = gotoMode
+            };
 
             Task.Factory.StartNew(() =>
             {

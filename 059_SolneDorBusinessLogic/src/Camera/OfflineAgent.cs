@@ -69,6 +69,7 @@ namespace SolneDor.BusinessLogic.Camera
             // Frames streamed in buffered mode arrive through OnNewMediaFrame, which applies the
             // same transaction check as single reads.
             FrameRequester = new BufferedFrameRequesterEx(this, $"{nameof(OfflineAgent)}"){NewFrameEvent = OnNewMediaFrame,};
+            _ptzTimer = new Timer(_ => DoDigitalPTZ(), null, Timeout.Infinite, Timeout.Infinite);
         }
 
         private readonly long _maxArchivePacketSize;
@@ -760,8 +761,7 @@ namespace SolneDor.BusinessLogic.Camera
                 if (isDone)
                 {
                     _ptzTimerStarted = true;
-                    // _ptzTimer is never assigned in this class, so reaching this line throws. The
-                    // timer is started only when DoDigitalPTZ reports true.
+                    // The timer is started only when DoDigitalPTZ reports true.
                     _ptzTimer.Change(100, 100);
                 }
             }
