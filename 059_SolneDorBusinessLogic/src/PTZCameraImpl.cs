@@ -84,10 +84,13 @@ namespace SolneDor.BusinessLogic
       if (!_ptzManager.ActiveEntity.PTZControlAvailable && _ptzManager.ActiveEntity.ExternalPtzId <= 0)
         return true;
 
-      // Unlike CheckPTZRight, a missing lightweight entity is not tested here. It throws on the
-      // dereference.
-      return InstallationManager.GetLightweightEntity(_ptzManager.ActiveEntity.InstallationID,
-                                                      _ptzManager.ActiveEntity.ID).CurrentUserHasRight(RightType.PTZSetPresetRight);
+      // As in CheckPTZRight, a missing lightweight entity gives false.
+      LightweightEntity entity = InstallationManager.GetLightweightEntity(_ptzManager.ActiveEntity.InstallationID,
+                                                                           _ptzManager.ActiveEntity.ID);
+      if (entity == null)
+        return false;
+
+      return entity.CurrentUserHasRight(RightType.PTZSetPresetRight);
     }
 
     private bool CheckContinuousPanTilt()
