@@ -432,7 +432,8 @@ namespace SolneDor.BusinessLogic
           return true;
         }
 
-        return InstallationManager.GetLightweightEntity(videoSource.InstallationID, videoSource.ID).CurrentUserHasRight(RightType.PTZControlAvailableRight);
+        LightweightEntity lightweightEntity = InstallationManager.GetLightweightEntity(videoSource.InstallationID, videoSource.ID);
+        return lightweightEntity != null && lightweightEntity.CurrentUserHasRight(RightType.PTZControlAvailableRight);
       }
     }
 
