@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using SolneDor.Base;
 
 namespace SolneDor.BusinessLogic.MediaStream
@@ -20,6 +21,7 @@ namespace SolneDor.BusinessLogic.MediaStream
 
         private bool _framesIsCounted;
         private ArrayList _segmentInfos;
+        private readonly List<SegmentInfo> _receivedSegments = new List<SegmentInfo>();
 
         private uint _frameSizeProperty;                // frame-size minimum
         private uint _sumProperty;                  // segment-size minimum
@@ -119,6 +121,7 @@ namespace SolneDor.BusinessLogic.MediaStream
             }
 
             _segmentInfos = null;
+            _receivedSegments.Clear();
         }
 
         public void AddContentFrameSegment(byte[] data)
@@ -194,6 +197,13 @@ namespace SolneDor.BusinessLogic.MediaStream
                     _isIllegalProperty = true;
                     return;
                 }
+                foreach (var received in _receivedSegments)
+                {
+                    if (theOffset < (ulong)received.Offset + received.Size && received.Offset < (ulong)theOffset + segmentSize)
+                    {
+                        return; // don't store duplicates or overlapping segments
+                    }
+                }
                 SegmentCount++;
                 if (Log.IsDebugEnabled() && _segmentInfos != null) // Only enter this block in debug mode, because this check eats a lot of performance.
                 {
@@ -202,9 +212,9 @@ namespace SolneDor.BusinessLogic.MediaStream
                         var info = _segmentInfos[idx] as SegmentInfo;
                         if (info != null && segmentInfo.Offset == info.Offset)
                         {
-                            // With debug logging, a duplicate offset returns before the data is
-                            // copied and before _sumProperty grows; without it, duplicates are
-                            // added to the sum.
+                            // A duplicate offset returns before the data is copied and before
+                            // _sumProperty grows; duplicates are also rejected above when debug
+                            // logging is off.
                             return; // packet already in the list 
                         }
                         if (info != null && segmentInfo.Offset < info.Offset)
@@ -222,8 +232,9 @@ namespace SolneDor.BusinessLogic.MediaStream
                     }
                 }
             }
-            // Completion is judged by the byte total only, so overlapping or duplicated segments
-            // can reach the frame size without covering every byte.
+            // Completion is judged by the byte total; overlapping or duplicated segments are not
+            // added, so the frame size is reached only when every byte is covered.
+            _receivedSegments.Add(segmentInfo);
             _sumProperty += segmentSize;
 
             /* copy data */

@@ -300,7 +300,7 @@ namespace SolneDor.MediaStream
 				TransactionIDProperty = (ushort)ByteArraySerializer.ReadIntX(data, 2, 12);
 
 				// SegmentInfos exists only if debug logging was on at the first segment; enabling
-				// it later makes the debug branches hit a null list.
+				// it later skips the debug checks for this frame.
 				SegmentCountProperty++;
 				// allocate and initialize segment info objects
 				if (Log.IsDebugEnabled())
@@ -319,9 +319,16 @@ namespace SolneDor.MediaStream
 				}
 				else
 				{
+					foreach (KeyValuePair<uint, byte[]> segment in Segments)
+					{
+						if ((ulong)ByteOffset < segment.Key + (ulong)(segment.Value.Length - Constants.UDPHHeaderLen) && segment.Key < (ulong)ByteOffset + SegmentSize)
+						{
+							return; // don't store duplicates or overlapping segments
+						}
+					}
 					SegmentCountProperty++;
 				}
-				if (Log.IsDebugEnabled())
+				if (Log.IsDebugEnabled() && SegmentInfos != null)
 				{
 					// Keeps SegmentInfos sorted by offset by scanning from the end and inserting
 					// after the first smaller offset.
@@ -330,8 +337,8 @@ namespace SolneDor.MediaStream
 						SegmentInfo info = SegmentInfos[i] as SegmentInfo;
 						if (info != null && segmentInfo.Offset == info.Offset)
 						{
-							// This return skips adding to Sum, but only when debug logging is on;
-							// without it, duplicates are summed and stored.
+							// This return skips adding to Sum; duplicates are also rejected
+							// above when debug logging is off.
 							return; // don't store duplicates
 						}
 						if (info != null && segmentInfo.Offset < info.Offset)
@@ -353,8 +360,8 @@ namespace SolneDor.MediaStream
 			// store data
 			Segments.Add(new KeyValuePair<uint, byte[]>(ByteOffset, data));
 			
-			// Completion is detected by byte count alone, so overlapping or duplicate segments can
-			// reach the size with gaps in the data.
+			// Completion is detected by byte count; overlapping or duplicate segments are not
+			// stored, so the size is reached only without gaps in the data.
 			if (SumProperty == FrameSizeProperty)	// if full frame
 			{
 				FrameData = new byte[FrameSizeProperty];
@@ -365,7 +372,7 @@ namespace SolneDor.MediaStream
 					Array.Copy(segment.Value, Constants.UDPHHeaderLen, FrameData, segment.Key, segment.Value.Length - Constants.UDPHHeaderLen);	// data starts after the UDP header of the segment
 				}
 				Segments = null;
-				if ( Log.IsDebugEnabled() )
+				if ( Log.IsDebugEnabled() && SegmentInfos != null )
 				{
 					uint Index = 0;
 					for (int i = 0; i < SegmentInfos.Count; ++i)
