@@ -436,6 +436,7 @@ namespace SolneDor.MediaStream
                                 foreach(ContentFrame cf in ContentFramesDict.Values)
                                     cf.Delete();
                                 ContentFramesDict.Clear();
+                                LastContentFrameNr = UInt32.MaxValue;
                                 Log.Error("imageStreamThreadEx", "imageStreamThread: received more than " + 20 + " old frame segments, resetting contentFrames, EntityID:" + this.EntID + " Session ID:" + SessionIDProperty);
                             }
                             continue;
