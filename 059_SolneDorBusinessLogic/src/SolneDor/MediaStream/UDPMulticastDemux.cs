@@ -92,10 +92,10 @@ namespace SolneDor.MediaStream
                 //Get Multicast UDPReader, eventually register new (opens and binds UDP Port)
                 var udpMulticastClient = GetUdpReaderInstance(imageStream.Multicast.Port);
                 
-                // The group is joined only for the first session using this address; later
-                // sessions just record the membership so the group is dropped only when the last
-                // one leaves.
-                if (!MulticastMemberships.ContainsValue(imageStream.Multicast.Address))
+                // The group is joined only for the first session using this address on this port;
+                // later sessions just record the membership so the group is dropped only when the
+                // last one leaves.
+                if (!MulticastMemberships.Any(m => m.Value == imageStream.Multicast.Address && MulticastPorts[m.Key] == imageStream.Multicast.Port))
                     udpMulticastClient.UDPClient.JoinMulticastGroup(IPAddress.Parse(imageStream.Multicast.Address));
                 MulticastMemberships.Add(sessionID, imageStream.Multicast.Address);
             }
@@ -154,12 +154,12 @@ namespace SolneDor.MediaStream
                 string multicastAddress = MulticastMemberships[sessionID];
                 MulticastMemberships.Remove(sessionID);
 
+                // The reader is looked up by this session's port, so the group is dropped on
+                // the socket that joined it.
+                int port = MulticastPorts[sessionID];
                 //If its the last user for this membership: remove Membership, else keep it
-                if (!MulticastMemberships.ContainsValue(multicastAddress))
+                if (!MulticastMemberships.Any(m => m.Value == multicastAddress && MulticastPorts[m.Key] == port))
                 {
-                    // The reader is looked up by this session's port, so the group is dropped on
-                    // the socket that joined it.
-                    int port = MulticastPorts[sessionID];
                     MulticastUDPReaders[port].UDPClient.DropMulticastGroup(IPAddress.Parse(multicastAddress));
                 }
             }
