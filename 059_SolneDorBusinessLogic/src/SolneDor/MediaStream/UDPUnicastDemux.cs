@@ -117,6 +117,7 @@ namespace SolneDor.MediaStream
 							Log.Error(System.Reflection.MethodBase.GetCurrentMethod().Name, e.Message + e.StackTrace);
 						}
 					}
+					Exiting = false;
 					Thread = new Thread(new ThreadStart(UDPMulticastDemux.UDPDemuxThread));
 					Thread.Priority = ThreadPriority.Normal;
 					Thread.Name = "UDPUnicastDemux";
@@ -195,30 +196,36 @@ namespace SolneDor.MediaStream
 		/// </summary>
 		public bool IsSessionIDValid(ulong sessionId)
 		{
-			if (MediaStreams.ContainsKey(sessionId))
+			lock (MediaStreams)
 			{
-				return false;
-			}
-			else
-			{
-				return true;
+				if (MediaStreams.ContainsKey(sessionId))
+				{
+					return false;
+				}
+				else
+				{
+					return true;
+				}
 			}
 		}
 
 		public bool Open(StreamReceiver imageStream, ulong sessionId)
 		{
-			// A repeated session ID replaces the earlier receiver instead of throwing on Add.
-			if (MediaStreams.ContainsKey(sessionId))
+			lock (MediaStreams)
 			{
-				MediaStreams.Remove(sessionId);
+				// A repeated session ID replaces the earlier receiver instead of throwing on Add.
+				if (MediaStreams.ContainsKey(sessionId))
+				{
+					MediaStreams.Remove(sessionId);
+				}
+
+				Log.Info(System.Reflection.MethodBase.GetCurrentMethod().Name, 
+					"Open an stream with Session ID: " + sessionId);
+
+				// Held weakly, so a receiver that is dropped without Close can still be collected; its
+				// datagrams are then treated like an unknown session.
+				MediaStreams.Add(sessionId, new WeakReference(imageStream));
 			}
-
-			Log.Info(System.Reflection.MethodBase.GetCurrentMethod().Name, 
-				"Open an stream with Session ID: " + sessionId);
-
-			// Held weakly, so a receiver that is dropped without Close can still be collected; its
-			// datagrams are then treated like an unknown session.
-			MediaStreams.Add(sessionId, new WeakReference(imageStream));
 			return true;
 		}
 
@@ -226,7 +233,10 @@ namespace SolneDor.MediaStream
 		{
 			try
 			{
-				MediaStreams.Remove(sessionId);
+				lock (MediaStreams)
+				{
+					MediaStreams.Remove(sessionId);
+				}
 			}
 			catch (Exception e)
 			{
@@ -346,7 +356,10 @@ namespace SolneDor.MediaStream
             }
 
             WeakReference streamReference;
-            imageStream = MediaStreams.TryGetValue(sessionID, out streamReference) ? streamReference.Target as StreamReceiver : null;
+            lock (MediaStreams)
+            {
+                imageStream = MediaStreams.TryGetValue(sessionID, out streamReference) ? streamReference.Target as StreamReceiver : null;
+            }
             // While running, datagrams for an unknown or collected session are recorded with the
             // sender address; otherwise they are dropped silently.
             if (imageStream == null && RunningProperty)
