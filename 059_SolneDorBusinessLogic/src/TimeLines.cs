@@ -76,7 +76,7 @@ namespace SolneDor.BusinessLogic
 		}
 
 		/// <summary>
-		/// Null if time precedes the first event, and the last event if time is after it. Otherwise
+		/// Null if time precedes the first event, and the last event if time is at or after it. Otherwise
 		/// returns the event before the first later one. E.g. events at 10, 20, 30: time 25 gives
 		/// 20, 5 gives null, 40 gives 30.
 		/// </summary>
@@ -90,7 +90,7 @@ namespace SolneDor.BusinessLogic
 			{
 				return null;
 			}
-			else if (time > this._eventsProperty[this._eventsProperty.Count - 1].TimeAsLong)
+			else if (time >= this._eventsProperty[this._eventsProperty.Count - 1].TimeAsLong)
 			{
 				return this._eventsProperty[this._eventsProperty.Count - 1];
 			}
