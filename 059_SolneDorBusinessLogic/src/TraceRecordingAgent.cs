@@ -180,6 +180,14 @@ namespace SolneDor.BusinessLogic
 			return cameraAgent;
 		}
 
+		/// <summary>
+		/// Stop time of an entry for range and comment filtering. An open entry (StopTime 0) has no upper bound.
+		/// </summary>
+		private static long GetEffectiveStopTime(TraceRecordingEntry entry)
+		{
+			return entry.StopTime == 0 ? long.MaxValue : entry.StopTime;
+		}
+
 		#region state
 
 		/// <summary>
@@ -704,10 +712,9 @@ namespace SolneDor.BusinessLogic
 				if (r != null && r.Count > 0)
 				{
 					// Only ranges that overlap the entry's selection interval are kept, and
-					// touching endpoints do not count. With StopTime 0 (entry still open) a.Start
-					// < 0 never holds for real timestamps, so the open entry contributes no ranges
-					// until it is stopped.
-					List<Range> filteredRanges = r.FindAll(a=>a.Start < traceRecordingEntry.StopTime && a.Stop > traceRecordingEntry.StartTime);
+					// touching endpoints do not count. An entry that is still open (StopTime 0)
+					// has no upper bound.
+					List<Range> filteredRanges = r.FindAll(a=>a.Start < GetEffectiveStopTime(traceRecordingEntry) && a.Stop > traceRecordingEntry.StartTime);
 					foreach (var range in filteredRanges)
 					{
 						// Ranges are clipped to the selection interval in place. With an entry
@@ -716,9 +723,9 @@ namespace SolneDor.BusinessLogic
 						{
 							range.Start = traceRecordingEntry.StartTime;
 						}
-						if (range.Stop > traceRecordingEntry.StopTime)
+						if (range.Stop > GetEffectiveStopTime(traceRecordingEntry))
 						{
-							range.Stop = traceRecordingEntry.StopTime;
+							range.Stop = GetEffectiveStopTime(traceRecordingEntry);
 						}
 					}
 					ranges.AddRange(filteredRanges);
@@ -746,16 +753,16 @@ namespace SolneDor.BusinessLogic
 				List<Range> r = agent.GetAlarmRanges(restrictions);
 				if (r != null && r.Count > 0)
 				{
-					List<Range> filteredRanges = r.FindAll(a=>a.Start < traceRecordingEntry.StopTime && a.Stop > traceRecordingEntry.StartTime);
+					List<Range> filteredRanges = r.FindAll(a=>a.Start < GetEffectiveStopTime(traceRecordingEntry) && a.Stop > traceRecordingEntry.StartTime);
 					foreach (var range in filteredRanges)
 					{
 						if (range.Start < traceRecordingEntry.StartTime)
 						{
 							range.Start = traceRecordingEntry.StartTime;
 						}
-						if (range.Stop > traceRecordingEntry.StopTime)
+						if (range.Stop > GetEffectiveStopTime(traceRecordingEntry))
 						{
-							range.Stop = traceRecordingEntry.StopTime;
+							range.Stop = GetEffectiveStopTime(traceRecordingEntry);
 						}
 					}
 					ranges.AddRange(filteredRanges);
@@ -778,9 +785,9 @@ namespace SolneDor.BusinessLogic
 				List<Range> r = agent.GetNormalRanges();
 				if (r != null && r.Count > 0)
 				{
-					// Same rule as for alarm ranges: strict overlap, and an open entry contributes
-					// nothing.
-					List<Range> filteredRanges = r.FindAll(a=>a.Start < traceRecordingEntry.StopTime && a.Stop > traceRecordingEntry.StartTime);
+					// Same rule as for alarm ranges: strict overlap, and an open entry has no
+					// upper bound.
+					List<Range> filteredRanges = r.FindAll(a=>a.Start < GetEffectiveStopTime(traceRecordingEntry) && a.Stop > traceRecordingEntry.StartTime);
 					foreach (var range in filteredRanges)
 					{
 						// Clipped in place to the selection interval, as with alarm ranges.
@@ -788,9 +795,9 @@ namespace SolneDor.BusinessLogic
 						{
 							range.Start = traceRecordingEntry.StartTime;
 						}
-						if (range.Stop > traceRecordingEntry.StopTime)
+						if (range.Stop > GetEffectiveStopTime(traceRecordingEntry))
 						{
-							range.Stop = traceRecordingEntry.StopTime;
+							range.Stop = GetEffectiveStopTime(traceRecordingEntry);
 						}
 					}
 					ranges.AddRange(filteredRanges);
@@ -814,16 +821,16 @@ namespace SolneDor.BusinessLogic
 				List<Range> r = agent.GetNormalRanges(restrictions);
 				if (r != null && r.Count > 0)
 				{
-					List<Range> filteredRanges = r.FindAll(a => a.Start < traceRecordingEntry.StopTime && a.Stop > traceRecordingEntry.StartTime);
+					List<Range> filteredRanges = r.FindAll(a => a.Start < GetEffectiveStopTime(traceRecordingEntry) && a.Stop > traceRecordingEntry.StartTime);
 					foreach (var range in filteredRanges)
 					{
 						if (range.Start < traceRecordingEntry.StartTime)
 						{
 							range.Start = traceRecordingEntry.StartTime;
 						}
-						if (range.Stop > traceRecordingEntry.StopTime)
+						if (range.Stop > GetEffectiveStopTime(traceRecordingEntry))
 						{
-							range.Stop = traceRecordingEntry.StopTime;
+							range.Stop = GetEffectiveStopTime(traceRecordingEntry);
 						}
 					}
 					ranges.AddRange(filteredRanges);
@@ -884,8 +891,8 @@ namespace SolneDor.BusinessLogic
 					{
 						// Both bounds are exclusive, so a comment placed exactly on a selection
 						// start or stop is left out. Comments are concatenated per entry and not
-						// sorted. An open entry yields none, because no time is below 0.
-						List<UserComment> filteredComments = c.FindAll(a=>a.TimeAsLong < traceRecordingEntry.StopTime && a.TimeAsLong > traceRecordingEntry.StartTime);
+						// sorted. An open entry has no upper bound.
+						List<UserComment> filteredComments = c.FindAll(a=>a.TimeAsLong < GetEffectiveStopTime(traceRecordingEntry) && a.TimeAsLong > traceRecordingEntry.StartTime);
 						comments.AddRange(filteredComments);
 					}
 				}
