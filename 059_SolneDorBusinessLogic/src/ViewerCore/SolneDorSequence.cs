@@ -128,7 +128,8 @@ namespace SolneDor.BusinessLogic.ViewerCore
                 return false;
             }
 
-            return DirInfo.Exists;
+            DirInfo.Refresh();
+            return !DirInfo.Exists;
         }
 
         /// <summary>
