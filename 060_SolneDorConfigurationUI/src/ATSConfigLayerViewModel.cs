@@ -75,8 +75,8 @@ namespace SolneDor.ConfigurationUI
             List<ATSRuleTriggerWrapper> rts = new List<ATSRuleTriggerWrapper>(_rulesConfigPage.Triggers);
 
             // Triggers with ID -1 are new. Each one gets the next ID, is added to the agent and is
-            // attached to the device. Triggers that already exist are updated instead. Errors in
-            // this loop are overwritten by later iterations, and only the last result survives.
+            // attached to the device. Triggers that already exist are updated instead. The first
+            // error in this loop is returned at once.
             List<ATSEventTrigger> rtsATS = ATSRuleTriggerWrapper.Convert(rts, true);
             foreach (ATSEventTrigger rt in rtsATS)
             {
@@ -85,12 +85,20 @@ namespace SolneDor.ConfigurationUI
                     rt.ID = EntityAgent.NextId;
 
                     result = EntityAgent.AddEntity(rt, Entity.ID, -1L, Entity.ID, -1L);
+                    if (result != Error.OK)
+                    {
+                        return result;
+                    }
                     device.AddChild(rt);
 
                 }
                 else
                 {
                     result = EntityAgent.SetEntity(rt);
+                    if (result != Error.OK)
+                    {
+                        return result;
+                    }
                 }
             }
 

@@ -81,6 +81,10 @@ namespace SolneDor.ConfigurationUI.ViewModels.ATS
 				}
 
 				error = EntityAgent.AddEntity(trigger, Entity.ID, -1, Entity.ID, -1);
+				if (error != Error.OK)
+				{
+					return error;
+				}
 
                 atsDevice.AddChild(trigger);
             }
