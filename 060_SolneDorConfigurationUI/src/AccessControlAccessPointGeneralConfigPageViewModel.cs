@@ -50,8 +50,9 @@ namespace SolneDor.ConfigurationUI
 				   new UIPropertyMetadata(OnPagePropertyChanged));
 		private static readonly ILogger Log = LoggerFactory.GetLogger(typeof(AccessControlAccessPointGeneralConfigPageViewModel));
 		/// <summary>
-		/// Holds the IDs of extra cameras checked on this page through OnCamSelectionChanged. It is
-		/// used to count them against the limit and to restore their checks.
+		/// Holds the IDs of the checked extra cameras, those saved and those checked on this page
+		/// through OnCamSelectionChanged. It is used to count them against the limit and to restore
+		/// their checks.
 		/// </summary>
 		private List<long> _selectedCamsOld = new List<long>();
 
@@ -187,6 +188,7 @@ namespace SolneDor.ConfigurationUI
 			// skipped so that it cannot also be an extra. Each row is a new item with its own
 			// IsCheckedChanged handler.
 			CamsExcludingSelectedCamBinding.Clear();
+			_selectedCamsOld.Clear();
 			for (int i = 0; i < AllCamsBinding.Count; i++)
 			{
 				var cam = AllCamsBinding[i];
@@ -199,6 +201,7 @@ namespace SolneDor.ConfigurationUI
 				if (AccessPoint.Cams.Contains(cam.ID))
 				{
 					isChecked = true;
+					_selectedCamsOld.Add(cam.ID);
 				}
 				var camVM = new QueryPanelItemViewModel(cam.DisplayName, isChecked, cam.ID);
 				camVM.IsCheckedChanged += OnCamSelectionChanged;
@@ -208,16 +211,21 @@ namespace SolneDor.ConfigurationUI
 		}
 
 		/// <summary>
-		/// Here IDs are only added to AccessPoint.Cams, and the main camera's ID is added as well.
+		/// AccessPoint.Cams gets the main camera's ID and the checked extra cameras' IDs, each once;
+		/// the previous main camera and unchecked extra cameras are taken out.
 		/// </summary>
 		public override void UpdateEntity(IEntityAgent entityAgent)
 		{
 			AccessPoint.Enabled = IsActivated;
 			AccessPoint.UseDefaultEvents = UseDefaultEvents;
+			AccessPoint.Cams.Remove(AccessPoint.CameraID);
 			if (SelectedCam != null)
 			{
 				AccessPoint.CameraID = SelectedCam.ID;
-				AccessPoint.Cams.Add(SelectedCam.ID);
+				if (!AccessPoint.Cams.Contains(SelectedCam.ID))
+				{
+					AccessPoint.Cams.Add(SelectedCam.ID);
+				}
 			}
 			else
 			{
@@ -226,13 +234,28 @@ namespace SolneDor.ConfigurationUI
 			}
 			for (int i = 0; i < CamsExcludingSelectedCamBinding.Count; i++)
 			{
-				if (CamsExcludingSelectedCamBinding[i].IsChecked)
+				var extraCam = CamsExcludingSelectedCamBinding[i];
+				if (extraCam.ID == AccessPoint.CameraID)
 				{
-					AccessPoint.Cams.Add(CamsExcludingSelectedCamBinding[i].ID);
+					continue;
+				}
+				if (extraCam.IsChecked)
+				{
+					if (!AccessPoint.Cams.Contains(extraCam.ID))
+					{
+						AccessPoint.Cams.Add(extraCam.ID);
+					}
+				}
+				else
+				{
+					AccessPoint.Cams.Remove(extraCam.ID);
 				}
 			}
 			// The "none" view entry has ID -1, so choosing it stores -1 as LayerID.
-			AccessPoint.LayerID = SelectedView.ID;
+			if (SelectedView != null)
+			{
+				AccessPoint.LayerID = SelectedView.ID;
+			}
 		}
 
 		/// <summary>
@@ -319,7 +342,7 @@ namespace SolneDor.ConfigurationUI
 			{
 				// Past the limit, the dialog is shown, the new check is not recorded and the
 				// recorded checks are applied again.
-				if (_selectedCamsOld.Count > 2)
+				if (_selectedCamsOld.Count >= 2)
 				{
 					VmsDialogs.ShowInfo(string.Format(Resource1.LPR_ConfigPage_TooManyCams, "2"), "");
 					for (int i = 0; i < CamsExcludingSelectedCamBinding.Count; i++)
@@ -328,6 +351,10 @@ namespace SolneDor.ConfigurationUI
 						if (_selectedCamsOld.Contains(cam.ID))
 						{
 							cam.IsChecked = true;
+						}
+						else if (cam.ID == id)
+						{
+							cam.IsChecked = false;
 						}
 					}
 					return;

@@ -4,9 +4,12 @@ using System.Linq;
 using CoreServerStandIn;
 using Moq;
 using NUnit.Framework;
+using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.ConfigurationUI.ViewModels.AccessControl;
 using SolneDor.ConfigurationUI.ViewModels.GND;
+using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
 
 namespace SolneDor.ConfigurationUI.Tests
@@ -98,6 +101,41 @@ namespace SolneDor.ConfigurationUI.Tests
                 var storedGroup = tdsi.EventGroups.Single(g => g.ID == added.ID);
                 Assert.AreEqual("Alarms", storedGroup.Name);
                 CollectionAssert.AreEqual(new[] { added.EventTypes.Elements[2].Value.Value }, storedGroup.EventTypes);
+            }
+        }
+
+        /// <summary>
+        /// An access point whose main camera is Door (101) with Hall (102) ticked as extra camera: Hall unticked and
+        /// Yard (103) chosen as main camera store Yard alone, without the old main camera and the camera unticked; the
+        /// page's view list is not filled (its Init is not run), and the stored view stays.
+        /// </summary>
+        [Test]
+        public void AnAccessPointStoresItsNewMainCameraWithoutTheOldOneAndTheCameraUnticked()
+        {
+            using (var server = NewSite())
+            {
+                server.AddEntity(Below(new HeavyweightEntity(70, "Door controller", EntityType.GenericAccessControl, -1) { Enabled = true }, 0, (long)EntityID.PhysicalRoot));
+                var accessPoint = new GenericAccessPoint { ID = 75, Name = "Front door", Type = EntityType.GenericAccessControlPoint, Enabled = true, CameraID = 101, Cams = { 101, 102 } };
+                server.AddEntity(Below(accessPoint, 0, 70));
+                server.Start(0);
+                var installation = LogIn(server);
+                accessPoint = installation.EntityAgent.GetHeavyweightEntityByID<GenericAccessPoint>(75).ReturnValue;
+                var page = new AccessControlAccessPointGeneralConfigPageViewModel { ConfigLayerViewModel = LayerOf(installation, accessPoint) };
+                page.AllCamsBinding.Add(new QueryPanelItemViewModel("Door", false, 101));
+                page.AllCamsBinding.Add(new QueryPanelItemViewModel("Hall", false, 102));
+                page.AllCamsBinding.Add(new QueryPanelItemViewModel("Yard", false, 103));
+                page.UpdateViewModel(installation.EntityAgent, true);
+                CollectionAssert.AreEqual(new[] { "Hall:True", "Yard:False" }, page.CamsExcludingSelectedCamBinding.Select(c => c.DisplayName + ":" + c.IsChecked));
+
+                page.CamsExcludingSelectedCamBinding[0].IsChecked = false;
+                page.SelectedCam = page.AllCamsBinding[2];
+
+                page.UpdateEntity(installation.EntityAgent);
+                Assert.AreEqual(Error.OK, installation.EntityAgent.SetEntity(accessPoint));
+                LogOut();
+                var saved = LogIn(server).EntityAgent.GetHeavyweightEntityByID<GenericAccessPoint>(75).ReturnValue;
+                Assert.AreEqual(103, saved.CameraID);
+                CollectionAssert.AreEqual(new[] { 103L }, saved.Cams);
             }
         }
     }

@@ -32,8 +32,8 @@ namespace SolneDor.ConfigurationUI.ViewModels.AccessControl
 		private QueryPanelItemViewModel _selectedView;
 
 		/// <summary>
-		/// IDs of extra cameras checked in this session; OnCamSelectionChanged uses its count to
-		/// limit how many may be checked.
+		/// IDs of the checked extra cameras, those saved and those checked in this session;
+		/// OnCamSelectionChanged uses its count to limit how many may be checked.
 		/// </summary>
 		private readonly List<long> _selectedCamsOld = new List<long>();
 
@@ -191,6 +191,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.AccessControl
 			// Rebuilt on every call; the main camera is left out, and each remaining camera gets a
 			// fresh item whose check handler feeds the extra-camera limit.
 			CamsExcludingSelectedCamBinding.Clear();
+			_selectedCamsOld.Clear();
 			foreach (QueryPanelItemViewModel allCam in AllCamsBinding)
 			{
 				if (allCam.ID == AccessPoint.CameraID)
@@ -200,6 +201,10 @@ namespace SolneDor.ConfigurationUI.ViewModels.AccessControl
 				else
 				{
 					bool isChecked = AccessPoint.Cams.Contains(allCam.ID);
+					if (isChecked)
+					{
+						_selectedCamsOld.Add(allCam.ID);
+					}
 					QueryPanelItemViewModel queryPanelItemViewModel = new QueryPanelItemViewModel(allCam.DisplayName, isChecked, allCam.ID);
 					queryPanelItemViewModel.IsCheckedChanged += OnCamSelectionChanged;
 					CamsExcludingSelectedCamBinding.Add(queryPanelItemViewModel);
@@ -212,26 +217,44 @@ namespace SolneDor.ConfigurationUI.ViewModels.AccessControl
 		{
 			AccessPoint.Enabled = IsActivated;
 			AccessPoint.UseDefaultEvents = UseDefaultEvents;
-			// The main camera is also added to Cams, so the extra-camera set always holds it; with
-			// no selection the ID becomes -1.
+			// The main camera is also kept in Cams, in place of the previous one, so the
+			// extra-camera set always holds it; with no selection the ID becomes -1.
+			AccessPoint.Cams.Remove(AccessPoint.CameraID);
 			if (SelectedCam != null)
 			{
 				AccessPoint.CameraID = SelectedCam.ID;
-				AccessPoint.Cams.Add(SelectedCam.ID);
+				if (!AccessPoint.Cams.Contains(SelectedCam.ID))
+				{
+					AccessPoint.Cams.Add(SelectedCam.ID);
+				}
 			}
 			else
 			{
 				AccessPoint.CameraID = -1L;
 			}
-			// Checked cameras are only added here; unchecked ones are never removed from Cams.
+			// Checked cameras are added once and unchecked ones removed; the main camera stays.
 			foreach (QueryPanelItemViewModel item in CamsExcludingSelectedCamBinding)
 			{
+				if (item.ID == AccessPoint.CameraID)
+				{
+					continue;
+				}
 				if (item.IsChecked)
 				{
-					AccessPoint.Cams.Add(item.ID);
+					if (!AccessPoint.Cams.Contains(item.ID))
+					{
+						AccessPoint.Cams.Add(item.ID);
+					}
+				}
+				else
+				{
+					AccessPoint.Cams.Remove(item.ID);
 				}
 			}
-			AccessPoint.LayerID = SelectedView.ID;
+			if (SelectedView != null)
+			{
+				AccessPoint.LayerID = SelectedView.ID;
+			}
 		}
 
 		public override DataValidResult DataValid()
@@ -307,23 +330,27 @@ namespace SolneDor.ConfigurationUI.ViewModels.AccessControl
 		}
 
 		/// <summary>
-		/// The limit check runs before the new ID is added, so it only triggers once three IDs are
-		/// already stored; the message shows 2.
+		/// The limit check runs before the new ID is added, so it triggers once two IDs are already
+		/// stored, the limit the message shows.
 		/// </summary>
 		private void OnCamSelectionChanged(long id, bool isChecked)
 		{
 			if (isChecked)
 			{
-				if (_selectedCamsOld.Count > 2)
+				if (_selectedCamsOld.Count >= 2)
 				{
 					VmsDialogs.ShowInfo(string.Format(Resource1.LPR_ConfigPage_TooManyCams, 2));
 					{
-						// Re-checks the stored items; the item just checked is not unchecked here.
+						// Re-checks the stored items and unchecks the item just checked.
 						foreach (QueryPanelItemViewModel cams in CamsExcludingSelectedCamBinding)
 						{
 							if (_selectedCamsOld.Contains(cams.ID))
 							{
 								cams.IsChecked = true;
+							}
+							else if (cams.ID == id)
+							{
+								cams.IsChecked = false;
 							}
 						}
 						return;
