@@ -132,6 +132,14 @@ namespace SolneDor.ConfigurationUI
       return true;
     }
 
+    private bool IsNodeForBranchGroup(AdminRightsTreeNodeViewModel node, long branchGroupID)
+    {
+      if (node == null || node.Parent == null || !node.Parent.IsBranchGroup || node.Parent.BranchGroupID != branchGroupID)
+        return false;
+
+      return node.EntityModel is AdminRightTypeLightweightEntity;
+    }
+
     private void LoadRightAttributes(List<Right> rights, long initialValue)
     {
       // Only admin right types are applied; other rights in the list are ignored.
@@ -142,12 +150,14 @@ namespace SolneDor.ConfigurationUI
         long branchIDOrBranchGroupID = -1;
 
         Func<AdminRightsTreeNodeViewModel, long, AdminRightsType, bool> isNodeFunction = null;
+        Func<AdminRightsTreeNodeViewModel, long, bool> isAnyNodeFunction = null;
 
         // A positive BranchGroupId takes precedence over EntityID, so a group right is never
         // applied to a site node.
         if (right.BranchGroupId > 0)
         {
           isNodeFunction = IsNodeForBranchGroup;
+          isAnyNodeFunction = IsNodeForBranchGroup;
           branchNode = (AdminRightsTreeNodeViewModel)this.FindNode(n => n.IsBranchGroup && n.BranchGroupID == right.BranchGroupId, false);
 
           if (branchNode != null)
@@ -158,6 +168,7 @@ namespace SolneDor.ConfigurationUI
         else if (right.EntityID >= 0)
         {
           isNodeFunction = IsNode;
+          isAnyNodeFunction = IsNode;
           branchNode = (AdminRightsTreeNodeViewModel)this.FindNode(n => n.EntityModel != null && (long)n.EntityModel.Type == ReferenceAreaEntityType && n.ID == right.EntityID, false);
 
           if (branchNode != null)
@@ -198,7 +209,7 @@ namespace SolneDor.ConfigurationUI
             // The branch checkbox is checked only if every child offering View is checked. With no
             // such children it is left unchanged.
             List<EntityTreeNodeViewModel> nodes = branchNode.FindAllNodes(n => (n is AdminRightsTreeNodeViewModel) &&
-                                                                               IsNode((AdminRightsTreeNodeViewModel)n, branchIDOrBranchGroupID) &&
+                                                                               isAnyNodeFunction((AdminRightsTreeNodeViewModel)n, branchIDOrBranchGroupID) &&
                                                                                ((AdminRightsTreeNodeViewModel)n).ViewAvailable, true);
             if (nodes.Count > 0)
             {
@@ -208,7 +219,7 @@ namespace SolneDor.ConfigurationUI
           }
           {
             List<EntityTreeNodeViewModel> nodes = branchNode.FindAllNodes(n => (n is AdminRightsTreeNodeViewModel) &&
-                                                                               IsNode((AdminRightsTreeNodeViewModel)n, branchIDOrBranchGroupID) &&
+                                                                               isAnyNodeFunction((AdminRightsTreeNodeViewModel)n, branchIDOrBranchGroupID) &&
                                                                                ((AdminRightsTreeNodeViewModel)n).EditAvailable, true);
             if (nodes.Count > 0)
             {
@@ -218,7 +229,7 @@ namespace SolneDor.ConfigurationUI
           }
           {
             List<EntityTreeNodeViewModel> nodes = branchNode.FindAllNodes(n => (n is AdminRightsTreeNodeViewModel) &&
-                                                                               IsNode((AdminRightsTreeNodeViewModel)n, branchIDOrBranchGroupID) &&
+                                                                               isAnyNodeFunction((AdminRightsTreeNodeViewModel)n, branchIDOrBranchGroupID) &&
                                                                                ((AdminRightsTreeNodeViewModel)n).CreateDeleteAvailable, true);
             if (nodes.Count > 0)
             {
