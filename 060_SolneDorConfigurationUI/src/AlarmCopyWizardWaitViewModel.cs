@@ -644,7 +644,7 @@ namespace SolneDor.ConfigurationUI
                   // Does output number from current and old camera match
                   if (currentOutput.OutputNumber == oldOutput.OutputNumber)
                   {
-                    newAlarm.StartServiceActions.Add(new ServiceAction(currentCamera.ID, currentOutput.ID));
+                    newAlarm.StartServiceActions.Add(new ServiceAction(ret.ReturnValue.GetHeavyweightParent<VideoServerEntity>().ReturnValue.ID, currentOutput.ID));
                     break;
                   }
                 }
@@ -679,7 +679,7 @@ namespace SolneDor.ConfigurationUI
                   // Does output number from current and old camera match
                   if (currentOutput.OutputNumber == oldOutput.OutputNumber)
                   {
-                    newAlarm.StartServiceActions.Add(new ServiceAction(currentCamera.ID, currentOutput.ID));
+                    newAlarm.StartServiceActions.Add(new ServiceAction(ret.ReturnValue.GetHeavyweightParent<VideoServerEntity>().ReturnValue.ID, currentOutput.ID));
                     break;
                   }
                 }
@@ -777,7 +777,7 @@ namespace SolneDor.ConfigurationUI
                   // Does output number from current and old camera match
                   if (currentOutput.OutputNumber == oldOutput.OutputNumber)
                   {
-                    // Unlike the start actions, end digital output actions use the camera's video
+                    // As for the start actions, end digital output actions use the camera's video
                     // server parent as the ServiceID.
                     newAlarm.EndServiceActions.Add(new ServiceAction(ret.ReturnValue.GetHeavyweightParent<VideoServerEntity>().ReturnValue.ID, currentOutput.ID));
                     break;

@@ -460,8 +460,8 @@ namespace SolneDor.ConfigurationUI.ViewModels.AlarmCopyWizard
         }
 
         /// <summary>
-        /// Each matching output on the target server becomes a new ServiceAction with the target
-        /// camera as its service, even though the output belongs to the video server.
+        /// Each matching output on the target server becomes a new ServiceAction with the video
+        /// server that holds the output as its service.
         /// </summary>
         private void UpdateOneVideoServerAction<T>(HeavyweightEntity affectedVideoserver, HeavyweightEntity affectedCamera,
             ServiceAction item, LightweightEntity action, EntityType type, Func<T, int> entityToNumber,
@@ -475,7 +475,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.AlarmCopyWizard
                 {
                     if (entityToNumber(digitalInput) == entityToNumber((T)child))
                     {
-                        addAction(new ServiceAction(affectedCamera.ID, child.ID));
+                        addAction(new ServiceAction(affectedVideoserver.ID, child.ID));
                     }
                 }
             }
