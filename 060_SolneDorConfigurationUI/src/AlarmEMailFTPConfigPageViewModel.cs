@@ -352,13 +352,13 @@ namespace SolneDor.ConfigurationUI
 		}
 
 		/// <summary>
-		/// True for actions the page rebuilds: those of type 9941 or 9905, and those whose ID no
+		/// True for actions the page rebuilds: those of type 9941 or a subtype, or 9905, and those whose ID no
 		/// longer resolves, so dangling actions are dropped on save.
 		/// </summary>
 		private bool CanRemove(ServiceAction serviceaction)
 		{
 			LightweightEntity serviceActionType = InstallationManager.GetInstance().GetInstallation(LayerHeavyweightEntity.InstallationID).EntityAgent.GetLightweightEntity(serviceaction.ActionID);
-			if (serviceActionType == null || serviceActionType.Type.Equals((EntityType)9941L) || serviceActionType.Type.Equals((EntityType)9905L))
+			if (serviceActionType == null || serviceActionType.IsEqualOrSubtypeOf((EntityType)9941L) || serviceActionType.Type.Equals((EntityType)9905L))
 				return true;
 			return false;
 		}

@@ -105,5 +105,42 @@ namespace SolneDor.ConfigurationUI.Tests
                 Assert.AreEqual(-1, saved.Frequency);
             }
         }
+
+        /// <summary>
+        /// The mail page of an alarm that mails, on its start, the recipient 77 of the address book 1053, whose type is
+        /// a subtype of the mail recipients' type, stores that start mail once when saved.
+        /// </summary>
+        [Test]
+        public void TheMailPageStoresTheStartMailOfARecipientOfASubtypeOnce()
+        {
+            const EntityType recipientSubtype = (EntityType)99411L;
+            EntityTypeHierarchy.Instance.Clear(); // the recipient's type is this core's
+            try
+            {
+                using (var server = NewSite())
+                {
+                    server.SetParentType(recipientSubtype, EntityType.ActionSendEmail);
+                    server.AddEntity(Below(new HeavyweightEntity(60, "North", EntityType.Branch, -1) { Enabled = true }, 0));
+                    server.AddEntity(Below(new HeavyweightEntity(1053, "Address book", EntityType.ActionEmail, -1) { Enabled = true }, 0));
+                    server.AddEntity(Below(new HeavyweightEntity(77, "Guards", recipientSubtype, -1) { Enabled = true }, 1053));
+                    var alarm = new Alarm { ID = 50, Name = "Door forced", Type = EntityType.Alarm, Enabled = true };
+                    alarm.StartServiceActions.Add(new ServiceAction(1053, 77));
+                    server.AddEntity(Below(alarm, 60));
+                    server.Start(0);
+                    var installation = LogIn(server);
+                    alarm = installation.EntityAgent.GetHeavyweightEntityByID<Alarm>(50).ReturnValue;
+                    var page = new AlarmEMailFTPConfigPageViewModel { ConfigLayerViewModel = LayerOf(installation, alarm) };
+                    page.UpdateViewModel(installation.EntityAgent, true);
+                    Assert.IsTrue(page.AlarmStartEMails.Elements.Single(e => e.ID == 77).IsSelected);
+
+                    page.UpdateEntity(installation.EntityAgent);
+                    CollectionAssert.AreEqual(new[] { 77L }, alarm.StartServiceActions.Select(sa => sa.ActionID));
+                }
+            }
+            finally
+            {
+                EntityTypeHierarchy.Instance.Clear();
+            }
+        }
     }
 }
