@@ -324,7 +324,7 @@ namespace SolneDor.ConfigurationUI
             ((Alarm)LayerHeavyweightEntity).StartIfEqual = StartIfEqual;
             ((Alarm)LayerHeavyweightEntity).DoNotRestoreUI = DoNotRestoreUI;
 
-            ((Alarm)LayerHeavyweightEntity).TimeID = TimeRange.ID < 0 ? -1 : TimeRange.ID;
+            ((Alarm)LayerHeavyweightEntity).TimeID = TimeRange == null || TimeRange.ID < 0 ? -1 : TimeRange.ID;
             ((Alarm)LayerHeavyweightEntity).BackgroundColor = System.Drawing.Color.FromArgb(BackgroundMediaColor.R, BackgroundMediaColor.G, BackgroundMediaColor.B);
 
             ((Alarm)LayerHeavyweightEntity).PTZPriority = PTZPriority.PTZPriorityEnabled ? PTZPriority.PTZPriority : 0;

@@ -69,6 +69,27 @@ namespace SolneDor.ConfigurationUI.Tests
         }
 
         /// <summary>
+        /// The general page of an alarm whose schedule 98 was deleted selects no time range, and the alarm is saved
+        /// without a schedule.
+        /// </summary>
+        [Test]
+        public void TheGeneralPageSavesAnAlarmWhoseScheduleWasDeletedWithoutSchedule()
+        {
+            using (var server = Site())
+            {
+                var installation = LogIn(server);
+                var alarm = installation.EntityAgent.GetHeavyweightEntityByID<Alarm>(50).ReturnValue;
+                alarm.TimeID = 98;
+                var page = new AlarmGeneralConfigPageViewModel { ConfigLayerViewModel = LayerOf(installation, alarm) };
+                page.UpdateViewModel(installation.EntityAgent, true);
+                Assert.IsNull(page.TimeRange);
+
+                page.UpdateEntity(installation.EntityAgent);
+                Assert.AreEqual(-1, alarm.TimeID);
+            }
+        }
+
+        /// <summary>
         /// The backup page refuses a new password whose repetition differs; typed twice alike, the password is stored
         /// with the new destination, and the automatic backup switched off is stored as no frequency.
         /// </summary>

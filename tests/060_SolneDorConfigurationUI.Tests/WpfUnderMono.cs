@@ -2,13 +2,25 @@ using System;
 
 // Mono has no PresentationCore or PresentationFramework. Where the configuration pages name a WPF type on the way of a
 // job (the metadata of their dependency properties, the scrolling they ask of their layer, the page a layer shows; the
-// product colour of the text resources, which the entities' shown names read), the test assembly is taken for those
-// assemblies and these stand in for the types.
+// product colour of the text resources, which the entities' shown names read; an alarm's background colour), the test
+// assembly is taken for those assemblies and these stand in for the types.
 namespace System.Windows.Media
 {
     public struct Color
     {
-        public static Color FromRgb(byte r, byte g, byte b) => new Color();
+        public byte R { get; set; }
+
+        public byte G { get; set; }
+
+        public byte B { get; set; }
+
+        public static Color FromRgb(byte r, byte g, byte b) => new Color { R = r, G = g, B = b };
+    }
+
+    /// <summary>The default colour of the alarm's general page.</summary>
+    public static class Colors
+    {
+        public static Color White => Color.FromRgb(255, 255, 255);
     }
 }
 
@@ -21,6 +33,10 @@ namespace System.Windows
     /// <summary>The metadata of the pages' dependency properties.</summary>
     public class UIPropertyMetadata : PropertyMetadata
     {
+        public UIPropertyMetadata()
+        {
+        }
+
         public UIPropertyMetadata(PropertyChangedCallback propertyChangedCallback) : base(propertyChangedCallback)
         {
         }
