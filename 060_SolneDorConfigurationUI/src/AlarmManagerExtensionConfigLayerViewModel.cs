@@ -111,7 +111,7 @@ namespace SolneDor.ConfigurationUI
                     // a different name. Example: names A, A, B flush after index 1 (A, A) and
                     // after index 2 (B). The alarm settings come from the template that closes the
                     // group.
-                    if ((oldName != compTemplate.Name && oldName != string.Empty) || (runner + 1 == completeTemplates.Count || compTemplate.Name != completeTemplates[runner + 1].Name))
+                    if (runner + 1 == completeTemplates.Count || compTemplate.Name != completeTemplates[runner + 1].Name)
                     {
                         ParseToCanvas(connectedTemplates, viewModelRule.DropViewModel.CanvasCopy);
                         viewModelRule.IsRuleEnabled = compTemplate.IsEnabled;
@@ -308,6 +308,10 @@ namespace SolneDor.ConfigurationUI
                             image.Width = image.ActualWidth;
                         }
                     }
+                }
+                if (null == image)
+                {
+                    return;
                 }
                 // Example: a canvas 400 wide with an image 100 wide gives Left = 400/2 - 100/2 =
                 // 150.
