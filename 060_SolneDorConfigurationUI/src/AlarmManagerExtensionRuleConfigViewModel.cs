@@ -302,8 +302,8 @@ namespace SolneDor.ConfigurationUI
                   + "RESTRICTIONNUMBERBETWEEN = " + vm.MathSignCountBetween + ","
                   + "RESTRICTIONSIGN = " + vm.SelectedMathSign.ToString() + ","
                   + "NUMBER = " + vm.SelectedNumberIndex.ToString() + ","
-                  + "PERIOD = " + TimeConversion.DateTimeToLong(vm.StartTime).ToString()
-                  + "/" + TimeConversion.DateTimeToLong(vm.EndTime).ToString() + ","
+                  + "PERIOD = '" + TimeConversion.DateTimeToLong(vm.StartTime).ToString()
+                  + "/" + TimeConversion.DateTimeToLong(vm.EndTime).ToString() + "',"
                   + "TIMEINTERVALL = " + vm.SelectedTimeTemplate.ToString()
                   + " WHERE NAME = '" + EscapeSqlText(this.RuleName) + "'";
           }
@@ -369,13 +369,13 @@ namespace SolneDor.ConfigurationUI
 
               this.RecAgent.AddTemplateData(item);
             }
+
+            // Announcement for UI
+            TemplateDataChanged msg = new TemplateDataChanged(EntAgent.NextId);
+            InstallationManager.GetInstance().GetInstallation(this.InstallationId).Announce(msg);
           }));
         });
         saveTask.Start();
-
-        // Announcement for UI
-        TemplateDataChanged msg = new TemplateDataChanged(EntAgent.NextId);
-        InstallationManager.GetInstance().GetInstallation(this.InstallationId).Announce(msg);
       }
     }
 
