@@ -34,27 +34,12 @@ namespace SolneDor.BusinessLogic.Tests
         private static CoreServer Site()
         {
             var server = new CoreServer();
-            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.LogicalRoot, "Site", EntityType.Installation, -1) { Enabled = true }, -1));
-            server.AddEntity(Below(new HeavyweightEntity((long)EntityID.PhysicalRoot, "Devices", EntityType.PathDevices, -1) { Enabled = true }, -1));
-            server.AddEntity(Below(new Profile { ID = 30, Name = "Operators", Type = EntityType.UserGroup, Enabled = true }, 0));
-            server.AddUser(Below(new User { ID = 20, Name = "operator", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
+            server.AddEntity(JobTests.Below(new HeavyweightEntity((long)EntityID.LogicalRoot, "Site", EntityType.Installation, -1) { Enabled = true }, -1));
+            server.AddEntity(JobTests.Below(new HeavyweightEntity((long)EntityID.PhysicalRoot, "Devices", EntityType.PathDevices, -1) { Enabled = true }, -1));
+            server.AddEntity(JobTests.Below(new Profile { ID = 30, Name = "Operators", Type = EntityType.UserGroup, Enabled = true }, 0));
+            server.AddUser(JobTests.Below(new User { ID = 20, Name = "operator", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
             server.Start(0);
             return server;
-        }
-
-        private static VMSEntity Below(HeavyweightEntity entity, long logicalParent)
-        {
-            var vmsEntity = entity.ToVMSEntity();
-            vmsEntity.LogicalParent = logicalParent;
-            vmsEntity.PhysicalParent = -1;
-            return vmsEntity;
-        }
-
-        private static IInstallationFacade LogIn(CoreServer server)
-        {
-            var login = InstallationManager.GetInstance().Init(new ClientLoginInfo { Host = IPAddress.Loopback.ToString(), Port = server.Port, User = "operator", Password = "secret" });
-            Assert.AreEqual(Error.OK, login.Result);
-            return InstallationManager.GetInstance().GetInstallationFacade(login.ReturnValue);
         }
 
         /// <summary>
@@ -66,7 +51,7 @@ namespace SolneDor.BusinessLogic.Tests
         {
             using (var server = Site())
             {
-                var agent = LogIn(server).RecognitionAgent;
+                var agent = JobTests.LogIn(server).RecognitionAgent;
                 foreach (var day in new[] { new DateTime(2024, 1, 10), new DateTime(2024, 7, 10) })
                 {
                     Assert.AreEqual(Error.OK, agent.DeleteCountingData(-1));
@@ -109,8 +94,8 @@ namespace SolneDor.BusinessLogic.Tests
             using (var server = Site())
             {
                 // A recorder of a server before 7.4 whose data pool has no SRPC endpoint yet.
-                server.AddEntity(Below(new HeavyweightEntity(60, "Recorder", EntityType.DataPool, -1) { Enabled = true }, 0));
-                var installationID = LogIn(server).InstallationID;
+                server.AddEntity(JobTests.Below(new HeavyweightEntity(60, "Recorder", EntityType.DataPool, -1) { Enabled = true }, 0));
+                var installationID = JobTests.LogIn(server).InstallationID;
                 using (var agent = new ImportExportAgent(installationID, 60))
                 {
                     // The automatic export errors view gets an error to show.

@@ -66,7 +66,7 @@ namespace SolneDor.BusinessLogic.Tests
             return server;
         }
 
-        private static VMSEntity Below(HeavyweightEntity entity, long logicalParent, long physicalParent = -1)
+        internal static VMSEntity Below(HeavyweightEntity entity, long logicalParent, long physicalParent = -1)
         {
             var vmsEntity = entity.ToVMSEntity();
             vmsEntity.LogicalParent = logicalParent;
@@ -74,10 +74,10 @@ namespace SolneDor.BusinessLogic.Tests
             return vmsEntity;
         }
 
-        private static ClientLoginInfo Login(CoreServer server, string password) =>
+        internal static ClientLoginInfo Login(CoreServer server, string password) =>
             new ClientLoginInfo { Host = IPAddress.Loopback.ToString(), Port = server.Port, User = "operator", Password = password };
 
-        private static IInstallationFacade LogIn(CoreServer server)
+        internal static IInstallationFacade LogIn(CoreServer server)
         {
             var login = InstallationManager.GetInstance().Init(Login(server, "secret"));
             Assert.AreEqual(Error.OK, login.Result);
