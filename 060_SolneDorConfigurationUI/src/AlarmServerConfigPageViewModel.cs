@@ -245,7 +245,7 @@ namespace SolneDor.ConfigurationUI
                 LightweightEntity parent = action != null ? action.GetLogicalParent() : null;
                 // Stop-record end actions are hidden here because UpdateEntity regenerates them
                 // from the recording start actions. Showing them would save them twice.
-                if (action != null && parent != null && !action.IsEqualOrSubtypeOf(EntityType.EntityTypeStopRecordCommand) && !action.IsEqualOrSubtypeOf(EntityType.EntityTypeFlowCommand))
+                if (action != null && parent != null && !action.IsEqualOrSubtypeOf(EntityType.EntityTypeStopRecordCommand) && !action.IsEqualOrSubtypeOf(EntityType.EntityTypeFlowCommand) && !action.IsEqualOrSubtypeOf(EntityType.EntityTypeScriptCommand))
                     EndActions.Add(new Tuple<CommandAction, CommandAction>(action, parent));
             }
 
