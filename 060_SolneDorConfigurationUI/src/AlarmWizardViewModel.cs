@@ -309,15 +309,21 @@ namespace SolneDor.ConfigurationUI
                 // are kept.
                 if (tempResult != null && tempResult.Result == Error.OK)
                 {
-                    // Find returns null when the child type is missing, so reading ID then throws.
-                    Int64 startAction = tempResult.ReturnValue.Children.Find(e => (Int64)e.Type == (Int64)EntityTypes.ClientActionStartMotionDetection).ID;
-                    Int64 endAction = tempResult.ReturnValue.Children.Find(e => (Int64)e.Type == (Int64)EntityTypes.ClientActionEndMotionDetectionRecording).ID;
+                    // Find returns null when the child type is missing; then no service actions are added.
+                    var startEntity = tempResult.ReturnValue.Children.Find(e => (Int64)e.Type == (Int64)EntityTypes.ClientActionStartMotionDetection);
+                    var endEntity = tempResult.ReturnValue.Children.Find(e => (Int64)e.Type == (Int64)EntityTypes.ClientActionEndMotionDetectionRecording);
 
-                    serviceActionStart.ActionID = startAction;
-                    serviceActionEnd.ActionID = endAction;
+                    if (startEntity != null && endEntity != null)
+                    {
+                        Int64 startAction = startEntity.ID;
+                        Int64 endAction = endEntity.ID;
 
-                    ConfiguredAlarm.StartServiceActions.Add(serviceActionStart);
-                    ConfiguredAlarm.EndServiceActions.Add(serviceActionEnd);
+                        serviceActionStart.ActionID = startAction;
+                        serviceActionEnd.ActionID = endAction;
+
+                        ConfiguredAlarm.StartServiceActions.Add(serviceActionStart);
+                        ConfiguredAlarm.EndServiceActions.Add(serviceActionEnd);
+                    }
                 }
             }
         }
