@@ -94,6 +94,10 @@ namespace SolneDor.ConfigurationUI
         public override Task Init(IEntityAgent entityAgent, out Error error)
         {
             var task = base.Init(entityAgent, out error);
+            if (error != Error.OK)
+            {
+                return task;
+            }
             // Set after base.Init so field writes below do not mark the page as modified.
             IgnoreModified = true;
             InitCommands();
@@ -119,7 +123,7 @@ namespace SolneDor.ConfigurationUI
             // Unlike Init, this ignores the third-party ID and follows IsEnabled only.
             EnableConfigPageButton = IsEnabled;
 
-            if (Device is AnalyticsServer3DDevice device)
+            if (Device is AnalyticsServer3DDevice device && SelectedCamera != null)
             {
                 // Looked up through EntityAgent, while base.UpdateEntity below receives
                 // _entityAgent.
