@@ -283,6 +283,11 @@ namespace SolneDor.ConfigurationUI
         /// The audio server heavyweight entity.
         /// </value>
         public HeavyweightEntity AudioServerHeavyweightEntity => (ConfigLayerViewModel as AudioConfigLayerViewModel).AudioServerHeavyweightEntity;
+
+        /// <summary>
+        /// The command whose values were loaded into the page, or null when none was loaded.
+        /// </summary>
+        private AudioCommandButton _loadedCommand;
         /// <summary>
         /// Initializes a new instance of the <see cref="AudioGeneralConfigPageViewModel"/> class.
         /// </summary>
@@ -318,8 +323,8 @@ namespace SolneDor.ConfigurationUI
             EntityEnabled = LayerHeavyweightEntity.Enabled;
             SipAddress = ((AudioServerEntity)AudioServerHeavyweightEntity).SIPAddress;
 
-            // Buttons are appended without clearing the list first, so every call to this method
-            // adds the whole set again.
+            // The list is cleared first, so every call to this method loads the whole set once.
+            AvailableSolneDorButtons.Elements.Clear();
             foreach (LightweightEntity item in InstallationManager.GetLightweightEntitiesByType(EntityType.AUDIO_COMMAND_BUTTON))
             {
                 AvailableSolneDorButtons.Elements.Add(item);
@@ -345,6 +350,7 @@ namespace SolneDor.ConfigurationUI
             // Only the first enabled command is read, because each branch ends with break.
             // Disabled commands are skipped but still overwrite CommandEnabled, so the flag ends
             // up reflecting the last command visited.
+            _loadedCommand = null;
             foreach (AudioCommandButton command in ((AudioSourceEntity)LayerHeavyweightEntity).Commands)
             {
                 CommandEnabled = command.Enabled;
@@ -352,6 +358,8 @@ namespace SolneDor.ConfigurationUI
                 {
                     continue;
                 }
+
+                _loadedCommand = command;
 
                 // A DTMF command wins over a button assignment; the button fields are left
                 // untouched in that case.
@@ -411,15 +419,16 @@ namespace SolneDor.ConfigurationUI
             ((AudioSourceEntity)LayerHeavyweightEntity).StopCommand.Enabled = AssignDTMFSequenceOnEnd;
             ((AudioSourceEntity)LayerHeavyweightEntity).StopCommand.DTMFSequence = AssignedDTMFSequenceOnEnd;
 
-            (((AudioSourceEntity)LayerHeavyweightEntity).Commands[0] as AudioCommandButton).Enabled = CommandEnabled;
-            (((AudioSourceEntity)LayerHeavyweightEntity).Commands[0] as AudioCommandButton).UseDTMF = AssignDTMFSequence;
+            AudioCommandButton targetCommand = _loadedCommand ?? (((AudioSourceEntity)LayerHeavyweightEntity).Commands[0] as AudioCommandButton);
+            targetCommand.Enabled = CommandEnabled;
+            targetCommand.UseDTMF = AssignDTMFSequence;
 
-            (((AudioSourceEntity)LayerHeavyweightEntity).Commands[0] as AudioCommandButton).DTMFSequence = AssignedDTMFSequence;
+            targetCommand.DTMFSequence = AssignedDTMFSequence;
 
             // With no button selected, the previous SolneDorButtonID is kept rather than cleared.
             if (AvailableSolneDorButtons.SelectedItem != null)
             {
-                (((AudioSourceEntity)LayerHeavyweightEntity).Commands[0] as AudioCommandButton).SolneDorButtonID = AvailableSolneDorButtons.SelectedItem.ID;
+                targetCommand.SolneDorButtonID = AvailableSolneDorButtons.SelectedItem.ID;
             }
         }
 
