@@ -162,7 +162,9 @@ namespace SolneDor.ConfigurationUI
             }
             else
             {
-                // If no entry matches the stored ID, TimeRange keeps its previous value.
+                // If no entry matches the stored ID, the first entry is selected.
+                TimeRanges.SelectedEntry = TimeRanges.Elements[0];
+                TimeRange = TimeRanges.SelectedEntry.Entity;
                 foreach (EntitySelectionViewModel lwe in TimeRanges.Elements)
                 {
                     if (((AudioSourceEntity)LayerHeavyweightEntity).StandardRecording.TimeRangeID == lwe.Entity.ID)
