@@ -47,6 +47,11 @@ namespace SolneDor.ConfigurationUI
     /// </summary>
     private DNSSDService _resolver;
 
+    /// <summary>
+    /// All resolver instances started during the scan
+    /// </summary>
+    private List<DNSSDService> _resolvers = new List<DNSSDService>();
+
     #endregion Field(s)
 
     #region Private Method(s)
@@ -84,14 +89,17 @@ namespace SolneDor.ConfigurationUI
     private void BonjourManager_ServiceResolved(DNSSDService service, DNSSDFlags flags, uint ifIndex, String fullName, String hostName, ushort port, TXTRecord txtRecord)
     {
       // Runs on the Bonjour callback while DoWork dequeues on a task thread; the queue is shared
-      // between them without a lock.
+      // between them under a lock on the queue.
       BonjourResolveData data = new BonjourResolveData();
       data.InterfaceIndex = ifIndex;
       data.FullName = fullName;
       data.IP = hostName;
       data.Port = port;
       data.TxtRecord = txtRecord;
-      _resolveDataQueue.Enqueue(data);
+      lock (_resolveDataQueue)
+      {
+        _resolveDataQueue.Enqueue(data);
+      }
     }
 
     private void DoWork()
@@ -100,9 +108,16 @@ namespace SolneDor.ConfigurationUI
       {
         // Polls every 100 ms rather than blocking, so the loop notices IsScanning turning false
         // within about that time.
-        if (_resolveDataQueue.Count > 0)
+        BonjourResolveData resolveData = null;
+        lock (_resolveDataQueue)
         {
-          BonjourResolveData resolveData = _resolveDataQueue.Dequeue();
+          if (_resolveDataQueue.Count > 0)
+          {
+            resolveData = _resolveDataQueue.Dequeue();
+          }
+        }
+        if (resolveData != null)
+        {
           Device dev = new Device();
           // HostnameToIP returns an empty string when lookup fails, so a device may be reported
           // with an empty IP.
@@ -153,9 +168,9 @@ namespace SolneDor.ConfigurationUI
         data.Domain = domain;
         try
         {
-          // Each found service overwrites _resolver, so Stop only stops the most recent resolve
-          // operation.
+          // Each found service's resolve operation is kept so Stop can stop all of them.
           _resolver = _service.Resolve(0, data.InterfaceIndex, data.Name, data.Type, data.Domain, _manager);
+          _resolvers.Add(_resolver);
         }
         catch (Exception e)
         {
@@ -229,18 +244,19 @@ namespace SolneDor.ConfigurationUI
         Log.Error("Stop", "Failed to stop 'browser' because of the following error: " + e);
       }
 
-      try
+      foreach (DNSSDService resolver in _resolvers)
       {
-        if (_resolver != null)
+        try
         {
-          _resolver.Stop();
-          _resolver = null;
+          resolver.Stop();
+        }
+        catch (Exception e)
+        {
+          Log.Error("Stop", "Failed to stop 'resolver' because of the following error: " + e);
         }
       }
-      catch (Exception e)
-      {
-        Log.Error("Stop", "Failed to stop 'resolver' because of the following error: " + e);
-      }
+      _resolvers.Clear();
+      _resolver = null;
 
       try
       {
@@ -354,18 +370,19 @@ namespace SolneDor.ConfigurationUI
         Log.Error("Dispose", "Failed to stop 'browser' because of the following error: " + e);
       }
 
-      try
+      foreach (DNSSDService resolver in _resolvers)
       {
-        if (_resolver != null)
+        try
         {
-          _resolver.Stop();
-          _resolver = null;
+          resolver.Stop();
+        }
+        catch (Exception e)
+        {
+          Log.Error("Dispose", "Failed to stop 'resolver' because of the following error: " + e);
         }
       }
-      catch (Exception e)
-      {
-        Log.Error("Dispose", "Failed to stop 'resolver' because of the following error: " + e);
-      }
+      _resolvers.Clear();
+      _resolver = null;
 
       try
       {
