@@ -581,16 +581,15 @@ namespace SolneDor.ConfigurationUI
                 ( (Button)LayerHeavyweightEntity ).ProgramArgs = ProgramArgs;
             }
 
-            // Both tuples are read without null checks: Action.Item1 and Item2 must be set
-            // whenever ActionChecked is true, and SecondAction likewise when SecondActionChecked
-            // is true. The tuples start as (null, null) in UpdateViewModel, and a confirmed dialog
-            // with no selection also yields (null, null), so saving in that state throws.
+            // A tuple with a missing Item1 or Item2 is stored as no action (null). The tuples
+            // start as (null, null) in UpdateViewModel, and a confirmed dialog with no selection
+            // also yields (null, null).
             if( ActionChecked )
             {
                 ( (Button)LayerHeavyweightEntity ).ButtonType = ButtonType.Action;
                 ( (Button)LayerHeavyweightEntity ).UseSecondAction = SecondActionChecked;
-                ( (Button)LayerHeavyweightEntity ).Action = new ServiceAction( Action.Item2.ID, Action.Item1.ID );
-                ( (Button)LayerHeavyweightEntity ).SecondAction = SecondActionChecked ? new ServiceAction( SecondAction.Item2.ID, SecondAction.Item1.ID ) : null;
+                ( (Button)LayerHeavyweightEntity ).Action = Action != null && Action.Item1 != null && Action.Item2 != null ? new ServiceAction( Action.Item2.ID, Action.Item1.ID ) : null;
+                ( (Button)LayerHeavyweightEntity ).SecondAction = SecondActionChecked && SecondAction != null && SecondAction.Item1 != null && SecondAction.Item2 != null ? new ServiceAction( SecondAction.Item2.ID, SecondAction.Item1.ID ) : null;
             }
 
             // A missing selection is stored as -1 here and for the end alarm and patrol IDs below.
