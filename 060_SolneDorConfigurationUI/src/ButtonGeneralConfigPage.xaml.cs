@@ -355,8 +355,9 @@ namespace SolneDor.ConfigurationUI
         {
             LayerHeavyweightEntity.Name = Name;
             ((Button)LayerHeavyweightEntity).SortKey = SortIndex;
-            // Expects an icon to be selected; a null SelectedItem throws here.
-            LayerHeavyweightEntity.MediaID = AvailableMediadIDs.SelectedItem.MediaID;
+            // If no icon is selected, the stored MediaID is kept.
+            if (AvailableMediadIDs.SelectedItem != null)
+                LayerHeavyweightEntity.MediaID = AvailableMediadIDs.SelectedItem.MediaID;
             ((Button)LayerHeavyweightEntity).AssignCam = AssignCam && AvailableVideoSources.SelectedEntry != null;
             ((Button)LayerHeavyweightEntity).AssignedCam = AssignCam && AvailableVideoSources.SelectedEntry != null ? AvailableVideoSources.SelectedEntry.ID : -1;
 
