@@ -136,10 +136,11 @@ namespace SolneDor.ConfigurationUI
             // remove previous visible date range
             _allSelectedDates.RemoveAll(date => date >= _previousFirstVisibleDate && date <= _previousLastVisibleDate);
 
-            // SelectedDates is not cleared before the new range is added, so its old entries stay
-            // in it and are copied again on the next call.
+            // SelectedDates is cleared before the new range is added, so its old entries are not
+            // copied again on the next call.
             foreach (DateTime date in SelectedDates)
                 _allSelectedDates.Add(date);
+            SelectedDates.Clear();
 
             // set visible daterange. all selected dates of this date range are selected
             foreach (DateTime date in _allSelectedDates)
