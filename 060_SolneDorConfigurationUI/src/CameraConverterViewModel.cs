@@ -420,8 +420,18 @@ namespace SolneDor.ConfigurationUI
                     ++count;
                 }
                 ConfigLayer.SetConversionFlag(false);
-                entityAgent.SetEntity(ConfigLayer.VideoServerConfiguration.VideoServers[0]);
-                entityAgent.SetEntity(VideoSourceConfig.VideoSources[0]);
+                Error err = entityAgent.SetEntity(ConfigLayer.VideoServerConfiguration.VideoServers[0]);
+                if (err == Error.OK)
+                {
+                    err = entityAgent.SetEntity(VideoSourceConfig.VideoSources[0]);
+                }
+
+                if (err != Error.OK)
+                {
+                    VmsDialogs.ShowError(Resource1.ErrorMessage_Default, string.Empty, err);
+                    DelegateUtils.ResetWaitCursor();
+                    return;
+                }
 
                 ConfigLayer.CameraConverterApplyHandler();
                 DelegateUtils.ResetWaitCursor();
