@@ -130,7 +130,9 @@ namespace SolneDor.ConfigurationUI
 
         if (itemToShow != null)
         {
-          // Unlike SelectConfigPage, this neither records the selection nor subscribes to Closed.
+          // Unlike SelectConfigPage, this does not record the selection.
+          viewModel.Closed -= OnConfigLayerViewModelClosed;
+          viewModel.Closed += OnConfigLayerViewModelClosed;
           viewModel.SelectedConfigPage = itemToShow;
           viewModel.SelectConfigPage(selectedItem.ConfigPageViewModel);          
         }
