@@ -692,11 +692,12 @@ namespace SolneDor.ConfigurationUI
         {
             foreach (var child in children)
             {
-                // Branches and groups get an increment here, and the loop below adds another
-                // increment for the matching whitelist key.
+                // Branches and groups are counted here under their own type and skip the loop
+                // below.
                 if (child.Type == EntityType.ET_BRANCH || child.Type == EntityType.ET_BRANCH_GROUP)
                 {
                     IncrementTypeCountInTable(table, child.Type);
+                    continue;
                 }
 
                 // Blacklisted entities, including subtypes, add nothing to any count.
