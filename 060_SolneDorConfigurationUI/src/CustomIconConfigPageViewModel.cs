@@ -144,9 +144,9 @@ namespace SolneDor.ConfigurationUI
           // already exist
           long id = SelectedImage.BlobID;
           string filename = installation.CustomMediaManager.Cache.GetFullFilename(id);
-          // Example: for id 17, ".../17.png" becomes ".../17_original.png". Replace changes every
-          // occurrence of the id text in the path.
-          string originalFilename = filename.Replace(id.ToString(), id.ToString() + "_original");
+          // Example: for id 17, ".../17.png" becomes ".../17_original.png". Only the file name part
+          // of the path is changed.
+          string originalFilename = string.IsNullOrWhiteSpace(filename) ? filename : Path.Combine(Path.GetDirectoryName(filename), Path.GetFileNameWithoutExtension(filename) + "_original" + Path.GetExtension(filename));
           if (string.IsNullOrWhiteSpace(filename))
           {
             // the original image does not exist anymore
@@ -259,7 +259,7 @@ namespace SolneDor.ConfigurationUI
         Images.AddRange(customMediaInfo.Images.ConvertAll(cme => new CustomMediaEntryWrapper(LayerHeavyweightEntity.InstallationID, cme)));
       }
       // Import all SolneDor 5 images if not yet imported
-      if (!customMediaInfo.SolneDor5ImagesImported)
+      if (customMediaInfo != null && !customMediaInfo.SolneDor5ImagesImported)
       {
         MethodResult<List<Blob>> ret = EntityAgent.GetUserGeneratedBlobs(VmsTimeout.Default);
         if ((ret.Result == Error.OK) && (ret.ReturnValue != null))
