@@ -120,12 +120,21 @@ namespace SolneDor.ConfigurationUI
                 Thread.Sleep(100);
                 this.PreviewName = this.Name;
 
-                // Throws if the installation or its media manager is not found; on this thread the
-                // exception is unhandled.
-                var fileName = InstallationManager.GetInstance()
+                // Throws if the installation or its media manager is not found; the exception is
+                // logged and the preview image stays null.
+                string fileName;
+                try
+                {
+                    fileName = InstallationManager.GetInstance()
                                                   .GetInstallation(this.InstallationID)
                                                   .CustomMediaManager
                                                   .Cache.GetFullFilename(this.BlobID);
+                }
+                catch (Exception ex)
+                {
+                    Log.Warn("Refresh", "Could not resolve custom icon file: " + ex.Message);
+                    return;
+                }
                 // No cached file for this BlobID leaves the preview image null.
                 if (!string.IsNullOrWhiteSpace(fileName))
                 {
@@ -139,9 +148,13 @@ namespace SolneDor.ConfigurationUI
                     }
                     catch (NotSupportedException ex)
                     {
-                        // Only format errors are caught; a missing file or a bad path still ends
-                        // the thread with an exception.
+                        // Format errors are logged here; a missing file or a bad path is logged
+                        // below.
                         Log.Warn("Refresh", "Not supported format for custom icon: " + fileName + " " + ex.Message);
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Warn("Refresh", "Could not load custom icon: " + fileName + " " + ex.Message);
                     }
                 }
             });

@@ -76,8 +76,17 @@ namespace SolneDor.ConfigurationUI.ViewModels.CustomMedia
                 Thread.Sleep(100);
                 PreviewName = Name;
 
-                var fullFilename = InstallationManager.GetInstance().GetInstallation(InstallationID)
-                    .CustomMediaManager.Cache.GetFullFilename(BlobID);
+                string fullFilename;
+                try
+                {
+                    fullFilename = InstallationManager.GetInstance().GetInstallation(InstallationID)
+                        .CustomMediaManager.Cache.GetFullFilename(BlobID);
+                }
+                catch (Exception ex)
+                {
+                    Log.Warn(nameof(Refresh), $"Could not resolve custom icon file: {ex.Message}");
+                    return;
+                }
                 // A blob with no file name in the cache shows its name with no image.
                 if (!string.IsNullOrWhiteSpace(fullFilename))
                 {
