@@ -327,31 +327,38 @@ namespace SolneDor.ConfigurationUI
                 // arriving.
                 if (_deviceFinderManager != null)
                     _newDevicesCache.AddRange(_deviceFinderManager.NewDevices);
-            }
 
-            //#1638902 [Alert][Device Finder][Selection] A crash sometimes occurs when the search is launched: #1638902
-            // The timer fires the callback once; the callback stops it again.
-            // The timer is only started if it is not already running.
-            if (!_isTimerRunning)
-            {
-                _updateFromCacheTimer.Change(0, UpdateTimerInterval);
-                _isTimerRunning = true;
+                //#1638902 [Alert][Device Finder][Selection] A crash sometimes occurs when the search is launched: #1638902
+                // The timer fires the callback; the callback stops it again once the cache is empty.
+                // The timer is only started if it is not already running.
+                if (!_isTimerRunning)
+                {
+                    _updateFromCacheTimer.Change(0, UpdateTimerInterval);
+                    _isTimerRunning = true;
+                }
             }
         }
 
         //#1638902 [Alert][Device Finder][Selection] A crash sometimes occurs when the search is launched: #1638902
         /// <summary>
         /// Handles the timer callback function
-        /// It calls UpdateDevicesFromCache and deactivates the timer. 
+        /// It calls UpdateDevicesFromCache and deactivates the timer once the cache is empty. 
         /// </summary>
         /// <param name="state">The state.</param>
         private void TimerCallback(Object state)
         {
             UpdateDevicesFromCache();
-            // The period stays at UpdateTimerInterval, but a due time of Infinite stops the timer
-            // until the next NewDevicesFound starts it.
-            _updateFromCacheTimer.Change(Timeout.Infinite, UpdateTimerInterval);
-            _isTimerRunning = false;
+            lock (_newDevicesCacheLock)
+            {
+                // Devices that arrived during the update keep the timer running for another round.
+                if (_newDevicesCache.Count == 0)
+                {
+                    // The period stays at UpdateTimerInterval, but a due time of Infinite stops the timer
+                    // until the next NewDevicesFound starts it.
+                    _updateFromCacheTimer.Change(Timeout.Infinite, UpdateTimerInterval);
+                    _isTimerRunning = false;
+                }
+            }
         }
 
         /// <summary>
@@ -427,6 +434,10 @@ namespace SolneDor.ConfigurationUI
         private void DeviceVM_DeviceNotAdded(object sender, EventArgs e)
         {
             _numberOfDevicesNotAdded++;
+            // The success handler runs the batch completion check; the added counter is lowered
+            // first because that handler raises it again.
+            _numberOfDevicesAdded--;
+            DeviceVM_DeviceSuccessfullyAdded(sender, e);
         }
 
         private void DeviceVM_DeviceSettingsNotChecked(object sender, EventArgs e)
