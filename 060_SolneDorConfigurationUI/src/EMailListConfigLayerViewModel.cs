@@ -203,7 +203,7 @@ namespace SolneDor.ConfigurationUI
 			var existingAlarmEmails = GetExistingAlarmEMails( LightweightEntity );
 			if( existingAlarmEmails.Item1 != Base.Error.OK )
 			{
-				return error;
+				return existingAlarmEmails.Item1;
 			}
 			error = ProcessAlarmEmails( convertedEMailLists.Item1, existingAlarmEmails.Item2 );
 
