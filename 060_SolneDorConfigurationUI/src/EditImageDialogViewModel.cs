@@ -158,9 +158,10 @@ namespace SolneDor.ConfigurationUI
             // window apart.
             Result = VmsDialogResult.None;
 
-            // Name is set before Image, so NameChanged comes from the constructor's own assignment
-            // of the name.
+            // Name is set before Image; the constructor's own assignment of the name does not
+            // count as a change.
             Name = name;
+            NameChanged = false;
             Image = image;
         }
         #endregion
