@@ -24,7 +24,8 @@ namespace SolneDor.ConfigurationUI
          DependencyProperty.Register(
             nameof(Name),
             typeof(string),
-            typeof(EditVideoClassificationBandwidthOptimizationViewModel));
+            typeof(EditVideoClassificationBandwidthOptimizationViewModel),
+            new UIPropertyMetadata(null, OnPropertyChanged));
 
       public static readonly DependencyProperty BandwidthOptimizationResolutionProperty =
          DependencyProperty.Register(
@@ -113,8 +114,8 @@ namespace SolneDor.ConfigurationUI
       }
 
       /// <summary>
-      /// Change callback that refreshes the OK button state; no property registered in this class
-      /// passes it as metadata, so the button only updates where it is wired up elsewhere.
+      /// Change callback that refreshes the OK button state; the Name property passes it as
+      /// metadata, so the button updates whenever the name changes.
       /// </summary>
       protected static void OnPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
       {
