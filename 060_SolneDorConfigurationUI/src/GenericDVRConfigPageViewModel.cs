@@ -108,6 +108,8 @@ namespace SolneDor.ConfigurationUI
    
             EntityEnabled = LayerHeavyweightEntity.Enabled;
 
+            AvailablePlugins.Clear();
+
             // Name Lines
             SelectedPlugin = ((RuntimeGenericDVR)LayerHeavyweightEntity).AvailablePlugins.Find(p => p.PluginUUID == ((RuntimeGenericDVR)LayerHeavyweightEntity).SelectedPlugin);
 
@@ -131,8 +133,8 @@ namespace SolneDor.ConfigurationUI
                 EntityName = LayerHeavyweightEntity.Name;
             }
 
-            // Adds entries without clearing the list first, so each update appends the plugins
-            // again. The plugin named "Stretch" is never offered.
+            // Adds entries to the list, which is cleared at the start of each update.
+            // The plugin named "Stretch" is never offered.
             foreach (GenericDVRPluginInfo plugin in ((RuntimeGenericDVR)LayerHeavyweightEntity).AvailablePlugins)
             {
                 if (plugin.PluginName != "Stretch")
