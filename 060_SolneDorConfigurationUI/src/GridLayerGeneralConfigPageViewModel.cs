@@ -215,8 +215,8 @@ namespace SolneDor.ConfigurationUI
                 AvailableMediaIDs.Elements.Add(new ImageIdentifier(entity.InstallationID, entity.MediaID, entity.Name, 16));
             }
 
-            // Null when no listed icon matches the layer's MediaID, which makes UpdateEntity throw
-            // when it reads SelectedItem.
+            // Null when no listed icon matches the layer's MediaID; UpdateEntity then keeps the
+            // stored MediaID.
             AvailableMediaIDs.SelectedItem = AvailableMediaIDs.Elements.Find(t => t.MediaID == LayerHeavyweightEntity.MediaID);
 
             IgnoreModified = false;
@@ -257,9 +257,11 @@ namespace SolneDor.ConfigurationUI
         public override void UpdateEntity(IEntityAgent entityAgent)
         {
             LayerHeavyweightEntity.Name = Name;
-            // Assumes an icon is selected; if none is, reading MediaID throws
-            // NullReferenceException.
-            LayerHeavyweightEntity.MediaID = AvailableMediaIDs.SelectedItem.MediaID;
+            // The stored MediaID is kept when no icon is selected.
+            if (AvailableMediaIDs.SelectedItem != null)
+            {
+                LayerHeavyweightEntity.MediaID = AvailableMediaIDs.SelectedItem.MediaID;
+            }
 
             // Each grid element is passed to the grid view so its full camera position can be
             // gathered before saving.
