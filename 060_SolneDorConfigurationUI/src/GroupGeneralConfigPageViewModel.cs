@@ -250,7 +250,7 @@ namespace SolneDor.ConfigurationUI
       LayerHeavyweightEntity.Enabled = IsActivated;
       LayerHeavyweightEntity.Name = Name;
       ((Group)LayerHeavyweightEntity).Description = Description;
-      ((Group)LayerHeavyweightEntity).TimeID = TimeRange.ID < 0 ? -1 : TimeRange.ID;
+      ((Group)LayerHeavyweightEntity).TimeID = TimeRange == null || TimeRange.ID < 0 ? -1 : TimeRange.ID;
       ((Group)LayerHeavyweightEntity).DigitalInputID = (Trigger.Item1 != null) ? Trigger.Item1.ID : -1;
       ((Group)LayerHeavyweightEntity).BackgroundColor = BackgroundColor;
 
