@@ -624,6 +624,10 @@ namespace SolneDor.ConfigurationUI
                         parts[3] = (lastPart + i).ToString();
                         info.NewHost = string.Format("{0}.{1}.{2}.{3}", parts[0], parts[1], parts[2], parts[3]);
                     }
+                    else
+                    {
+                        info.NewHost = IPAddressStart;
+                    }
                 }
 
                 CopyDeviceInfos.Add(info);
