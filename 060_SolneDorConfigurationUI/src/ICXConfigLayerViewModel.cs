@@ -74,7 +74,7 @@ namespace SolneDor.ConfigurationUI
             List<ICXRuleTriggerWrapper> rts = new List<ICXRuleTriggerWrapper>(_rulesConfigPage.Triggers);
 
             // New triggers (ID -1) get fresh IDs and are attached to the device. The others are
-            // updated. Only the result of the last loop iteration is kept.
+            // updated. The save stops at the first trigger that fails.
             List<SchneiderIntercomTrigger> rtsICX = ICXRuleTriggerWrapper.Convert(rts, true);
             foreach (SchneiderIntercomTrigger rt in rtsICX)
             {
@@ -83,12 +83,20 @@ namespace SolneDor.ConfigurationUI
                     rt.ID = EntityAgent.NextId;
 
                     result = EntityAgent.AddEntity(rt, Entity.ID, -1L, Entity.ID, -1L);
+                    if (result != Error.OK)
+                    {
+                        return result;
+                    }
                     device.AddChild(rt);
 
                 }
                 else
                 {
                     result = EntityAgent.SetEntity(rt);
+                    if (result != Error.OK)
+                    {
+                        return result;
+                    }
                 }
             }
 
