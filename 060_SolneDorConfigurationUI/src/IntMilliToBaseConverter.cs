@@ -50,9 +50,8 @@ namespace SolneDor.ConfigurationUI
 
                 val *= 1000;
 
-                // The cast truncates: 1.2345 s gives 1234 ms, and values past the int range do not
-                // throw.
-                return (int)val;
+                // Rounds to the nearest millisecond, and values past the int range throw.
+                return checked((int)Math.Round(val));
 
             }
             catch (Exception ex)

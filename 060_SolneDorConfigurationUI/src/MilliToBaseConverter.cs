@@ -76,14 +76,13 @@ namespace SolneDor.ConfigurationUI
 
                 if ((isInt != null) && (isInt.Trim().ToLower() == "int"))
                 {
-                    // The cast truncates toward zero, e.g. 1.2345 s becomes 1234 ms; an
-                    // out-of-range result is not checked in this unchecked context.
-                    var i = (System.Int32) d;
+                    // Rounds to the nearest millisecond, and values past the range throw.
+                    var i = checked((System.Int32) Math.Round(d));
                     return i;
                 }
                 else                
                 {
-                    var i = (System.Int64) d;
+                    var i = checked((System.Int64) Math.Round(d));
                     return i;
                 }
             }
