@@ -534,6 +534,7 @@ namespace SolneDor.ConfigurationUI
             // New checkbox items are made on every call, each with its own OnCamSelectionChanged
             // subscription.
             CamsExcudingSelectedCamBinding.Clear();
+            _selectedCamsOld.Clear();
             foreach (QueryPanelItemViewModel camera in CamerasBinding)
             {
                 if(camera.ID == Lane.CameraID)
@@ -567,6 +568,10 @@ namespace SolneDor.ConfigurationUI
                     // Every camera except the lane's main camera becomes a checkbox, checked when
                     // it is in Lane.Cams.
                     bool isChecked = Lane.Cams.Contains(camera.ID);
+                    if (isChecked)
+                    {
+                        _selectedCamsOld.Add(camera.ID);
+                    }
                     QueryPanelItemViewModel checkBoxItem = new QueryPanelItemViewModel(camera.DisplayName, isChecked, camera.ID);
                     checkBoxItem.IsCheckedChanged += OnCamSelectionChanged;
                     CamsExcudingSelectedCamBinding.Add(checkBoxItem);
@@ -629,7 +634,7 @@ namespace SolneDor.ConfigurationUI
         {
             if (isChecked)
             {
-                if (_selectedCamsOld.Count > 2)
+                if (_selectedCamsOld.Count >= 2)
                 {
                     // Resetting every checkbox to the tracked list unchecks the one just ticked.
                     // If this raises the handler again with isChecked false, the ID is not in the
