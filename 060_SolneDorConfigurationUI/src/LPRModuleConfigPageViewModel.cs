@@ -394,6 +394,7 @@ namespace SolneDor.ConfigurationUI
             XmlExportPath = LPRModul.XmlExportPath;
             XmlExportWithImages = LPRModul.XmlExportWithImages;
             UseExpertMode = LPRModul.UseExpertMode;
+            SelectedExpertSetting = null;
 
             // Cleared before Add, because Add throws on a key that already exists when the page is
             // reloaded.
