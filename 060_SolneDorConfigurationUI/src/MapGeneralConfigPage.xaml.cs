@@ -310,12 +310,15 @@ namespace SolneDor.ConfigurationUI
                 }
             }
 
-            // This built-in icon is appended on every call to UpdateViewModel, so repeated reloads
-            // add duplicate entries for it.
-            AvailableMediadIDs.Elements.Add(new ImageIdentifier(LayerLightweightEntity.InstallationID, 28L, string.Empty, 16));
+            // This built-in icon is appended only when the list does not hold it yet, so repeated
+            // reloads do not add duplicate entries for it.
+            if (AvailableMediadIDs.Elements.Find(t => t.MediaID == 28L) == null)
+            {
+                AvailableMediadIDs.Elements.Add(new ImageIdentifier(LayerLightweightEntity.InstallationID, 28L, string.Empty, 16));
+            }
 
             // Find returns null when the entity's MediaID is not in the list, which leaves nothing
-            // selected. UpdateEntity then dereferences SelectedItem.
+            // selected. UpdateEntity then keeps the entity's current MediaID.
             AvailableMediadIDs.SelectedItem =
                 AvailableMediadIDs.Elements.Find(t => t.MediaID == LayerHeavyweightEntity.MediaID);
 
@@ -349,6 +352,10 @@ namespace SolneDor.ConfigurationUI
 
         private void SetDrawingMode(ShapeType mode)
         {
+            if (MapViewModel == null || MapViewModel.SelectedObject == null)
+            {
+                return;
+            }
             DrawingViewModel.IsHitTestEnabled = true;
             DrawingViewModel.SetCurrentDrawingMode(mode);
             // This needs MapViewModel.SelectedObject to be non-null and MaskColor to have a value;
@@ -370,8 +377,11 @@ namespace SolneDor.ConfigurationUI
             MapViewModel.UpdateEntity();
 
             LayerHeavyweightEntity.Name = Name;
-            // This requires a selected icon. A null SelectedItem throws here.
-            LayerHeavyweightEntity.MediaID = AvailableMediadIDs.SelectedItem.MediaID;
+            // With no selected icon, the entity keeps its current MediaID.
+            if (AvailableMediadIDs.SelectedItem != null)
+            {
+                LayerHeavyweightEntity.MediaID = AvailableMediadIDs.SelectedItem.MediaID;
+            }
         }
 
         public void DeleteSelectedItem()
@@ -445,9 +455,11 @@ namespace SolneDor.ConfigurationUI
                 UniversalShapeCollection shapes = DrawingViewModel.GetRelativeShapes();
                 if (MapViewModel.SelectedObject != null)
                 {
-                    // Only the first shape is taken. This assumes the drawing layer holds exactly
-                    // one shape when a callback fires.
-                    MapViewModel.SelectedObject.PolygonVM.PolygonPoints = new List<Point>(shapes[0].Points);
+                    // Only the first shape is taken, when the drawing layer holds one.
+                    if (shapes != null && shapes.Count > 0)
+                    {
+                        MapViewModel.SelectedObject.PolygonVM.PolygonPoints = new List<Point>(shapes[0].Points);
+                    }
                 }
                 DrawingViewModel.ClearElements();
                 UpdateEntity();

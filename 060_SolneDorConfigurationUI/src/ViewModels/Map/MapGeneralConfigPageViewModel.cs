@@ -267,9 +267,12 @@ namespace SolneDor.ConfigurationUI.ViewModels.Map
                     }
                 }
             }
-            // A fixed built-in media entry with an empty name is appended on every call. Repeated
-            // updates therefore add duplicates.
-            AvailableMediadIDs.Elements.Add(new ImageIdentifier(LayerLightweightEntity.InstallationID, 28, string.Empty));
+            // A fixed built-in media entry with an empty name is appended when the list does not
+            // hold it yet, so repeated updates add no duplicates.
+            if (AvailableMediadIDs.Elements.Find(t => t.MediaID == 28) == null)
+            {
+                AvailableMediadIDs.Elements.Add(new ImageIdentifier(LayerLightweightEntity.InstallationID, 28, string.Empty));
+            }
             // The selection is null when no entry matches the entity's MediaID. In that case
             // UpdateEntity would throw.
             AvailableMediadIDs.SelectedItem = AvailableMediadIDs.Elements.Find(t => t.MediaID == LayerHeavyweightEntity.MediaID);
