@@ -86,11 +86,15 @@ namespace SolneDor.ConfigurationUI
         }
 
         /// <summary>
-        /// Applies the typed text at each keystroke by raising an Enter key-down on the focused
-        /// element.
+        /// Applies the typed text at each keystroke other than a decimal separator by raising an
+        /// Enter key-down on the focused element.
         /// </summary>
         private void DecimalUpDownWithBitToKiloBitConverter_KeyUp(object sender, KeyEventArgs e)
         {
+            if (e.Key == Key.Decimal || e.Key == Key.OemComma || e.Key == Key.OemPeriod)
+            {
+                return;
+            }
             Keyboard.FocusedElement.RaiseEvent(new KeyEventArgs(Keyboard.PrimaryDevice, e.InputSource, 0, Key.Return)
             {
                 RoutedEvent = Keyboard.KeyDownEvent
