@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -29,9 +30,9 @@ namespace SolneDor.ConfigurationUI
                 {
                     if (viewmodel.SupportedValues != null && viewmodel.SupportedValues.Count > 0)
                     {
-                        // Scales by 1000 and truncates, so 0.25 becomes 250.
-                        var intOldValue = (int)(double.Parse(e.OldValue.ToString()) * 1000);
-                        var intNewValue = (int)(double.Parse(e.NewValue.ToString()) * 1000);
+                        // Scales by 1000 and rounds, so 0.25 becomes 250.
+                        var intOldValue = (int)Math.Round(double.Parse(e.OldValue.ToString()) * 1000);
+                        var intNewValue = (int)Math.Round(double.Parse(e.NewValue.ToString()) * 1000);
 
                         if (viewmodel.SupportedValues.Contains(intNewValue))
                         {
