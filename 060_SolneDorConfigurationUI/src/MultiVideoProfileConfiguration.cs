@@ -232,9 +232,8 @@ namespace SolneDor.ConfigurationUI
           {
             if (definition.FilteredStreamName != "")
             {
-              // This compares Value.Name against FilteredStreamName, whereas the other checks use
-              // FilteredStreamName on both sides.
-              if (resultvalue.Value.Name != definition.FilteredStreamName ||
+              // This compares FilteredStreamName on both sides, like the other checks.
+              if (resultvalue.Value.FilteredStreamName != definition.FilteredStreamName ||
                   resultvalue.Value.StreamingMode != definition.StreamingMode)
               {
                 resultvalue.Value = StreamDefinition.UndefinedStream;
@@ -329,6 +328,7 @@ namespace SolneDor.ConfigurationUI
         {
           // Aufnahmeauflösung wie beim MetaCam auf größte einstellen
           if (VideoServers[0].DeviceDefinition?.VideoSourceCapabilities != null
+              && videoSource.ServerEntryNr > 0
               && VideoServers[0].DeviceDefinition?.VideoSourceCapabilities.Count > videoSource.ServerEntryNr - 1)
           {
             if (VideoServers[0].DeviceDefinition?.VideoSourceCapabilities[videoSource.ServerEntryNr - 1].Resolutions == null)
