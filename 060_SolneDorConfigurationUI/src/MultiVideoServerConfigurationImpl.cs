@@ -315,8 +315,9 @@ namespace SolneDor.ConfigurationUI
                     int i = 0;
                     foreach (VideoServerEntity vs in this.VideoServers)
                     {
-                        // The new REID comes from the chosen entity; AdditionalREID is left as is.
-                        vs.REID = value.Value.ID;
+                        // The new REID comes from the chosen entity, -1 when none is chosen;
+                        // AdditionalREID is left as is.
+                        vs.REID = value.Value != null ? value.Value.ID : -1;
                         i++;
                     }
                 }
