@@ -275,8 +275,13 @@ namespace SolneDor.ConfigurationUI
                 MultiConfigEx<VsNetworkFailureAction> c = new MultiConfigEx<VsNetworkFailureAction>(IsMultiConfig, true, VideoSources[0].NetworkFailureAction);
                 foreach (var videoSource in VideoSources)
                 {
-                    // Unlike InactivityAction, a null action on the first source is not checked
-                    // here and the comparison would throw.
+                    // As with InactivityAction, a null action on the first source is shown as
+                    // undefined rather than compared field by field.
+                    if (c.Value == null)
+                    {
+                        c.IsUndefined = true;
+                        return c;
+                    }
                     if (videoSource.NetworkFailureAction.ActionID != c.Value.ActionID || videoSource.NetworkFailureAction.Enabled != c.Value.Enabled
                         || videoSource.NetworkFailureAction.ServiceID != c.Value.ServiceID || videoSource.NetworkFailureAction.Timeout != c.Value.Timeout)
                     {
