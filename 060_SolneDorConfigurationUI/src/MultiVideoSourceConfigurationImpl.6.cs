@@ -232,11 +232,13 @@ namespace SolneDor.ConfigurationUI
                             videoSource.AlarmExportVideo.MaximumDuration = -1;
                             videoSource.AlarmExportImageSequece.MaximumDuration = -1;
                         }
-                        else
+                        else if (videoSource.AlarmExportVideo.MaximumDuration == -1)
                         {
-                            // The getter runs again on every pass and sees cameras already updated
-                            // in earlier passes. With unlimited or mixed durations it yields its
-                            // 1000 minimum. For example, cameras at 5000 and -1 both get 1000.
+                            // Only unlimited cameras are given a duration; limited ones keep their
+                            // own. The getter runs again on every pass and sees cameras already
+                            // updated in earlier passes. With unlimited or mixed durations it yields
+                            // its 1000 minimum. For example, cameras at 5000 and -1 keep 5000 and
+                            // get 1000.
                             videoSource.AlarmExportVideo.MaximumDuration = AVExportVideoMaximumDuration.Value;
                             videoSource.AlarmExportImageSequece.MaximumDuration = AVExportVideoMaximumDuration.Value;
                         }

@@ -40,14 +40,14 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
                     foreach (VideoSourceEntity videoSource in VideoSources)
                     {
                         // Switching the limit off writes -1 to both the video and the image
-                        // sequence export. Switching it on copies AVExportVideoMaximumDuration, so
-                        // that property must hold the intended value before this one is applied.
+                        // sequence export. Switching it on copies AVExportVideoMaximumDuration to
+                        // the unlimited sources only, so limited ones keep their own duration.
                         if (value.Value == false)
                         {
                             ((AlarmExport)videoSource.AlarmExportVideo).MaximumDuration = -1;
                             ((AlarmExport)videoSource.AlarmExportImageSequece).MaximumDuration = -1;
                         }
-                        else
+                        else if (((AlarmExport)videoSource.AlarmExportVideo).MaximumDuration == -1)
                         {
                             ((AlarmExport)videoSource.AlarmExportVideo).MaximumDuration = AVExportVideoMaximumDuration.Value;
                             ((AlarmExport)videoSource.AlarmExportImageSequece).MaximumDuration = AVExportVideoMaximumDuration.Value;
