@@ -416,7 +416,7 @@ namespace SolneDor.ConfigurationUI
                 {
                     // With no stored image, the property is still available with a null value, so
                     // the user can provide a new image.
-                    if (PrivacyMaskCache[0].ReferenceImage != null && PrivacyMaskCache[0].ReferenceImage.Length > 0)
+                    if (PrivacyMaskCache[0] != null && PrivacyMaskCache[0].ReferenceImage != null && PrivacyMaskCache[0].ReferenceImage.Length > 0)
                     {
                         Stream mem = new MemoryStream(PrivacyMaskCache[0].ReferenceImage);
                         if (mem != null)
@@ -523,7 +523,7 @@ namespace SolneDor.ConfigurationUI
                 // The same value is written to the cached mask of every source.
                 foreach (VsPrivacyMask mask in PrivacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (mask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         mask.Enabled = value.Value;
                     }
@@ -579,7 +579,7 @@ namespace SolneDor.ConfigurationUI
             {
                 foreach (VsPrivacyMask mask in PrivacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (mask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         if (value.Value)
                         {
@@ -662,7 +662,7 @@ namespace SolneDor.ConfigurationUI
             {
                 foreach (VsPrivacyMask mask in PrivacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (mask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         if (value.Value)
                         {
@@ -694,27 +694,20 @@ namespace SolneDor.ConfigurationUI
                 MultiConfigEx<bool> CurrentMask = new MultiConfigEx<bool>(IsMultiConfig, true, false);
                 if (mask != null)
                 {
-                    if ((mask.Mode & PrivacyMaskMode.ScrambleMovingObjects) == PrivacyMaskMode.ScrambleMovingObjects)
+                    if ((mask.Mode & PrivacyMaskMode.OfficeMode) != PrivacyMaskMode.OfficeMode)
                     {
                         CurrentMask.Value = true;
                     }
                 }
-                // The first source's scramble bit is the reference. Each other source is judged by
-                // whether it has neither the scramble nor the office bit.
+                // The reference is true when the first source lacks the office bit. Each other
+                // source is judged by the same test.
                 bool firstValue = CurrentMask.Value;
                 for (int i = 0; i < VideoSources.Count; i++)
                 {
                     VsPrivacyMask currMask = PrivacyMaskCache[i];
                     if (currMask != null)
                     {
-                        // Neither scramble nor office set sets the running value to true. Once
-                        // true, it stays true for all later sources in this loop.
-                        if ((currMask.Mode & PrivacyMaskMode.ScrambleMovingObjects) != PrivacyMaskMode.ScrambleMovingObjects &&
-                            (currMask.Mode & PrivacyMaskMode.OfficeMode) != PrivacyMaskMode.OfficeMode)
-                        {
-                            CurrentMask.Value = true;
-                        }
-                        if (firstValue != CurrentMask.Value)
+                        if (firstValue != ((currMask.Mode & PrivacyMaskMode.OfficeMode) != PrivacyMaskMode.OfficeMode))
                         {
                             CurrentMask.Value = false;
                             CurrentMask.IsUndefined = true;
@@ -723,8 +716,8 @@ namespace SolneDor.ConfigurationUI
                     }
                     else
                     {
-                        // A source without a mask makes the result undefined only when the running
-                        // value is already true.
+                        // A source without a mask makes the result undefined only when the first
+                        // source's value is true.
                         if (CurrentMask.Value == true)
                         {
                             CurrentMask.Value = false;
@@ -739,7 +732,7 @@ namespace SolneDor.ConfigurationUI
             {
                 foreach (VsPrivacyMask mask in PrivacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (mask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         if (value.Value)
                         {
@@ -835,11 +828,11 @@ namespace SolneDor.ConfigurationUI
             {
                 foreach (VsPrivacyMask mask in PrivacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (mask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
-                        if (value.Value)
+                        if (!value.Value)
                         {
-                            // Enabling rebuilds the mode from the static-objects bit plus the
+                            // Disabling rebuilds the mode from the static-objects bit plus the
                             // current scrambling state, so the office bit is cleared.
                             PrivacyMaskMode newMode = PrivacyMaskMode.None;
                             if ((mask.Mode & PrivacyMaskMode.BlackenStaticObjects) == PrivacyMaskMode.BlackenStaticObjects)
@@ -861,7 +854,7 @@ namespace SolneDor.ConfigurationUI
                             {
                                 newMode |= PrivacyMaskMode.BlackenStaticObjects;
                             }
-                            // Disabling converts a scramble bit into the office bit and keeps an
+                            // Enabling converts a scramble bit into the office bit and keeps an
                             // existing office bit, so the resulting mode never holds the scramble
                             // bit.
                             if ((mask.Mode & PrivacyMaskMode.ScrambleMovingObjects) == PrivacyMaskMode.ScrambleMovingObjects)
