@@ -71,7 +71,7 @@ namespace SolneDor.ConfigurationUI
             {
                 foreach (VsPrivacyMask privacyMask in PrivacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (privacyMask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         privacyMask.MaskColor = value.Value.Value;
                     }
@@ -130,7 +130,7 @@ namespace SolneDor.ConfigurationUI
             {
                 foreach (VsPrivacyMask privacyMask in PrivacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (privacyMask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         privacyMask.TransparencyLevel = value.Value;
                     }
@@ -198,7 +198,7 @@ namespace SolneDor.ConfigurationUI
             {
                 foreach (VsPrivacyMask privacyMask in PrivacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (privacyMask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         privacyMask.PrivacyDuration = value.Value;
                     }
@@ -251,7 +251,7 @@ namespace SolneDor.ConfigurationUI
             {
                 foreach (VsPrivacyMask privacyMask in PrivacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (privacyMask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         privacyMask.PrivacySize = value.Value;
                     }
@@ -308,7 +308,7 @@ namespace SolneDor.ConfigurationUI
             {
                 foreach (VsPrivacyMask privacyMask in PrivacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (privacyMask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         privacyMask.PrivacySensibility = value.Value;
                     }
@@ -358,7 +358,7 @@ namespace SolneDor.ConfigurationUI
             {
                 foreach (VsPrivacyMask privacyMask in PrivacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (privacyMask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         // Office mode overrides the requested value. Black/white masking is always
                         // written as false while EnableOfficeMode is on.
@@ -435,13 +435,14 @@ namespace SolneDor.ConfigurationUI
                 var newestVsPrivacyMask = videoSource.GetNewestPrivacyMask();
                 if (newestVsPrivacyMask != null)
                 {
-                    // A source without a mask adds no entry. In that case the cache index no
-                    // longer matches the video source index.
+                    // A source without a mask adds a null entry, so the cache index always
+                    // matches the video source index.
                     PrivacyMaskCache.Add(newestVsPrivacyMask.Copy);
                 }
                 else
                 {
                     Log.Warn("InitNewestPrivacyMasks", " GetNewestPrivacyMask returned no valid privacy mask.");    
+                    PrivacyMaskCache.Add(null);
                 }
                 
             }
@@ -461,7 +462,7 @@ namespace SolneDor.ConfigurationUI
                 List<VsPrivacyMask> privacyMaskHistory = VideoSources[i].PrivacyMasks;
                 VsPrivacyMask currentPrivacyMask = VideoSources[i].GetNewestPrivacyMask();
 
-                if (!cachedPrivacyMask.EqualsIgnoreValidDates(currentPrivacyMask))
+                if (cachedPrivacyMask != null && !cachedPrivacyMask.EqualsIgnoreValidDates(currentPrivacyMask))
                 {
                     // Keeps the history bounded by dropping the oldest entry. Only one entry is
                     // removed per store, so a list longer than 201 shrinks by one each time.
@@ -624,10 +625,14 @@ namespace SolneDor.ConfigurationUI
                 }
                 return recordOnMotionPostAlert;
             }
-            // Writes the value to every source whatever its IsAvailable, IsUndefined or
-            // ChangeOnMultiConfig flags say.
+            // Writes the value to every source unless it is undefined, whatever its IsAvailable
+            // or ChangeOnMultiConfig flags say.
             set
             {
+                if (value.IsUndefined)
+                {
+                    return;
+                }
                 foreach (var vs in VideoSources)
                 {
                     vs.RecordOnMotionProperty.RecordOnMotionPostAlarm = value.Value;
@@ -656,9 +661,13 @@ namespace SolneDor.ConfigurationUI
                 }
                 return recordOnMotionPreAlert;
             }
-            // Writes the value to every source without checking the flags.
+            // Writes the value to every source unless it is undefined. The other flags are not checked.
             set
             {
+                if (value.IsUndefined)
+                {
+                    return;
+                }
                 foreach (var vs in VideoSources)
                 {
                     vs.RecordOnMotionProperty.RecordOnMotionPreAlarm = value.Value;

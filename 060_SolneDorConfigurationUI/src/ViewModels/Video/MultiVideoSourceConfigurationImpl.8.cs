@@ -1182,9 +1182,14 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
 
             set
             {
-                foreach (VideoSourceEntity vs in this.VideoSources)
+                // As for the post-alarm time, an undefined or unchanged value leaves each source's
+                // own setting.
+                if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                 {
-                    vs.RecordOnMotionProperty.RecordOnMotionPreAlarm = value.Value;
+                    foreach (VideoSourceEntity vs in this.VideoSources)
+                    {
+                        vs.RecordOnMotionProperty.RecordOnMotionPreAlarm = value.Value;
+                    }
                 }
             }
         }
