@@ -1126,15 +1126,14 @@ namespace SolneDor.ConfigurationUI
                     list.Add(PTZModeType.PTZRelativeMove);
                 }
 
-                // Every pass checks VideoCameraDefinitions[0], so the other cameras' features do
-                // not narrow the list.
+                // Every pass checks one camera, so each camera's features narrow the list.
                 foreach (VideoCameraDefinition tempCameraDeviceDefinition in VideoCameraDefinitions)
                 {
-                    if (VideoCameraDefinitions[0].Features.CanContinuousPan == false)
+                    if (tempCameraDeviceDefinition.Features.CanContinuousPan == false)
                     {
                         list.Remove(PTZModeType.PTZContinuousMove);
                     }
-                    if (VideoCameraDefinitions[0].Features.CanRelativePan == false)
+                    if (tempCameraDeviceDefinition.Features.CanRelativePan == false)
                     {
                         list.Remove(PTZModeType.PTZRelativeMove);
                     }
