@@ -260,13 +260,28 @@ namespace SolneDor.ConfigurationUI
 
       if (vm.UseSameSettingsForAlarmRecording)
       {
-        vm.NextPageStandardRecordingSettings = vm.WizardPages.Find(p => p.Name.Equals("MotionDetectionSettings"));
-        vm.PreviousPageMotionDetectionSettings = vm.WizardPages.Find(p => p.Name.Equals("StandardRecordingSettings"));
+        if (vm.WindowList.Count > 0)
+        {
+          vm.NextPageStandardRecordingSettings = vm.WizardPages.Find(p => p.Name.Equals("MotionDetectionSettings"));
+          vm.PreviousPageMotionDetectionSettings = vm.WizardPages.Find(p => p.Name.Equals("StandardRecordingSettings"));
+        }
+        else
+        {
+          vm.NextPageStandardRecordingSettings = vm.WizardPages.Find(p => p.Name.Equals("SummarySettings"));
+          vm.PreviousPageSummarySettings = vm.WizardPages.Find(p => p.Name.Equals("StandardRecordingSettings"));
+        }
       }
       else
       {
         vm.NextPageStandardRecordingSettings = vm.WizardPages.Find(p => p.Name.Equals("AlarmRecordingSettings"));
-        vm.PreviousPageMotionDetectionSettings = vm.WizardPages.Find(p => p.Name.Equals("AlarmRecordingSettings"));
+        if (vm.WindowList.Count > 0)
+        {
+          vm.PreviousPageMotionDetectionSettings = vm.WizardPages.Find(p => p.Name.Equals("AlarmRecordingSettings"));
+        }
+        else
+        {
+          vm.PreviousPageSummarySettings = vm.WizardPages.Find(p => p.Name.Equals("AlarmRecordingSettings"));
+        }
       }
 
       OnLimitStandardChanged(source, e);
