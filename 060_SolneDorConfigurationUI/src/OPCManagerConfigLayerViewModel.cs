@@ -66,7 +66,7 @@ namespace SolneDor.ConfigurationUI
             var id = GetEntityID();
             var name = GetEntityName();
 
-            return EntityAgent.SetName(LightweightEntity.ID, HeavyweightEntityProperty.Name);
+            return EntityAgent.SetName(id, name);
         }
 	}
 }
