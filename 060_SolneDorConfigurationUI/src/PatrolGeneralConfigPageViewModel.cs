@@ -989,6 +989,7 @@ namespace SolneDor.ConfigurationUI
 				return;
 			}
 			else if (nodeEntity.IsEqualOrSubtypeOf(EntityType.CAMERA) ||
+				nodeEntity.IsEqualOrSubtypeOf(EntityType.CAMERA_DIGITAL_PRESET) ||
 				nodeEntity.IsEqualOrSubtypeOf(EntityType.LAYOUT) ||
 				nodeEntity.IsEqualOrSubtypeOf(EntityType.LAYER) ||
 				nodeEntity.IsEqualOrSubtypeOf(EntityType.ACTION)

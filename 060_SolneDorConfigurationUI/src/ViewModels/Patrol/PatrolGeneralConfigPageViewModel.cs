@@ -1169,9 +1169,9 @@ namespace SolneDor.ConfigurationUI.ViewModels.Patrol
                 return;
             }
 
-            // Digital presets are accepted by Drop but not listed here, so whether they get a drop
-            // effect depends on how DIGITALPRESET relates to the listed types.
+            // The types Drop accepts get the move effect.
             if (entity.IsEqualOrSubtypeOf(EntityType.CAMERA) ||
+                entity.IsEqualOrSubtypeOf(EntityType.DIGITALPRESET) ||
                 entity.IsEqualOrSubtypeOf(EntityType.LAYOUTFILE) ||
                 entity.IsEqualOrSubtypeOf(EntityType.LAYER) ||
                 entity.IsEqualOrSubtypeOf(EntityType.ACTION))
