@@ -195,6 +195,13 @@ namespace SolneDor.ConfigurationUI
                 profile.DisplayMappings = new List<DisplayMapping>();
             }
 
+            foreach (ProfileVideoWallModuleMappingItem oldItem in this.Items)
+            {
+                oldItem.IsItemChanged -= IsItemChanged;
+            }
+
+            this.Items.Clear();
+
             // A profile without mappings gets four windows, numbered 0 to 3, so the page never
             // opens empty.
             if (profile.DisplayMappings.Count == 0)
@@ -254,9 +261,10 @@ namespace SolneDor.ConfigurationUI
         /// <param name="state">Not used</param>
         public void AddCommandStarted(object state)
         {
-            // The new window number is the current row count, so after deletions it can repeat an
-            // existing number; with windows 0, 1 and 3 left, the next row becomes window 3 again.
-            ProfileVideoWallModuleMappingItem newItem = new ProfileVideoWallModuleMappingItem(this.Items.Count, this.LayerHeavyweightEntity, false);
+            // The new window number is one above the highest existing window number, so it never
+            // repeats an existing number; with windows 0, 1 and 3 left, the next row becomes window 4.
+            int nextWindow = this.Items.Count == 0 ? 0 : this.Items.Max(i => i.Window) + 1;
+            ProfileVideoWallModuleMappingItem newItem = new ProfileVideoWallModuleMappingItem(nextWindow, this.LayerHeavyweightEntity, false);
 
             newItem.IsItemChanged += IsItemChanged;
 
