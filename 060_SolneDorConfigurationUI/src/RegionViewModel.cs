@@ -183,7 +183,13 @@ namespace SolneDor.ConfigurationUI
         /// <returns></returns>
         public RegionViewModel DeepCopy()
         {
-            return new RegionViewModel(this.Name, this.ShapeType, this.TriggerId, this.Threshold, this.AbsoluteThreshold, this.DeadTime, this.Sensitivity, this.IsFullFrame);
+            var copy = new RegionViewModel(this.Name, this.ShapeType, this.TriggerId, this.Threshold, this.AbsoluteThreshold, this.DeadTime, this.Sensitivity);
+            copy.IsFullFrame = this.IsFullFrame;
+            foreach (Point p in this.Points)
+            {
+                copy.Points.Add(p);
+            }
+            return copy;
         }
 
     }
