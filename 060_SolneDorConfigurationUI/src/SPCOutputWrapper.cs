@@ -141,22 +141,22 @@ namespace SolneDor.ConfigurationUI
         }
 
         /// <summary>
-        /// Enabled and HoldTime are taken from the switch-on trigger only; the switch-off trigger
-        /// contributes just its name.
+        /// Enabled and HoldTime are taken from the switch-on trigger when present, else from the
+        /// switch-off trigger; a row lacking either trigger is marked new so it is written back.
         /// </summary>
         private SPCOutputWrapper(DigitalOutputHigh triggerOn, DigitalOutputLow triggerOff, Action onChange)
         {
             this._triggerOn = triggerOn;
             this._triggerOff = triggerOff;
-            this._new = false;
+            this._new = (triggerOn == null || triggerOff == null);
 
-            this.OutputNumber = this._triggerOn.OutputNumber;
-            this.Enabled = this._triggerOn.Enabled;
-            this.NameOn = this._triggerOn.Name;
-            this.NameOff = this._triggerOff.Name;
+            this.OutputNumber = (this._triggerOn != null) ? this._triggerOn.OutputNumber : this._triggerOff.OutputNumber;
+            this.Enabled = (this._triggerOn != null) ? this._triggerOn.Enabled : this._triggerOff.Enabled;
+            this.NameOn = (this._triggerOn != null) ? this._triggerOn.Name : Resource1.Configuration_SPS_Output_NameNew;
+            this.NameOff = (this._triggerOff != null) ? this._triggerOff.Name : Resource1.Configuration_SPS_Output_NameNew;
             // Milliseconds to whole seconds with truncation, e.g. 2500 ms becomes 2 s and writing
             // back gives 2000 ms.
-            this.HoldTime = this._triggerOn.HoldTime / 1000L;
+            this.HoldTime = ((this._triggerOn != null) ? this._triggerOn.HoldTime : this._triggerOff.HoldTime) / 1000L;
 
             this._onChangeCallback = onChange;
         }
@@ -171,7 +171,7 @@ namespace SolneDor.ConfigurationUI
         /// <summary>
         /// Produces rows for output numbers 1 through the larger list count, e.g. 3 on-triggers and
         /// 2 off-triggers give rows 1..3. Numbers above that count are never shown, and a number
-        /// lacking either trigger yields null, which the constructor dereferences.
+        /// lacking both triggers yields no row.
         /// </summary>
         public static List<SPCOutputWrapper> Convert(List<DigitalOutputHigh> spsoons, List<DigitalOutputLow> spsooffs, Action onChange)
         {
@@ -185,6 +185,11 @@ namespace SolneDor.ConfigurationUI
             {
                 DigitalOutputHigh triggerOn = spsoons.Find(delegate (DigitalOutputHigh t) { return t.OutputNumber == i; });
                 DigitalOutputLow triggerOff = spsooffs.Find(delegate (DigitalOutputLow t) { return t.OutputNumber == i; });
+
+                if (triggerOn == null && triggerOff == null)
+                {
+                    continue;
+                }
 
                 spows.Add(new SPCOutputWrapper(triggerOn, triggerOff, onChange));
             }

@@ -105,6 +105,28 @@ namespace SolneDor.ConfigurationUI.Tests
         }
 
         /// <summary>
+        /// An SPC whose output 2 has its switch-on trigger but no switch-off trigger yet: the outputs page shows both
+        /// outputs, and output 2 is stored with a new switch-off trigger beside its switch-on trigger.
+        /// </summary>
+        [Test]
+        public void AnSpcOutputWithOnlyItsSwitchOnTriggerIsShownAndStoredWithANewSwitchOffTrigger()
+        {
+            var spc = new SPCDevice();
+            spc.AddChild(new DigitalOutputHigh(91, "Gate on") { OutputNumber = 1 });
+            spc.AddChild(new DigitalOutputLow(92, "Gate off") { OutputNumber = 1 });
+            spc.AddChild(new DigitalOutputHigh(93, "Light on") { OutputNumber = 2, HoldTime = 5000 });
+            var page = new SPCOutputsConfigPageViewModel { ConfigLayerViewModel = LayerHolding(spc) };
+            page.UpdateViewModel(null, true);
+
+            CollectionAssert.AreEqual(new[] { "Gate on", "Light on" }, page.Outputs.Select(o => o.NameOn));
+            var stored = SPCOutputWrapper.Convert(page.Outputs.ToList(), true);
+            Assert.AreEqual(93, stored.Item1.Single().ID);
+            Assert.AreEqual(-1, stored.Item2.Single().ID);
+            Assert.AreEqual(2, stored.Item2.Single().OutputNumber);
+            Assert.AreEqual(5000, stored.Item2.Single().HoldTime);
+        }
+
+        /// <summary>
         /// An access point whose main camera is Door (101) with Hall (102) ticked as extra camera: Hall unticked and
         /// Yard (103) chosen as main camera store Yard alone, without the old main camera and the camera unticked; the
         /// page's view list is not filled (its Init is not run), and the stored view stays.
