@@ -98,8 +98,12 @@ namespace SolneDor.ConfigurationUI
                 {
                     entity.ID = EntityAgent.NextId;
                 }
-                // Errors from AddEntity are overwritten by the next call and never stop the loop.
+                // An error from AddEntity stops the loop and is returned.
                 err = EntityAgent.AddEntity(entity, Entity.ID, -1, Entity.ID, -1);
+                if (err != Error.OK)
+                {
+                    return err;
+                }
                 sps.AddChild(entity);
             }
 
