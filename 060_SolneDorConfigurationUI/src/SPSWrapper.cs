@@ -262,12 +262,11 @@ namespace SolneDor.ConfigurationUI
             var spsiws = new List<SPSInputWrapper>();
 
             var max = 0;
-            max = spsions.Count > max ? spsions.Count : max;
-            max = spsioffs.Count > max ? spsioffs.Count : max;
+            max = spsions.Count > 0 ? Math.Max(max, spsions.Max(t => t.InputNumber)) : max;
+            max = spsioffs.Count > 0 ? Math.Max(max, spsioffs.Max(t => t.InputNumber)) : max;
 
-            // Input numbers are taken to run from 1 to the larger list count. Example: three on
-            // triggers numbered 1, 2 and 5 give max 3, so input 5 is never looked at and no
-            // wrapper is built for it.
+            // Input numbers are taken to run from 1 to the highest stored input number. Example:
+            // three on triggers numbered 1, 2 and 5 give max 5, so input 5 is looked at too.
             for (int i = 1; i <= max; i++)
             {
                 var triggerOn = spsions.Find(t => t.InputNumber == i);
@@ -487,11 +486,10 @@ namespace SolneDor.ConfigurationUI
             var spsows = new List<SPSOutputWrapper>();
 
             var max = 0;
-            max = spsoons.Count > max ? spsoons.Count : max;
-            max = spsooffs.Count > max ? spsooffs.Count : max;
+            max = spsoons.Count > 0 ? Math.Max(max, spsoons.Max(t => t.OutputNumber)) : max;
+            max = spsooffs.Count > 0 ? Math.Max(max, spsooffs.Max(t => t.OutputNumber)) : max;
 
-            // Output numbers are taken to run from 1 to the larger list count, so an output
-            // numbered above that count gets no wrapper.
+            // Output numbers are taken to run from 1 to the highest stored output number.
             for (int i = 1; i <= max; i++)
             {
                 var triggerOn = spsoons.Find(t => t.OutputNumber == i);
