@@ -162,7 +162,8 @@ namespace SolneDor.ConfigurationUI
         foreach (var trigger in FindTriggersToUpdate(existingTriggers, configuredTriggers))
         {
           EntityAgent.SetEntity(trigger);
-          device.Children.Remove(trigger);
+          device.Children.Remove(existingTriggers.Find(t => t.ID == trigger.ID));
+          device.AddChild(trigger);
         }
       }
 
