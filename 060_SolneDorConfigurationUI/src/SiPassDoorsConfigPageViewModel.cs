@@ -169,9 +169,10 @@ namespace SolneDor.ConfigurationUI
                                 defaultIcon = (BlobID)10063L;
                                 break;
                         }
-                        // This branch runs only when statusIconVM is null, so the assignment
-                        // dereferences a null reference.
-                        statusIconVM.SelectedIcon = this.StatusImages.Find(item => item.MediaID == (long)defaultIcon);
+                        // This branch runs only when statusIconVM is null, so there is no row to
+                        // assign the default icon to.
+                        if (statusIconVM != null)
+                            statusIconVM.SelectedIcon = this.StatusImages.Find(item => item.MediaID == (long)defaultIcon);
                     }
                 }
                 // The door is added only after its icons are set, so the initial assignments
