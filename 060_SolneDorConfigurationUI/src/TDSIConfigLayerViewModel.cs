@@ -119,12 +119,13 @@ namespace SolneDor.ConfigurationUI
                 device.AddChild(trigger);
             }
 
-            // Update yields the configured trigger, not the existing child instance, so the Remove
-            // below targets the configured object.
+            // Update yields the configured trigger, not the existing child instance, so the existing
+            // child with the same ID is replaced by the configured object.
             foreach (TDSITrigger trigger in FindTriggersToUpdate(existingTriggers, configuredTriggers))
             {
                 EntityAgent.SetEntity(trigger);
-                device.Children.Remove(trigger);
+                device.Children.Remove(existingTriggers.Find(t => t.ID == trigger.ID));
+                device.AddChild(trigger);
             }
 
             // Errors from delete, add and update calls are not checked; OK is returned once the
