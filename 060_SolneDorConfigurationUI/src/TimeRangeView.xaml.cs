@@ -197,6 +197,7 @@ namespace SolneDor.ConfigurationUI
     private void OnMouseUp(object sender, MouseButtonEventArgs e)
     {
       this._isMouseDown = false;
+      this.ReleaseMouseCapture();
       this._mouseDownPoint = new Point(-1, -1);
       this._currentMousePoint = new Point(-1, -1);
       this._newSlotState = null;
@@ -222,6 +223,7 @@ namespace SolneDor.ConfigurationUI
       if (clickedLabel != null)
       {
         this._isMouseDown = true;
+        Mouse.Capture(this, CaptureMode.SubTree);
 
         if (clickedLabel == this.LabelAll)
         {
@@ -305,7 +307,7 @@ namespace SolneDor.ConfigurationUI
       TimeRangeViewModel viewModel = this.DataContext as TimeRangeViewModel;
       TimeSlotViewModel slotViewModel = mouseLabel.DataContext as TimeSlotViewModel;
 
-      if (slotViewModel != null && viewModel != null)
+      if (slotViewModel != null && viewModel != null && !this._mouseDownPoint.Equals(new Point(-1, -1)))
       {
         Point newPoint = viewModel.GetIndexPoint(slotViewModel);
 
