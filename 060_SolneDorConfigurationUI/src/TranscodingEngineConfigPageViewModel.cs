@@ -269,8 +269,8 @@ namespace SolneDor.ConfigurationUI
 
                 re.RTSPMinimumPort = MinPortForChannels;
                 re.RTSPMaximumPort = MaxPortOfChannels;
-                // Needs a selected failover item; a null SelectedItem throws here.
-                re.FailoverID = AvailableFailoverREs.SelectedItem.ID;
+                // Without a selected failover item, -1 ("no failover server") is stored.
+                re.FailoverID = AvailableFailoverREs.SelectedItem != null ? AvailableFailoverREs.SelectedItem.ID : -1;
             }
         }
 
@@ -313,6 +313,7 @@ namespace SolneDor.ConfigurationUI
             if (diff > 0)
             {
                 //Disable GW while deleting transcodingschannels to prevent errors
+                var wasEnabled = ((RuntimeTranscondingGateway)this.LayerHeavyweightEntity).Enabled;
                 ((RuntimeTranscondingGateway)this.LayerHeavyweightEntity).Enabled = false;
                 ((RuntimeTranscondingGateway)this.LayerHeavyweightEntity).CurrentChannelCount = 0;
                 entityAgent.SetEntity(this.LayerHeavyweightEntity);
@@ -332,7 +333,7 @@ namespace SolneDor.ConfigurationUI
                     entityAgent.DeleteEntity(transcodingsChannels[i].ID);
                 }
 
-                ((RuntimeTranscondingGateway)this.LayerHeavyweightEntity).Enabled = true;
+                ((RuntimeTranscondingGateway)this.LayerHeavyweightEntity).Enabled = wasEnabled;
                 entityAgent.SetEntity(this.LayerHeavyweightEntity);
             }
             if (diff < 0)
