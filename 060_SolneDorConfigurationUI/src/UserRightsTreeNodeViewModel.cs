@@ -3074,6 +3074,8 @@ namespace SolneDor.ConfigurationUI
             LPGroupUse = -1;
             LPGroupChange = -1;
             AccessControl = -1;
+            AccessControlUseDataEditor = -1;
+            AccessControlTriggerCommands = -1;
         }
 
         /// <summary>
