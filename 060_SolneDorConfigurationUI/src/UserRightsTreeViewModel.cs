@@ -272,9 +272,9 @@ namespace SolneDor.ConfigurationUI
             {
                 // Any stored right whose entity is a node in this tree is dropped here and rebuilt
                 // from the node's values below. The rights left in the list at the end belong to
-                // entities that are not in the tree. Branch-group rights are matched only by
-                // EntityID in this step.
-                rights.RemoveAll(r => r.EntityID == node.ID);
+                // entities that are not in the tree. Branch-group rights are also matched by
+                // BranchGroupId in this step.
+                rights.RemoveAll(r => r.EntityID == node.ID || (node.IsBranchGroup && r.BranchGroupId == node.BranchGroupID));
 
                 AddRightTypeToListIfNeeded(result, node, RightType.CameraLive, () => node.CameraLive);
                 AddRightTypeToListIfNeeded(result, node, RightType.CameraRecorded, () => node.CameraRecorded);
