@@ -1495,7 +1495,12 @@ namespace SolneDor.ConfigurationUI
                         // Every video source in every group is checked. The notice is shown once
                         // for each source that has a digital PTZ preset link among its logical
                         // children, so several sources give several dialogs.
-                        var logicalChildren = EntityAgent.GetLightweightEntity(vs.ID).GetLogicalChildren();
+                        LightweightEntity vsLe = EntityAgent.GetLightweightEntity(vs.ID);
+                        if (vsLe == null)
+                        {
+                            continue;
+                        }
+                        var logicalChildren = vsLe.GetLogicalChildren();
                         if (logicalChildren.Find(item => item.Type == EntityTypes.DigitalPTZPresetLink) != null)
                         {
                             string msg = Resource1.VsGeneralConfigPage_OnPtzActivated_DisabledDigitalPresets_Msg;
