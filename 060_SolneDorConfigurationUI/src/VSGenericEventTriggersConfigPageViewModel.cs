@@ -98,9 +98,9 @@ namespace SolneDor.ConfigurationUI
 
         private void UpdateTriggerShowExtended()
         {
-            // Only server triggers are toggled, so this covers both the main and extended lists
-            // but leaves source triggers visible.
-            foreach (MultiConfigViewModel<MultiGenericEventTriggerItem> mcvm in TriggerListServer)
+            // Only extended server triggers are toggled; main-list server triggers and source
+            // triggers stay visible.
+            foreach (MultiConfigViewModel<MultiGenericEventTriggerItem> mcvm in TriggerListExtended)
             {
                 mcvm.Value.Visible = ShowExtendedCameraOptions;
             }
@@ -308,10 +308,9 @@ namespace SolneDor.ConfigurationUI
             MultiVideoServer.MultiGenericTriggerItems = tmp;
 
             var tmpSource = new List<MultiConfigEx<MultiGenericEventTriggerItem>>();
-            // TriggerList contains server items followed by source items, so the source
-            // configuration is written with the server's main triggers included; the extended
-            // server triggers are not part of it.
-            foreach (var item in TriggerList)
+            // Only source items are written to the source configuration; server triggers are
+            // stored with the server above.
+            foreach (var item in TriggerListSource)
             {
                 tmpSource.Add(item.GetMultiConfig());
             }
