@@ -341,6 +341,7 @@ namespace SolneDor.ConfigurationUI
                     }
                 }
                 this._ignoreChanged = false;
+                UpdateRegion(null);
             }
         }
 
