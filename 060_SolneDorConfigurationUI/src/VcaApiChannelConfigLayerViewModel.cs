@@ -80,6 +80,7 @@ namespace SolneDor.ConfigurationUI
                         ruleConfigPage.Init(EntityAgent, out var error);
                         // Count - 1 keeps the unavailable-rules page last in the tree.
                         InsertConfigPage(ConfigPagesTreeRoot, ConfigPagesTreeRoot.ChildNodes.Count - 1, ruleConfigPage);
+                        rulePages.Add(ruleConfigPage);
                     }
                 }
 
@@ -112,9 +113,9 @@ namespace SolneDor.ConfigurationUI
 				return;
 
 			DelegateUtils.SetWaitCursor();
-			// Deletion runs off the UI thread; DeleteRules is lazy, so its body runs only when the
-			// callback enumerates task.Result.
-			var task = new Task<IEnumerable<Error>>(() => DeleteRules(thirdPartyIdsList));
+			// Deletion runs off the UI thread; DeleteRules is lazy, so it is enumerated inside the
+			// task to run its body there.
+			var task = new Task<IEnumerable<Error>>(() => DeleteRules(thirdPartyIdsList).ToList());
 			task.ContinueWith(DeleteRulesCallback);
 			task.Start();
 		}
@@ -140,7 +141,7 @@ namespace SolneDor.ConfigurationUI
 				return;
 			}
 
-			// Enumerating the result performs the deletions, on the thread running this callback.
+			// The deletions already ran inside the task; the result holds their outcomes.
 			var errors = task.Result.ToList();
 			// Only the first non-OK error is shown; the rest are dropped.
 			if (errors.Any(r => r != Error.OK))

@@ -90,6 +90,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
                         conPage.Init(EntityAgent, out ret);
 
                         InsertConfigPage(ConfigPagesTreeRoot, ConfigPagesTreeRoot.ChildNodes.Count - 1, conPage);
+                        rulePageViewModelList.Add(conPage);
                     }
                 }
 
@@ -127,9 +128,8 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
             }
 
             DelegateUtils.SetWaitCursor();
-            // The lazy sequence from DeleteRules is only run when the callback calls ToList, which
-            // happens on the UI thread after the switch below.
-            var task = new global::System.Threading.Tasks.Task<IEnumerable<Error>>(() => DeleteRules(thirdPartyIdsList));
+            // The lazy sequence from DeleteRules is run by ToList inside the task, off the UI thread.
+            var task = new global::System.Threading.Tasks.Task<IEnumerable<Error>>(() => DeleteRules(thirdPartyIdsList).ToList());
             task.ContinueWith(DeleteRulesCallback);
             task.Start();
         }
