@@ -300,7 +300,7 @@ namespace SolneDor.ConfigurationUI
 
         public void DeregisterFromEventAgent()
         {
-            InstallationManager.GetInstance().GetInstallation(LayerHeavyweightEntity.InstallationID).HeavyweightEventReceived -= EventAgent_HeavyweightEventReceived;
+            InstallationManager.GetInstance().GetInstallation(LayerHeavyweightEntity.InstallationID).EventAgent.HeavyweightEventReceived -= EventAgent_HeavyweightEventReceived;
         }
 
         /// <summary>
