@@ -289,7 +289,7 @@ namespace SolneDor.ConfigurationUI
         {
             base.UpdateEntity(entityAgent);
 
-            if (MultipleVideoSources != null)
+            if (MultipleVideoSources != null && ThresholdAutoRefImageComparison != null)
             {
                 MultipleVideoSources.ThresholdAutoRefImageComparison = ThresholdAutoRefImageComparison.GetMultiConfig();
                 MultipleVideoSources.EnablePerformAutoRefImageComparison = EnableRefImageComparison.GetMultiConfig();
