@@ -521,7 +521,7 @@ namespace SolneDor.ConfigurationUI
             // Parameters: Archive Data
             if (VideoAnalysisChannel.LoopCalibration.Enabled)
             {
-                UseArchiveData = VideoAnalysisChannel.Enabled;
+                UseArchiveData = VideoAnalysisChannel.LoopCalibration.Enabled;
                 ArchiveStartTime = SolneDor.Base.TimeConversion.LongToDateTime(VideoAnalysisChannel.LoopCalibration.StartTime);
                 ArchiveStopTime = SolneDor.Base.TimeConversion.LongToDateTime(VideoAnalysisChannel.LoopCalibration.EndTime);
             }
@@ -546,7 +546,6 @@ namespace SolneDor.ConfigurationUI
         {
             base.UpdateEntity(entityAgent);
 
-            // Enabled is written first so the archive branch below sees the same value.
             VideoAnalysisChannel.Enabled = IsEnabled;
 
             if (SupportsExpertMode)
@@ -576,7 +575,7 @@ namespace SolneDor.ConfigurationUI
             // being cleared field by field, so no old start or end time survives.
             if (UseArchiveData)
             {
-                VideoAnalysisChannel.Enabled = IsEnabled;
+                VideoAnalysisChannel.LoopCalibration.Enabled = true;
                 VideoAnalysisChannel.LoopCalibration.StartTime = SolneDor.Base.TimeConversion.DateTimeToLong(ArchiveStartTime);
                 VideoAnalysisChannel.LoopCalibration.EndTime = SolneDor.Base.TimeConversion.DateTimeToLong(ArchiveStopTime);
                 VideoAnalysisChannel.LoopCalibration.ClientID = SolneDor.Base.Configuration.ConfigurationManager.Conf.GetClientID(LayerLightweightEntity.InstallationID);
@@ -1025,8 +1024,15 @@ namespace SolneDor.ConfigurationUI
 
 		private void CheckChannelViewStateAsync()
 		{
-			_checkChannelViewStateTimer.Change(-1, -1);
-			CheckChannelViewState();
+			try
+			{
+				_checkChannelViewStateTimer.Change(-1, -1);
+				CheckChannelViewState();
+			}
+			catch (ObjectDisposedException)
+			{
+				// page disposed while the poll was running
+			}
 		}
 
 		private void CheckChannelViewState()

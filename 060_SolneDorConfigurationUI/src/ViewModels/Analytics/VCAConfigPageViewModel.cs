@@ -560,7 +560,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
             // archive fields keep their previous values.
             if (VideoAnalysisChannel.LoopCalibration.Enabled)
             {
-                UseArchiveData = VideoAnalysisChannel.Enabled;
+                UseArchiveData = VideoAnalysisChannel.LoopCalibration.Enabled;
                 ArchiveStartTime = VideoAnalysisChannel.LoopCalibration.StartTime.LongToDateTime();
                 ArchiveStopTime = VideoAnalysisChannel.LoopCalibration.EndTime.LongToDateTime();
             }
@@ -590,8 +590,6 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
         {
             base.UpdateEntity(entityAgent);
 
-            // Enabled is set here regardless of archive use; the archive branch below writes the
-            // same value.
             VideoAnalysisChannel.Enabled = IsEnabled;
 
             if (SupportsExpertMode)
@@ -613,7 +611,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
 
             if (UseArchiveData)
             {
-                VideoAnalysisChannel.Enabled = IsEnabled;
+                VideoAnalysisChannel.LoopCalibration.Enabled = true;
                 VideoAnalysisChannel.LoopCalibration.StartTime = ArchiveStartTime.DateTimeToLong();
                 VideoAnalysisChannel.LoopCalibration.EndTime = ArchiveStopTime.DateTimeToLong();
                 // The client ID tells the loop calibration which client installation provides the
@@ -1010,8 +1008,15 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
 
         private void CheckChannelViewStateAsync()
         {
-            _checkChannelViewStateTimer.Change(Timeout.Infinite, Timeout.Infinite);
-            CheckChannelViewState();
+            try
+            {
+                _checkChannelViewStateTimer.Change(Timeout.Infinite, Timeout.Infinite);
+                CheckChannelViewState();
+            }
+            catch (ObjectDisposedException)
+            {
+                // page disposed while the poll was running
+            }
         }
 
         private void CheckChannelViewState()
