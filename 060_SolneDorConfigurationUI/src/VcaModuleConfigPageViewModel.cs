@@ -93,10 +93,9 @@ namespace SolneDor.ConfigurationUI
 
         public bool FailoverAvailable
         {
-            // Uses the LPRModuleConfigPageViewModel key rather than the FailoverAvailableProperty
-            // declared on this class.
-            get { return (bool)GetValue(LPRModuleConfigPageViewModel.FailoverAvailableProperty); }
-            set { SetValue(LPRModuleConfigPageViewModel.FailoverAvailableProperty, value); }
+            // Uses the FailoverAvailableProperty declared on this class.
+            get { return (bool)GetValue(FailoverAvailableProperty); }
+            set { SetValue(FailoverAvailableProperty, value); }
         }
 
         public GenericListViewModel<LightweightEntity> AvailableFailoverREs { get; }
@@ -157,7 +156,8 @@ namespace SolneDor.ConfigurationUI
             {
                 VideoAnalysisModul.LastIP = LastIP;
             }
-            ((RuntimeVersatileApplication)this.LayerHeavyweightEntity).FailoverID = AvailableFailoverREs.SelectedItem.ID;
+            if (AvailableFailoverREs.SelectedItem != null)
+                ((RuntimeVersatileApplication)this.LayerHeavyweightEntity).FailoverID = AvailableFailoverREs.SelectedItem.ID;
         }
 
         /// <summary>
