@@ -373,7 +373,7 @@ namespace SolneDor.ConfigurationUI
         /// </summary>
         public void DeregisterFromEventAgent()
         {
-            InstallationManager.GetInstance().GetInstallation(LayerHeavyweightEntity.InstallationID).HeavyweightEventReceived -= EventAgent_HeavyweightEventReceived;
+            InstallationManager.GetInstance().GetInstallation(LayerHeavyweightEntity.InstallationID).EventAgent.HeavyweightEventReceived -= EventAgent_HeavyweightEventReceived;
         }
 
         /// <summary>
@@ -579,7 +579,8 @@ namespace SolneDor.ConfigurationUI
                         }
                         // _supportedNumberOfTripwires starts at -1 and is set only in
                         // PrepareGuiForTripwireOV6, which runs later in UpdateGUI. At this point
-                        // any count is >= -1, so adding starts disabled here.
+                        // any count is >= -1, so adding starts disabled here, and
+                        // PrepareGuiForTripwireOV6 sets it again from the real limit.
                         if (ruleBase.PolyLines.Count >= _supportedNumberOfTripwires)
                         {
                             IsTripwireAddingEnabled = false;
@@ -2277,6 +2278,7 @@ namespace SolneDor.ConfigurationUI
                 SupportsParameterDuration = true;
                 SupportsParameterCrossingOrder = true;
             }
+            IsTripwireAddingEnabled = _ruleShapesCache.Count < _supportedNumberOfTripwires;
         }
 
         private void PrepareGuiForSceneChange()
@@ -2734,6 +2736,8 @@ namespace SolneDor.ConfigurationUI
                         UpdateCachedRuleShapes();
                         DeleteAllShapesCommand.FireCanExecuteChanged();
                         PictureBoxShowRuleShapesCommand.FireCanExecuteChanged();
+                        _metaShapes.Clear();
+                        this.ShapeDrawingVM.ClearMetaShapes();
                         UpdateTripwireArrowDirections();
                         ShowMetaShapes();
 

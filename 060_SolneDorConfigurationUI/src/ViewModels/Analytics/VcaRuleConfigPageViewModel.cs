@@ -1903,6 +1903,8 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
                     UpdateCachedRuleShapes();
                     DeleteAllShapesCommand.FireCanExecuteChanged();
                     PictureBoxShowRuleShapesCommand.FireCanExecuteChanged();
+                    _metaShapes.Clear();
+                    ShapeDrawingVM.ClearMetaShapes();
                     UpdateTripwireArrowDirections();
                     ShowMetaShapes();
                     if (RuleType == VcaRuleBaseType.eTripWire)
@@ -2048,6 +2050,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
                 SupportsParameterDuration = true;
                 SupportsParameterCrossingOrder = true;
             }
+            IsTripwireAddingEnabled = _ruleShapesCache.Count < _supportedNumberOfTripwires;
         }
 
         private void PrepareGuiForSceneChange()
