@@ -515,11 +515,11 @@ namespace SolneDor.ConfigurationUI
                 {
                     string value;
                     int index;
-                    // Takes the third space-separated word as the number, so names built from the
+                    // Takes the last space-separated word as the number, so names built from the
                     // pattern "<unnamed text> N" continue from the highest N. For example, with
                     // "... 1" and "... 2" present, the next one gets 3. If no number parses, the
                     // count plus one is used.
-                    value = j.Split(' ')[2];
+                    value = j.Substring(j.LastIndexOf(' ') + 1);
                     if (int.TryParse(value, out index))
                     {
                         if (index > maxIndex)
@@ -616,6 +616,7 @@ namespace SolneDor.ConfigurationUI
                 logger.Error("VcaServerBasedMotionDetectionConfigPageViewModel", "Error Initializing ShapeDrawingOverlayControl: " + exc.Message);
             }
             _deleteBackgroundTimer.Interval = 5000;
+            _deleteBackgroundTimer.AutoReset = false;
             _deleteBackgroundTimer.Elapsed += DeleteBackgroundTimer_Elapsed;
 
             if (OemResources.IsZaldaLiaVersion)
