@@ -222,7 +222,7 @@ namespace SolneDor.ConfigurationUI
             _new = false;
             // The callback is not yet set at this point, so loading the name does not mark the
             // entry changed.
-            Name = entry.ToString();
+            Name = entry.Name;
             _checkName = checkName;
             Rename = new RelayCommand(obj => DoRename());
             _onChangeCallback = onChange;
