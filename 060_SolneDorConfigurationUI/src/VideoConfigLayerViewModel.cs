@@ -1994,8 +1994,8 @@ namespace SolneDor.ConfigurationUI
                     }
                 }
                 
-                IsEditEnabled = viewEnabled;
-                IsViewEnabled = editEnabled;
+                IsViewEnabled = viewEnabled;
+                IsEditEnabled = editEnabled;
             }
             catch (Exception ex)
             {
