@@ -487,7 +487,7 @@ namespace SolneDor.ConfigurationUI
                 // value is one the selector already holds.
                 TransmissionMode.Value = TransmissionMode.SupportedValues.Find(v => v.TransmissionType == TransmissionType.Multicast);
             }
-            else if (!DeviceMulticastEnabled.Value && TransmissionMode.Value.TransmissionType == TransmissionType.Multicast && TransmissionMode.SupportedValues.Contains(new Transmission(TransmissionType.RTP_RTSP)))
+            else if (!DeviceMulticastEnabled.Value && TransmissionMode.Value != null && TransmissionMode.Value.TransmissionType == TransmissionType.Multicast && TransmissionMode.SupportedValues.Contains(new Transmission(TransmissionType.RTP_RTSP)))
             {
                 TransmissionMode.Value = TransmissionMode.SupportedValues.Find(v => v.TransmissionType == TransmissionType.RTP_RTSP);
             }
