@@ -48,9 +48,9 @@ namespace SolneDor.ConfigurationUI
         /// </summary>
         public override string ToString()
         {
-            // The output includes the password in clear text.
+            // The output masks the password.
             return "VideoServer: Name=\"" + Name + "\", MAC=\"" + MAC + "\", IP=\"" + IP + "\", " +
-                "UserName=\"" + UserName + "\", Password=\"" + Password + "\", Manufacturer=\"" + Manufacturer + "\", " +
+                "UserName=\"" + UserName + "\", Password=\"" + (Password.Length > 0 ? "***" : string.Empty) + "\", Manufacturer=\"" + Manufacturer + "\", " +
                 "Type=\"" + Type + "\", VideoSources=\"" + VideoSources.Count + "\"";
         }
 
