@@ -160,5 +160,25 @@ namespace SolneDor.ConfigurationUI.Tests
                 CollectionAssert.AreEqual(new[] { 103L }, saved.Cams);
             }
         }
+
+        /// <summary>
+        /// An access control device's default events page loaded again after Access granted (9893) left the device's
+        /// events no longer ticks it, and the save stores the device without it.
+        /// </summary>
+        [Test]
+        public void TheDeviceEventsPageLoadedAgainDropsAnEventTheDeviceNoLongerHas()
+        {
+            var device = new GenericAccessControl { EventIDs = { (EntityType)9892, (EntityType)9893 } };
+            var page = new AccessControlDeviceEventsConfigPageViewModel { ConfigLayerViewModel = LayerHolding(device) };
+            page.UpdateViewModel(null, true);
+            Assert.IsTrue(page.RegisterAccessGranted);
+
+            device.EventIDs.Remove((EntityType)9893);
+            page.UpdateViewModel(null, true);
+            page.UpdateEntity(null);
+
+            Assert.IsFalse(page.RegisterAccessGranted);
+            CollectionAssert.DoesNotContain(device.EventIDs, (EntityType)9893);
+        }
     }
 }

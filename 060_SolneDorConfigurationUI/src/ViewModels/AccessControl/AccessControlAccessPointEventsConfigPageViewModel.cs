@@ -252,6 +252,13 @@ namespace SolneDor.ConfigurationUI.ViewModels.AccessControl
                 }
             }
 
+            RegisterStateChanged = false;
+            RegisterAccessGranted = false;
+            RegisterAccessTaken = false;
+            RegisterAccessNotTaken = false;
+            RegisterAccessDenied = false;
+            RegisterDoorSabotaged = false;
+
             // Each code is checked on its own, so any mix of events can be registered at once.
             if (AccessPoint.EventIDs.Contains((EntityType) 9892))
             {

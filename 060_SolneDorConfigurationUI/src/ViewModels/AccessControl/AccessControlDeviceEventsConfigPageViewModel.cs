@@ -132,6 +132,13 @@ namespace SolneDor.ConfigurationUI.ViewModels.AccessControl
 
             IgnoreModified = true;
             
+            RegisterStateChanged = false;
+            RegisterAccessGranted = false;
+            RegisterAccessTaken = false;
+            RegisterAccessNotTaken = false;
+            RegisterAccessDenied = false;
+            RegisterDoorSabotaged = false;
+
             // Uses the same codes as the access point events page, one code per flag.
             if (Device.EventIDs.Contains((EntityType) 9892))
             {
