@@ -274,16 +274,24 @@ namespace SolneDor.ConfigurationUI.ViewModels.AlarmWizard
                         .EntityAgent.GetHeavyweightEntitiesAsTree(CameraViewModel.SelectedEntry.ID, new global::System.Collections.Generic.List<int>(), 2);
                 if (cameraTreeResult != null && cameraTreeResult.Result == Error.OK)
                 {
-                    // Find returns null when the camera lacks either service, and reading .ID then
-                    // throws.
-                    long liveID = cameraTreeResult.ReturnValue.Children.Find(e => e.Type == EntityType.LiveChannelService).ID;
-                    long playbackID = cameraTreeResult.ReturnValue.Children.Find(e => e.Type == EntityType.InstantReplayChannelService).ID;
+                    // Find returns null when the camera lacks either service; that action is then
+                    // skipped.
+                    HeavyweightEntity liveEntity = cameraTreeResult.ReturnValue.Children.Find(e => e.Type == EntityType.LiveChannelService);
+                    HeavyweightEntity playbackEntity = cameraTreeResult.ReturnValue.Children.Find(e => e.Type == EntityType.InstantReplayChannelService);
                     // The live channel starts when the alarm starts; the replay channel is used
                     // when it ends.
-                    serviceAction.ActionID = liveID;
-                    channelServiceAction.ActionID = playbackID;
-                    ConfiguredAlarm.StartServiceActions.Add(serviceAction);
-                    ConfiguredAlarm.EndServiceActions.Add(channelServiceAction);
+                    if (liveEntity != null)
+                    {
+                        long liveID = liveEntity.ID;
+                        serviceAction.ActionID = liveID;
+                        ConfiguredAlarm.StartServiceActions.Add(serviceAction);
+                    }
+                    if (playbackEntity != null)
+                    {
+                        long playbackID = playbackEntity.ID;
+                        channelServiceAction.ActionID = playbackID;
+                        ConfiguredAlarm.EndServiceActions.Add(channelServiceAction);
+                    }
                 }
             }
         }
