@@ -212,10 +212,17 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
             // reset here. For that reason InitModulesCallback sets IgnoreModified again itself.
             Task initModulesTask = InitModulesAsync(entityAgent);
             IgnoreModified = false;
+            InstallationManager.GetInstance().HeavyweightEventReceived -= OnHeavyweightEventReceived;
             InstallationManager.GetInstance().HeavyweightEventReceived += OnHeavyweightEventReceived;
 
             error = Error.OK;
             return initModulesTask;
+        }
+
+        public override void Dispose()
+        {
+            InstallationManager.GetInstance().HeavyweightEventReceived -= OnHeavyweightEventReceived;
+            base.Dispose();
         }
 
         public override DataValidResult DataValid()
