@@ -8,6 +8,7 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.ConfigurationUI.ViewModels.AccessControl;
+using SolneDor.ConfigurationUI.ViewModels.Analytics;
 using SolneDor.ConfigurationUI.ViewModels.GND;
 using SolneDor.Controls;
 using SolneDor.Controls.ViewModels.Configuration;
@@ -58,6 +59,20 @@ namespace SolneDor.ConfigurationUI.Tests
             CollectionAssert.AreEqual(new[] { 61L, 63L, 64L }, stored.Select(i => i.ID));
             CollectionAssert.AreEqual(new[] { 1, 2, 3 }, stored.Select(i => i.InputNumber));
             Assert.IsTrue(stored.All(i => i.Enabled));
+        }
+
+        /// <summary>
+        /// A disabled 3D analytics device whose camera was taken away (none selected, which its page asks for only while the device is enabled) saves
+        /// without a camera.
+        /// </summary>
+        [Test]
+        public void ADisabled3DAnalyticsDeviceWithoutACameraIsSavedWithoutOne()
+        {
+            var device = new AnalyticsServer3DDevice { CameraID = 101 };
+            var page = new AnalyticsServer3DDeviceConfigPageViewModel { ConfigLayerViewModel = LayerHolding(device) };
+            page.UpdateEntity(null);
+
+            Assert.AreEqual(-1, device.CameraID);
         }
 
         /// <summary>

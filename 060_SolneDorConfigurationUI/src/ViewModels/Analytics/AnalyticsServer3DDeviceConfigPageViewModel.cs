@@ -85,6 +85,10 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
         public override Task Init(IEntityAgent entityAgent, out Error error)
         {
             Task initialTask = base.Init(entityAgent, out error);
+            if (error != Error.OK)
+            {
+                return initialTask;
+            }
             // Set after base initialisation so the property changes made below are not treated as
             // user edits.
             IgnoreModified = true;
@@ -108,7 +112,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
             EnableConfigPageButton = IsEnabled;
 
             // update camera resolution
-            if (Device is AnalyticsServer3DDevice analyticsDevice)
+            if (Device is AnalyticsServer3DDevice analyticsDevice && SelectedCamera != null)
             {
                 // Prefers the base stream's size when it carries the selected classification,
                 // otherwise the first matching profile; if neither matches, or the lookup fails,
