@@ -161,12 +161,18 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
         public Boolean IsFullFrame { get; set; }
 
         /// <summary>
-        /// Goes through the full frame constructor, so the copy gets the unit square points instead
-        /// of this region's Points, and IsModified and the RegionChanged handler are not copied.
+        /// Goes through the full frame constructor, then the copy's points are replaced with this
+        /// region's Points; IsModified and the RegionChanged handler are not copied.
         /// </summary>
         public RegionViewModel DeepCopy()
         {
-            return new RegionViewModel(Name, ShapeType, TriggerId, Threshold, AbsoluteThreshold, DeadTime, Sensitivity, IsFullFrame);
+            RegionViewModel copy = new RegionViewModel(Name, ShapeType, TriggerId, Threshold, AbsoluteThreshold, DeadTime, Sensitivity, IsFullFrame);
+            copy.Points.Clear();
+            foreach (Point point in Points)
+            {
+                copy.Points.Add(point);
+            }
+            return copy;
         }
     }
 }
