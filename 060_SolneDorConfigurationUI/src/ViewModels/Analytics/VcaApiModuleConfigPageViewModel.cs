@@ -213,8 +213,8 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
             }
             ApiModule.UseAuthentication = UseAuthentication;
 
-            // Trim throws if XmlExportPath is null, for example when the entity had none.
-            ApiModule.XmlExportPath = XmlExportPath.Trim();
+            // A null XmlExportPath, for example when the entity had none, is written back as null.
+            ApiModule.XmlExportPath = XmlExportPath?.Trim();
             ApiModule.XmlExportWithImages = XmlExportWithImages;
 
             // Host and port are kept in the entity when the external service is turned off.
