@@ -420,7 +420,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
         /// </summary>
         public void DeregisterFromEventAgent()
         {
-            InstallationManager.GetInstance().GetInstallation(LayerHeavyweightEntity.InstallationID).HeavyweightEventReceived -= EventAgent_HeavyweightEventReceived;
+            InstallationManager.GetInstance().GetInstallation(LayerHeavyweightEntity.InstallationID).EventAgent.HeavyweightEventReceived -= EventAgent_HeavyweightEventReceived;
         }
 
         private void EventAgent_HeavyweightEventReceived(HeavyweightEvent evt)
