@@ -118,8 +118,8 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
 		}
 
 		/// <summary>
-		/// Name is trimmed, so " Cam " is stored as "Cam". Assumes a backup entry is selected; the
-		/// "no failover" entry with ID -1 counts as one.
+		/// Name is trimmed, so " Cam " is stored as "Cam". With no backup entry selected the stored
+		/// one is kept; the "no failover" entry with ID -1 counts as selected.
 		/// </summary>
 		public override void UpdateEntity(IEntityAgent entityAgent)
 		{
@@ -130,7 +130,8 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
 			if (LastIP.Length > 1)
 				VideoAnalysisModul.LastIP = LastIP;
 
-			((RuntimeVersatileApplication)LayerHeavyweightEntity).FailoverID = AvailableFailoverREs.SelectedItem.ID;
+			if (AvailableFailoverREs.SelectedItem != null)
+				((RuntimeVersatileApplication)LayerHeavyweightEntity).FailoverID = AvailableFailoverREs.SelectedItem.ID;
 		}
 
 		protected LocateServiceResult LocateService()
