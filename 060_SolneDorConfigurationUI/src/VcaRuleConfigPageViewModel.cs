@@ -459,6 +459,10 @@ namespace SolneDor.ConfigurationUI
                 {
                     this.AnyChecked = true;
                 }
+                else
+                {
+                    this.AnyChecked = false;
+                }
                 if ((this.Rule.RuleDescription.TargetType & VcaTargetType.Human) == VcaTargetType.Human)
                 {
                     this.HumanChecked = true;
@@ -2440,6 +2444,7 @@ namespace SolneDor.ConfigurationUI
                         ((ICameraGridObject)cameraRVM.GridObject).ShowTrackingData = true;
                 }
                 //Subscribe to the eventagent
+                InstallationManager.GetInstance().GetInstallation(LayerHeavyweightEntity.InstallationID).EventAgent.HeavyweightEventReceived -= EventAgent_HeavyweightEventReceived;
                 InstallationManager.GetInstance().GetInstallation(LayerHeavyweightEntity.InstallationID).EventAgent.HeavyweightEventReceived += EventAgent_HeavyweightEventReceived;
             }
         }

@@ -255,7 +255,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
 
         public void DeregisterFromEventAgent()
         {
-            InstallationManager.GetInstance().GetInstallation(LayerHeavyweightEntity.InstallationID).HeavyweightEventReceived -= EventAgent_HeavyweightEventReceived;
+            InstallationManager.GetInstance().GetInstallation(LayerHeavyweightEntity.InstallationID).EventAgent.HeavyweightEventReceived -= EventAgent_HeavyweightEventReceived;
         }
 
         public override void UpdateViewModel(IEntityAgent entityAgent, bool ignoreModified)
@@ -322,12 +322,16 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
             {
                 RuleType = rule.RuleDescription.RuleBaseType;
 
-                // Any only ever turns on here; it is never cleared by a rule without the Any bit.
+                // Any follows the rule's Any bit.
                 // Setting it also sets the other three checkboxes through OnTargetTypeChanged, and
                 // the checks below then overwrite them from the rule.
                 if ((rule.RuleDescription.TargetType & VcaTargetType.eAny) == VcaTargetType.eAny)
                 {
                     AnyChecked = true;
+                }
+                else
+                {
+                    AnyChecked = false;
                 }
 
                 if ((rule.RuleDescription.TargetType & VcaTargetType.eHuman) == VcaTargetType.eHuman)
@@ -2203,6 +2207,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
                 }
 
                 // Re-subscribes every time the page is shown. PageHide removes the handler again.
+                InstallationManager.GetInstance().GetInstallation(LayerHeavyweightEntity.InstallationID).EventAgent.HeavyweightEventReceived -= EventAgent_HeavyweightEventReceived;
                 InstallationManager.GetInstance().GetInstallation(LayerHeavyweightEntity.InstallationID).EventAgent.HeavyweightEventReceived += EventAgent_HeavyweightEventReceived;
             }
         }
