@@ -156,7 +156,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.CustomMedia
                         {
                             long id = SelectedImage.BlobID;
                             string currentFileName = installationFacade.CustomMediaManager.Cache.GetFullFilename(id);
-                            string originalFileName = currentFileName.Replace(id.ToString(), id.ToString() + "_original");
+                            string originalFileName = string.IsNullOrWhiteSpace(currentFileName) ? currentFileName : Path.Combine(Path.GetDirectoryName(currentFileName), Path.GetFileNameWithoutExtension(currentFileName) + "_original" + Path.GetExtension(currentFileName));
                             if (string.IsNullOrWhiteSpace(currentFileName))
                             {
                                 // With no cached file there is no backup to make, so only the
