@@ -101,6 +101,10 @@ namespace SolneDor.ConfigurationUI.ViewModels.CustomMedia
                     {
                         Log.Warn(nameof(Refresh), $"Not supported format for custom icon: {fullFilename} {nsex.Message}");
                     }
+                    catch (Exception ex)
+                    {
+                        Log.Warn(nameof(Refresh), $"Could not load custom icon: {fullFilename} {ex.Message}");
+                    }
                 }
             });
             thread.Start();
