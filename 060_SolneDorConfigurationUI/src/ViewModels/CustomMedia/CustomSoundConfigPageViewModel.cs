@@ -203,9 +203,11 @@ namespace SolneDor.ConfigurationUI.ViewModels.CustomMedia
         {
             base.UpdateViewModel(entityAgent, ignoreModified);
             IgnoreModified = ignoreModified;
+            _newBlobList.Clear();
+            _removeBlobList.Clear();
             // The entity's sounds are copied into a new collection, so edits on the page reach the
             // entity only through UpdateEntity.
-            Sounds = (LayerHeavyweightEntity as CustomMediaInfo)?.Images != null
+            Sounds = (LayerHeavyweightEntity as CustomMediaInfo)?.Sounds != null
                 ? new ObservableCollection<CustomMediaEntry>((LayerHeavyweightEntity as CustomMediaInfo).Sounds)
                 : new ObservableCollection<CustomMediaEntry>();
             IgnoreModified = false;
