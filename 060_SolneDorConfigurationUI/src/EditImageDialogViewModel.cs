@@ -96,10 +96,11 @@ namespace SolneDor.ConfigurationUI
             }
             set
             {
-                // ImageChanged is false only for the first assignment while the field is null, so
-                // the constructor does not count as a change; any later set counts, even with the
-                // same path.
-                ImageChanged = (ImageProperty != null);
+                // The constructor clears ImageChanged after its assignment; any later set counts,
+                // even with the same path. A file that cannot be decoded is not kept.
+                var previousImage = ImageProperty;
+                var previousChanged = ImageChanged;
+                ImageChanged = true;
                 ImageProperty = value;
 
                 // An empty or blank path keeps the previous preview image.
@@ -114,9 +115,9 @@ namespace SolneDor.ConfigurationUI
                     }
                     catch
                     {
-                        // A load failure keeps the old preview while Image still holds the new
-                        // path.
                         Log.Warn("Image", "Image format not supported.");
+                        ImageProperty = previousImage;
+                        ImageChanged = previousChanged;
                     }
                 }
             }
@@ -162,7 +163,9 @@ namespace SolneDor.ConfigurationUI
             // count as a change.
             Name = name;
             NameChanged = false;
+            ImageProperty = image;
             Image = image;
+            ImageChanged = false;
         }
         #endregion
 

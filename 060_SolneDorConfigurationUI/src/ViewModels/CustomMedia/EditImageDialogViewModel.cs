@@ -74,9 +74,11 @@ namespace SolneDor.ConfigurationUI.ViewModels.CustomMedia
             }
             set
             {
-                // The first assignment, from the constructor with a null image, leaves
-                // ImageChanged false; any later assignment sets it true, even to the same path.
-                ImageChanged = (_imageProperty != null);
+                // The constructor clears ImageChanged after its assignment; any later assignment
+                // sets it true, even to the same path. A file that cannot be decoded is not kept.
+                var previousImage = _imageProperty;
+                var previousChanged = ImageChanged;
+                ImageChanged = true;
                 _imageProperty = value;
 
                 if (!string.IsNullOrWhiteSpace(_imageProperty))
@@ -92,6 +94,8 @@ namespace SolneDor.ConfigurationUI.ViewModels.CustomMedia
                     catch
                     {
                         Log.Warn("Image", "Image format not supported.");
+                        _imageProperty = previousImage;
+                        ImageChanged = previousChanged;
                     }
                 }
             }
@@ -116,7 +120,10 @@ namespace SolneDor.ConfigurationUI.ViewModels.CustomMedia
             this.AbortCommand = new RelayCommand(param => this.AbortHandler());
             this.Result = VmsDialogResult.None;
             this.Name = name;
+            this.NameChanged = false;
+            this._imageProperty = image;
             this.Image = image;
+            this.ImageChanged = false;
         }
 
         private void NewImage()
