@@ -285,7 +285,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.EventInterface
             if (n.ConfigPageViewModel is EventInterfaceDeviceItemsConfigPageViewModel p)
             {
                n.ConfigPageViewModel.IsEditEnabled = true;
-               p.AllowEditing = false;
+               p.AllowEditing = IsEditEnabled;
             }
             else if (n.ConfigPageViewModel != null)
             {
@@ -315,9 +315,9 @@ namespace SolneDor.ConfigurationUI.ViewModels.EventInterface
             if (entity.Result == Error.OK)
                HeavyweightEntityProperty = entity.ReturnValue;
 
-            // Assumes the items page exists; UpdateViewModel is passed true so rebuilding does not
+            // Skipped when the items page does not exist; UpdateViewModel is passed true so rebuilding does not
             // mark the page modified.
-            _itemsConfigPageViewModel.UpdateViewModel(EntityAgent, true);
+            _itemsConfigPageViewModel?.UpdateViewModel(EntityAgent, true);
             _unavailableItemViewModelRepository.Update((EventInterfaceDeviceEntity)HeavyweightEntity);
          }
       }
