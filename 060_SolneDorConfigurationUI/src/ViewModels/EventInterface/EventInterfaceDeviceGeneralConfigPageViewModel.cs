@@ -39,6 +39,8 @@ namespace SolneDor.ConfigurationUI.ViewModels.EventInterface
                 if (value != _selectedModule)
                 {
                     _selectedModule = value;
+                    OnPropertyChanged(false, "SelectedModule");
+
                     if (!IgnoreModified)
                     {
                         Modified(this, new global::System.EventArgs());
