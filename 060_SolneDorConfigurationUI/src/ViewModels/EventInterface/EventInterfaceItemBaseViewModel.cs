@@ -112,7 +112,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.EventInterface
             switch (e.PropertyName)
             {
                 case "IsEnabled":
-                    IsParentEnabled = _parentViewModel.IsEnabled;
+                    IsParentEnabled = _parentViewModel.IsEnabled && _parentViewModel.IsParentEnabled;
                     break;
                 // A change further up only matters while the direct parent is itself enabled;
                 // otherwise this node stays disabled regardless.
