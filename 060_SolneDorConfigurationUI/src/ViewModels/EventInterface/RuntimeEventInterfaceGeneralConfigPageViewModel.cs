@@ -283,7 +283,10 @@ namespace SolneDor.ConfigurationUI.ViewModels.EventInterface
             {
                 VideoAnalysisModul.LastIP = LastIP;
             }
-            (LayerHeavyweightEntity as RuntimeEventInterface).FailoverID = AvailableFailoverREs.SelectedItem.ID;
+            if (AvailableFailoverREs.SelectedItem != null)
+            {
+                (LayerHeavyweightEntity as RuntimeEventInterface).FailoverID = AvailableFailoverREs.SelectedItem.ID;
+            }
         }
         public override DataValidResult DataValid()
         {
