@@ -91,6 +91,10 @@ namespace SolneDor.ConfigurationUI.ViewModels.GND
                     entity.ID = EntityAgent.NextId;
                 }
                 ret = EntityAgent.AddEntity(entity, this.Entity.ID, -1, this.Entity.ID);
+                if (ret != Error.OK)
+                {
+                    return ret;
+                }
                 gnd.AddChild(entity);
             }
 
