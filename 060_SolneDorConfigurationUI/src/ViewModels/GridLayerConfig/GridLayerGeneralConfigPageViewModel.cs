@@ -159,8 +159,8 @@ namespace SolneDor.ConfigurationUI.ViewModels.GridLayerConfig
             {
                 AvailableMediaIDs.Elements.Add(new ImageIdentifier(gridla.InstallationID, gridla.MediaID, gridla.Name, 16));
             }
-            // Null when no icon matches the entity's MediaID; UpdateEntity then throws on
-            // SelectedItem.
+            // Null when no icon matches the entity's MediaID; UpdateEntity then keeps the
+            // entity's MediaID.
             AvailableMediaIDs.SelectedItem = AvailableMediaIDs.Elements.Find(t => t.MediaID == LayerHeavyweightEntity.MediaID);
 
             IgnoreModified = false;
@@ -196,7 +196,10 @@ namespace SolneDor.ConfigurationUI.ViewModels.GridLayerConfig
         public override void UpdateEntity(IEntityAgent entityAgent)
         {
             LayerHeavyweightEntity.Name = Name;
-            LayerHeavyweightEntity.MediaID = AvailableMediaIDs.SelectedItem.MediaID;
+            if (AvailableMediaIDs.SelectedItem != null)
+            {
+                LayerHeavyweightEntity.MediaID = AvailableMediaIDs.SelectedItem.MediaID;
+            }
             foreach (GridElement gridElement in ((GridLayerEntity)LayerHeavyweightEntity).GridElements)
             {
                 GridLayerVM.GetCompleteCameraPosition(gridElement);
