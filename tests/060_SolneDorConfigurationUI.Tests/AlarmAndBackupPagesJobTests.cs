@@ -90,6 +90,27 @@ namespace SolneDor.ConfigurationUI.Tests
         }
 
         /// <summary>
+        /// Likewise the general page of a user group whose schedule 98 was deleted: the group is saved without a
+        /// schedule.
+        /// </summary>
+        [Test]
+        public void TheGroupPageSavesAGroupWhoseScheduleWasDeletedWithoutSchedule()
+        {
+            using (var server = Site())
+            {
+                server.AddEntity(Below(new BusinessLogic.HeavyweightEntities.Group { ID = 70, Name = "Night shift", Type = EntityType.Group, Enabled = true, TimeID = 98 }, 60));
+                var installation = LogIn(server);
+                var group = installation.EntityAgent.GetHeavyweightEntityByID<BusinessLogic.HeavyweightEntities.Group>(70).ReturnValue;
+                var page = new ViewModels.Group.GroupGeneralConfigPageViewModel { ConfigLayerViewModel = LayerOf(installation, group) };
+                page.UpdateViewModel(installation.EntityAgent, true);
+                Assert.IsNull(page.TimeRange);
+
+                page.UpdateEntity(installation.EntityAgent);
+                Assert.AreEqual(-1, group.TimeID);
+            }
+        }
+
+        /// <summary>
         /// The backup page refuses a new password whose repetition differs; typed twice alike, the password is stored
         /// with the new destination, and the automatic backup switched off is stored as no frequency.
         /// </summary>

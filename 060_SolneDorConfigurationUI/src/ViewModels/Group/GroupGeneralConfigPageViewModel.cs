@@ -385,8 +385,9 @@ namespace SolneDor.ConfigurationUI.ViewModels.Group
             if (LayerHeavyweightEntity is Group group)
             {
                 group.Description = Description;
-                // Negative ids are all stored as -1, for example -5 is stored as -1.
-                group.TimeID = TimeRange.ID < 0 ? -1 : TimeRange.ID;
+                // Negative ids are all stored as -1, for example -5 is stored as -1; so is no
+                // selection (a stored range no longer listed).
+                group.TimeID = TimeRange == null || TimeRange.ID < 0 ? -1 : TimeRange.ID;
                 // A null trigger is stored as -1.
                 group.DigitalInputID = Trigger.Item1?.ID ?? -1;
                 group.BackgroundColor = BackgroundColor;
