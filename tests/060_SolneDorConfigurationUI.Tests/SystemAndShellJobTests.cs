@@ -56,5 +56,25 @@ namespace SolneDor.ConfigurationUI.Tests
                 Assert.AreEqual("10.0.0.5", saved.ManagementHost);
             }
         }
+
+        /// <summary>The preset administrator's options page keeps his right to record manually when it is saved.</summary>
+        [Test]
+        public void TheAdministratorKeepsManualRecordingWhenHisOptionsAreSaved()
+        {
+            using (var server = NewSite())
+            {
+                server.AddUser(Below(new User { ID = 1001, Name = "Administrator", Type = EntityType.User, Enabled = true, CanManuallyRecord = true }, 0), "secret");
+                server.Start(0);
+                var installation = LogIn(server);
+                var user = installation.EntityAgent.GetHeavyweightEntityByID<User>(1001).ReturnValue;
+                var page = new ViewModels.User.UserRightOptionsConfigPageViewModel(user) { ConfigLayerViewModel = LayerOf(installation, user) };
+                page.UpdateViewModel(installation.EntityAgent, true);
+
+                page.UpdateEntity(installation.EntityAgent);
+                Assert.AreEqual(Error.OK, installation.EntityAgent.SetEntity(user));
+                LogOut();
+                Assert.IsTrue(LogIn(server).EntityAgent.GetHeavyweightEntityByID<User>(1001).ReturnValue.CanManuallyRecord);
+            }
+        }
     }
 }

@@ -238,7 +238,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Group
 
                 GroupCommentNecessaryForArchiveMode = !IsAdministrator && heavyweightGroup.CommentNecessaryForArchiveMode;
 
-                CanManuallyRecord = !IsAdministrator && heavyweightGroup.CanManuallyRecord;
+                CanManuallyRecord = IsAdministrator || heavyweightGroup.CanManuallyRecord;
             }
         }
 
@@ -272,7 +272,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Group
                 // allowed it at load.
                 heavyweightGroup.UseActiveDirectorySupport = UseActiveDirectorySupport;
 
-                heavyweightGroup.CanManuallyRecord = !IsAdministrator && CanManuallyRecord;
+                heavyweightGroup.CanManuallyRecord = IsAdministrator || CanManuallyRecord;
             }
         }
     }

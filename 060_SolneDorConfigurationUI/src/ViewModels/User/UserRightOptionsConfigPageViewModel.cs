@@ -113,9 +113,9 @@ namespace SolneDor.ConfigurationUI.ViewModels.User
 
         public void LoadRights()
         {
-            // Administrators never carry archive restrictions, so every option loads as off for
-            // them whatever the model holds. A stored value of zero or less also means no
-            // restriction.
+            // Administrators never carry archive restrictions, so every restriction loads as off
+            // and manual recording as allowed for them whatever the model holds. A stored value of
+            // zero or less also means no restriction.
             UseArchiveRestrictionTime = !IsAdministrator && (Model.RestrictArchiveTime > 0);
 
             if (UseArchiveRestrictionTime)
@@ -131,7 +131,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.User
 
             UseSecureExportPassword = !IsAdministrator && (Model.ForceSecureExportPassword);
             UserCommentNecessaryForArchiveMode = !IsAdministrator && (Model.CommentNecessaryForArchiveMode);
-            CanManuallyRecord = !IsAdministrator && (Model.CanManuallyRecord);
+            CanManuallyRecord = IsAdministrator || (Model.CanManuallyRecord);
         }
 
         public override DataValidResult DataValid()
@@ -166,11 +166,11 @@ namespace SolneDor.ConfigurationUI.ViewModels.User
                 Model.RestrictArchiveTime = ArchiveRestrictionTime * 60 * 1000;
             }
 
-            // For an administrator, each option is forced off on save, even if the fields were set
-            // before the user joined the administrators group.
+            // For an administrator, each restriction is forced off and manual recording on on save,
+            // even if the fields were set before the user joined the administrators group.
             Model.ForceSecureExportPassword = !IsAdministrator && UseSecureExportPassword;
             Model.CommentNecessaryForArchiveMode = !IsAdministrator && UserCommentNecessaryForArchiveMode;
-            Model.CanManuallyRecord = !IsAdministrator && CanManuallyRecord;
+            Model.CanManuallyRecord = IsAdministrator || CanManuallyRecord;
         }
 
         #endregion Load / Save
