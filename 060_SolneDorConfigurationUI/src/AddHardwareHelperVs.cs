@@ -870,6 +870,7 @@ namespace SolneDor.ConfigurationUI
             // set new IDs
             List<HeavyweightEntity> entityQueue = new List<HeavyweightEntity>();
             entityQueue.AddRange(newDevice1.Children);
+            Dictionary<long, long> originalIDs = new Dictionary<long, long>();
 
             // Every descendant gets a new ID except channels, which are mapped through idMap
             // later. The walk still descends into channels, so their children are renumbered.
@@ -879,7 +880,11 @@ namespace SolneDor.ConfigurationUI
                 entityQueue.RemoveAt(entityQueue.Count - 1);
 
                 if (!(currentEntity is VideoSourceEntity))
+                {
+                    long originalID = currentEntity.ID;
                     currentEntity.ID = NextID;
+                    originalIDs[currentEntity.ID] = originalID;
+                }
 
                 entityQueue.AddRange(currentEntity.Children);
             }
@@ -1000,7 +1005,7 @@ namespace SolneDor.ConfigurationUI
                         }
                     }
 
-                    vsEntity.Children.RemoveAll(c => c.Type == ConfigurationTriggerEntity.triggerFullframeEntityType && c.ID != fullframeID);
+                    vsEntity.Children.RemoveAll(c => c.Type == ConfigurationTriggerEntity.triggerFullframeEntityType && (originalIDs.ContainsKey(c.ID) ? originalIDs[c.ID] : c.ID) != fullframeID);
 
                     // Read with the old channel ID, before it is replaced. The copy is placed
                     // under the original channel's logical parent.

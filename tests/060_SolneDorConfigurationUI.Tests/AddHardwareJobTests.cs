@@ -101,8 +101,9 @@ namespace SolneDor.ConfigurationUI.Tests
                 Assert.AreEqual("Gate 2", copied.Name);
                 var copiedCamera = copied.Children.Single(child => child.Type == EncoderCamera);
                 Assert.AreNotEqual(camera.ID, copiedCamera.ID);
-                // The copy takes the actions and triggers under new IDs; its motion detection is not copied.
-                CollectionAssert.AreEquivalent(new[] { (EntityType)9903L, (EntityType)9904L, (EntityType)9905L, EntityType.Tampering, EntityType.VideoLoss }, ChildTypes(copiedCamera));
+                // The copy takes the actions and triggers under new IDs, the motion channel's full-frame trigger too;
+                // its motion detection channel is not copied.
+                CollectionAssert.AreEquivalent(new[] { (EntityType)9903L, (EntityType)9904L, (EntityType)9905L, EntityType.Tampering, EntityType.VideoLoss, (EntityType)9814L }, ChildTypes(copiedCamera));
                 CollectionAssert.IsEmpty(copiedCamera.Children.Select(child => child.ID).Intersect(camera.Children.Select(child => child.ID)));
                 // The original stays as it was.
                 Assert.AreEqual("Gate", installation.EntityAgent.GetHeavyweightEntitiesAsTree(device.ID, null, 2).ReturnValue.Name);

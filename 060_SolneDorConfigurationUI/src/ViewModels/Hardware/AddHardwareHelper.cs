@@ -815,6 +815,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Hardware
 
             List<HeavyweightEntity> entitiesToModify = new List<HeavyweightEntity>();
             entitiesToModify.AddRange(newEntity.Children);
+            Dictionary<long, long> originalIDs = new Dictionary<long, long>();
             // Depth-first pass that gives every descendant except video sources a new ID. Video
             // sources keep their old IDs for now, because the naming loop needs them for the
             // database lookup and the idMapping keys.
@@ -824,7 +825,9 @@ namespace SolneDor.ConfigurationUI.ViewModels.Hardware
                 entitiesToModify.RemoveAt(entitiesToModify.Count - 1);
                 if (!(currentEntity is VideoSourceEntity))
                 {
+                    long originalID = currentEntity.ID;
                     currentEntity.ID = this.NextID;
+                    originalIDs[currentEntity.ID] = originalID;
                 }
                 entitiesToModify.AddRange(currentEntity.Children);
             }
@@ -943,7 +946,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Hardware
                     }
                     // Removes every full-frame trigger except the one the motion channel refers
                     // to. The motion channel itself is removed further down.
-                    channel.Children.RemoveAll(c => c.Type == (EntityType)9814L && c.ID != fullframeID);
+                    channel.Children.RemoveAll(c => c.Type == (EntityType)9814L && (originalIDs.ContainsKey(c.ID) ? originalIDs[c.ID] : c.ID) != fullframeID);
                     
                     // Must be read before the ID is replaced, because the lookup uses the original
                     // source's ID to get its logical parent.
