@@ -795,12 +795,15 @@ namespace SolneDor.ConfigurationUI.ViewModels.Hardware
                 if (task.Result != Error.OK && task.Result != null)
                 {
                     VmsDialogs.ShowError(Resource1.AddHardwareError, String.Empty, task.Result);
+                    _wizardStarted = false;
+                    return;
                 }
             }
             catch (Exception e)
             {
                 Log.Error("StoreDeviceCallback", "Exception in AddHardwareViewModel: " + e);
                 VmsDialogs.ShowError(Resource1.AddHardwareError, String.Empty, new Error(ErrorCode.GeneralUnspecifiedError));
+                _wizardStarted = false;
                 return;
             }
 
