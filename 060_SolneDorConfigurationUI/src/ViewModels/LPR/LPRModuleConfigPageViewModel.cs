@@ -409,6 +409,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.LPR
             // The dictionary is rebuilt on each load so that edits not yet saved are discarded. It
             // must hold every key in ExpertModeSettings, because ReadExpertSetting uses the
             // indexer.
+            SelectedExpertSetting = null;
             _storedExpertModeSettings.Clear();
             _storedExpertModeSettings.Add("timeout", LPRModul.Timeout);
             _storedExpertModeSettings.Add("contrast_min", LPRModul.ContrastMin);
