@@ -224,14 +224,19 @@ namespace SolneDor.ConfigurationUI.ViewModels.LPR {
             // Cleared first so errors from an earlier save are not reported again when there are
             // no lanes to store.
             _errorsDuringSaveLanes.Clear();
-            if (!Lanes.Any())
+            var lanes = ConfigPages.OfType<LPRVcaLaneConfigPageViewModel>().Select(page => page.Lane).ToList();
+            if (!lanes.Any())
             {
                 return;
             }
 
             // A failure on one lane does not stop the others. Every non-OK result is collected so
             // the callbacks can report it even when the overall error is OK.
-            var setEntitiesResult = EntityAgent.SetEntities(Lanes);
+            var setEntitiesResult = EntityAgent.SetEntities(lanes);
+            if (setEntitiesResult.Result != Error.OK)
+            {
+                throw new ErrorException(setEntitiesResult.Result);
+            }
             foreach (var setEntitiesResultTuple in setEntitiesResult.ReturnValue.Results)
             {
                 var result = new Error(setEntitiesResultTuple.Item2);
