@@ -112,7 +112,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.LPR
         public ObservableCollection<QueryPanelItemViewModel> CamsExcudingSelectedCamBinding { get; }
 
         /// <summary>
-        /// IDs of cameras checked since this page was created; it is not cleared when the camera
+        /// IDs of cameras currently checked; it is refilled from the lane when the camera
         /// list is rebuilt.
         /// </summary>
         private readonly List<long> _selectedCamsOld = new List<long>();
@@ -231,8 +231,8 @@ namespace SolneDor.ConfigurationUI.ViewModels.LPR
             }
             else
             {
-                // With no layers, ViewsBinding stays empty and SelectedView stays null, which
-                // UpdateEntity dereferences.
+                // With no layers, ViewsBinding stays empty and SelectedView stays null, so
+                // UpdateEntity keeps the lane's LayerID.
                 Log.Warn("InitViews", "No views available.");
             }
         }
@@ -270,7 +270,10 @@ namespace SolneDor.ConfigurationUI.ViewModels.LPR
                 }
             }
 
-            Lane.LayerID = SelectedView.ID;
+            if (SelectedView != null)
+            {
+                Lane.LayerID = SelectedView.ID;
+            }
         }
 
         public override void UpdateViewModel(IEntityAgent entityAgent, bool ignoreModified)
@@ -279,6 +282,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.LPR
             IgnoreModified = true;
 
             CamsExcudingSelectedCamBinding.Clear();
+            _selectedCamsOld.Clear();
             foreach (QueryPanelItemViewModel queryItemCam in CamerasBinding)
             {
                 // The first config page is expected to be the general analytics page whose
@@ -293,6 +297,10 @@ namespace SolneDor.ConfigurationUI.ViewModels.LPR
                 if (queryItemCam.ID != (base.ConfigLayerViewModel.ConfigPages[0] as AnalyticsGeneralPageViewModel).SelectedCamera?.ID)
                 {
                     bool isChecked = Lane.Cams.Contains(queryItemCam.ID);
+                    if (isChecked)
+                    {
+                        _selectedCamsOld.Add(queryItemCam.ID);
+                    }
                     QueryPanelItemViewModel item = new QueryPanelItemViewModel(queryItemCam.DisplayName, isChecked, queryItemCam.ID);
                     item.IsCheckedChanged += OnCamSelectionChanged;
                     CamsExcudingSelectedCamBinding.Add(item);
@@ -346,18 +354,21 @@ namespace SolneDor.ConfigurationUI.ViewModels.LPR
         {
             if (isChecked)
             {
-                // The check is on the count before adding, so a fourth pick is refused and three
-                // cameras can be held; the message still reports 2.
-                if (_selectedCamsOld.Count > 2)
+                // The check is on the count before adding, so a third pick is refused and two
+                // cameras can be held, as the message reports.
+                if (_selectedCamsOld.Count >= 2)
                 {
                     VmsDialogs.ShowInfo(string.Format(Resource1.LPR_ConfigPage_TooManyCams, 2), "");
-                    // Re-checks the previously picked cameras; the refused one is not unchecked
-                    // here.
+                    // Re-checks the previously picked cameras and unchecks the refused one.
                     foreach (QueryPanelItemViewModel queryItemCam in CamsExcudingSelectedCamBinding)
                     {
                         if (_selectedCamsOld.Contains(queryItemCam.ID))
                         {
                             queryItemCam.IsChecked = true;
+                        }
+                        else if (queryItemCam.ID == id)
+                        {
+                            queryItemCam.IsChecked = false;
                         }
                     }
                 }
