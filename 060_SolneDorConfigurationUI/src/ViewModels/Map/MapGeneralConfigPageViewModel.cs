@@ -274,7 +274,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Map
                 AvailableMediadIDs.Elements.Add(new ImageIdentifier(LayerLightweightEntity.InstallationID, 28, string.Empty));
             }
             // The selection is null when no entry matches the entity's MediaID. In that case
-            // UpdateEntity would throw.
+            // UpdateEntity keeps the stored MediaID.
             AvailableMediadIDs.SelectedItem = AvailableMediadIDs.Elements.Find(t => t.MediaID == LayerHeavyweightEntity.MediaID);
             IgnoreModified = false;
         }
@@ -313,7 +313,10 @@ namespace SolneDor.ConfigurationUI.ViewModels.Map
             MapViewModel.UpdateEntity();
             LayerHeavyweightEntity.Name = Name;
 
-            LayerHeavyweightEntity.MediaID = AvailableMediadIDs.SelectedItem.MediaID;
+            if (AvailableMediadIDs.SelectedItem != null)
+            {
+                LayerHeavyweightEntity.MediaID = AvailableMediadIDs.SelectedItem.MediaID;
+            }
         }
 
         public void DeleteSelectedItem()
