@@ -128,9 +128,12 @@ namespace SolneDor.ConfigurationUI.ViewModels.SPS
                     c.ID = EntityAgent.NextId;
                 }
 
-                // The error from each add is overwritten by the next call and is not checked
-                // inside this loop.
+                // A failed add stops the save before the entity is added as a child.
                 error = EntityAgent.AddEntity(c, Entity.ID, -1, Entity.ID, -1);
+                if (error != Error.OK)
+                {
+                    return error;
+                }
 
 
                 heavyweightEntity.AddChild(c);
@@ -158,6 +161,10 @@ namespace SolneDor.ConfigurationUI.ViewModels.SPS
                 }
 
                 error = EntityAgent.AddEntity(c, Entity.ID, -1, Entity.ID, -1);
+                if (error != Error.OK)
+                {
+                    return error;
+                }
 
 
                 heavyweightEntity.AddChild(c);
