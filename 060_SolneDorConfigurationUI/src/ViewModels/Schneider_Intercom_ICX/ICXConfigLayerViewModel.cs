@@ -76,13 +76,21 @@ namespace SolneDor.ConfigurationUI.ViewModels.Schneider_Intercom_ICX
                 {
                     rt.ID = EntityAgent.NextId;
                     error = EntityAgent.AddEntity(rt, Entity.ID, -1, Entity.ID, -1);
+                    if (error != Error.OK)
+                    {
+                        return error;
+                    }
                     re.AddChild(rt);
                 }
                 else
                 {
-                    // Errors from adding or updating triggers are overwritten by later ones; only
-                    // the result of the last call counts.
+                    // The first error from adding or updating triggers stops the save and is
+                    // returned.
                     error = EntityAgent.SetEntity(rt);
+                    if (error != Error.OK)
+                    {
+                        return error;
+                    }
                 }
             }
 
