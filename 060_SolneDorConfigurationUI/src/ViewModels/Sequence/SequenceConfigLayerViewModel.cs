@@ -52,11 +52,12 @@ namespace SolneDor.ConfigurationUI.ViewModels.Sequence
 
         protected override Tuple<RightType, RightType, RightType> GetRightTypes()
         {
-            // The order is read, create, write, matching the type arguments of the tuple.
+            // The order is apply, settings and view right, as the base class reads them: write or
+            // create enables editing, read enables viewing.
             return new Tuple<RightType, RightType, RightType>(
-                ResourceMaster.SequenceRead,
+                ResourceMaster.SequenceWrite,
                 ResourceMaster.SequenceCreate,
-                ResourceMaster.SequenceWrite);
+                ResourceMaster.SequenceRead);
         }
 
         /// <summary>
