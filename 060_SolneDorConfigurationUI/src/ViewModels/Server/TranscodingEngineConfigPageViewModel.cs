@@ -261,7 +261,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Server
                 re.RTSPMaximumPort = MaxPortOfChannels;
 
                 // The "no failover server" placeholder has ID -1, so choosing it stores -1.
-                re.FailoverID = AvailableFailoverREs.SelectedItem.ID;
+                re.FailoverID = AvailableFailoverREs.SelectedItem?.ID ?? re.FailoverID;
             }
         }
 
@@ -295,9 +295,10 @@ namespace SolneDor.ConfigurationUI.ViewModels.Server
             var extraChannel = transcodingChannelList.Count - maxChannelCount;
 
             // Before surplus channels are deleted, the engine is disabled and every channel is
-            // reset and stored, then the engine is re-enabled.
+            // reset and stored, then the engine's enabled state is restored.
             if (extraChannel > 0) //change max channel not equal to currently created channels -> delete surplus channels
             {
+                var wasEnabled = ((RuntimeTranscondingGateway)this.LayerHeavyweightEntity).Enabled;
                ((RuntimeTranscondingGateway)this.LayerHeavyweightEntity).Enabled = false;
                 ((RuntimeTranscondingGateway)this.LayerHeavyweightEntity).CurrentChannelCount = 0;
                 entityAgent.SetEntity(this.LayerHeavyweightEntity);
@@ -318,7 +319,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Server
                     entityAgent.DeleteEntity(transcodingChannelList[i].ID);
                 }
 
-                ((RuntimeTranscondingGateway)this.LayerHeavyweightEntity).Enabled = true;
+                ((RuntimeTranscondingGateway)this.LayerHeavyweightEntity).Enabled = wasEnabled;
                 entityAgent.SetEntity(this.LayerHeavyweightEntity);
             }
 
