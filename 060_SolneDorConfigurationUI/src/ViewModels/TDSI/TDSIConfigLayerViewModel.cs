@@ -109,7 +109,8 @@ namespace SolneDor.ConfigurationUI.ViewModels.TDSI
             foreach (TDSITrigger trigger in updateTriggers)
             {
                 EntityAgent.SetEntity(trigger);
-                tdsiDevice.Children.Remove(trigger);
+                tdsiDevice.Children.Remove(existingTriggers.Find(t => t.ID == trigger.ID));
+                tdsiDevice.AddChild(trigger);
             }
             
             return Error.OK;
