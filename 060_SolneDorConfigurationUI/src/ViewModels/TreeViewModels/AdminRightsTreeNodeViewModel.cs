@@ -276,7 +276,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
             if (EntityModel == null)
                 entityType = EntityType.None;
 
-            var rightType = GetRightType(rightAttribute);
+            var rightType = EntityModel == null ? RightType.None : GetRightType(rightAttribute);
 
             rightAvailable = RightsCheck.EntityRightCombinationValid(entityType, rightType);
 
@@ -294,10 +294,9 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
             bool rightAvailable;
             if (!_userRights.TryGetValue(rightAttribute, out rightAvailable))
             {
-                var rightType = GetRightType(rightAttribute);
-
                 if (EntityModel != null)
                 {
+                    var rightType = GetRightType(rightAttribute);
                     switch (EntityModel.Type)
                     {
                         case EntityType.AdminRightType:
