@@ -2616,6 +2616,8 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
             LPGroupUse = -1;
             LPGroupChange = -1;
             EventInterface = -1;
+            AccessControlUseDataEditor = -1;
+            EventInterfaceCommands = -1;
         }
 
         /// <summary>
