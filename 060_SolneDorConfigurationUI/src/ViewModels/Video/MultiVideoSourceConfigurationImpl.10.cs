@@ -53,7 +53,11 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
                 if (selectedProfileOfVideoSource == null)
                 {
                     selectedProfileOfVideoSource = VideoClassification.NoClassification; // Select no classification
-                    motionDetectionChannel.VideoClassification = selectedProfileOfVideoSource.ID;
+                    // The stored classification is kept when the classifications could not be loaded.
+                    if (supportedValues.Count > 0)
+                    {
+                        motionDetectionChannel.VideoClassification = selectedProfileOfVideoSource.ID;
+                    }
                 }
                 MultiConfigEx<VideoClassification> selectedProfile = new MultiConfigEx<VideoClassification>(IsMultiConfig, true, selectedProfileOfVideoSource);
                 selectedProfile.SupportedValues.Clear();
@@ -313,6 +317,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
                     configuredPlaybackSpeed.SupportedValues = DeviceDefinitions[0].SupportedEdgeStoragePlaybackSpeeds.Select(entry => entry.SpeedName).ToList();
                     return configuredPlaybackSpeed;
                 }
+                configuredPlaybackSpeed.Value = name;
                 foreach (VideoSourceEntity videoSource in VideoSources)
                 {
                     if (videoSource.EdgeStorage.EdgeStoragePlaybackSpeed != VideoSources[0].EdgeStorage.EdgeStoragePlaybackSpeed)
