@@ -27,7 +27,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             /// <summary>
             /// Gives "Name - RPL", for example "A - B" when Name is "A" and RPL is "B".
             /// </summary>
-            public String ToString()
+            public override String ToString()
             {
                 return Name + " - " + RPL;
             }
