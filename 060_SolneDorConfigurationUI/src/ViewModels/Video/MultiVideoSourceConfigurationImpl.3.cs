@@ -246,6 +246,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
 				returnvalue.SupportedValues = new List<DewarpingLense>();
 				if (check.IsAvailable)
 				{
+					bool appendCommonLenses = true;
 					if (VideoSources[0].Dewarping.Manufacturer == "Grandeye" || VideoCameraDefinitions[0].Manufacturer == "Grandeye")
 					{
 						returnvalue.Value = new DewarpingLense("Grandeye", "Fisheye", null);
@@ -262,6 +263,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
 						{
 							returnvalue.SupportedValues.Add( new DewarpingLense("", Resource1.No, null));
 							returnvalue.Value = returnvalue.SupportedValues[0];
+							appendCommonLenses = false;
 						}
 					}
 					else if (VideoSources[0].Dewarping.Manufacturer == "D-Link")
@@ -281,6 +283,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
 					else if (VideoSources[0].Dewarping.Manufacturer == "Samsung" && this.AreAllDevicesMemberOfDeviceGroup(DeviceGroups.FishEyeSamsung) == false)
 					{
 						returnvalue.SupportedValues.Add(new DewarpingLense("Samsung", "Fisheye", null));
+						appendCommonLenses = false;
 						if (VideoSources[0].Dewarping.Enabled)
 						{
 							returnvalue.Value = VideoSources[0].Dewarping.DewarpingLense;
@@ -347,10 +350,13 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
 					// Every branch except Vivotek non-fisheye and Samsung gets these lenses
 					// appended, so they are offered twice in the default branch and after Bosch;
 					// the list may hold duplicates, and Contains below still matches either copy.
-					returnvalue.SupportedValues.AddRange(ImmerVisionLenses);
-					// Bosch lenses are added again here regardless of manufacturer, so the Bosch
-					// branch lists them twice.
-					GetBoschLenses(returnvalue);
+					if (appendCommonLenses)
+					{
+						returnvalue.SupportedValues.AddRange(ImmerVisionLenses);
+						// Bosch lenses are added again here regardless of manufacturer, so the Bosch
+						// branch lists them twice.
+						GetBoschLenses(returnvalue);
+					}
 
 					// Any lens not in the offered list is replaced by the first entry and
 					// ModifiedOnLoad is set, so merely reading this property can mark the
@@ -478,8 +484,13 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
 
 				foreach (VideoSourceEntity entity in this.VideoSources)
 				{
-					// Unlike InactivityAction, there is no null check here, so a null network
-					// failure action on any source throws.
+					// A null network failure action on any source makes the whole value undefined.
+					if (returnvalue.Value == null || entity.NetworkFailureAction == null)
+					{
+						returnvalue.Value       = null;
+						returnvalue.IsUndefined = true;
+						return returnvalue;
+					}
 					if (entity.NetworkFailureAction.ActionID   != returnvalue.Value.ActionID ||
 							entity.NetworkFailureAction.Enabled    != returnvalue.Value.Enabled   ||
 							entity.NetworkFailureAction.ServiceID  != returnvalue.Value.ServiceID ||
