@@ -364,11 +364,15 @@ namespace SolneDor.ConfigurationUI
                 {
                     if (mcItem.ChangeOnMultiConfig && mcItem.IsAvailable == true)
                     {
+                        // Switching RecordOnMotion on for a disabled trigger also enables it. The
+                        // shared Enabled value is set to true before the loop, so the Enabled copy
+                        // below enables every source, the earlier ones too.
+                        if (mcItem.Value.RecordOnMotion && mcItem.Value.GenericEventTriggerEntity.Exists(e => !e.Enabled && e.RecordOnMotion != mcItem.Value.RecordOnMotion))
+                        {
+                            mcItem.Value.Enabled = true;
+                        }
                         foreach (var genericTriggerInput in mcItem.Value.GenericEventTriggerEntity)
                         {
-                            // Switching RecordOnMotion on for a disabled trigger also enables it.
-                            // The shared Enabled value is set to true as well, so the Enabled copy
-                            // below does not turn it off again and later sources are enabled too.
                             if (genericTriggerInput.RecordOnMotion != mcItem.Value.RecordOnMotion)
                             {
                                 if(!genericTriggerInput.Enabled && mcItem.Value.RecordOnMotion == true)

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using CoreServerStandIn;
 using NUnit.Framework;
@@ -95,6 +96,20 @@ namespace SolneDor.ConfigurationUI.Tests
             {
                 ConfigurationManager.Conf = configuration;
             }
+        }
+
+        /// <summary>
+        /// The generic event triggers page switches record-on-motion on for a trigger that is enabled on one camera and
+        /// disabled on the other: both end enabled.
+        /// </summary>
+        [Test]
+        public void RecordOnMotionSwitchedOnForAGenericTriggerEnablesItOnEveryCamera()
+        {
+            var enabled = new GenericEventTriggerInput { Enabled = true };
+            var disabled = new GenericEventTriggerInput { Enabled = false };
+            var item = new MultiGenericEventTriggerItem { Enabled = false, RecordOnMotion = true, DeadTime = 15, GenericEventTriggerEntity = new List<GenericEventTriggerInput> { enabled, disabled } };
+            new MultiVideoSourceConfigurationImpl().MultiGenericTriggerItems = new List<MultiConfigEx<MultiGenericEventTriggerItem>> { new MultiConfigEx<MultiGenericEventTriggerItem>(false, true, item) };
+            Assert.IsTrue(enabled.Enabled && disabled.Enabled);
         }
     }
 }

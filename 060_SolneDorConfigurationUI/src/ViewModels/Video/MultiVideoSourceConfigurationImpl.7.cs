@@ -668,6 +668,10 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
                     // ChangeOnMultiConfig is set.
                     if (item.ChangeOnMultiConfig && item.IsAvailable)
                     {
+                        if (item.Value.RecordOnMotion && item.Value.GenericEventTriggerEntity.Any(e => e.Enabled == false && e.RecordOnMotion != item.Value.RecordOnMotion))
+                        {
+                            item.Value.Enabled = true;
+                        }
                         foreach(GenericEventTriggerInput input in item.Value.GenericEventTriggerEntity)
                         {
                             // Enable the input when Record On Motion gets switched on
@@ -697,10 +701,10 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
                             input.Enabled = item.Value.Enabled;
                             input.Name = item.Value.Name;
                            
-                            // This compares the stored milliseconds with the item seconds divided
-                            // by 1000. The write converts seconds back to milliseconds, for
-                            // example 3 s becomes 3000 ms.
-                            if (input.DeadTime != (item.Value.DeadTime / 1000))
+                            // This compares the stored milliseconds with the item seconds
+                            // converted to milliseconds. The write converts seconds back to
+                            // milliseconds, for example 3 s becomes 3000 ms.
+                            if (input.DeadTime != (item.Value.DeadTime * 1000))
                             {
                                 input.DeadTime = (item.Value.DeadTime * 1000);
                             }
