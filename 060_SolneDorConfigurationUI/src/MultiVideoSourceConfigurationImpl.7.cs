@@ -799,15 +799,8 @@ namespace SolneDor.ConfigurationUI
                     VsPrivacyMask currMask = PrivacyMaskCache[i];
                     if (currMask != null)
                     {
-                        // Each source is tested for having neither the scramble nor the office
-                        // bit, the same test EnableMovingObjects uses. Once the running value
-                        // turns true, it stays true.
-                        if ((currMask.Mode & PrivacyMaskMode.ScrambleMovingObjects) != PrivacyMaskMode.ScrambleMovingObjects &&
-                            (currMask.Mode & PrivacyMaskMode.OfficeMode) != PrivacyMaskMode.OfficeMode)
-                        {
-                            CurrentMask.Value = true;
-                        }
-                        if (firstValue != CurrentMask.Value)
+                        // Each source's office bit is compared with the reference.
+                        if (firstValue != ((currMask.Mode & PrivacyMaskMode.OfficeMode) == PrivacyMaskMode.OfficeMode))
                         {
                             CurrentMask.Value = false;
                             CurrentMask.IsUndefined = true;
@@ -816,8 +809,8 @@ namespace SolneDor.ConfigurationUI
                     }
                     else
                     {
-                        // A source without a mask makes the result undefined only when the running
-                        // value is already true.
+                        // A source without a mask makes the result undefined only when the first
+                        // source's value is true.
                         if (CurrentMask.Value == true)
                         {
                             CurrentMask.Value = false;

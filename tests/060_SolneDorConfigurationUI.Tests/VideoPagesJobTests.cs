@@ -6,6 +6,7 @@ using SolneDor.Base;
 using SolneDor.Base.Configuration;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
+using SolneDor.ConfigurationUI.ViewModels.Video;
 
 namespace SolneDor.ConfigurationUI.Tests
 {
@@ -96,6 +97,28 @@ namespace SolneDor.ConfigurationUI.Tests
             {
                 ConfigurationManager.Conf = configuration;
             }
+        }
+
+        /// <summary>
+        /// The record-on-motion page writes back the times it read; cameras with different times read as undefined and
+        /// keep their own.
+        /// </summary>
+        [Test]
+        public void CamerasWithDifferentRecordOnMotionTimesKeepThemWhenThePageWritesThemBack()
+        {
+            var configuration = new MultiVideoSourceConfigurationImpl();
+            foreach (var time in new[] { 2000, 7000 })
+            {
+                var source = new VideoSourceEntity();
+                source.RecordOnMotionProperty.RecordOnMotionPreAlarm = time;
+                source.RecordOnMotionProperty.RecordOnMotionPostAlarm = time;
+                configuration.VideoSources.Add(source);
+                configuration.VideoServers.Add(new VideoServerEntity());
+            }
+            configuration.RecordOnMotionPreAlert = configuration.RecordOnMotionPreAlert;
+            configuration.RecordOnMotionPostAlert = configuration.RecordOnMotionPostAlert;
+            CollectionAssert.AreEqual(new[] { 2000, 7000 }, configuration.VideoSources.Select(s => s.RecordOnMotionProperty.RecordOnMotionPreAlarm));
+            CollectionAssert.AreEqual(new[] { 2000, 7000 }, configuration.VideoSources.Select(s => s.RecordOnMotionProperty.RecordOnMotionPostAlarm));
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
                     VsPrivacyMask mask = _privacyMaskCache[0];
                     // An empty byte array means no reference image. The result is then still
                     // available, but with a null value.
-                    if (mask.ReferenceImage.Length > 0)
+                    if (mask != null && mask.ReferenceImage != null && mask.ReferenceImage.Length > 0)
                     {
                         MemoryStream byteStream = new MemoryStream(mask.ReferenceImage);
                         JpegBitmapDecoder decoder = new JpegBitmapDecoder(byteStream, BitmapCreateOptions.None, BitmapCacheOption.Default);
@@ -153,7 +153,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             {
                 foreach (VsPrivacyMask mask in _privacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (mask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         mask.Enabled = value.Value;
                     }
@@ -211,7 +211,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             {
                 foreach (VsPrivacyMask mask in _privacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (mask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         if (value.Value)
                         {
@@ -289,7 +289,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             {
                 foreach (VsPrivacyMask mask in _privacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (mask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         if (value.Value)
                         {
@@ -337,13 +337,9 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
                     if (mask != null)
                     {
                         PrivacyMaskMode currentMode = mask.Mode;
-                        if (((currentMode & PrivacyMaskMode.PRIVACY_TRANCE) != PrivacyMaskMode.PRIVACY_TRANCE)
-                            && ((currentMode & PrivacyMaskMode.PRIVACY_OFFICE) != PrivacyMaskMode.PRIVACY_OFFICE))
-                        {
-                            multiConf.Value = true;
-                        }
+                        bool currentEnabled = (currentMode & PrivacyMaskMode.PRIVACY_TRANCE) == PrivacyMaskMode.PRIVACY_TRANCE;
 
-                        if (isEnabled != multiConf.Value)
+                        if (isEnabled != currentEnabled)
                         {
                             multiConf.Value = false;
                             multiConf.IsUndefined = true;
@@ -365,7 +361,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             {
                 foreach (VsPrivacyMask mask in _privacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (mask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         if (value.Value)
                         {
@@ -435,14 +431,9 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
                     if (mask != null)
                     {
                         PrivacyMaskMode currentMode = mask.Mode;
+                        bool currentEnabled = (currentMode & PrivacyMaskMode.PRIVACY_OFFICE) == PrivacyMaskMode.PRIVACY_OFFICE;
 
-                        if (((currentMode & PrivacyMaskMode.PRIVACY_TRANCE) != PrivacyMaskMode.PRIVACY_TRANCE) &&
-                            ((currentMode & PrivacyMaskMode.PRIVACY_OFFICE) != PrivacyMaskMode.PRIVACY_OFFICE))
-                        {
-                            multiConf.Value = true;
-                        }
-
-                        if (isEnabled != multiConf.Value)
+                        if (isEnabled != currentEnabled)
                         {
                             multiConf.Value = false;
                             multiConf.IsUndefined = true;
@@ -464,9 +455,11 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             {
                 foreach (VsPrivacyMask mask in _privacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (mask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
-                        if (value.Value)
+                        // Disabling rebuilds the mode without the office bit; enabling turns a
+                        // scrambling bit into the office bit and keeps an office bit.
+                        if (!value.Value)
                         {
                             PrivacyMaskMode newMode = 0;
                             if ((mask.Mode & PrivacyMaskMode.PRIVACY_STATIONARY) == PrivacyMaskMode.PRIVACY_STATIONARY)
@@ -563,7 +556,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             {
                 foreach (VsPrivacyMask mask in _privacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (mask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         mask.MaskColor = value.Value.Value;
                     }
@@ -621,7 +614,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             {
                 foreach (VsPrivacyMask mask in _privacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (mask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         mask.TransparencyLevel = value.Value;
                     }
@@ -696,7 +689,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             {
                 foreach (VsPrivacyMask mask in _privacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (mask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         mask.PrivacyDuration = value.Value;
                     }
@@ -750,7 +743,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             {
                 foreach (VsPrivacyMask mask in _privacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (mask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         mask.PrivacySize = value.Value;
                     }
@@ -805,7 +798,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             {
                 foreach (VsPrivacyMask mask in _privacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (mask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         mask.PrivacySensibility = value.Value;
                     }
@@ -857,7 +850,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
             {
                 foreach (VsPrivacyMask mask in _privacyMaskCache)
                 {
-                    if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
+                    if (mask != null && value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                     {
                         // While office mode is on, black/white is always written as false,
                         // whatever value was requested.
@@ -948,9 +941,10 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
                 }
                 else
                 {
-                    // A source without a newest mask adds no cache entry, which shifts the index
-                    // pairing between the cache and VideoSources for all later sources.
+                    // A source without a newest mask gets a null cache entry, which keeps the index
+                    // pairing between the cache and VideoSources.
                     Log.Warn("InitNewestPrivacyMasks", " GetNewestPrivacyMask returned no valid privacy mask.");
+                    _privacyMaskCache.Add(null);
                 }
             }
         }
@@ -962,13 +956,17 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
         /// </summary>
         public void StorePrivacyMasks()
         {
-            // Cache index i is paired with video source index i. This holds only while every video
-            // source yielded a mask during caching, because sources without one are skipped there.
+            // Cache index i is paired with video source index i. Sources without a mask during
+            // caching hold a null entry, which is skipped here.
             for (int i = 0; i < _privacyMaskCache.Count; i++)
             {
                 List<VsPrivacyMask> masks = this.VideoSources[i].PrivacyMasks;
                 VsPrivacyMask newMask = _privacyMaskCache[i];
                 VsPrivacyMask oldMask = this.VideoSources[i].GetNewestPrivacyMask();
+                if (newMask == null)
+                {
+                    continue;
+                }
 
                 // A new history entry is written only when the cached mask differs from the newest
                 // stored mask in something other than its validity dates; otherwise the stored
@@ -993,10 +991,13 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
                     // time of 1000, the old mask is valid till 1000 and the new one from 1001
                     // until the maximum time.
                     long systemTime = TimeConversion.DateTimeToLong(DateTime.Now);
-                    oldMask.ValidTill = systemTime;
                     newMask.ValidFrom = systemTime + 1;
                     newMask.ValidTill = TimeConversion.MaxAsLong;
-                    masks.Add(oldMask);
+                    if (oldMask != null)
+                    {
+                        oldMask.ValidTill = systemTime;
+                        masks.Add(oldMask);
+                    }
                     masks.Add(newMask);
                 }
             }
@@ -1146,11 +1147,14 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
 
             set
             {
-                // The setter writes the value even when it is undefined or not flagged as changed,
-                // so an undefined display value would overwrite every source.
-                foreach (VideoSourceEntity vs in this.VideoSources)
+                // The setter writes the value only when it is available, defined and flagged as
+                // changed, so each source keeps its own setting otherwise.
+                if (value.IsAvailable && !value.IsUndefined && value.ChangeOnMultiConfig)
                 {
-                    vs.RecordOnMotionProperty.RecordOnMotionPostAlarm = value.Value;
+                    foreach (VideoSourceEntity vs in this.VideoSources)
+                    {
+                        vs.RecordOnMotionProperty.RecordOnMotionPostAlarm = value.Value;
+                    }
                 }
             }
         }
