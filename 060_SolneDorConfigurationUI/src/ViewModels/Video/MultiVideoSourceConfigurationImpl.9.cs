@@ -740,9 +740,9 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
                     // Week-day sets are compared by content through IsEqual, not by reference.
                     if (!(entry.VARefImageCompareProperties.WeekDayList.IsEqual(retVal.Value)))
                     {
-                        // This clears the day set held by retVal, which came straight from the
-                        // first channel's properties, so the first channel's stored days are
-                        // cleared too when channels differ.
+                        // A separate day set is cleared here, so the first channel's stored days
+                        // stay as they are when channels differ.
+                        retVal.Value = new VaWeekDays();
                         retVal.Value.SetAllValues(false);
 
                         retVal.IsUndefined = true;
@@ -771,10 +771,9 @@ namespace SolneDor.ConfigurationUI.ViewModels.Video
                     int cidIterator = 0;
                     foreach (var entry in _internalServerBasedMotionDetectionChannels)
                     {
-                        // On revert the channel's set is replaced by the original's instance
-                        // itself, not copied, so later edits to this set also change the stored
-                        // original.
-                        entry.VARefImageCompareProperties.WeekDayList = _internalOriginalServerBasedMotionDetectionChannels[cidIterator].VARefImageCompareProperties.WeekDayList;
+                        // On revert the original's days are copied into the channel's own set,
+                        // so later edits to this set do not change the stored original.
+                        entry.VARefImageCompareProperties.WeekDayList.CopyValuesFrom(_internalOriginalServerBasedMotionDetectionChannels[cidIterator].VARefImageCompareProperties.WeekDayList);
                         cidIterator++;
                     }
                 }
