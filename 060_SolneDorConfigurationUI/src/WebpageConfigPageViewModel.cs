@@ -144,6 +144,8 @@ namespace SolneDor.ConfigurationUI
             // line throws.
             URL = (LayerHeavyweightEntity as WebPage).URL;
 
+            AvailableMediadIDs.Elements.Clear();
+
             // Retrieve custom icons
             Base.MethodResult<CustomMediaInfo> imagesResult = EntityAgent.GetHeavyweightEntityByID<CustomMediaInfo>(1067);
             // Custom icons are optional: on an error or a null result the list holds only the
@@ -161,7 +163,7 @@ namespace SolneDor.ConfigurationUI
                     foreach (CustomMediaEntry elem in CustomIcons)
                     {
                         // Each custom icon is added at size 16 with its blob ID as media ID;
-                        // elements are appended, so calling this again repeats them.
+                        // elements are appended to the list cleared above.
                         AvailableMediadIDs.Elements.Add(new ImageIdentifier(ConfigLayerViewModel.InstallationID, elem.BlobID, elem.Name, 16));
                     }
                 }
@@ -169,7 +171,7 @@ namespace SolneDor.ConfigurationUI
             // The built-in icon is always offered, even when no custom icons exist.
             AvailableMediadIDs.Elements.Add(new ImageIdentifier(ConfigLayerViewModel.InstallationID, 111, string.Empty, 16));
             // Selects the entry whose MediaID matches the stored one; with no match the selection
-            // is null and UpdateEntity then fails reading MediaID.
+            // is null and UpdateEntity keeps the stored MediaID.
             AvailableMediadIDs.SelectedItem = AvailableMediadIDs.Elements.Find(t => t.MediaID == LayerHeavyweightEntity.MediaID);
 
             IgnoreModified = false;
@@ -178,11 +180,14 @@ namespace SolneDor.ConfigurationUI
         /// <internal />
         public override void UpdateEntity(IEntityAgent entityAgent)
         {
-            // Copies name, URL and chosen icon back; requires a WebPage entity and a selected
-            // icon.
+            // Copies name, URL and chosen icon back; requires a WebPage entity. Without a selected
+            // icon the stored one is kept.
             LayerHeavyweightEntity.Name = Name;
             (LayerHeavyweightEntity as WebPage).URL = URL;
-            (LayerHeavyweightEntity as WebPage).MediaID = AvailableMediadIDs.SelectedItem.MediaID;
+            if (AvailableMediadIDs.SelectedItem != null)
+            {
+                (LayerHeavyweightEntity as WebPage).MediaID = AvailableMediadIDs.SelectedItem.MediaID;
+            }
         }
 
         /// <internal />
