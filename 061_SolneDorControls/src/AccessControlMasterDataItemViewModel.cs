@@ -647,6 +647,7 @@ namespace SolneDor.Controls
             SaveCommand = new RelayCommand(param => SaveCommandHandler());
             AddLicensePlateCommand = new RelayCommand(param => AddLicensePlateCommandHandler());
             AddImageCommand = new RelayCommand(param => AddImageCommandHandler());
+            ClearImageCommand = new RelayCommand(param => ClearImageCommandHandler());
             AddTokenCommand = new RelayCommand(param => AddTokenCommandHandler());
         }
 
@@ -811,6 +812,7 @@ namespace SolneDor.Controls
             Person.LastName = LastName;
             Person.PhoneNumber = PhoneNumber;
             Person.MobileNumber = MobileNumber;
+            Person.FaxNumber = FaxNumber;
             Person.Address = Address;
             Person.EmailAddress = EmailAddress;
             Person.ValidFrom = ValidFrom;
