@@ -28,8 +28,8 @@ namespace SolneDor.Controls
 
             if (minimizeStage == 0)
             {
-                // Stage 0 also sets the arrow image, because the XAML declares none; with a stage
-                // of 1 the image stays empty until the next click.
+                // Stage 0 also sets the arrow image, because the XAML declares none; stage 1
+                // sets the same down arrow image.
                 this.ExpandImage.Source = (BitmapImage)this.FindResource("ArrowDownImage");
                 this.FirstRow.MinHeight = 100;
                 this.FirstRow.Height = new GridLength(1, GridUnitType.Star);
@@ -38,6 +38,7 @@ namespace SolneDor.Controls
             }
             else if (minimizeStage == 1)
             {
+                this.ExpandImage.Source = (BitmapImage)this.FindResource("ArrowDownImage");
                 this.FirstRow.MinHeight = 0;
                 this.FirstRow.Height = new GridLength(0);
             }
