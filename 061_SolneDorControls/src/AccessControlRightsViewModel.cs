@@ -23,10 +23,10 @@ namespace SolneDor.Controls
             DependencyProperty.Register("SelectedType", typeof(string), typeof(AccessControlRightsViewModel), new UIPropertyMetadata("", OnSelectedTypeChanged));
 
         public static readonly DependencyProperty ValidFromProperty =
-            DependencyProperty.Register("ValidFrom", typeof(DateTime), typeof(AccessControlRightsViewModel), new UIPropertyMetadata(null));
+            DependencyProperty.Register("ValidFrom", typeof(DateTime), typeof(AccessControlRightsViewModel), new UIPropertyMetadata(default(DateTime)));
 
         public static readonly DependencyProperty ValidToProperty =
-            DependencyProperty.Register("ValidTo", typeof(DateTime), typeof(AccessControlRightsViewModel), new UIPropertyMetadata(null));
+            DependencyProperty.Register("ValidTo", typeof(DateTime), typeof(AccessControlRightsViewModel), new UIPropertyMetadata(default(DateTime)));
 
         public static readonly DependencyProperty AlwaysValidProperty =
             DependencyProperty.Register("AlwaysValid", typeof(Boolean), typeof(AccessControlRightsViewModel), new UIPropertyMetadata(true));
@@ -149,9 +149,9 @@ namespace SolneDor.Controls
                     newPointVm.ValidFrom = ValidFrom;
                     newPointVm.ValidTo = ValidTo;
                     newPointVm.AlwaysValid = AlwaysValid;
-                    // The rule's Type comes from the current selection, not from the point's own
-                    // Type.
-                    newPointVm.Type = SelectedType;
+                    // The rule's Type comes from the point's own Type, not from the current
+                    // selection.
+                    newPointVm.Type = item.Value.Type;
                     ItemEditorVm.AddRule(newPointVm);
 
                     // Unchecked after adding so a second Add does not create the same rules again.
