@@ -203,6 +203,8 @@ namespace SolneDor.Controls
                 this.ValidFrom = token.ValidFrom;
                 this.ValidTo = token.ValidTo;
                 this.AlwaysValid = token.AlwaysValid;
+                if (token.Profile != null)
+                    this.SelectedTokenProfile = token.Profile;
             }
         }
 
