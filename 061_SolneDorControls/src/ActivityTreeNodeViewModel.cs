@@ -117,7 +117,7 @@ namespace SolneDor.Controls
                     EntityTreeNodeViewModel treeViewModel = this;
                     // Walks up to the nearest Branch node so the search covers the whole branch,
                     // not only this subtree.
-                    while (treeViewModel != null && !treeViewModel.EntityModel.IsEqualOrSubtypeOf(EntityType.Branch))
+                    while (treeViewModel != null && (treeViewModel.EntityModel == null || !treeViewModel.EntityModel.IsEqualOrSubtypeOf(EntityType.Branch)))
                     {
                         treeViewModel = treeViewModel.Parent;
                     }
@@ -143,7 +143,7 @@ namespace SolneDor.Controls
         protected override void OnLogicalChildRemoved(long id)
         {
             EntityTreeNodeViewModel branchViewModel = this;
-            while (branchViewModel != null && !branchViewModel.EntityModel.IsEqualOrSubtypeOf(EntityType.Branch))
+            while (branchViewModel != null && (branchViewModel.EntityModel == null || !branchViewModel.EntityModel.IsEqualOrSubtypeOf(EntityType.Branch)))
             {
                 branchViewModel = branchViewModel.Parent;
             }

@@ -135,8 +135,8 @@ namespace SolneDor.Controls.ViewModels.TreeViews
                 {
                     EntityTreeNodeViewModel branchViewModel = this;
                     // Climbs to the nearest branch node, because FindNode searches downward from
-                    // there. A node with a null EntityModel on the way would throw.
-                    while (branchViewModel != null && !branchViewModel.EntityModel.IsEqualOrSubtypeOf(EntityType.Branch))
+                    // there. A node with a null EntityModel on the way is passed over.
+                    while (branchViewModel != null && (branchViewModel.EntityModel == null || !branchViewModel.EntityModel.IsEqualOrSubtypeOf(EntityType.Branch)))
                     {
                         branchViewModel = branchViewModel.Parent;
                     }
@@ -177,7 +177,7 @@ namespace SolneDor.Controls.ViewModels.TreeViews
         {
             // The branch is found first, while the removed node is still in the tree.
             EntityTreeNodeViewModel branchViewModel = this;
-            while (branchViewModel != null && !branchViewModel.EntityModel.IsEqualOrSubtypeOf(EntityType.Branch))
+            while (branchViewModel != null && (branchViewModel.EntityModel == null || !branchViewModel.EntityModel.IsEqualOrSubtypeOf(EntityType.Branch)))
             {
                 branchViewModel = branchViewModel.Parent;
             }
