@@ -80,13 +80,14 @@ namespace SolneDor.Controls
         }
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
+            this.AlarmGridView.Columns.CollectionChanged -= this.OnColumnOrderChanged;
+            this.AlarmGridView.Columns.CollectionChanged += this.OnColumnOrderChanged;
 
             // Runs only once, because Loaded fires again each time the control is re-added to the
             // visual tree.
             if (!this._loadReady)
             {
                 this._loadReady = true;
-                this.AlarmGridView.Columns.CollectionChanged += this.OnColumnOrderChanged;
 
                 VmsMainWindowViewModel parent = this.DataContext as VmsMainWindowViewModel;
                 if (parent != null)
