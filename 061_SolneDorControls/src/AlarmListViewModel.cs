@@ -189,9 +189,10 @@ namespace SolneDor.Controls
                 _installationStateCache.Clear();
             }
             // UpdateAll runs on a worker thread so that per-alarm refreshes do not block the UI.
+            var elementsSnapshot = Elements.ToList();
             Task.Factory.StartNew(() =>
             {
-                foreach (var element in Elements)
+                foreach (var element in elementsSnapshot)
                 {
                     element.UpdateAll();
                 }
@@ -241,17 +242,16 @@ namespace SolneDor.Controls
             }
             if (task.Result != null && task.Result.Result == Error.OK)
             {
-                // Alarms already listed are skipped by EventID, so adding an installation twice
-                // does not duplicate entries. Duplicate EventIDs already in Elements would make
-                // Add throw.
-                var existingAlarmIDs = new Dictionary<long, AlarmViewModel>();
+                // Alarms already listed are skipped by installation and EventID, so adding an
+                // installation twice does not duplicate entries.
+                var existingAlarmIDs = new HashSet<Tuple<Guid, long>>();
                 foreach (var element in Elements)
                 {
-                    existingAlarmIDs.Add(element.EventID, element);
+                    existingAlarmIDs.Add(Tuple.Create(element.InstallationID, element.EventID));
                 }
                 foreach (var triggeredAlarm in task.Result.ReturnValue)
                 {
-                    if (!existingAlarmIDs.ContainsKey(triggeredAlarm.EventID))
+                    if (!existingAlarmIDs.Contains(Tuple.Create(triggeredAlarm.InstallationID, triggeredAlarm.EventID)))
                     {
                         Elements.Add(new AlarmViewModel(triggeredAlarm));
                     }
@@ -413,6 +413,9 @@ namespace SolneDor.Controls
 
         public void Dispose()
         {
+            InstallationManager.GetInstance().ConnectionStateChanged -= ConnectionStateChanged;
+            InstallationManager.GetInstance().AlarmManager.AlarmEvent -= OnAlarmEvent;
+            InstallationManager.GetInstance().HeavyweightEventReceived -= OnHeavyweightEvent;
             _delayedExecution?.Dispose();
             _delayedExecutionTimer?.Dispose();
         }
