@@ -83,6 +83,7 @@ namespace SolneDor.Controls
 
         public override void Dispose()
         {
+            ApplicationViewModel.ViewModel.MainWindow.AlarmList.Elements.CollectionChanged -= OnAlarmCollectionChanged;
             base.Dispose();
             _delayedExecution.Dispose();
         }
