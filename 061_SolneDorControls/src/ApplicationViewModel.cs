@@ -908,6 +908,7 @@ namespace SolneDor.Controls
         };
 
         private long _activeAlarmID = -1;
+        private long _activeAlarmScenarioID = -1;
         private Guid _activeAlarmInstallationID = Guid.Empty;
         private readonly Dictionary<int, long> _gridLayerViewModelsMoved = new Dictionary<int, long>();
         private readonly Dictionary<long, GridLayerEntity> _videowallGridLayerEntitysBeforeAlarm = new Dictionary<long, GridLayerEntity>(); 
@@ -1783,13 +1784,15 @@ namespace SolneDor.Controls
             if (_activeAlarmID > 0)
             {
                 Log.Warn("OnAlarmActivated", " Old alarm not deactivated! [ " + _activeAlarmID + " ]");
-                OnAlarmDeactivated(_activeAlarmInstallationID, _activeAlarmID);
+                OnAlarmDeactivated(_activeAlarmInstallationID, _activeAlarmScenarioID);
             }
 
             _activeAlarmInstallationID = installationID;
             // _activeAlarmID stores the event ID, not the scenario ID. The deactivation handlers
-            // pass it back as the scenario argument when the manager has no active alarm any more.
+            // pass _activeAlarmScenarioID as the scenario argument when the manager has no active
+            // alarm any more.
             _activeAlarmID = eventID;
+            _activeAlarmScenarioID = alarmScenarioID;
 
             MainWindow.Patrols.AlarmActivated();
 
@@ -1853,6 +1856,7 @@ namespace SolneDor.Controls
                             {
                                 foreach (var alarmTileGridElement in myGridLayerEntity.AlarmTileGridElements)
                                 {
+                                    if (!alarmCameras.Any()) break;
                                     // Each alarm tile is matched to the layer grid element at the
                                     // same row and column. The front of alarmCameras is consumed
                                     // once per tile, so cameras are shared out in tile order
@@ -1862,10 +1866,10 @@ namespace SolneDor.Controls
                                     var matchingLayerGridElement = myGridLayerEntity.GridElements.Find(g =>
                                             g.ColumIndex == alarmTileGridElement.ColumIndex &&
                                             g.RowIndex == alarmTileGridElement.RowIndex);
+                                    if (matchingLayerGridElement == null) continue;
                                     matchingLayerGridElement.InstallationID = alarm.InstallationID;
-                                    // First() throws if there are more alarm tiles than marked
-                                    // cameras. The Any() check only covers the case where the list
-                                    // is empty at the start.
+                                    // Tiles beyond the number of marked cameras are left as they
+                                    // are.
                                     matchingLayerGridElement.ID = alarmCameras.First();
                                     alarmCameras.RemoveAt(0);
                                 }
@@ -2243,7 +2247,7 @@ namespace SolneDor.Controls
 
                 if (InstallationManager.GetInstance().AlarmManager.ActiveAlarm == null)
                 {
-                    OnAlarmDeactivated(_activeAlarmInstallationID, _activeAlarmID);
+                    OnAlarmDeactivated(_activeAlarmInstallationID, _activeAlarmScenarioID);
                     return;
                 }
 
@@ -2264,7 +2268,7 @@ namespace SolneDor.Controls
 
                 if (InstallationManager.GetInstance().AlarmManager.ActiveAlarm == null)
                 {
-                    OnAlarmDeactivated(_activeAlarmInstallationID, _activeAlarmID);
+                    OnAlarmDeactivated(_activeAlarmInstallationID, _activeAlarmScenarioID);
                     return;
                 }
 
@@ -2285,7 +2289,7 @@ namespace SolneDor.Controls
 
                 if (InstallationManager.GetInstance().AlarmManager.ActiveAlarm == null)
                 {
-                    OnAlarmDeactivated(_activeAlarmInstallationID, _activeAlarmID);
+                    OnAlarmDeactivated(_activeAlarmInstallationID, _activeAlarmScenarioID);
                     return;
                 }
 
