@@ -386,8 +386,15 @@ namespace SolneDor.Controls.Archive
             }
 
             // Requires at least one range; Last throws on an empty list. RangesReceived alone does
-            // not guarantee that, but only a non-empty update replays this call.
-            var lastPosition = CummulatedRanges.Last().Stop;
+            // not guarantee that, so with no ranges the call is queued until a non-empty update replays it.
+            var ranges = CummulatedRanges;
+            if (ranges == null || ranges.Count == 0)
+            {
+                SetDelayedExecution(InitializeStartPosition);
+                return;
+            }
+
+            var lastPosition = ranges.Last().Stop;
             _gridObject.Goto(GotoMode.BACKWARD, lastPosition);
         }
 
