@@ -199,6 +199,9 @@ namespace SolneDor.Controls.Archive
 
         public void Dispose()
         {
+            _gridObjectManager.HandledCamerasChanged -= OnHandledCamerasChanged;
+            _gridObjectManager.TargetTimeChanged -= OnTargetTimeChanged;
+            _gridObjectManager.SelectedGridObjectChanged -= OnSelectedGridObjectChanged;
         }
 
         public IArchiveGridObject GetArchiveGridObject(Guid installationID, long entityID)
