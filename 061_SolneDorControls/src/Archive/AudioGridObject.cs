@@ -296,9 +296,9 @@ namespace SolneDor.Controls.Archive
         public Error Play(long time)
         {
             if(_soundPlayer == null) return Error.Unknown;            
+            if(MediaAgent == null) return Error.Unknown;          
             // Playback is refused at any speed other than 1, compared to four digits.
             if(!Speed.Equals4DigitPrecision(1)) return Error.Unknown; 
-            if(MediaAgent == null) return Error.Unknown;          
             if(IsPlaying) return Error.OK;
 
             // Reading starts one tick after the requested time. Playback begins when the frame
@@ -471,6 +471,7 @@ namespace SolneDor.Controls.Archive
         public void Dispose()
         {
             MediaAgent?.Dispose();
+            _mediaAgent = null;
         }
 
 
