@@ -276,6 +276,7 @@ namespace SolneDor.Controls
 		{
 			List<EventType> eventTypes = new List<EventType>();
 			eventTypes.Add(EventType.SC_ALARM_TRIGGERED);
+			eventTypes.Add(EventType.SC_ALARM_CONFIRMED);
 			return GetEvents(start, stop, eventTypes, alarmscenarios, classificationIds, alarmTriggerText, maxAlarmCount);
 		}
 
