@@ -296,10 +296,12 @@ namespace SolneDor.Controls
             VideoSourcesBinding.Clear();
             foreach (var currentInstallationID in InstallationManager.GetInstance().GetInstallationIDs())
             {
-                // GetInstallation is dereferenced without a null check here, unlike in the other
+                // Installations that GetInstallation cannot return are skipped, as in the other
                 // Init methods.
-                var entAgent = InstallationManager.GetInstance().GetInstallation(currentInstallationID).EntityAgent;
-                var authAgent = InstallationManager.GetInstance().GetInstallation(currentInstallationID).AuthAgent;
+                var installation = InstallationManager.GetInstance().GetInstallation(currentInstallationID);
+                if (installation == null) continue;
+                var entAgent = installation.EntityAgent;
+                var authAgent = installation.AuthAgent;
                 var allCameras = entAgent.GetLightweightEntitiesByType(EntityType.CAMERA);
                 allCameras = allCameras.FindAll(entity => entAgent.IsEntityAndAllParentsEnabled(entity.ID));
                 if (!authAgent.CurrentUserIsAdmin)
@@ -335,10 +337,9 @@ namespace SolneDor.Controls
                 {
                     var entityAgent = installation.EntityAgent;
 
-                    // GetAlarmsForCurrentUser() returns alarms from every installation and is
-                    // called once per installation. Each alarm is resolved through the current
-                    // installation's entity agent, and only those with an entity there are added.
-                    var userAuthorizedAlarms = GetAlarmsForCurrentUser();
+                    // Only this installation's alarms are fetched. Each alarm is resolved through
+                    // this installation's entity agent, and only those with an entity there are added.
+                    var userAuthorizedAlarms = GetAlarmsForCurrentUser(installationID);
                     var settings = ConfigurationManager.Conf.GetInstallationSettings(installationID);
                     
                     var tempAlarmInformationList = new List<QueryPanelItemViewModel>();
