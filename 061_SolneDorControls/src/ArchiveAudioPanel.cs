@@ -197,7 +197,8 @@ namespace SolneDor.Controls
             // A one-byte dummy load at time 0 resets the player's buffer for the new source before
             // any real frames come in.
             var tmp = new byte[1];
-            SoundPlayer.LoadByteArray(tmp, AudioHeader.AUDIO_FRAME_SUB_TYPE.MP3_AUDIO, AudioStartTime);
+            if (SoundPlayer != null)
+                SoundPlayer.LoadByteArray(tmp, AudioHeader.AUDIO_FRAME_SUB_TYPE.MP3_AUDIO, AudioStartTime);
 
             // Registering comes after selecting; a selected-registration request made while still
             // unregistered is held back and carried out once SetArchivePanelRegister(true) runs.
@@ -252,6 +253,10 @@ namespace SolneDor.Controls
                 {
                     error = new Error(ErrorCode.PlatformError);
                     Log.Info("SaveAs", $"Cannot save to {filename}: {ex.GetType().Name} ({ex.Message})");
+                }
+                finally
+                {
+                    ReadFrameFromExport = false;
                 }
             }
             return error;
@@ -525,8 +530,9 @@ namespace SolneDor.Controls
             }
             set
             {
-                value = 1.0f;
-                Camera.SetPlaybackSpeed(value);
+                Speed = value;
+                if (Camera != null)
+                    Camera.SetPlaybackSpeed(value);
             }
         }
 
