@@ -344,7 +344,7 @@ namespace SolneDor.Controls
             Proxy_RangesUpdated(Proxy);
             bool isAudioSource = false;
 
-            if (inst != null)
+            if (inst != null && LightEntity != null)
             {
                 isAudioSource = inst.IsEqualOrSubtypeOf(EntityType.AUDIO_SOURCE, LightEntity.Type);
             }
@@ -490,7 +490,7 @@ namespace SolneDor.Controls
             // It must be reset below on every path.
             BlockScrollbarUpdates = true;
             
-            ScrollbarValue = time - Proxy.OffsetCumulated;
+            ScrollbarValue = time + Proxy.OffsetCumulated;
 
             // While the user drags the timeline, proxy time reports are ignored so they don't
             // fight the drag. The event below is still raised.
@@ -762,7 +762,7 @@ namespace SolneDor.Controls
             if (GotoOnMouseMove == true && now - LastMouseMove > 50)
             {
                 // Seeks to the time read before this move's SetTime, not the time just shown.
-                Goto(currentMediaTime);
+                Goto(currentMediaTime - Proxy.OffsetCumulated);
             }
         }
 
@@ -1051,6 +1051,7 @@ namespace SolneDor.Controls
                 RecordingsPanelWPF.VisibleDuration = visibleDuration;
                 if (ThumbNailPanelViewModel != null)
                 {
+                    ThumbNailPanelViewModel.VisibleDuration = visibleDuration;
                     RecordingsPanelWPF.SetRanges(NormalRanges, AlarmRanges, Bookmarks);
                 }
             }
@@ -1217,7 +1218,7 @@ namespace SolneDor.Controls
                 Proxy.Speed = -Proxy.Speed;
             }
 
-            Proxy.Play(CurrentMediaTime - Proxy.OffsetCumulated);
+            Proxy.Play((long)Dispatcher.Invoke(new Func<long>(() => CurrentMediaTime)) - Proxy.OffsetCumulated);
         }
 
         public void SingleStepForward()
@@ -1229,7 +1230,7 @@ namespace SolneDor.Controls
             }
             // The extra 1 starts the step just past the current frame. Stepping backward starts
             // from the current time itself.
-            Proxy.Goto(GotoMode.MONTAGE_FORWARD, CurrentMediaTime + (1) - Proxy.OffsetCumulated);
+            Proxy.Goto(GotoMode.MONTAGE_FORWARD, (long)Dispatcher.Invoke(new Func<long>(() => CurrentMediaTime)) + (1) - Proxy.OffsetCumulated);
         }
 
         public void PlayBackward()
@@ -1245,7 +1246,7 @@ namespace SolneDor.Controls
                 Proxy.Speed = -Proxy.Speed;
             }
 
-            Proxy.Play(CurrentMediaTime - Proxy.OffsetCumulated);
+            Proxy.Play((long)Dispatcher.Invoke(new Func<long>(() => CurrentMediaTime)) - Proxy.OffsetCumulated);
         }
 
         public void SingleStepBackward()
@@ -1255,7 +1256,7 @@ namespace SolneDor.Controls
                 Task.Factory.StartNew(() => this.SingleStepBackward());
                 return;
             }
-            Proxy.Goto(GotoMode.MONTAGE_BACKWARD, CurrentMediaTime - Proxy.OffsetCumulated);
+            Proxy.Goto(GotoMode.MONTAGE_BACKWARD, (long)Dispatcher.Invoke(new Func<long>(() => CurrentMediaTime)) - Proxy.OffsetCumulated);
         }
 
         public void Goto(long time)
