@@ -325,8 +325,9 @@ namespace SolneDor.Controls.ArchiveMode
         protected override void OnRender(DrawingContext drawingContext)
         {
             base.OnRender(drawingContext);
-            // Drawing goes into the child visual, not this context; a layout pass only schedules a
-            // redraw.
+            // Drawing goes into the child visual, not this context; a layout pass recomputes the
+            // time per pixel for the current width and schedules a redraw.
+            Update();
             _delayedExecution.RequestExecution();
         }
 
