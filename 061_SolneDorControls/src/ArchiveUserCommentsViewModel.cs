@@ -101,8 +101,8 @@ namespace SolneDor.Controls
 
 
         /// <summary>
-        /// Replaces all items. FormatItem returns null for other event types, and that null is
-        /// added to the collection as is.
+        /// Replaces all items. FormatItem returns null for other event types, and such events are
+        /// not added to the collection.
         /// </summary>
         public void SetEvents(List<HeavyweightEvent> events)
 
@@ -116,7 +116,10 @@ namespace SolneDor.Controls
 
                 ArchiveUserCommentsItemViewModel item = this.FormatItem(args);
 
-                this.ItemsBinding.Add(item);
+                if (item != null)
+                {
+                    this.ItemsBinding.Add(item);
+                }
 
             }
 
