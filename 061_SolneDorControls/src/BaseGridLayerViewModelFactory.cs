@@ -27,9 +27,8 @@ namespace SolneDor.Controls
 
         public TGridLayerViewModel CreateGridLayer(HeavyweightEntity ent, IGridObjectManager gridObjectManager, bool configMode, bool suppressPlay)
         {
-            // Delegates with no digital preset (-1) and always passes false for suppressPlay,
-            // whatever the caller gave.
-            return CreateGridLayer(ent, gridObjectManager, configMode, false, -1);
+            // Delegates with no digital preset (-1) and passes on the caller's suppressPlay.
+            return CreateGridLayer(ent, gridObjectManager, configMode, suppressPlay, -1);
         }
 
         /// <summary>

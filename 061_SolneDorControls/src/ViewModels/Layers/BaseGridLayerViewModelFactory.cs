@@ -32,11 +32,11 @@ namespace SolneDor.Controls.ViewModels.Layers
 
         /// <summary>
         /// Live or config entry point: forwards with no digital preset (-1) and no zoom position.
-        /// The suppressPlay argument is not forwarded; false is always passed instead.
+        /// The caller's suppressPlay is passed on.
         /// </summary>
         public TGridLayerViewModel CreateGridLayer(HeavyweightEntity ent, IGridObjectManager gridObjectManager, bool configMode, bool suppressPlay)
         {
-            return CreateGridLayer(ent, gridObjectManager, configMode, false, -1, null);
+            return CreateGridLayer(ent, gridObjectManager, configMode, suppressPlay, -1, null);
         }
 
         /// <summary>
