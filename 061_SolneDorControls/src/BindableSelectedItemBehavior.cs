@@ -20,6 +20,16 @@ namespace SolneDor.Controls
             obj.SetValue(SelectedItemProperty, value);
         }
 
+        public static object GetSelectedItem(DependencyObject obj)
+        {
+            return obj.GetValue(SelectedItemProperty);
+        }
+
+        public static void SetSelectedItem(DependencyObject obj, object value)
+        {
+            obj.SetValue(SelectedItemProperty, value);
+        }
+
         // Using a DependencyProperty as the backing store for SelectedItem.  This enables animation, styling, binding, etc...
         public static readonly DependencyProperty SelectedItemProperty =
             DependencyProperty.RegisterAttached("SelectedItem", typeof(object), typeof(BindableSelectedItemBehavior), new FrameworkPropertyMetadata(OnSelectedItemChanged));
