@@ -208,8 +208,8 @@ namespace SolneDor.Controls
                     {
                         if (element is FrameworkElement fe)
                         {
-                            // Skips bindings whose resolved source is itself a BindingExpression.
-                            if (typeof(BindingExpression).GetProperty("ResolvedSource", BindingFlags.Instance | BindingFlags.Public)?.GetValue(item) is BindingExpression)
+                            // Skips bindings whose source has been resolved.
+                            if (typeof(BindingExpression).GetProperty("ResolvedSource", BindingFlags.Instance | BindingFlags.Public)?.GetValue(item) != null)
                                 continue;
                             // Adds at most one adorner per element. DataContextChanged is hooked
                             // only when a warning is actually being added.
