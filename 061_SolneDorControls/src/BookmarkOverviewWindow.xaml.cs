@@ -81,9 +81,13 @@ namespace SolneDor.Controls
 
             // start display in a grid layer item
             var searchSource = searchResult.SelectedSource;
+            if (searchSource == null)
+            {
+                return;
+            }
 
             // In any other display mode no time is set and the layer only shows the source;
-            // SelectedSource is dereferenced without a null check.
+            // a result without a selected source opens no layer.
             ApplicationViewModel.ViewModel.ShowGridLayer(searchSource.InstallationID, searchSource.ID, ApplicationViewModel.ViewModel.CurrentDisplayMode);
         }
 
