@@ -88,10 +88,13 @@ namespace SolneDor.Controls
             private set;
         }
 
+        private readonly IArchiveMediaSourceViewModel bookmarkSource;
+
         public BookmarkViewModel(Bookmark commentBookmark, List<IArchiveMediaSourceViewModel> availibleSources, IArchiveMediaSourceViewModel selectedSource)
         {
             this.AvailibleSources = availibleSources;
             this.SelectedSource = selectedSource;
+            this.bookmarkSource = selectedSource;
 
             this.Bookmark = commentBookmark;
             this.Name = commentBookmark.Name;
@@ -152,7 +155,13 @@ namespace SolneDor.Controls
                 return;
             }
 
-            var result = InstallationManager.GetInstance().GetInstallation(this.SelectedSource.Entity.InstallationID).EventAgent.DeleteSingleEvent(this.Bookmark.EventID, VmsTimeout.Default);
+            if (this.bookmarkSource == null || this.bookmarkSource.Entity == null)
+            {
+                Log.Error(nameof(DeleteFromDatabase), "The bookmark has no source.");
+                return;
+            }
+
+            var result = InstallationManager.GetInstance().GetInstallation(this.bookmarkSource.Entity.InstallationID).EventAgent.DeleteSingleEvent(this.Bookmark.EventID, VmsTimeout.Default);
             if (result != Error.OK)
             {
                 Log.Error("EditBookmark", "Error deleting Event: " + result.ToString());
