@@ -156,6 +156,12 @@ namespace SolneDor.Controls
 
         private void RemoveAllButtons()
         {
+            if (!this._dispatcherWrapper.CheckAccess())
+            {
+                this._dispatcherWrapper.Invoke((Action)this.RemoveAllButtons);
+
+                return;
+            }
             // Clear all previous entities
             this.ClearAndDisposeElements();
             this._globalButtons.Clear();
