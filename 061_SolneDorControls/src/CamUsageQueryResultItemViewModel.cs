@@ -26,7 +26,7 @@ namespace SolneDor.Controls
         {
             _info = info;
             this.InstallationID = installationID;
-            // Rows are timed by the start of the usage, while the description shows its stop time.
+            // Rows are timed by the start of the usage, and the description shows its start time.
             this.Time = info.Start;
             SetDescriptionPropertyInformation();
             SetSecondColumnInformation();
@@ -35,9 +35,9 @@ namespace SolneDor.Controls
         private void SetDescriptionPropertyInformation()
         {
             string template = Resource1.DescriptionCameraUsageLive;
-            // The stop time is formatted with the current culture's short date and long time
+            // The start time is formatted with the current culture's short date and long time
             // patterns.
-            this.Description = string.Format(template, _info.UserName, _info.Stop.ToShortDateString(), _info.Stop.ToLongTimeString());
+            this.Description = string.Format(template, _info.UserName, _info.Start.ToShortDateString(), _info.Start.ToLongTimeString());
         }
 
         private void SetSecondColumnInformation()
