@@ -21,6 +21,7 @@ namespace SolneDor.Controls
 
         private DispatcherTimer _timer;
         private bool _disposed = false;
+        private Window _mouseMoveWindow;
 
         /// <summary>
         /// Timer for hiding "Manual alarm & Recording" video control comment after some seconds since displaying.
@@ -186,11 +187,13 @@ namespace SolneDor.Controls
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            // While loaded, the window-level mouse handler is removed.
+            // While loaded, the window's mouse moves call the popup reposition.
             var win = Window.GetWindow(this);
             if (win != null)
             {
                 win.MouseMove -= CameraControlsPanel_MouseMove;
+                win.MouseMove += CameraControlsPanel_MouseMove;
+                _mouseMoveWindow = win;
             }
 
             var app = ApplicationViewModel.ViewModel;
@@ -212,12 +215,12 @@ namespace SolneDor.Controls
         /// <param name="e">The <see cref="RoutedEventArgs" /> instance containing the event data.</param>
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            // After unload the window's mouse moves call the popup reposition again, and the
+            // On unload the window-level mouse handler is removed, and the
             // comment timer is disposed so it cannot fire on a detached panel.
-            var win = Window.GetWindow(this);
-            if (win != null)
+            if (_mouseMoveWindow != null)
             {
-                win.MouseMove += CameraControlsPanel_MouseMove;
+                _mouseMoveWindow.MouseMove -= CameraControlsPanel_MouseMove;
+                _mouseMoveWindow = null;
             }
             this.DisposeManualAlarmRecordingCommentTimer();
         }
