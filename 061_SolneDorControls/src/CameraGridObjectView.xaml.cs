@@ -132,6 +132,10 @@ namespace SolneDor.Controls
                 {
                     this.OnDigitalZoomSwitched(true);
                 }
+                else
+                {
+                    this.OnDigitalZoomSwitched(false);
+                }
             }
 
         }
@@ -593,9 +597,12 @@ namespace SolneDor.Controls
             {
                 if (vm.CameraGridObject != null)
                 {
-                    // Scale.X is a per-event ratio, and the int cast truncates it, so 1.05 becomes
-                    // 1 and 0.95 becomes 0.
-                    vm.CameraGridObject.MouseWheel((int)e.DeltaManipulation.Scale.X);
+                    // Scale.X is a per-event ratio, so only its direction is used: spreading sends
+                    // one wheel notch in, pinching one notch out, and exactly 1 sends nothing.
+                    if (e.DeltaManipulation.Scale.X != 1)
+                    {
+                        vm.CameraGridObject.MouseWheel(e.DeltaManipulation.Scale.X > 1 ? Mouse.MouseWheelDeltaForOneLine : -Mouse.MouseWheelDeltaForOneLine);
+                    }
                 }
                 e.Handled = true;
                 return;
@@ -673,17 +680,6 @@ namespace SolneDor.Controls
             }
             vm.UserControl_MouseUp(sender);
 
-            if (_virtualPtZmode)
-            {
-                if (vm.CameraGridObject != null)
-                {
-                    var mousePosition = GetPointInVideoImage(e);
-                    vm.CameraGridObject.MouseUp(mousePosition);
-                    e.Handled = true;
-                    return;
-                }
-            }
-            
             // Frees whichever slot the lifted finger held. Once either slot is free the two-finger
             // state ends, and the next new finger fills the free slot.
             if (_touchDeviceID == e.TouchDevice.Id)
@@ -693,6 +689,17 @@ namespace SolneDor.Controls
             if(_previousTouchDeviceID == -1 || _touchDeviceID == -1)
             {
                 _twoFingersOnScreen = false;
+            }
+
+            if (_virtualPtZmode)
+            {
+                if (vm.CameraGridObject != null)
+                {
+                    var mousePosition = GetPointInVideoImage(e);
+                    vm.CameraGridObject.MouseUp(mousePosition);
+                    e.Handled = true;
+                    return;
+                }
             }
             
             e.Handled = false;
