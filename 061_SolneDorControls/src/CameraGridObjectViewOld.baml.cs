@@ -108,8 +108,7 @@ namespace SolneDor.Controls {
             CameraGridObjectViewModel newVm = e.NewValue as CameraGridObjectViewModel;
             if (newVm != null) {
                 newVm.DigitalZoomModeSwitchedEvent += DigitalZoomSwitched;
-                if (newVm.IsDigitalZoomEnabled || newVm.IsOpticalZoomEnabled)
-                    DigitalZoomSwitched(true);
+                DigitalZoomSwitched(newVm.IsDigitalZoomEnabled || newVm.IsOpticalZoomEnabled);
             }
         }
         
@@ -455,7 +454,9 @@ namespace SolneDor.Controls {
                 }
                 if (VirtualPTZmode) {
                     if (vm != null && vm.CameraGridObject != null) {
-                        vm.CameraGridObject.MouseWheel((int)e.DeltaManipulation.Scale.X);
+                        if (e.DeltaManipulation.Scale.X != 1) {
+                            vm.CameraGridObject.MouseWheel(e.DeltaManipulation.Scale.X > 1 ? System.Windows.Input.Mouse.MouseWheelDeltaForOneLine : -System.Windows.Input.Mouse.MouseWheelDeltaForOneLine);
+                        }
                     }
                     e.Handled = true;
                     return;
@@ -510,20 +511,20 @@ namespace SolneDor.Controls {
             if (vm != null) {
                 vm.UserControl_MouseUp(sender);
             }
+            if (TouchDeviceID == e.TouchDevice.Id) {
+                TouchDeviceID = -1;
+            }
+            if (PreviousTouchDeviceID == e.TouchDevice.Id) {
+                PreviousTouchDeviceID = -1;
+            }
+            if ((PreviousTouchDeviceID == -1) || (TouchDeviceID == -1)) {
+                TwoFingersOnScreen = false;
+            }
             if (VirtualPTZmode && vm != null && vm.CameraGridObject != null) {
                 System.Windows.Point p = GetPointInVideoImage(e);
                 vm.CameraGridObject.MouseUp(p);
                 e.Handled = true;
             } else {
-                if (TouchDeviceID == e.TouchDevice.Id) {
-                    TouchDeviceID = -1;
-                }
-                if (PreviousTouchDeviceID == e.TouchDevice.Id) {
-                    PreviousTouchDeviceID = -1;
-                }
-                if ((PreviousTouchDeviceID == -1) || (TouchDeviceID == -1)) {
-                    TwoFingersOnScreen = false;
-                }
                 e.Handled = false;
             }
         }

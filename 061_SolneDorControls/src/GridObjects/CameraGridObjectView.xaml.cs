@@ -464,8 +464,12 @@ namespace SolneDor.Controls.GridObjects
             {
                 if (vm.CameraGridObject != null)
                 {
-                    // The int cast truncates the scale ratio: 1.05 becomes 1 and 0.95 becomes 0.
-                    vm.CameraGridObject.MouseWheel((int)e.DeltaManipulation.Scale.X);
+                    // Only the direction of the scale ratio is used: spreading sends one wheel
+                    // notch in, pinching one notch out, and exactly 1 sends nothing.
+                    if (e.DeltaManipulation.Scale.X != 1)
+                    {
+                        vm.CameraGridObject.MouseWheel(e.DeltaManipulation.Scale.X > 1 ? Mouse.MouseWheelDeltaForOneLine : -Mouse.MouseWheelDeltaForOneLine);
+                    }
                 }
                 e.Handled = true;
                 return;
@@ -531,14 +535,6 @@ namespace SolneDor.Controls.GridObjects
 
             vm.UserControl_MouseUp();
 
-            if (_virtualPtZmode && vm.CameraGridObject != null)
-            {
-                var vcp = GetPointInVideoImage(e);
-                vm.CameraGridObject.MouseUp(vcp);
-                e.Handled = true;
-                return;
-            }
-
             // Frees whichever slot this finger held. Once either slot is empty, two-finger mode
             // ends.
             if (_touchDeviceID == e.TouchDevice.Id)
@@ -553,6 +549,14 @@ namespace SolneDor.Controls.GridObjects
             if(_previousTouchDeviceID == -1 || _touchDeviceID == -1)
             {
                 _twoFingersOnScreen = false;
+            }
+
+            if (_virtualPtZmode && vm.CameraGridObject != null)
+            {
+                var vcp = GetPointInVideoImage(e);
+                vm.CameraGridObject.MouseUp(vcp);
+                e.Handled = true;
+                return;
             }
 
             e.Handled = false;
@@ -681,12 +685,9 @@ namespace SolneDor.Controls.GridObjects
                 var vm = e.NewValue as CameraGridObjectViewModel;
                 vm.DigitalZoomModeSwitchedEvent += OnDigitalZoomSwitched;
 
-                // A view model that already has digital or optical zoom on when attached gets the
-                // same mode setup as a switch event.
-                if(vm.IsDigitalZoomEnabled || vm.IsOpticalZoomEnabled)
-                {
-                    OnDigitalZoomSwitched(true);
-                }
+                // The modes follow the attached view model's zoom state, as a switch event would,
+                // so none stays set from the previous one.
+                OnDigitalZoomSwitched(vm.IsDigitalZoomEnabled || vm.IsOpticalZoomEnabled);
             }
         }
 
