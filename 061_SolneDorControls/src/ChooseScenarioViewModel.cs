@@ -347,6 +347,10 @@ namespace SolneDor.Controls
 											tempViewModel.IsMultipleQueryTemplate = true;
 										}
 
+										if (template.IsReportingOrCounting == 2)
+										{
+											tempViewModel.IsVaToo = true;
+										}
 										tempViewModel.ScenarioName = template.Name;
 										tempViewModel.MultipleAverage.Add(template.Average);
 										tempViewModel.MultipleChannelID.Add(template.ChannelID);
@@ -355,7 +359,14 @@ namespace SolneDor.Controls
 										tempViewModel.MultipleRuleID.Add(template.RuleID);
 										tempViewModel.MultipleSelMathNumber.Add(template.RestrictionNumber);
 										tempViewModel.MultipleSelMathNumberBetween.Add(template.RestrictionNumberBetween);
-										tempViewModel.MultipleSelMathSign.Add(Convert.ToInt32(template.RestrictionSign));
+										try
+										{
+											tempViewModel.MultipleSelMathSign.Add(Convert.ToInt32(template.RestrictionSign));
+										}
+										catch (Exception ex)
+										{
+											tempViewModel.MultipleSelMathSign.Add(0);
+										}
 										tempViewModel.MultipleSelNumber.Add(template.Number);
 										if (template.Period.Contains("/"))
 										{
@@ -395,7 +406,7 @@ namespace SolneDor.Controls
 									}
 								}
 								//Complex querys
-								if (template.CombSign.Contains("+") || template.CombSign.Contains("-") || template.CombSign.Contains("*") || template.CombSign.Contains("&"))
+								if ((template.CombSign.Contains("+") || template.CombSign.Contains("-") || template.CombSign.Contains("*") || template.CombSign.Contains("&")) && template.IsReportingOrCounting != 1)
 								{
 									tempViewModel.ScenarioName = template.Name;
 									tempViewModel.MultipleAverage.Add(template.Average);
@@ -751,10 +762,11 @@ namespace SolneDor.Controls
                             }
                         }
 
-                        // The replacement collection has no CollectionChanged handler attached.
-                        // The remaining scenarios are therefore pushed to UpdateExistingScenario
+                        // The replacement collection gets the same CollectionChanged handler.
+                        // The remaining scenarios are also pushed to UpdateExistingScenario
                         // explicitly below.
                         this.Scenarios = new ObservableCollection<CheckableViewModel<NewScenarioViewModel>>(newTemplates);
+                        this.Scenarios.CollectionChanged += Scenarios_CollectionChanged;
 
                         // TemplateDataChanged is the event type that makes
                         // EventAgent_HeavyweightEventReceived rebuild the list.
@@ -807,6 +819,7 @@ namespace SolneDor.Controls
                 }
 
                 this.Scenarios = new ObservableCollection<CheckableViewModel<NewScenarioViewModel>>(newTemplates);
+                this.Scenarios.CollectionChanged += Scenarios_CollectionChanged;
 
                 TemplateDataChanged heavyWeightEvent = new TemplateDataChanged();
                 InstallationManager.GetInstance().GetInstallation(this.InstallationID).Announce(heavyWeightEvent);
