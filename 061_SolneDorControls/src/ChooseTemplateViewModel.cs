@@ -164,8 +164,7 @@ namespace SolneDor.Controls
                             {
                                 // A relative period is stored as a single index into
                                 // NewTemplateViewModel.Period. Non-numeric text, including an
-                                // empty string, becomes 0. This differs from the reload path,
-                                // which skips empty periods entirely.
+                                // empty string, becomes 0, as in the reload path.
                                 try
                                 {
                                     newMQV.MultipleSelPeriod.Add(Convert.ToInt32(template.Period));
@@ -263,9 +262,7 @@ namespace SolneDor.Controls
                                     }
                                     else
                                     {
-                                        // An empty Period adds no entry here. For such a template,
-                                        // MultipleSelPeriod can be shorter than the other lists,
-                                        // and First() on it in the preview then throws.
+                                        // An empty Period adds 0, as in GetTemplates.
                                         if (template.Period != string.Empty)
                                         {
                                             try
@@ -276,6 +273,10 @@ namespace SolneDor.Controls
                                             {
                                                 newMQV.MultipleSelPeriod.Add(0);
                                             }
+                                        }
+                                        else
+                                        {
+                                            newMQV.MultipleSelPeriod.Add(0);
                                         }
                                         newMQV.FixIsSelected = false;
                                     }
@@ -407,7 +408,7 @@ namespace SolneDor.Controls
                     NewTemplateViewModel.SelectedMathSign = Templates[lastchecked].Value.MultipleSelMathSign.Last();
                     NewTemplateViewModel.SelectedNumberIndex = Templates[lastchecked].Value.MultipleSelNumber.Last();
                     NewTemplateViewModel.SelectedTimeTemplate = Templates[lastchecked].Value.MultipleSelTime.Last();
-                    NewTemplateViewModel.SelectedPeriod = Templates[lastchecked].Value.MultipleSelPeriod.Last();
+                    NewTemplateViewModel.SelectedPeriod = Templates[lastchecked].Value.MultipleSelPeriod.LastOrDefault();
                     NewTemplateViewModel.ScenarioName = Templates[lastchecked].Value.ScenarioName;
                 }
                 if (NewTemplateViewModel.SelectedMathSign != 0)
@@ -460,6 +461,7 @@ namespace SolneDor.Controls
                 }
             }
             Templates = new ObservableCollection<CheckableViewModel<NewScenarioViewModel>>(newTemplates);
+            SelectedTemplate = -1;
             TemplateDataChanged websiteSetting = new TemplateDataChanged();
             // The announcement causes other clients, and this one through the type 620 event, to
             // reload.
