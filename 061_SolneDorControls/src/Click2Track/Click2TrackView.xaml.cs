@@ -100,6 +100,9 @@ namespace SolneDor.Controls.Click2Track
 		/// </summary>
 		private bool IsItemDisconnected(object item)
 		{
+			if (item == null)
+				return false;
+
 			var itemType = item.GetType();
 
 			return itemType.FullName != null && itemType.FullName.Equals("MS.Internal.NamedObject");
