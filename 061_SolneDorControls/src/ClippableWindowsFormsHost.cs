@@ -245,6 +245,7 @@ namespace SolneDor.Controls
 
         protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
         {
+            base.OnRenderSizeChanged(sizeInfo);
             CheckIfClippingIsNeeded();
         }
         
@@ -341,15 +342,15 @@ namespace SolneDor.Controls
                 var clippingControlOrigin = clippingControl.PointToScreen(new Point(0, 0));
                 // Uses the viewport size, so any scrollbar area is excluded from the visible
                 // region.
-                var clippingRect = new Rect(clippingControlOrigin.X, clippingControlOrigin.Y, clippingControl.ViewportWidth, clippingControl.ViewportHeight);
+                var clippingRect = new Rect(clippingControlOrigin, clippingControl.PointToScreen(new Point(clippingControl.ViewportWidth, clippingControl.ViewportHeight)));
 
                 var thisScreen = PointToScreen(new Point(0, 0));
-                var osdOrigin = new Rect(thisScreen.X, thisScreen.Y, this.ActualWidth, this.ActualHeight);
+                var osdOrigin = new Rect(thisScreen, PointToScreen(new Point(this.ActualWidth, this.ActualHeight)));
                 var intersect = Rect.Intersect(clippingRect, osdOrigin);
                 Rect intersectWindowClipping;
                 if (!intersect.IsEmpty)
                 {
-                    var inverseClippingTopLeft = PointFromScreen(intersect.TopLeft);
+                    var inverseClippingTopLeft = new Point(intersect.X - thisScreen.X, intersect.Y - thisScreen.Y);
                     intersectWindowClipping = new Rect(inverseClippingTopLeft, new Size(intersect.Width, intersect.Height));
                 }
                 else

@@ -294,6 +294,7 @@ namespace SolneDor.Controls.GridObjects
     /// <param name="sizeInfo"> The size change information about the element. </param>
     protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
     {
+      base.OnRenderSizeChanged(sizeInfo);
       CheckIfClippingIsNeeded();
     }
 
@@ -373,15 +374,11 @@ namespace SolneDor.Controls.GridObjects
         // (0,0,50,100).
         var scrollAreaOrigin = clippingControl.PointToScreen(new Point(0, 0));
 
-        var scrollArea = new Rect(scrollAreaOrigin.X,
-                                  scrollAreaOrigin.Y,
-                                  clippingControl.ViewportWidth,
-                                  clippingControl.ViewportHeight);
+        var scrollArea = new Rect(scrollAreaOrigin,
+                                  clippingControl.PointToScreen(new Point(clippingControl.ViewportWidth, clippingControl.ViewportHeight)));
 
-        var osdWindow = new Rect(PointToScreen(new Point(0, 0)).X,
-                                 PointToScreen(new Point(0, 0)).Y,
-                                 ActualWidth,
-                                 ActualHeight);
+        var osdWindow = new Rect(PointToScreen(new Point(0, 0)),
+                                 PointToScreen(new Point(ActualWidth, ActualHeight)));
 
         var intersect = Rect.Intersect(scrollArea, osdWindow);
 
@@ -389,7 +386,7 @@ namespace SolneDor.Controls.GridObjects
 
         // When nothing overlaps, a 1x1 rectangle is used in place of an empty one.
         if (!intersect.IsEmpty)
-          intersectWindowClipping = new Rect(PointFromScreen(intersect.TopLeft), new Size(intersect.Width, intersect.Height));
+          intersectWindowClipping = new Rect(new Point(intersect.X - osdWindow.X, intersect.Y - osdWindow.Y), new Size(intersect.Width, intersect.Height));
         else
           intersectWindowClipping = new Rect(PointFromScreen(new Point(0, 0)), new Size(1, 1));
 
