@@ -63,14 +63,13 @@ namespace SolneDor.Controls
                 // This first call only finds the parent of the first leaf. Its result is thrown
                 // away, because the loop calls again with the same arguments.
                 Tuple<bool, DragScenarioViewModel, int> nextElement = GetNextElement(firstElement, collection2, depth);
-                // Throws if the first leaf has no Parent, which happens when the scenario is a
-                // single rule.
-                DragScenarioViewModel dragScenarioViewModel = nextElement.Item2.Parent.DataContext as DragScenarioViewModel;
+                // A single rule has no Parent, so there is no root operator to read.
+                DragScenarioViewModel dragScenarioViewModel = nextElement.Item2 != null && nextElement.Item2.Parent != null ? nextElement.Item2.Parent.DataContext as DragScenarioViewModel : null;
 
                 // The root operator decides the outer bracket. AND groups are never wrapped in
                 // brackets, while the other operators open one here and close it when their last
                 // child is reached.
-                if (dragScenarioViewModel.SignValue != DragScenarioViewModel.MathSigns.AND)
+                if (dragScenarioViewModel != null && dragScenarioViewModel.SignValue != DragScenarioViewModel.MathSigns.AND)
                 {
                     mathOperation.Add("(");
                 }
@@ -173,7 +172,7 @@ namespace SolneDor.Controls
 
                 // Drops a trailing operator token that follows the last rule. A closing bracket
                 // and an "&" token are kept.
-                if (!mathOperation.Last().Contains(')') && !mathOperation.Last().Contains('&'))
+                if (collection.Count > 1 && !mathOperation.Last().Contains(')') && !mathOperation.Last().Contains('&'))
                 {
                     mathOperation.RemoveAt(mathOperation.Count - 1);
                 }
@@ -522,7 +521,7 @@ namespace SolneDor.Controls
             int endFreeUpmath = 0;
 
             // Descends along first children to a rule, which sets the reference period and range.
-            // This loop never ends if it reaches a node that has neither children nor OptionData.
+            // A node that has neither children nor OptionData makes the scenario invalid.
             // collection.First() throws on an empty collection.
             DragScenarioViewModel currentVm = collection.First().DataContext as DragScenarioViewModel;
             do
@@ -530,6 +529,10 @@ namespace SolneDor.Controls
                 if (currentVm.Children.Count != 0)
                 {
                     currentVm = currentVm.Children.First().Item1.DataContext as DragScenarioViewModel;
+                }
+                else if (currentVm.OptionData == null)
+                {
+                    return false;
                 }
             }
             while (currentVm.OptionData == null);
@@ -671,11 +674,10 @@ namespace SolneDor.Controls
                         nowDateTime = nowDateTime.AddDays(-nowDateTime.Day);
                     }
                     end = nowDateTime;
-                    // For example, with mathNumer 0 the end is the last day of February. The start
-                    // goes back one month to the last day of January, then AddDays(1) moves it to
-                    // February 1.
-                    nowDateTime = nowDateTime.AddMonths(-(Convert.ToInt32(mathNumer + 1)));
-                    start = nowDateTime.AddDays(1);
+                    // For example, with mathNumer 0 the end is the last day of February. AddDays(1)
+                    // moves to March 1, then the start goes back one month to February 1.
+                    nowDateTime = nowDateTime.AddDays(1);
+                    start = nowDateTime.AddMonths(-(Convert.ToInt32(mathNumer + 1)));
                 }
             }
             else if (timeTemplate == 1)
@@ -694,7 +696,7 @@ namespace SolneDor.Controls
                 }
                 else if (period == 3)
                 {
-                    start = nowDateTime.AddDays(-((Convert.ToInt32(mathNumer)) * 7) + 1);
+                    start = nowDateTime.AddDays(-((Convert.ToInt32(mathNumer)) * 7 + 1));
                 }
                 else if (period == 4)
                 {

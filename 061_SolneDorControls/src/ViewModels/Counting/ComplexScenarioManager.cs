@@ -62,10 +62,11 @@ namespace SolneDor.Controls.ViewModels.Counting
                 //Scans for the next node recursively to the left
                 Tuple<bool, DragScenarioViewModel, int> next = GetNextElement(start, returnedVm, depth);
                 //Get the math sign of the first node
-                DragScenarioViewModel sign = (DragScenarioViewModel)next.Item2.Parent.DataContext;
+                // A single rule has no Parent, so there is no group to open.
+                DragScenarioViewModel sign = next.Item2 != null && next.Item2.Parent != null ? (DragScenarioViewModel)next.Item2.Parent.DataContext : null;
                 // The innermost group around the first leaf opens with a bracket unless it is an &
                 // group.
-                if (sign.SignValue != DragScenarioViewModel.MathSigns.AND)
+                if (sign != null && sign.SignValue != DragScenarioViewModel.MathSigns.AND)
                 {
                     referenceList.Add("(");
                 }
@@ -187,8 +188,9 @@ namespace SolneDor.Controls.ViewModels.Counting
                     }
                     //Build complete scenario reference string
                 } while (start != null);
-                // A trailing token is dropped unless it contains ")" or "&".
-                if (!referenceList.Last().Contains(")") && !referenceList.Last().Contains("&"))
+                // A trailing token after more than one node is dropped unless it contains ")"
+                // or "&".
+                if (collection.Count > 1 && !referenceList.Last().Contains(")") && !referenceList.Last().Contains("&"))
                 {
                     referenceList.RemoveAt(referenceList.Count - 1);
                 }
@@ -746,10 +748,10 @@ namespace SolneDor.Controls.ViewModels.Counting
                     // month.
                     for (; now.Month == DateTime.Now.Month; now = now.AddDays(-now.Day)) ;
                     endTime = now;
-                    now = now.AddMonths(-Convert.ToInt32(mathNumer + 1));
-                    // The start is n + 1 months before that end plus one day; AddMonths clamps to
-                    // the shorter month's last day.
-                    startTime = now.AddDays(1);
+                    // The day after that end is the first of this month; the start lies n + 1
+                    // months before it, e.g. February 1 for n = 0 in March.
+                    now = now.AddDays(1);
+                    startTime = now.AddMonths(-Convert.ToInt32(mathNumer + 1));
                 }
             }
             else if (timeTemplate == 1)
@@ -769,7 +771,7 @@ namespace SolneDor.Controls.ViewModels.Counting
                 }
                 else if (period == 3)
                 {
-                    startTime = now.AddDays(-(Convert.ToInt32(mathNumer) * 7) + 1);
+                    startTime = now.AddDays(-(Convert.ToInt32(mathNumer) * 7 + 1));
                 }
                 else if (period == 4)
                 {
