@@ -27,7 +27,7 @@ namespace SolneDor.Controls
         #region Public Properties
         public ObservableCollection<ConfigLayerViewModel> ConfigLayerViewModels { get; private set; }
         /// <summary>
-        /// -1 when nothing is selected or the selected tab was removed.
+        /// -1 when nothing is selected.
         /// </summary>
         public int SelectedIndex { get { return ConfigLayerViewModels.IndexOf(_selectedConfigLayerViewModel); } }
         public ConfigLayerViewModel SelectedConfigLayerViewModel
@@ -178,8 +178,8 @@ namespace SolneDor.Controls
         {
             if (ConfigLayerViewModels.Contains(viewModel))
             {
-                // Detaching the callbacks stops a removed tab from raising dialogs; the selection
-                // is not changed here.
+                // Detaching the callbacks stops a removed tab from raising dialogs; a removed
+                // selected tab passes the selection to the last remaining tab.
                 viewModel.OnGetInput = null;
                 viewModel.OnShowError = null;
                 viewModel.OnShowInfo = null;
@@ -187,6 +187,9 @@ namespace SolneDor.Controls
 
                 ConfigLayerViewModels.Remove(viewModel);
                 IsEmpty = ConfigLayerViewModels.Count == 0;
+                if (_selectedConfigLayerViewModel == viewModel) {
+                    SelectedConfigLayerViewModel = ConfigLayerViewModels.LastOrDefault();
+                }
             }
         }
 
