@@ -322,9 +322,9 @@ namespace SolneDor.Controls
         {
             long branchID = GetBranchID(agent, accessPoint.ID);
 
-            // Only illegal when both the camera and the layer lie outside the access point's
-            // branch; one of them alone being foreign is accepted.
-            if (!IsEntityIDInBranch(agent, accessPoint.CameraID, branchID) && !IsEntityIDInBranch(agent, accessPoint.LayerID, branchID))
+            // Illegal when either the camera or the layer lies outside the access point's
+            // branch.
+            if (!IsEntityIDInBranch(agent, accessPoint.CameraID, branchID) || !IsEntityIDInBranch(agent, accessPoint.LayerID, branchID))
             {
                 return true;
             }
