@@ -165,6 +165,7 @@ namespace SolneDor.Controls
                 // view model.
                 string name = viewModel.Name;
                 string pass = viewModel.Password;
+                _startAlarmWizard = false;
 
                 DelegateUtils.SetWaitCursor();
                 // The user is created off the UI thread; the callback resets the wait cursor and
