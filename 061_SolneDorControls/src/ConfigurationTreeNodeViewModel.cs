@@ -205,6 +205,11 @@ namespace SolneDor.Controls
             if (childEntity.IsEqualOrSubtypeOf(EntityType.ArchiveBox))
             {
                 ConfigurationTreeNodeViewModel parent = (ConfigurationTreeNodeViewModel)this.Parent;
+                if (parent is null)
+                {
+                    return;
+                }
+
                 ConfigurationTreeNodeViewModel node = (ConfigurationTreeNodeViewModel)parent.CreateNewTreeNodeViewModel();
 
                 // The new node goes into the parent's hidden list first. It becomes visible only

@@ -177,6 +177,11 @@ namespace SolneDor.Controls.ViewModels.TreeViews
       if (entity.IsEqualOrSubtypeOf(EntityType.INTEGRA_MONITORING_MC))
       {
         var parentModel = Parent as ConfigurationTreeNodeViewModel;
+        if (null == parentModel)
+        {
+          return;
+        }
+
         var newVm = (ConfigurationTreeNodeViewModel)parentModel.CreateNewTreeNodeViewModel();
         // The node is added before SetModel, so it is already in the parent's collection while its
         // model is set up.
