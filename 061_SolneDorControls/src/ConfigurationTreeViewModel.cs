@@ -270,16 +270,18 @@ namespace SolneDor.Controls
             // Sorts by LogicalIndex in descending order, so the entity with the highest index
             // comes first. With indices 3, 7 and 5 the order becomes 7, 5, 3. Deleting in this
             // order means removing one item does not move the position of any item still waiting
-            // to be deleted. Only the first entity after sorting decides between the TimeRange
-            // branch and the generic branch, so in a mixed selection the type of that entity
-            // decides how the whole selection is handled.
+            // to be deleted. A selection that contains a time range and no door takes the
+            // TimeRange branch, so every time range in it is checked for references.
             checkedModels.Sort((e1, e2) => e2.EntityModel.LogicalIndex - e1.EntityModel.LogicalIndex);
 
             // Save old Entitites to remove them
             List<long> deleteEntities = new List<long>();
 
             // Special Care for TimeRanges. Check for references
-            if (checkedModels.First().EntityModel.Type == EntityType.TimeRange)
+            if (checkedModels.Exists(m => m.EntityModel.Type == EntityType.TimeRange)
+                && !checkedModels.Exists(m => m.EntityModel.Type == EntityType.AccessControlDoor
+                    || m.EntityModel.Type == EntityType.AccessControlDoorIn
+                    || m.EntityModel.Type == EntityType.AccessControlDoorOut))
             {
                 // Captures the IDs before the background task starts. The continuation then works
                 // from this list rather than reading the tree while the user may be changing the
@@ -318,6 +320,10 @@ namespace SolneDor.Controls
                         }
 
                         VmsDialogs.ShowInfo(VmsDialogs.DefaultWindow, Resource1.DeleteTimeRange_Message, sb.ToString());
+                    }
+                    else if (referenceResult.Result != Error.OK)
+                    {
+                        this.Dispatcher.BeginInvoke(new Action(() => VmsDialogs.ShowError(string.Empty, string.Empty, referenceResult.Result)));
                     }
                     else
                     {
