@@ -60,7 +60,7 @@ namespace SolneDor.Controls.Converters
             try
             {
                 // Multiplying by 1024 undoes the division only up to the dropped remainder.
-                return System.Convert.ToInt32(value)*1024;
+                return System.Convert.ToInt64(value)*1024;
             }
             catch (System.Exception e)
             {
