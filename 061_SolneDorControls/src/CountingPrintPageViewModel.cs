@@ -28,10 +28,10 @@ namespace SolneDor.Controls
         /// </summary>
         public static readonly DependencyProperty ShowLabelProperty = DependencyProperty.Register("ShowLabel", typeof(Visibility), typeof(CountingPrintPageViewModel), new UIPropertyMetadata(Visibility.Collapsed));
         /// <summary>
-        /// The default of null for a Thickness value type makes dependency property registration
-        /// throw, since metadata default must match the property type.
+        /// The default is a zero Thickness, since the metadata default of this value type
+        /// property must match the property type.
         /// </summary>
-        public static readonly DependencyProperty MarginProperty = DependencyProperty.Register("Margin", typeof(Thickness), typeof(CountingPrintPageViewModel), new UIPropertyMetadata(null));
+        public static readonly DependencyProperty MarginProperty = DependencyProperty.Register("Margin", typeof(Thickness), typeof(CountingPrintPageViewModel), new UIPropertyMetadata(new Thickness()));
 
         // Properties
         #region ViewModel Properties
