@@ -298,6 +298,10 @@ namespace SolneDor.Controls
 
                     if (isFirstQuery)
                     {
+                        ChartElementLine.Axes.Clear();
+                        ChartElementArea.Axes.Clear();
+                        ChartElementBar.Axes.Clear();
+                        ChartElementColumn.Axes.Clear();
                         ChartElementLine.Axes.Add(CreateAxe(format, lineSeries.GetType()));
                         ChartElementArea.Axes.Add(CreateAxe(format, areaSeries.GetType()));
                         ChartElementBar.Axes.Add(CreateAxe(format, barSeries.GetType()));
@@ -489,6 +493,10 @@ namespace SolneDor.Controls
                             break;
                         }
                     }
+                }
+                if (labelPanel.Children.OfType<AxisLabel>().Count() < 2)
+                {
+                    labelsInOneRow = true;
                 }
                 wheelArgs = new MouseWheelEventArgs(Mouse.PrimaryDevice, 0, NewQueryVm.Data.Count * zoomStep);
                 wheelArgs.RoutedEvent = e.RoutedEvent;
@@ -1085,7 +1093,7 @@ namespace SolneDor.Controls
             long currentMinValue = long.MaxValue;
             DateTime currentTimeMaxValue = new DateTime();
             DateTime currentTimeMinValue = new DateTime();
-            TimeSpan diff = NewQueryVm.Data.First().Item4 - data.First().Item4;
+            TimeSpan diff = (data.Count == 0 || NewQueryVm.Data.Count == 0) ? TimeSpan.Zero : NewQueryVm.Data.First().Item4 - data.First().Item4;
             // Above 10000 rows the data is thinned in blocks of 100 rows. Each block adds the time
             // and value of its maximum and minimum, plus one point at the row where the block
             // starts. Example: 20000 rows give about 200 blocks and about 600 points.
@@ -1195,6 +1203,7 @@ namespace SolneDor.Controls
             try
             {
                 ZoomCharts(sender as Chart, e);
+                (sender as Chart).IsVisibleChanged -= Chart_IsVisibleChanged;
             }
             catch (Exception)
             {
@@ -1204,6 +1213,7 @@ namespace SolneDor.Controls
                     string Type = chart.Series[0].GetType().ToString();
                     Console.WriteLine("======Loaded Exception Typ: " + Type.Split('.').Last() + "=======");
                 }
+                chart.IsVisibleChanged -= Chart_IsVisibleChanged;
                 chart.IsVisibleChanged += Chart_IsVisibleChanged;
             }
         }
