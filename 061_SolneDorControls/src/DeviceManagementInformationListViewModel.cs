@@ -16,6 +16,8 @@ namespace SolneDor.Controls
         private Action<Error> OnError;
         private bool Initialized;
         private CameraManagement CurrentDeviceManagement;
+        private Task PendingRefreshTask;
+        private DeviceManagementInformationViewModel PendingRefreshEntry;
 
         #region TimeRange
         public class TimeRangeItem
@@ -181,6 +183,8 @@ namespace SolneDor.Controls
             Summary.Clear();
 
             Task task = null;
+            PendingRefreshTask = null;
+            PendingRefreshEntry = null;
             if (SelectedEntry != null)
             {
                 // The entry and time range are copied before the task starts, so the background
@@ -192,6 +196,8 @@ namespace SolneDor.Controls
                 // This continuation runs on a thread-pool thread, so RefreshCallback marshals
                 // itself onto the dispatcher before it touches the collections.
                 task.ContinueWith(RefreshCallback);
+                PendingRefreshTask = task;
+                PendingRefreshEntry = entry;
                 task.Start();
             }
 
@@ -300,9 +306,12 @@ namespace SolneDor.Controls
                 return;
             }
 
+            if (task != PendingRefreshTask)
+                return;
+
             // The results are read from the entry's model, which LoadDatabaseInfo filled on the
             // background thread.
-            MethodResult<Tuple<List<DeviceManagementInformationZone>, List<DeviceManagementInformationCamera>>> result = SelectedEntry.GetDatabaseInfo();
+            MethodResult<Tuple<List<DeviceManagementInformationZone>, List<DeviceManagementInformationCamera>>> result = PendingRefreshEntry.GetDatabaseInfo();
 
             if (result.Result != Error.OK)
             {
