@@ -298,13 +298,15 @@ namespace SolneDor.Controls
             //#####################################################################################
 
             data.AddTableColumn(Resource1.DeviceManagementInformation_Images + ":" + Resource1.Common_AlarmRecording, -1);
-            // The alarm block leaves out the age-of-oldest-timestamp and percentage-of-time-used
-            // columns that the standard block has.
+            // The alarm block has the same columns as the standard block, including the
+            // age-of-oldest-timestamp and percentage-of-time-used columns.
             data.AddTableColumn(Resource1.DeviceManagementInformation_DroppedFrames + ":" + Resource1.Common_AlarmRecording, -1);
             data.AddTableColumn(Resource1.DeviceManagementInformation_MaximumTimeRange + ":" + Resource1.Common_AlarmRecording, -1);
             data.AddTableColumn(Resource1.DeviceManagementInformation_ActualTimeRange + ":" + Resource1.Common_AlarmRecording, -1);
             data.AddTableColumn(Resource1.DeviceManagementInformation_FirstImage + ":" + Resource1.Common_AlarmRecording, -1);
             data.AddTableColumn(Resource1.DeviceManagementInformation_LastImage + ":" + Resource1.Common_AlarmRecording, -1);
+            data.AddTableColumn(Resource1.DeviceManagementInformation_AgeOfOldestTimeStamp + ":" + Resource1.Common_AlarmRecording, -1);
+            data.AddTableColumn(Resource1.DeviceManagementInformation_PercentageOfTimeUsed + ":" + Resource1.Common_AlarmRecording, -1);
             data.AddTableColumn(Resource1.DeviceManagementInformation_TimeRange + ":" + Resource1.Common_AlarmRecording, -1);
             data.AddTableColumn(Resource1.DeviceManagementInformation_PercentTime + ":" + Resource1.Common_AlarmRecording, -1);
             data.AddTableColumn(Resource1.DeviceManagementInformation_UsedDiskSpaceGB + ":" + Resource1.Common_AlarmRecording, -1);
