@@ -858,6 +858,16 @@ namespace SolneDor.Controls
             Children.Remove(element);
           }
           break;
+        case NotifyCollectionChangedAction.Replace:
+          foreach (FrameworkElement element in e.OldItems)
+          {
+            Children.Remove(element);
+          }
+          foreach (FrameworkElement element in e.NewItems)
+          {
+            AddElement(element);
+          }
+          break;
         case NotifyCollectionChangedAction.Reset:
           ClearChildren();
           break;
