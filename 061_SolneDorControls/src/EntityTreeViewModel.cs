@@ -94,8 +94,9 @@ namespace SolneDor.Controls
         //------------------------------------------------------------------------
         public virtual void Dispose()
         {
-            // Dispose does not detach from ConnectionStateChanged, so the manager still holds a
+            // Dispose detaches from ConnectionStateChanged, so the manager no longer holds a
             // reference to this tree afterwards.
+            InstallationManager.GetInstance().ConnectionStateChanged -= ConnectionStateChanged;
             foreach(var root in Roots)
             {
                 root.Dispose();
