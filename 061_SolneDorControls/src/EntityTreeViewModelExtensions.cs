@@ -59,7 +59,7 @@ namespace SolneDor.Controls
         }
 
         /// <summary>
-        /// Null for a root node or for the last child.
+        /// Null for the last child or the last root.
         /// </summary>
         private static EntityTreeNodeViewModel NextSibling(this EntityTreeViewModel tree, EntityTreeNodeViewModel node)
         {
@@ -70,6 +70,15 @@ namespace SolneDor.Controls
                 if (idx < parent.Nodes.Count)
                 {
                     return parent.Nodes[idx];
+                }
+            }
+            else
+            {
+                var roots = tree.Roots.ToList();
+                int idx = roots.IndexOf(node) + 1;
+                if (idx > 0 && idx < roots.Count)
+                {
+                    return roots[idx];
                 }
             }
             return null;
