@@ -104,7 +104,14 @@ namespace SolneDor.Controls
             // Deletes without asking. A missing file only updates OutputMessage.
             if (File.Exists(Path + "\\" + FileName + Ending))
             {
-                File.Delete(Path + "\\" + FileName + Ending);
+                try
+                {
+                    File.Delete(Path + "\\" + FileName + Ending);
+                }
+                catch (IOException e)
+                {
+                    Log.Error("DeleteDocument", "Error deleting file: " + e.Message);
+                }
             }
             else
             {
