@@ -38,6 +38,7 @@ namespace SolneDor.Controls
         public Visibility ExportCountVisible { get { return _exportCountVisible; } set { Set(ref _exportCountVisible, value); } }
         Thread _dequeueExportsThread;
         Queue<AviExportViewModel> _exportQueue = new Queue<AviExportViewModel>();
+        readonly object _exportQueueLock = new object();
 
         public ExportStatusListViewModel()
         {
@@ -129,14 +130,17 @@ namespace SolneDor.Controls
             // started here.
             if (viewModel is AviExportViewModel)
             {
-                _exportQueue.Enqueue((AviExportViewModel)viewModel);
-                // A single dequeue thread serves the queue; it clears this field when the queue is
-                // empty so the next AVI export starts a new one.
-                if (_dequeueExportsThread == null)
+                lock (_exportQueueLock)
                 {
-                    _dequeueExportsThread = new Thread(DequeueExports);
-                    _dequeueExportsThread.IsBackground = true;
-                    _dequeueExportsThread.Start();
+                    _exportQueue.Enqueue((AviExportViewModel)viewModel);
+                    // A single dequeue thread serves the queue; it clears this field when the queue is
+                    // empty so the next AVI export starts a new one.
+                    if (_dequeueExportsThread == null)
+                    {
+                        _dequeueExportsThread = new Thread(DequeueExports);
+                        _dequeueExportsThread.IsBackground = true;
+                        _dequeueExportsThread.Start();
+                    }
                 }
             }
         }
@@ -147,22 +151,26 @@ namespace SolneDor.Controls
             {
                 while (true)
                 {
-                    // Peek throws on an empty queue; the exception is logged, the loop ends, and
-                    // the finally block clears the thread field.
-                    AviExportViewModel firstExportViewModel = _exportQueue.Peek();
-                    if (firstExportViewModel != null)
+                    // The active count is taken on the UI thread, outside the lock. Example: with a limit of 2
+                    // and 2 active exports the head waits another second.
+                    bool slotFree = ConfigurationManager.Conf.ExportMaxAviExports < 0 || GetActiveAviExports() < ConfigurationManager.Conf.ExportMaxAviExports;
+                    lock (_exportQueueLock)
                     {
-                        // The active count is taken on the UI thread. Example: with a limit of 2
-                        // and 2 active exports the head waits another second.
-                        if (ConfigurationManager.Conf.ExportMaxAviExports < 0 || GetActiveAviExports() < ConfigurationManager.Conf.ExportMaxAviExports)
+                        // Peek throws on an empty queue; the exception is logged, the loop ends, and
+                        // the finally block clears the thread field.
+                        AviExportViewModel firstExportViewModel = _exportQueue.Peek();
+                        if (firstExportViewModel != null)
                         {
-                            firstExportViewModel = _exportQueue.Dequeue();
-                            firstExportViewModel.IsWaiting = false;
-                            Task.Factory.StartNew(() => firstExportViewModel.StartExport());
-                            if (_exportQueue.Count == 0)
+                            if (slotFree)
                             {
-                                _dequeueExportsThread = null;
-                                break;
+                                firstExportViewModel = _exportQueue.Dequeue();
+                                firstExportViewModel.IsWaiting = false;
+                                Task.Factory.StartNew(() => firstExportViewModel.StartExport());
+                                if (_exportQueue.Count == 0)
+                                {
+                                    _dequeueExportsThread = null;
+                                    break;
+                                }
                             }
                         }
                     }
@@ -176,7 +184,13 @@ namespace SolneDor.Controls
             }
             finally
             {
-                _dequeueExportsThread = null;
+                lock (_exportQueueLock)
+                {
+                    if (_dequeueExportsThread == Thread.CurrentThread)
+                    {
+                        _dequeueExportsThread = null;
+                    }
+                }
             }
         }
 
