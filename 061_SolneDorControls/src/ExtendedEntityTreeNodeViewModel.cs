@@ -56,9 +56,9 @@ namespace SolneDor.Controls
         //------------------------------------------------------------------------
         protected override void ProcessChildModels()
         {
-            // Keyed by the device ID, so channels of the same device share one device node. For
+            // Keyed by the installation and device ID, so channels of the same device share one device node. For
             // example, channels 11 and 12 of device 5 both end up under a single node for 5.
-            Dictionary<long, ExtendedEntityTreeNodeViewModel> uniqueParents = new Dictionary<long, ExtendedEntityTreeNodeViewModel>();
+            Dictionary<Tuple<Guid, long>, ExtendedEntityTreeNodeViewModel> uniqueParents = new Dictionary<Tuple<Guid, long>, ExtendedEntityTreeNodeViewModel>();
 
             //Handle children
             foreach (var child in EntityModel.GetLogicalChildren())
@@ -69,7 +69,8 @@ namespace SolneDor.Controls
                     //Check if the parent was already inserted
                     LightweightEntity parentDevice = child.GetPhysicalParent();
                     ExtendedEntityTreeNodeViewModel parentViewModel;
-                    if (!uniqueParents.TryGetValue(parentDevice.ID, out parentViewModel))
+                    Tuple<Guid, long> parentKey = new Tuple<Guid, long>(parentDevice.InstallationID, parentDevice.ID);
+                    if (!uniqueParents.TryGetValue(parentKey, out parentViewModel))
                     {
                         //Parent wasn't processed before, therefore create
                         parentViewModel = (ExtendedEntityTreeNodeViewModel)CreateNewTreeNodeViewModel();
@@ -77,7 +78,7 @@ namespace SolneDor.Controls
                         // The device node is added to InvisibleNodes before SetModel, so it
                         // already has its place when its model is set.
                         parentViewModel.SetModel(parentDevice, this, LoadingLogic, VisibilityLogic);
-                        uniqueParents.Add(parentDevice.ID, parentViewModel);
+                        uniqueParents.Add(parentKey, parentViewModel);
                     }
 
                     // The channel is given to the device node instead of to this node, which
@@ -105,6 +106,10 @@ namespace SolneDor.Controls
             //We have to check if the newly created child is still a child of the parent model assigned to this node,
             //since we might be subscribed to an entity to which the child was moved
             LightweightEntity child = EntityModel.GetLogicalChildren().Find(entity => entity.ID == id);
+            if (child == null)
+            {
+                return;
+            }
 
             //Try to receive special handling
             if (VideoGrouping(child))

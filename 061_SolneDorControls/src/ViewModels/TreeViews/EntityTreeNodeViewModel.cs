@@ -781,9 +781,11 @@ namespace SolneDor.Controls.ViewModels.TreeViews
             }
             else
             {
-                // The child must already be among the entity's logical children, otherwise model
-                // is null and SetModel throws.
+                // A child that is no longer among the entity's logical children, for example one
+                // already moved on, gets no node.
                 LightweightEntity model = EntityModel.GetLogicalChildren().Find(entity => entity.ID == id);
+                if (model == null)
+                    return;
                 EntityTreeNodeViewModel entryModel = CreateNewTreeNodeViewModel();
                 // The new node is parked in InvisibleNodes before SetModel runs. This lets the
                 // visibility update inside SetModel move it into Nodes through MakeChildVisible.
