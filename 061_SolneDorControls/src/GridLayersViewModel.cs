@@ -244,7 +244,7 @@ namespace SolneDor.Controls
             if (GridLayerViewModels.Count != 0)
             {
                 // Selecting the last remaining layer runs the show/hide pass once, after the flag
-                // is cleared. When nothing remains, the selection field keeps its old value.
+                // is cleared. When nothing remains, the removal has already cleared the selection.
                 SelectedGridLayerViewModel = GridLayerViewModels.Last();
             }
            
@@ -264,6 +264,11 @@ namespace SolneDor.Controls
             viewModel.LayerSelected -= ApplicationViewModel.ViewModel.OnLayerSelected;
             //remove
             GridLayerViewModels.Remove(viewModel);
+            if (Equals(_selectedGridLayerViewModel, viewModel))
+            {
+                _selectedGridLayerViewModel = null;
+                RaisePropertyChanged("SelectedGridLayerViewModel");
+            }
             RaiseSelectedGridLayerViewModelChanged();
             RaisePropertyChanged("IsBackgroundVisible");
         }
@@ -566,7 +571,7 @@ namespace SolneDor.Controls
             {
                 //its been asigned before, just play the cam
                 ApplicationViewModel.ViewModel.ShowGridLayer(stringCameraMapping.InstallationID,
-                    stringCameraMapping.EntityID, ApplicationViewModel.ViewModel.CurrentDisplayMode, 0, false);
+                    stringCameraMapping.EntityID, ApplicationViewModel.ViewModel.CurrentDisplayMode, WindowViewModel.WindowIndex, false);
                 return;
             }
             
@@ -583,7 +588,7 @@ namespace SolneDor.Controls
                 // text then skip the camera dialog.
                 ConfigurationManager.Conf.StringCameraMappings.Add(stringCameraMapping);
                 ApplicationViewModel.ViewModel.ShowGridLayer(stringCameraMapping.InstallationID,
-                    stringCameraMapping.EntityID, ApplicationViewModel.ViewModel.CurrentDisplayMode, 0, false);
+                    stringCameraMapping.EntityID, ApplicationViewModel.ViewModel.CurrentDisplayMode, WindowViewModel.WindowIndex, false);
             }
         }
 
