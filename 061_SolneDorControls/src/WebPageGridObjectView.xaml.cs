@@ -70,7 +70,7 @@ namespace SolneDor.Controls
 			{
 				// Only writes back when the address really changed, so a navigation the view model
 				// itself started does not loop back into another Url change.
-				if (!two.UrlTitlebarText.Equals(WebBrowserWindow.Source.OriginalString))
+				if (WebBrowserWindow.Source != null && !string.Equals(two.UrlTitlebarText, WebBrowserWindow.Source.OriginalString))
 				{
 					two.UrlTitlebarText = WebBrowserWindow.Source.OriginalString;
 					two.Url = WebPageGridObjectViewModel.String2Uri(WebBrowserWindow.Source.OriginalString);

@@ -68,7 +68,7 @@ namespace SolneDor.Controls.GridObjects
             {
                 // Writes only when the address differs, so the view model is not set again to the
                 // value it already holds.
-                if (!viewModel.UrlTitlebarText.Equals(WebBrowserWindow.Source.OriginalString))
+                if (WebBrowserWindow.Source != null && !string.Equals(viewModel.UrlTitlebarText, WebBrowserWindow.Source.OriginalString))
                 {
                     viewModel.UrlTitlebarText = WebBrowserWindow.Source.OriginalString;
                     viewModel.Url = WebPageGridObjectViewModel.String2Uri(WebBrowserWindow.Source.OriginalString);
