@@ -42,6 +42,7 @@ namespace SolneDor.Controls
             _isPressed = false;
             // Releasing the button springs the knob back to 0 and clears the drag start point.
             Knob.Value = 0;
+            Value = Knob.Value;
             _startMousePoint = new Point(0, 0);
             _isFirstTime = true;
         }
