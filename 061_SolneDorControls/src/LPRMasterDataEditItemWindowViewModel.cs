@@ -847,11 +847,18 @@ namespace SolneDor.Controls
             if (CheckStorePossible(newMasterData) == SolneDor.Base.Error.OK)
             {
                 ValidationInProgress = false;
-                // onSuccess runs before the store and may already load the next queued plate.
-                // newMasterData was built beforehand, so the values stored are still the ones just
-                // validated.
-                onSuccess();
-                StoreLPRMasterDataWithoutCheck(newMasterData);
+                // The store runs before onSuccess, because onSuccess may load the next queued plate
+                // and change the mode.
+                Error storeError = StoreLPRMasterDataWithoutCheck(newMasterData);
+                if (storeError == SolneDor.Base.Error.OK)
+                {
+                    onSuccess();
+                }
+                else
+                {
+                    ShowUserWarning();
+                    onError();
+                }
             }
             else
             {
@@ -1264,6 +1271,11 @@ namespace SolneDor.Controls
             // who reviews the plate is the one recorded.
             LicensePlate.CreatedBy = InstallationManager.GetInstance().
                                        GetInstallation(InstallationID).AuthAgent.CurrentUserID;
+            // InitForAdhoc forces ADD mode before calling UpdateGui, and it rebuilds groups and
+            // headers when the installation differs. The mode of the entry is set afterwards and
+            // UpdateGui is then called again below.
+            InitForAdhoc(currentItem.Item3);
+
             if (currentItem.Item2)
             {
                 // master data already in db, edit it
@@ -1273,11 +1285,6 @@ namespace SolneDor.Controls
             {
                 CurrentMode = LPRMasterDataEditMode.ADD;
             }
-
-            // InitForAdhoc forces ADD mode before calling UpdateGui, and it rebuilds groups and
-            // headers when the installation differs. UpdateGui is then called again below.
-            InitForAdhoc(currentItem.Item3);
-
 
             UpdateGui();
 

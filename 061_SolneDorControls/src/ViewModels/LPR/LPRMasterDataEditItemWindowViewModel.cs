@@ -763,17 +763,21 @@ namespace SolneDor.Controls.ViewModels.LPR
                 return;
             }
 
-            // The data is captured from the form before onSuccess runs, because onSuccess may load
-            // the next queued plate into the same properties.
+            // The data is captured from the form and stored before onSuccess runs, because
+            // onSuccess may load the next queued plate into the same properties and change the mode.
             var newMasterData = CreateMasterDataFromProperties();
             if (CheckStorePossible(newMasterData) == Error.OK)
             {
                 ValidationInProgress = false;
-                onSuccess.Invoke();
-
-                //Blocking call that must be separated from switching to the
-                //new data model itself!
-                StoreLPRMasterDataWithoutCheck(newMasterData);
+                if (StoreLPRMasterDataWithoutCheck(newMasterData))
+                {
+                    onSuccess.Invoke();
+                }
+                else
+                {
+                    ShowUserWarning();
+                    onError.Invoke();
+                }
             }
             else
             {
@@ -834,13 +838,14 @@ namespace SolneDor.Controls.ViewModels.LPR
             }
         }
 
-        private void StoreLPRMasterDataWithoutCheck(LPRMasterData newMasterData)
+        private bool StoreLPRMasterDataWithoutCheck(LPRMasterData newMasterData)
         {
             if (CurrentMode == LPRMasterDataEditMode.ADD)
             {
                 if (RecognitionAgent.InsertLPRMasterDataWithoutCheck(newMasterData) != Error.OK)
                 {
                     Log.Warn("StoreLPRMasterData", "Failed to add data.");
+                    return false;
                 }
             }
             else
@@ -852,9 +857,11 @@ namespace SolneDor.Controls.ViewModels.LPR
                     if (RecognitionAgent.UpdateLPRMasterDataWithoutCheck(newMasterData) != Error.OK)
                     {
                         Log.Warn("StoreLPRMasterData", "Failed to update data.");
+                        return false;
                     }
                 }
             }
+            return true;
         }
 
         private void ShowUserWarning()
@@ -1122,6 +1129,8 @@ namespace SolneDor.Controls.ViewModels.LPR
             LicensePlate = item.Item1;
             // The current user is stamped as creator of the entry that is about to be shown.
             LicensePlate.CreatedBy = _installationRepository.GetInstallationFacade(_installationId).AuthAgent.CurrentUserID;
+            // InitForAdhoc forces ADD mode, so it runs before the entry's mode is set.
+            InitForAdhoc(item.Item3);
             // Item2 (isOutdated) selects EDIT for the plate, while a new plate is opened in ADD
             // mode.
             if (item.Item2)
@@ -1134,7 +1143,6 @@ namespace SolneDor.Controls.ViewModels.LPR
             }
 
 
-            InitForAdhoc(item.Item3);
             UpdateGui();
             return true;
         }
