@@ -349,6 +349,7 @@ namespace SolneDor.Controls
         /// <param name="installationID">the installationID</param>
         public void Init(Guid installationID)
         {
+            InitDone = false;
             InstallationID = installationID;
             InitModes();
             InitGroups();
