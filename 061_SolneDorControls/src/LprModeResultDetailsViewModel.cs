@@ -384,6 +384,11 @@ namespace SolneDor.Controls
 
             CurrentSelectedCamLprEventCache = new TimeInfoCache<LPREventData>();
             CurrentSelectedCamLprEventCache.SetObjects(result.ReturnValue);
+            if (LastCamToBeShown != CurrentSelectedCamID)
+            {
+                UpdateCaches(LastTimestampToShow, LastCamToBeShown);
+                return;
+            }
             ShowInfoAfterCacheUpdate(LastTimestampToShow, LastCamToBeShown);
         }
 
