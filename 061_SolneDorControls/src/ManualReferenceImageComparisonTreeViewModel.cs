@@ -76,6 +76,10 @@ namespace SolneDor.Controls
         public void SetFirstCamera()
         {
             var index = CheckedCameras.Count - 1;
+            if (index < 0)
+            {
+                return;
+            }
             CheckedCameras[index].IsSelected = true;
         }
         /// <summary>
@@ -85,7 +89,7 @@ namespace SolneDor.Controls
         public void GoPreviousCamera(object o)
         {
             var selectedCameraIndex = GetSelectedCameraIndex();
-            if (selectedCameraIndex == null)
+            if (selectedCameraIndex == null || CheckedCameras.Count == 0)
             {
                 return;
             }
