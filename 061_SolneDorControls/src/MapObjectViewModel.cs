@@ -387,6 +387,8 @@ namespace SolneDor.Controls {
             // handler does nothing.
             IconView.PreviewMouseDown -= IconView_MouseDown;
             IconView.PreviewMouseUp -= IconView_PreviewMouseUp;
+            MapObject.AlarmStateChangedEvent -= OnAlarmModeChanged;
+            MapObject.StatusChangedEvent -= OnMapObjectStatusChanged;
         }
         #endregion
 
