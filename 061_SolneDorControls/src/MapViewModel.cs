@@ -226,7 +226,31 @@ namespace SolneDor.Controls
 			}
 		}
 
-		public bool ShowCustomIcons { get; set; }
+		public static readonly DependencyProperty ShowCustomIconsProperty =
+				DependencyProperty.Register("ShowCustomIcons",
+											typeof(bool),
+											typeof(MapViewModel),
+											new UIPropertyMetadata(false,
+																	new PropertyChangedCallback(OnShowCustomIconsChanged)));
+
+		public bool ShowCustomIcons
+		{
+			get
+			{
+				return this.CheckAccess() ? (bool)GetValue(ShowCustomIconsProperty) : Dispatcher.Invoke(() => ShowCustomIcons);
+			}
+			set
+			{
+				if (this.CheckAccess())
+				{
+					SetValue(ShowCustomIconsProperty, value);
+				}
+				else
+				{
+					Dispatcher.BeginInvoke((Action)(() => { ShowCustomIcons = value; }));
+				}
+			}
+		}
 
 		private static void OnShowCustomIconsChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
 		{
@@ -1009,9 +1033,16 @@ namespace SolneDor.Controls
 
             if (LassoModeEnabled)
 			{
-				// Fewer than 3 points do not enclose an area. The points are kept and the drag
-				// stays running until more arrive.
-				if (SelectionPolylinePointCollection.Count < 3) { return; }
+				// Fewer than 3 points do not enclose an area, so the stroke is discarded and the
+				// selection ends.
+				if (SelectionPolylinePointCollection.Count < 3)
+				{
+					MapObjects.Remove(SelectionPolyLine);
+					SelectionPolylinePointCollection.Clear();
+					LastMousePositionMove = new Point(0, 0);
+					SelectionProcessRunning = false;
+					return;
+				}
 
 				MapObjects.Remove(SelectionPolyLine);
 
