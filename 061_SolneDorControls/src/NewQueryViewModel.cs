@@ -89,8 +89,8 @@ namespace SolneDor.Controls
             
 
             RecAgent = InstallationManager.GetInstance().GetInstallation(InstallationID).RecognitionAgent;
-            StartDate = DateTime.Now.AddHours(-1);
             EndDate = DateTime.Now;
+            StartDate = DateTime.Now.AddHours(-1);
             Channels = new ObservableCollection<LightweightEntity>();
            
             GetChannel();
@@ -1000,7 +1000,7 @@ namespace SolneDor.Controls
                                 {
                                     if (e.StartTime < startTimeMin || e.StartTime > TimeConversion.DateTimeToLong(nextDayMin))
                                     {
-                                        e.StartTime = startTimeMin;
+                                        e.StartTime = TimeConversion.DateTimeToLong(new DateTime(stan.Year, stan.Month, stan.Day, 0, 0, 0));
                                     }
                                 }
                                 
@@ -1300,15 +1300,15 @@ namespace SolneDor.Controls
                         {
                             testSigns.Add("AVG");
                         }
-                        if (SelectedMathSign != string.Empty)
+                        if (SelectedMathSign != string.Empty && MathSignCount != string.Empty)
                         {
-                            // For Between, the token is the sign text, the first count, " AND "
-                            // and the second count. Counts "5" and "10" give the sign text
-                            // followed by "5 AND 10".
+                            // For Between with both counts, the token is "Between ", the first
+                            // count, " AND " and the second count. Counts "5" and "10" give
+                            // "Between 5 AND 10".
                             testSigns.Add(SelectedMathSign + ToSqlNumber(MathSignCount));
-                            if (SelectedMathSign == MathSigns[MathSigns.Count - 1])
+                            if (SelectedMathSign == MathSigns[MathSigns.Count - 1] && MathSignCountBetween != "")
                             {
-                                testSigns[testSigns.Count - 1]=testSigns[testSigns.Count - 1] + " AND " + ToSqlNumber(MathSignCountBetween);
+                                testSigns[testSigns.Count - 1] = "Between " + ToSqlNumber(MathSignCount) + " AND " + ToSqlNumber(MathSignCountBetween);
                             }
                         }
                         #endregion
@@ -1330,7 +1330,11 @@ namespace SolneDor.Controls
                             }
                         }
 
-                        if (res.ReturnValue.Count() == 0)
+                        if (res.Result != Error.OK)
+                        {
+                            VmsDialogs.ShowInfo(TextResources.Resource1.CountingQuery_Error, res.Result.ToString());
+                        }
+                        else if (res.ReturnValue.Count() == 0)
                         {
                             VmsDialogs.ShowInfo(TextResources.Resource1.NewQueryViewModel_NoDataFound, string.Empty);
                         }
@@ -1579,7 +1583,7 @@ namespace SolneDor.Controls
                             }
                             else if (data.MultipleSelPeriod[j] == 3)
                             {
-                                start.Add(time.AddDays(-(Convert.ToInt32(data.MultipleSelNumber[j]) * 7) + 1));
+                                start.Add(time.AddDays(-(Convert.ToInt32(data.MultipleSelNumber[j]) * 7 + 1)));
                             }
                             else if (data.MultipleSelPeriod[j] == 4)
                             {
