@@ -420,7 +420,7 @@ namespace SolneDor.Controls
       {
         VmsDialogs.ShowInfo(Resource1.NewQueryViewModel_InvalidEnddate, string.Empty);
         // Setting EndTime re-enters ValidateEndDate through OnEndDateChanged.
-        EndTime = DateTime.Now;
+        EndTime = StartTime > DateTime.Now ? StartTime : DateTime.Now;
       }
 
       ValidateStartEndDate();
@@ -648,9 +648,9 @@ namespace SolneDor.Controls
             ChooseTemplateViewModel.Templates.Add(new CheckableViewModel<NewScenarioViewModel>(new NewScenarioViewModel(this)));
 
           // The task body marshals straight back to the UI thread with Dispatcher.Invoke, because
-          // the dependency properties read here belong to this object's thread. The task is
-          // started and not awaited, so the announcement and window close that follow may run
-          // before AddTemplateData stores the record.
+          // the dependency properties read here belong to this object's thread. The task runs
+          // synchronously, so AddTemplateData stores the record before the announcement and
+          // window close that follow.
           Task makeTemplate = new Task(() => {
 
             this.Dispatcher.Invoke(new Action(() =>
@@ -710,7 +710,7 @@ namespace SolneDor.Controls
             }));
           });
 
-          makeTemplate.Start();
+          makeTemplate.RunSynchronously();
         }
 
         // This is announced on both the edit path and the new path.
@@ -911,6 +911,8 @@ namespace SolneDor.Controls
               var ret2 = EntAgent.GetHeavyweightEntityByID<VcaApiChannelEntity>(SelectedChannel.ID);
               if (ret2.Result == Error.OK)
               {
+                Rules.Clear();
+
                 foreach (VideoAnalysisRuleGeneric tmpRule in ret2.ReturnValue.Rules)
                 {
                   Rules.Add(tmpRule);

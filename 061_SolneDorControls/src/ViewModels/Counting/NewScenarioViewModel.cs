@@ -1145,11 +1145,9 @@ namespace SolneDor.Controls.ViewModels.Counting
                             new CheckableViewModel<NewScenarioViewModel>(new NewScenarioViewModel(this)));
                     }
 
-                    // Dispatcher.Invoke from the task waits for the UI thread, and that thread is
-                    // busy running this method. The record below is therefore built and written at
-                    // the earliest once this method has returned, after the announcement and close
-                    // calls below, unless one of those pumps the dispatcher. The values read
-                    // inside are the ones the view model holds at that moment.
+                    // The task runs synchronously, and its Dispatcher.Invoke runs on this (the UI)
+                    // thread, so the record below is written before the announcement and close
+                    // calls below.
                     var task = new Task(
                         () =>
                         {
@@ -1221,7 +1219,7 @@ namespace SolneDor.Controls.ViewModels.Counting
                                     }));
                         });
 
-                    task.Start();
+                    task.RunSynchronously();
                 }
                 
                 // Runs for both edited and new entries. EntAgent must not be null here, which
