@@ -384,6 +384,8 @@ namespace SolneDor.Controls
             {
                 this.StartPatrol(_patrolOnAlarmStart.InstallationID, _patrolOnAlarmStart.EntityID);
             }
+
+            _restartPatrolAfterAlarm = false;
         }
 
         #endregion  // events handlers & callbacks
@@ -645,6 +647,12 @@ namespace SolneDor.Controls
         /// </summary>
         private void GetLightweightEntityByIDCallback(Task<LightweightEntity> task)
         {
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.Invoke((Action<Task<LightweightEntity>>)GetLightweightEntityByIDCallback, task);
+                return;
+            }
+
             if (task.Exception != null)
             {
                 Log.Info("GetLightweightEntityByIDCallback", "GetLightweightEntity threw " + task.Exception);
@@ -1024,8 +1032,8 @@ namespace SolneDor.Controls
         }
 
         /// <summary>
-        /// Adds only the patrols listed in the current user's profile. Patrols whose ID is already
-        /// in Elements are skipped.
+        /// Adds only the patrols listed in the current user's profile. Patrols whose installation
+        /// and ID are already in Elements are skipped.
         /// </summary>
         protected override void AddInstallation(Guid installationID)
         {
@@ -1039,7 +1047,7 @@ namespace SolneDor.Controls
 
             foreach (var patrol in patrols)
             {
-                if (currentUsersProfile.PatrolIDs.Contains(patrol.ID) && Elements.Find(p => p.ID == patrol.ID) == null)
+                if (currentUsersProfile.PatrolIDs.Contains(patrol.ID) && Elements.Find(p => p.ID == patrol.ID && p.InstallationID.Equals(installationID)) == null)
                 {
                     Elements.Add(new PatrolViewModel(patrol));
                 }
@@ -1121,8 +1129,11 @@ namespace SolneDor.Controls
 
             if (patrolIDsChanged)
             {
-                // The list is rebuilt from the new profile's installation only.
-                Elements.Clear();
+                // Only the new profile's installation's patrols are rebuilt.
+                foreach (var old in Elements.Where(p => p.InstallationID.Equals(newProfile.InstallationID)).ToList())
+                {
+                    Elements.Remove(old);
+                }
 
                 InstallationFacade installation = InstallationManager.GetInstance().GetInstallation(newProfile.InstallationID);
                 List<LightweightEntity> patrols = installation.EntityAgent.GetLightweightEntitiesByType(EntityType.Patrol);
