@@ -205,6 +205,11 @@ namespace SolneDor.Controls
         void RegisterTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             RegisterTimer.Enabled = false;
+            foreach (Guid installationID in new List<Guid>(SipSetting.Keys))
+            {
+                if (!PhoneLine.ContainsKey(installationID) && SipSetting[installationID].Enabled)
+                    Phone_ConnectionStateChanged(installationID, ConnectionState.DataConnected);
+            }
             foreach (KeyValuePair<Guid, IPhoneLine> kvp in PhoneLine)
             {
                 if (kvp.Value.RegState != RegState.RegistrationSucceeded)
@@ -806,6 +811,11 @@ namespace SolneDor.Controls
         /// </summary>
         private void OnIncomingCall(object sender, VoIPEventArgs<IPhoneCall> e)
         {
+            if (Call != null)
+            {
+                e.Item.Reject();
+                return;
+            }
             Call = e.Item;
             if (StatusChange != null)
                 StatusChange(CallState.Ringing);
@@ -981,8 +991,8 @@ namespace SolneDor.Controls
         /// <summary>
         /// On a lost connection the installation's line is unregistered and dropped. This handler
         /// also unsubscribes from heavyweight events for all installations, not only this one. On a
-        /// new or restored connection a fresh line is registered and replaces any old one, which is
-        /// unregistered only after the new line exists.
+        /// new or restored connection the subscription is made again, and a fresh line is registered
+        /// and replaces any old one, which is unregistered only after the new line exists.
         /// </summary>
         private void Phone_ConnectionStateChanged(Guid installationID, ConnectionState connectionState)
         {
@@ -1072,6 +1082,8 @@ namespace SolneDor.Controls
                         }
                     }
                 }
+                InstallationManager.GetInstance().HeavyweightEventReceived -= new Action<HeavyweightEvent>(Phone_HeavyweightEventReceived);
+                InstallationManager.GetInstance().HeavyweightEventReceived += new Action<HeavyweightEvent>(Phone_HeavyweightEventReceived);
                 FillDestinations();
             }
         }
