@@ -197,8 +197,8 @@ namespace SolneDor.Controls
         public void OnMouseEnter()
         {
             StrokeThickness = 3;
-            // Requires MapObjectViewModel. The parameterless constructor leaves it null.
-            if (!MapObjectViewModel.LabelAlwaysVisible)
+            // Uses MapObjectViewModel when set. The parameterless constructor leaves it null.
+            if (MapObjectViewModel != null && !MapObjectViewModel.LabelAlwaysVisible)
             {
                 MapObjectViewModel.LabelVM.Visible = true;
             }
@@ -211,7 +211,7 @@ namespace SolneDor.Controls
             {
                 StrokeThickness = 0;
             }
-            if (!MapObjectViewModel.LabelAlwaysVisible)
+            if (MapObjectViewModel != null && !MapObjectViewModel.LabelAlwaysVisible)
             {
                 MapObjectViewModel.LabelVM.Visible = false;
             }
@@ -232,8 +232,8 @@ namespace SolneDor.Controls
         }
 
         /// <summary>
-        /// Only drops the MapObjectViewModel reference. Mouse-enter and mouse-leave need it
-        /// afterwards.
+        /// Only drops the MapObjectViewModel reference. Mouse-enter and mouse-leave then skip the
+        /// label.
         /// </summary>
         public virtual void Dispose()
         {
