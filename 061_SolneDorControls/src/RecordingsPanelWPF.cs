@@ -514,7 +514,7 @@ namespace SolneDor.Controls
                             // up with stop not after start; both are skipped here.
                             if (croppedStop > croppedStart)
                             {
-                                List<AlarmRecordingInfo> alarms = r.AlarmRecordingInfos.Where(ari => ari.Start <= rangeCenter && ari.Stop >= rangeCenter);
+                                List<AlarmRecordingInfo> alarms = r.AlarmRecordingInfos.Where(ari => ari.Start <= rangeCenter && ari.Stop >= rangeCenter).ToList();
 
                                 if (alarms.Count == 0)
                                 {
