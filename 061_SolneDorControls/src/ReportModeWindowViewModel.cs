@@ -187,8 +187,9 @@ namespace SolneDor.Controls
 
         public void Dispose()
         {
-            // Only the panel view models are disposed; the HeavyweightEventReceived subscription
-            // from the constructor stays attached.
+            // The panel view models are disposed and the HeavyweightEventReceived subscription
+            // from the constructor is detached.
+            InstallationManager.GetInstance().HeavyweightEventReceived -= OnHeavyweightEventReceived;
             _queryPanelViewModels.ForEach(panel => panel.Dispose());
         }
 
@@ -758,10 +759,9 @@ namespace SolneDor.Controls
                 Templates.Sort();
                 if (selectedTemplate != null)
                 {
-                     // First throws if the previously selected template no longer exists in the
-                     // reloaded list, for example after another client deleted it; the exception
-                     // is not caught here.
-                     Templates.SelectedEntry = Templates.Elements.First(a => a.ID == selectedTemplate.ID); 
+                     // If the previously selected template no longer exists in the reloaded list,
+                     // for example after another client deleted it, the empty entry is selected.
+                     Templates.SelectedEntry = Templates.Elements.FirstOrDefault(a => a.ID == selectedTemplate.ID) ?? TemplateViewModel.EmptyTemplateViewModel; 
                 }
                 else
                 {
