@@ -35,6 +35,13 @@ namespace SolneDor.Controls
 
 		private SolneDor.Base.ResourceUsageCollector _collector;
 
+		// Running totals over every raw sample, so merged points do not change the means.
+		private long _sampleCount;
+		private double _virtualMemorySum;
+		private double _commitSizeSum;
+		private double _workingSetSum;
+		private double _threadsSum;
+
 		public ObservableCollection<Tuple<DateTime, long>> VirtualMemoryEntries { get; protected set; }
 		public ObservableCollection<Tuple<DateTime, long>> CommitSize { get; protected set; }
 		public ObservableCollection<Tuple<DateTime, long>> WorkingSet { get; protected set; }
@@ -162,6 +169,7 @@ namespace SolneDor.Controls
 			if (_collector.Entries.Count > 0)
 			{
 				DateTime now = DateTime.Now;
+				_sampleCount++;
 				Int64 value = _collector.Entries[_collector.Entries.Count - 1].VirtualMemory;
 				// Bytes to whole MB by integer division, e.g. 3,221,225,472 bytes gives 3072.
 				Int64 MBValue = value / 1048576;
@@ -175,12 +183,8 @@ namespace SolneDor.Controls
 					this.MaximumVirtualMemory = (int)MBValue;
 				}
 				// Average:
-				this.AverageVirtualEntries = 0;
-				foreach (var entry in this.VirtualMemoryEntries)
-				{
-					this.AverageVirtualEntries += entry.Item2;
-				}
-				this.AverageVirtualEntries = this.AverageVirtualEntries / this.VirtualMemoryEntries.Count;
+				_virtualMemorySum += MBValue;
+				this.AverageVirtualEntries = _virtualMemorySum / _sampleCount;
 
 				value = _collector.Entries[_collector.Entries.Count - 1].CommitSize;
 				MBValue = value / 1048576;
@@ -194,12 +198,8 @@ namespace SolneDor.Controls
 					this.MaximumCommitSize = (int)MBValue;
 				}
 				// Average:
-				this.AverageCommitSize = 0;
-				foreach (var entry in this.CommitSize)
-				{
-					this.AverageCommitSize += entry.Item2;
-				}
-				this.AverageCommitSize = this.AverageCommitSize / this.CommitSize.Count;
+				_commitSizeSum += MBValue;
+				this.AverageCommitSize = _commitSizeSum / _sampleCount;
 
 				value = _collector.Entries[_collector.Entries.Count - 1].WorkingSet;
 				MBValue = value / 1048576;
@@ -213,12 +213,8 @@ namespace SolneDor.Controls
 					this.MaximumWorkingSet = (int)MBValue;
 				}
 				// Average:
-				this.DurchschnittWorkingSet = 0;
-				foreach (var entry in this.WorkingSet)
-				{
-					this.DurchschnittWorkingSet += entry.Item2;
-				}
-				this.DurchschnittWorkingSet = this.DurchschnittWorkingSet / this.WorkingSet.Count;
+				_workingSetSum += MBValue;
+				this.DurchschnittWorkingSet = _workingSetSum / _sampleCount;
 
 				value = _collector.Entries[_collector.Entries.Count - 1].Threads;
 				this.Threads.Add(new Tuple<DateTime, Int64>(now, value));
@@ -231,12 +227,8 @@ namespace SolneDor.Controls
 					this.MaximumThreads = (int)value;
 				}
 				// Average:
-				this.AverageThreads = 0;
-				foreach (var entry in this.Threads)
-				{
-					this.AverageThreads += entry.Item2;
-				}
-				this.AverageThreads = this.AverageThreads / this.Threads.Count;
+				_threadsSum += value;
+				this.AverageThreads = _threadsSum / _sampleCount;
 
 				this.Handles.Add(new Tuple<DateTime, Int64>(now, _collector.Entries[_collector.Entries.Count - 1].Handles));
 				// combine datapoints:
