@@ -203,6 +203,14 @@ namespace SolneDor.Controls.SIP
         {
             _registerTimer.Enabled = false;
 
+            foreach (var installationID in _sipSetting.Keys.ToList())
+            {
+                if (!_phoneLine.ContainsKey(installationID))
+                {
+                    Phone_ConnectionStateChanged(installationID, ConnectionState.Connected);
+                }
+            }
+
             // Lines are re-registered only when their installation still has settings with SIP
             // enabled. Lines of disconnected installations are removed from _sipSetting and
             // skipped.
@@ -852,12 +860,13 @@ namespace SolneDor.Controls.SIP
 
         private void OnIncomingCall(object sender, VoIPEventArgs<IPhoneCall> e)
         {
-            // A second incoming call during an active one is parked in _callList, and _call is
-            // switched to the new call. HandleNextCall later replays the parked calls as new
+            // A second incoming call during an active one is parked in _callList, and _call stays
+            // on the active call. HandleNextCall later replays the parked calls as new
             // incoming calls once the current one completes.
             if (_call != null)     // If we are in a call and second call waits, second call should be answered/rejected later
             {
-                _callList.Add(_call);
+                _callList.Add(e.Item);
+                return;
             }
             _call = e.Item;
             StatusChange?.Invoke(CallState.Ringing);
@@ -1064,7 +1073,7 @@ namespace SolneDor.Controls.SIP
         {
             // On a lost connection the installation's settings and line are removed and the callee
             // list is rebuilt. The event subscription is dropped for all installations, not just
-            // this one.
+            // this one, until an installation connects again.
             if (connectionState == ConnectionState.Failed || connectionState == ConnectionState.Disconnected) // connection failed or disconnected
             {
                 if (_sipSetting.ContainsKey(installationID))
@@ -1085,6 +1094,8 @@ namespace SolneDor.Controls.SIP
 
             if (connectionState == ConnectionState.Initialized || connectionState == ConnectionState.Connected)  // initialized or connected
             {
+                _installationRepository.HeavyweightEventReceived -= Phone_HeavyweightEventReceived;
+                _installationRepository.HeavyweightEventReceived += Phone_HeavyweightEventReceived;
                 SipSettings sipSettings = ConfigurationManager.Conf.GetInstallationSettings(installationID).Sip;
                 if (sipSettings.Enabled)
                 {
@@ -1391,9 +1402,9 @@ namespace SolneDor.Controls.SIP
                     return;
                 }
 
-                // _phoneLineInformation holds the last registration state reported by any line,
-                // not necessarily the line just chosen by SetActualPhoneLine.
-                if (_phoneLineInformation != RegState.RegistrationSucceeded)
+                // The registration state of the line just chosen by SetActualPhoneLine is
+                // checked.
+                if (_actualPhoneLine.RegState != RegState.RegistrationSucceeded)
                 {
                     return;
                 }
