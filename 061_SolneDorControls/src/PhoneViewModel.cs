@@ -92,7 +92,7 @@ namespace SolneDor.Controls
 
         private static void OnMuteMicrophonePropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
         {
-            if (source is PhoneViewModel phone)
+            if (source is PhoneViewModel phone && phone.Phone != null)
             {
                 // The phone mute follows the bound value; this is reached both from the mute
                 // commands and from copying the phone's state after initialisation.
@@ -102,7 +102,7 @@ namespace SolneDor.Controls
 
         private static void OnMicrophoneVolumePropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
         {
-            if (source is PhoneViewModel phone)
+            if (source is PhoneViewModel phone && phone.Phone != null)
             {
                 // The bound value is a percent and the phone takes a fraction, e.g. 40 becomes
                 // 0.4.
@@ -136,7 +136,7 @@ namespace SolneDor.Controls
 
         private static void OnMuteSpeakerPropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
         {
-            if (source is PhoneViewModel phone)
+            if (source is PhoneViewModel phone && phone.Phone != null)
             {
                 phone.Phone.SpeakerMuted = phone.MuteSpeaker;
             }
@@ -144,7 +144,7 @@ namespace SolneDor.Controls
 
         private static void OnSpeakerVolumePropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
         {
-            if (source is PhoneViewModel phone)
+            if (source is PhoneViewModel phone && phone.Phone != null)
             {
                 // Same percent-to-fraction conversion as for the microphone, e.g. 100 becomes 1.0.
                 phone.Phone.SpeakerVolume = phone.SpeakerVolume / 100f;

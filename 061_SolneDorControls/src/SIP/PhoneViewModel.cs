@@ -217,7 +217,7 @@ namespace SolneDor.Controls.SIP
         private static void OnMuteMicrophonePropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
         {
             PhoneViewModel phoneViewModel = source as PhoneViewModel;
-            if (phoneViewModel != null)
+            if (phoneViewModel != null && phoneViewModel._phone != null)
             {
                 phoneViewModel._phone.MicrophoneMuted = phoneViewModel.MuteMicrophone;
             }
@@ -231,7 +231,7 @@ namespace SolneDor.Controls.SIP
         private static void OnMicrophoneVolumePropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
         {
             PhoneViewModel phoneViewModel = source as PhoneViewModel;
-            if (phoneViewModel != null)
+            if (phoneViewModel != null && phoneViewModel._phone != null)
             {
                 // Converts a percentage to a fraction: 75 becomes 0.75f. Dividing by 100.0f keeps
                 // the fraction, whereas integer division would give 0 for anything below 100.
@@ -247,7 +247,7 @@ namespace SolneDor.Controls.SIP
         private static void OnMuteSpeakerPropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
         {
             PhoneViewModel phoneViewModel = source as PhoneViewModel;
-            if (phoneViewModel != null)
+            if (phoneViewModel != null && phoneViewModel._phone != null)
             {
                 phoneViewModel._phone.SpeakerMuted = phoneViewModel.MuteSpeaker;
             }
@@ -261,7 +261,7 @@ namespace SolneDor.Controls.SIP
         private static void OnSpeakerVolumePropertyChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)
         {
             PhoneViewModel phoneViewModel = source as PhoneViewModel;
-            if (phoneViewModel != null)
+            if (phoneViewModel != null && phoneViewModel._phone != null)
             {
                 // Uses the same percentage-to-fraction conversion as the microphone: 40 becomes
                 // 0.4f.
