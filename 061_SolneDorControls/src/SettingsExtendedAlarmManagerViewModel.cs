@@ -173,11 +173,11 @@ namespace SolneDor.Controls
         }
 
         /// <summary>
-        /// SelectedRule is dereferenced without a check, so setting it back to null throws here.
+        /// Setting SelectedRule back to null clears RuleName, which hides the border.
         /// </summary>
         private void SelectedRuleChanged()
         {
-            this.RuleName = this.SelectedRule.RuleName;
+            this.RuleName = this.SelectedRule != null ? this.SelectedRule.RuleName : string.Empty;
         }
 
         /// <summary>
