@@ -264,20 +264,21 @@ namespace SolneDor.Controls
       }
       else
       {
-        // Children are shifted before the resize so that they keep their place relative to the
-        // fixed edges.
-        RearrangeChildren(args.HorizontalChange, args.VerticalChange, true, true);
+        // Children are shifted only when the resize is applied so that they keep their place
+        // relative to the fixed edges.
         if (CheckForChildOverlapping)
         {
           var maxWidthHeight = GetMaximumChildBounds();
           if (newWidth > maxWidthHeight.Item1)
           {
+            RearrangeChildren(args.HorizontalChange, 0, true, true);
             adornedElement.Width = newWidth;
             Canvas.SetLeft(adornedElement, tmpLeft);
           }
         }
         else
         {
+          RearrangeChildren(args.HorizontalChange, 0, true, true);
           adornedElement.Width = newWidth;
           Canvas.SetLeft(adornedElement, tmpLeft);
         }
@@ -299,12 +300,14 @@ namespace SolneDor.Controls
         var maxWidthHeight = GetMaximumChildBounds();
         if (newHeight > maxWidthHeight.Item2)
         {
+          RearrangeChildren(0, args.VerticalChange, true, true);
           adornedElement.Height = newHeight;
           Canvas.SetTop(adornedElement, tmpTop);
         }
       }
       else
       {
+        RearrangeChildren(0, args.VerticalChange, true, true);
         adornedElement.Height = newHeight;
         Canvas.SetTop(adornedElement, tmpTop);
       }
