@@ -122,9 +122,9 @@ namespace SolneDor.Controls
                 // ranges.
                 lock (States)
                 {
-                    if (States.ContainsKey(GridObject.CameraID))
+                    if (States.ContainsKey(GridObject.ID))
                     {
-                        States.Remove(GridObject.CameraID);
+                        States.Remove(GridObject.ID);
                     }
                 }
             }
@@ -573,7 +573,7 @@ namespace SolneDor.Controls
 
                         if (range.Stop < TimeConversion.MaxAsLong)
                         {
-                            SetGridObjectPlayForward(GridObject, range.Stop - 1);
+                            SetGridObjectPlayForward(GridObject, range.Stop + 1);
                         }
                         else
                         {
@@ -652,7 +652,7 @@ namespace SolneDor.Controls
 
                         if (range.Stop < TimeConversion.MaxAsLong)
                         {
-                            SetGridObjectPlayForward(GridObject, range.Stop - 1);
+                            SetGridObjectPlayForward(GridObject, range.Stop + 1);
                         }
                         else
                         {
