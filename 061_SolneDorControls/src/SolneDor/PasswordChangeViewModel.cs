@@ -126,8 +126,8 @@ namespace SolneDor
             // Passwords are trimmed, so leading and trailing spaces never become part of the
             // stored value.
             var plainPassword = this.Password.Trim();
-            // With UsePassword2 set, Password2 must be non-null or Trim throws.
-            var plainPassword2 = this.UsePassword2 ? this.Password2.Trim() : null;
+            // With UsePassword2 set, a Password2 that was never set stays null, like an empty one.
+            var plainPassword2 = this.UsePassword2 ? this.Password2?.Trim() : null;
 
             InstallationFacade installation = InstallationManager.GetInstance().GetInstallation(this._installationID);
 
