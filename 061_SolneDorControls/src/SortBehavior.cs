@@ -308,9 +308,14 @@ namespace SolneDor.Controls
                 where GetSortDirection(c).HasValue
                 select c).FirstOrDefault();
 
-            // DoSort toggles the direction, so a preset Ascending is applied as Descending.
+            // DoSort toggles the direction, so the preset is inverted first and then applied as given.
             if (column != null)
+            {
+                SetSortDirection(column, GetSortDirection(column) == ListSortDirection.Ascending
+                    ? ListSortDirection.Descending
+                    : ListSortDirection.Ascending);
                 DoSort(listView, column);
+            }
         }
 
         private static void OnColumnHeaderClick(object sender, RoutedEventArgs e)
@@ -371,7 +376,7 @@ namespace SolneDor.Controls
         private static string ResolveSortExpression(GridViewColumn column)
         {
             string sortExpression = GetSortExpression(column);
-            if (sortExpression == null)
+            if (string.IsNullOrEmpty(sortExpression))
             {
                 // A column without a plain Binding, such as one with a CellTemplate, is not
                 // sortable unless it has a SortExpression.
