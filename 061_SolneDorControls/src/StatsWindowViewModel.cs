@@ -3,6 +3,7 @@ namespace SolneDor.Controls
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
+    using System.IO;
     using System.Reflection;
     using System.Windows;
     using System.Windows.Controls;
@@ -321,7 +322,7 @@ namespace SolneDor.Controls
                 if (this.DataParser is PeopleStatsCsvParser)
                 {
                     PeopleStatsCsvParser parser = this.DataParser as PeopleStatsCsvParser;
-                    string file = @"C:\Users\jane.doe\Desktop\PeopleStats\peoplestats.txt";
+                    string file = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), "PeopleStats"), "peoplestats.txt");
                     parser.Init(file);
                     // The cast assumes GetData returns a List; a different collection type throws
                     // InvalidCastException here.
