@@ -261,9 +261,10 @@ namespace SolneDor.Controls
                     }
                 }
 
-                // Clears the whole list before adding this result, so a fetch for one installation
-                // also drops items shown from other installations.
-                this.Elements.Clear();
+                // Removes only the items of the installations in this result before adding it, so
+                // items shown from other installations stay.
+                HashSet<Guid> fetchedInstallationIDs = new HashSet<Guid>(result.ReturnValue.Select(evt => evt.InstallationID));
+                this.RemoveAll(item => fetchedInstallationIDs.Contains(item.InstallationID));
                 this.AddEvents(filteredList);
 
                 // AddEvent inserts at the front, so the result is re-sorted afterwards into
