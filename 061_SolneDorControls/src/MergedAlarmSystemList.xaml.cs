@@ -24,11 +24,12 @@ namespace SolneDor.Controls
         /// </summary>
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
+            this.MergedAlarmAndSystemEventGridView.Columns.CollectionChanged -= this.OnColumnOrderChanged;
+            this.MergedAlarmAndSystemEventGridView.Columns.CollectionChanged += this.OnColumnOrderChanged;
 
             if (!this._loadReady)
             {
                 this._loadReady = true;
-                this.MergedAlarmAndSystemEventGridView.Columns.CollectionChanged += this.OnColumnOrderChanged;
 
                 VmsMainWindowViewModel parent = this.DataContext as VmsMainWindowViewModel;
                 if (parent != null)

@@ -14,8 +14,8 @@ namespace SolneDor.Controls
     {
         private SystemEventListViewModel _viewmodel;
         /// <summary>
-        /// Loaded can fire again when the control is re-shown; this flag makes column setup and the
-        /// event subscription happen only once.
+        /// Loaded can fire again when the control is re-shown; this flag makes column setup happen
+        /// only once.
         /// </summary>
         bool _loadReady = false;
         public SystemList()
@@ -25,10 +25,11 @@ namespace SolneDor.Controls
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
+            SystemEventGridView.Columns.CollectionChanged -= OnColumnOrderChanged;
+            SystemEventGridView.Columns.CollectionChanged += OnColumnOrderChanged;
             if ( !_loadReady )
             {
                 _loadReady = true;
-                SystemEventGridView.Columns.CollectionChanged += OnColumnOrderChanged;
 
                 // Without the main window view model there are no stored orders, so the columns
                 // keep their XAML order.
