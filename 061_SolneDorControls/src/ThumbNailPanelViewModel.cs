@@ -316,6 +316,15 @@ namespace SolneDor.Controls
             long delta = this.CurrentTime - refTimestamp;
             long everyTimeStamp = this.VisibleDuration / 5;
 
+            // A jump of more than one and a half thumb intervals, more than one shift can make up, rebuilds
+            // the whole strip around the current time.
+            if (Math.Abs(delta) > everyTimeStamp * 3 / 2)
+            {
+                UpdateAllThumbs();
+                this.LeftMargin = -84;
+                delta = 0;
+            }
+
             // Once time moves more than half a thumb interval from the centre, the strip shifts by
             // one thumb, and the margin jumps so the picture stays in place.
             if (Math.Abs(delta) > everyTimeStamp / 2)
