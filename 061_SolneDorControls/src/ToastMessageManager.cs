@@ -141,14 +141,13 @@ namespace SolneDor.Controls
       double yPos = 0;
       foreach (var item in ToastMessages)
       {
-        // Each item gets the bounds shortened by the height of the item before it. The value is
-        // overwritten rather than summed, so for example heights 80 and 60 reduce the third item's
-        // bounds by 60 only.
+        // Each item gets the bounds shortened by the summed heights of the items before it, so for
+        // example heights 80 and 60 reduce the third item's bounds by 140.
         var tmWindowBounds = _currentBounds;
         tmWindowBounds.Height -= yPos;
 
         item.UpdateAnimationAttributes(tmWindowBounds);
-        yPos = item.WindowHeight;
+        yPos += item.WindowHeight;
       }
     }
 

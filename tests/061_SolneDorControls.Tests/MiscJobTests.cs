@@ -194,5 +194,32 @@ namespace SolneDor.Controls.Tests
             Assert.AreEqual(TextResources.Resource1.Common_Caption_Info, info.Caption);
             StringAssert.EndsWith("dialog_info.png", info.ImageSource);
         }
+
+        /// <summary>
+        /// Toasts open at the same time stack upwards from the bottom of the screen, each resting on the one below it.
+        /// </summary>
+        [Test]
+        public void OpenToastsStackEachAboveTheOneBelow()
+        {
+            var toasts = new[] { new ToastMessageViewModel(), new ToastMessageViewModel(), new ToastMessageViewModel() };
+            toasts[0].WindowHeight = 80;
+            toasts[1].WindowHeight = 60;
+            toasts[2].WindowHeight = 100;
+            var manager = ToastMessageManager.Instance;
+            try
+            {
+                manager.ToastMessages.AddRange(toasts);
+                manager.UpdateAnimationBounds(new System.Windows.Rect(0, 0, 1280, 1000));
+
+                // Each toast rests 5 above the top of the one below it.
+                Assert.AreEqual(1000 - 80 - 5, toasts[0].FlyInToTop);
+                Assert.AreEqual(1000 - 80 - 60 - 5, toasts[1].FlyInToTop);
+                Assert.AreEqual(1000 - 80 - 60 - 100 - 5, toasts[2].FlyInToTop);
+            }
+            finally
+            {
+                manager.Dispose();
+            }
+        }
     }
 }

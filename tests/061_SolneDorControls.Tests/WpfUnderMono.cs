@@ -52,6 +52,11 @@ namespace System.Windows
         }
     }
 
+    /// <summary>The type of a toast's custom control (061's ToastMessageViewModel).</summary>
+    public class UIElement
+    {
+    }
+
     public class FrameworkElement : System.Windows.Threading.DispatcherObject
     {
         public object DataContext { get; set; }
