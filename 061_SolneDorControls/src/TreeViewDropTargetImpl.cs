@@ -594,7 +594,9 @@ namespace SolneDor.Controls
                 else if (dragSource.IsEqualOrSubtypeOf(EntityType.VideoSource) && dropTarget.IsEqualOrSubtypeOf(EntityType.VideoServer))
                 {
                     //Move to the end of any existing Video Sources
-                    index = Enumerable.Max(dropTarget.GetPhysicalChildren().FindAll(e => e.IsEqualOrSubtypeOf(EntityType.VideoSource) && e.LogicalParentID == dropTargetViewModel.Parent.ID).ConvertAll(e => e.LogicalIndex)) + 1;
+                    var videoSourceIndexes = dropTarget.GetPhysicalChildren().FindAll(e => e.IsEqualOrSubtypeOf(EntityType.VideoSource) && e.LogicalParentID == dropTargetViewModel.Parent.ID).ConvertAll(e => e.LogicalIndex);
+                    if (videoSourceIndexes.Count > 0)
+                        index = Enumerable.Max(videoSourceIndexes) + 1;
                     entityAgent.SetTreeLocation(TreeType.Functional, dragSource.ID, newParent.ID, index);
                 }
                 else if (Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift))

@@ -327,9 +327,11 @@ namespace SolneDor.Controls.ViewModels.TreeViews
             else if (dragSource.IsEqualOrSubtypeOf(EntityType.VideoSource) && dropTarget.IsEqualOrSubtypeOf(EntityType.VideoServer))
             {
                 // Dropping a source on a video server appends it after the highest logical index
-                // among that server's sources under the same parent. Max() throws when no such
-                // source exists.
-                newIndex = dropTarget.GetPhysicalChildren().FindAll(e => e.IsEqualOrSubtypeOf(EntityType.VideoSource) && e.LogicalParentID == dropTargetViewModel.Parent.ID).ConvertAll(e => e.LogicalIndex).Max() + 1;
+                // among that server's sources under the same parent. Without such a source the
+                // calculated index is kept.
+                var videoSourceIndexes = dropTarget.GetPhysicalChildren().FindAll(e => e.IsEqualOrSubtypeOf(EntityType.VideoSource) && e.LogicalParentID == dropTargetViewModel.Parent.ID).ConvertAll(e => e.LogicalIndex);
+                if (videoSourceIndexes.Count > 0)
+                    newIndex = videoSourceIndexes.Max() + 1;
                 agent.SetTreeLocation(TreeType.Logical, dragSource.ID, newParent.ID, newIndex);
             }
 
