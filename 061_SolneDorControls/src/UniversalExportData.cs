@@ -24,10 +24,10 @@ namespace SolneDor.Controls
     public class UniversalExportData
     {
         /// <summary>
-        /// The document is created once per instance and every PDF export adds sections to it, so a
-        /// second PDF export from the same instance would also contain the first.
+        /// The document is created anew for each PDF export, so every export starts without the
+        /// sections of an earlier one.
         /// </summary>
-        private readonly Document _exportDocument = new Document();
+        private Document _exportDocument = new Document();
         private readonly string _localAppDataPath =
             Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\";
 
@@ -45,6 +45,7 @@ namespace SolneDor.Controls
         /// </summary>
         private void ExportPdfInitDocument(TableOrientation orientation)
         {
+            _exportDocument = new Document();
             _exportDocument.FootnoteLocation = FootnoteLocation.BeneathText;
             _docSection = _exportDocument.AddSection();
             _docSection.PageSetup.Orientation = orientation == TableOrientation.Portrait
@@ -100,14 +101,19 @@ namespace SolneDor.Controls
         {
             PdfDocumentRenderer pdfRenderer = new PdfDocumentRenderer(false);
             pdfRenderer.Document = _exportDocument;
-            // Rendering and saving run in their own task, so the task returned by Export can
-            // finish before the PDF file exists.
+            // Rendering and saving run in their own task, which is waited for, so the task
+            // returned by Export finishes only after the PDF file is written.
             Task.Factory.StartNew(() =>
             {
                 DelegateUtils.WaitCursor = true;
-                pdfRenderer.RenderDocument();
-
-                DelegateUtils.WaitCursor = false;
+                try
+                {
+                    pdfRenderer.RenderDocument();
+                }
+                finally
+                {
+                    DelegateUtils.WaitCursor = false;
+                }
                 try
                 {
                     // An existing file is deleted first. If it is locked, the IOException is shown
@@ -127,7 +133,7 @@ namespace SolneDor.Controls
                     string message = TextResources.Report_Error_Creating_File + "\n" + fileName;
                     VmsDialogs.ShowError(TextResources.Common_Caption_Error, message);
                 }
-            });
+            }).GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -293,9 +299,8 @@ namespace SolneDor.Controls
         /// </summary>
         private void ExportCvsTableSections(UniversalReportDataModel reportData, int tableBeginn = 0, int oldColumnIndex = 0)
         {
-            // If the first row is not a marker, this stays 0 and every data row is written as an
-            // empty line.
-            var columCount = 0;
+            // If the first row is not a marker, all columns of the report are written.
+            var columCount = reportData.ColumnsCount();
 
             DataRow firstRow = reportData.GetRow(tableBeginn);
             if (IsNewSection(firstRow))
