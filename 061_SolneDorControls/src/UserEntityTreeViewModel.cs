@@ -42,8 +42,11 @@ namespace SolneDor.Controls
         LightweightEntity lightweightEntity = InstallationManager.GetLightweightEntity(installationID, userID);
         if (lightweightEntity == null)
           return;
-        // Find returns null when the installation has no root, and reading .ID then throws.
-        long id = this.Roots.Find((Predicate<EntityTreeNodeViewModel>) (r => r.InstallationID.Equals(installationID))).ID;
+        // Find returns null when the installation has no root, and then there is nothing to rebuild.
+        EntityTreeNodeViewModel currentRoot = this.Roots.Find((Predicate<EntityTreeNodeViewModel>) (r => r.InstallationID.Equals(installationID)));
+        if (currentRoot == null)
+          return;
+        long id = currentRoot.ID;
         // The tree is rebuilt only when the user's branch differs from the current root. It is
         // removed first, then added, so the installation never has two roots.
         if (lightweightEntity.GetBranchID() == id)

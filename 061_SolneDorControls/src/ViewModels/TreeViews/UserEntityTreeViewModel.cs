@@ -51,9 +51,12 @@ namespace SolneDor.Controls.ViewModels.TreeViews
             // the tree stays as it is.
             if (InstallationManager.GetLightweightEntity(installationID, userID) != null)
             {
-                // Find throws if no root is shown for this installation, so Update assumes
-                // InstallationAdded has already run for it.
-                var oldRootID = this.Roots.Find(r => r.InstallationID.Equals(installationID)).ID;
+                // Without a root for this installation, its InstallationAdded has not run yet and
+                // there is nothing to rebuild.
+                var oldRoot = this.Roots.Find(r => r.InstallationID.Equals(installationID));
+                if (oldRoot == null)
+                    return;
+                var oldRootID = oldRoot.ID;
                 // The tree is rebuilt only when the user's branch root has moved to another
                 // entity; an unchanged root keeps the current nodes and their expansion state.
                 if (this.GetRootOfTree(installationID).GetBranchID() != oldRootID)
