@@ -85,6 +85,10 @@ namespace SolneDor.Controls
 
         private void ExtendedSearch(string searchString)
         {
+            // Nodes hidden by an earlier, narrower search are shown again so the walk reaches them.
+            EntityTreeViewModelExtensions.FindAllNodes(_treeViewModel, m => { return !m.IsVisible; }, true).
+                 ForEach(n => { n.IsVisible = true; });
+
             for (int i = 0; i < _treeViewModel.Roots.Count; i++)
             {
                 var node = _treeViewModel.Roots[i];
@@ -218,9 +222,8 @@ namespace SolneDor.Controls
                 // If current node contains search string 
                 if (ContainsText(currentNode, searchString))
                 {
-                    // The node that was just checked is passed as the old node to deselect, even
-                    // though the original selection was startNode.
-                    SelectNode(previousNode, currentNode);
+                    // The original selection, startNode, is passed as the old node to deselect.
+                    SelectNode(startNode, currentNode);
                     return;
                 }
                 else
