@@ -42,7 +42,7 @@ namespace SolneDor.Controls
 
             // If no type is checked, every group counts as selected, so an empty selection means
             // "all types" rather than none.
-            bool hasCheckedTypes = EventTypes.FindAll(e => e.IsChecked).Count > 0;
+            bool hasCheckedTypes = EventTypes.Any(e => e.IsChecked);
             foreach (EventTypeViewModel eventType in EventTypes)
             {
                 if (eventType.IsChecked || !hasCheckedTypes)
