@@ -409,6 +409,12 @@ namespace SolneDor.Controls
 
         private void DeleteSpecificGridObjectForEvent( long eventID )
         {
+            if (!this.Dispatcher.CheckAccess())
+            {
+                this.Dispatcher.Invoke(new Action<long>(DeleteSpecificGridObjectForEvent), eventID);
+                return;
+            }
+
             if( SurveillenceModeGridLayers != null &&
                 SurveillenceModeGridLayers.SelectedGridLayerViewModel != null )
             {

@@ -385,6 +385,13 @@ namespace SolneDor.Controls
 
     private void DeleteSpecificGridObjectForEvent(long eventID)
     {
+      // Alarm events arrive off the UI thread, and grid objects are view-bound.
+      if (!DelegateUtils.CheckAccess())
+      {
+        DelegateUtils.Invoke(new Action<long>(DeleteSpecificGridObjectForEvent), eventID);
+        return;
+      }
+
       if (SurveillenceModeGridLayers != null && SurveillenceModeGridLayers.SelectedGridLayerViewModel != null)
       {
         SurveillenceModeGridLayers.SelectedGridLayerViewModel.DeleteGridObjects(eventID);
