@@ -102,7 +102,12 @@ namespace SolneDor.Controls
             GridLayerViewModel gridLayerViewModel = CreateGridLayerViewModel(heavyweightEntityToSend);
             if (gridLayerViewModel != null)
             {
+                GridLayerViewModel previousVideowallLayout = SelectedVideowallLayout;
                 SelectedVideowallLayout = gridLayerViewModel;
+                if (previousVideowallLayout != null)
+                {
+                    previousVideowallLayout.Dispose();
+                }
             }
         }
 
