@@ -150,11 +150,11 @@ namespace SolneDor.Controls.ViewModels.AccessControl
 
       public static readonly DependencyProperty ValidFromProperty = DependencyProperty
          .Register("ValidFrom", typeof(DateTime), typeof(AccessControlRightsViewModel),
-                    new UIPropertyMetadata(null));
+                    new UIPropertyMetadata(default(DateTime)));
 
       public static readonly DependencyProperty ValidToProperty = DependencyProperty
          .Register("ValidTo", typeof(DateTime), typeof(AccessControlRightsViewModel),
-                    new UIPropertyMetadata(null));
+                    new UIPropertyMetadata(default(DateTime)));
 
       public static readonly DependencyProperty AlwaysValidProperty = DependencyProperty
          .Register("AlwaysValid", typeof(bool), typeof(AccessControlRightsViewModel),
@@ -563,7 +563,7 @@ namespace SolneDor.Controls.ViewModels.AccessControl
 
       /// <summary>
       /// Profiles and commands are set up before the token fields, so SelectedTokenProfile is the
-      /// first profile whatever token is passed.
+      /// first profile unless the token passed carries its own profile.
       /// </summary>
       public AccessControlTokenViewModel(
          AccessControlMasterDataItemViewModel itemEditorVm,
@@ -589,6 +589,8 @@ namespace SolneDor.Controls.ViewModels.AccessControl
          this.ValidFrom = token.ValidFrom;
          this.ValidTo = token.ValidTo;
          this.AlwaysValid = token.AlwaysValid;
+         if (token.Profile != null)
+            this.SelectedTokenProfile = token.Profile;
       }
 
       /// <summary>
