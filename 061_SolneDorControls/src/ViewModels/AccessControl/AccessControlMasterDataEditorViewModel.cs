@@ -244,6 +244,7 @@ namespace SolneDor.Controls.ViewModels.AccessControl
 			// The event is removed so this dialog's model cannot raise saves after the dialog is
 			// gone.
 			itemEditorVm.Saved -= ItemEditorVm_Saved;
+			_isNewItem = false;
 			_itemEditorViewAlreadyOpen = false;
 		}
 
