@@ -847,6 +847,10 @@ namespace SolneDor.Controls
                     erg.AlwaysValid = false;
                 }
 
+                DateTime dateOfBirth;
+                DateTime.TryParse(employee.get_Property("DateOfBirth").ToString(), out dateOfBirth);
+                erg.DateOfBirth = dateOfBirth;
+
                 int validation = -1;
                 int.TryParse(employee.get_Property("CardStatus").ToString(), out validation);
                 if(validation == 0)

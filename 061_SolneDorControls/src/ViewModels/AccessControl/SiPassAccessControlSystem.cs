@@ -874,7 +874,9 @@ namespace SolneDor.Controls.ViewModels.AccessControl
                 // 2119 gives false. Only the years are compared, so months and days are ignored.
                 result.AlwaysValid = (end.Year - start.Year) >= 100;
 
-                employee.get_Property("DateOfBirth").ToString();
+                DateTime dateOfBirth;
+                DateTime.TryParse(employee.get_Property("DateOfBirth").ToString(), out dateOfBirth);
+                result.DateOfBirth = dateOfBirth;
 
                 int cardStatus;
                 int.TryParse((employee.get_Property("CardStatus")).ToString(), out cardStatus);
