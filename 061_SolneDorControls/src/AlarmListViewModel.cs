@@ -235,9 +235,10 @@ namespace SolneDor.Controls
                 Dispatcher.BeginInvoke(new Action(() => AddInstallationCallback(task)));
                 return;
             }
-            // A failed load leaves the list unchanged.
+            // A failed load is logged and leaves the list unchanged.
             if (task.Exception != null)
             {
+                Log.Info("AddInstallationCallback", "Exception while loading triggered alarms: " + task.Exception);
                 return;
             }
             if (task.Result != null && task.Result.Result == Error.OK)

@@ -172,13 +172,10 @@ namespace SolneDor.Controls.ViewModels
 			}
 
 			// Since insertion and deletion could yield unordered lists, run updates on all elements
-			Task.Factory.StartNew(() =>
+			foreach (AlarmViewModel alarmVM in Elements.ToList())
 			{
-				foreach (AlarmViewModel alarmVM in Elements)
-				{
-					alarmVM.UpdateAll();
-				}
-			});
+				alarmVM.UpdateAll();
+			}
 		}
 
 		private void AddInstallation(Guid installationID)
@@ -200,24 +197,24 @@ namespace SolneDor.Controls.ViewModels
 				return;
 			}
 
-			// A failed load is dropped without any message or log entry.
+			// A failed load is logged and dropped.
 			if (task.Exception != null)
 			{
+				Log.Info("AddInstallationCallback", "Exception while loading triggered alarms: " + task.Exception);
 				return;
 			}
 			if (task.Result != null && task.Result.Result == SolneDor.Base.Error.OK)
 			{
-				// Alarms already in the list are skipped by EventID, so reconnecting does not add
-				// duplicates. Adding two list entries with the same EventID to this dictionary
-				// would throw.
-				var eventIdToViewModel = new Dictionary<long, AlarmViewModel>();
+				// Alarms already in the list are skipped by installation and EventID, so
+				// reconnecting does not add duplicates.
+				var eventIdToViewModel = new Dictionary<Tuple<Guid, long>, AlarmViewModel>();
 				foreach (AlarmViewModel alarmVM in Elements)
 				{
-					eventIdToViewModel.Add(alarmVM.EventID, alarmVM);
+					eventIdToViewModel[Tuple.Create(alarmVM.InstallationID, alarmVM.EventID)] = alarmVM;
 				}
 				foreach (var alarmVM in task.Result.ReturnValue)
 				{
-					if (!eventIdToViewModel.ContainsKey(alarmVM.EventID))
+					if (!eventIdToViewModel.ContainsKey(Tuple.Create(alarmVM.InstallationID, alarmVM.EventID)))
 					{
 						Elements.Add(new AlarmViewModel(alarmVM));
 					}

@@ -139,14 +139,11 @@ namespace SolneDor.Controls.ViewModels.SurveillanceMode
                 _installationStateCache.Clear();
             }
 
-            // UpdateAll runs on a worker thread while Elements may still change on the UI thread.
-            Task.Factory.StartNew(() =>
+            // UpdateAll runs here on the UI thread, where Elements is changed.
+            foreach (AlarmViewModel alarmViewModel in Elements.ToList())
             {
-                foreach (AlarmViewModel alarmViewModel in Elements)
-                {
-                    alarmViewModel.UpdateAll();
-                }
-            });
+                alarmViewModel.UpdateAll();
+            }
         }
 
         private void AddInstallation(Guid installationID)
@@ -172,21 +169,22 @@ namespace SolneDor.Controls.ViewModels.SurveillanceMode
                 return;
             }
 
-            // A failed query adds nothing and is not logged.
+            // A failed query adds nothing and is logged.
             if (task.Exception != null)
             {
+                Log.Info(nameof(AddInstallationCallback), "Exception while loading triggered alarms: " + task.Exception);
                 return;
             }
 
             if (task.Result != null && task.Result.Result == Error.OK)
             {
-                // Alarms already shown are skipped by EventID, so reloading after a reconnect does
-                // not duplicate them. ToDictionary throws if two shown alarms share an EventID.
-                Dictionary<long, AlarmViewModel> dictCurrentAlarms = Elements.ToDictionary(existingAlarm => existingAlarm.EventID);
+                // Alarms already shown are skipped by installation and EventID, so reloading after a
+                // reconnect does not duplicate them.
+                HashSet<Tuple<Guid, long>> currentAlarms = new HashSet<Tuple<Guid, long>>(Elements.Select(existingAlarm => Tuple.Create(existingAlarm.InstallationID, existingAlarm.EventID)));
 
                 foreach (TriggeredAlarm triggeredAlarm in task.Result.ReturnValue)
                 {
-                    if (!dictCurrentAlarms.ContainsKey(triggeredAlarm.EventID))
+                    if (!currentAlarms.Contains(Tuple.Create(triggeredAlarm.InstallationID, triggeredAlarm.EventID)))
                     {
                         Elements.Add(new AlarmViewModel(triggeredAlarm));
                     }
