@@ -176,10 +176,10 @@ namespace SolneDor.Controls.ViewModels
                 AlarmTriggered alarmEvent = alarm.Event as AlarmTriggered;
                 if (alarmEvent != null)
                 {
-                    // Throws if L is null, because Equals is called on it; only a non-empty value
+                    // A null L is skipped like an empty one; only a non-empty value
                     // is appended. For example, L "Gate" and trigger text "Motion" turn
                     // "Intrusion" into "Intrusion [Gate] [Motion]".
-                    if (!alarmEvent.L.Equals(string.Empty))
+                    if (!string.IsNullOrEmpty(alarmEvent.L))
                     {
                         AlarmMessage += " [" + alarmEvent.L + "]";
                     }
