@@ -804,7 +804,7 @@ namespace SolneDor.Controls.ViewModels.ArchiveMode
                     // Assumes at least one range remains after removal, which holds because this
                     // branch needs two or more ranges.
                     StartSelectedRangeTime = ranges[0].Start;
-                    StopSelectedRangeTime = ranges[0].Start;
+                    StopSelectedRangeTime = ranges[0].Stop;
                     return;
                 }
 
