@@ -38,6 +38,12 @@ namespace SolneDor.Controls.ViewModels.ArchiveMode
                     archiveMedia = new MediaSourceAgent(gridObject.Entity.InstallationID, gridObject.Entity.ID);
                 }
 
+                if (SelectedGridObject != null)
+                {
+                    SelectedGridObject.TargetTimeChanged -= OnTargetTimeChanged;
+                    ((IDisposable)SelectedGridObject).Dispose();
+                }
+
                 SelectedGridObject = new ArchiveCameraGridObject(gridObject, archiveMedia,
                     new ArchiveTimeRestrictionCheck(InstallationManager.GetLightweightEntity(gridObject.Entity.InstallationID, gridObject.Entity.ID)),
                     TimeSpan.FromSeconds(2.5).TotalMilliseconds);
