@@ -823,32 +823,35 @@ namespace SolneDor.Controls.ViewModels
             if (this.ColorViewModel.NeedsRestart)
                 restart = true;
 
-            if (conf.AnalyticsShowClassification != this.AnalyticsViewModel.ShowClassification)
+            if (this.AnalyticsViewModel != null)
             {
-                conf.AnalyticsShowClassification = this.AnalyticsViewModel.ShowClassification;
-                restart = true;
-            }
+                if (conf.AnalyticsShowClassification != this.AnalyticsViewModel.ShowClassification)
+                {
+                    conf.AnalyticsShowClassification = this.AnalyticsViewModel.ShowClassification;
+                    restart = true;
+                }
 
-            if (conf.AnalyticsShowObjectPath != this.AnalyticsViewModel.ShowObjectPath)
-            {
-                conf.AnalyticsShowObjectPath = this.AnalyticsViewModel.ShowObjectPath;
-                restart = true;
-            }
+                if (conf.AnalyticsShowObjectPath != this.AnalyticsViewModel.ShowObjectPath)
+                {
+                    conf.AnalyticsShowObjectPath = this.AnalyticsViewModel.ShowObjectPath;
+                    restart = true;
+                }
 
-            if (conf.AnalyticsShowObjects != this.AnalyticsViewModel.ShowObjects)
-            {
-                conf.AnalyticsShowObjects = this.AnalyticsViewModel.ShowObjects;
-                restart = true;
-            }
+                if (conf.AnalyticsShowObjects != this.AnalyticsViewModel.ShowObjects)
+                {
+                    conf.AnalyticsShowObjects = this.AnalyticsViewModel.ShowObjects;
+                    restart = true;
+                }
 
-            if (conf.AnalyticsShowRules != this.AnalyticsViewModel.ShowRules)
-            {
-                conf.AnalyticsShowRules = this.AnalyticsViewModel.ShowRules;
-                restart = true;
-            }
+                if (conf.AnalyticsShowRules != this.AnalyticsViewModel.ShowRules)
+                {
+                    conf.AnalyticsShowRules = this.AnalyticsViewModel.ShowRules;
+                    restart = true;
+                }
 
-            conf.AnalyticsShowDataInAllTiles = this.AnalyticsViewModel.ShowDataInAllTiles;
-            conf.MaxEventsInLpr = this.AnalyticsViewModel.MaxEventsInLpr;
+                conf.AnalyticsShowDataInAllTiles = this.AnalyticsViewModel.ShowDataInAllTiles;
+                conf.MaxEventsInLpr = this.AnalyticsViewModel.MaxEventsInLpr;
+            }
 
             conf.DeviceFinderHideServiceDialog = this.DisableServiceInfoDialogForDeviceFinder;
 
@@ -871,14 +874,14 @@ namespace SolneDor.Controls.ViewModels
             // maps to the same effective size therefore does not count as a change, and the
             // effective value is what gets saved.
             int oldConfigValueGridObjectTitlebarFontSize = GuiConstants.GetEffectiveGridObjectTitlebarFontSize(conf.GridElementTitlebarFontSize);
-            int newConfigValueGridObjectTitlebarFontSize = GuiConstants.GetEffectiveGridObjectTitlebarFontSize(GridObjectTitlebarFontSize.Value);
+            int newConfigValueGridObjectTitlebarFontSize = GuiConstants.GetEffectiveGridObjectTitlebarFontSize(GridObjectTitlebarFontSize?.Value ?? conf.GridElementTitlebarFontSize);
             if (newConfigValueGridObjectTitlebarFontSize != oldConfigValueGridObjectTitlebarFontSize)
             {
                 conf.GridElementTitlebarFontSize = newConfigValueGridObjectTitlebarFontSize;
                 restart = true;
             }
 
-            if (conf.ControlsPanelCondensedWidth != ControlsPanelCondensedWidth.Value)
+            if (ControlsPanelCondensedWidth != null && conf.ControlsPanelCondensedWidth != ControlsPanelCondensedWidth.Value)
             {
                 conf.ControlsPanelCondensedWidth = ControlsPanelCondensedWidth.Value;
                 restart = true;
