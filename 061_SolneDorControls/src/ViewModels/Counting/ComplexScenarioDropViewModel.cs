@@ -3,6 +3,7 @@ using SolneDor.ImageResources;
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 
@@ -56,8 +57,8 @@ namespace SolneDor.Controls.ViewModels.Counting
                 Height = 100,
             };
 
-            Canvas.SetLeft(image, DeleteLeft);
-            Canvas.SetBottom(image, DeleteBottom);
+            BindingOperations.SetBinding(image, Canvas.LeftProperty, new Binding("DeleteLeft") { Source = this });
+            BindingOperations.SetBinding(image, Canvas.BottomProperty, new Binding("DeleteBottom") { Source = this });
 
             // A Transparent background, unlike a null one, lets drag and drop hit-test the whole
             // canvas, not just its children.
