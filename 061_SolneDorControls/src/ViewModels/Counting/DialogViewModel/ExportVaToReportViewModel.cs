@@ -574,12 +574,12 @@ namespace SolneDor.Controls.ViewModels.Counting.DialogViewModel
 
             if (this.SelectedTimeTemplate == 0)
             {
-                if (this.SelectedIntervall == default(NewQueryViewModel.Period))
+                if (this.SelectedPeriod == 0)
                 {
                     this.EndTime = time;
                     this.StartTime = time.AddMinutes(-Convert.ToInt32(this.SelectedNumberIndex + 1));
                 }
-                else if (this.SelectedIntervall == NewQueryViewModel.Period.DAYS)
+                else if (this.SelectedPeriod == 1)
                 {
                     while (time.Minute != 0)
                     {
@@ -589,7 +589,7 @@ namespace SolneDor.Controls.ViewModels.Counting.DialogViewModel
                     this.StartTime = time.AddHours(-Convert.ToInt32(this.SelectedNumberIndex + 1));
                     this.EndTime = time;
                 }
-                else if (this.SelectedIntervall == NewQueryViewModel.Period.HOURS)
+                else if (this.SelectedPeriod == 2)
                 {
                     while (time.Minute != 0)
                     {
@@ -603,7 +603,7 @@ namespace SolneDor.Controls.ViewModels.Counting.DialogViewModel
                     this.StartTime = time.AddDays(-Convert.ToInt32(this.SelectedNumberIndex + 1));
                     this.EndTime = time;
                 }
-                else if (this.SelectedIntervall == NewQueryViewModel.Period.MINUTES)
+                else if (this.SelectedPeriod == 3)
                 {
                     while (time.Minute != 0)
                     {
@@ -621,7 +621,7 @@ namespace SolneDor.Controls.ViewModels.Counting.DialogViewModel
                     this.StartTime = time.AddDays(-(Convert.ToInt32(this.SelectedNumberIndex + 1) * 7));
                     this.EndTime = time;
                 }
-                else if (this.SelectedIntervall == NewQueryViewModel.Period.WHOLEPERIOD)
+                else if (this.SelectedPeriod == 4)
                 {
                     while (time.Minute != 0)
                     {
@@ -645,23 +645,23 @@ namespace SolneDor.Controls.ViewModels.Counting.DialogViewModel
             }
             else if (this.SelectedTimeTemplate == 1)
             {
-                if (this.SelectedIntervall == default(NewQueryViewModel.Period))
+                if (this.SelectedPeriod == 0)
                 {
                     this.StartTime = time.AddMinutes(-Convert.ToInt32(this.SelectedNumberIndex + 1));
                 }
-                else if (this.SelectedIntervall == NewQueryViewModel.Period.DAYS)
+                else if (this.SelectedPeriod == 1)
                 {
                     this.StartTime = time.AddHours(-Convert.ToInt32(this.SelectedNumberIndex + 1));
                 }
-                else if (this.SelectedIntervall == NewQueryViewModel.Period.HOURS)
+                else if (this.SelectedPeriod == 2)
                 {
                     this.StartTime = time.AddDays(-Convert.ToInt32(this.SelectedNumberIndex + 1));
                 }
-                else if (this.SelectedIntervall == NewQueryViewModel.Period.MINUTES)
+                else if (this.SelectedPeriod == 3)
                 {
                     this.StartTime = time.AddDays(-Convert.ToInt32(this.SelectedNumberIndex + 1) * 7);
                 }
-                else if (this.SelectedIntervall == NewQueryViewModel.Period.WHOLEPERIOD)
+                else if (this.SelectedPeriod == 4)
                 {
                     this.StartTime = time.AddMonths(-Convert.ToInt32(this.SelectedNumberIndex + 1));
                 }
