@@ -848,12 +848,12 @@ namespace SolneDor.Controls.ViewModels.Counting
 
         private void ValidateEndDate()
         {
-            // If the end lies before the start, the end is reset to the current time, and the
-            // change callback checks that value again.
+            // If the end lies before the start, the end is reset to the current time, or to one
+            // hour after a start in the future, and the change callback checks that value again.
             if (this.StartTime > this.EndTime)
             {
                 VmsDialogs.ShowInfo(Resource1.NewQueryViewModel_InvalidEnddate, string.Empty);
-                this.EndTime = DateTime.Now;
+                this.EndTime = this.StartTime > DateTime.Now ? this.StartTime.AddHours(1) : DateTime.Now;
             }
 
             this.ValidateStartEndDate();
@@ -1015,7 +1015,7 @@ namespace SolneDor.Controls.ViewModels.Counting
                             new CheckableViewModel<NewScenarioViewModel>(new NewScenarioViewModel(this));
                         var template = new CountingTemplates();
                         template.Average =
-                            this._chooseScenarioViewModel.Scenarios.Last().Value.AverageIsChecked;
+                            this.AverageIsChecked;
 
                         template.ChannelID = this.SelectedChannelID;
                         template.Intervall = (int)this.SelectedIntervall;
@@ -1052,7 +1052,7 @@ namespace SolneDor.Controls.ViewModels.Counting
                             new CheckableViewModel<NewScenarioViewModel>(new NewScenarioViewModel(this));
                         var template = new CountingTemplates();
                         template.Average =
-                            this._chooseTemplateViewModel.Templates.Last().Value.AverageIsChecked;
+                            this.AverageIsChecked;
 
                         // Templates are not tied to a channel or rule, so -1 is stored for both
                         // IDs.
@@ -1419,6 +1419,7 @@ namespace SolneDor.Controls.ViewModels.Counting
                 MethodResult<VcaApiChannelEntity> result =
                                 this.EntAgent.GetHeavyweightEntityByID<VcaApiChannelEntity>(this.SelectedChannel.ID);
 
+                this.Rules.Clear();
                 if (result.Result == Error.OK)
                 {
                     foreach (VideoAnalysisRule rule in result.ReturnValue.Rules)
