@@ -217,10 +217,10 @@ namespace SolneDor.Controls.ViewModels.Counting
         /// </summary>
         private void SelectedRuleChanged()
         {
-            // A null SelectedRule would throw here, since the callback dereferences it without a
-            // check; the assignment to RuleName then triggers OnRuleNameChanged, so the border
+            // A null SelectedRule clears RuleName to the empty string; the assignment to RuleName
+            // then triggers OnRuleNameChanged, so the border
             // visibility follows the rule selection.
-            RuleName = SelectedRule.RuleName;
+            RuleName = SelectedRule != null ? SelectedRule.RuleName : string.Empty;
         }
 
         /// <summary>
