@@ -23,6 +23,11 @@ namespace System.Windows.Media.Imaging
     public class BitmapImage
     {
     }
+
+    /// <summary>The bitmap of a report's chart (061's report data).</summary>
+    public class BitmapSource
+    {
+    }
 }
 
 namespace System.Windows

@@ -27,7 +27,7 @@ namespace SolneDor.Controls.ViewModels.DataExport
     /// </summary>
     public class UniversalExportData
     {
-        private readonly Document _exportDocument = new Document();
+        private Document _exportDocument = new Document();
         private readonly string _localAppDataPath = string.Concat(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "\\");
 
         private Section _docSection;
@@ -46,6 +46,8 @@ namespace SolneDor.Controls.ViewModels.DataExport
 
         private void ExportPdfInitDocument(TableOrientation orientation)
         {
+            // Each PDF export starts a new document, so it holds none of an earlier export's sections.
+            _exportDocument = new Document();
             _exportDocument.FootnoteLocation = FootnoteLocation.BottomOfPage;
             _docSection = _exportDocument.AddSection();
 
@@ -102,13 +104,24 @@ namespace SolneDor.Controls.ViewModels.DataExport
             
 
             // Rendering and saving run detached. The Task returned by Export completes once this
-            // task is started, not when the file exists. Only an IOException while saving is
-            // reported to the user.
+            // task is started, not when the file exists. A rendering failure and an IOException
+            // while saving are reported to the user.
             Task.Factory.StartNew(() =>
             {
                 DelegateUtils.WaitCursor = true;
-                pdfDoc.RenderDocument();
-                DelegateUtils.WaitCursor = false;
+                try
+                {
+                    pdfDoc.RenderDocument();
+                }
+                catch (Exception ex)
+                {
+                    VmsDialogs.ShowError(Resource1.UniversalDataExport_ErrorMessage, ex.Message);
+                    return;
+                }
+                finally
+                {
+                    DelegateUtils.WaitCursor = false;
+                }
 
                 // Save the document...
                 try
@@ -297,7 +310,7 @@ namespace SolneDor.Controls.ViewModels.DataExport
         /// </summary>
         private void ExportCvsTableSections(UniversalReportDataModel reportData, int tableBeginn = 0, int oldColumnIndex = 0)
         {
-            int maxColumn = 0;
+            int maxColumn = reportData.ColumnsCount();
             var dataRow = reportData.GetRow(tableBeginn);
             if (IsNewSection(dataRow))
             {
@@ -333,6 +346,15 @@ namespace SolneDor.Controls.ViewModels.DataExport
 
                 StringBuilderCsvExport.AppendLine(columns);
                 tableBeginn++;
+            }
+            else
+            {
+                var columns = string.Empty;
+                for (var columnIndex = 0; columnIndex < maxColumn; columnIndex++)
+                {
+                    columns = columns + (reportData.GetColumnCaption(columnIndex)) + ";";
+                }
+                StringBuilderCsvExport.AppendLine(columns);
             }
 
 
