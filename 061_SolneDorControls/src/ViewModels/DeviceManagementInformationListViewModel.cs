@@ -164,6 +164,7 @@ namespace SolneDor.Controls.ViewModels {
             // The collections are emptied immediately on the calling thread. RefreshCallback
             // refills them after the background load.
             SetEnabledFlag(false);
+            _refreshTask = null;
             Zones.Clear();
             Cameras.Clear();
             Summary.Clear();
@@ -181,6 +182,8 @@ namespace SolneDor.Controls.ViewModels {
                 });
                 // The continuation runs whether the load completed or threw.
                 task.ContinueWith(RefreshCallback);
+                _refreshTask = task;
+                _refreshEntry = entry;
                 task.Start();
             }
 
@@ -289,7 +292,8 @@ namespace SolneDor.Controls.ViewModels {
                     task);
             else
             {
-                var result = SelectedEntry.GetDatabaseInfo();
+                if (task != _refreshTask) return;
+                var result = _refreshEntry.GetDatabaseInfo();
                 if (result.Result != Error.OK)
                 {
                     _onError(result.Result);
@@ -356,6 +360,8 @@ namespace SolneDor.Controls.ViewModels {
         private readonly Action<Error> _onError;
         private readonly bool _initialized;
         CameraManagement _currentDeviceManagement;
+        private Task _refreshTask;
+        private DeviceManagementInformationViewModel _refreshEntry;
         StatisticsInfoColumnCollection statistics;
         #endregion
     }
