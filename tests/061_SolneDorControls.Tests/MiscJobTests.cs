@@ -221,5 +221,28 @@ namespace SolneDor.Controls.Tests
                 manager.Dispose();
             }
         }
+
+        /// <summary>
+        /// Recording thresholds loaded from a camera management and stored back without an edit keep their values.
+        /// </summary>
+        [Test]
+        public void ThresholdsStoredBackWithoutAnEditKeepTheirValues()
+        {
+            var stored = new CameraManagement();
+            stored.Thresholds.Enabled = true;
+            stored.Thresholds.MaximumPacketLossMilliPercentage = 1234;
+            stored.Thresholds.StandardRecordingMilliFpsDelta = 1001;
+            stored.Thresholds.AlarmRecordingMilliFpsDelta = 2500;
+            stored.Thresholds.MDBStatisticsNotificationsTimeRange = TimeRange.OneWeek.ToMilliseconds();
+            var thresholds = new SolneDor.Controls.ViewModels.DeviceManagementThresholdsViewModel();
+            thresholds.UpdateViewModel(stored);
+
+            var saved = new CameraManagement();
+            thresholds.UpdateEntity(saved);
+
+            Assert.AreEqual(1234, saved.Thresholds.MaximumPacketLossMilliPercentage);
+            Assert.AreEqual(1001, saved.Thresholds.StandardRecordingMilliFpsDelta);
+            Assert.AreEqual(2500, saved.Thresholds.AlarmRecordingMilliFpsDelta);
+        }
     }
 }

@@ -139,10 +139,10 @@ namespace SolneDor.Controls.ViewModels
             {
                 Enabled = entity.Thresholds.Enabled;
                 // Milli values are divided by 1000, so 1500 becomes 1.5.
-                MaxPacketLoss = entity.Thresholds.MaximumPacketLossMilliPercentage / 1000f;
-                StandardFpsDelta = entity.Thresholds.StandardRecordingMilliFpsDelta / 1000f;
+                MaxPacketLoss = entity.Thresholds.MaximumPacketLossMilliPercentage / 1000d;
+                StandardFpsDelta = entity.Thresholds.StandardRecordingMilliFpsDelta / 1000d;
                 StandardMaxFramesDropped = (long)entity.Thresholds.StandardRecordingMaximumFramesDropped;
-                AlarmFpsDelta = entity.Thresholds.AlarmRecordingMilliFpsDelta / 1000f;
+                AlarmFpsDelta = entity.Thresholds.AlarmRecordingMilliFpsDelta / 1000d;
                 AlarmMaxFramesDropped = (long)entity.Thresholds.AlarmRecordingMaximumFramesDropped;
 
                 var timeRanges = new ObservableCollection<TimeRangeItem>();
@@ -171,11 +171,12 @@ namespace SolneDor.Controls.ViewModels
                 throw new System.ArgumentException("entity must not be null");
 
             entity.Thresholds.Enabled = this.Enabled;
-            // The cast to int truncates toward zero, so 1.5 becomes 1500.
-            entity.Thresholds.MaximumPacketLossMilliPercentage = (int)(this.MaxPacketLoss * 1000);
-            entity.Thresholds.StandardRecordingMilliFpsDelta = (int)(this.StandardFpsDelta * 1000);
+            // Rounded to whole milli values, so 1.5 becomes 1500 and 1.001 becomes 1001 although
+            // 1.001 * 1000 is slightly below 1001 in binary floating point.
+            entity.Thresholds.MaximumPacketLossMilliPercentage = (int)System.Math.Round(this.MaxPacketLoss * 1000);
+            entity.Thresholds.StandardRecordingMilliFpsDelta = (int)System.Math.Round(this.StandardFpsDelta * 1000);
             entity.Thresholds.StandardRecordingMaximumFramesDropped = this.StandardMaxFramesDropped;
-            entity.Thresholds.AlarmRecordingMilliFpsDelta = (int)(this.AlarmFpsDelta * 1000);
+            entity.Thresholds.AlarmRecordingMilliFpsDelta = (int)System.Math.Round(this.AlarmFpsDelta * 1000);
             entity.Thresholds.AlarmRecordingMaximumFramesDropped = this.AlarmMaxFramesDropped;
             // The time range is written to the entity only, not to the client configuration it was
             // read from.
