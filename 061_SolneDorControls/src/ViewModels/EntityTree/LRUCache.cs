@@ -37,6 +37,11 @@ namespace SolneDor.Controls.ViewModels.EntityTree
         private readonly bool _disposeAfterRemovalIfPossible;
 
         /// <summary>
+        /// The last timestamp handed out, so that each new timestamp is strictly greater.
+        /// </summary>
+        private long _lastTimestamp;
+
+        /// <summary>
         /// Initializes a cache for the given maximum number of results.
         /// </summary>
         /// <param name="cacheMaximum">The maximum number of results to cache.</param>
@@ -56,9 +61,13 @@ namespace SolneDor.Controls.ViewModels.EntityTree
         /// </summary>
         protected long GetTimestamp()
         {
-            // Local time in milliseconds; entries created in the same millisecond share a
-            // timestamp, and their eviction order is then arbitrary.
-            return new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
+            // Local time in milliseconds; entries created in the same millisecond get
+            // increasing timestamps, so the newest entry always sorts first.
+            long now = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
+            if (now <= _lastTimestamp)
+                now = _lastTimestamp + 1;
+            _lastTimestamp = now;
+            return now;
         }
 
         /// <summary>
