@@ -318,14 +318,13 @@ namespace SolneDor.Controls.ViewModels.EntityTree
                 comparer = new ActivityChoiceComparer();
             if (Children.Count < 2)
                 return;
-            // The predicate looks at this node's entity through ParentNode, so both lists are
-            // either all children or empty.
+            // The predicate looks at each child's own entity, so the children are split by type.
             List<TreeNodeViewModel> videoServers =
-                    Children.FindAll(e => e.ParentNode.Entity.IsEqualOrSubtypeOf(EntityType.VIDEO_SERVER));
+                    Children.FindAll(e => e.Entity.IsEqualOrSubtypeOf(EntityType.VIDEO_SERVER));
             List<TreeNodeViewModel> cameras =
-                Children.FindAll(e => e.ParentNode.Entity.IsEqualOrSubtypeOf(EntityType.VIDEO_SOURCE));
-            // When both lists are filled, every child lands in both, and the rebuilt list holds
-            // each child twice.
+                Children.FindAll(e => e.Entity.IsEqualOrSubtypeOf(EntityType.VIDEO_SOURCE));
+            // When both lists are filled, video servers are placed before cameras, and any other
+            // children follow them.
             if (videoServers.Count > 0 && cameras.Count > 0)
             {
                 List<TreeNodeViewModel> childrenList = new List<TreeNodeViewModel>();
@@ -335,6 +334,9 @@ namespace SolneDor.Controls.ViewModels.EntityTree
                 if (cameras.Count > 1)
                     cameras.Sort((entry1, entry2) => comparer.Compare(entry1.Entity, entry2.Entity));
                 childrenList.AddRange(cameras);
+                List<TreeNodeViewModel> others = Children.Except(videoServers).Except(cameras).ToList();
+                others.Sort((entry1, entry2) => comparer.Compare(entry1.Entity, entry2.Entity));
+                childrenList.AddRange(others);
                 // Children is replaced by a new list, so references held to the old list no longer
                 // see changes.
                 Children = childrenList;
