@@ -67,5 +67,21 @@ namespace SolneDor.Controls.Tests
                 tree.Dispose();
             }
         }
+
+        [Test]
+        public void TheAlarmTreeShowsACameraOfNoDevice()
+        {
+            using (var server = Site())
+            {
+                var agent = InstallationManager.GetInstance().GetInstallationFacade(LogIn(server)).EntityAgent;
+
+                var tree = AlarmTree(agent, 70);
+
+                var loose = tree.RootNodes.Single().Children.Single();
+                Assert.AreEqual("Loose", loose.Name);
+                Assert.AreEqual("Loose motion", loose.Children.Single().Name);
+                tree.Dispose();
+            }
+        }
     }
 }

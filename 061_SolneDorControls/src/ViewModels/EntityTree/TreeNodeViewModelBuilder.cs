@@ -276,6 +276,7 @@ namespace SolneDor.Controls.ViewModels.EntityTree
         private void HandleVideoSource(TreeNodeViewModel videoSourceNode)
         {
             ILightweightEntity videoServer = videoSourceNode.Entity.GetPhysicalParentInterface();
+            if (videoServer == null) return;
 
             List<ILightweightEntity> directChildren = SafelyGetVideoSourceChildren(videoServer);
             // A server with a single camera is not shown; its triggers are hung under the video
@@ -394,8 +395,8 @@ namespace SolneDor.Controls.ViewModels.EntityTree
         }
 
         private bool HasVideoServerValidActivities(ILightweightEntity entity) {
-            // Throws if the source has no physical parent.
-            return entity.GetPhysicalParentInterface().GetLogicalChildrenInterfaces().ToList()
+            // Returns false if the source has no physical parent.
+            return entity.GetPhysicalParentInterface()?.GetLogicalChildrenInterfaces().ToList()
                        .Find(child => FilterProvider.IsValid(child)) != null;
         }
 
