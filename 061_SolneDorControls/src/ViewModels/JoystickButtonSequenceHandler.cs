@@ -118,6 +118,12 @@ namespace SolneDor.Controls.ViewModels
         /// </summary>
         private bool OpenTemporaryLayerFromButtonSequence(int dimensionID, Target target, int targetID)
         {
+            // Window and layer view models must be touched on the UI thread, so off-thread calls
+            // are marshalled there and wait for the result.
+            if (!_dispatcherWrapper.CheckAccess())
+            {
+                return (bool)_dispatcherWrapper.Invoke(new Func<int, Target, int, bool>(OpenTemporaryLayerFromButtonSequence), dimensionID, target, targetID);
+            }
             if (dimensionID > 0)
             {
                 var gridLayer = GetGridLayerEntityFromDefinitions(dimensionID);
