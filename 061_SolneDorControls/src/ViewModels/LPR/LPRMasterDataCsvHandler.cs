@@ -47,6 +47,7 @@ namespace SolneDor.Controls.ViewModels.LPR
         {
             if (InitDone == false)
             {
+                DisposeProgressBar();
                 return Error.Unknown;
             }
 
@@ -63,6 +64,8 @@ namespace SolneDor.Controls.ViewModels.LPR
                 Error err = result.Result;
                 if (err != Error.OK)
                 {
+                    writer.Close();
+                    DisposeProgressBar();
                     return err;
                 }
                 List<LPRMasterData> masterDataList = result.ReturnValue;
@@ -84,6 +87,7 @@ namespace SolneDor.Controls.ViewModels.LPR
             catch (Exception)
             {
                 Log.Error("Export", "Exception occurred during writing to file");
+                writer.Close();
                 Error err = new Error(ErrorCode.Unknown);
                 DisposeProgressBar();
                 return err;
