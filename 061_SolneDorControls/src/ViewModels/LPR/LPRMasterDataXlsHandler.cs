@@ -66,6 +66,7 @@ namespace SolneDor.Controls.ViewModels.LPR
                 object[,] items = ReadExcelFile();
                 if (items == null)
                 {
+                    DisposeProgressBar();
                     return Error.OK;
                 }
 
