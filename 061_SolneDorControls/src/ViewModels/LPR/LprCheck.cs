@@ -24,6 +24,10 @@ namespace SolneDor.Controls.ViewModels.LPR
             }
 
             var lane = entAgent.GetLightweightEntity(lprTriggerArgs.SourceID);
+            if (lane == null)
+            {
+                return false;
+            }
 
             // if we don't have a camera, we are root or on top and thus are allowed to see the result:
             var cam = cameraFinder.GetCameraForLane(lane.LogicalParentID);
