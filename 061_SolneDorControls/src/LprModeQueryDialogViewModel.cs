@@ -429,8 +429,9 @@ namespace SolneDor.Controls
                 this.Dispatcher.Invoke(new Action(InitGroups));
                 return;
             }
-            // A full rebuild drops every check mark, so group selections made before a
-            // configuration change are lost.
+            // The checked group IDs are captured before the rebuild, so a configuration change
+            // keeps the user's group selection.
+            Collection<long> oldSelection = SelectedGroups;
             this.GroupsBinding.Clear();
 
             foreach (SolneDor.BusinessLogic.LightweightEntity obj in EntAgent.GetLightweightEntitiesByType(EntityType.CoreLaneGroup))
@@ -439,7 +440,7 @@ namespace SolneDor.Controls
                 // SelectedGroups.
                 if (obj.CurrentUserHasRight(RightType.Query))
                 {
-                    QueryPanelItemViewModel item = new QueryPanelItemViewModel(obj, false);
+                    QueryPanelItemViewModel item = new QueryPanelItemViewModel(obj, oldSelection.Contains(obj.ID));
                     item.IsCheckedChanged += new QueryPanelItemViewModel.IsCheckedChangedEventHandler(GroupItem_IsCheckedChanged);
                     this.GroupsBinding.Add(item);
                 }

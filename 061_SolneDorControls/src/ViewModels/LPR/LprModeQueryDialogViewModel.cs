@@ -184,11 +184,10 @@ namespace SolneDor.Controls.ViewModels.LPR
                     // off. A null value counts as non-empty and turns it on.
                     me.FilterLicensePlateText = me.LicensePlateText != "";
                 }
-                else if (args.Property == FilterTimeRangeProperty)
+                else if (args.Property == TimeFromProperty || args.Property == TimeTillProperty)
                 {
-                    // This sets the property to the value it already holds, so no further change
-                    // is raised and the callback does not loop.
-                    me.FilterTimeRange = (bool)args.NewValue;
+                    // Changing either end of the time range turns the time-range filter on.
+                    me.FilterTimeRange = true;
                 }
             }
         }
@@ -204,6 +203,7 @@ namespace SolneDor.Controls.ViewModels.LPR
   
         public void Init(Guid installationID)
         {
+            _initDone = false;
             InstallationID = installationID;
             InitGroups();
             InitLanes();
@@ -264,8 +264,9 @@ namespace SolneDor.Controls.ViewModels.LPR
                 this.Dispatcher.Invoke(new System.Action(InitGroups));
                 return;
             }
-            // Unlike lanes, groups are rebuilt with every item unchecked, so a group event clears
-            // the group selection while FilterGroups keeps its last value.
+            // Like lanes, the checked group IDs are captured before Clear, so a reload caused by
+            // an entity event keeps the user's group selection.
+            var oldSelection = SelectedGroups.ToList();
             GroupsBinding.Clear();
             var groups = EntAgent.GetLightweightEntitiesByType(Base.EntityType.Group);
             foreach (var group in groups)
@@ -274,7 +275,7 @@ namespace SolneDor.Controls.ViewModels.LPR
                 // GroupsBinding and so can never be in SelectedGroups.
                 if (group.CurrentUserHasRight(Base.RightType.EditRight))
                 {
-                    var item = new QueryPanelItemViewModel((SolneDor.BusinessLogic.LightweightEntity)group, false);
+                    var item = new QueryPanelItemViewModel((SolneDor.BusinessLogic.LightweightEntity)group, oldSelection.Any(id => group.ID == id));
                     item.IsCheckedChanged += GroupItem_IsCheckedChanged;
                     GroupsBinding.Add(item);
                 }
