@@ -417,6 +417,12 @@ namespace SolneDor.Controls.ViewModels.LPR
             // either export them straight to CSV or re-query.
             if (data.Count > ConfigurationManager.Conf.MaxEventsInLpr)
             {
+                // Only the main thread is allowed to open up new windows
+                if (!DelegateUtils.CheckAccess())
+                {
+                    DelegateUtils.Invoke(new Action<MethodResult<IEnumerable<LPREventData>>>(FetchEventsCallback), result);
+                    return;
+                }
                 string message = string.Format(Resource1.LprModeTooManyEventsMessage1, data.Count) + Environment.NewLine;
                 string postMessage = string.Format(Resource1.LprModeTooManyEventsMessage2, ConfigurationManager.Conf.MaxEventsInLpr);
                 var dialogResult =_dialogService.ShowQuestion(message + postMessage, Resource1.LprModeTooManyEventsQuestion, false);
@@ -426,7 +432,7 @@ namespace SolneDor.Controls.ViewModels.LPR
                 if (dialogResult == VmsDialogResult.Yes && ShowExportSaveFileDialog() == true)
                 {
                     DelegateUtils.WaitCursor = true;
-                    // Synchronous export on the continuation thread. No completion message is
+                    // Synchronous export on the UI thread. No completion message is
                     // shown on this path, unlike ExportAsync.
                     ExportEvents(CreateLprModeResultItemViewModels(data));
                     DelegateUtils.WaitCursor = false;
