@@ -59,6 +59,7 @@ namespace SolneDor.Controls.ViewModels.Layers
         private object _gridObjectsLock = new object();
         protected object GridLayerLock = new object();
         protected bool DoDelayedInit;
+        private int _initGeneration;
         private DisplayMode _currentDisplayModeProperty;
         private long _formProperty;
         /// <summary>
@@ -837,6 +838,7 @@ namespace SolneDor.Controls.ViewModels.Layers
                 return (Error)DelegateUtils.Invoke(new Func<HeavyweightEntity, bool, Error>(Init), ent, suppressPlay);
             }
 
+            _initGeneration++;
             RemoveGridObjects();
             // Entity is set first because CalculateIsPredefinedLayer and IsLockedLayer both read
             // it.
@@ -890,18 +892,25 @@ namespace SolneDor.Controls.ViewModels.Layers
                 // Lazy path: entities are fetched on a pool thread under GridLayerLock and tiles
                 // are created later on the UI thread by DelayedInit, so GridObjects can still be
                 // empty when Init returns.
+                int initGeneration = _initGeneration;
                 var t0 = new Task(() =>
                 {
+                    List<HeavyweightEntity> gridObjectEntities;
                     lock (GridLayerLock)
                     {
-                        List<HeavyweightEntity> gridObjectEntities;
                         err = GetGridObjectEntities((GridLayerEntity)ent, out gridObjectEntities);
                         if (err != Error.OK)
                         {
                             Log.Error("Init", err.ToString());
                         }
-                        DelayedInit(ent, suppressPlay, gridObjectEntities);
                     }
+                    DelegateUtils.Invoke(() =>
+                    {
+                        if (initGeneration == _initGeneration)
+                        {
+                            DelayedInit(ent, suppressPlay, gridObjectEntities);
+                        }
+                    });
                 });
                 t0.Start();
             }
@@ -950,6 +959,7 @@ namespace SolneDor.Controls.ViewModels.Layers
                 return (Error)DelegateUtils.Invoke(new Func<HeavyweightEntity, long, float, Error>(Init), ent, time, playbackspeed);
             }
 
+            _initGeneration++;
             RemoveGridObjects();
             HeavyweightEntityProperty = ent;
             IsPredefinedLayer = CalculateIsPredefinedLayer();
@@ -988,18 +998,25 @@ namespace SolneDor.Controls.ViewModels.Layers
             }
             else
             {
+                int initGeneration = _initGeneration;
                 var t0 = new Task(() =>
                 {
+                    List<HeavyweightEntity> gridObjectEntities;
                     lock (GridLayerLock)
                     {
-                        List<HeavyweightEntity> gridObjectEntities;
                         err = GetGridObjectEntities((GridLayerEntity)ent, out gridObjectEntities);
                         if (err != Error.OK)
                         {
                             Log.Error("Init", err.ToString());
                         }
-                        DelayedArchiveInit(ent, gridObjectEntities, time, playbackspeed);
                     }
+                    DelegateUtils.Invoke(() =>
+                    {
+                        if (initGeneration == _initGeneration)
+                        {
+                            DelayedArchiveInit(ent, gridObjectEntities, time, playbackspeed);
+                        }
+                    });
                 });
                 t0.Start();
             }
@@ -1165,10 +1182,12 @@ namespace SolneDor.Controls.ViewModels.Layers
             }
             // Alarm-tile requests that arrived before any tile existed are applied now. The active
             // alarm is applied after them.
-            while (_alarmCamerasToShowInAlarmTiles.Count > 0)
+            var pendingAlarmTiles = _alarmCamerasToShowInAlarmTiles.Select(item => Tuple.Create(item, GridLayerEntity.GridElements[item.Item3])).ToList();
+            _alarmCamerasToShowInAlarmTiles.Clear();
+            foreach (var pending in pendingAlarmTiles)
             {
-                var item = _alarmCamerasToShowInAlarmTiles.Pop();
-                ShowEntityInAlarmTileDelayed(item.Item1, item.Item2, item.Item3, item.Item4);
+                int index = GridLayerEntity.GridElements.FindIndex(ge => ge.ColumIndex == pending.Item2.ColumIndex && ge.RowIndex == pending.Item2.RowIndex);
+                ShowEntityInAlarmTileDelayed(pending.Item1.Item1, pending.Item1.Item2, index, pending.Item1.Item4);
             }
             SetAlarmCamerasForActiveAlarm();
             return res;
@@ -1702,7 +1721,7 @@ namespace SolneDor.Controls.ViewModels.Layers
                     }
 
                     ExchangeGridObjects(targetGridObjectViewModel, oldGridObjectVm);
-                    ApplyDigitalCameraPosition(newGridElement, targetGridObjectViewModel);
+                    ApplyDigitalCameraPosition(newGridElement, oldGridObjectVm);
 
                     handledElements.Add(newGridElement);
                     handledGridObjects.Add(oldGridObjectVm);
@@ -2486,6 +2505,14 @@ namespace SolneDor.Controls.ViewModels.Layers
             newGridObject.RowIndex = newElement.RowIndex;
             newGridObject.ColumnSpan = newElement.ColumSpan;
             newGridObject.RowSpan = newElement.RowSpan;
+            newGridObject.HideButtonPanel = HideButtonPanel;
+            newGridObject.GridObject.IsSelectedChangedEvent -= Layer_OnObjSelect;
+            newGridObject.GridObject.IsSelectedChangedEvent += Layer_OnObjSelect;
+            newGridObject.SetBorderColor();
+            if (AlarmCameraIDs != null)
+            {
+                newGridObject.GridObject.SetAlarm(AlarmInstallationID, AlarmCameraIDs);
+            }
             if (GridLayerEntity.VideowallScreenModuleID > 0 && !_ignoreChanges)
             {
                 VideowallDispatcherViewModel.UpdateGridLayerEntityOnVideowall(GetGridLayerEntityWithCameraPositions());
