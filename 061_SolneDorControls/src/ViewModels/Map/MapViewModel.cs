@@ -972,6 +972,7 @@ namespace SolneDor.Controls.ViewModels.Map
       //seems to be no polygon so ignore it completely (also very important for numeric condition!!!)
       if (_selectionPolylinePointCollection.Count < 3)
       {
+        _selectionPolylinePointCollection.Clear();
         return;
       }
 
