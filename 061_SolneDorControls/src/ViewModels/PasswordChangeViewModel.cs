@@ -48,8 +48,8 @@ namespace SolneDor.Controls.ViewModels
             // Trimming happens after the whitespace check, so leading and trailing spaces are
             // never part of the password.
             var password = Password.Trim();
-            // Password2 must be non-null when UsePassword2 is set.
-            var password2 = UsePassword2 ? Password2.Trim() : null;
+            // Password2 may still be null when UsePassword2 is set.
+            var password2 = UsePassword2 ? Password2?.Trim() : null;
 
             return _installation.AuthAgent.SetPasswordWithPlainPass(_installation.AuthAgent.CurrentUserID, password, password2, _installation.Salt, true, VmsTimeout.Default);
         }
