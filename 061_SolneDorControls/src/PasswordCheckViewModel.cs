@@ -121,15 +121,15 @@ namespace SolneDor.Controls
         }
         
         /// <summary>
-        /// Both entries are trimmed before checking; Password must not be null, while a null
-        /// Password2 is passed on as null.
+        /// Both entries are trimmed before checking; a null Password or Password2 is passed on as
+        /// null.
         /// </summary>
         public Error CheckPassword()
         {
             Error result;
 
             string username = UserName;
-            string pass1 = Password.Trim();
+            string pass1 = Password?.Trim();
             string pass2 = Password2?.Trim();
 
             // Local users are checked with the plain passwords and salt through the auth agent;

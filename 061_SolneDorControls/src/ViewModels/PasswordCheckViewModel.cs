@@ -65,7 +65,7 @@ namespace SolneDor.Controls.ViewModels
     {
       Error result;
       string name = UserName;
-      string pw1 = Password.Trim();
+      string pw1 = Password?.Trim();
       string pw2 = Password2?.Trim();
       // This is the same test as in SetAuthAgent. Only system accounts pass the name and salt;
       // directory accounts are checked by the installation.
