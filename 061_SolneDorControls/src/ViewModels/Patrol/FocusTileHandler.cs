@@ -102,6 +102,11 @@ namespace SolneDor.Controls.ViewModels.Patrol
 
 		private void CloseAllFocusTilesLocal(Guid installationId)
 		{
+			if (!_dispatcherWrapper.CheckAccess())
+			{
+				_dispatcherWrapper.Invoke(new Action<Guid>(CloseAllFocusTilesLocal), installationId);
+				return;
+			}
 			IEnumerable<Tuple<IGridLayerViewModel, GridElement>> visibleFocusTiles = _focusTileRepository.GetVisibleFocusTiles();
 			foreach (Tuple<IGridLayerViewModel, GridElement> visibleFocusTile in visibleFocusTiles)
 			{
