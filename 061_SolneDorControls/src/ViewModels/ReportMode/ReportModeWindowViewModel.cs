@@ -30,6 +30,8 @@ namespace SolneDor.Controls.ViewModels.ReportMode
         // LOGGER
         private static ILogger Log = LoggerFactory.GetLogger(typeof(ReportModeWindowViewModel));
 
+        private readonly Dispatcher _dispatcher = Dispatcher.CurrentDispatcher;
+
         /// <summary>
         /// Every template is stored inside this single entity, so save and delete are
         /// read-modify-write operations on the whole set.
@@ -601,9 +603,9 @@ namespace SolneDor.Controls.ViewModels.ReportMode
 
         private void GetReportModeTemplatesCallback(Task<MethodResult<ReportModeTemplates>> task)
         {
-            if (!Dispatcher.CurrentDispatcher.CheckAccess())
+            if (!_dispatcher.CheckAccess())
             {
-                Dispatcher.CurrentDispatcher.Invoke(new Action<Task<MethodResult<ReportModeTemplates>>>(GetReportModeTemplatesCallback), task);
+                _dispatcher.Invoke(new Action<Task<MethodResult<ReportModeTemplates>>>(GetReportModeTemplatesCallback), task);
                 return;
             }
 
@@ -629,11 +631,11 @@ namespace SolneDor.Controls.ViewModels.ReportMode
                 Templates = TemplateListViewModel.CreateViewModel(templates);
                 Templates.Sort();
 
-                // The previous selection is found again by ID after the reload. First throws if
-                // that template no longer exists in the new set.
+                // The previous selection is found again by ID after the reload. If that template
+                // no longer exists in the new set, the empty entry is selected.
                 if (selectedViewModel != null)
                 {
-                    Templates.SelectedEntry = Templates.Elements.First(a => a.ID == selectedViewModel.ID);
+                    Templates.SelectedEntry = Templates.Elements.FirstOrDefault(a => a.ID == selectedViewModel.ID) ?? TemplateViewModel.EmptyTemplateViewModel;
                 }
                 else
                 {
@@ -686,7 +688,7 @@ namespace SolneDor.Controls.ViewModels.ReportMode
             Templates = TemplateListViewModel.CreateViewModel(new ReportModeTemplates());
 
             // Subscriptions to the installation manager and the application view model are made
-            // here; Dispose only disposes the panel view models.
+            // here; Dispose removes them again and disposes the panel view models.
             InstallationManager.GetInstance().HeavyweightEventReceived += OnHeavyweightEventReceived;
             ApplicationViewModel.ViewModel.PropertyChanged += ApplicationViewModelOnPropertyChanged;
             
@@ -815,6 +817,8 @@ namespace SolneDor.Controls.ViewModels.ReportMode
 
         public void Dispose()
         {
+            InstallationManager.GetInstance().HeavyweightEventReceived -= OnHeavyweightEventReceived;
+            ApplicationViewModel.ViewModel.PropertyChanged -= ApplicationViewModelOnPropertyChanged;
             _queryPanelViewModels.ForEach(panel => panel.Dispose());
         }
         #endregion
