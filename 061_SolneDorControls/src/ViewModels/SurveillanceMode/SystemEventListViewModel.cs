@@ -177,9 +177,10 @@ namespace SolneDor.Controls.ViewModels.SurveillanceMode
 				}
 			}
 
-			// Clears the whole list, not only this installation's entries, before adding the
+			// Removes only the entries of the installations that were loaded before adding the
 			// loaded events and sorting.
-			Elements.Clear();
+			var loadedInstallationIDs = new HashSet<Guid>(result.ReturnValue.Select(evt => evt.InstallationID));
+			Elements.Where(item => loadedInstallationIDs.Contains(item.InstallationID)).ToList().ForEach(item => Elements.Remove(item));
 			AddEvents(filteredResults);
 			SortElements();
 		}
