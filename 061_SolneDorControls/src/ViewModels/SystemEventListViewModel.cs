@@ -341,9 +341,10 @@ namespace SolneDor.Controls.ViewModels
                     }
                 }
 
-                // Clears everything, including events from other installations, before adding only
-                // this installation's result; the sort that follows orders the list by time again.
-                Elements.Clear();
+                // Removes only the rows of the installations in this result before adding them
+                // again; the sort that follows orders the list by time again.
+                var fetchedInstallationIDs = new HashSet<Guid>(events.ReturnValue.Select(evt => evt.InstallationID));
+                RemoveAll(item => fetchedInstallationIDs.Contains(item.InstallationID));
                 AddEvents(visibleAndCorrectEvents);
                 SortElements();
             }
