@@ -290,11 +290,12 @@ namespace SolneDor.Controls.ViewModels.TreeViews
             if (checkedModels.Count == 0) return;
 
             // Sorts by descending LogicalIndex, so the entity with the highest index comes first.
-            // The time-range check below looks only at that first entity, so a mixed selection
-            // follows the branch chosen by its type.
+            // The time-range check below looks at every checked entity, so any selection that
+            // contains a time range and no door follows the time-range branch.
             checkedModels.Sort((e1, e2) => e2.EntityModel.LogicalIndex - e1.EntityModel.LogicalIndex);
             //The timerange can not be deleted, while it is reference - this need to be checked.
-            if (checkedModels.First().EntityModel.Type == EntityType.TYPE_ENTITYTYPE_TIMERANGE)
+            if (checkedModels.Any(node => node.EntityModel.Type == EntityType.TYPE_ENTITYTYPE_TIMERANGE)
+                && !checkedModels.Any(node => node.EntityModel.Type == SolneDor.Base.EntityType.TYPE_CAC_DOOR))
             {
                 // The IDs of all checked nodes, taken before the task runs; the reference search
                 // looks for entities that point at any of them.
@@ -312,9 +313,8 @@ namespace SolneDor.Controls.ViewModels.TreeViews
                 {
                     //list of all entities, that referenece entities of type TYPE_ENTITYTYPE_TIMERANGE
                     var searchResult = new EntityReferenceSearch().GetReferences(hweEntities.Result.ReturnValue, deleteEntities.ToArray());
-                    // Deletion goes ahead when the search reports no references, and also when the
-                    // search itself fails. Only a successful search that finds references blocks
-                    // every selected time range.
+                    // Deletion goes ahead only when the search succeeds and reports no references.
+                    // References found or a failed search block every selected time range.
                     if (searchResult.Result == Error.OK && searchResult.ReturnValue.Count != 0)
                     {
                         StringBuilder message = new StringBuilder();
@@ -326,6 +326,10 @@ namespace SolneDor.Controls.ViewModels.TreeViews
                             message.Append("\n");
                         }
                         VmsDialogs.ShowInfo(VmsDialogs.OwnerWindow, Resource1.DeleteTimeRange_Message, message.ToString());
+                    }
+                    else if (searchResult.Result != Error.OK)
+                    {
+                        VmsDialogs.ShowError(string.Empty, string.Empty, searchResult.Result);
                     }
                     else
                     {
@@ -786,6 +790,7 @@ namespace SolneDor.Controls.ViewModels.TreeViews
             if (selected != null)
             {
                 LightweightEntity entity = GetSelectedLightweightEntity(selected);
+                if (entity == null) return;
                 // A keyboard button's layer is keyed by its physical parent, the keyboard, so
                 // clicking a button opens or raises its keyboard.
                 long selectedNodeID = AdaptSelectedNodeID(entity);
