@@ -658,7 +658,8 @@ namespace SolneDor.Controls.ViewModels.TreeViews
                     sortedList.AddRange(nodesInORGroup);
 
                     // Children whose logical parent is neither a Group nor an OR are not in either
-                    // block, so they are dropped from Nodes in this branch.
+                    // block, so they are kept after both blocks in their current order.
+                    sortedList.AddRange(Nodes.Where(e => !sortedList.Contains(e)).ToList());
                     Nodes.ClearAndAddRange(sortedList);
                     return;
                 }
