@@ -110,8 +110,7 @@ namespace SolneDor.Controls.ViewModels.TreeViews
                 case ConnectionState.Reconnected:
                     InstallationReconnected(installationID);
                     break;
-                // Ready is mapped to removal of the installation.
-                case ConnectionState.Ready:
+                case ConnectionState.Removed:
                     InstallationRemoved(installationID);
                     break;
             }
