@@ -126,6 +126,23 @@ namespace SolneDor.Controls.ViewModels.TreeViews
         }
 
         /// <summary>
+        /// Returns the root that follows the specified root, or null for the last root.
+        /// </summary>
+        private static EntityTreeNodeViewModel NextRoot(EntityTreeViewModel tree, EntityTreeNodeViewModel root)
+        {
+            var found = false;
+            foreach (EntityTreeNodeViewModel r in tree.Roots)
+            {
+                if (found)
+                    return r;
+                if (r == root)
+                    found = true;
+            }
+
+            return null;
+        }
+
+        /// <summary>
         /// Steps to the next node in a depth-first walk: first child if there is one, otherwise the
         /// next sibling of the node or of its nearest ancestor that has one. Returns null after the
         /// last node.
@@ -149,7 +166,7 @@ namespace SolneDor.Controls.ViewModels.TreeViews
 
             for (var current = node; current != null; current = current.Parent)
             {
-                var result = NextSibling(current);
+                var result = current.Parent != null ? NextSibling(current) : NextRoot(tree, current);
                 if (result != null)
                     return result;
             }
