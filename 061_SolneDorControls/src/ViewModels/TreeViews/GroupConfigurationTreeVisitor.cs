@@ -268,7 +268,7 @@ namespace SolneDor.Controls.ViewModels.TreeViews
         }
 
         /// <summary>
-        /// Runs on a worker task. If any entry fails, the entries whose result code is non-zero are
+        /// Runs on a worker task. If any entry fails, the entries that succeeded (code zero or above) are
         /// deleted again. On success, the id of the first entry, the first group, is returned.
         /// </summary>
         private MethodResult<long> AddGroups(List<Tuple<HeavyweightEntity, long, long, long, long>> entites)
@@ -282,7 +282,7 @@ namespace SolneDor.Controls.ViewModels.TreeViews
             var data = result.ReturnValue;
             if (data.ContainsError())
             {
-                data.Results.Where(x => x.Item2 != 0).ForEach(x => CurrentEntityAgent.DeleteEntity(x.Item1));
+                data.Results.Where(x => x.Item2 >= 0).ForEach(x => CurrentEntityAgent.DeleteEntity(x.Item1));
                 return new MethodResult<long>(result.ReturnValue.GetAnyError());
             }
 
