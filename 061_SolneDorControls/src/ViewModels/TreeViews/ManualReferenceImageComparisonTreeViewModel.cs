@@ -72,15 +72,17 @@ namespace SolneDor.Controls.ViewModels.TreeViews
         public void SetFirstCamera()
         {
             // Selects the last checked camera, because stepping forward moves toward index 0.
-            // Throws if no camera is checked.
+            // Does nothing if no camera is checked.
             int current = CheckedCameras.Count - 1;
+            if (current < 0)
+                return;
             CheckedCameras[current].IsSelected = true;
         }
 
         public void GoPreviousCamera(object o)
         {
             int? current = GetSelectedCameraIndex();
-            if (current == null)
+            if (current == null || CheckedCameras.Count == 0)
                 return;
             // Moves to a higher index and wraps to 0 after the end. With 3 cameras the order is 1
             // to 2 to 0.
