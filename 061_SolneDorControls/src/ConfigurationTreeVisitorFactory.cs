@@ -1994,12 +1994,14 @@ namespace SolneDor.Controls
                                 // For a button device, the tree shows its HW_BUTTON physical child
                                 // instead of the device itself. Deleting from the tree then starts
                                 // at the button, and OtherHardwareTreeVisitor.DeleteEntity removes
-                                // the parent device afterwards. If no physical child matches, Find
-                                // returns null, and null is yielded.
+                                // the parent device afterwards. If no physical child matches,
+                                // nothing is yielded.
                                 if (filterType.Equals(EntityType.HW_BUTTONDEVICE) || filterType.Equals(EntityType.HW_VIRTUALBUTTONDEVICE))
                                 {
                                     //The button childs needs to be deleted, otherwise the camera switch action will be deleted too when a button should be deleted
-                                    yield return hardwareDevice.GetPhysicalChildren().Find(c =>c.IsEqualOrSubtypeOf(EntityType.HW_BUTTON));
+                                    var button = hardwareDevice.GetPhysicalChildren().Find(c =>c.IsEqualOrSubtypeOf(EntityType.HW_BUTTON));
+                                    if (button != null)
+                                        yield return button;
                                     // The break stops the other filter types from yielding the
                                     // same device a second time. One device gives at most one
                                     // node, even if it matches several filters.

@@ -107,8 +107,10 @@ namespace SolneDor.Controls.ViewModels.TreeViews
                             if (type.Equals(EntityType.LPRCameraSideServer) || type.Equals(EntityType.LPRCameraDoubleSideServer))
                             {
                                 // Double-side servers also yield their single-side driver child,
-                                // or null when there is none.
-                                yield return c.GetPhysicalChildren().Find(child => child.IsEqualOrSubtypeOf(EntityType.SingleSideLPRDriver));
+                                // and nothing when there is none.
+                                var driver = c.GetPhysicalChildren().Find(child => child.IsEqualOrSubtypeOf(EntityType.SingleSideLPRDriver));
+                                if (driver != null)
+                                    yield return driver;
                             }
                             else
                             {
