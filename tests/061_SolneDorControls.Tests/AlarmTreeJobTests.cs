@@ -83,5 +83,21 @@ namespace SolneDor.Controls.Tests
                 tree.Dispose();
             }
         }
+
+        [Test]
+        public void ABranchCannotBeMovedIntoItsOwnSubBranch()
+        {
+            using (var server = Site())
+            {
+                var agent = InstallationManager.GetInstance().GetInstallationFacade(LogIn(server)).EntityAgent;
+                var north = agent.GetLightweightEntity(80);
+                var northYard = agent.GetLightweightEntity(81);
+
+                var dropTarget = new TreeViewDropTargetImpl();
+
+                Assert.IsFalse(dropTarget.IsDroppable(north, northYard));
+                Assert.IsTrue(dropTarget.IsDroppable(northYard, north));
+            }
+        }
     }
 }

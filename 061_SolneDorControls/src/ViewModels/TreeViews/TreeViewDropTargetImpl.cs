@@ -53,7 +53,8 @@ namespace SolneDor.Controls.ViewModels.TreeViews
             var isPath = dragSource.Type == EntityType.Path && dropTarget.Type == EntityType.Path;
             var isLocalSystemBranch = dragSource.Type == EntityType.LocalSystemBranch && dropTarget.Type == EntityType.LocalSystemBranch;
             var isBranchToLocalSystemBranch = dragSource.Type == EntityType.Branch && dropTarget.Type == EntityType.LocalSystemBranch;
-            return isPath || isLocalSystemBranch || isBranchToLocalSystemBranch;
+            var isBranch = dragSource.Type == EntityType.Branch && dropTarget.Type == EntityType.Branch;
+            return isPath || isLocalSystemBranch || isBranchToLocalSystemBranch || isBranch;
         }
 
         /// <summary>
@@ -68,8 +69,8 @@ namespace SolneDor.Controls.ViewModels.TreeViews
                 return false;
             }
 
-            // The ancestor walk runs only for path-to-path, branch-to-local-system-branch and
-            // local-system-branch-to-local-system-branch moves. These are the moves where the
+            // The ancestor walk runs only for path-to-path, branch-to-branch, branch-to-local-system-branch
+            // and local-system-branch-to-local-system-branch moves. These are the moves where the
             // target can lie inside the source.
             if (MustCheckForRecursiveMove(dragSource, dropTarget) && IsRecursiveMove(dragSource, dropTarget))
             {
