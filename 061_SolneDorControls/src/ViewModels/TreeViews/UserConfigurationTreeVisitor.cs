@@ -33,11 +33,11 @@ namespace SolneDor.Controls.ViewModels.TreeViews
 
         public override bool IsFlat { get => true; }
         /// <summary>
-        /// Create, delete and copy only need UserRead, while drag and drop needs UserWrite.
+        /// Create, delete, copy and drag and drop all need UserWrite.
         /// </summary>
-        public override bool IsCreateEnabled { get => EntityRightCombinationValid(RightType.UserRead) && CurrentUserHasRight(RightType.UserRead); }
-        public override bool IsDeleteEnabled { get => EntityRightCombinationValid(RightType.UserRead) && CurrentUserHasRight(RightType.UserRead); }
-        public override bool IsCopyEnabled { get => EntityRightCombinationValid(RightType.UserRead) && CurrentUserHasRight(RightType.UserRead); }
+        public override bool IsCreateEnabled { get => EntityRightCombinationValid(RightType.UserWrite) && CurrentUserHasRight(RightType.UserWrite); }
+        public override bool IsDeleteEnabled { get => EntityRightCombinationValid(RightType.UserWrite) && CurrentUserHasRight(RightType.UserWrite); }
+        public override bool IsCopyEnabled { get => EntityRightCombinationValid(RightType.UserWrite) && CurrentUserHasRight(RightType.UserWrite); }
         /// <summary>
         /// Multi-selection is off, so delete and copy always act on one user at a time.
         /// </summary>
