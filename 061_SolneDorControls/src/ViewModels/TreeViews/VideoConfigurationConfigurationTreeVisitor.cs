@@ -19,9 +19,9 @@ namespace SolneDor.Controls.ViewModels.TreeViews
     internal class VideoConfigurationConfigurationTreeVisitor : DefaultConfigurationTreeVisitor
     {
         public override bool IsFlat { get => false; }
-        public override bool IsCreateEnabled { get => EntityRightCombinationValid(RightType.VideoServerRead) && CurrentUserHasRight(RightType.VideoServerRead); }
-        public override bool IsDeleteEnabled { get => EntityRightCombinationValid(RightType.VideoServerRead) && CurrentUserHasRight(RightType.VideoServerRead); }
-        public override bool IsCopyEnabled { get => EntityRightCombinationValid(RightType.VideoServerRead) && CurrentUserHasRight(RightType.VideoServerRead); }
+        public override bool IsCreateEnabled { get => EntityRightCombinationValid(RightType.VideoServerWrite) && CurrentUserHasRight(RightType.VideoServerWrite); }
+        public override bool IsDeleteEnabled { get => EntityRightCombinationValid(RightType.VideoServerWrite) && CurrentUserHasRight(RightType.VideoServerWrite); }
+        public override bool IsCopyEnabled { get => EntityRightCombinationValid(RightType.VideoServerWrite) && CurrentUserHasRight(RightType.VideoServerWrite); }
         public override bool IsMultiEnabled { get => true; }
         public override bool IsDragDropEnabled { get => EntityRightCombinationValid(RightType.VideoServerWrite) && CurrentUserHasRight(RightType.VideoServerWrite); }
 
@@ -162,7 +162,7 @@ namespace SolneDor.Controls.ViewModels.TreeViews
                             var msg = string.Format(Resource1.WarningDeleteEntityAndParentMsg, entity.LocalizedName);
 
                             var neverShowAgainText = Resource1.Common_NeverShowAgain;
-                            // The checkbox starts out as AskDelete, which is always true here, and
+                            // The dialog shows its checkbox unchecked and only hands back its state;
                             // a checked box then turns the prompt off.
                             var checkBoxChecked = SolneDor.Base.Configuration.ConfigurationManager.Conf.AskDelete;
 
