@@ -58,8 +58,8 @@ namespace SolneDor.Controls.ViewModels
 
         /// <summary>
         /// While an installation is disconnecting it is left out of the refresh so it no longer
-        /// shows as available. The listed states cause no refresh; only states not named here
-        /// refresh with all installations.
+        /// shows as available. Connected and synced states, and states not named here, refresh
+        /// with all installations; the other listed states cause no refresh.
         /// </summary>
         private void OnConnectionStateChanged(Guid installationId, ConnectionState newState)
         {
@@ -68,12 +68,14 @@ namespace SolneDor.Controls.ViewModels
                 case ConnectionState.Disconnecting:
                     Update(_installationRepository.GetInstallationIDs().Where(id => id != installationId));
                     break;
+                case ConnectionState.Connected:
+                case ConnectionState.Synced:
+                    Update(_installationRepository.GetInstallationIDs());
+                    break;
                 case ConnectionState.Disconnected:
                 case ConnectionState.Initializing:
                 case ConnectionState.Connecting:
-                case ConnectionState.Connected:
                 case ConnectionState.Syncing:
-                case ConnectionState.Synced:
                     break;
                 default:
                     Update(_installationRepository.GetInstallationIDs());
