@@ -361,7 +361,7 @@ namespace SolneDor.Controls
       }
 
       // Fill free cells
-      while (col <= _columns)
+      while (col < _columns)
       {
         gridlayer.DeleteGridObject(row * _columns + col);
         col++;
