@@ -731,7 +731,7 @@ namespace SolneDor.Controls
         {
             if (interval.TotalSeconds > -1)
             {
-                var timer = new Timer(interval.TotalMilliseconds);
+                var timer = new Timer(Math.Max(1, interval.TotalMilliseconds));
                 void TimerElapsed(object s, ElapsedEventArgs e) => OnTimerElapsed(s, e, window);
                 timer.Elapsed += TimerElapsed;
                 timer.Start();
