@@ -325,12 +325,12 @@ namespace SolneDor.Controls {
                     break;
 
                 case VmsDialogButtons.YES_NO_CANCEL_IGNORE: 
-                    CancelCaption = Resource1.ButtonCancel;
+                    CancelCommandCaption = Resource1.ButtonCancel;
                     CancelCommandVisible = true;
                     break;
 
                 case VmsDialogButtons.DISAGREE:
-                    DisagreeCaption = Resource1.ButtonNo; 
+                    DisagreeCommandCaption = Resource1.ButtonNo; 
                     DisagreeCommandVisible = true;
                     break;
 
@@ -381,7 +381,8 @@ namespace SolneDor.Controls {
         /// sets leave Result unchanged.
         /// </summary>
         private void DisagreeCommandHandler() {
-            if (_currentButtons == VmsDialogButtons.YES_NO ||
+            if (_currentButtons == VmsDialogButtons.DISAGREE ||
+                _currentButtons == VmsDialogButtons.YES_NO ||
                 _currentButtons == VmsDialogButtons.YES_NO_CANCEL) {
                 Result = VmsDialogResult.NO;
             } else if (_currentButtons == VmsDialogButtons.RETRY ||

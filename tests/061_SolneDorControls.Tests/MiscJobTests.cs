@@ -244,5 +244,18 @@ namespace SolneDor.Controls.Tests
             Assert.AreEqual(1001, saved.Thresholds.StandardRecordingMilliFpsDelta);
             Assert.AreEqual(2500, saved.Thresholds.AlarmRecordingMilliFpsDelta);
         }
+
+        /// <summary>
+        /// A box whose only button is No shows that button's caption and answers No when it is pressed.
+        /// </summary>
+        [Test]
+        public void ABoxWithOnlyTheNoButtonLabelsItAndAnswersNo()
+        {
+            var dialog = new VmsDialogViewModel(string.Empty, "Keep the recording?", string.Empty, string.Empty, VmsDialogButtons.DISAGREE, VmsDialogImage.Question);
+            Assert.IsTrue(dialog.DisagreeCommandVisible);
+            Assert.AreEqual(TextResources.Resource1.ButtonNo, dialog.DisagreeCommandCaption);
+            dialog.DisagreeCommand.Execute(null);
+            Assert.AreEqual(VmsDialogResult.NO, dialog.Result);
+        }
     }
 }
