@@ -217,7 +217,14 @@ namespace SolneDor.Controls
 
                 StartTasks(sequence);
 
-                Task.WaitAll(sequence);
+                try
+                {
+                    Task.WaitAll(sequence);
+                }
+                catch (AggregateException ex)
+                {
+                    Log.Info("Query", ex.Flatten().ToString());
+                }
 
                 SetProgress(currentTaskIndex);
             }
@@ -299,9 +306,9 @@ namespace SolneDor.Controls
 
             foreach (Tuple<string, Task<MethodResult<List<WriteProtection>>>> tuple in tasks)
             {
-                // A task that threw also counts as completed, and reading its Result would rethrow
-                // here on the UI thread.
-                if (tuple.Item2.IsCompleted)
+                // Only tasks that ran to completion are read; a task that threw would rethrow its
+                // exception here on the UI thread when its Result is read.
+                if (tuple.Item2.Status == TaskStatus.RanToCompletion)
                 {
                     MethodResult<List<WriteProtection>> methodResult = tuple.Item2.Result;
 
@@ -316,6 +323,10 @@ namespace SolneDor.Controls
                     {   
                         cumulatedErrors.Add(new Tuple<string,Error>(tuple.Item1, methodResult.Result));
                     }
+                }
+                else if (tuple.Item2.IsFaulted)
+                {
+                    cumulatedErrors.Add(new Tuple<string, Error>(tuple.Item1, Error.Unknown));
                 }
             }
 

@@ -166,7 +166,14 @@ namespace SolneDor.Controls.ViewModels
             {
                 var taskSequence = GetTaskSequence(tasks, maxTasks, ref currentIndex);
                 StartTasks(taskSequence);
-                Task.WaitAll(taskSequence.Cast<Task>().ToArray());
+                try
+                {
+                    Task.WaitAll(taskSequence.Cast<Task>().ToArray());
+                }
+                catch (AggregateException ex)
+                {
+                    Log.Info("Query", ex.Flatten().ToString());
+                }
 
                 // Progress counts queried cameras, so it rises by a whole batch at a time.
                 SetProgress(currentIndex);
@@ -247,9 +254,10 @@ namespace SolneDor.Controls.ViewModels
             var result = new List<Tuple<string, Error>>();
             foreach (var task in tasks)
             {
-                // Tasks never started after a cancel are not completed and are skipped here,
-                // neither adding results nor reporting errors.
-                if (task.Item2.IsCompleted)
+                // Tasks never started after a cancel are skipped here, neither adding results nor
+                // reporting errors; a task that threw is reported as an error, since reading its
+                // Result would rethrow.
+                if (task.Item2.Status == TaskStatus.RanToCompletion)
                 {
                     var methodResult = task.Item2.Result;
                     if (methodResult.Result == Error.OK)
@@ -263,6 +271,10 @@ namespace SolneDor.Controls.ViewModels
                     {
                         result.Add(new Tuple<string, Error>(task.Item1, methodResult.Result));
                     }
+                }
+                else if (task.Item2.IsFaulted)
+                {
+                    result.Add(new Tuple<string, Error>(task.Item1, Error.Unknown));
                 }
             }
 
