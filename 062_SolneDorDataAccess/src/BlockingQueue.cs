@@ -142,7 +142,9 @@ namespace SolneDor.DataAccess
                 {
                     // Wait releases the lock and reacquires it before returning; true means a
                     // pulse arrived before the timeout.
-                    if (Monitor.Wait(SyncRoot, millisecondsTimeout))
+                    int start = Environment.TickCount;
+                    while (_buffer.Count == 0 && Monitor.Wait(SyncRoot, RemainingTimeout(start, millisecondsTimeout))) { }
+                    if (_buffer.Count > 0)
                     {
                         try
                         {
@@ -169,6 +171,14 @@ namespace SolneDor.DataAccess
 
                 return false;
             }
+        }
+
+        private static int RemainingTimeout(int start, int millisecondsTimeout)
+        {
+            if (millisecondsTimeout == Timeout.Infinite)
+                return Timeout.Infinite;
+            int elapsed = Environment.TickCount - start;
+            return elapsed >= millisecondsTimeout ? 0 : millisecondsTimeout - elapsed;
         }
 
         /// <summary>

@@ -206,5 +206,25 @@ namespace SolneDor.DataAccess.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// The queue the client sends requests from: an entry wakes every waiting consumer, and
+        /// one that finds it taken keeps waiting for the next.
+        /// </summary>
+        [Test]
+        public void EveryWaitingConsumerGetsAnEntry()
+        {
+            var queue = new BlockingQueue<string>();
+            var taken = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            var consumers = Enumerable.Range(0, 2).Select(_ => new Thread(() => taken.Enqueue(queue.Dequeue()))).ToList();
+            consumers.ForEach(consumer => consumer.Start());
+            Thread.Sleep(300);
+            queue.Enqueue("first");
+            Thread.Sleep(300);
+            queue.Enqueue("second");
+            consumers.ForEach(consumer => Assert.IsTrue(consumer.Join(5000)));
+            CollectionAssert.AreEquivalent(new[] { "first", "second" }, taken);
+        }
+
     }
 }
