@@ -442,7 +442,15 @@ namespace SolneDor.DataAccess
 
         public bool SetPass(string pass)
         {
-            byte[] test = Cryptography.Decrypt(EncryptedHash, pass);
+            byte[] test;
+            try
+            {
+                test = Cryptography.Decrypt(EncryptedHash, pass);
+            }
+            catch (CryptographicException)
+            {
+                return false;
+            }
 
             if (test.Length != Hash.Length)
                 return false;
