@@ -29,7 +29,7 @@ namespace SolneDor.DataAccess
         }
         public override string ToString()
         {
-            return string.Format("GenericDVRGetInputStatesRsp with {0} ", IOStates.Length + " IoStates");
+            return string.Format("GenericDVRGetInputStatesRsp with {0} ", (IOStates == null ? 0 : IOStates.Length) + " IoStates");
         }
 
         public override GObject ToGObject()
