@@ -24,7 +24,15 @@ namespace SolneDor.DataAccess.ImageExport
 
         public bool SetPass(string pass)
         {
-            var calculatedHash = Cryptography.Decrypt(EncryptedHash, pass);
+            byte[] calculatedHash;
+            try
+            {
+                calculatedHash = Cryptography.Decrypt(EncryptedHash, pass);
+            }
+            catch (System.Security.Cryptography.CryptographicException)
+            {
+                return false;
+            }
             if (calculatedHash.Length != Hash.Length)
             {
                 return false;
