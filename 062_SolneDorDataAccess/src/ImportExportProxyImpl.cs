@@ -344,11 +344,11 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 		{
 			address = GetAddress(addressFamily);
 		}
-		// If no address of that family resolves, this returns without throwing, so the caller
-		// still counts the attempt as opened.
+		// If no address of that family resolves, this throws, so the caller counts the attempt as
+		// failed.
 		if (address == null)
 		{
-			return;
+			throw new SocketException((int)SocketError.HostNotFound);
 		}
 		EndPoint remoteEndPoint = new IPEndPoint(address, Port);
 		Socket socket = new Socket(addressFamily, SocketType.Stream, ProtocolType.Tcp);
