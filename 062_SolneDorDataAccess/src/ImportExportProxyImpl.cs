@@ -425,8 +425,13 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 				return;
 			}
 			DownloadFile(exportFileInfo);
-			// The file is marked processed even when the body read ended early; a read failure
-			// only shows in the error field.
+			// A body that failed or ended early aborts the whole download and deletes what was
+			// written.
+			if (_manualExportDownloadError != Error.OK)
+			{
+				CleanUp();
+				return;
+			}
 			exportFileInfo.Processed = true;
 			if (!_manualExportDownloadExportInfo.AllFilesProcessed)
 			{
@@ -493,6 +498,10 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 				{
 					break;
 				}
+			}
+			if (num < exportFileInfo.Length)
+			{
+				throw new IOException("Stream ended before the whole file was received: " + fileInfo.FullName);
 			}
 		}
 		catch (Exception)

@@ -386,7 +386,7 @@ namespace SolneDor.DataAccess
             if (hostAddress == null)
             {
                 // host not found
-                return;
+                throw new SocketException((int)SocketError.HostNotFound);
             }
 
             // connect with host and port
@@ -489,6 +489,11 @@ namespace SolneDor.DataAccess
                     if (exportfileinfo != null && IsInsideFolder(_manualExportDownloadExportInfo.LocalFullPath, exportfileinfo.FullName))
                     {
                         DownloadFile(exportfileinfo);
+                        if (_manualExportDownloadError != Error.OK)
+                        {
+                            CleanUp();
+                            return;
+                        }
 
                         // Set after DownloadFile returns, so AllFilesProcessed becomes true only
                         // once the last file's read loop has ended.
@@ -596,6 +601,10 @@ namespace SolneDor.DataAccess
                         CleanUp();
                         break;
                     }
+                }
+                if (totalbytesread < exportfileinfo.Length && !_manualExportDownloadEndDownload)
+                {
+                    throw new IOException("Stream ended before the whole file was received: " + fileinfo.FullName);
                 }
             }
             catch (Exception)
