@@ -226,5 +226,14 @@ namespace SolneDor.DataAccess.Tests
             CollectionAssert.AreEquivalent(new[] { "first", "second" }, taken);
         }
 
+        [Test]
+        public void ATriggeredActionCarriesItsData()
+        {
+            var sent = new SolneDor.DataAccess.Srpc.Requests.TriggerActionReq { ClientID = 3, ActionID = 9, Data = new byte[] { 1, 2, 3 } };
+            var wire = ByteArraySerializer.ByteArrayToGObject(ByteArraySerializer.GObjectToByteArray(sent.ToGObject()));
+            var received = SolneDor.DataAccess.Srpc.Requests.TriggerActionReq.FromGObject(wire);
+            Assert.AreEqual(9, received.ActionID);
+            CollectionAssert.AreEqual(sent.Data, received.Data);
+        }
     }
 }

@@ -77,9 +77,15 @@ namespace SolneDor.DataAccess.Srpc.Requests
             obj.AddChild(new GObject("alarmszenario", this.AlarmScenarioEntityID));
             obj.AddChild(new GObject("alarm", this.AlarmID));
             obj.AddChild(new GObject("duration", this.Duration));
-            // The data child is always written as a null byte array; the contents of Data are not
-            // serialized.
-            obj.AddChild(new GObject(GObject.TYPE.BYTE_ARRAY, "data", true));
+            // The data child is written as a null byte array when Data is null.
+            if (this.Data == null)
+            {
+                obj.AddChild(new GObject(GObject.TYPE.BYTE_ARRAY, "data", true));
+            }
+            else
+            {
+                obj.AddChild(new GObject(this.Data) { Name = "data" });
+            }
 
             return obj;
         }
