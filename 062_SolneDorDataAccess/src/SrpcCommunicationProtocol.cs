@@ -758,7 +758,18 @@ namespace SolneDor.DataAccess
                             continue;
                         if (element != null)
                         {
-                            SendRequest(element);
+                            try
+                            {
+                                SendRequest(element);
+                            }
+                            catch (Exception ex)
+                            {
+                                Log.Info("Consume", "Exception: " + ex);
+                                if (element.CanWrite())
+                                {
+                                    element.SetResult(new MethodResult<GObject>(new Error(ErrorCode.EINVALIDSTATE)));
+                                }
+                            }
                         }
                     }
                     else

@@ -886,7 +886,18 @@ namespace SolneDor.DataAccess.Srpc
 						{
 							if (handler != null)
 							{
-								SendRequest(handler);
+								try
+								{
+									SendRequest(handler);
+								}
+								catch (Exception ex)
+								{
+									Log.Info("Consume", "Exception: " + ex);
+									if (handler.CanWrite())
+									{
+										handler.SetResult(new MethodResult<GObject>(new Error(ErrorCode.ERROR_NETWORK_SEND_BUFFER_CORRUPTED)));
+									}
+								}
 							}
 						}
 					}
