@@ -611,6 +611,10 @@ namespace SolneDor.DataAccess
                     {
                         reqbuffer = ret.ReturnValue;
                     }
+                    else
+                    {
+                        result = new MethodResult<GObject>(ret.Result);
+                    }
                 }
             }
             else
@@ -621,6 +625,10 @@ namespace SolneDor.DataAccess
                     if (ret.Result == Error.OK)
                     {
                         reqbuffer = ret.ReturnValue;
+                    }
+                    else
+                    {
+                        result = new MethodResult<GObject>(ret.Result);
                     }
                 }
             }
@@ -732,7 +740,7 @@ namespace SolneDor.DataAccess
 
             if (encrypt)
             {
-                arry = EncryptBytes(respayload);
+                arry = EncryptBytes(arry);
             }
 
             var srpcTransmissionHeader = new SrpcTransmissionHeader(compress, encrypt, arry.Length);

@@ -732,6 +732,10 @@ namespace SolneDor.DataAccess.Srpc
 					{
 						transformedData = serializationResult.ReturnValue;
 					}
+					else
+					{
+						result = new MethodResult<GObject>(serializationResult.Result);
+					}
 				}
 			}
 			else
@@ -742,6 +746,10 @@ namespace SolneDor.DataAccess.Srpc
 					if (serializationResult.Result == Error.OK)
 					{
 						transformedData = serializationResult.ReturnValue;
+					}
+					else
+					{
+						result = new MethodResult<GObject>(serializationResult.Result);
 					}
 				}
 			}
