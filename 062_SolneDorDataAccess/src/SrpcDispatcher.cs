@@ -67,9 +67,9 @@ namespace SolneDor.DataAccess
         /// </param>
         public Error StartListen(int port)
         {
-            // Prefers the first address DNS reports for this machine and falls back to
-            // IPAddress.Any when lookup fails or returns nothing. The first entry may be IPv6, in
-            // which case the "V4" listener binds an IPv6 address.
+            // Looks up the addresses DNS reports for this machine, but the "V4" listener always
+            // binds IPAddress.Any so that loopback and every local IPv4 address are reachable;
+            // IPv6 clients are served by the IPv6Any listener.
             IPAddress[] addresses = null;
             IPAddress addr = IPAddress.Any;
             try
@@ -82,7 +82,7 @@ namespace SolneDor.DataAccess
             }
 
             if (addresses != null && addresses.Length > 0)
-                addr = addresses[0];
+                Log.Info("StartListen", $"Host reports {addresses.Length} addresses; listening on all IPv4 addresses.");
 
             return StartListen(addr, port);
         }
