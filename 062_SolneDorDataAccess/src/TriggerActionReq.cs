@@ -62,8 +62,8 @@ namespace SolneDor.DataAccess
             retVal.AddChild(new GObject("alarmszenario", AlarmScenarioEntityID));
             retVal.AddChild(new GObject("alarm", AlarmID));
             retVal.AddChild(new GObject("duration", Duration));
-            // The data child is always written as a null byte array, so Data is not sent.
-            retVal.AddChild(new GObject(GObject.TYPE.BYTE_ARRAY, "data", true));
+            // A null Data is written as a null byte array child.
+            retVal.AddChild(Data == null ? new GObject(GObject.TYPE.BYTE_ARRAY, "data", true) : new GObject(Data) { Name = "data" });
             return retVal;
         }
     }
