@@ -32,7 +32,7 @@ namespace SolneDor.DataAccess
         }
 
         public VideoSourceUserExportSequenceArgs(long id, long sid, long cid, DateTime time)
-            : base(id, EventType.SystemSimpleLogin, sid, cid, time)
+            : base(id, EventType.VideoSourceUserExportSequenceRequested, sid, cid, time)
         {
         }
     }
