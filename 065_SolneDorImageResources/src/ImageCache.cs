@@ -27,8 +27,8 @@ namespace SolneDor.ImageResources
 
         /// <summary>
         /// When the picture number is unknown, a new empty list is returned without being added, so
-        /// adding to it does not reach the cache. A found list is the live one and is handed out
-        /// outside the lock.
+        /// adding to it does not reach the cache. A found list is copied under the lock and the
+        /// copy is handed out.
         /// </summary>
         internal List<T> GetImages(long mediaID)
         {
@@ -41,7 +41,7 @@ namespace SolneDor.ImageResources
                     entry = new ImageCacheEntry<T>(mediaID);
                 }
 
-                return entry.Images;
+                return new List<T>(entry.Images);
             }
         }
 

@@ -358,7 +358,7 @@ namespace SolneDor.ImageResources
         }
         
         /// <summary>
-        /// The returned list is the cache's own, read and enumerated after the lock is released.
+        /// The returned list is a copy, so it can be enumerated after the lock is released.
         /// </summary>
         public static List<ImageSource> GetImageSources(Guid installationID, long mediaID)
         {
