@@ -182,8 +182,8 @@ namespace SolneDor.ImageResources
         }
 
         /// <summary>
-        /// Decoding failures are only logged, so a BitmapImage that never finished initialising is
-        /// still returned and cached.
+        /// Decoding failures are logged and then rethrown, so a BitmapImage that never finished
+        /// initialising is not returned.
         /// </summary>
         private static ImageSource CreateImageSourceFromByteArray(byte[] data)
         {
@@ -203,22 +203,21 @@ namespace SolneDor.ImageResources
             catch (Exception ex)
             {
                 Log(@"CreateImageSourceFromByteArray", ex.Message);
+                throw;
             }
 
             return bmp;
         }
 
         /// <summary>
-        /// GDI+ normally needs the source stream kept open for an Image's lifetime; this one is
-        /// disposed right after FromStream.
+        /// GDI+ normally needs the source stream kept open for an Image's lifetime, so this one is
+        /// left open after FromStream.
         /// </summary>
         private static System.Drawing.Image CreateImageFromByteArray(byte[] data)
         {
             Image img;
-            using (MemoryStream ms = new MemoryStream(data))
-            {
-                img = Image.FromStream(ms);
-            }
+            MemoryStream ms = new MemoryStream(data);
+            img = Image.FromStream(ms);
 
             return img;
         }
@@ -628,7 +627,13 @@ namespace SolneDor.ImageResources
             if (width >= 0)
             {
                 // return scaled image
-                return ScaleImage(image, new Size(width, width));
+                Image scaled = ScaleImage(image, new Size(width, width));
+                if (!ReferenceEquals(scaled, image))
+                {
+                    image.Dispose();
+                }
+
+                return scaled;
             }
             
             return image;
