@@ -50,10 +50,10 @@ namespace SolneDor.Media
 			waveFormat.nBlockAlign = (short)(waveFormat.wBitsPerSample * waveFormat.nChannels / 8);
             
 
-			waveFormat.cbSize = 18;
+			waveFormat.cbSize = 0;
 
-			// formatSize is the marshalled struct size, not 18 + cbSize, so any extra data that
-			// cbSize announces is not part of the buffer.
+			// With cbSize 0 no extra data follows, so the marshalled struct size is the whole
+			// format block.
 			mediaType.formatSize = Marshal.SizeOf(typeof(WaveFormatEx));
 			mediaType.formatPtr = Marshal.AllocCoTaskMem(mediaType.formatSize);
 			// Passing true makes the marshaller destroy the old content at the freshly allocated
@@ -99,11 +99,13 @@ namespace SolneDor.Media
 			waveFormat.nBlockAlign = (short)(waveFormat.wBitsPerSample * waveFormat.nChannels / 8);
 			waveFormat.cbSize = 32;
 
-			mediaType.formatSize = Marshal.SizeOf(typeof(WaveFormatEx));
+			// The block holds the struct and the 32 extra bytes that cbSize announces, zeroed.
+			mediaType.formatSize = Marshal.SizeOf(typeof(WaveFormatEx)) + waveFormat.cbSize;
 			mediaType.formatPtr = Marshal.AllocCoTaskMem(mediaType.formatSize);
 			// Passing false means the freshly allocated buffer is not treated as holding an old
 			// structure to free.
 			Marshal.StructureToPtr(waveFormat, mediaType.formatPtr, false);
+			Marshal.Copy(new byte[waveFormat.cbSize], 0, IntPtr.Add(mediaType.formatPtr, Marshal.SizeOf(typeof(WaveFormatEx))), waveFormat.cbSize);
 
 			return mediaType;
 		}
@@ -148,7 +150,7 @@ namespace SolneDor.Media
 			waveFormat.wBitsPerSample = (short)(bitrate / 8);
 			waveFormat.nBlockAlign = (short)(waveFormat.wBitsPerSample * waveFormat.nChannels / 8);
 
-			waveFormat.cbSize = 18;
+			waveFormat.cbSize = 0;
 
 			mediaType.formatSize = Marshal.SizeOf(typeof(WaveFormatEx));
 			mediaType.formatPtr = Marshal.AllocCoTaskMem(mediaType.formatSize);
@@ -194,7 +196,7 @@ namespace SolneDor.Media
 			waveFormat.wBitsPerSample = (short)(bitrate / 8);
 			waveFormat.nBlockAlign = (short)(waveFormat.wBitsPerSample * waveFormat.nChannels / 8);
 
-			waveFormat.cbSize = 18;
+			waveFormat.cbSize = 0;
 
 			mediaType.formatSize = Marshal.SizeOf(typeof(WaveFormatEx));
 			mediaType.formatPtr = Marshal.AllocCoTaskMem(mediaType.formatSize);

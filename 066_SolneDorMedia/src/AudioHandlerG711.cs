@@ -45,7 +45,7 @@ namespace SolneDor.Media
             g711.nAvgBytesPerSec = ((bitrate / 8) * 1024);
             g711.wBitsPerSample = (short)(bitrate / 8);
             g711.nBlockAlign = (short)((g711.wBitsPerSample * g711.nChannels) / 8);
-            g711.cbSize = 18;
+            g711.cbSize = 0;
 
             // The format block is allocated with CoTaskMemAlloc, and ownership passes to the
             // AMMediaType that is returned.
@@ -90,7 +90,7 @@ namespace SolneDor.Media
             g711.nAvgBytesPerSec = ((bitrate / 8) * 1024);
             g711.wBitsPerSample = (short)(bitrate / 8);
             g711.nBlockAlign = (short)((g711.wBitsPerSample * g711.nChannels) / 8);
-            g711.cbSize = 18;
+            g711.cbSize = 0;
 
             audioMediaType.formatSize = Marshal.SizeOf(typeof(WaveFormatEx));
             audioMediaType.formatPtr = Marshal.AllocCoTaskMem(audioMediaType.formatSize);
