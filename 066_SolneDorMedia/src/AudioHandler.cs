@@ -306,10 +306,10 @@ namespace SolneDor.Media
             Log.Debug("GetSample", "Buffer length set to 95% to speed up speed up playback and get back in sync ");
           }
 
-          var bytesPerSample = WaveFormatEx.wBitsPerSample / 8;
+          var bytesPerSample = Math.Max(1, WaveFormatEx.wBitsPerSample / 8);
           // Rounds the length toward a whole sample; e.g. 16-bit audio with 1599 bytes becomes
           // 1600.
-          readLength = readLength + (readLength % bytesPerSample);
+          readLength = (readLength + bytesPerSample - 1) / bytesPerSample * bytesPerSample;
         }
 
         if (readLength > dataBufferSize)

@@ -78,5 +78,36 @@ namespace SolneDor.Media.Tests
                 CollectionAssert.AreEqual(new short[] { 0, -32124, 32124, 0 }, pcm);
             }
         }
+
+        [Test]
+        public void G726FrameAt32KbitIsPassedOn()
+        {
+            // 32 kbit/s at 8 kHz gives 4 bits a sample, less than one byte.
+            var setup = new AudioGraphSetupData { AudioSource = MediaCodec.G726, SampleRate = 8000, Bitrate = 32 };
+            var handler = new AudioHandlerG726(1, setup);
+            var pin = new SourcePin();
+            Assert.AreEqual(0, handler.SetMediaType(pin));
+            Assert.AreEqual(4, pin.Format.wBitsPerSample);
+
+            byte[] g726 = { 0x12, 0x34, 0x56 };
+            var frame = new MediaFrame(g726, 1000, FrameType.PCM, Error.OK) { MediaCodec = MediaCodec.G726, MediaFrameDataArraySegment = new ArraySegment<byte>(g726) };
+            Assert.AreEqual(ErrorCode.OK, handler.PushNewSample(frame));
+
+            using (var sample = new Sample())
+            {
+                try
+                {
+                    handler.SampleCallback(sample);
+                }
+                catch (ArgumentException)
+                {
+                    // The callback releases the sample as the COM object the filter hands in; this one is managed.
+                }
+                Assert.AreEqual(3, sample.ActualDataLength);
+                var data = new byte[3];
+                Marshal.Copy(sample.Buffer, data, 0, 3);
+                CollectionAssert.AreEqual(g726, data);
+            }
+        }
     }
 }
