@@ -37,11 +37,12 @@ namespace SolneDor.Media
             wavFormatPcm.wBitsPerSample = (short)(bitrate / 8); //value according to format information from the dongle
             wavFormatPcm.nBlockAlign = (short)(wavFormatPcm.wBitsPerSample * wavFormatPcm.nChannels / 8); //value according to format information from the dongle
             wavFormatPcm.cbSize = 32; //value according to format information from the dongle
-            // formatSize covers only the WaveFormatEx struct itself, so the 32 extra bytes
-            // announced in cbSize are not part of the allocated block.
-            mediaType.formatSize = Marshal.SizeOf(typeof(WaveFormatEx));
+            // formatSize covers the WaveFormatEx struct plus the 32 extra bytes announced in
+            // cbSize; the extra bytes are zeroed.
+            mediaType.formatSize = Marshal.SizeOf(typeof(WaveFormatEx)) + wavFormatPcm.cbSize;
             mediaType.formatPtr = Marshal.AllocCoTaskMem(mediaType.formatSize);
             Marshal.StructureToPtr(wavFormatPcm, mediaType.formatPtr, false);
+            Marshal.Copy(new byte[wavFormatPcm.cbSize], 0, IntPtr.Add(mediaType.formatPtr, Marshal.SizeOf(typeof(WaveFormatEx))), wavFormatPcm.cbSize);
 
             return mediaType;
         }
