@@ -17,6 +17,7 @@ namespace SolneDor.Media.Dewarpers
         private byte[] _inputRgba;
         private byte[] _outputRgba;
         private IntPtr _outputPtr;
+        private int _outputBytes;
         private IntPtr _inputPtr;
 
         private MediaFrame _warpedSample;
@@ -112,14 +113,15 @@ namespace SolneDor.Media.Dewarpers
                 if (_inputPtr != IntPtr.Zero)
                     Marshal.FreeHGlobal(_inputPtr);
 
-                // Both native buffers are sized from the input frame, so the output size written
-                // by the plugin must not exceed the input pixel count.
+                // The input buffer is sized from the input frame; the output buffer holds the
+                // larger of the input and target pixel counts.
                 _inputPtr = Marshal.AllocHGlobal(newMediaFrame.Width * newMediaFrame.Height * 4);
 
                 if (_outputPtr != IntPtr.Zero)
                     Marshal.FreeHGlobal(_outputPtr);
 
-                _outputPtr = Marshal.AllocHGlobal(newMediaFrame.Width * newMediaFrame.Height * 4);
+                _outputBytes = Math.Max(newMediaFrame.Width * newMediaFrame.Height, targetWidth * targetHeight) * 4;
+                _outputPtr = Marshal.AllocHGlobal(_outputBytes);
 
                 var error = InitPlugin(newMediaFrame.Width, newMediaFrame.Height);
 
@@ -132,6 +134,14 @@ namespace SolneDor.Media.Dewarpers
                 ZoomOutCompletely();
             }
             _warpedSample = newMediaFrame;
+
+            if (targetWidth * targetHeight * 4 > _outputBytes)
+            {
+                if (_outputPtr != IntPtr.Zero)
+                    Marshal.FreeHGlobal(_outputPtr);
+                _outputBytes = targetWidth * targetHeight * 4;
+                _outputPtr = Marshal.AllocHGlobal(_outputBytes);
+            }
 
             try
             {
