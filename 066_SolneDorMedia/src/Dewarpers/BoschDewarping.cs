@@ -75,6 +75,8 @@ namespace SolneDor.Media.Dewarpers
             catch (Exception e)
             {
                 Log.Error("InitPlugin", "Error while loading Bosch Plugin. Exception : " + e);
+                _originWidth = 0;
+                _originHeight = 0;
                 return new Error(ErrorCode.DewarpingSsiPluginNotFound);
             }
 
