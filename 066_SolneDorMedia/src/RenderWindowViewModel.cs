@@ -532,7 +532,7 @@ namespace SolneDor.Media
 
                     /* Wait up to 30 seconds for DS window size becomes valid when video isn't ready to start
                        and no frame were transfered */
-                } while (windowWidth < 1 && windowHeight < 1 && stopwatch.ElapsedMilliseconds < 30000 && !Disposing &&
+                } while ((windowWidth < 1 || windowHeight < 1) && stopwatch.ElapsedMilliseconds < 30000 && !Disposing &&
                          RenderViewVisibilityLocal == Visibility.Visible);
 
                 stopwatch.Stop();

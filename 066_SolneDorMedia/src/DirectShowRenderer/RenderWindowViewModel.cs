@@ -547,9 +547,9 @@ namespace SolneDor.Media.DirectShowRenderer
                     windowWidth = directShowVideoWindow.GetWidth();
                     windowHeight = directShowVideoWindow.GetHeight();
                     Thread.Sleep(40); // 25 FPS is sufficient no need to do this till stopwatch timeout occurs
-                } while (windowWidth < 1 && windowHeight < 1 && stopwatch.ElapsedMilliseconds < 30 * 1000 && Disposing == false && RenderViewVisibilityLocal == Visibility.Visible);
+                } while ((windowWidth < 1 || windowHeight < 1) && stopwatch.ElapsedMilliseconds < 30 * 1000 && Disposing == false && RenderViewVisibilityLocal == Visibility.Visible);
                 stopwatch.Stop();
-                // The loop can end as soon as one dimension is positive, so both are checked again
+                // The loop can also end on timeout, disposal or hiding, so both are checked again
                 // here before success is reported.
                 if (windowWidth > 0
                     && windowHeight > 0)
