@@ -621,6 +621,7 @@ namespace SolneDor.Media
                     bitmap.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipX);
                     BitmapSource cachedImage = ImageProcessing.ConvertBitmapToBitmapSource(bitmap);
                     cachedImage.Freeze();
+                    Marshal.FreeCoTaskMem(pDib);
                     return cachedImage;
                 }
             }

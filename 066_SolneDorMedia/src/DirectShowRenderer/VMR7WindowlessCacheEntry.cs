@@ -57,10 +57,11 @@ namespace SolneDor.Media.DirectShowRenderer
         {
             _enabled = false;
 
-            // A second call is only logged and then runs the same steps again.
+            // A second call is only logged and then returns.
             if (_disposed)
             {
                 Log.Info("Dispose", "Already disposed");
+                return;
             }
             // Set before teardown so any public call that comes in meanwhile returns early instead
             // of using interfaces being released.
@@ -677,6 +678,7 @@ namespace SolneDor.Media.DirectShowRenderer
                     outputBitmap.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipX);
                     BitmapSource resultBitmap = ImageProcessing.ConvertBitmapToBitmapSource(outputBitmap);
                     resultBitmap.Freeze();
+                    Marshal.FreeCoTaskMem(imageDib);
                     return resultBitmap;
                 }
                 return null;
