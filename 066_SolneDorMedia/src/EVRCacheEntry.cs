@@ -71,7 +71,7 @@ namespace SolneDor.Media
                 lock (_workerLock)
                 {
                     _enabled = false;
-                    if (_disposed)
+                    if (_disposed || _disposing)
                     {
                         Log.Info("Dispose", "Already disposed");
                         return;
@@ -81,11 +81,11 @@ namespace SolneDor.Media
                     // entering; the worker thread is stopped only after the COM objects are
                     // released on it.
                     _disposing = true;
-                    DisposeSTA();
-                    _mtaThread.Stop();
-                    _mtaThread = null;
-                    _disposed = true;
                 }
+                DisposeSTA();
+                _mtaThread.Stop();
+                _mtaThread = null;
+                _disposed = true;
             }
             catch (Exception exception)
             {
@@ -666,9 +666,9 @@ namespace SolneDor.Media
                             Log.Info("GetCurrentImage", "PixelFormat unknown. Bitcount = " + imageHeader.BitCount);
                             break;
                     }
-                    // Stride assumes rows without padding: width times bytes per pixel. Example:
-                    // 641 pixels at 24 bit gives 1923 bytes per row.
-                    var b = new System.Drawing.Bitmap(imageHeader.Width, imageHeader.Height, (imageHeader.BitCount / 8) * imageHeader.Width, format, bitmap);
+                    // Stride is rounded up to a multiple of four bytes, as in DIB rows. Example:
+                    // 641 pixels at 24 bit gives 1924 bytes per row.
+                    var b = new System.Drawing.Bitmap(imageHeader.Width, imageHeader.Height, ((imageHeader.BitCount * imageHeader.Width + 31) / 32) * 4, format, bitmap);
 
                     // The DIB is stored bottom-up, and this flip turns it upright.
                     b.RotateFlip(RotateFlipType.Rotate180FlipX);

@@ -417,10 +417,9 @@ namespace SolneDor.Media
                             Log.Info("GetCurrentImage", "PixelFormat unknown. Bitcount = " + header.BitCount);
                             break;
                     }
-                    // The stride is computed as (BitCount/8)*Width with no padding to 4 bytes. For
-                    // 24 bpp, a width of 641 gives 1923, which GDI+ rejects because it is not a
-                    // multiple of 4. The exception is caught and null is returned.
-                    Bitmap image = new Bitmap(header.Width, header.Height, (header.BitCount / 8) * header.Width, format, pointerFirstPixelBitmapData);
+                    // The stride is rounded up to a multiple of four bytes, as in DIB rows. For
+                    // 24 bpp, a width of 641 gives 1924.
+                    Bitmap image = new Bitmap(header.Width, header.Height, ((header.BitCount * header.Width + 31) / 32) * 4, format, pointerFirstPixelBitmapData);
                     // DIB rows are stored bottom-up. Rotate180 combined with FlipX equals a
                     // vertical flip, which puts the image upright.
                     image.RotateFlip(RotateFlipType.Rotate180FlipX);

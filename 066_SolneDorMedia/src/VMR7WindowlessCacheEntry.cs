@@ -611,11 +611,11 @@ namespace SolneDor.Media
                             break;
                     }
 
-                    // The stride is BitCount/8 times Width; for example, 24-bit at 640 wide gives
-                    // 1920 bytes, with no DWORD padding added. The Bitmap wraps pDib's memory
+                    // The stride is rounded up to a multiple of four bytes, as in DIB rows; for
+                    // example, 24-bit at 641 wide gives 1924 bytes. The Bitmap wraps pDib's memory
                     // without copying it, so the conversion must happen before that memory goes
                     // away.
-                    var bitmap = new Bitmap(bmi.Width, bmi.Height, (bmi.BitCount / 8) * bmi.Width, pixelFormat, pData);
+                    var bitmap = new Bitmap(bmi.Width, bmi.Height, ((bmi.BitCount * bmi.Width + 31) / 32) * 4, pixelFormat, pData);
                     // DIB rows are stored bottom-up; Rotate180 combined with FlipX comes to a
                     // vertical flip, which puts the rows top-down.
                     bitmap.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipX);

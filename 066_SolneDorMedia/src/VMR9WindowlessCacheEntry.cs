@@ -548,7 +548,7 @@ namespace SolneDor.Media
 
                   
                     //create bitmap
-                    var bitmap = new Bitmap(bih.Width, bih.Height, bih.BitCount / 8 * bih.Width, pixelFormat, bits);
+                    var bitmap = new Bitmap(bih.Width, bih.Height, (bih.BitCount * bih.Width + 31) / 32 * 4, pixelFormat, bits);
 
                     // Rotating 180 degrees and then flipping horizontally is the same as a
                     // vertical flip, which turns the bottom-up rows upright.

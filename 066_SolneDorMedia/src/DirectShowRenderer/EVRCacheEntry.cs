@@ -627,10 +627,10 @@ namespace SolneDor.Media.DirectShowRenderer
                             Log.Info("GetCurrentImage", "PixelFormat unknown. Bitcount = " + mediaBitmapInformation.BitCount);
                             break;
                     }
-                    // Stride is bytes per pixel times width. Example: 640 wide at 32 bits gives
-                    // 2560 bytes per row.
+                    // Stride is rounded up to a multiple of four bytes, as in DIB rows. Example:
+                    // 641 pixels at 24 bit gives 1924 bytes per row.
                     System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(mediaBitmapInformation.Width, mediaBitmapInformation.Height,
-                        (mediaBitmapInformation.BitCount / 8) * mediaBitmapInformation.Width, format, ptrToData);
+                        ((mediaBitmapInformation.BitCount * mediaBitmapInformation.Width + 31) / 32) * 4, format, ptrToData);
                     // The DIB rows are bottom-up; this flips the image upright.
                     bitmap.RotateFlip(System.Drawing.RotateFlipType.Rotate180FlipX);
 

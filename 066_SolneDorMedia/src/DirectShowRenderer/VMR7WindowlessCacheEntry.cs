@@ -669,7 +669,7 @@ namespace SolneDor.Media.DirectShowRenderer
                     // create and save the bitmap                                
                     Bitmap outputBitmap = new Bitmap(bitmapInfoHeader.Width,
                         bitmapInfoHeader.Height,
-                        ((bitmapInfoHeader.BitCount / 8) * bitmapInfoHeader.Width),
+                        ((bitmapInfoHeader.BitCount * bitmapInfoHeader.Width + 31) / 32) * 4,
                         pixelFormat,
                         intPtr);
 
