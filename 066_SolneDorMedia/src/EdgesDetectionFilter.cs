@@ -23,9 +23,11 @@ namespace SolneDor.Media
         public FilterImage Apply(FilterImage filterImage)
         {
             Bitmap bmp = ImageProcessing.ConvertBgrbyteArrayToImage(filterImage.ImageData, false, filterImage.Width, filterImage.Height);
-            bmp = ImageProcessing.EdgeDetection(bmp);
+            Bitmap edges = ImageProcessing.EdgeDetection(bmp);
             // put back edited pixels         
-            filterImage.ImageData = ImageProcessing.ConvertBitmapToBgrByteArray(bmp);
+            filterImage.ImageData = ImageProcessing.ConvertBitmapToBgrByteArray(edges);
+            edges.Dispose();
+            bmp.Dispose();
             return ResultImage;
         }
 
