@@ -564,6 +564,12 @@ namespace SolneDor.Media
                     for (int index = 0; index < ExportVideoSetupData.VideoGraphSetupData.AdditionalVideoGraphSetupData.Length; index++)
                     {
                         AddImageHandler(ref ExportVideoSetupData.VideoGraphSetupData.AdditionalVideoGraphSetupData[index], out AdditionalImageHandlers[index]);
+                        if (AdditionalImageHandlers[index] == null)
+                        {
+                            Log.Error("InitAdditionalVideoGraphImagehandlers", "[Renderer.VideoGraphControl]No ImageHandler for codec " + ExportVideoSetupData.VideoGraphSetupData.AdditionalVideoGraphSetupData[index].VideoCodec);
+                            MyErrorCode = ErrorCode.CORE_ERROR_EXPORTGRAPHCONTROL_ERROR_ADD_FILTER_TO_PIPELINE;
+                            return MyErrorCode;
+                        }
                         // All channels share the primary handler's tracker, so their timestamps
                         // are measured from the same FirstFrameTimeStamp.
                         AdditionalImageHandlers[index].TimestampTracker = MyImageHandler.TimestampTracker;
@@ -1103,7 +1109,7 @@ namespace SolneDor.Media
         /// <summary>
         /// For AVI export, H.264 gets a dedicated handler and the codecs in
         /// IsDefaultImageHandlerUsed get ExportImageHandler. Any other codec gets a null handler,
-        /// which AddImageHandler callers then dereference.
+        /// which AddImageHandler callers must check.
         /// </summary>
         protected override void AddImageHandler(ref VideoGraphSetupData videoGraphSetupData, out ImageHandler imageHandler)
         {
