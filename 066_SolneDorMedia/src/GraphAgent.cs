@@ -1012,14 +1012,14 @@ namespace SolneDor.Media
 
         public ErrorCode Start()
         {
-            // A previous event thread is aborted. StartMediaEventThread, however, only creates a
-            // new thread when the field is null, and this code does not reset the field. After an
-            // abort, the old thread object is kept.
+            // A previous event thread is aborted. StartMediaEventThread only creates a new thread
+            // when the field is null, so the field is reset after the abort.
             if (_mediaEventThread != null)
             {
                 try
                 {
                     _mediaEventThread.Abort();
+                    _mediaEventThread = null;
                 }
                 catch (Exception exception)
                 {
@@ -1194,6 +1194,11 @@ namespace SolneDor.Media
             {
                 try
                 {
+                    if (MyImageHandler == null)
+                    {
+                        return;
+                    }
+
                     lock (MyImageHandler.SampleQueue.SyncRoot)
                     {
                         MyImageHandler.DecodeToCacheRunning = true;
@@ -1284,7 +1289,10 @@ namespace SolneDor.Media
                 {
                     // Runs even on the early return when VideoDecoder is null, so the flag set
                     // above never stays stuck at true.
-                    MyImageHandler.DecodeToCacheRunning = false;
+                    if (MyImageHandler != null)
+                    {
+                        MyImageHandler.DecodeToCacheRunning = false;
+                    }
                 }
             }
         }
@@ -1296,16 +1304,16 @@ namespace SolneDor.Media
         public ErrorCode PushNewSample(MediaFrame newFrame, ImageEffectsFlags myImageEffects)
         {
 
-            // SequenceID is set before the null check on MyImageHandler. ImageProcessorApplicator
+            // SequenceID is set after the null check on MyImageHandler. ImageProcessorApplicator
             // is created in the same step as the handler, so it is also null until
             // InitVideoGraphInternal has run.
-            ImageProcessorApplicator.SequenceID = newFrame.SequenceId;
-
-            if (MyImageHandler == null)
+            if (MyImageHandler == null || ImageProcessorApplicator == null)
             {
                 Log.Error(nameof(PushNewSample), this.VideoGraphSetupData.LogString, "ImageHandler not set.");
                 return ErrorCode.goErr_VGGraphNotInitialized;
             }
+
+            ImageProcessorApplicator.SequenceID = newFrame.SequenceId;
 
             if (IsClosing)
             {
