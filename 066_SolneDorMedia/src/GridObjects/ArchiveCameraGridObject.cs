@@ -702,7 +702,7 @@ namespace SolneDor.Media.GridObjects
                 var limitations = _gridObject.DeviceDefinition.ArchiveLimitations;
                 // Devices that declare update timespans use the slow-device path instead of a full
                 // update.
-                if (limitations.SupportedRangeUpdateTimespans.Count == 0)
+                if (limitations == null || limitations.SupportedRangeUpdateTimespans.Count == 0)
                 {
                     result = UpdateRanges();
                 }
