@@ -81,7 +81,7 @@ namespace SolneDor.Media.GridObjects
             set
             {
                 // this value must not be changed if AudioOnly Grid Objects are connected.
-                if (!DeviceDefinition.IsMemberOfDeviceGroup(DeviceGroups.AudioOnly))
+                if (DeviceDefinition == null || !DeviceDefinition.IsMemberOfDeviceGroup(DeviceGroups.AudioOnly))
                 {
                     this._isAudioOnlyProperty = value;
                 }
@@ -272,9 +272,10 @@ namespace SolneDor.Media.GridObjects
             set
             {
                 _muteProperty = value;
-                if (this.RenderFacade.MyAudioSettings != null)
+                IRenderFacade renderFacade = this.RenderFacade;
+                if (renderFacade?.MyAudioSettings != null)
                 {
-                    this.RenderFacade.MyAudioSettings.Mute = value;
+                    renderFacade.MyAudioSettings.Mute = value;
                 }
             }
         }
