@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 
 namespace SolneDor.Media.GridObjects
@@ -57,11 +58,12 @@ namespace SolneDor.Media.GridObjects
 
         private bool EqualsPolygon(MapElement x, MapElement y)
         {
-            // PolygonPoints is compared with ==, so the result depends on how that type defines
-            // equality, not necessarily on the points themselves.
+            // PolygonPoints is compared point by point, so equal points in different lists match.
             return x.IsArea == y.IsArea &&
                    x.PolygonColor == y.PolygonColor &&
-                   x.PolygonPoints == y.PolygonPoints;
+                   (x.PolygonPoints == y.PolygonPoints ||
+                    (x.PolygonPoints != null && y.PolygonPoints != null &&
+                     x.PolygonPoints.SequenceEqual(y.PolygonPoints)));
         }
 
         private bool EqualsFieldOfView(MapElement x, MapElement y)
