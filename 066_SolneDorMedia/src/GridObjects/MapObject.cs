@@ -838,8 +838,8 @@ namespace SolneDor.Media.GridObjects
     {
       this.MapElement.RotationAngle = this.RotationAngle;
       this.MapElement.IconRotationAngle = this.IconRotationAngle;
-      // The value saved is the current label visibility, not _showLabelAlways.
-      this.MapElement.ShowLabelAlways = this.LabelVisibility;
+      // The value saved is the stored show-label-always setting, not the current label visibility.
+      this.MapElement.ShowLabelAlways = this.ShowLabelAlways;
       // Size is held as a double here and narrowed to float for storage.
       this.MapElement.Size = (float)this.Size;
       this.MapElement.FieldOfView = this.FieldOfViewAngle;

@@ -513,7 +513,7 @@ namespace SolneDor.Controls.ViewModels.Map
         {
             MapObject.MapElement.X = (float)(IconViewModel.X * 100 / MapViewModel.Width);
             MapObject.MapElement.Y = (float)(IconViewModel.Y * 100 / MapViewModel.Height);
-            MapObject.LabelVisibility = LabelAlwaysVisible;
+            MapObject.ShowLabelAlways = LabelAlwaysVisible;
             if (IconViewModel.HasFieldOfView)
             {
                 MapObject.RotationAngle = IconViewModel.FieldOfViewViewModel.RotationAngle;

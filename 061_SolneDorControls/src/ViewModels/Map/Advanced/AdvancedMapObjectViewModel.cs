@@ -613,7 +613,7 @@ namespace SolneDor.Controls.ViewModels.Map.Advanced
             MapObject.MapElement.X = (float)dotposition.X;
             MapObject.MapElement.Y = (float)dotposition.Y;
 
-            MapObject.LabelVisibility = LabelAlwaysVisible;
+            MapObject.ShowLabelAlways = LabelAlwaysVisible;
 
             if (IconViewModel.HasFieldOfView)
             {
