@@ -169,10 +169,16 @@ namespace SolneDor.Media.GridObjects
                     RemoveMapObject(mapObject, false);
 
                     ////  add changed mapObject
-                    AddMapElement(newMapElement, false);
+                    if (AddMapElement(newMapElement, false) != Error.OK)
+                    {
+                        // keep the element in the repository so it is not lost; listeners drop the
+                        // removed object, and the next change adds the element again
+                        _mapElementRepository.Add(newMapElement);
+                        RaiseEvent(MapObjectRemoved, mapObject, true);
+                        continue;
+                    }
 
-                    // Looked up afresh because AddMapElement creates a new object. This returns
-                    // null if the re-add failed, and the handler then receives null.
+                    // Looked up afresh because AddMapElement creates a new object.
                     var mapObjectChanged = _mapObjects.Find(mo => mo.MapElement.ID == newMapElement.ID);
                     RaiseEvent(MapObjectChanged, mapObjectChanged, true);
                 }
