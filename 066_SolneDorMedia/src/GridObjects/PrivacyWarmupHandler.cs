@@ -113,13 +113,13 @@ namespace SolneDor.Media.GridObjects
 
                 var initTimeout = TimeSpan.FromMinutes(1);
                 var cancellationToken = new CancellationTokenSource();
-                // The token cancels after one minute. That also keeps the continuation from
-                // running, so the canceled check in StartPrivacyMaskWarmup only covers tasks that
-                // already finished.
+                // The token cancels after one minute. The continuation runs once the task finishes
+                // or the timeout elapses, whichever comes first.
                 cancellationToken.CancelAfter(initTimeout);
 
-                Task.Run(InitMediaAgentAndWaitForConnection, cancellationToken.Token)
-                    .ContinueWith(task => StartPrivacyMaskWarmup(startTime, task, initTimeout), cancellationToken.Token);
+                var initTask = Task.Run(InitMediaAgentAndWaitForConnection, cancellationToken.Token);
+                Task.WhenAny(initTask, Task.Delay(initTimeout))
+                    .ContinueWith(_ => StartPrivacyMaskWarmup(startTime, initTask, initTimeout));
 
                 return true;
             }
@@ -135,7 +135,7 @@ namespace SolneDor.Media.GridObjects
 
         private void StartPrivacyMaskWarmup(long startTime, Task mediaAgentInitializationTask, TimeSpan initTimeout)
         {
-            if (mediaAgentInitializationTask.IsCanceled || mediaAgentInitializationTask.IsFaulted)
+            if (!mediaAgentInitializationTask.IsCompleted || mediaAgentInitializationTask.IsCanceled || mediaAgentInitializationTask.IsFaulted)
             {
                 Log.Warn(nameof(StartPrivacyMaskWarmup),
                     $"Could not initialize MediaAgent within {(long)initTimeout.TotalSeconds} seconds.");
