@@ -17,6 +17,8 @@ namespace SolneDor.Media
 
         private MediaFrame _actualSearchFrame;
 
+        private bool _probeRequested;
+
         /// <summary>
         /// function that can be filled from the outside that shows a message box and waits for a reply of the user
         /// </summary>
@@ -88,6 +90,11 @@ namespace SolneDor.Media
                 Thread.Sleep(100);
             }
 
+            if (EndReached)
+            {
+                ISearchIPThread.Join();
+            }
+
             if (EndReached && !IsCanceled)
             {
                 Cancel?.Invoke();
@@ -123,7 +130,11 @@ namespace SolneDor.Media
         private MediaFrame RequestFramesSingleSearch()
         {
             // Midpoint of the current bounds, e.g. 10000 and 20000 give 15000.
-            RequestedImageTime = (SearchEndNeu + SearchStartNeu) / 2;
+            if (!_probeRequested)
+            {
+                RequestedImageTime = (SearchEndNeu + SearchStartNeu) / 2;
+            }
+            _probeRequested = false;
 
             // The frame is still fetched and processed once more after EndReached is set, so the
             // last iteration runs on a gap under 1000 ms.
@@ -186,6 +197,7 @@ namespace SolneDor.Media
         {
             var nbImageSame = 0;
             var calcMask = true;
+            _probeRequested = false;
 
             while (!IsCanceled && !EndReached)
             {
@@ -242,6 +254,7 @@ namespace SolneDor.Media
                     // Probes evenly spaced tenths of the current interval instead of halving; the
                     // bounds stay unchanged.
                     RequestedImageTime = SearchStartNeu + nbImageSame * ((SearchEndNeu - SearchStartNeu) / 10);
+                    _probeRequested = true;
 
                     if (nbImageSame > 9)
                     {
