@@ -73,7 +73,11 @@ namespace SolneDor.Media
                 }
 
                 RequestedImageTime = SearchEnd;
-                Images.Clear();
+                ISearchIPThread?.Join();
+                lock (ImagesLock)
+                {
+                    Images.Clear();
+                }
                 GC.Collect();
             }
 
