@@ -180,6 +180,7 @@ namespace SolneDor.Media
                 int pOut = 0;
                 int pOutSize = 0;
                 res = MxPEGDecoder.PushStreamPart(tempPtrIn.ToInt32(), InLength, ref pOut, ref pOutSize, ref OutResX, ref OutResY);
+                Marshal.FreeHGlobal(tempPtrIn);
                 // No output means the decoder has no image yet, for example while it waits for the
                 // first full frame.
                 if (pOutSize == 0 || pOut == 0)
