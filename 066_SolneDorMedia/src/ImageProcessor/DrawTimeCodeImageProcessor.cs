@@ -87,6 +87,7 @@ namespace SolneDor.Media.ImageProcessor
             }
 
             ImageProcessing.ConvertBitmapToBgrByteArray(img, ref buffer);
+            img.Dispose();
         }
 
         /// <summary>
