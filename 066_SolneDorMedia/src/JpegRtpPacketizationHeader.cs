@@ -80,13 +80,19 @@ namespace SolneDor.Media
 
 			if (length1 != 64)
 			{
+				if (startOfQ2 == 0 && length1 == 129)
+				{
+					// Both tables share one segment: the second id byte follows the first 64 bytes.
+					startOfQ2 = startOfQ1 + 65;
+					length2 = 64;
+				}
 				Log.Debug("CreateRtpJpegQuantizationTableHeader", "Quantization Table Found in JPEG Image does not have expected length of 64 :" + length1);
 				// The length is forced to 64 so the second table always lands at byte +64 after
 				// the 4-byte header. A longer segment is therefore truncated.
 				length1 = 64;
 			}
 
-			if (startOfQ2 != 0)
+			if (startOfQ2 != 0 && length2 == 0)
 			{
 				length2 = 256 * framedata[startOfQ2] + framedata[startOfQ2 + 1] - 3;
 				if (length2 != 64)
