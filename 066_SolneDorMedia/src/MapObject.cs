@@ -131,9 +131,8 @@ namespace SolneDor.Media
             set
             {
                 ShowLabelAlwaysProperty = value;
-                // LabelVisibility follows this setting exactly. The object initializer in
-                // GetInstance writes the backing field directly, so LabelVisibility is not set
-                // there.
+                // LabelVisibility follows this setting exactly, including when it is set by the
+                // object initializer in GetInstance.
                 if (ShowLabelAlwaysProperty)
                 {
                     LabelVisibility = true;
@@ -222,7 +221,7 @@ namespace SolneDor.Media
                 RotationAngle = rotationAngle,
                 CustomIconRotationAngle = customIconRotationAngle,
                 Mirrored = mirrored,
-                ShowLabelAlwaysProperty = showLabelAlways,
+                ShowLabelAlways = showLabelAlways,
                 FieldOfView = layoutElement.FieldOfView,
                 ShowFieldOfView = layoutElement.ShowFieldOfView,
                 ShowCustomIcons = layoutElement.ShowCustomIcons,
