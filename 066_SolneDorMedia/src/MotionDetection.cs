@@ -122,7 +122,8 @@ namespace SolneDor.Media
             }
             _backgroundImage = initialBackgroundImage.Copy();
 
-            // The filter pipeline is only needed for quality mode, so fast mode never builds it.
+            // The filter pipeline is only needed for quality mode, so fast mode builds it only
+            // when Apply runs after a switch to quality mode.
             if (!_isFastMode) InitFilterPipeline();
 
             InitDone = true;
@@ -238,12 +239,14 @@ namespace SolneDor.Media
         public Tuple<MotionDetectionResult, byte[]>[] Apply(FilterImage image, long timeStamp, bool isGaussFilterActivated)
         {
             var timeDiff = timeStamp - _lastTimeStamp;
-            // A change in channel count makes the stored background unusable, so everything is
-            // rebuilt from this frame.
-            if (image.NumberOfChannels != _backgroundImage.NumberOfChannels)
+            // A change in channel count or frame size makes the stored background unusable, so
+            // everything is rebuilt from this frame.
+            if (_backgroundImage != null && (image.NumberOfChannels != _backgroundImage.NumberOfChannels || image.Width != Width || image.Height != Height))
             {
                 Log.Warn("Apply", "The number of channels of the inputimage been different from the number of channels of the background image, reinitalizing");
                 this.Init(image, isGaussFilterActivated);
+                CalculateBinaryRegionMasks();
+                MasterMaskChanged = true;
                 _startTimeStamp = timeStamp;
                 _lastTimeStamp = timeStamp;
             }
@@ -274,6 +277,7 @@ namespace SolneDor.Media
                 {
                     FilterImage filterImageToMotionDetection = new FilterImage();
 
+                    if (_filterPipeline == null) InitFilterPipeline();
                     filterImageToMotionDetection = _filterPipeline.Apply(image);
 
                     _motionResults = BatchAnalyze(filterImageToMotionDetection);
