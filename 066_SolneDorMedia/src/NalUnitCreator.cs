@@ -45,8 +45,8 @@ namespace SolneDor.Media
 			}
 			else if (frameType == FrameType.SEI)
 			{
-				// SEI gives 0x60 | 8 = 0x68, which is type 8, not SEI type 6.
-				nalUnitType[0] |= 8;
+				// SEI gives 0x60 | 6 = 0x66, which is SEI type 6.
+				nalUnitType[0] |= 6;
 			}
 
 			return nalUnitType;
@@ -108,7 +108,7 @@ namespace SolneDor.Media
 			}
 			else if (frameType == FrameType.SEI)
 			{
-				nalUnits[1] |= 8;
+				nalUnits[1] |= 6;
 			}
 
 			return nalUnits;

@@ -6,7 +6,8 @@ using SolneDor.Base;
 namespace SolneDor.Media.Tests
 {
     /// <summary>
-    /// Packetizing a JPEG frame for RTP: the first fragment carries the quantization tables of the image.
+    /// Packetizing frames for RTP: the first fragment of a JPEG frame carries the quantization tables of the image, and
+    /// each H.264 fragment names the type of the NAL unit it belongs to.
     /// </summary>
     [TestFixture]
     public class MediaPipelineJobTests
@@ -29,6 +30,15 @@ namespace SolneDor.Media.Tests
             Assert.AreEqual(128, header[10] << 8 | header[11], "table length");
             CollectionAssert.AreEqual(Enumerable.Repeat((byte)1, 64), header.Skip(12).Take(64));
             CollectionAssert.AreEqual(Enumerable.Repeat((byte)2, 64), header.Skip(76).Take(64));
+        }
+
+        [Test]
+        public void SeiFragmentKeepsItsNalType()
+        {
+            byte[] octets = NalUnitCreator.CreateNALunitTypeOctetsForFU_A_NALUnit(FrameType.SEI, true, false);
+
+            Assert.AreEqual(28, octets[0] & 0x1F, "FU-A indicator");
+            Assert.AreEqual(0x80 | 6, octets[1], "FU header: start bit and SEI type 6");
         }
     }
 }
