@@ -179,7 +179,17 @@ namespace SolneDor.Media
 
         protected override int GetGranularity()
         {
-            return Frame.PrivacyMask.PrivacySize;
+            switch (Frame.PrivacyMask.PrivacySize)
+            {
+                case 0:
+                    return 80;
+                case 1:
+                    return 40;
+                case 2:
+                    return 20;
+                default:
+                    return Frame.PrivacyMask.PrivacySize;
+            }
         }
 
         /// <summary>
