@@ -24,10 +24,8 @@ namespace SolneDor.Media
 
             ImageSmall = DownsizeImageArray(Frame.DataArray);
 
-            // The reference loads only once; later mask changes are not picked up while a
-            // reference is held.
-            if (ImageReference == null)
-                LoadReferenceImage();
+            // The reference is reloaded whenever the privacy mask's ValidFrom changes.
+            LoadReferenceImage();
 
             CreateBlurMask();
             ApplyMask();
@@ -77,9 +75,11 @@ namespace SolneDor.Media
                 else // Current snapshot as Ref!
                 {
                     // Without a stored reference the current frame becomes the reference;
-                    // PMvalidFrom is not updated on this path.
+                    // PMvalidFrom is recorded so the snapshot is kept until the mask changes.
                     ImageReference = (byte[])Frame.DataArray.Clone();
                     ImageReference = DownsizeImageArray(ImageReference);
+
+                    PMvalidFrom = Frame.PrivacyMask.ValidFrom;
                 }
             }
         }
