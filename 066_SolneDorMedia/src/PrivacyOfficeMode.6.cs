@@ -57,7 +57,7 @@ namespace SolneDor.Media
 
             if (ImageReference == null)
             {
-                if (Frame.PrivacyMask.ReferenceImage != null)
+                if (Frame.PrivacyMask.ReferenceImage != null && Frame.PrivacyMask.ReferenceImage.Length > 0)
                 {
                     if (Frame.PrivacyMask.ReferenceImage.Length > 0)
                     {

@@ -69,7 +69,7 @@ namespace SolneDor.Media
             // Used defined reference image. If no reference image is set the current frame is used.
             if (ImageReferenceImage == null)
             {
-                if (MyPrivacyMask.ReferenceImage != null)
+                if (MyPrivacyMask.ReferenceImage != null && MyPrivacyMask.ReferenceImage.Length > 0)
                 {
                     if (MyPrivacyMask.ReferenceImage.Length > 0)
                     {
@@ -92,6 +92,7 @@ namespace SolneDor.Media
                     // The current frame becomes the reference, so anything present in it counts as
                     // background from then on.
                     ImageReferenceImage = (byte[])data.Clone();
+                    PMvalidFrom = MyPrivacyMask.ValidFrom;
                 }
             }
 
