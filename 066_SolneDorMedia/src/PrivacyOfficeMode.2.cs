@@ -16,7 +16,7 @@ namespace SolneDor.Media
             this.ImageSmall = DownsizeImageArray(this.Frame.DataArray);
 
             // Load Reference
-            if (ImageReference == null)
+            if (ImageReference == null || PMvalidFrom != Frame.PrivacyMask.ValidFrom)
             {
                 LoadReferenceImage();
             }
@@ -69,6 +69,7 @@ namespace SolneDor.Media
                     // This is usable, if a Camera with active privacy masking is added. In this case we don't have any ref and use the first frame instead.
                     ImageReference = (byte[])Frame.DataArray.Clone();
                     ImageReference = DownsizeImageArray(ImageReference);
+                    PMvalidFrom = Frame.PrivacyMask.ValidFrom;
                 }
             }
         }

@@ -18,7 +18,7 @@ namespace SolneDor.Media
         {
             Frame = frame;
             ImageSmall = DownsizeImageArray(Frame.DataArray);
-            if (ImageReference == null)
+            if (ImageReference == null || PMvalidFrom != Frame.PrivacyMask.ValidFrom)
             {
                 LoadReferenceImage();
             }
@@ -66,6 +66,7 @@ namespace SolneDor.Media
                 {
                     ImageReference = (byte[])Frame.DataArray.Clone();
                     ImageReference = DownsizeImageArray(ImageReference);
+                    PMvalidFrom = Frame.PrivacyMask.ValidFrom;
                 }
             }
         }

@@ -11,7 +11,7 @@ namespace SolneDor.Media
             Frame = frame;
             ImageSmall = DownsizeImageArray(Frame.DataArray);
 
-            if (ImageReference == null)
+            if (ImageReference == null || PMvalidFrom != Frame.PrivacyMask.ValidFrom)
                 LoadReferenceImage();
 
             // Needs ImageSmall and the reference set above.
@@ -53,10 +53,10 @@ namespace SolneDor.Media
                 else
                 {
                     // With no stored image, the current frame becomes the reference; cloned so the
-                    // downsize never touches the frame's own buffer. PMvalidFrom is not updated
-                    // here.
+                    // downsize never touches the frame's own buffer.
                     ImageReference = (byte[])Frame.DataArray.Clone();
                     ImageReference = DownsizeImageArray(ImageReference);
+                    PMvalidFrom = Frame.PrivacyMask.ValidFrom;
                 }
             }
         }

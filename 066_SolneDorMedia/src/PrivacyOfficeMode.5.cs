@@ -15,9 +15,9 @@ namespace SolneDor.Media
             Frame = frame;
             ImageSmall = DownsizeImageArray(Frame.DataArray);
             
-            // The reference is loaded once and then reused for every later frame until it is
-            // cleared.
-            if (ImageReference == null)
+            // The reference is loaded once and then reused for every later frame until the
+            // privacy mask's ValidFrom changes.
+            if (ImageReference == null || PMvalidFrom != Frame.PrivacyMask.ValidFrom)
             {
                 LoadReferenceImage();
             }
@@ -60,7 +60,6 @@ namespace SolneDor.Media
                             Image.FromStream(new MemoryStream(Frame.PrivacyMask.ReferenceImage));
                         ImageReference = newImage.ConvertImageToBgrByteArray();
                         ImageReference = DownsizeImageArray(ImageReference);
-                        // ValidFrom is only recorded when a stored picture was loaded.
                         PMvalidFrom = Frame.PrivacyMask.ValidFrom;
                     }
                 }
@@ -70,7 +69,7 @@ namespace SolneDor.Media
                     // later changes against it are blurred.
                     ImageReference = (byte[])Frame.DataArray.Clone();
                     ImageReference = DownsizeImageArray(ImageReference);
-
+                    PMvalidFrom = Frame.PrivacyMask.ValidFrom;
                 }
             }
         }

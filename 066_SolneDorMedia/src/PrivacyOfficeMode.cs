@@ -8,15 +8,15 @@ namespace SolneDor.Media
     public class PrivacyOfficeMode : PrivacyMotionScrambling
     {
         /// <summary>
-        /// The reference image is loaded once; while it stays set, later frames are all compared
-        /// with the same image.
+        /// The reference image is loaded again whenever the privacy mask's ValidFrom changes; until
+        /// then, later frames are all compared with the same image.
         /// </summary>
         public override void ApplyPrivacyMasking(ref MediaFrame frame)
         {
             Frame = frame;
             ImageSmall = DownsizeImageArray(Frame.DataArray);
 
-            if (ImageReference == null)
+            if (ImageReference == null || PMvalidFrom != Frame.PrivacyMask.ValidFrom)
             {
                 LoadReferenceImage();
             }
@@ -54,7 +54,7 @@ namespace SolneDor.Media
                         Image refImg = Image.FromStream(new MemoryStream(Frame.PrivacyMask.ReferenceImage));
                         ImageReference = SolneDor.BusinessLogic.WebSocketBasedCommunication.ImageProcessing.ConvertImageToBgrByteArray(refImg);
                         ImageReference = DownsizeImageArray(ImageReference);
-                        // PMvalidFrom is only recorded when a stored reference image is decoded.
+                        // PMvalidFrom is recorded whenever a reference image is set.
                         PMvalidFrom = Frame.PrivacyMask.ValidFrom;
                     }
                 }
@@ -63,6 +63,7 @@ namespace SolneDor.Media
                     // Without a stored reference, the current frame itself becomes the reference.
                     ImageReference = (byte[])Frame.DataArray.Clone();
                     ImageReference = DownsizeImageArray(ImageReference);
+                    PMvalidFrom = Frame.PrivacyMask.ValidFrom;
                 }
             }
         }      
