@@ -19,7 +19,11 @@ namespace SolneDor.Media
         {
             var height = filterImage.Height;
             var width = filterImage.Width;
-            ImageProcessing.ConvertBitmapToBgrByteArray(ImageProcessing.ConvertImageFromBgrToGreyScale(ImageProcessing.ConvertBgrbyteArrayToImageUnsafe(ref filterImage.ImageData, width, height)) as Bitmap, ref ResultImage.ImageData);
+            using (var sourceImage = ImageProcessing.ConvertBgrbyteArrayToImageUnsafe(ref filterImage.ImageData, width, height))
+            using (var greyImage = ImageProcessing.ConvertImageFromBgrToGreyScale(sourceImage))
+            {
+                ImageProcessing.ConvertBitmapToBgrByteArray(greyImage as Bitmap, ref ResultImage.ImageData);
+            }
 
             return ResultImage;
         }
