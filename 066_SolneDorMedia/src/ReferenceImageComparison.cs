@@ -124,9 +124,8 @@ namespace SolneDor.Media
             if (!HasReferenceImage())
             {
                 Log.Warn("AnalyzeEqual", "Unable to compare images. There is no reference image!");
-                // With no reference image stored, every frame is reported as different, which
-                // disagrees with the summary above.
-                return true;
+                // With no reference image stored, no frame is reported as different.
+                return false;
             }
 
             // The reference is reloaded whenever it is missing, invalid, sized differently from
