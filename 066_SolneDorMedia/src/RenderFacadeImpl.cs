@@ -501,8 +501,8 @@ namespace SolneDor.Media
                     if (_videoGraphAgent != null && _videoGraphAgent != _audioGraphAgent)
                     {
                         videoGraphAgent = _videoGraphAgent;
-                        _videoGraphAgent = null;
                     }
+                    _videoGraphAgent = null;
 
                     if (_audioGraphAgent != null)
                     {
@@ -523,14 +523,15 @@ namespace SolneDor.Media
                     audioGraphAgnet.Dispose();
                     Interlocked.Decrement(ref NumberOfFilterGraphs);
                 }
-
-                // This is reached only when both disposals succeed. If one throws, the catch below
-                // leaves _stopThreadRunning at 1, and later stops and frames are ignored.
-                Interlocked.Exchange(ref _stopThreadRunning, 0);
             }
             catch (Exception ex)
             {
                 Log.Info("StopGraph", "Exception: " + ex);
+            }
+            finally
+            {
+                // The flag is cleared whether or not the disposals succeed.
+                Interlocked.Exchange(ref _stopThreadRunning, 0);
             }
         }
 
@@ -784,6 +785,7 @@ namespace SolneDor.Media
             if (_exportVideoSetupData != null && _exportVideoSetupData.ExportAviFile)
             {
                 VideoGraphSetupData.VideoDestination = VideoDestination.AVIFile;
+                MyVideoError = ErrorCode.eEC_OK;
                 _exportVideoSetupData.VideoGraphSetupData = VideoGraphSetupData;
                 _audioGraphSetupData.UpdateDecodedFrameTime = FrameTimeChanged;
                 _exportVideoSetupData.AudioGraphSetupData = _audioGraphSetupData;
