@@ -653,7 +653,7 @@ namespace SolneDor.Media
         //zoomfaktor is absolute (zoomfaktor = 1 means 100%)
         public void ZoomToPoint(Point zoomCenter, double zoomfaktor)
         {
-            Rect rect = new Rect(0.5, 0.5, 1.0 / zoomfaktor, 1.0 / zoomfaktor);
+            Rect rect = new Rect(0, 0, 1, 1);
             if (_srcZoomRect != null)
             {
                 //orientate on last transformation if it was different
