@@ -100,7 +100,7 @@ namespace SolneDor.Media
 				else
 				{
 					useHardwareRendering = false;
-					// Counted when the WPF path is chosen, even if its creation fails later.
+					// Counted when the WPF path is chosen; released again below if its creation fails.
 					Interlocked.Increment(ref NumberOfSoftwareRendererInstances);
 				}
 
@@ -114,6 +114,10 @@ namespace SolneDor.Media
 				// attempt produced no renderer.
 				if (!rendererCreated && !CreateWPFRenderer(ref concreteRenderer, canvasWidth, canvasHeight, out ErrorCode errorCodeWpf))
 				{
+					if (!useHardwareRendering)
+					{
+						DecrementNumberOfSoftwareRendererInstances();
+					}
 					return errorCodeWpf;
 				}
 			}
