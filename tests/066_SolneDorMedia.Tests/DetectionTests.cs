@@ -38,6 +38,35 @@ namespace SolneDor.Media.Tests
             Assert.AreEqual(0, movedInColour[0].Item2[6 * Width + 49]);
         }
 
+        [Test]
+        public void AFrameOfAnotherSizeIsAnalysedAtItsOwnSize()
+        {
+            var detection = new MotionDetection(Width, Height, true);
+            detection.AddRegion(new VideoAnalysisMotionDetectionRegion(true) { Name = "all" });
+            detection.Init(new FilterImage(Grey(false), Width, Height, 1), false);
+
+            // The camera switches to twice the size; the square lies where the old size never reached.
+            const int wide = Width * 2, high = Height * 2;
+            detection.Apply(new FilterImage(Square(wide, high, false), wide, high, 1), 1000, false);
+            var moved = detection.Apply(new FilterImage(Square(wide, high, true), wide, high, 1), 1040, false);
+            Assert.IsTrue(moved[0].Item1.OverThreshold, "the square in the larger frame is motion");
+            Assert.AreEqual(wide * high, moved[0].Item2.Length);
+            Assert.AreEqual(255, moved[0].Item2[70 * wide + 70], "moved pixel marked");
+        }
+
+        /// <summary>A dark grey picture of the given size, with a bright 32x32 square at 64,64 when moved.</summary>
+        private static byte[] Square(int width, int height, bool withSquare)
+        {
+            var picture = new byte[width * height];
+            for (int i = 0; i < picture.Length; i++)
+            {
+                int x = i % width;
+                int y = i / width;
+                picture[i] = withSquare && x >= 64 && x < 96 && y >= 64 && y < 96 ? (byte)250 : (byte)20;
+            }
+            return picture;
+        }
+
         private static byte[] ThreeChannels(byte[] grey)
         {
             var picture = new byte[grey.Length * 3];

@@ -244,7 +244,7 @@ namespace SolneDor.Media.ServerBasedMotionDetection
             if (!this._isFastMode)
             {
                 // The pipeline is built only in quality mode. Switching to quality mode after Init
-                // leaves it null.
+                // builds it on the next frame.
                 this.InitFilterPipeline();
             }            
 
@@ -405,12 +405,14 @@ namespace SolneDor.Media.ServerBasedMotionDetection
             // Measured before any reset, so it compares against the timestamp of the previous
             // background update.
             long frameDiff = timeStamp - this._lastTimeStamp;
-            // A change in channel count makes the background and pipeline useless, so everything
-            // is rebuilt from this frame.
-            if (image.NumberOfChannels != this._backgroundImage.NumberOfChannels)
+            // A change in channel count or frame size makes the background and pipeline useless,
+            // so everything is rebuilt from this frame.
+            if (this._backgroundImage != null && (image.NumberOfChannels != this._backgroundImage.NumberOfChannels || image.Width != this.Width || image.Height != this.Height))
             {
                 Log.Warn("Apply", "The number of channels of the inputimage been different from the number of channels of the background image, reinitalizing");
                 this.Init(image, isGaussFilterActivated);
+                this.CalculateBinaryRegionMasks();
+                this.MasterMaskChanged = true;
                 this._startTimeStamp = timeStamp;
                 this._lastTimeStamp = timeStamp;
             }
@@ -419,8 +421,8 @@ namespace SolneDor.Media.ServerBasedMotionDetection
                 image.ImageData = ImageProcessing.GaussBlur(image.ImageData, image.Width, image.Height, 3, image.NumberOfChannels);
             }
 
-            // Width and Height are updated only in Init, so after a size change the masks are
-            // rebuilt on every frame until Init runs again.
+            // Width and Height are updated only in Init, which runs above on a size change, so
+            // this only rebuilds the masks for frames that arrive before Init.
             if (image.Height != Height || image.Width != Width)
             {
                 this.CalculateBinaryRegionMasks();
@@ -442,6 +444,10 @@ namespace SolneDor.Media.ServerBasedMotionDetection
                 else
                 {
                     FilterImage filterData = new FilterImage();
+                    if (this._filterPipeline == null)
+                    {
+                        this.InitFilterPipeline();
+                    }
                     // The pipeline changes the image in place, and the background update below
                     // then sees the processed frame.
                     filterData = this._filterPipeline.Apply(image);
