@@ -31,8 +31,12 @@ namespace SolneDor.Media.ServerBasedMotionDetection
             }
 
             var changed = false;
-            // entry is dereferenced without a null check, unlike in HasReferenceImage.
+            // entry may be null, as in HasReferenceImage.
             BlobEntityRelationEntry entry = GetEntry();
+            if (entry == null)
+            {
+                return true;
+            }
             if (_storedBlobId >= 0 && _storedBlobId != entry.BlobID)
             {
                 changed = true;
