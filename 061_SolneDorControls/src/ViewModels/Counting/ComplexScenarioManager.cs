@@ -483,7 +483,7 @@ namespace SolneDor.Controls.ViewModels.Counting
             Image newBorder = new Image
             {
                 Source = ImageSourceFactory.CreateFromUri("counting_blank.png"),
-                Name = name,
+                Name = "BorderScenario",
                 Stretch = Stretch.Fill,
                 Height = 30,
             };
