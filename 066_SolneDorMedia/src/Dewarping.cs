@@ -173,7 +173,9 @@ namespace SolneDor.Media
                 _previousDewarpingSetImageData = DateTime.Now;
                 _warpedSample = decodedImage;
                 DoDewarping();
-                MediaFrame returnValue = _dewarpedSample.GetCopy();
+                // Until a dewarper has produced an output frame (e.g. a Vivotek camera whose mode
+                // is not known), the input is passed on, as while disposing.
+                MediaFrame returnValue = (_dewarpedSample.Result != null ? _dewarpedSample : _warpedSample).GetCopy();
                 returnValue.TimeStamp = decodedImage.TimeStamp;
                 returnValue.TransactionID = decodedImage.TransactionID;
                 return returnValue;
@@ -389,8 +391,8 @@ namespace SolneDor.Media
                         }
                     }
 
-                    // Throws if no dewarper produced a sample yet. The catch below logs it, and
-                    // _dewarpedSample stays as it was.
+                    // Before any dewarper produced a sample this only marks the empty frame, which
+                    // DewarpingSetImageData then replaces by the input.
                     _dewarpedSample.TransactionID = _warpedSample.TransactionID;
                 }
                 catch (Exception exception)
