@@ -60,6 +60,7 @@ namespace SolneDor.Media.ServerBasedMotionDetection
       FilterImage greyReferenceImage = referenceImage.Copy();
       ImageProcessing.ConvertArrayFromBgrToGreyScale3xYChannel(greyReferenceImage.ImageData, greyReferenceImage.Width, greyReferenceImage.Height);
       _greyReferenceImage = greyReferenceImage;
+      _currentBlobId = -1;
     }
 
     public void Dispose()
@@ -157,7 +158,7 @@ namespace SolneDor.Media.ServerBasedMotionDetection
     internal virtual bool HasReferenceImage()
     {
       // Each call queries the blob store again.
-      return (BlobId > -1);
+      return (_cameraLightweightEntity == null && _greyReferenceImage != null) || (BlobId > -1);
     }
 
     public long BlobId
