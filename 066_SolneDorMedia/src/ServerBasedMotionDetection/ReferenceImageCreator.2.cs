@@ -189,6 +189,11 @@ namespace ServerBasedMotionDetection
         /// The media time of the cameragrid object when a referenceimage is created
         /// </summary>
         private long _mediaTime;
+
+        /// <summary>
+        /// Set to 1 once the run has ended, either by finishing or by timeout
+        /// </summary>
+        private int _runEnded;
         #endregion
 
         /// <summary>
@@ -248,6 +253,11 @@ namespace ServerBasedMotionDetection
         /// <param name="mediaFrame">A decoded image of the cameragridobject.</param>
         private void SingleFrameCallback(MediaFrame mediaFrame)
         {
+            if (System.Threading.Volatile.Read(ref _runEnded) != 0)
+            {
+                return;
+            }
+
             // Stop timer for controlling the connection of the cameragrid object
             if (this._connectionLostTimer != null)
             {
@@ -270,6 +280,11 @@ namespace ServerBasedMotionDetection
                 // After the last sample the stream is paused before finishing, so the average is
                 // built from exactly 20 frames; the frame that triggers finishing supplies only
                 // width and height.
+                if (System.Threading.Interlocked.Exchange(ref _runEnded, 1) != 0)
+                {
+                    return;
+                }
+
                 _cameraGridObject.Pause();
                 FinishReferenceImageCreation(currentImage);
             }
@@ -363,13 +378,18 @@ namespace ServerBasedMotionDetection
                 return;
             }
 
+            if (System.Threading.Interlocked.Exchange(ref _runEnded, 1) != 0)
+            {
+                return;
+            }
+
             _cameraGridObject.DeregisterForDecodedFrames(SingleFrameCallback);
 
             ProgressBarCreateRefImageVisible = false;
             ProgressBarCreateRefImageValue = 0;
 
-            // Setting the counter to zero makes any late frame take the finishing path instead of
-            // adding samples.
+            // Setting the counter to zero stops further sampling; late frames are ignored because
+            // the run has ended.
             _backgroundImageCounter = 0;
 
             if (Finished != null)
