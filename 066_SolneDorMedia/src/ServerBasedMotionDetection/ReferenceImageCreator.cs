@@ -28,6 +28,8 @@ namespace SolneDor.Media.ServerBasedMotionDetection
     private TimeSpan _timeOut;
     private byte[] _tempRefImageData;
     private long _mediaTime;
+    // Set to 1 once the run has ended, by finishing or by timeout.
+    private int _runEnded;
 
     public static readonly DependencyProperty ProgressBarCreateRefImageVisibleProperty = DependencyProperty.Register(nameof(ProgressBarCreateRefImageVisible), typeof(bool), typeof(ReferenceImageCreator), new UIPropertyMetadata(false));
     public static readonly DependencyProperty ProgressBarCreateRefImageValueProperty = DependencyProperty.Register(nameof(ProgressBarCreateRefImageValue), typeof(int), typeof(ReferenceImageCreator), new UIPropertyMetadata(0));
@@ -111,17 +113,17 @@ namespace SolneDor.Media.ServerBasedMotionDetection
 
     private void SingleFrameCallback(MediaFrame mediaFrame)
     {
-      // Any frame, even a skipped compressed one, stops the timeout; ResetTimer starts a new one
-      // after each sample.
+      // A skipped compressed frame leaves the timeout running.
+      if(!mediaFrame.IsUncompressedImage || System.Threading.Volatile.Read(ref _runEnded) != 0)
+      {
+        return;
+      }
+
+      // Any uncompressed frame stops the timeout; ResetTimer starts a new one after each sample.
       if(_connectionLostTimer != null)
       {
         _connectionLostTimer.Dispose();
         _connectionLostTimer = null;
-      }
-
-      if(!mediaFrame.IsUncompressedImage)
-      {
-        return;
       }
       // After 20 samples the next uncompressed frame ends the run; it only supplies width and
       // height, not pixels.
@@ -134,6 +136,10 @@ namespace SolneDor.Media.ServerBasedMotionDetection
       }
       else
       {
+        if(System.Threading.Interlocked.Exchange(ref _runEnded, 1) != 0)
+        {
+          return;
+        }
         _cameraGridObject.Pause();
         FinishReferenceImageCreation(currentImage);
       }
@@ -190,6 +196,11 @@ namespace SolneDor.Media.ServerBasedMotionDetection
       {
         // Timer events come from a pool thread and are re-run on the dispatcher.
         Dispatcher.Invoke(new ElapsedEventHandler(OnConnectionLostTimerElapsed), sender, e);
+        return;
+      }
+
+      if(System.Threading.Interlocked.Exchange(ref _runEnded, 1) != 0)
+      {
         return;
       }
 
