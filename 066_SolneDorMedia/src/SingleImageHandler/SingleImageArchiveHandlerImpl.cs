@@ -108,7 +108,7 @@ namespace SolneDor.Media
 
       long timeStampLong = TimeConversion.DateTimeToLong(timestamp);
 
-      if (direction == StepDirection.Both)
+      if (direction == StepDirection.Nearest)
       {
         // Both neighbours are fetched and the closer one wins; on a tie the previous frame is
         // returned.
