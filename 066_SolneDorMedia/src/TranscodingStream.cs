@@ -805,7 +805,8 @@ namespace SolneDor.Media
                 return string.Empty;
             }
             string[] split = request.Split(new string[] { start }, StringSplitOptions.None);
-            return split[1].Substring(0, split[1].IndexOf(end, StringComparison.Ordinal));
+            int endIndex = split[1].IndexOf(end, StringComparison.Ordinal);
+            return endIndex < 0 ? split[1] : split[1].Substring(0, endIndex);
         }
 
         private void HandleCommandOptions(ISocket s, int cseq)
@@ -1034,12 +1035,13 @@ namespace SolneDor.Media
 
         private void GetMotionJpegSampleFromDirectShow(IntPtr buffer)
         {
-            if (_solneDorTimestamp - _previousSolneDorTimestamp < 1000000 / TransCodingGatewayChannelData.CameraFPS)
+            if (TransCodingGatewayChannelData.CameraFPS > 0 && _solneDorTimestamp - _previousSolneDorTimestamp < 1000000 / TransCodingGatewayChannelData.CameraFPS)
             {
                 return;
             }
 
             var bitmap = new Bitmap(this.VideoWidth, this.VideoHeight, this.VideoStride, PixelFormat.Format24bppRgb, buffer);
+            var sourceBitmap = bitmap;
 
 
 
@@ -1063,6 +1065,8 @@ namespace SolneDor.Media
             var frameType = FrameType.MJPEG_Keyframe;
             int newWidth = bitmap.Width;
             int newHeight = bitmap.Height;
+            bitmap.Dispose();
+            sourceBitmap.Dispose();
             MediaFrame tempframe = new MediaFrame(jpegData, this._solneDorTimestamp, frameType, Error.OK)
             {
                 Width = newWidth,
@@ -1093,7 +1097,7 @@ namespace SolneDor.Media
                         (int)this.TransCodingGatewayChannelData.TranscodingStreamSourcePort, TransCodingGatewayChannelData.Tcplistener);
                 }
 
-                if (this.TransCodingGatewayChannelData.StreamingCodec == MediaCodec.H264)
+                if (this.TransCodingGatewayChannelData.StreamingCodec == MediaCodec.H264 || this.TransCodingGatewayChannelData.StreamingCodec == MediaCodec.H265)
                 {
                     //We can receive Audio and Video Data from StreamingSource.. lets hope that if an Audio Frame arrives, we still have the correct
                     //Video Codec available :)
@@ -1144,7 +1148,8 @@ namespace SolneDor.Media
                     break;
             }
 
-            if (frame.FrameType == FrameType.H265_IKeyframe || frame.FrameType == FrameType.H265_PKeyframe)
+            if (this._play && (frame.FrameType == FrameType.H265_IKeyframe || frame.FrameType == FrameType.H265_PKeyframe ||
+                TransCodingGatewayChannelData.StreamingCodec == MediaCodec.H264))
             {
                 EnqueueNewMediaFrame(frame);
             }
@@ -1168,7 +1173,7 @@ namespace SolneDor.Media
                 newFrame.MediaFrameDataArraySegment2 = default;
             }
 
-            if (newFrame.FrameType == FrameType.G711)
+            if (newFrame.FrameType == FrameType.G711 || newFrame.MediaCodec == MediaCodec.AAC)
             {
                 _audioBitRate = newFrame.AudioBitrate*1000;
                 _audioSampleRate = newFrame.AudioSampleRate;
@@ -1203,7 +1208,7 @@ namespace SolneDor.Media
 
         private void PreventQueueFlooding()
         {
-            while (_myFrameQueue.Count > 10)
+            while (_myFrameQueue.Count > 10 && _play)
             {
                 Thread.Sleep(10);
             }

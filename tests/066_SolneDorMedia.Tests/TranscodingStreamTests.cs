@@ -142,6 +142,68 @@ namespace SolneDor.Media.Tests
             }
         }
 
+        /// <summary>
+        /// A channel whose H.264 video comes through the DirectShow sample grabber: after PLAY, a sample holding an IDR
+        /// slice goes out as RTP packets of payload type 96.
+        /// </summary>
+        [Test]
+        public void PlayerReceivesH264SampleFromTheSampleGrabberAsRtp()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var channel = new TransCodingGatewayChannelSolneDorEntity
+            {
+                TranscodingStreamSourceIP = "127.0.0.1",
+                TranscodingStreamSourcePort = port,
+                StreamingCodec = MediaCodec.H264,
+                TranscodingStreamType = (int)TranscodingStreamType.RTSP,
+                CameraName = Camera,
+                ExternalRTSPIP = "127.0.0.1",
+                ExternalRTSPPort = port
+            };
+            var gateway = new GatewayUnderTest(channel) { AudiCodec = MediaCodec.Undefined };
+            gateway.StartListen();
+            IntPtr sample = IntPtr.Zero;
+            try
+            {
+                using (var client = new TcpClient("127.0.0.1", port))
+                {
+                    var stream = client.GetStream();
+                    string url = "rtsp://127.0.0.1:" + port + "/7";
+                    string challenge = Request(stream, "DESCRIBE " + url + " RTSP/1.0\r\nCSeq: 1\r\n\r\n");
+                    string nonce = Regex.Match(challenge, "nonce=\"([^\"]+)\"").Groups[1].Value;
+                    StringAssert.Contains("a=rtpmap:96 H264/90000", Request(stream, Describe(url, 2, nonce, null)));
+                    Request(stream, "SETUP " + url + "/trackID=1 RTSP/1.0\r\nCSeq: 3\r\nTransport: RTP/AVP/TCP;unicast;interleaved=0-1\r\n\r\n");
+                    StringAssert.StartsWith("RTSP/1.0 200 OK", Request(stream, "PLAY " + url + " RTSP/1.0\r\nCSeq: 4\r\nSession: 1\r\n\r\n"));
+
+                    byte[] idr = { 0, 0, 0, 1, 0x65, 0x88, 0x84, 0x00, 0x33, 0xFF };
+                    sample = System.Runtime.InteropServices.Marshal.AllocHGlobal(idr.Length);
+                    System.Runtime.InteropServices.Marshal.Copy(idr, 0, sample, idr.Length);
+                    // The PLAY reply goes out just before the stream counts as playing, so the sample is handed over until
+                    // packets come.
+                    for (int i = 0; i < 50 && client.Available == 0; i++)
+                    {
+                        ((DirectShowLib.ISampleGrabberCB)gateway).BufferCB(0, sample, idr.Length);
+                        System.Threading.Thread.Sleep(100);
+                    }
+
+                    client.ReceiveTimeout = 5000;
+                    byte[] interleave = ReadExactly(stream, 4);
+                    Assert.AreEqual(0x24, interleave[0], "RTSP interleaved frame");
+                    Assert.AreEqual(0, interleave[1], "video channel");
+                    byte[] packet = ReadExactly(stream, interleave[2] << 8 | interleave[3]);
+                    Assert.AreEqual(96, packet[1] & 0x7F, "H.264 payload type");
+                }
+            }
+            finally
+            {
+                gateway.StopListener();
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(sample);
+            }
+        }
+
         private static string Describe(string url, int cSeq, string nonce, string response)
         {
             response = response ?? Digest(Password, Camera, "DESCRIBE", url, nonce);
