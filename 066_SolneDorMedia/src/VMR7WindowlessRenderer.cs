@@ -292,19 +292,18 @@ namespace SolneDor.Media
             else
             {
                 int newVideoWidth = this.RenderWindowViewModel.GetDSVideoWindow().GetWidth();
-                // The integer division happens first, so the ratio is usually 0 or 1. For
-                // 1280x720, 720/1280 is 0, giving a height of 0. With the defaults of -1 the ratio
-                // is 1. A NativeVideoWidth of 0 would throw DivideByZeroException.
-                int newVideoHeight = this.RenderWindowViewModel.GetDSVideoWindow().GetHeight()
-                    * (NativeVideoHeight / NativeVideoWidth);
+                // The height follows the native aspect ratio of the window width. Multiplying
+                // before dividing keeps the fractional part of the ratio. A NativeVideoWidth of 0
+                // would throw DivideByZeroException.
+                int newVideoHeight = newVideoWidth
+                    * NativeVideoHeight / NativeVideoWidth;
                 if (newVideoHeight > this.RenderWindowViewModel.GetDSVideoWindow().GetHeight())
                 {
                     newVideoHeight = this.RenderWindowViewModel.GetDSVideoWindow().GetHeight();
-                    // This branch is only reached when the ratio is 2 or more. It then multiplies
-                    // the width by NativeVideoWidth/NativeVideoHeight, and that integer quotient
-                    // is 0 whenever the video is taller than it is wide.
-                    newVideoWidth = this.RenderWindowViewModel.GetDSVideoWindow().GetWidth()
-                        * (NativeVideoWidth / NativeVideoHeight);
+                    // This branch is reached when the height would exceed the window. The width
+                    // then follows the native aspect ratio of the window height.
+                    newVideoWidth = newVideoHeight
+                        * NativeVideoWidth / NativeVideoHeight;
                 }
                 this.VideoWidth = newVideoWidth;
                 this.VideoHeight = newVideoHeight;
