@@ -561,6 +561,9 @@ namespace SolneDor.Media
                     // Frozen so the image can be handed from the worker thread to the UI thread.
                     bitmapSource.Freeze();
 
+                    bitmap.Dispose();
+                    Marshal.FreeCoTaskMem(ip);
+
                     return bitmapSource;
                 }
 
