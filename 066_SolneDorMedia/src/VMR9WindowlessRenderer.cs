@@ -102,6 +102,10 @@ namespace SolneDor.Media
                     Log.Info("Create", "Can't get valid WindowSize");
                     return false;
                 }
+                //allow the VMR9 to be rendered
+                _vmr9.Enable();
+                _vmr9.SetKeepAspectRatio(_keepAspectRatioProperty);
+
                 // The clipping window must be set before the filter joins the graph and the video
                 // is positioned.
                 if (!_vmr9.SetVideoWindow(_dsVideoWindow.GetHandle()))
@@ -117,9 +121,6 @@ namespace SolneDor.Media
                     DSHelper.CheckForError(hr, "CreateVMR9_Windowed, Error adding filter");
                     return false;
                 }
-
-                //allow the VMR9 to be rendered
-                _vmr9.Enable();
 
                 //update and set the window to the initial size, otherwise, we might get a fault video
                 var rect = new Rectangle(0, 0, width, height);
