@@ -36,9 +36,9 @@ namespace SolneDor.Media
 
                 SolidBrush brush = new SolidBrush(Color.FromArgb(alpha, overlayColor));
 
-                // GenericTypographic is a shared instance, and setting FormatFlags and Trimming on
-                // it below changes it for every later user in the process.
-                StringFormat sf = StringFormat.GenericTypographic;
+                // GenericTypographic is a shared instance, so a copy is taken before FormatFlags
+                // and Trimming are set on it below.
+                StringFormat sf = (StringFormat)StringFormat.GenericTypographic.Clone();
 
                 SizeF strSize = g.MeasureString(OverlayText, overlayFont, 100000, sf);
                 float emSize = 1.0f;
