@@ -15,8 +15,8 @@ namespace SolneDor.Media {
             CameraResolution outputResolution, IFilterGraph2 filterGraph) {
             var ret = AddScaler(ref scalerFilter, filterGraph, outputResolution.Width, outputResolution.Height);
             // Negative codes are failures; a zero target size also lands here as no error, and the
-            // connect below still runs.
-            if (ret < 0)
+            // connect is skipped so videoOutputPin stays as it was.
+            if (ret < 0 || (outputResolution.Width == 0 && outputResolution.Height == 0))
                 return ret;
 
             ret = DSHelper.ConnectFilters(filterGraph, videoOutputPin, (IBaseFilter)(object)scalerFilter, ref videoOutputPin, "ScaleFilter");
