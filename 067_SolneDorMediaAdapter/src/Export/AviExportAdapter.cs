@@ -62,7 +62,7 @@ namespace SolneDor.Media.Adapter.Export
             {
                 errorCode = ErrorCode.UserInputDataAbortedByUser;
             }
-            else if (_lastExportSummary?.Exception != null)
+            else if (_lastExportSummary?.Exception != null || task.Exception != null)
             {
                 errorCode = ErrorCode.MediaExportErrorAviFileWrite;
             }
