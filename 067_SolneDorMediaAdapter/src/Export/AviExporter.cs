@@ -62,13 +62,15 @@ namespace SolneDor.Media.Adapter.Export
             {
                 aviExportSettings.OnExportEnded?.Invoke(validationError.Code);
                 // Only these two codes get specific messages; other validation errors still reach
-                // the callback but fall through and the export continues.
+                // the callback and stop the export with a generic message.
                 switch (validationError.Code)
                 {
                     case ErrorCode.MediaExportDefaultClientSideExportPathNotSet:
                         throw new Exception("Default client side export path is not set.");
                     case ErrorCode.AuthorizationFailedForUserAction:
                         throw new Exception("Avi export is not possible, you are forced to use the default password.");
+                    default:
+                        throw new Exception($"Export path validation failed: {validationError.Code}");
                 }
             }
 
