@@ -59,7 +59,7 @@ namespace SolneDor.GatewayService
                         stopTimestamp,
                         -1);
 
-                    // If the query fails, the result is still reported as OK with an empty list.
+                    // If the query fails, the agent's error is reported with an empty list.
                     if (events.Result == Error.OK)
                     {
                         // The foreach casts each event to UserComment, so any other event type in
@@ -75,9 +75,13 @@ namespace SolneDor.GatewayService
                                 Error.OK);
                             entities.Entities.Add(info);
                         }
-                    }
 
-                    entities.SetError(ErrorCode.OK, context.Culture);
+                        entities.SetError(ErrorCode.OK, context.Culture);
+                    }
+                    else
+                    {
+                        entities.SetError(events.Result.Code, context.Culture);
+                    }
                 }
                 else
                 {
@@ -152,8 +156,13 @@ namespace SolneDor.GatewayService
 
                             // A change is made by deleting the old event and announcing a copy
                             // under a new EventID. The bookmark's ID therefore changes on every
-                            // edit. The result of the delete is not checked.
-                            Installation.EventAgent.DeleteSingleEvent(bookmarkID, VmsTimeout.Default);
+                            // edit. If the delete fails, its error is returned and nothing is announced.
+                            Error deleteError = Installation.EventAgent.DeleteSingleEvent(bookmarkID, VmsTimeout.Default);
+                            if (deleteError != Error.OK)
+                            {
+                                entities.SetError(deleteError.Code, context.Culture);
+                                return entities;
+                            }
 
                             comment.Name = name;
                             comment.TimeAsLong = timestamp;
