@@ -59,7 +59,11 @@ namespace SolneDor.GatewayService
                                 var client = new RestClient(options);
                                 var request = CreateRestRequest(entry, tai);
                                 _log.Info(nameof(SendAlarmEvent), $" Sending alarm events to session " + entry.UserSessionID);
-                                client.ExecuteAsync(request).ContinueWith(t => SendAlarmEventResponse(t, options.UserAgent));
+                                client.ExecuteAsync(request).ContinueWith(t =>
+                                {
+                                    client.Dispose();
+                                    SendAlarmEventResponse(t, options.UserAgent);
+                                });
                             }
                         }
                     }
