@@ -52,7 +52,11 @@ namespace SolneDor.GatewayService
 
                         _log.Info(nameof(SendLprRecognitionEvent),
                             $" Sending LPR recognition events to session {entry.UserSessionID}");
-                        client.ExecuteAsync(request).ContinueWith(t => SendRecognitionEventResponse(t, options.UserAgent));
+                        client.ExecuteAsync(request).ContinueWith(t =>
+                        {
+                            SendRecognitionEventResponse(t, options.UserAgent);
+                            client.Dispose();
+                        });
                     }
                 }
             }
