@@ -112,16 +112,11 @@ namespace SolneDor.GatewayService
                         var result = GetLiveImage(cam.ID, 240, false, -1L, String.Empty, true);
                         if (result.Result == Error.OK)
                         {
-                            // _imageCache is a plain Dictionary. It is written only on this thread
-                            // and read by GetJpegImageFromCache.
-                            if (_imageCache.ContainsKey(cam.ID))
+                            // _imageCache is written on this thread and read by
+                            // GetJpegImageFromCache, both under a lock on it.
+                            lock (_imageCache)
                             {
                                 _imageCache[cam.ID] = result;
-                                
-                            }
-                            else
-                            {
-                                _imageCache.Add(cam.ID, result);
                             }
                         }
                         else
@@ -129,13 +124,9 @@ namespace SolneDor.GatewayService
                             result = GetLiveImage(cam.ID, 240, -1L, String.Empty);
                             if (result.Result == Error.OK)
                             {
-                                if (_imageCache.ContainsKey(cam.ID))
+                                lock (_imageCache)
                                 {
                                     _imageCache[cam.ID] = result;
-                                }
-                                else
-                                {
-                                    _imageCache.Add(cam.ID, result);
                                 }
                             }
                         }
@@ -261,9 +252,12 @@ namespace SolneDor.GatewayService
         public string GetJpegImageFromCache(long entityID)
         {
             string s = string.Empty;
-            if (_imageCache.ContainsKey(entityID))
+            lock (_imageCache)
             {
-                s = GetByteArrayAsBase64((byte[])_imageCache[entityID].FrameData);
+                if (_imageCache.ContainsKey(entityID))
+                {
+                    s = GetByteArrayAsBase64((byte[])_imageCache[entityID].FrameData);
+                }
             }
 
             return s;
@@ -1065,7 +1059,7 @@ namespace SolneDor.GatewayService
             try
             {
                 //The map and the camera image list contains cams from different users so the session id is necessary because the user id often comes to late!
-                String key = id.ToString() + sessionID;
+                String key = id.ToString() + "_" + sessionID;
                 if (!_liveObjects.ContainsKey(key))
                 {
                     var cam =
@@ -1402,10 +1396,9 @@ namespace SolneDor.GatewayService
 
                     try
                     {
-                        // Removes by lvo.ID, which is the key passed in. If the same key is
-                        // already registered by another caller, that entry is the one removed
-                        // here.
-                        _liveObjects.Remove(lvo.ID);
+                        // Removes the entry under lvo.ID only while it holds this object. An entry
+                        // registered by another caller under the same key stays in place.
+                        _liveObjects.Remove(new KeyValuePair<String, LiveObject>(lvo.ID, lvo));
                     }
                     catch (Exception exc)
                     {
@@ -1573,6 +1566,7 @@ namespace SolneDor.GatewayService
                                                 archiveObject.Cam.Stop(user.Name, archiveObject.UserID);
 
                                             archiveObject.Cam.Stop();
+                                            archiveObject.Cam.Dispose();
 
                                             archiveObject.Cam = null;
                                         }
@@ -1587,7 +1581,7 @@ namespace SolneDor.GatewayService
 
                                     try
                                     {
-                                        _archiveObjects.Remove(archiveObject.ID);
+                                        _archiveObjects.Remove(new KeyValuePair<String, ArchiveObject>(archiveObject.ID, archiveObject));
                                     }
                                     catch (Exception exc)
                                     {
