@@ -860,6 +860,7 @@ namespace SolneDor.GatewayService
         // Live and archive JPEG functions
         //----------------------------------------------------------------------------------------------
 
+        [OperationContract]
         [WebGet(BodyStyle = WebMessageBodyStyle.Bare)]
         Stream Request_Bare_Live_JPEG(
             [WsdlParamOrReturnDocumentation("A valid session ID which was returned from Connect.")]string sessionID,
@@ -871,6 +872,7 @@ namespace SolneDor.GatewayService
         /// Bare body style returns the Stream as the raw response body with no wrapper element,
         /// unlike the Wrapped operations.
         /// </summary>
+        [OperationContract]
         [WebGet(BodyStyle = WebMessageBodyStyle.Bare)]
         Stream Request_Bare_Archive_JPEG(
             [WsdlParamOrReturnDocumentation("A valid session ID which was returned from Connect.")]string sessionID,
@@ -885,6 +887,7 @@ namespace SolneDor.GatewayService
         /// This is the bare counterpart of Request_Archive_JPEG_Stepwise, taking the same
         /// parameters in the same order.
         /// </summary>
+        [OperationContract]
         [WebGet(BodyStyle = WebMessageBodyStyle.Bare)]
         Stream Request_Bare_Archive_JPEG_Stepwise(
         [WsdlParamOrReturnDocumentation("A valid session ID which was returned from Connect.")]string sessionID,
@@ -1054,6 +1057,7 @@ namespace SolneDor.GatewayService
         // Helper functions
         //----------------------------------------------------------------------------------------------
 
+        [OperationContract]
         [WebGet(BodyStyle = WebMessageBodyStyle.Bare)]
         Stream Request_Client_URL(string host);
 
