@@ -698,7 +698,7 @@ namespace SolneDor.GatewayService
                             // override this error with Ok.
                             if (mediaFrame.Result != Error.OK)
                             {
-                                cameraImageOut.Camera = default(Camera);
+                                cameraImageOut.Camera = new Camera();
                                 cameraImageOut.SetError(ErrorCode.Gateway_NoArchiveImageAvailable, context.Culture);
                                 cameraImageOut.Camera.Thumbnail = string.Empty;
                                 cameraImageOut.Camera.EntityID = -1;
@@ -746,7 +746,7 @@ namespace SolneDor.GatewayService
                             // When no archive exists at the requested time, the fields are cleared
                             // the same way as a failed fetch, but the error code is the
                             // archive-specific one instead of a SetCameraImageError code.
-                            cameraImageOut.Camera = default(Camera);
+                            cameraImageOut.Camera = new Camera();
                             cameraImageOut.SetError(ErrorCode.Gateway_NoArchiveImageAvailable, context.Culture);
                             cameraImageOut.Camera.Thumbnail = string.Empty;
                             cameraImageOut.Camera.EntityID = -1;
