@@ -725,11 +725,20 @@ namespace SolneDor.GatewayService
                     image = System.Convert.ToBase64String(frame);
                 }
 
-                if (fromMobileClientOrCMSocket != null && fromMobileClientOrCMSocket.Connected && !string.IsNullOrWhiteSpace(image))
+                Socket clientSocket = fromMobileClientOrCMSocket;
+                if (clientSocket != null && clientSocket.Connected && !string.IsNullOrWhiteSpace(image))
                 {
                     // Each frame is Base64 text followed by a fixed end marker, so the web client
                     // can split the stream into frames.
-                    fromMobileClientOrCMSocket.Send(Encoding.UTF8.GetBytes(image + EndCharactersOfFramesForWebclient));
+                    try
+                    {
+                        clientSocket.Send(Encoding.UTF8.GetBytes(image + EndCharactersOfFramesForWebclient));
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Error("OnNewFrame", "Exception occured: " + ex.Message);
+                        Shutdown = true;
+                    }
                 }
 
                 // Reset the timeout, because a new image was set
