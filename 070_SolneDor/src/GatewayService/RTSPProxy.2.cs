@@ -504,11 +504,14 @@ namespace SolneDor.GatewayService
 
                 // Handlers are stopped before the list is cleared so that no handler stays running
                 // without being tracked.
-                foreach (RTSPHandler handler in this.Handlers)
+                foreach (RTSPHandler handler in GetHandlersSnapshot())
                 {
                     handler.Stop();
                 }
-                this.Handlers.Clear();
+                lock (this.Handlers)
+                {
+                    this.Handlers.Clear();
+                }
 
                 if (this.ServerSocket != null)
                 {
@@ -538,8 +541,11 @@ namespace SolneDor.GatewayService
 
                 // Abort is a fallback for a listener thread still blocked in Accept after its
                 // socket is closed.
-                this.ServerThread.Abort();
-                this.ServerThread = null;
+                if (this.ServerThread != null)
+                {
+                    this.ServerThread.Abort();
+                    this.ServerThread = null;
+                }
 
                 if (this.ServerThreadv6 != null)
                 {
@@ -629,7 +635,7 @@ namespace SolneDor.GatewayService
             }
 
             // Close RTSP Handlers for the WebClient...
-            foreach (RTSPHandler handler in this.Handlers)
+            foreach (RTSPHandler handler in GetHandlersSnapshot())
             {
                 // WebClient handlers are matched by session ID, and VA client handlers below by
                 // the video session IDs gathered above.
@@ -642,7 +648,7 @@ namespace SolneDor.GatewayService
             // Close RTSP Handlers for normal VA client...
             foreach (String key in removeValuesList)
             {
-                foreach (RTSPHandler handler in this.Handlers)
+                foreach (RTSPHandler handler in GetHandlersSnapshot())
                 {
                     if (handler.IsHandlerForVideoSessionID(key))
                     {
@@ -659,7 +665,7 @@ namespace SolneDor.GatewayService
         public void CloseRTSPHandlersForUniqueID(string uniqueID)
         {
             // Close RTSP Handlers for the WebClient...
-            foreach (RTSPHandler handler in this.Handlers)
+            foreach (RTSPHandler handler in GetHandlersSnapshot())
             {
                 if (handler.IsHandlerForUniqueID(uniqueID))
                 {
@@ -676,7 +682,7 @@ namespace SolneDor.GatewayService
         public Int64 GetNumberOfActiveRTSPHandlersForSessionID(String sessionID)
         {
             Int64 rxValue = 0;
-            foreach (RTSPHandler handler in this.Handlers)
+            foreach (RTSPHandler handler in GetHandlersSnapshot())
             {
                 try
                 {
@@ -704,7 +710,7 @@ namespace SolneDor.GatewayService
         public Error SendDewarpingCommands(string sessionID, Int64 cameraID, float panSpeed, float tiltSpeed, float zoomSpeed)
         {
             Error rxValue = Error.Unknown;
-            foreach (RTSPHandler handler in this.Handlers)
+            foreach (RTSPHandler handler in GetHandlersSnapshot())
             {
                 // Only the first matching handler gets the command; Error.Unknown is returned when
                 // none matches.
@@ -805,6 +811,17 @@ namespace SolneDor.GatewayService
         #region private methods
 
         /// <summary>
+        /// Returns a copy of the handler list taken under its lock.
+        /// </summary>
+        private RTSPHandler[] GetHandlersSnapshot()
+        {
+            lock (this.Handlers)
+            {
+                return this.Handlers.ToArray();
+            }
+        }
+
+        /// <summary>
         /// Timer elapsed for deleting
         /// </summary>
         /// <param name="sender">The timer sender who hase been elapsed</param>
@@ -812,15 +829,18 @@ namespace SolneDor.GatewayService
         private void DeletetTimerForRTSPHandlers_Elapsed(object sender, ElapsedEventArgs e)
         {
             // Remove all RTSP Handlers where "shutdown == true" ...
-            if (this.Handlers != null && this.Handlers.Count > 0)
+            lock (this.Handlers)
             {
-                // Removing while the index moves forward skips the element after each removed one;
-                // skipped handlers are removed on a later tick.
-                for (int i = 0; i < this.Handlers.Count; i++)
+                if (this.Handlers != null && this.Handlers.Count > 0)
                 {
-                    if (this.Handlers[i].Shutdown == true)
+                    // Removing while the index moves forward skips the element after each removed one;
+                    // skipped handlers are removed on a later tick.
+                    for (int i = 0; i < this.Handlers.Count; i++)
                     {
-                        this.Handlers.Remove(this.Handlers[i]);
+                        if (this.Handlers[i].Shutdown == true)
+                        {
+                            this.Handlers.Remove(this.Handlers[i]);
+                        }
                     }
                 }
             }
@@ -835,9 +855,9 @@ namespace SolneDor.GatewayService
             {
                 try
                 {
-                    // Both accept loops share this one field; each copies the accepted socket into
-                    // its handler before the next Accept.
-                    ClientSocket = null;
+                    // Each accept loop keeps the accepted socket in its own local variable until it
+                    // is handed to its handler.
+                    Socket ClientSocket = null;
                     ClientSocket = ServerSocket.Accept();
                     ClientSocket.SendTimeout = 10000;
                     ClientSocket.ReceiveTimeout = 10000;
@@ -859,7 +879,10 @@ namespace SolneDor.GatewayService
                             Thread handlerThread = new Thread(handler.Run);
                             if (handlerThread != null)
                             {
-                                this.Handlers.Add(handler);
+                                lock (this.Handlers)
+                                {
+                                    this.Handlers.Add(handler);
+                                }
 
                                 // Background threads do not keep the process alive when the
                                 // service ends.
@@ -891,7 +914,7 @@ namespace SolneDor.GatewayService
             {
                 try
                 {
-                    ClientSocket = null;
+                    Socket ClientSocket = null;
                     // Unlike the IPv4 loop, no linger, NoDelay, DontFragment or Blocking options
                     // are set on IPv6 clients.
                     ClientSocket = ServerSocketv6.Accept();
@@ -909,7 +932,10 @@ namespace SolneDor.GatewayService
                             Thread handlerThread = new Thread(handler.Run);
                             if (handlerThread != null)
                             {
-                                this.Handlers.Add(handler);
+                                lock (this.Handlers)
+                                {
+                                    this.Handlers.Add(handler);
+                                }
 
                                 handlerThread.IsBackground = true; // Close thread on service terminating ...
                                 handlerThread.Name = "Handler thread for connection with " + ClientSocket.RemoteEndPoint.ToString();
