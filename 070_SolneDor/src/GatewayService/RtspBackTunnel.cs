@@ -52,6 +52,8 @@ namespace SolneDor.GatewayService {
 				catch (Exception ex) {
 					var e = ex as SocketException;
 					if(e != null && e.SocketErrorCode == SocketError.TimedOut) {
+						if(++_timeOutCounter > 6000)
+							_shutdown = true;
 						continue;
 					}
 					if(_shutdown)
