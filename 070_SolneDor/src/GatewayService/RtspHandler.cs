@@ -11,6 +11,7 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Media;
 using System.Linq;
+using System.Globalization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
@@ -56,9 +57,18 @@ namespace SolneDor.GatewayService {
 				{
 					analysisFrameBase64 = Convert.ToBase64String(frame);
 				}
-				if (_fromMobileClientOrCmSocket != null && _fromMobileClientOrCmSocket.Connected && !string.IsNullOrWhiteSpace(analysisFrameBase64))
+				var clientSocket = _fromMobileClientOrCmSocket;
+				if (clientSocket != null && clientSocket.Connected && !string.IsNullOrWhiteSpace(analysisFrameBase64))
 				{
-					_fromMobileClientOrCmSocket.Send(Encoding.UTF8.GetBytes(analysisFrameBase64 + _endCharactersOfFramesForWebclient));
+					try
+					{
+						clientSocket.Send(Encoding.UTF8.GetBytes(analysisFrameBase64 + _endCharactersOfFramesForWebclient));
+					}
+					catch (Exception ex)
+					{
+						_log.Error("OnNewFrame", "Exception occured: " + ex.Message);
+						Shutdown = true;
+					}
 				}
 
 				if(_liveJpeg != null) {
@@ -428,7 +438,7 @@ namespace SolneDor.GatewayService {
 		public void SendDewarpingCommands(float panSpeed, float tiltSpeed, float zoomSpeed) {
 			if(_toStEorMobileClientSocket != null && Shutdown == false) {
 				try {
-					var request = "SET_PARAMETER RTSP/1.0\r\n" + "Content-type: text/parameters\r\n" + "dewarping\r\n" + "pan: " + panSpeed + "\r\n" + "tilt: " + tiltSpeed + "\r\n" + "zoom: " + zoomSpeed + "\r\n" + "\r\n";
+					var request = "SET_PARAMETER RTSP/1.0\r\n" + "Content-type: text/parameters\r\n" + "dewarping\r\n" + "pan: " + panSpeed.ToString(CultureInfo.InvariantCulture) + "\r\n" + "tilt: " + tiltSpeed.ToString(CultureInfo.InvariantCulture) + "\r\n" + "zoom: " + zoomSpeed.ToString(CultureInfo.InvariantCulture) + "\r\n" + "\r\n";
 					var requestBytes = Encoding.ASCII.GetBytes(request);
 					_toStEorMobileClientSocket.Send(requestBytes);
 				}
