@@ -336,11 +336,11 @@ namespace SolneDor.GatewayService
 
                 // Handlers are stopped and then forgotten right away. The timer is stopped first
                 // so its cleanup pass does not change the list during this loop.
-                foreach (RtspHandler hanl in _handlers)
+                foreach (RtspHandler hanl in HandlersSnapshot())
                 {
                     hanl.Stop();
                 }
-                _handlers.Clear();
+                lock (_handlers) _handlers.Clear();
 
                 if (_serverSocket != null)
                 {
@@ -368,10 +368,12 @@ namespace SolneDor.GatewayService
                     }
                 }
 
-                // Abort is a fallback in case a thread is still inside Accept. _serverThread must
-                // be non-null here, so StopProxy before any StartProxy throws and returns false.
-                _serverThread.Abort();
-                _serverThread = null;
+                // Abort is a fallback in case a thread is still inside Accept.
+                if (_serverThread != null)
+                {
+                    _serverThread.Abort();
+                    _serverThread = null;
+                }
 
                 if (_serverThreadV6 != null)
                 {
@@ -424,7 +426,7 @@ namespace SolneDor.GatewayService
                 _log.Error("CloseRTSPHandlersForSessionID", "Exception occured: " + e.Message);
             }
 
-            foreach (RtspHandler hanl in _handlers)
+            foreach (RtspHandler hanl in HandlersSnapshot())
             {
                 if (hanl.IsHandlerForSessionID(sessionID))
                 {
@@ -434,7 +436,7 @@ namespace SolneDor.GatewayService
 
             foreach (string id in entriesToRemove)
             {
-                foreach (RtspHandler hanl in _handlers.Where(handler => handler.IsHandlerForVideoSessionID(id)))
+                foreach (RtspHandler hanl in HandlersSnapshot().Where(handler => handler.IsHandlerForVideoSessionID(id)))
                 {
                     hanl.Stop();
                 }
@@ -443,7 +445,7 @@ namespace SolneDor.GatewayService
 
         public void CloseRTSPHandlersForUniqueID(string uniqueID)
         {
-            foreach (RtspHandler hanl in _handlers.Where(handler => handler.IsHandlerForUniqueID(uniqueID)))
+            foreach (RtspHandler hanl in HandlersSnapshot().Where(handler => handler.IsHandlerForUniqueID(uniqueID)))
             {
                 hanl.Stop();
             }
@@ -452,7 +454,7 @@ namespace SolneDor.GatewayService
         public long GetNumberOfActiveRTSPHandlersForSessionID(string sessionID)
         {
             long noHandlers = 0;
-            foreach (RtspHandler hanl in _handlers)
+            foreach (RtspHandler hanl in HandlersSnapshot())
             {
                 try
                 {
@@ -477,7 +479,7 @@ namespace SolneDor.GatewayService
         public Error SendDewarpingCommands(string sessionID, long cameraID, float panSpeed, float tiltSpeed, float zoomSpeed)
         {
             Error retVal = Error.Unknown;
-            foreach (RtspHandler hanl in _handlers)
+            foreach (RtspHandler hanl in HandlersSnapshot())
             {
                 if (hanl.IsHandlerForSessionID(sessionID) && hanl.IsHandlerForVideoSourceID(cameraID))
                 {
@@ -493,7 +495,7 @@ namespace SolneDor.GatewayService
         public Error SendMetaDataParameters(string sessionID, long cameraID, bool showObjects, bool showClassifications, bool showRules, bool showPaths)
         {
             Error retVal = Error.Unknown;
-            foreach (RtspHandler hanl in _handlers)
+            foreach (RtspHandler hanl in HandlersSnapshot())
             {
                 if (hanl.IsHandlerForSessionID(sessionID) && hanl.IsHandlerForVideoSourceID(cameraID))
                 {
@@ -509,7 +511,7 @@ namespace SolneDor.GatewayService
         public Error SendMetaDataParameters(string clientSessionID, string videoSessionId, bool showObjects, bool showClassifications, bool showRules, bool showPaths)
         {
             Error retVal = Error.Unknown;
-            foreach (RtspHandler hanl in _handlers)
+            foreach (RtspHandler hanl in HandlersSnapshot())
             {
                 if (hanl.IsHandlerForSessionID(clientSessionID) && hanl.IsHandlerForVideoSessionID(videoSessionId))
                 {
@@ -605,15 +607,26 @@ namespace SolneDor.GatewayService
         /// </summary>
         void DeleteTimerForRtspHandlersElapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            if (_handlers != null && _handlers.Count > 0)
+            lock (_handlers)
             {
-                for (int i = 0; i < _handlers.Count; i++)
+                if (_handlers != null && _handlers.Count > 0)
                 {
-                    if (_handlers[i].Shutdown)
+                    for (int i = 0; i < _handlers.Count; i++)
                     {
-                        _handlers.Remove(_handlers[i]);
+                        if (_handlers[i].Shutdown)
+                        {
+                            _handlers.Remove(_handlers[i]);
+                        }
                     }
                 }
+            }
+        }
+
+        private RtspHandler[] HandlersSnapshot()
+        {
+            lock (_handlers)
+            {
+                return _handlers.ToArray();
             }
         }
 
@@ -623,7 +636,7 @@ namespace SolneDor.GatewayService
             {
                 try
                 {
-                    _clientSocket = null;
+                    Socket _clientSocket = null;
                     // Accept blocks until a client connects or the socket is closed. On close it
                     // throws, and the catch exits the loop because _stopping is set.
                     _clientSocket = _serverSocket.Accept();
@@ -643,7 +656,7 @@ namespace SolneDor.GatewayService
                         // keep the process alive. The handler is added to _handlers before its
                         // thread starts, so stop and lookup calls can reach it right away.
                         RtspHandler hanl = new RtspHandler(_clientSocket, this);
-                        _handlers.Add(hanl);
+                        lock (_handlers) _handlers.Add(hanl);
                         new Thread(hanl.Run) { IsBackground = true, Name = "Handler thread for connection with " + _clientSocket.RemoteEndPoint }.Start();
                     }
                 }
@@ -665,7 +678,7 @@ namespace SolneDor.GatewayService
                 {
                     // The IPv6 loop uses only the 10000 ms send and receive timeouts. It does not
                     // set the linger, NoDelay, DontFragment or blocking options used for IPv4.
-                    _clientSocket = null;
+                    Socket _clientSocket = null;
                     _clientSocket = _serverSocketV6.Accept();
                     _clientSocket.SendTimeout = 10000;
                     _clientSocket.ReceiveTimeout = 10000;
@@ -673,7 +686,7 @@ namespace SolneDor.GatewayService
                     {
                         _log.Info("RunV6", "New RTSP client connected from: " + _clientSocket.RemoteEndPoint);
                         RtspHandler hanl = new RtspHandler(_clientSocket, this);
-                        _handlers.Add(hanl);
+                        lock (_handlers) _handlers.Add(hanl);
                         new Thread(hanl.Run) { IsBackground = true, Name = "Handler thread for connection with " + _clientSocket.RemoteEndPoint }.Start();
                     }
                 }
