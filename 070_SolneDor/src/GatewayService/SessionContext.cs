@@ -296,6 +296,10 @@ namespace SolneDor.GatewayService {
             // there is no token agent.
             this.RegisterForTokenRefresh();
             if (this._sessionTimer != null) {
+                //Mobile client timeout
+                if (this.Type == CLIENTTYPE.MobileClient) {
+                    this.SessionTimeout = TimeSpan.FromMinutes(5).TotalMilliseconds;// 5 minutes max idle time.
+                }
                 // (Re)create the timer on session start
                 this._sessionTimer = new Timer();
                 // System.Timers.Timer rejects an interval of 0 or less, so StartSession throws if
