@@ -548,6 +548,17 @@ namespace SolneDor.GatewayService
                     {
                         Log.Info(nameof(Context_OnSessionTimeout), " Closing active archive cameras for session " + context.SessionID);
                         _imageHandler.RemoveArchiveObjectsOfSession(context.SessionID);
+                        _imageHandler.RemoveArchiveJpegObjectsOfSession(context.SessionID);
+                    }
+                    catch (Exception e)
+                    {
+                        Log.Error(nameof(Context_OnSessionTimeout), " Exception occured: " + e.Message);
+                    }
+
+                    try
+                    {
+                        Log.Info(nameof(Context_OnSessionTimeout), " Closing active live cameras for session " + context.SessionID);
+                        _imageHandler.RemoveLiveJpegObjectsOfSession(context.SessionID);
                     }
                     catch (Exception e)
                     {
