@@ -310,6 +310,13 @@ namespace SolneDor.GatewayService
                     hasRights = false;
                 }
 
+                if (hasRights && !new ArchiveTimeRestrictionCheckFactory(_entityAgent)
+                        .Create(_timeService, _restrictionProvider, videoCamera)
+                        .IsAllowed(context.Token, timestamp))
+                {
+                    hasRights = false;
+                }
+
                 if (!hasRights)
                 {
                     Log.Info(nameof(Request_Fast_Archive_RTSP), $" Session with session ID: {context.SessionID} doesn't have the rights for watching the archive stream of {cameraID}.");
