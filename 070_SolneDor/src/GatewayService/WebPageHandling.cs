@@ -82,9 +82,12 @@ namespace SolneDor.GatewayService
 
                 if (webPageResult != null && webPageResult.Result == Error.OK)
                 {
-                    // A found entity that is not a WebPage or subtype leaves the result without
-                    // any error set.
+                    // A found entity that is not a WebPage or subtype is reported as not existing.
                     webpageIsValidType = Installation.EntityAgent.IsEqualOrSubtypeOf(EntityType.WebPage, webPageResult.ReturnValue.Type);
+                    if (!webpageIsValidType)
+                    {
+                        webpage.SetError(ErrorCode.WebPage_NotExisting, context.Culture);
+                    }
                 }
                 else
                 {
@@ -95,8 +98,8 @@ namespace SolneDor.GatewayService
                 {
                     if (GatewayServiceLogic.CheckUserRights(context, webPageEntityID, RightType.Read))
                     {
-                        // A disabled page or one with a disabled or failing parent also returns
-                        // with no error set and no data filled in.
+                        // A disabled page or one with a disabled or failing parent is reported
+                        // as not existing, with no data filled in.
                         if (Installation.EntityAgent.IsEntityAndAllParentsEnabledAndWithoutError(webPageEntityID))
                         {
                             webpage.EntityID = webPageResult.ReturnValue.ID;
@@ -104,6 +107,10 @@ namespace SolneDor.GatewayService
                             webpage.URL = webPageResult.ReturnValue.URL;
 
                             webpage.SetError(ErrorCode.OK, context.Culture);
+                        }
+                        else
+                        {
+                            webpage.SetError(ErrorCode.WebPage_NotExisting, context.Culture);
                         }
                     }
                     else
