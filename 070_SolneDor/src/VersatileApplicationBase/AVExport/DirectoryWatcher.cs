@@ -40,10 +40,21 @@ namespace SolneDor.VersatileApplicationBase.AVExport
             if (_paused || _disposed)
                 return;
 
-            if (!_dirInfo.Exists)
-                _dirInfo.Create();
+            IFileInfo[] directoryFiles;
+            try
+            {
+                if (!_dirInfo.Exists)
+                    _dirInfo.Create();
 
-            var directoryFiles = _dirInfo.GetFiles();
+                directoryFiles = _dirInfo.GetFiles();
+            }
+            catch (Exception e)
+            {
+                Log.Error("OnTimerTick", @" Exception occurred: " + e.Message);
+                if (!_paused && !_disposed)
+                    _timer?.Change(_timerInterval, _timerInterval);
+                return;
+            }
             IFileInfo[] filesInProgress;
             lock (_filesInProgressLock)
             {
@@ -102,6 +113,7 @@ namespace SolneDor.VersatileApplicationBase.AVExport
 
         public void Start()
         {
+            _paused = false;
             _timer?.Change(0, _timerInterval);
         }
 
