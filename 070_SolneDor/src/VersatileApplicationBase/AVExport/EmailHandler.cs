@@ -62,7 +62,10 @@ namespace SolneDor.VersatileApplicationBase.AVExport
 
         public void StartJob(EmailJob job)
         {
-            _jobs.Enqueue(job);
+            lock (_jobs)
+            {
+                _jobs.Enqueue(job);
+            }
         }
 
         public void SetInstallationID(Guid newInstallationID)
@@ -77,9 +80,17 @@ namespace SolneDor.VersatileApplicationBase.AVExport
         {
             while (true)
             {
-                if (_jobs.Count > 0)
+                EmailJob job = null;
+                lock (_jobs)
                 {
-                    HandleJob(_jobs.Dequeue());
+                    if (_jobs.Count > 0)
+                    {
+                        job = _jobs.Dequeue();
+                    }
+                }
+                if (job != null)
+                {
+                    HandleJob(job);
                 }
                 else
                 {
