@@ -93,7 +93,14 @@ namespace SolneDor.VersatileApplicationBase.AVExport
             // one-minute interval, which is why the timer is paused.
             failedJobs.ForEach(HandleJob);
 
-            _processingFailedJobsTimer.Change(_processingFailedJobsTimerInterval, _processingFailedJobsTimerInterval);
+            try
+            {
+                _processingFailedJobsTimer.Change(_processingFailedJobsTimerInterval, _processingFailedJobsTimerInterval);
+            }
+            catch (ObjectDisposedException)
+            {
+                // The handler was disposed while the jobs ran; there is no timer to rearm.
+            }
         }
 
         void OnTimerElapsed(object state)
@@ -112,7 +119,14 @@ namespace SolneDor.VersatileApplicationBase.AVExport
                 HandleJob(job);
             }
 
-            _processingNewJobsTimer.Change(_processingNewJobsTimerInterval, _processingNewJobsTimerInterval);
+            try
+            {
+                _processingNewJobsTimer.Change(_processingNewJobsTimerInterval, _processingNewJobsTimerInterval);
+            }
+            catch (ObjectDisposedException)
+            {
+                // The handler was disposed while the job ran; there is no timer to rearm.
+            }
         }
 
         /// <summary>
@@ -134,7 +148,10 @@ namespace SolneDor.VersatileApplicationBase.AVExport
         /// </summary>
         public void StartJob(FtpJob job)
         {
-            _newJobsQueue.Enqueue(job);
+            lock (_jobsInProgrss)
+            {
+                _newJobsQueue.Enqueue(job);
+            }
         }
 
         /// <summary>
@@ -240,7 +257,10 @@ namespace SolneDor.VersatileApplicationBase.AVExport
             Log.Info("UploadFiles", "Some files upload failed, put job back to the queue.");
             // A job that fails on both servers stays in the in-progress list and waits for the
             // next retry tick.
-            _failedJobsQueue.Enqueue(job);
+            lock (_jobsInProgrss)
+            {
+                _failedJobsQueue.Enqueue(job);
+            }
         }
 
         private List<string> BuildUploadFileList(FtpJob job)
@@ -334,7 +354,8 @@ namespace SolneDor.VersatileApplicationBase.AVExport
         {
             lock (_jobsInProgrss)
             {
-                return _jobsInProgrss.Any(j => j.LocalSubDirectory == ftpJob.LocalSubDirectory);
+                return _jobsInProgrss.Any(j => j.LocalSubDirectory == ftpJob.LocalSubDirectory)
+                       || _newJobsQueue.Any(j => j.LocalSubDirectory == ftpJob.LocalSubDirectory);
             }
         }
     }
