@@ -434,6 +434,10 @@ namespace SolneDor.VersatileApplicationBase.AnalyticsPipeline
                     // confirming checks by about half a second.
                     System.Threading.Thread.Sleep(500);
                 }
+                else if (!isTampering)
+                {
+                    this._tamperingAlertCounter = 0;
+                }
             }
         }
 
