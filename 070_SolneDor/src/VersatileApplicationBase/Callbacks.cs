@@ -12,6 +12,9 @@ namespace SolneDor.VersatileApplicationBase
         [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "vsprintf")]
         private static extern int Vsprintf(IntPtr buf, string format, IntPtr va_list);
 
+        [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "_vsnprintf")]
+        private static extern int Vsnprintf(IntPtr buf, UIntPtr count, string format, IntPtr va_list);
+
         /// <summary>
         /// The single 1024-byte buffer is shared by every Log call and lives for the whole process.
         /// </summary>
@@ -25,9 +28,10 @@ namespace SolneDor.VersatileApplicationBase
         /// <param name="args">Parameters of message</param>
         internal static void Log(int level, string fmt, IntPtr args)
         {
-            // vsprintf writes with no length limit, so a formatted message must stay under 1024
-            // bytes including its terminating zero.
-            Vsprintf(logBuf, fmt, args);
+            // At most 1023 bytes are written, so longer messages are cut and the last byte
+            // always stays a terminating zero.
+            Vsnprintf(logBuf, (UIntPtr)1023, fmt, args);
+            Marshal.WriteByte(logBuf, 1023, 0);
 
             // The buffer is read back as ANSI text up to the first zero byte.
             string msg = Marshal.PtrToStringAnsi(logBuf);
