@@ -154,6 +154,11 @@ namespace SolneDor.VersatileApplicationBase.DigitalBarriers
                 {
                     config = configurationResult.ReturnValue;
                 }
+                else
+                {
+                    // keep the stored timestamp so the configuration is read again next pass
+                    configurationTimestamp = device.ServerConfigurationChangeTimestamp;
+                }
             }
 
             // Parameters carry no change timestamp, so they are read on every pass.
