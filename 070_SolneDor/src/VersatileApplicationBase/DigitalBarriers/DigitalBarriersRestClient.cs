@@ -667,6 +667,12 @@ namespace SolneDor.VersatileApplicationBase.DigitalBarriers
             if (!task.IsCompleted)
             {
                 ctx.Cancel();
+                // stop the pending read so no second reader works on the same stream
+                var pendingReader = readOneLine.Target as StreamReader;
+                if (pendingReader != null)
+                {
+                    pendingReader.Dispose();
+                }
                 return new MethodResult<XmlDocument>(Error.Unknown);
             }
             return task.Result;
