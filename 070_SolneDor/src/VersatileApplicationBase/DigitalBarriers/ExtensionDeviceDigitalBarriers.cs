@@ -35,6 +35,7 @@ namespace SolneDor.VersatileApplicationBase.DigitalBarriers
 
         private readonly string _moduleIP;
         private IAnalyticsServerInterface _analysis3D;
+        private readonly IAnalyticsServerInterface _analysis3DInstance;
         private readonly List<Actor> _activeActors = new List<Actor>();
         private readonly IAlarmTriggerStrategy<SingleAlert> _triggerStrategy;
         private readonly object _connectionAnnouncementLock = new object();
@@ -108,6 +109,7 @@ namespace SolneDor.VersatileApplicationBase.DigitalBarriers
         {
             AnalyticsID = -1;
             _analysis3D = analytics3D; 
+            _analysis3DInstance = analytics3D;
 
             _moduleIP = moduleIP;
             _backupWorker = backupWorker;
@@ -318,6 +320,9 @@ namespace SolneDor.VersatileApplicationBase.DigitalBarriers
 
             // force rest client re-init
             FirstFrameEver = true;
+            _analysis3D = _analysis3DInstance;
+            _backupWorker.CheckForNewScenarios -= CheckForScenarioChanges;
+            _backupWorker.CheckForNewScenarios += CheckForScenarioChanges;
             base.InitCam4Service(originalFormat);
         }
 
@@ -349,7 +354,7 @@ namespace SolneDor.VersatileApplicationBase.DigitalBarriers
                     }
 
                     // If it is the auto create channel, we have to get the correct channel uri and store it into entity.
-                    if (string.IsNullOrEmpty(AnalyticsServer3DDevice.SharedMemoryUri))
+                    if (!FirstFrameEver && string.IsNullOrEmpty(AnalyticsServer3DDevice.SharedMemoryUri))
                     {
                         var uri = _analysis3D.GetUri();
                         while (String.IsNullOrEmpty(uri))
@@ -409,6 +414,7 @@ namespace SolneDor.VersatileApplicationBase.DigitalBarriers
 
                 if (!CreateDigitalBarriersRestClient())
                 {
+                    _restClientInitializing = false;
                     return;
                 }
 
@@ -612,7 +618,10 @@ namespace SolneDor.VersatileApplicationBase.DigitalBarriers
                         DigitalBarriersRestClient.GetConfigurationInfo(AnalyticsID, out _, out _);
                     if (configInfoResult.IsStatusNullOrNotOk())
                     {
-                        Thread.Sleep(TimeSpan.FromSeconds(5));
+                        if (_stopReadingLiveMetaData.WaitOne(TimeSpan.FromSeconds(5)))
+                        {
+                            return;
+                        }
                     }
                 } while (configInfoResult.IsStatusNullOrNotOk());
                 
@@ -1259,6 +1268,7 @@ namespace SolneDor.VersatileApplicationBase.DigitalBarriers
                 Log.Error(nameof(StartAnalyticsOnStream), _logIdentifier,
                     "Can not start SafeZone on stream " + AnalyticsServer3DDevice.ThirdPartyID + ": " + result.Error);
                 FirstFrameEver = true;
+                throw new InvalidOperationException("Can not start SafeZone on stream " + AnalyticsServer3DDevice.ThirdPartyID);
             }
         }
         
