@@ -35,25 +35,32 @@ namespace SolneDor.VersatileApplicationBase
                 return;
             }
 
-            if (this.DirInfo.Exists) // a soon as it exists we start watching
+            try
             {
-                this.DirInfo.Create();
-            }
-
-            foreach (FileInfo fileInfo in this.DirInfo.GetFiles())
-            {
-                if (this.HandleNewFile != null)
+                if (!this.DirInfo.Exists) // a soon as it exists we start watching
                 {
-                    this.HandleNewFile.Invoke(fileInfo);
-                    try
+                    this.DirInfo.Create();
+                }
+
+                foreach (FileInfo fileInfo in this.DirInfo.GetFiles())
+                {
+                    if (this.HandleNewFile != null)
                     {
-                        fileInfo.Delete();
-                    }
-                    catch (Exception ex)
-                    {
-                        Log.Error("OnTimerTick", " Exception occured: " + ex.Message);
+                        this.HandleNewFile.Invoke(fileInfo);
+                        try
+                        {
+                            fileInfo.Delete();
+                        }
+                        catch (Exception ex)
+                        {
+                            Log.Error("OnTimerTick", " Exception occured: " + ex.Message);
+                        }
                     }
                 }
+            }
+            catch (Exception ex)
+            {
+                Log.Error("OnTimerTick", " Exception occured: " + ex.Message);
             }
 
 
@@ -70,6 +77,7 @@ namespace SolneDor.VersatileApplicationBase
 
         public void Start()
         {
+            this.Paused = false;
             if (this.Timer != null)
             {
                 this.Timer.Change(0, this.TimerInterval);
