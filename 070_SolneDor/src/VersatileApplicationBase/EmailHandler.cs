@@ -42,7 +42,10 @@ namespace SolneDor.VersatileApplicationBase
 
         public void StartJob(EmailJob job)
         {
-            this.Jobs.Enqueue(job);
+            lock (this.Jobs)
+            {
+                this.Jobs.Enqueue(job);
+            }
         }
 
         public void SetInstallationID(Guid installationID)
@@ -54,9 +57,14 @@ namespace SolneDor.VersatileApplicationBase
         {
             while (true)
             {
-                if (this.Jobs.Count > 0)
+                EmailJob Next = null;
+                lock (this.Jobs)
                 {
-                    this.HandleJob(this.Jobs.Dequeue());
+                    if (this.Jobs.Count > 0) { Next = this.Jobs.Dequeue(); }
+                }
+                if (Next != null)
+                {
+                    this.HandleJob(Next);
                 }
                 else
                 {
@@ -82,6 +90,9 @@ namespace SolneDor.VersatileApplicationBase
                 else
                 {
                     MailMessage Message = new MailMessage();
+                    SmtpClient SmtpClient = null;
+                    try
+                    {
                     StringBuilder SbTargetList = new StringBuilder();
                     int i = 0;
 
@@ -108,7 +119,7 @@ namespace SolneDor.VersatileApplicationBase
                     }
 
                     // initialize Smtp Client to configuration settings
-                    SmtpClient SmtpClient = new SmtpClient(job.SmtpConfiguration.Server, (int)job.SmtpConfiguration.Port);
+                    SmtpClient = new SmtpClient(job.SmtpConfiguration.Server, (int)job.SmtpConfiguration.Port);
 
                     if (string.IsNullOrEmpty(job.SmtpConfiguration.User))
                     {
@@ -160,6 +171,17 @@ namespace SolneDor.VersatileApplicationBase
                     {
                         job.JobSuccessful = false;
                         Log.Error(SOURCE, String.Format(" Sending email failed: {0} ({1})", ex.Message, ex.Source));
+                    }
+                    }
+                    catch (Exception ex)
+                    {
+                        job.JobSuccessful = false;
+                        Log.Error(SOURCE, String.Format(" Preparing email failed: {0} ({1})", ex.Message, ex.Source));
+                    }
+                    finally
+                    {
+                        Message.Dispose();
+                        if (SmtpClient != null) { SmtpClient.Dispose(); }
                     }
                 }
             }
