@@ -165,6 +165,20 @@ namespace SolneDor.VersatileApplicationBase.Tests
             }
         }
 
+        [Test]
+        public void AJobFileWithLineBreaksAfterItsDeclarationAndAtItsEndIsLoaded()
+        {
+            var file = Path.Combine(_root, "Gate.job");
+            File.WriteAllText(file, "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\r\n<ExportJob>\r\n<CameraID>41</CameraID>\r\n<StartTimestamp>1000</StartTimestamp>\r\n<StopTimestamp>5000</StopTimestamp>\r\n</ExportJob>\r\n");
+
+            var job = ExportJobDescription.Load(file);
+
+            Assert.IsNotNull(job);
+            Assert.AreEqual(41, job.CameraID);
+            Assert.AreEqual(1000, job.MediaTimeStart);
+            Assert.AreEqual(5000, job.MediaTimeStop);
+        }
+
         [Test, Timeout(30000)]
         public void AnExportThatCannotBeEncodedFailsItsJobAndARepeatedJobGetsAFolderOfItsOwn()
         {

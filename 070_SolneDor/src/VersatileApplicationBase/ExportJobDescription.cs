@@ -62,11 +62,11 @@ namespace SolneDor.VersatileApplicationBase
                 return null;
             }
 
-            string sFileContent = System.Text.Encoding.UTF8.GetString(readBytes);
+            string sFileContent = System.Text.Encoding.UTF8.GetString(readBytes).Trim();
             string prefix = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>";
             if (sFileContent.StartsWith(prefix))
             {
-                sFileContent = sFileContent.Substring(prefix.Length, sFileContent.Length - prefix.Length);
+                sFileContent = sFileContent.Substring(prefix.Length, sFileContent.Length - prefix.Length).TrimStart();
             }
             prefix = "<ExportJob>";
             if (sFileContent.StartsWith(prefix))

@@ -52,11 +52,11 @@ namespace SolneDor.VersatileApplicationBase.AVExport
             }
 
             // remove xml deklaration header etc.
-            string dataStr = Encoding.UTF8.GetString(data);
+            string dataStr = Encoding.UTF8.GetString(data).Trim();
 
             string s = @"<?xml version=""1.0"" encoding=""UTF-8""?>";
             if (dataStr.StartsWith(s, StringComparison.Ordinal))
-                dataStr = dataStr.Substring(s.Length, dataStr.Length - s.Length);
+                dataStr = dataStr.Substring(s.Length, dataStr.Length - s.Length).TrimStart();
             s = @"<ExportJob>";
             if (dataStr.StartsWith(s, StringComparison.Ordinal))
                 dataStr = dataStr.Substring(s.Length, dataStr.Length - s.Length);
