@@ -468,6 +468,10 @@ namespace SolneDor.VersatileApplicationBase
                 TamperingAlertCounter++;
                 System.Threading.Thread.Sleep(500);
             }
+            else
+            {
+                TamperingAlertCounter = 0;
+            }
         }
 
         protected void PerformAutomaticReferenceImageComparison(MediaFrame mediaFrame)
@@ -550,7 +554,7 @@ namespace SolneDor.VersatileApplicationBase
                     // Sunday index 6 into Alldays.
                     var todayDay = (((int)time.DayOfWeek) + 6) % 7;
                     if ((weekdays.Alldays[todayDay] == true) ||
-                        (CompanyCalendar.IsHolidate(time) && weekdays.Holiday))
+                        (CompanyCalendar != null && CompanyCalendar.IsHolidate(time) && weekdays.Holiday))
                     {
                         return CompareDayTime(ChannelConfig.VARefImageCompareProperties.ExecutionTimePointWeekly, timestamp);
                     }
@@ -594,8 +598,8 @@ namespace SolneDor.VersatileApplicationBase
                 // not analysed.
                 if(DeviceConfig is VideoAnalysis)
                 {
-                    InstallationManager.GetInstance().GetInstallation(MyInstallationGuid).EntityAgent.SetEntity(DeviceConfig);
                     (DeviceConfig as VideoAnalysis).LoopCalibration.Enabled = false;
+                    InstallationManager.GetInstance().GetInstallation(MyInstallationGuid).EntityAgent.SetEntity(DeviceConfig);
                 }
                 else
                 {
