@@ -190,10 +190,10 @@ namespace SolneDor.VersatileApplicationBase {
                     for (int j = 0; j < foundAlerts.Count; j++) {
                         Alert CurrAlert = foundAlerts[j];
                         Rule causingRule = null;
-                        // An index of -1 passes this check and reaches the indexer below, which
-                        // then throws and aborts the remaining alerts of this batch through the
-                        // outer catch; only indexes above the last rule are rejected here.
-                        if (CurrAlert.AlertingRuleIndex != -1 && CurrAlert.AlertingRuleIndex > ExternalChannel.Rules.Count - 1) {
+                        // Indexes below zero (-1 means no rule) and indexes above the last rule
+                        // are rejected here, so such an alert is skipped without aborting the
+                        // remaining alerts of this batch.
+                        if (CurrAlert.AlertingRuleIndex < 0 || CurrAlert.AlertingRuleIndex > ExternalChannel.Rules.Count - 1) {
                             DeviceLog.Warn(nameof(ExternalChannel_AlertOccurred), "Rule index is too high");
                         } else {
                             // External rules are addressed by position in the channel's rule list,
