@@ -61,6 +61,7 @@ namespace SolneDor.VersatileApplicationBase
         /// Recognition Agent
         /// </summary>
         private RecognitionAgent recAgent;
+        private readonly object FrameProcessingLock = new object();
 
         #region Variables
 
@@ -564,11 +565,15 @@ namespace SolneDor.VersatileApplicationBase
                 // OnRequestedImageSingleFrames.
                 if (this.ImageWorkerList.Count > 0)
                 {
+                    MediaFrame temp;
                     lock (this.ImageWorkerListLock)
                     {
-                        MediaFrame temp = this.ImageWorkerList[0];
+                        temp = this.ImageWorkerList[0];
                         this.ImageWorkerList.RemoveAt(0);
+                    }
 
+                    lock (this.FrameProcessingLock)
+                    {
                         // check if device is enabled...
                         // if else is needed for stopping/starting entity change OUTPUT of images because of privacy mask problems
                         if (this.DeviceConfig.Enabled)
@@ -578,7 +583,7 @@ namespace SolneDor.VersatileApplicationBase
                                 // Rule counts are synced with the stored start counts at most once
                                 // every CountCheckPeriod (10 minutes), and only after a frame was
                                 // processed with counting on.
-                                if (this.MyOV != null && this.MyOV.IsCounting && this.LastCountResetCheck < DateTime.Now - this.CountCheckPeriod)
+                                if (this.MyOV != null && this.MyOV.IsCounting && !this.RestartInProgress && !this.EntityChangeInProgress && this.LastCountResetCheck < DateTime.Now - this.CountCheckPeriod)
                                 {
                                     this.LastCountResetCheck = DateTime.Now;
                                     this.CheckRuleCountsReset();
@@ -616,17 +621,17 @@ namespace SolneDor.VersatileApplicationBase
         {
             bool result = true;
 
-            // Frames that come in during a restart or an entity change are refused with false. The
-            // worker loop then treats them like a failed frame and disables the device.
+            // Frames that come in during a restart or an entity change are skipped without being
+            // processed, and are not reported as failed frames.
             if (this.RestartInProgress)
             {
-                return false;
+                return true;
             }
 
             if (this.EntityChangeInProgress)
             {
                 /* wait for image */
-                return false;
+                return true;
             }
 
             if (this.Oldsize != image.Length)
@@ -674,13 +679,11 @@ namespace SolneDor.VersatileApplicationBase
             }
             else
             {
-                if (this.MyOV.OV != null)
+                // A frame that comes before the engine reports itself initialised is skipped, not
+                // reported as failed.
+                if (this.MyOV.OV != null && this.MyOV.OV.isInitialized())
                 {
-                    result = this.MyOV.OV.isInitialized();
-                    if (result)
-                    {
-                        this.MyOV.ProcessFrame(image, videowidth, videoheight, timestamp);
-                    }
+                    this.MyOV.ProcessFrame(image, videowidth, videoheight, timestamp);
                 }
             }
 
@@ -694,11 +697,14 @@ namespace SolneDor.VersatileApplicationBase
             this.RestartInProgress = true;
 
             this.DeviceLog.Warn("Internal system need to be restarted. Please ignore shutting down messages until it return.");
-            this.MyOV.DeInit();
-            this.MyOV.Dispose();
+            lock (this.FrameProcessingLock)
+            {
+                this.MyOV.DeInit();
+                this.MyOV.Dispose();
 
-            this.FirstFrameEver = true;
-            this.RestartInProgress = false;
+                this.FirstFrameEver = true;
+                this.RestartInProgress = false;
+            }
             this.DeviceLog.Info("Should be restarting now.");
         }
 
