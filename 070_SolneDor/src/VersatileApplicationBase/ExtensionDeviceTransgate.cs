@@ -162,6 +162,19 @@ namespace SolneDor.VersatileApplicationBase
                     this.CameraGridObject = null;
                 }
             }
+            if (TranscodingStream != null)
+            {
+                TranscodingStream.StopListener();
+                TranscodingStream = null;
+            }
+            lock (TranscodingRenderFacadeLock)
+            {
+                if (TranscodingRenderFacade != null)
+                {
+                    TranscodingRenderFacade.Dispose();
+                    TranscodingRenderFacade = null;
+                }
+            }
             if (MyResetTimer2 != null)
             {
                 MyResetTimer2.Dispose();
