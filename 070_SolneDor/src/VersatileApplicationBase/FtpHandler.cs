@@ -55,16 +55,27 @@ namespace SolneDor.VersatileApplicationBase
 
         public void StartJob(FtpJob job)
         {
-            this.Jobs.Enqueue(job);
+            lock (this.Jobs)
+            {
+                this.Jobs.Enqueue(job);
+            }
         }
 
         private void Run()
         {
             while (true)
             {
-                if (this.Jobs.Count > 0)
+                FtpJob nextJob = null;
+                lock (this.Jobs)
                 {
-                    this.HandleJob(this.Jobs.Dequeue());
+                    if (this.Jobs.Count > 0)
+                    {
+                        nextJob = this.Jobs.Dequeue();
+                    }
+                }
+                if (nextJob != null)
+                {
+                    this.HandleJob(nextJob);
                 }
                 else
                 {
@@ -169,10 +180,21 @@ namespace SolneDor.VersatileApplicationBase
             }
             else
             {
-                DirectoryInfo dirInfo = new DirectoryInfo(SolneDor.Base.FileUtils.CombinePath(job.LocalRootDirectory, job.LocalSubDirectory));
-                foreach (FileInfo fi in dirInfo.GetFiles())
+                try
                 {
-                    filesToUpload.Add(fi.FullName);
+                    DirectoryInfo dirInfo = new DirectoryInfo(SolneDor.Base.FileUtils.CombinePath(job.LocalRootDirectory, job.LocalSubDirectory));
+                    foreach (FileInfo fi in dirInfo.GetFiles())
+                    {
+                        filesToUpload.Add(fi.FullName);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Log.Error("[FtpHandler.handleJob]", string.Format("Reading local directory failed: {0}", ex.Message));
+                    job.JobSuccessful = false;
+                    this.JobRunning = false;
+                    job.JobDone = true;
+                    return;
                 }
             }
 
