@@ -22,7 +22,7 @@ namespace SolneDor.VersatileApplicationBase.GatewayService.CameraImage {
     private readonly IDisposer<LiveObject> _disposer;
     private readonly LiveImageHandler _liveImageHandler = new LiveImageHandler();
     /// <summary>
-    /// Written by the worker thread and read by TryGet on callers' threads with no lock.
+    /// Written by the worker thread and read by TryGet on callers' threads, both under a lock on it.
     /// </summary>
     private readonly Dictionary<long, MediaFrame> _cache = new Dictionary<long, MediaFrame>();
     private readonly TimeSpan _intervalBetweenVideoSources = TimeSpan.FromSeconds(5);
@@ -58,7 +58,11 @@ namespace SolneDor.VersatileApplicationBase.GatewayService.CameraImage {
       }
     }
 
-    public bool TryGet(long key, out MediaFrame mediaFrame) => _cache.TryGetValue(key, out mediaFrame);
+    public bool TryGet(long key, out MediaFrame mediaFrame) {
+      lock (_cache) {
+        return _cache.TryGetValue(key, out mediaFrame);
+      }
+    }
 
     /// <summary>
     /// The cache runs only when a webroot folder exists under the installation directory.
@@ -125,10 +129,14 @@ namespace SolneDor.VersatileApplicationBase.GatewayService.CameraImage {
         }
 
         // Cached thumbnails are always 240 pixels wide and carry no text.
-        var mf = _liveImageHandler.GetLiveImage(liveObject, 240, false);
-
-        if (newCreated) {
-          _disposer.Dispose(liveObject);
+        MediaFrame mf;
+        try {
+          mf = _liveImageHandler.GetLiveImage(liveObject, 240, false);
+        }
+        finally {
+          if (newCreated) {
+            _disposer.Dispose(liveObject);
+          }
         }
 
         return mf;
@@ -141,7 +149,9 @@ namespace SolneDor.VersatileApplicationBase.GatewayService.CameraImage {
     }
 
     private void AddLiveImage(long key, MediaFrame mediaFrame) {
-      _cache[key] = mediaFrame;
+      lock (_cache) {
+        _cache[key] = mediaFrame;
+      }
     }
   }
 }
