@@ -174,9 +174,9 @@ namespace SolneDor.VersatileApplicationBase.GatewayService.Helper
 
             long newTranscodingChannelId = allocationResult.ReturnValue;
 
-            // Cast throws if any child is not a SolneDor channel; an allocated ID missing from the
+            // Children that are not SolneDor channels are skipped; an allocated ID missing from the
             // loaded tree gives an internal error.
-            TransCodingGatewayChannelSolneDorEntity allocatedChannel = transcoding.Children.Cast<TransCodingGatewayChannelSolneDorEntity>().FirstOrDefault(channel => channel.ID == newTranscodingChannelId);
+            TransCodingGatewayChannelSolneDorEntity allocatedChannel = transcoding.Children.OfType<TransCodingGatewayChannelSolneDorEntity>().FirstOrDefault(channel => channel.ID == newTranscodingChannelId);
 
             return allocatedChannel != null
                 ? new MethodResult<TransCodingGatewayChannelSolneDorEntity>(allocatedChannel)
