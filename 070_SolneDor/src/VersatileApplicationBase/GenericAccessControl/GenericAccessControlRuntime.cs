@@ -258,8 +258,7 @@ namespace SolneDor.VersatileApplicationBase.GenericAccessControl
                     }
 
                     // If the stored selection is not among the available plugins, the first entry
-                    // becomes the selection. In that case _selectedPlugin is left unchanged,
-                    // because it is set only when the stored selection is still present.
+                    // becomes the selection. _selectedPlugin follows the resulting selection.
                     if (mainEntity.AvailablePlugins.Find(p => p.PluginUUID == mainEntity.SelectedPlugin) == null)
                     {
                         if (mainEntity.AvailablePlugins.Count == 0)
@@ -271,6 +270,7 @@ namespace SolneDor.VersatileApplicationBase.GenericAccessControl
                         {
                             Log.Info("LoadPlugins", "No plugin selected. Set selected to the first loaded plugin.");
                             mainEntity.SelectedPlugin = mainEntity.AvailablePlugins[0].PluginUUID;
+                            _selectedPlugin = mainEntity.SelectedPlugin;
                         }
                     }
                     else
@@ -324,8 +324,10 @@ namespace SolneDor.VersatileApplicationBase.GenericAccessControl
             // device is started.
             if (_selectedPlugin != result.ReturnValue.SelectedPlugin)
             {
+                List<long> deviceIds = new List<long>();
                 foreach (GenericAccessControlDevice device in Devices)
                 {
+                    deviceIds.Add(device.Id);
                     device.SendError(new Error(ErrorCode.OBJECTNOTINSERVICE));
                     device.Dispose();
                 }
@@ -333,7 +335,10 @@ namespace SolneDor.VersatileApplicationBase.GenericAccessControl
                 // The field is updated before AddSpecificDevice. AddDevice picks its plugin by
                 // _selectedPlugin, so this order matters.
                 _selectedPlugin = result.ReturnValue.SelectedPlugin;
-                AddSpecificDevice(result.ReturnValue.ID);
+                foreach (long deviceId in deviceIds)
+                {
+                    AddSpecificDevice(deviceId);
+                }
             }
         }
 
