@@ -241,12 +241,11 @@ namespace SolneDor.VersatileApplicationBase
                             Log.Info("LoadPlugins", "No plugin selected. Set selected to the first loaded plugin.");
 
                             entity.SelectedPlugin = entity.AvailablePlugins[0].PluginUUID;
+                            SelectedPlugin = entity.SelectedPlugin;
                         }
                     }
                     else
                     {
-                        // The field is only taken from the entity when the stored selection
-                        // matches an available plugin.
                         SelectedPlugin = entity.SelectedPlugin;
                     }
 
@@ -394,17 +393,22 @@ namespace SolneDor.VersatileApplicationBase
                 }
 
                 // A trigger that arrives while another is being dispatched is dropped, not queued.
-                // The flag is only reset after a normal pass, so an exception thrown by a channel
-                // leaves it set.
+                // The flag is reset after every pass, also when a channel throws.
                 if (!HandlingTrigger)
                 {
                     HandlingTrigger = true;
-                    for (int i = 0; i < ActiveChannels.Count; i++)
+                    try
                     {
-                        HandleDeviceSpecificTriggerInModule(i);
-                        ActiveChannels[i].HandleTrigger(trigger.ActionID);
+                        for (int i = 0; i < ActiveChannels.Count; i++)
+                        {
+                            HandleDeviceSpecificTriggerInModule(i);
+                            ActiveChannels[i].HandleTrigger(trigger.ActionID);
+                        }
                     }
-                    HandlingTrigger = false;
+                    finally
+                    {
+                        HandlingTrigger = false;
+                    }
                 }
                 return null;
             }
@@ -454,8 +458,10 @@ namespace SolneDor.VersatileApplicationBase
                 // When the selected plugin changes, every running channel is told the operation
                 // was interrupted and then disposed. The list is emptied before the new plugin is
                 // started, so no channel built on the old plugin stays active.
+                var restartIDs = new List<long>();
                 foreach (GenericAccessControlChannel channel in ActiveChannels)
                 {
+                    restartIDs.Add(channel.EntityID);
                     channel.SendError(new Error(ErrorCode.OPERATION_INTERRUPTED));
                     channel.Dispose();
                 }
@@ -464,9 +470,9 @@ namespace SolneDor.VersatileApplicationBase
                 // The field has to be updated before AddSpecificDevice runs, because AddDevice
                 // picks the plugin from the folder by matching this field.
                 SelectedPlugin = result.ReturnValue.SelectedPlugin;
-                // This restarts using the runtime entity's own ID, not the IDs of the channels
-                // that were just removed.
-                AddSpecificDevice(result.ReturnValue.ID);
+                // This restarts the devices whose channels were just removed.
+                foreach (long restartID in restartIDs)
+                    AddSpecificDevice(restartID);
             }
         }
 
