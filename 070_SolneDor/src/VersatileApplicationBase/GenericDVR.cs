@@ -379,11 +379,11 @@ namespace SolneDor.VersatileApplicationBase
                             Log.Info("LoadPlugins", "No plugin selected. Set selected to the first loaded plugin.");
                             entity.SelectedPlugin = entity.AvailablePlugins[0].PluginUUID;
                         }
+                        SelectedPlugin = entity.SelectedPlugin;
                     }
                     else
                     {
-                        // The in-memory selection is taken from the configuration only when the
-                        // stored selection was found.
+                        // The in-memory selection is taken from the configuration.
                         SelectedPlugin = entity.SelectedPlugin;
                     }
 
@@ -467,9 +467,12 @@ namespace SolneDor.VersatileApplicationBase
                 // close callback never propagates an exception back to the plugin.
                 if (ActivePlugins != null)
                 {
-                    ActivePlugins.Remove(plugin);
-                    plugin.OnConnectionClosed -= OnPluginCloseConnection;
-                    Log.Info("SRPCCallBack", "Plugin removed. Running plugins: " + ActivePlugins.Count);
+                    lock (InfoRequestLock)
+                    {
+                        ActivePlugins.Remove(plugin);
+                        plugin.OnConnectionClosed -= OnPluginCloseConnection;
+                        Log.Info("SRPCCallBack", "Plugin removed. Running plugins: " + ActivePlugins.Count);
+                    }
                 }
             }
             catch (Exception exc)
@@ -584,7 +587,13 @@ namespace SolneDor.VersatileApplicationBase
             // told of the error and disposed. The new selection is stored afterwards.
             if (SelectedPlugin != getResult.ReturnValue.SelectedPlugin)
             {
-                foreach (GenericDVRActivePlugin plugin in ActivePlugins)
+                GenericDVRActivePlugin[] runningPlugins;
+                lock (InfoRequestLock)
+                {
+                    runningPlugins = ActivePlugins.ToArray();
+                    ActivePlugins.Clear();
+                }
+                foreach (GenericDVRActivePlugin plugin in runningPlugins)
                 {
                     plugin.DeletePlugin();
                     plugin.SendError(new Error(Error.Unknown.Code));
