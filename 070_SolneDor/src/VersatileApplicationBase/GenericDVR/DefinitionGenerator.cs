@@ -95,10 +95,8 @@ namespace SolneDor.VersatileApplicationBase.GenericDVR
             {
                 def.AvailableIOs.Add(SolneDor.Base.InputOutputCapabilities.Output);
             }
-            def.DeviceGroupMemberships = new List<DeviceGroups> {
-                DeviceGroups.General,
-                DeviceGroups.Appearance
-            };
+            def.DeviceGroupMemberships.Add(DeviceGroups.General);
+            def.DeviceGroupMemberships.Add(DeviceGroups.Appearance);
 
             def.MiscVideoServerCapabilities = new MiscVideoServerCapabilities
             {
