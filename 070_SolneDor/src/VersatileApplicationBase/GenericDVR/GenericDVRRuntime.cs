@@ -376,10 +376,9 @@ namespace SolneDor.VersatileApplicationBase.GenericDVR
                             //no plugin selected - > select the first
 
                             Log.Info("LoadPlugins", "No plugin selected. Set selected to the first loaded plugin.");
-                            // In this branch _selectedPlugin is not set, so it stays Guid.Empty
-                            // until EntityChanged sees the saved selection.
                             entity.SelectedPlugin = entity.AvailablePlugins[0].PluginUUID;
                         }
+                        _selectedPlugin = entity.SelectedPlugin;
                     }
                     else
                     {
@@ -460,9 +459,12 @@ namespace SolneDor.VersatileApplicationBase.GenericDVR
                 {
                     // The handler is removed after the entry is dropped, so one plugin object is
                     // not removed twice on a repeated close.
-                    _activePlugins.Remove(plugin);
-                    plugin.OnConnectionClosed -= OnPluginCloseConnection;
-                    Log.Info("SRPCCallBack", "Plugin removed. Running plugins: " + _activePlugins.Count);
+                    lock (_infoRequestLock)
+                    {
+                        _activePlugins.Remove(plugin);
+                        plugin.OnConnectionClosed -= OnPluginCloseConnection;
+                        Log.Info("SRPCCallBack", "Plugin removed. Running plugins: " + _activePlugins.Count);
+                    }
                     return;
                 }
             }
@@ -582,13 +584,18 @@ namespace SolneDor.VersatileApplicationBase.GenericDVR
             if (_selectedPlugin != method.ReturnValue.SelectedPlugin)
             {
                 //plugin has changed by user.
-                foreach (GenericDVRActivePlugin plugin in _activePlugins)
+                lock (_infoRequestLock)
                 {
-                    plugin.DeletePlugin();
-                    plugin.SendError(new Error(ErrorCode.RuntimeNotAvailable));
-                    plugin.Dispose();
+                    foreach (GenericDVRActivePlugin plugin in _activePlugins.ToList())
+                    {
+                        plugin.OnConnectionClosed -= OnPluginCloseConnection;
+                        plugin.DeletePlugin();
+                        plugin.SendError(new Error(ErrorCode.RuntimeNotAvailable));
+                        plugin.Dispose();
+                    }
+                    _activePlugins.Clear();
+                    _selectedPlugin = method.ReturnValue.SelectedPlugin;
                 }
-                _selectedPlugin = method.ReturnValue.SelectedPlugin;
             }
         }
 	}
