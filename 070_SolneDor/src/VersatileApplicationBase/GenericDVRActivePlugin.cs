@@ -104,7 +104,7 @@ namespace SolneDor.VersatileApplicationBase
                 case DVRCodec.DVRCodecH264:
                     return VideoCodec.VideoCodecH264;
                 case DVRCodec.DVRCodecH265:
-                    return VideoCodec.VideoCodecH264;
+                    return VideoCodec.H265;
                 case DVRCodec.DVRCodecMJPG:
                     return VideoCodec.VideoCodecMJpeg;
                 case DVRCodec.DVRCodecMPEG4:
