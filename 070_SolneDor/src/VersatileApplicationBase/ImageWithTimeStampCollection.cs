@@ -49,9 +49,12 @@ namespace SolneDor.VersatileApplicationBase
             PreDelay = other.PreDelay;
             PostDelay = other.PostDelay;
 
-            foreach (MediaFrame o in other.List)
+            lock (other.LocalLock)
             {
-                List.Add(o);
+                foreach (MediaFrame o in other.List)
+                {
+                    List.Add(o);
+                }
             }
         }
         public ImageWithTimeStampCollection(long pre, long post, long fps)
