@@ -787,6 +787,7 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
         private bool SetGroupNames(LprMasterData masterData)
             {
             bool doOutput = false;
+            masterData.GroupNames = new List<string>();
 
             try
                 {
