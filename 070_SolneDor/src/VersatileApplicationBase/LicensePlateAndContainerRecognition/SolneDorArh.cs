@@ -220,6 +220,8 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
                 }
             }
 
+            bool gapToSpace = this._gapToSpace;
+            string gapToSpaceNumber = this._gapToSpaceNumber;
             try
             {
                 this._anpr = this._isPreProcessing ? new cmAnpr("cmanpr-7.2.7.108:general/") : new cmAnpr();
@@ -252,7 +254,7 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
 
             try
             {
-                this.SetGapToSpace(this._gapToSpace, this._gapToSpaceNumber);
+                this.SetGapToSpace(gapToSpace, gapToSpaceNumber);
             }
             catch (gxException ex)
             {
@@ -277,6 +279,10 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
                 }
             }
             catch (gxException ex)
+            {
+                this._log.Error("showEngine", ex.Message);
+            }
+            catch (Exception ex)
             {
                 this._log.Error("showEngine", ex.Message);
             }
@@ -335,10 +341,12 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
                 catch (gxException ex)
                 {
                     this._log.Error("DoRecon", string.Format("{0}: gxException occurred in LoadFromMem: {1}", this._instanceNumber, ex.Message));
+                    return new LPObject(text, confidence, mtime, country);
                 }
                 catch (Exception ex)
                 {
                     this._log.Error("DoRecon", string.Format("{0}: LoadFromMem: {1}", this._instanceNumber, ex.Message));
+                    return new LPObject(text, confidence, mtime, country);
                 }
 
                 // Preprocessing acts as a gate. If it finds no plate, or throws, the main engine
