@@ -19,8 +19,12 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
 
         public override void GetAll(out object[] ob, out string[] str)
         {
-            // The table name comes from the virtual GetTableName. The base returns empty.
-            this.Tablename = this.GetTableName();
+            // The table name comes from the virtual GetTableName. The base returns empty, which keeps the current name.
+            var tableName = this.GetTableName();
+            if (!string.IsNullOrEmpty(tableName))
+            {
+                this.Tablename = tableName;
+            }
             ob = new object[]
                      {
                          this.ConfigID,
