@@ -23,6 +23,7 @@ namespace SolneDor.VersatileApplicationBase.ObjectVideo
 
     private SolneDorGarneRia _myOV = new SolneDorGarneRia();
     private RecognitionAgent _recAgent = null;
+    private readonly object _frameProcessingLock = new object();
     private long _triggerIdBadSignal = -1;
     private long _triggerIdUnknownView = -1;
     private long _triggerIdBadSignalCalibration = -1;
@@ -444,16 +445,20 @@ namespace SolneDor.VersatileApplicationBase.ObjectVideo
       {
         if (ImageWorkerList.Count > 0)
         {
+          MediaFrame mediaFrame;
           lock (ImageWorkerListLock)
           {
-            var mediaFrame = ImageWorkerList[0];
+            mediaFrame = ImageWorkerList[0];
             ImageWorkerList.RemoveAt(0);
+          }
 
+          lock (_frameProcessingLock)
+          {
             if (DeviceConfig.Enabled)
             {
-              // Any false result here is treated as a frame-size failure. It disables the device
-              // until a later entity change, and nothing below runs again for it. A false result
-              // during a restart or an entity change also lands here.
+              // A false result outside a restart or an entity change, once the engine reports
+              // itself initialised, is treated as a frame-size failure. It disables the device
+              // until a later entity change, and nothing below runs again for it.
               if (WorkWithImage(mediaFrame.DataArray, mediaFrame.Width, mediaFrame.Height, mediaFrame.TimeStamp, false, mediaFrame.PrivacyMask.StaticAreas))
               {
                 if (_myOV != null && _myOV.IsCounting)
@@ -469,7 +474,7 @@ namespace SolneDor.VersatileApplicationBase.ObjectVideo
                   }
                 }
               }
-              else
+              else if (!RestartInProgress && !EntityChangeInProgress && (_myOV.OV == null || _myOV.OV.isInitialized()))
               {
                 // LastErrorTime is static, so this log line is limited to once per ten minutes
                 // across all instances of this device type, not per device.
@@ -561,7 +566,7 @@ namespace SolneDor.VersatileApplicationBase.ObjectVideo
       else if (_myOV.OV != null)
       {
         // Frames are only passed to the engine once it reports itself initialised. Until then the
-        // false result disables the device in the worker loop.
+        // frame is skipped.
         lic = _myOV.OV.isInitialized();
         if (!lic)
         {
@@ -580,10 +585,13 @@ namespace SolneDor.VersatileApplicationBase.ObjectVideo
       // afterwards makes the next frame run the full engine initialisation again.
       RestartInProgress = true;
       DeviceLog.Warn("Internal system need to be restarted. Please ignore shutting down messages until it return.");
-      _myOV.DeInit();
-      _myOV.Dispose();
-      FirstFrameEver = true;
-      RestartInProgress = false;
+      lock (_frameProcessingLock)
+      {
+        _myOV.DeInit();
+        _myOV.Dispose();
+        FirstFrameEver = true;
+        RestartInProgress = false;
+      }
       DeviceLog.Info("Should be restarting now.");
     }
 
