@@ -23,16 +23,25 @@ namespace SolneDor.VersatileApplicationBase.ObjectVideo
         [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
         static extern int vsprintf(IntPtr buf ,string format, IntPtr vaList);
 
+        [DllImport("msvcrt.dll", CallingConvention = CallingConvention.Cdecl)]
+        static extern int _vsnprintf(IntPtr buf, UIntPtr count, string format, IntPtr vaList);
+
+        static readonly object LogLock = new object();
+
         /// <summary>
-        /// One shared 1024-byte native buffer, allocated once and never freed. Formatted messages
-        /// must fit in it, and concurrent Log calls share it.
+        /// One shared 1024-byte native buffer, allocated once and never freed. Longer messages
+        /// are truncated, and Log calls take turns using it.
         /// </summary>
         static IntPtr LogBuf = Marshal.AllocHGlobal(1024);
 
         internal static void Log(int level, string fmt, IntPtr args)
         {
-            vsprintf(LogBuf, fmt, args);
-            Console.WriteLine(Marshal.PtrToStringAnsi(LogBuf));
+            lock (LogLock)
+            {
+                _vsnprintf(LogBuf, new UIntPtr(1023), fmt, args);
+                Marshal.WriteByte(LogBuf, 1023, 0);
+                Console.WriteLine(Marshal.PtrToStringAnsi(LogBuf));
+            }
         }
 
         internal static void CreateGuid(byte[] guid)
@@ -421,9 +430,9 @@ namespace SolneDor.VersatileApplicationBase.ObjectVideo
                                 OV_PointF end = new OV_PointF((float)lines[1].X, (float)lines[1].Y);
                                 myTripWire.endPoint = end;
 
-                                // This branch sets the union type but not ruleDescription.type,
-                                // which stays at its initial value.
+                                // This branch sets both the union type and ruleDescription.type.
                                 myUnion.myType = OV_EVENT_TYPE.TRIPWIRE_EVENT;
+                                innerRule.InnerRule.ruleDescription.type = OV_EVENT_TYPE.TRIPWIRE_EVENT;
                                 myUnion.tripwireEventDescription = myTripWire;
                             }
                         }
