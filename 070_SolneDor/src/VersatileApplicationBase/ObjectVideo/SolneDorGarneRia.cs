@@ -505,7 +505,7 @@ namespace SolneDor.VersatileApplicationBase.ObjectVideo
             // The busy flag is checked once without the lock so a busy instance drops the frame
             // cheaply. It is then set under the lock, so only one caller at a time runs
             // InnerProcessLoop. If two callers pass the unlocked check together, the second one
-            // finds the flag already set and logs a fatal message.
+            // finds the flag already set, logs a fatal message and drops the frame.
             if (!InnerLoopBusy)
             {
                 lock (LockInnerLoopObject)
@@ -513,6 +513,7 @@ namespace SolneDor.VersatileApplicationBase.ObjectVideo
                     if (InnerLoopBusy)
                     {
                         _log.Fatal("Thread overrunning a lock. Critical Situation!");
+                        return string.Empty;
                     }
                     
                     InnerLoopBusy = true; // we're using the instance so lock it.
@@ -545,7 +546,15 @@ namespace SolneDor.VersatileApplicationBase.ObjectVideo
                     FramesFailedInRow = 0;
                 }
 
-                return InnerProcessLoop(frame, w, h, timestamp);
+                try
+                {
+                    return InnerProcessLoop(frame, w, h, timestamp);
+                }
+                catch
+                {
+                    InnerLoopBusy = false;
+                    throw;
+                }
             }
 
             // The frame was dropped because the instance was busy. It counts toward FramesSkipped
@@ -1071,16 +1080,23 @@ namespace SolneDor.VersatileApplicationBase.ObjectVideo
             }
 
             // do calibration of the view
-            return OV.OVLib.CalibrateView(
-                OV.ovTheHandle,
-                viewIDPtr,
-                calibDatPtr,
-                numSamples,
-                _cameraViewTypeProperty,
-                IntPtr.Zero,
-                0,
-                IntPtr.Zero,
-                0);
+            try
+            {
+                return OV.OVLib.CalibrateView(
+                    OV.ovTheHandle,
+                    viewIDPtr,
+                    calibDatPtr,
+                    numSamples,
+                    _cameraViewTypeProperty,
+                    IntPtr.Zero,
+                    0,
+                    IntPtr.Zero,
+                    0);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(calibDatPtr);
+            }
         }
 
         /// <summary>
@@ -1097,7 +1113,14 @@ namespace SolneDor.VersatileApplicationBase.ObjectVideo
             IntPtr viewIDPtr = GetCurrentView();
 
             OV_STATUS ret = 0;
-            ret = UseCameraPhysics ? GetCalibrationresultFromPhysics(viewIDPtr) : GetCalibrationresultFromSamples(viewIDPtr);
+            try
+            {
+                ret = UseCameraPhysics ? GetCalibrationresultFromPhysics(viewIDPtr) : GetCalibrationresultFromSamples(viewIDPtr);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(viewIDPtr);
+            }
 
             if (ret == OV_STATUS.OV_SUCCESS)
             {
