@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Globalization;
 using SolneDor.Base;
 
 namespace SolneDor.VersatileApplicationBase
@@ -38,14 +39,15 @@ namespace SolneDor.VersatileApplicationBase
         private string DataTableProperty = "";
 
         /// <summary>
-        /// The constructor does not build the connection string, so the connection manager only
-        /// receives one after a later property change actually alters a value.
+        /// The constructor builds the connection string from the given values; a later property
+        /// change rebuilds it only when it actually alters a value.
         /// </summary>
         public SQLConnector(string server, string user, string pass)
         {
             ServerProperty = server;
             UsernameProperty = user;
             PasswordProperty = pass;
+            UpdateConnectionString();
 
             if (Log.IsDebugEnabled())
             {
@@ -345,7 +347,7 @@ namespace SolneDor.VersatileApplicationBase
 
         /// <summary>
         /// Runs on a thread-pool thread. The commit happens only after EndExecuteNonQuery succeeds;
-        /// if it throws, the error is logged and no commit is attempted.
+        /// if it throws, the error is logged and the transaction is rolled back.
         /// </summary>
         private void EndNonQueryExecute(IAsyncResult ar)
         {
@@ -368,6 +370,7 @@ namespace SolneDor.VersatileApplicationBase
             }
             catch (Exception e)
             {
+                TransactRollback(cmd.Transaction);
                 SqlLog.Error("EndNonQueryExecute", "End Sql Transaction: " + e.Message);
             }
         }
@@ -474,16 +477,25 @@ namespace SolneDor.VersatileApplicationBase
         }
 
         /// <summary>
-        /// Runs on a thread-pool thread with no try/catch, so an exception from EndExecuteReader is
-        /// not handled in this method. The reader is not closed here.
+        /// Runs on a thread-pool thread; an exception from EndExecuteReader is logged in this
+        /// method. The reader is closed before the commit.
         /// </summary>
         private void EndExecute(IAsyncResult ar)
         {
             SqlCommand cmd = (SqlCommand)ar.AsyncState;
-            SqlDataReader sdr = cmd.EndExecuteReader(ar);
-            TransactCommit(cmd.Transaction);
+            try
+            {
+                SqlDataReader sdr = cmd.EndExecuteReader(ar);
+                sdr.Close();
+                TransactCommit(cmd.Transaction);
 
-            SqlLog.Info("EndExecute", "Transaction committed. Affected [" + sdr.RecordsAffected + "] records.");
+                SqlLog.Info("EndExecute", "Transaction committed. Affected [" + sdr.RecordsAffected + "] records.");
+            }
+            catch (Exception e)
+            {
+                TransactRollback(cmd.Transaction);
+                SqlLog.Error("EndExecute", "End Stored Procedure: " + e.Message);
+            }
         }
 
 
@@ -516,9 +528,9 @@ namespace SolneDor.VersatileApplicationBase
                 cmd.Parameters.Add("@Output", SqlDbType.Int);
 
                 cmd.Parameters["@NumberPlate"].Value = numberplate;
-                // LastSeen arrives as a "dd-MM-yyyy HH:mm:ss" string and is converted to DateTime
-                // by the client, which depends on the current culture.
-                cmd.Parameters["@LastSeen"].Value = lastseen;
+                // LastSeen arrives as a "dd-MM-yyyy HH:mm:ss" string and is parsed to DateTime
+                // with that exact format, independent of the current culture.
+                cmd.Parameters["@LastSeen"].Value = DateTime.ParseExact(lastseen, "dd-MM-yyyy HH:mm:ss", CultureInfo.InvariantCulture);
                 cmd.Parameters["@Output"].Value = 0;
             }
 
@@ -563,7 +575,7 @@ namespace SolneDor.VersatileApplicationBase
         {
             if (DatabaseProperty.Length == 0)
             {
-                SendStoredProcedure(lp, time.ToString("dd-MM-yyyy HH:mm:ss"));
+                SendStoredProcedure(lp, time.ToString("dd-MM-yyyy HH:mm:ss", CultureInfo.InvariantCulture));
             }
             else
             {
