@@ -298,6 +298,10 @@ namespace SolneDor.VersatileApplicationBase
             {
                 Log.Error("showEngine", e.Message.ToString());
             }
+            catch (Exception ex)
+            {
+                Log.Error("showEngine", ex.Message);
+            }
             // LprIsInit is set even when creating the engine failed. Later calls then skip init,
             // and their errors are caught by the callers' handlers.
             LprIsInit = true;
@@ -353,6 +357,10 @@ namespace SolneDor.VersatileApplicationBase
             catch (gallera.gxException e)
             {
                 Log.Debug("GetLP", "Exception occurred: {0}", e.Message);
+            }
+            catch (Exception ex)
+            {
+                Log.Debug("GetLP", "Exception occurred: {0}", ex.Message);
             }
 
             return LP;
@@ -463,10 +471,12 @@ namespace SolneDor.VersatileApplicationBase
                 catch (gallera.gxException e)
                 {
                     Log.Error("DoRecon", string.Format("{0}: gxException occurred in LoadFromMem: {1}", instanceNumber, e.Message));
+                    return new LPObject(LPnumber, confidence, mtime, countryCode);
                 }
                 catch (Exception ex)
                 {
                     Log.Error("DoRecon", string.Format("{0}: LoadFromMem: {1}", instanceNumber, ex.Message));
+                    return new LPObject(LPnumber, confidence, mtime, countryCode);
                 }
 
                 DateTime LPLoaded = DateTime.Now;
@@ -621,9 +631,18 @@ namespace SolneDor.VersatileApplicationBase
         {
             try
             {
-                // This is a plain substring test, so any datafile text that contains "8." or "9."
-                // anywhere counts as new. A null string throws and is reported as false.
-                if (engine.Contains("8.") || engine.Contains("9."))
+                // The major version is read from the first run of digits after "cmanpr-" (or from
+                // the start of the text), and 8 or above counts as new. A null string throws and is
+                // reported as false.
+                int start = engine.IndexOf("cmanpr-", StringComparison.Ordinal);
+                start = start < 0 ? 0 : start + "cmanpr-".Length;
+                while (start < engine.Length && !char.IsDigit(engine[start]))
+                    start++;
+                int end = start;
+                while (end < engine.Length && char.IsDigit(engine[end]))
+                    end++;
+                int major;
+                if (end > start && int.TryParse(engine.Substring(start, end - start), out major) && major >= 8)
                 {
                     return true;
                 }
