@@ -500,6 +500,8 @@ namespace SolneDor.VersatileApplicationBase
                     if (InnerLoopBusy)
                     {
                         Log.Fatal("Thread overrunning a lock. Critical Situation!");
+                        FramesSkipped++;
+                        return string.Empty;
                     }
                     InnerLoopBusy = true;
                 }
@@ -519,7 +521,15 @@ namespace SolneDor.VersatileApplicationBase
                     Log.Debug(string.Format("{0} frames skipped in a row.", FramesFailedInRow));
                     FramesFailedInRow = 0;
                 }
-                return InnerProcessLoop(frame, w, h, timestamp);
+                try
+                {
+                    return InnerProcessLoop(frame, w, h, timestamp);
+                }
+                catch
+                {
+                    InnerLoopBusy = false;
+                    throw;
+                }
             }
             else
             {
@@ -985,7 +995,14 @@ namespace SolneDor.VersatileApplicationBase
                 System.Runtime.InteropServices.Marshal.StructureToPtr(calibrationSamples[i], nextCalibCallDataComp, false);
                 nextCalibCallDataComp = new IntPtr(nextCalibCallDataComp.ToInt64() + sampleSize);
             }
-            return OV.OVLib.CalibrateView(OV.ovTheHandle, viewIDPtr, ptrToManagedDataCalib, numberOfCalibrationSamples, CameraViewTypeProperty, IntPtr.Zero, 0, IntPtr.Zero, 0);
+            try
+            {
+                return OV.OVLib.CalibrateView(OV.ovTheHandle, viewIDPtr, ptrToManagedDataCalib, numberOfCalibrationSamples, CameraViewTypeProperty, IntPtr.Zero, 0, IntPtr.Zero, 0);
+            }
+            finally
+            {
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(ptrToManagedDataCalib);
+            }
 
         }
 
@@ -1000,13 +1017,20 @@ namespace SolneDor.VersatileApplicationBase
             OV.OVLib.IsCurrentViewCalibrated(OV.ovTheHandle, ref isCalibrated);
             IntPtr viewIDPtr = GetCurrentView();
             OV_STATUS ovStatus = 0;
-            if (UseCameraPhysics)
+            try
             {
-                ovStatus = GetCalibrationresultFromPhysics(viewIDPtr);
+                if (UseCameraPhysics)
+                {
+                    ovStatus = GetCalibrationresultFromPhysics(viewIDPtr);
+                }
+                else
+                {
+                    ovStatus = GetCalibrationresultFromSamples(viewIDPtr);
+                }
             }
-            else
+            finally
             {
-                ovStatus = GetCalibrationresultFromSamples(viewIDPtr);
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(viewIDPtr);
             }
 
             if (ovStatus == OV_STATUS.OV_STATUS_SUCCESS)
