@@ -63,6 +63,10 @@ namespace SolneDor.VersatileApplicationBase
             // MyConnectionDisposed.
             lock (SyncObj)
             {
+                if (MyConnection != null && (MyConnection.State == System.Data.ConnectionState.Closed || MyConnection.State == System.Data.ConnectionState.Broken))
+                {
+                    ForceConnectionClose();
+                }
                 if (MyConnection == null)
                 {
                     try
