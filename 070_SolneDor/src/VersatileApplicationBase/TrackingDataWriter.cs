@@ -68,17 +68,17 @@ namespace SolneDor.VersatileApplicationBase
                 SocketToCm.Dispose();
             }
 
-            // The socket is created and connected outside the try block, so a failed Connect
-            // throws out to SendTrackingData's handler, which marks the writer as not connected.
+            // The socket is created outside the try block and connected inside it, so a failed
+            // Connect is logged and leaves the writer marked as not connected.
             SocketToCm = new Socket(cameraDeviceManagerHost.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
             // A 64-byte send buffer together with NoDelay pushes each Send onto the network
             // immediately.
             SocketToCm.SendBufferSize = 64;
             SocketToCm.NoDelay = true;
-            SocketToCm.Connect(cameraDeviceManagerHost);
 
             try
             {
+                SocketToCm.Connect(cameraDeviceManagerHost);
                 SocketToCm.Send(MagicHeader);
 
                 // The first header is 4 magic bytes, the 8-byte video source id, one type byte and
@@ -226,6 +226,8 @@ namespace SolneDor.VersatileApplicationBase
             Connected = false;
             if (TcpClientTrackingData != null)
                 TcpClientTrackingData.Close();
+            if (SocketToCm != null)
+                SocketToCm.Close();
         }
     }
 }
