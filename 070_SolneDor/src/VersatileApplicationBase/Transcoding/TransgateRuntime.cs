@@ -54,8 +54,14 @@ namespace SolneDor.VersatileApplicationBase.Transcoding
                 Thread.Sleep(100);
             }
             Interlocked.Increment(ref ChannelsRegistering);
-            base.AddSpecificDevice(startDeviceReq);
-            Interlocked.Decrement(ref ChannelsRegistering);
+            try
+            {
+                base.AddSpecificDevice(startDeviceReq);
+            }
+            finally
+            {
+                Interlocked.Decrement(ref ChannelsRegistering);
+            }
 
 
         }
