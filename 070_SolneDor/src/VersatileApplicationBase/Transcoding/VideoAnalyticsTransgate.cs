@@ -75,37 +75,44 @@ namespace SolneDor.VersatileApplicationBase.Transcoding
             while (ChannelsRegistering > 10)  // rate limit parallel registering, otherwise entity overload will arrive and resulting in timeouts
                 Thread.Sleep(100);
 
-            // Paired with the decrement at the end; an exception in between would leave the
-            // counter raised.
+            // Paired with the decrement in the finally block, so an exception in between does
+            // not leave the counter raised.
             Interlocked.Increment(ref ChannelsRegistering);
-
-            long sID = GetEntityId(req);
-
-            // -1 means no entity id was found; the module is still marked running below.
-            if (sID != (-1))
+            try
             {
-                //Service Id needs to be set
-                this.Srpcd.RegisterServiceID(sID, SrpcCallBack);
+                long sID = GetEntityId(req);
 
-                if (Log.IsDebugEnabled())
-                    Log.Debug(nameof(AddSpecificDevice), "Start Service: " + sID);
+                // -1 means no entity id was found; the module is still marked running below.
+                if (sID != (-1))
+                {
+                    //Service Id needs to be set
+                    this.Srpcd.RegisterServiceID(sID, SrpcCallBack);
 
-                //Device is Added to Modul and Started
-                this.Devices.Add(new ExtensionDeviceTransgate(sID, MyInstallationGuid));
+                    if (Log.IsDebugEnabled())
+                        Log.Debug(nameof(AddSpecificDevice), "Start Service: " + sID);
 
-                Error err = InstallationManager.GetInstance().GetInstallation(this.MyInstallationGuid).EntityAgent.RegisterService(sID, this.DeviceType, this.VaConfig.ModulIP, this.VaConfig.ModulPort);
-                if (err != Error.OK)
-                    Log.Error(nameof(AddSpecificDevice), "Start Device: " + err.ToString());
-                else
-                    InstallationManager.GetInstance().GetInstallation(this.MyInstallationGuid).EntityAgent.SetStatus(sID, (int)RState.OK);
+                    //Device is Added to Modul and Started
+                    lock (this.Lock)
+                    {
+                        this.Devices.Add(new ExtensionDeviceTransgate(sID, MyInstallationGuid));
+                    }
+
+                    Error err = InstallationManager.GetInstance().GetInstallation(this.MyInstallationGuid).EntityAgent.RegisterService(sID, this.DeviceType, this.VaConfig.ModulIP, this.VaConfig.ModulPort);
+                    if (err != Error.OK)
+                        Log.Error(nameof(AddSpecificDevice), "Start Device: " + err.ToString());
+                    else
+                        InstallationManager.GetInstance().GetInstallation(this.MyInstallationGuid).EntityAgent.SetStatus(sID, (int)RState.OK);
+                }
+
+                //Server is running
+                MyState |= VaCommon.ServerExtensionState.RUNNING;
+                // RUNNING is set and PENDING cleared even if no device was added.
+                MyState &= ~VaCommon.ServerExtensionState.PENDING;
             }
-
-            //Server is running
-            MyState |= VaCommon.ServerExtensionState.RUNNING;
-            // RUNNING is set and PENDING cleared even if no device was added.
-            MyState &= ~VaCommon.ServerExtensionState.PENDING;
-
-            Interlocked.Decrement(ref ChannelsRegistering);
+            finally
+            {
+                Interlocked.Decrement(ref ChannelsRegistering);
+            }
 
         }
 
