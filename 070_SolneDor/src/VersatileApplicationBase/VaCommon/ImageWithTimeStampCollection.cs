@@ -30,9 +30,12 @@ namespace SolneDor.VersatileApplicationBase.VaCommon
             _preDelay = other._preDelay;
             _postDelay = other._postDelay;
 
-            foreach (MediaFrame frame in other.List)
+            lock (other._localLock)
             {
-                List.Add(frame);
+                foreach (MediaFrame frame in other.List)
+                {
+                    List.Add(frame);
+                }
             }
         }
 
