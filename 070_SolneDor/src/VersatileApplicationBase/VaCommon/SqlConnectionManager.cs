@@ -97,10 +97,14 @@ namespace SolneDor.VersatileApplicationBase.VaCommon
         /// <returns>the open connection; null on error</returns>
         public SqlConnection GetOpenConnection()
         {
-            // A connection is created only when none is held; an existing instance is returned as
-            // it stands. If opening fails, the field is reset and null is returned.
+            // A connection is created when none is held or the held one is closed or broken; any
+            // other instance is returned as it stands. If opening fails, the field is reset and null is returned.
             lock (_syncObj)
             {
+                if (MyConnection != null && (MyConnection.State == System.Data.ConnectionState.Closed || MyConnection.State == System.Data.ConnectionState.Broken))
+                {
+                    ForceConnectionClose();
+                }
                 if (MyConnection == null)
                 {
                     try
