@@ -2,6 +2,7 @@ namespace SolneDor.VersatileApplicationBase.VaCommon
 {
 	using System;
 	using System.Data.SqlClient;
+	using System.Globalization;
 	using SolneDor.Base;
 
 	/// <summary>
@@ -29,6 +30,7 @@ namespace SolneDor.VersatileApplicationBase.VaCommon
 			_serverProperty = server;
 			_usernameProperty = user;
 			_passwordProperty = pass;
+			UpdateConnectionString();
 
 			if (_log.IsDebugEnabled())
 			{
@@ -271,8 +273,8 @@ namespace SolneDor.VersatileApplicationBase.VaCommon
 			}
 			catch (Exception e)
 			{
-				// A failure here is only logged; the transaction is neither committed nor rolled
-				// back in this path.
+				// A failure here is logged and the transaction is rolled back in this path.
+				TransactRollback(cmd.Transaction);
 				_sqlLog.Error("EndNonQueryExecute", "End Sql Transaction: " + e.Message);
 			}
 		}
@@ -379,12 +381,21 @@ namespace SolneDor.VersatileApplicationBase.VaCommon
 		private void EndExecute(IAsyncResult ar)
 		{
 			SqlCommand cmd = (SqlCommand)ar.AsyncState;
-			SqlDataReader rdr = cmd.EndExecuteReader(ar);
+			try
+			{
+				SqlDataReader rdr = cmd.EndExecuteReader(ar);
+				rdr.Close();
 
-			TransactCommit(cmd.Transaction);
+				TransactCommit(cmd.Transaction);
 
-			_sqlLog.Info("EndExecute", "Transaction committed. Affected [" +
-				 rdr.RecordsAffected.ToString() + "] records.");
+				_sqlLog.Info("EndExecute", "Transaction committed. Affected [" +
+					 rdr.RecordsAffected.ToString() + "] records.");
+			}
+			catch (Exception e)
+			{
+				TransactRollback(cmd.Transaction);
+				_sqlLog.Error("EndExecute", "End Stored Procedure: " + e.Message);
+			}
 		}
 
 		private delegate SqlCommand PrepareStoredProcedureDelegate(string numberplate, string lastseen);
@@ -412,9 +423,9 @@ namespace SolneDor.VersatileApplicationBase.VaCommon
 
 				
 				retVal.Parameters["@NumberPlate"].Value = numberplate;
-				// The date is passed as day-first text into a DateTime parameter, so SQL Server
-				// must convert the string.
-				retVal.Parameters["@LastSeen"].Value = lastseen;
+				// The day-first text is parsed into a DateTime, so the conversion does not depend
+				// on the current culture.
+				retVal.Parameters["@LastSeen"].Value = DateTime.ParseExact(lastseen, "dd-MM-yyyy HH:mm:ss", CultureInfo.InvariantCulture);
 				retVal.Parameters["@Output"].Value = 0;
 			}
 			return retVal;
@@ -449,7 +460,7 @@ namespace SolneDor.VersatileApplicationBase.VaCommon
 			}
 			else
 			{
-				SendStoredProcedure(lp, time.ToString("dd-MM-yyyy HH:mm:ss"));
+				SendStoredProcedure(lp, time.ToString("dd-MM-yyyy HH:mm:ss", CultureInfo.InvariantCulture));
 			}
 		}
 	}
