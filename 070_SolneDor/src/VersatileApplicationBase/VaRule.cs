@@ -32,6 +32,7 @@ namespace SolneDor.VersatileApplicationBase
         private DateTime CheckTime;
         private int ResetIntervall;
         private bool IsDisposing = false;
+        private readonly object CountingLock = new object();
         #endregion
 
         #region Properties
@@ -104,6 +105,7 @@ namespace SolneDor.VersatileApplicationBase
             // and END_TIME, which the result type expects.
             MethodResult<IEnumerable<CountingEventData>> result =  RecAgent.GetCountingQueryData("SELECT SUM(DELTA), -1 AS START_TIME, -1 AS END_TIME, RULE_ID, CHANNEL_ID FROM COUNTING_EVENT_DATA WHERE END_TIME BETWEEN " + TimeConversion.DateTimeToLong(CheckTime) + " AND " + TimeConversion.DateTimeToLong(now) + " GROUP BY RULE_ID, CHANNEL_ID");
 
+            lock (CountingLock)
             if (result.Result == Error.OK)
             {
                 // If the collector is empty, every row becomes a new entry. Otherwise rows are
@@ -172,35 +174,44 @@ namespace SolneDor.VersatileApplicationBase
 
             else if (resetIntervall == 1)
             {
-                ResetTime = ResetTime.AddHours(ResetTime.Hour - resetTime);
-                if (ResetTime.Hour >= resetTime)
+                ResetTime = ResetTime.AddHours(resetTime - ResetTime.Hour);
+                if (DateTime.Now.Hour >= resetTime)
                 {
                     CheckTime = new DateTime(ResetTime.Ticks);
                     ResetTime = ResetTime.AddDays(1);
+                }
+                else
+                {
+                    CheckTime = ResetTime.AddDays(-1);
                 }
             }
 
             else if (resetIntervall == 2)
             {
-                if (ResetTime.DayOfYear % 7 >= resetTime)
+                if ((int)ResetTime.DayOfWeek >= resetTime)
                 {
+                    ResetTime = ResetTime.AddDays(resetTime - (int)ResetTime.DayOfWeek);
                     CheckTime = new DateTime(ResetTime.Ticks);
-                    ResetTime = ResetTime.AddDays(ResetTime.Day - resetTime);
+                    ResetTime = ResetTime.AddDays(7);
                 }
                 else
                 {
-                    CheckTime = new DateTime(ResetTime.Ticks);
-                    ResetTime = ResetTime.AddDays(ResetTime.Day + resetTime);
+                    ResetTime = ResetTime.AddDays(resetTime - (int)ResetTime.DayOfWeek);
+                    CheckTime = ResetTime.AddDays(-7);
                 }      
             }
 
             else if (resetIntervall == 3)
             {
-                ResetTime = ResetTime.AddDays(ResetTime.Day - resetTime);
+                ResetTime = ResetTime.AddDays(resetTime - ResetTime.Day);
                 if (DateTime.Now.Day >= resetTime)
                 {
                     CheckTime = new DateTime(ResetTime.Ticks);
                     ResetTime = ResetTime.AddMonths(1);
+                }
+                else
+                {
+                    CheckTime = ResetTime.AddMonths(-1);
                 }
             }
         }
@@ -227,6 +238,7 @@ namespace SolneDor.VersatileApplicationBase
         /// </summary>
         private void Reset(Object sender, ElapsedEventArgs e)
         {
+            lock (CountingLock)
             foreach (CountingData c in DataCollector.CountingDataList)
             {
                 c.DeltaSum = 0;
@@ -277,19 +289,22 @@ namespace SolneDor.VersatileApplicationBase
             if (obj.Type == EventTypes.EVENT_TYPE_COUNTING_TRIGGER)
             {
                 CountingTrigger trig = obj as CountingTrigger;
-                foreach (CountingData c in DataCollector.CountingDataList)
+                lock (CountingLock)
                 {
-                    if( trig != null && c.RuleId == trig.RuleId && c.ChannelId == trig.ChannelId)
+                    foreach (CountingData c in DataCollector.CountingDataList)
                     {
-                        c.IncreaseDelta(trig.Delta);
-                        // When an existing entry is increased, the handler returns here. The rule
-                        // is evaluated below only when a new entry has been added.
-                        return;
+                        if( trig != null && c.RuleId == trig.RuleId && c.ChannelId == trig.ChannelId)
+                        {
+                            c.IncreaseDelta(trig.Delta);
+                            // When an existing entry is increased, the handler returns here. The rule
+                            // is evaluated below only when a new entry has been added.
+                            return;
+                        }
                     }
-                }
-                if (trig != null)
-                {
-                    DataCollector.CountingDataList.Add(new CountingData(trig));
+                    if (trig != null)
+                    {
+                        DataCollector.CountingDataList.Add(new CountingData(trig));
+                    }
                 }
 
                 if (CheckRule())
@@ -308,7 +323,11 @@ namespace SolneDor.VersatileApplicationBase
         /// </summary>
         public bool CheckRule()
         {
-            long sum = CheckRuleRecursive(Root);
+            long sum;
+            lock (CountingLock)
+            {
+                sum = CheckRuleRecursive(Root);
+            }
 
 
             // Condition 0 fires when the sum is above Value, and 1 when it is below. A sum equal
