@@ -56,7 +56,8 @@ namespace SolneDor.VersatileApplicationBase
             }
 
             FileInfo cfgFileInfo = new FileInfo(file);
-            foreach (string cfgFile in Directory.GetFiles(cfgFileInfo.DirectoryName ?? throw new InvalidOperationException()))
+            foreach (string cfgFile in Directory.GetFiles(cfgFileInfo.DirectoryName ?? throw new InvalidOperationException())
+                         .OrderBy(f => _signedDll.PluginFiles.ToList().IndexOf(Path.GetFileName(f))))
             {
                 FileInfo temp = new FileInfo(cfgFile);
                 if (_signedDll.PluginFiles.Contains(temp.Name))
