@@ -196,6 +196,10 @@ namespace SolneDor.VersatileApplicationBase
                         InstallationManager.GetInstance().HeavyweightEventReceived += VersatileApplicationBaseClass_HeavyweightEventReceived;
 
                         GetImageVersion();
+
+                        ReregisterTimer.Elapsed += ReconnectTimer_Elapsed;
+                        ReregisterTimer.Enabled = true;
+                        ReregisterTimer.Start();
                     }
                     else
                     {
@@ -212,7 +216,7 @@ namespace SolneDor.VersatileApplicationBase
                         if (fail) Log.Error("StartVideoAnalysisModul", "Can not connect as service, check Core-Services and your network!");
                         else
                         {
-                            // The re-register timer is only started here, when the first attempt
+                            // The re-register timer is also started here, when the first attempt
                             // failed and the master server then accepted.
                             ReregisterTimer.Enabled = true;
                             ReregisterTimer.Start();
@@ -1201,9 +1205,9 @@ namespace SolneDor.VersatileApplicationBase
                         Log.Info("SRPCCallStartDevice", "Entity is running. Reregister at core service.");
 
                         // The device is already running, so it is only registered again under the
-                        // type of the last device in the list. Its status is then set from the
+                        // type of that device. Its status is then set from the
                         // result number of that registration.
-                        var resRegister = InstallationManager.GetInstance().GetInstallation(MyInstallationGuid).EntityAgent.RegisterService(entityID, Devices[Devices.Count - 1].DeviceConfig.Type, this.VaConfig.ModulIP, this.VaConfig.ModulPort);
+                        var resRegister = InstallationManager.GetInstance().GetInstallation(MyInstallationGuid).EntityAgent.RegisterService(entityID, Devices.First(d => d.ID == entityID).DeviceConfig.Type, this.VaConfig.ModulIP, this.VaConfig.ModulPort);
                         InstallationManager.GetInstance().GetInstallation(MyInstallationGuid).EntityAgent.SetStatus(entityID, resRegister.Number);
 
                     }
