@@ -285,11 +285,33 @@ namespace SolneDor.VersatileApplicationBase
         public void Read(int configID)
         {
             bool configFound = false;
-            // A failed read, with no usable backup either, creates this module's table. The search
-            // below then finds the new row, so a second WriteNew is skipped.
+            // A failed read, with no usable backup either, is retried under the config mutex and, if
+            // it fails again, creates this module's table. The search below then finds the new row,
+            // so a second WriteNew is skipped.
             if (ReadXml(ref _configDataSet) == false)
             {
-                WriteNew(configID);
+                using (var mutex = new Mutex(false, "mutex_va_config"))
+                {
+                    try
+                    {
+                        mutex.WaitOne();
+                    }
+                    catch (AbandonedMutexException)
+                    {
+                    }
+
+                    try
+                    {
+                        if (ReadXml(ref _configDataSet) == false)
+                        {
+                            WriteNew(configID);
+                        }
+                    }
+                    finally
+                    {
+                        mutex.ReleaseMutex();
+                    }
+                }
             }
 
             foreach (DataTable dt in _configDataSet.Tables)
@@ -311,9 +333,10 @@ namespace SolneDor.VersatileApplicationBase
 
             if (configFound == false)
             {
-                // No row for this ID adds the table again. If a table named Tablename already
-                // exists, Tables.Add throws.
-                WriteNew(configID);
+                // No row for this ID adds a new row, and the table too if it is missing, to the
+                // file as read again under the config mutex.
+                ConfigID = configID;
+                Write();
             }
         }
 
@@ -429,8 +452,13 @@ namespace SolneDor.VersatileApplicationBase
             catch (Exception)
             {
                 // If the named mutex does not exist yet, this process creates it and owns it at
-                // once, so the following write still runs under the lock.
-                var mutex2 = new Mutex(true, "mutex_va_config");
+                // once; if another process created it meanwhile, this one waits for it, so the
+                // following write still runs under the lock.
+                var mutex2 = new Mutex(true, "mutex_va_config", out var createdNew);
+                if (createdNew == false)
+                {
+                    mutex2.WaitOne();
+                }
                 ReadWriteAtom();
                 mutex2.ReleaseMutex();
             }
@@ -440,23 +468,36 @@ namespace SolneDor.VersatileApplicationBase
         {
             try
             {
-                ReadXml(ref _configDataSet);
+                if (ReadXml(ref _configDataSet) == false && FileSystem.File.Exists(Filename))
+                {
+                    Log.Error(nameof(ReadWriteAtom), @"Configuration could not be read, the file is left unchanged.");
+                    return;
+                }
+
                 if (_configDataSet.Tables.Contains(Tablename))
                 {
+                    var rowFound = false;
                     for (var i = 0; i < _configDataSet.Tables[Tablename].Rows.Count; i++)
                     {
                         // Rows are matched on their first column, so a subclass's GetAll must put
                         // the config ID first in its names and values; that position must also
-                        // hold ConfigID in existing rows. If no row matches, nothing is written
-                        // and the file stays as read.
+                        // hold ConfigID in existing rows. If no row matches, a new row is added
+                        // from the GetAll values.
                         if (int.Parse(_configDataSet.Tables[Tablename].Rows[i].ItemArray[0].ToString()) ==
                             int.Parse(ConfigDataObjects[0].ToString()))
                         {
                             WriteToRow(_configDataSet.Tables[Tablename].Rows[i]);
 
                             WriteXml();
+                            rowFound = true;
                             break;
                         }
+                    }
+
+                    if (rowFound == false)
+                    {
+                        AddConfigRow();
+                        WriteXml();
                     }
                 }
                 else
@@ -483,14 +524,33 @@ namespace SolneDor.VersatileApplicationBase
         {
             ConfigID = configId;
             GetAll(out ConfigDataObjects, out ConfigDataNames);
-            _configDataSet.Tables.Add(Tablename);
-            foreach (string t in ConfigDataNames)
+            AddConfigRow();
+            WriteXml();
+        }
+
+        private void AddConfigRow()
+        {
+            if (_configDataSet.Tables.Contains(Tablename) == false)
             {
-                _configDataSet.Tables[Tablename].Columns.Add(t);
+                _configDataSet.Tables.Add(Tablename);
             }
 
-            _configDataSet.Tables[Tablename].Rows.Add(ConfigDataObjects);
-            WriteXml();
+            var table = _configDataSet.Tables[Tablename];
+            foreach (string t in ConfigDataNames)
+            {
+                if (table.Columns.Contains(t) == false)
+                {
+                    table.Columns.Add(t);
+                }
+            }
+
+            var row = table.NewRow();
+            for (var i = 0; i < ConfigDataNames.Length; i++)
+            {
+                row[ConfigDataNames[i]] = ConfigDataObjects[i];
+            }
+
+            table.Rows.Add(row);
         }
 
         /// <summary>
