@@ -315,10 +315,10 @@ namespace SolneDor.VersatileApplicationBase
                                     var endPoint = new OV_PointF((float)polygons[1].X, (float)polygons[1].Y);
                                     eventDescription.endPoint = endPoint;
 
-                                    // Unlike the other branches, this one does not set
-                                    // InnerRule.ruleDescription.type, so the inner type stays at
-                                    // its default for a simple tripwire.
+                                    // Like the other branches, this one sets both the union type
+                                    // and InnerRule.ruleDescription.type for a simple tripwire.
                                     eventUnion.myType = OV_EVENT_TYPE.ONBOARD_EVENT_TRIPWIRE;
+                                    retVal.InnerRule.ruleDescription.type = OV_EVENT_TYPE.ONBOARD_EVENT_TRIPWIRE;
                                     eventUnion.tripwireEventDescription = eventDescription;
                                 }
                             }
