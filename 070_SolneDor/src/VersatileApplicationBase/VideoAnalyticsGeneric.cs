@@ -71,10 +71,14 @@ namespace SolneDor.VersatileApplicationBase
                     PluginPath = vcaGeneric.PluginPath;
                 }
 
-                // A container that already exists is kept as it is. A second call, for example
-                // from the restart in Plugin_ErrorOccurred, falls through to Error.Unknown instead
-                // of reloading the plugin, so StartVideoAnalysisModul then logs "Unable to load
-                // plugin."
+                // A container that already exists is initialised again. A second call, for example
+                // from the restart in Plugin_ErrorOccurred, therefore re-initialises the plugin; the
+                // container, and with it the expiry of an unsigned plugin, is kept.
+                if (PluginContainer != null)
+                {
+                    return LoadSinglePlugin(PluginContainer);
+                }
+
                 if (PluginContainer == null)
                 {
                     var vcaSigning = new VcaApiSigning();
@@ -93,7 +97,7 @@ namespace SolneDor.VersatileApplicationBase
                         {
                             if (!string.IsNullOrWhiteSpace(pluginSelector.LoadAndTest(includedFile.FullName)))
                             {
-                                return LoadSinglePlugin(pluginSelector);
+                                return LoadSinglePlugin(pluginSelector.PluginContainer);
                             }
                         }
                     }
@@ -114,9 +118,9 @@ namespace SolneDor.VersatileApplicationBase
             return Error.Unknown;
         }
 
-        private Error LoadSinglePlugin(VcaPluginSelector pluginSelector)
+        private Error LoadSinglePlugin(VcaPluginContainer pluginContainer)
         {
-            PluginContainer = pluginSelector.PluginContainer;
+            PluginContainer = pluginContainer;
 
             if (PluginContainer == null)
             {
