@@ -502,7 +502,7 @@ namespace SolneDor.VersatileApplicationBase
                     MyArh[i].SetGapToSpace((entity as RuntimeLPR).GapToSpace);
                 }
 
-                // Kept so that recognizer instances replaced later in CheckQueueWorker get the
+                // Kept so that recognizer instances created later in CheckQueueWorker get the
                 // same gap setting.
                 GapToSpace = (entity as RuntimeLPR).GapToSpace;
             }
@@ -678,10 +678,10 @@ namespace SolneDor.VersatileApplicationBase
                         {
                             Log.Debug("", "Starting QueueWorker-Thread.");
                         }
-                        // Each new worker gets a fresh recognizer instance in its slot, replacing
-                        // any instance created earlier for that index, and it gets the stored gap
+                        // Each new worker gets a recognizer instance in its slot only if none was
+                        // created earlier for that index, and it gets the stored gap
                         // setting.
-                        MyArh[i] = new SolneDorArh(i);
+                        MyArh[i] = MyArh[i] ?? new SolneDorArh(i);
                         MyArh[i].SetGapToSpace(GapToSpace);
                         QueueWorker[i] = new Thread(QueueWorkerRun) { Name = $"LPR Queue Worker {i}" };
                         QueueWorker[i].Start();
@@ -767,7 +767,11 @@ namespace SolneDor.VersatileApplicationBase
                         // only by this thread; when it is empty the loop sleeps 10 ms.
                         if (LpoJobQueue.Count > 0)
                         {
-                            Job lpoJob = LpoJobQueue.Dequeue();
+                            Job lpoJob;
+                            lock (LpoJobQueue)
+                            {
+                                lpoJob = LpoJobQueue.Dequeue();
+                            }
                             if (lpoJob == null)
                             {
                                 continue;
@@ -1034,7 +1038,10 @@ namespace SolneDor.VersatileApplicationBase
                         throw new Exception("Job's SingleShot was NULL !");
                     }
                     LPObject lpObject = PrepareRecon(job.SingleShot, instance);
-                    LpoJobQueue.Enqueue(new Job(job.DeviceByNumber, lpObject));
+                    lock (LpoJobQueue)
+                    {
+                        LpoJobQueue.Enqueue(new Job(job.DeviceByNumber, lpObject));
+                    }
                 }
                 else
                 {
@@ -1103,7 +1110,10 @@ namespace SolneDor.VersatileApplicationBase
                                 if (imageNo == job.Buffer.Count - 1)
                                 {
                                     //2te Queue, alles schön serialisiert und mit EntityListe abgleichen..
-                                    LpoJobQueue.Enqueue(job);
+                                    lock (LpoJobQueue)
+                                    {
+                                        LpoJobQueue.Enqueue(job);
+                                    }
                                 }
                             }
                             else
@@ -1235,9 +1245,12 @@ namespace SolneDor.VersatileApplicationBase
                 Hashtable hashtable = AddExpertSettingsToHashtable(lprEntity);
                 for (int i = 0; i < NumberOfInstances; i++)
                 {
-                    MyArh[i].SetGapToSpace(lprEntity.GapToSpace);
-                    MyArh[i].SetKeyValue(hashtable);
-                    MyArh[i].InitLPR(SelectedEngine);
+                    lock (MyArh[i])
+                    {
+                        MyArh[i].SetGapToSpace(lprEntity.GapToSpace);
+                        MyArh[i].SetKeyValue(hashtable);
+                        MyArh[i].InitLPR(SelectedEngine);
+                    }
                 }
 
             }
