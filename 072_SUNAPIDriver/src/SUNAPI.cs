@@ -434,6 +434,7 @@ namespace SUNAPIDriver
                 upsCall.Credentials = new NetworkCredential(_user, _pass);
                 string res = upsCall.DownloadString(GetUri(SUNAPIUrls.LiveStreamConfig));
 
+                _cameras.Clear();
                 if (_isNVR)
                 {
                     ParseChannelInfoNVR(res);
@@ -742,10 +743,10 @@ namespace SUNAPIDriver
         // get the rtsp URL for the device but dont connect
         internal String GetLiveUrl(int ChannelNo)
         {
-            // The user name and password are placed in the RTSP URL as-is, with no escaping. Port
+            // The user name and password are percent-encoded into the RTSP URL. Port
             // 558 and the LiveChannel path are fixed here, regardless of any port found by RTSP
             // discovery.
-            return "rtsp://" + _user + ":" + _pass + "@" + _ServerIP.Address.ToString() + ":558/LiveChannel/" + ChannelNo.ToString() + "/media.smp";
+            return "rtsp://" + Uri.EscapeDataString(_user) + ":" + Uri.EscapeDataString(_pass) + "@" + _ServerIP.Address.ToString() + ":558/LiveChannel/" + ChannelNo.ToString() + "/media.smp";
         }
 
 
