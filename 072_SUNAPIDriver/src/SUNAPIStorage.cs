@@ -127,26 +127,29 @@ namespace SUNAPIDriver
 
             bool breakFound = false;
             
-            // we don;t have a cache for that one yet :-)
-            if (!_clipCaches.ContainsKey(cameraID))
+            lock (this)
             {
-                this.ReadClips(hourStart);
-                return true;
-            }
-            
-            // Both ends are inclusive, so a range from 10:30 to 12:05 checks hours 10, 11 and 12.
-            for (long item = hourStart; item <= hourStop; item++)
-            {
-                if (!_clipCaches[cameraID]._cachedClips.ContainsKey(item))
+                // we don;t have a cache for that one yet :-)
+                if (!_clipCaches.ContainsKey(cameraID))
                 {
-                    breakFound = true;
-                    // Only the first call here can start while the worker is idle; the others are
-                    // dropped by ReadClips and retried on the next call.
-                    this.ReadClips(item);
+                    this.ReadClips(hourStart);
+                    return true;
                 }
-            }
 
-            return breakFound;
+                // Both ends are inclusive, so a range from 10:30 to 12:05 checks hours 10, 11 and 12.
+                for (long item = hourStart; item <= hourStop; item++)
+                {
+                    if (!_clipCaches[cameraID]._cachedClips.ContainsKey(item))
+                    {
+                        breakFound = true;
+                        // Only the first call here can start while the worker is idle; the others are
+                        // dropped by ReadClips and retried on the next call.
+                        this.ReadClips(item);
+                    }
+                }
+
+                return breakFound;
+            }
         }
 
         
@@ -205,6 +208,8 @@ namespace SUNAPIDriver
 
                     // now parse the ID list
                     var IDs = overlapIDParts[1].Split(new string[] { ","}, StringSplitOptions.RemoveEmptyEntries);
+
+                    this.ClearHour(hourID);
                     
                     foreach (var id in IDs)
                     {
@@ -232,6 +237,7 @@ namespace SUNAPIDriver
                     var url = SUNAPIUrls.Timeline(_Parent._ServerIP, SUNAPIClip.HourIDToDateTime(hourID), SUNAPIClip.HourIDToDateTime(hourID + 1));
                     var reply = _Parent.DownloadURI(url);
 
+                    this.ClearHour(hourID);
                     this.ParseTimelineReply(hourID, reply);
                 }
             }
@@ -273,21 +279,26 @@ namespace SUNAPIDriver
 
         */
 
-        private void ParseTimelineReply(long hourID, string reply)
+        /// <summary>
+        /// Clears the hour for every channel once per fetch, before parsing, so a reply that does
+        /// not start with TotalCount= leaves the hour uncached and it is fetched again.
+        /// </summary>
+        private void ClearHour(long hourID)
         {
-            // HACK = the reply is CR and maybe CR+LF based - handle both
-            // they 'll just ignore the empty fields due to the options
-
             // clear the cache for that hour
             lock(this)
             {
-                // Clears the hour for every channel before parsing, so a reply that does not start
-                // with TotalCount= leaves the hour uncached and it is fetched again.
                 foreach (var cache in _clipCaches.Values)
                 {
                     cache._cachedClips.Remove(hourID);
                 }
             }
+        }
+
+        private void ParseTimelineReply(long hourID, string reply)
+        {
+            // HACK = the reply is CR and maybe CR+LF based - handle both
+            // they 'll just ignore the empty fields due to the options
 
             if (!reply.StartsWith("TotalCount="))
             {
@@ -300,9 +311,13 @@ namespace SUNAPIDriver
                 SUNAPIClip noVideoClip = new SUNAPIClip();
                 noVideoClip.SetNoVideo(hourID);
 
-                for (int cam = 0; cam < this._Parent.CameraCount; cam++)
+                lock(this)
                 {
-                    _clipCaches[cam]._cachedClips[hourID] = new SUNAPIClip[] { noVideoClip };
+                    for (int cam = 0; cam < this._Parent.CameraCount; cam++)
+                    {
+                        if (!_clipCaches[cam]._cachedClips.ContainsKey(hourID))
+                            _clipCaches[cam]._cachedClips[hourID] = new SUNAPIClip[] { noVideoClip };
+                    }
                 }
 
                 return;
@@ -391,14 +406,15 @@ namespace SUNAPIDriver
             }
 
             // construoct clips & insert tiem gaps
+            lock(this)
             {
-                // Channels with no clips in the reply get a single no-video clip for the hour, so
-                // they count as known and empty instead of being fetched again.
+                // Channels with no clips in the reply and nothing cached yet get a single no-video
+                // clip for the hour, so they count as known and empty instead of being fetched again.
                 for (int cam = 0; cam < this._Parent.CameraCount; cam++)
                 {
                     if (accu.ContainsKey(cam))
                     {
-                        // Parsing runs after the lock is released, so an entry may already exist;
+                        // An earlier timeline ID of the same fetch may already have filled the entry;
                         // the new clips are appended to it.
                         if (!_clipCaches[cam]._cachedClips.ContainsKey(hourID))
                         {
@@ -406,13 +422,14 @@ namespace SUNAPIDriver
                         }
                         else
                         {
-                            // this can happen when the stream query is still ongoing - just concat the two arrays in that case
-                            var accuTempo = new List<SUNAPIClip>(_clipCaches[cam]._cachedClips[hourID]);
+                            // this can happen when the stream query is still ongoing - just concat the two arrays in that case;
+                            // a no-video clip that an earlier ID left for this channel is dropped
+                            var accuTempo = new List<SUNAPIClip>(_clipCaches[cam]._cachedClips[hourID].Where(c => c._hasVideo));
                             accuTempo.AddRange(accu[cam]); 
                             _clipCaches[cam]._cachedClips[hourID] = accuTempo.ToArray();
                         }
                     }
-                    else
+                    else if (!_clipCaches[cam]._cachedClips.ContainsKey(hourID))
                     {
                         SUNAPIClip hourEmpty = new SUNAPIClip();
                         hourEmpty.SetNoVideo(hourID);
@@ -439,33 +456,36 @@ namespace SUNAPIDriver
 
             List<SUNAPIClip> found = new List<SUNAPIClip>();
 
-            if (!_clipCaches.ContainsKey(cameraID))
+            lock (this)
             {
-                // we don't even have the hour - we;ll need to fetch it
-                this.ReadClips(hourStart);
-                return null;
-            }
-            
-            for (long hour = hourStart; hour <= hourStop;hour++)
-            {
-                if (!_clipCaches[cameraID]._cachedClips.ContainsKey(hour))
+                if (!_clipCaches.ContainsKey(cameraID))
                 {
-                    this.ReadClips(hour);
+                    // we don't even have the hour - we;ll need to fetch it
+                    this.ReadClips(hourStart);
                     return null;
                 }
-                foreach (var clip in _clipCaches[cameraID]._cachedClips[hour])
+
+                for (long hour = hourStart; hour <= hourStop;hour++)
                 {
-                    // Each test is true for nearly any clip (start after the range start, or start
-                    // before the range end), so clips outside the range are usually returned too.
-                    if (clip._start > dtStart || clip._start < dtStop)
-                        found.Add(clip);
-                    else if (clip._stop > dtStart || clip._stop < dtStop)
-                        found.Add(clip);
+                    if (!_clipCaches[cameraID]._cachedClips.ContainsKey(hour))
+                    {
+                        this.ReadClips(hour);
+                        return null;
+                    }
+                    foreach (var clip in _clipCaches[cameraID]._cachedClips[hour])
+                    {
+                        // Keeps a clip that starts inside the range, or that starts before it and
+                        // is still running at the range start.
+                        if (clip._start >= dtStart && clip._start < dtStop)
+                            found.Add(clip);
+                        else if (clip._start < dtStart && clip._stop > dtStart)
+                            found.Add(clip);
+                    }
+
                 }
 
+                return found.ToArray();
             }
-
-            return found.ToArray();
 
         }
 

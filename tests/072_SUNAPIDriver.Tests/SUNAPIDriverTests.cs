@@ -154,6 +154,18 @@ namespace SUNAPIDriver.Tests
         }
 
         [Test]
+        public void Storage_GivesOnlyTheClipsOfTheRequestedRange()
+        {
+            _device.Recordings.Add((0, Hour.AddMinutes(10), Hour.AddMinutes(20).AddSeconds(-1), "Video"));
+            _device.Recordings.Add((0, Hour.AddMinutes(40), Hour.AddMinutes(50).AddSeconds(-1), "Video"));
+            var storage = Login().Cameras[0].Storage;
+            storage.GetClipsAt(HourID);
+            Until(() => storage.GetClipsAt(HourID) != null);
+            var clip = storage.GetClipsInRange(new DateTimeOffset(Hour.AddMinutes(35)), new DateTimeOffset(Hour.AddMinutes(55))).Single();
+            Assert.AreEqual(new DateTimeOffset(Hour.AddMinutes(40)), clip._start);
+        }
+
+        [Test]
         public void Storage_MergesAdjoiningClipsAndMarksEmptyHours()
         {
             _device.Recordings.Add((0, Hour.AddMinutes(20), Hour.AddMinutes(30).AddSeconds(-1), "Video"));
