@@ -19,9 +19,9 @@ namespace SUNAPIDriver
         {
             get
             {
-                // User name and password are inserted as they are, without URL escaping, so
-                // characters like '@' or ':' in them change how the address is read.
-                return "rtsp://" + _Parent._user +":" + _Parent._pass + "@" + this._Parent._ServerIP.Address.ToString() + ":" + _rtspPort.ToString() + "/profile" + _profileID + "/media.smp";                
+                // User name and password are URL escaped, so characters like '@' or ':' in them
+                // do not change how the address is read.
+                return "rtsp://" + Uri.EscapeDataString(_Parent._user ?? "") + ":" + Uri.EscapeDataString(_Parent._pass ?? "") + "@" + this._Parent._ServerIP.Address.ToString() + ":" + _rtspPort.ToString() + "/profile" + _profileID + "/media.smp";
             }
             // The setter does nothing; assigned values are ignored and URI is always built from
             // the parent device.
