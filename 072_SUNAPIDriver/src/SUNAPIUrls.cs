@@ -144,9 +144,9 @@ namespace SUNAPIDriver
 
             // don't query for the future or the request will fail 
             DateTimeOffset useEnd = end;
-            // Capped at the local current time; the device rejects an end time in the future.
+            // Capped at the current time, in the start's offset; the device rejects an end time in the future.
             if (useEnd > DateTimeOffset.Now)
-                useEnd = DateTimeOffset.Now;
+                useEnd = DateTimeOffset.Now.ToOffset(start.Offset);
 
             timeconstraints += "&ToDate=";
             timeconstraints += useEnd.ToString(TimestampPattern);
@@ -156,7 +156,7 @@ namespace SUNAPIDriver
             
         internal static string GetPlaybackUrl(SUNAPICamera cam)
         {
-            return "rtsp://" + cam.Device._user + ":" + cam.Device._pass + "@" + cam.Device._ServerIP.Address.ToString() + "/recording/play.smp";
+            return "rtsp://" + Uri.EscapeDataString(cam.Device._user) + ":" + Uri.EscapeDataString(cam.Device._pass) + "@" + cam.Device._ServerIP.Address.ToString() + "/recording/play.smp";
         }
 
         internal static string GetChannelListString(SUNAPIDevice cam)
