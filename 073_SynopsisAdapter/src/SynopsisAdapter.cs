@@ -35,7 +35,13 @@ namespace SynopsisAdapter
                     servicePoint.CloseConnectionGroup("");
                 }
 
-                string download = client.DownloadString(uri);
+                var downloadTask = client.DownloadStringTaskAsync(uri);
+                if (!((IAsyncResult)downloadTask).AsyncWaitHandle.WaitOne(timeout))
+                {
+                    client.CancelAsync();
+                    throw new WebException("The operation has timed out.", WebExceptionStatus.Timeout);
+                }
+                string download = downloadTask.GetAwaiter().GetResult();
                 if (download.Contains("<TITLE>Welcome! - BriefCam</TITLE>"))
                 {
                     Trace.TraceInformation("Synopsis server found at '{0}'.\r\nServer returned:\r\n\r\n{1}", host, download);
