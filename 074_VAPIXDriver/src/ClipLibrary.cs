@@ -146,10 +146,10 @@ namespace VAPIXDriver
                 // because this clip includes exactly 1 hour and no more, we know
                 // that any boundary times are handled exactly by 1 Clip instance
                 Clip findClip = new Clip() { StartTimeUTC = dtWhenUTC };
-                // An exact start-time match returns null.
+                // An exact start-time match returns that clip.
                 int pos = col._clips.BinarySearch(findClip);
                 if (pos >= 0)
-                    return null; // unable to return
+                    return col._clips[pos];
 
                 // since the value isn't in the list, we have to resolve this ourselves
                 int path = ~pos;
@@ -250,12 +250,18 @@ namespace VAPIXDriver
 
                 int path = _allClips.BinarySearch(searchClip);
                 if (path >= 0)
-                    return null;
+                    path = ~path;
 
                 int pos = ~path;
                 if (pos >= _allClips.Count )
                 {
-                    returnClip = _allClips.Last<Clip>();
+                    while (_hourMap.ContainsKey(hourID) && hourID < nowHourID) hourID++;
+
+                    if (hourID == nowHourID)
+                        return null;
+
+                    ExamineSpan(hourID);
+                    return null;
                 }
                 else
                 {
@@ -318,7 +324,7 @@ namespace VAPIXDriver
 
                 int path = _allClips.BinarySearch(searchClip);
                 if (path >= 0)
-                    return null;
+                    path = ~path;
 
                 int pos = ~path;
                 if (pos >= _allClips.Count)
@@ -423,9 +429,11 @@ namespace VAPIXDriver
                 ClipCollection col = new ClipCollection();
                 col.PopulateClips(q._hourID, clips, q._start, q._stop, q._complete);
                 this._hourMap[q._hourID] = col;
-                // Re-reading an hour adds its clips again without removing the earlier copies, so
-                // _allClips can hold duplicates.
-                this._allClips.AddRange(col._clips.Where<Clip>(cl => cl.ClipType != Clip.ClipTypeEnum.NO_MEDIA));
+                // Re-reading an hour removes the clips it added before, and any earlier copy of a
+                // clip it holds again (one that began in an earlier hour), then adds the new ones.
+                var added = col._clips.Where<Clip>(cl => cl.ClipType != Clip.ClipTypeEnum.NO_MEDIA).ToList();
+                this._allClips.RemoveAll(cl => Clip.GetHourID(cl.StartTimeUTC) == q._hourID || added.Exists(n => n.ID == cl.ID));
+                this._allClips.AddRange(added);
                 this._allClips.Sort();
             }
         }

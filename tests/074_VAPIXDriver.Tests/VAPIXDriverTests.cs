@@ -181,6 +181,19 @@ namespace VAPIXDriver.Tests
         }
 
         [Test]
+        public void ClipLibrary_FindsTheClipThatStartsAtTheRequestedTime()
+        {
+            Record(0, 10);
+            Record(30, 40);
+            var library = Connect().Clips;
+            long hourID = VAPIXDriver.Clip.GetHourID(new DateTimeOffset(Hour));
+            library.GetClipsAt(hourID);
+            Until(() => library.GetClipsAt(hourID) != null);
+            Assert.AreEqual("C30", library.GetClosestClip(Hour.AddMinutes(30)).ID);
+            Assert.AreEqual("C30", library.GetNextClip(Hour.AddMinutes(30)).ID);
+        }
+
+        [Test]
         public void ClipLibrary_FindsFirstAndLastRecording()
         {
             Record(0, 10);
