@@ -107,6 +107,8 @@ namespace VAPIXDriver
                 foreach (String line in lines)
                 {
                     string[] parts = line.Split('=');
+                    if (parts.Length < 2)
+                        continue;
                     string variable = parts[0];
                     string val = parts[1];
                     // Port indexes are 0-based in parameter names, while the default labels are
@@ -219,6 +221,9 @@ namespace VAPIXDriver
             try
             {
                 this._discoverDone = discoverDone;
+                _no_of_ports = 0;
+                _inputs.Clear();
+                _outputs.Clear();
                 DiscoverOutputPorts();
             }
             catch (Exception ex)
