@@ -167,10 +167,9 @@ namespace VAPIXDriver
             var lines = streams.Split(new string[] { "\n" }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var line in lines)
             {
-                var cmds = line.Split('=');
+                var cmds = line.Split(new char[] { '=' }, 2);
                 var key = cmds[0];
-                // A line without '=' throws here. A value that itself holds '=' keeps only the
-                // text before its second '='.
+                // A line without '=' throws here. A value that itself holds '=' is kept whole.
                 var val = cmds[1];
                 var prefix = "root.StreamProfile.S" + id + ".";
                 if (key == prefix + "Name")
@@ -201,7 +200,7 @@ namespace VAPIXDriver
             foreach (var raw in formats_array)
             {
                 // Names not listed here are dropped silently, so Formats can end up empty.
-                switch (raw)
+                switch (raw.Trim())
                 {
                     case "mjpeg":
                         Formats.Add(Format.JPEG);
