@@ -89,7 +89,7 @@ namespace VAPIXDriver
                 var val = line.Substring(splitpoint + 1);
                 // A Running line opens a new tour, so it must come before that tour's Name line.
                 // Here the previous tour is stored and the index moves on.
-                if (key == "root.GuardTour." + currGT + ".Running")
+                if (key == "root.GuardTour.G" + (current == null ? id : id + 1) + ".Running")
                 {
                     if( current != null)
                     {
