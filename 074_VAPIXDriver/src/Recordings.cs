@@ -51,15 +51,22 @@ namespace VAPIXDriver
 
         private void onGotClipInfo(string response, object context)
         {
-            XmlDocument doc = new XmlDocument();
-            doc.XmlResolver = null;
-            doc.LoadXml(response);
-            XmlNamespaceManager mgr = new XmlNamespaceManager(doc.NameTable);
-            mgr.AddNamespace("xsi", "http://www.w3.org/2001/XMLSchema-instance");
-            XmlNode recording = doc.SelectSingleNode("//root/recordings/recording", mgr);
             ClipInfoRequest cir = (ClipInfoRequest)context;
-            ParseClipNode(recording, cir._clip);
-            cir._success = true;
+            try
+            {
+                XmlDocument doc = new XmlDocument();
+                doc.XmlResolver = null;
+                doc.LoadXml(response);
+                XmlNamespaceManager mgr = new XmlNamespaceManager(doc.NameTable);
+                mgr.AddNamespace("xsi", "http://www.w3.org/2001/XMLSchema-instance");
+                XmlNode recording = doc.SelectSingleNode("//root/recordings/recording", mgr);
+                ParseClipNode(recording, cir._clip);
+                cir._success = true;
+            }
+            catch (Exception)
+            {
+                cir._success = false;
+            }
             cir._event.Set();
         }
 
@@ -143,12 +150,15 @@ namespace VAPIXDriver
         // the correct start and stop time.
         private void ExamineClip(Clip clip)
         {
-            if (_knownClips.ContainsKey(clip.ID))
+            lock (_knownClips)
             {
-                // already got this, they don't change, so just use the correct times.
-                clip.StartTimeUTC = _knownClips[clip.ID].StartTimeUTC;
-                clip.StopTimeUTC = _knownClips[clip.ID].StopTimeUTC;
-                return;
+                if (_knownClips.ContainsKey(clip.ID))
+                {
+                    // already got this, they don't change, so just use the correct times.
+                    clip.StartTimeUTC = _knownClips[clip.ID].StartTimeUTC;
+                    clip.StopTimeUTC = _knownClips[clip.ID].StopTimeUTC;
+                    return;
+                }
             }
 
             // Get the complete record from see error on boundary?
@@ -159,13 +169,15 @@ namespace VAPIXDriver
             cir._clip = clip;
             var cmd = "recordingid=" + clip.ID;
             Parent.GETRequest(Recordings.Prefix + cmd, os, of, cir);
-            // WaitOne with no timeout blocks until a callback runs. The clip is cached even when
-            // the request failed, because WaitOne returns true either way.
-            if (cir._event.WaitOne())
+            // WaitOne with no timeout blocks until a callback runs. The clip is cached only when
+            // the request succeeded.
+            if (cir._event.WaitOne() && cir._success)
             {
-                // Throws if the same ID is added twice, for example when two lookups for one clip
-                // overlap.
-                _knownClips.Add(clip.ID, clip);
+                // An entry stored by an overlapping lookup for the same clip is replaced.
+                lock (_knownClips)
+                {
+                    _knownClips[clip.ID] = clip;
+                }
             }
         }
 
@@ -214,10 +226,9 @@ namespace VAPIXDriver
             Action<string, object> os = new Action<string, object>(this.onReceivedString);
             Action<Exception, object> of = new Action<Exception, object>(this.onFailedToGetString);
 
-            // The time is formatted in sortable form and "Z" is appended without converting to
-            // UTC, so a value with a non-zero offset is sent as if it were UTC.
-            string rstart = P._start.ToString("s") + "Z";
-            string rstop = P._stop.ToString("s") + "Z";
+            // The time is converted to UTC, formatted in sortable form and "Z" is appended.
+            string rstart = P._start.UtcDateTime.ToString("s") + "Z";
+            string rstop = P._stop.UtcDateTime.ToString("s") + "Z";
             string ord = "ascending";
             if (!P._asc) ord = "descending";
             string cmd = "maxnumberofresults=" + P._max_no_results.ToString();
@@ -297,8 +308,10 @@ namespace VAPIXDriver
         {
             Trace.WriteLine("stopped recording");
             Trace.WriteLine(response);
-            // Cleared by either stop overload, even one that stopped some other clip.
-            _recordingID = null;
+            // Cleared by the no-argument stop, or when the stopped clip is the current recording.
+            Clip stopped = context as Clip;
+            if (stopped == null || stopped.ID == _recordingID)
+                _recordingID = null;
         }
 
         private void onRecordingStopFailed(Exception ex, object context)
@@ -336,7 +349,7 @@ namespace VAPIXDriver
             Action<Exception, object> of = new Action<Exception, object>(this.onRecordingStopFailed);
             // https://192.168.1.100/axis-cgi/record/stop.cgi?recordingid=20140114T080719
             string cmd = "/axis-cgi/record/stop.cgi?recordingid=" + clip.ID;
-            Parent.GETRequest(cmd, os, of, this);
+            Parent.GETRequest(cmd, os, of, clip);
         }
 
         // Called by VapixCamera to determine is the camera is recording
