@@ -93,9 +93,9 @@ namespace VAPIXDriver
                 if (_devInfoOK != null && (bool)_devInfoOK == false) { SetLoginFailure("Device Info " + DeviceInfo._errorExpt.Message); return; }
                 if (_guardTourOK != null && (bool)_guardTourOK == false) { SetLoginFailure("Guard Tour " + GuardTour._errorExpt.Message); return; }
             }
-            // Success is reported only after all six features have answered; when a failure was
-            // already reported, a second call with false can follow from here.
-            if (_ptzOK != null && _streamOK != null && _IOOK != null && _recordingsOK != null && _devInfoOK != null && _guardTourOK != null)
+            // Success is reported only after all six features have answered, and only when no
+            // failure was already reported.
+            if (!_loginError && _ptzOK != null && _streamOK != null && _IOOK != null && _recordingsOK != null && _devInfoOK != null && _guardTourOK != null)
             {
                 _connectComplete((bool)_ptzOK && (bool)_streamOK && (bool)_IOOK && (bool)_recordingsOK && (bool)_devInfoOK && (bool)_guardTourOK);
             }
@@ -229,6 +229,14 @@ namespace VAPIXDriver
         public void Connect(Action<bool> connectComplete)
         {
             _connectComplete = connectComplete;
+            _loginError = false;
+            _loginReason = "";
+            _ptzOK = null;
+            _streamOK = null;
+            _IOOK = null;
+            _recordingsOK = null;
+            _devInfoOK = null;
+            _guardTourOK = null;
             _con = new Connection();
             _con.Username = Username;
             _con.Password = Password;
@@ -237,12 +245,12 @@ namespace VAPIXDriver
             try
             {
                 // A synchronous probe checks the credentials before any feature discovery starts.
-                // On a non-401 error it returns without calling connectComplete.
+                // On any error it reports the failure through connectComplete and returns.
                 _con.GETRequestSync(FormatUrl("/axis-cgi/param.cgi?action=list"));
             }
             catch (Exception e)
             {
-                if (Connection.IsUnauthorized(e)) SetLoginFailure("generic");
+                SetLoginFailure(Connection.IsUnauthorized(e) ? "generic" : e.Message);
                 return;
             }
             PTZ = new PTZ();
