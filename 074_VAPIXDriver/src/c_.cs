@@ -733,7 +733,7 @@ namespace VAPIXDriver
         }
         public void SetAbsPanTilt(float pan, float tilt)
         {
-            AsyncPTZCommand("pan=" + pan + "&tilt=" + tilt);
+            AsyncPTZCommand("pan=" + pan.ToString(System.Globalization.CultureInfo.InvariantCulture) + "&tilt=" + tilt.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
     }
 }
