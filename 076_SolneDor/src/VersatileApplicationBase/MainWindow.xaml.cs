@@ -37,7 +37,7 @@ namespace SolneDor.VersatileApplicationBase
         {
             // If any of the three fields is empty or only whitespace, the click does nothing and
             // shows no message.
-            if (!String.IsNullOrWhiteSpace(ManufacturerTextBox.Text) && !String.IsNullOrWhiteSpace(PluginNameTextBox.Text) && !String.IsNullOrWhiteSpace(FolderPath.Text))
+            if (!String.IsNullOrWhiteSpace(ManufacturerTextBox.Text) && !String.IsNullOrWhiteSpace(PluginNameTextBox.Text) && !String.IsNullOrWhiteSpace(FolderPath.Text) && Directory.Exists(FolderPath.Text))
             {
                 // Only the top-level files are listed; subfolders are not searched. A manifest
                 // written by an earlier signing sits in this folder and is therefore listed on the
