@@ -572,7 +572,8 @@ namespace SolneDor.VcaApiTestPlugin
             }
             else if (FrameCounter > 200)
             {
-                FireAlertOccurred(timestamp);
+                if (Rules.Count > 0)
+                    FireAlertOccurred(timestamp);
                 FireMetaDataAvailable(timestamp);
             }
             else if (FrameCounter > 150)
