@@ -66,8 +66,8 @@ namespace SolneDor.VcaApiTestPlugin
             TestPluginChannel myNewChannel = new TestPluginChannel();
             myNewChannel.Name = name;
             myNewChannel.ID = id;
-            // new Guid() is the all-zero Guid, so every channel gets the same string here.
-            myNewChannel.ThirdpartyID = new Guid().ToString();
+            // Guid.NewGuid() gives each channel its own string here.
+            myNewChannel.ThirdpartyID = Guid.NewGuid().ToString();
             myNewChannel.Rules.Add(new Rule("Tripwire 2") { ThirdPartyID = "1" });
             myNewChannel.Rules.Add(new Rule("Area 51") { ThirdPartyID = "2" });
             myNewChannel.Rules.Add(new Rule("Entrance 2") { ThirdPartyID = "3" });
