@@ -167,8 +167,7 @@ namespace DashboardNameSpace
         private void btnJumpFoward_Click(object sender, EventArgs e)
         {
             ResetVideoCommandButtons();
-            pctFF.Image = global::WindowsFormsApplication1.Properties.Resources.forward_on;
-            myDashBoardEvent(this, new DashboardEventArgs(DashBoardOperation.FastForward));
+            myDashBoardEvent(this, new DashboardEventArgs(DashBoardOperation.JumpFoward));
         }
 
         private void btnPTZUp_Click(object sender, EventArgs e)
@@ -303,7 +302,10 @@ namespace DashboardNameSpace
         private void pictCalendar_Click(object sender, EventArgs e)
         {
             SelectDateTime myDateTime = new SelectDateTime();
-            myLanguageSupport.TranslateForm(myDateTime);
+            if (myLanguageSupport != null)
+            {
+                myLanguageSupport.TranslateForm(myDateTime);
+            }
 
             if (pictDate.Visible)
             {
@@ -785,8 +787,15 @@ namespace DashboardNameSpace
                 // Binding selects the first entry. Clearing it leaves no preset marked as chosen,
                 // so the first user pick is a real change.
                 comboPresets.SelectedIndex = -1;
-                DurringFillPresets = false;
             }
+            else
+            {
+                // An empty list drops the previous camera's presets, so none of them can be sent.
+                comboPresets.DataSource = null;
+                SetPresetVisible(false);
+            }
+
+            DurringFillPresets = false;
         }
 
         public void ClearPresets()
