@@ -17,6 +17,7 @@ namespace TCPTesting
         private ManualResetEvent connectDone = new ManualResetEvent(false);
         private ManualResetEvent sendDone = new ManualResetEvent(false);
         private ManualResetEvent receiveDone = new ManualResetEvent(false);
+        private bool sendFailed;
         public delegate void DataRecievedEventHandler(object sender, string e);
         public event DataRecievedEventHandler DataReceived;
         private Socket client;
@@ -35,6 +36,8 @@ namespace TCPTesting
                 IPAddress ipAddress = ipHostInfo.AddressList[0];
                 IPEndPoint remoteEP = new IPEndPoint(ipAddress, hostPort);
                 client = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                connectDone.Reset();
+                ConnectionStatus = false;
                 client.BeginConnect(remoteEP, new AsyncCallback(ConnectCallback), client);
                 // Waits up to 5000 ms for ConnectCallback, and receiving starts only if the
                 // callback reported success within that time.
@@ -56,9 +59,20 @@ namespace TCPTesting
             {
                 if (client != null)
                 {
+                    sendDone.Reset();
+                    sendFailed = false;
                     Send(client, txtToSend);
                     // Blocks the caller until SendCallback signals that EndSend has completed.
                     sendDone.WaitOne();
+                    if (sendFailed)
+                    {
+                        // Raised here, on the caller's thread, like the catch below.
+                        if (CommError != null)
+                        {
+                            CommError(this, new EventArgs());
+                        }
+                        return false;
+                    }
                     return true;
                 }
             }
@@ -86,7 +100,10 @@ namespace TCPTesting
                 // Set before the Connected handlers run and before connectDone releases
                 // StartClient, so both see the connection as up.
                 ConnectionStatus = true;
-                Connected(this, new EventArgs());
+                if (Connected != null)
+                {
+                    Connected(this, new EventArgs());
+                }
                 connectDone.Set();
             }
             catch (Exception e)
@@ -238,6 +255,8 @@ namespace TCPTesting
             {
 
                 Console.WriteLine(e.ToString());
+                sendFailed = true;
+                sendDone.Set();
             }
         }
     }
