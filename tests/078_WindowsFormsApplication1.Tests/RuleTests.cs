@@ -21,10 +21,10 @@ namespace WindowsFormsApplication1.Tests
         public void TearDown() { start.StopServer(); }
 
         [Test]
-        public void CommandLineKeysMatchAnywhereButAtTheStart()
+        public void CommandLineKeysMatchAnywhereInAnArgument()
         {
             var parser = new CommandLineParser(new[] { "username:first", "/USERNAME:second", "/password" });
-            Assert.That(parser.GetValue("username"), Is.EqualTo("second"));
+            Assert.That(parser.GetValue("username"), Is.EqualTo("first"), "a key at the start matches; the first match wins");
             Assert.That(parser.GetValue("password"), Is.EqualTo("/password"), "no colon: the whole argument");
             Assert.That(parser.GetValue("domain"), Is.EqualTo(""));
         }

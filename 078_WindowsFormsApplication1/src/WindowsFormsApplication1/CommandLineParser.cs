@@ -22,7 +22,7 @@ namespace WindowsFormsApplication1
             for (int i = 0; i < myArgs.Length; i++)
             {
                 int j = myArgs[i].ToLower().IndexOf(key.ToLower());
-                if (j > 0)
+                if (j >= 0)
                 {
                     // With no colon, the whole argument is returned.
                     j = myArgs[i].IndexOf(':');
