@@ -58,7 +58,6 @@ namespace WindowsFormsApplication1
         {
             myCanvas.enableFullScreen = enableFullScreen;
             myCanvas.isFullScreen = isFullScreen;
-            myCanvas.enableFullScreen = false;
         }
         #region d_delegates
         public delegate void AckAlarmDelegate(object sender, string InputName, short InputID);
@@ -154,12 +153,17 @@ namespace WindowsFormsApplication1
             }
         }
         /// <summary>
-        /// Runs on a thread-pool thread. While the flag is set, each tick flips the tab between red
+        /// Fired on a thread-pool thread and passed on to the UI thread. While the flag is set, each tick flips the tab between red
         /// and the unselected colour, a two-second blink cycle. Once the flag is cleared, the next
         /// tick takes the else branch, leaves the unselected colour and disposes the timer.
         /// </summary>
         private void TimerCallback(object state)
         {
+            if (this.InvokeRequired)
+            {
+                this.BeginInvoke(new System.Threading.TimerCallback(TimerCallback), state);
+                return;
+            }
             if (this.TabStripItem.BackColor != Color.Red && bActiveAlarmsNotViewed == true)
             {
                 this.TabStripItem.BackColor = Color.Red;
@@ -657,19 +661,28 @@ namespace WindowsFormsApplication1
                 myCanvas.isFullScreen=false;
                 
             }
-            treeDataSet.Dispose();
-            treeDataAdapter.Dispose();
+            if (treeDataSet != null)
+                treeDataSet.Dispose();
+            if (treeDataAdapter != null)
+                treeDataAdapter.Dispose();
 
+            if (treeDBConnection != null)
+            {
                 treeDBConnection.Close();
                 treeDBConnection.Dispose();
+            }
             
 
+            if (DocumentDBConnection != null)
+            {
                 DocumentDBConnection.Close();
                 DocumentDBConnection.Dispose();
+            }
             
             
             myCanvas.RemoveAllVideos(null);
-            this._myGrid.Dispose();
+            if (this._myGrid != null)
+                this._myGrid.Dispose();
         }
         /// <summary>
         /// Handles XML commands from outside the tab. Only a root named DISPLAYCAMERA, in any case,
@@ -774,6 +787,7 @@ namespace WindowsFormsApplication1
             // The invariant culture keeps the format fixed under any regional setting, so the
             // literal compares with the stored date as intended.
             string sFormattedTime = recordedTime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+            DBDataReader myReader = null;
             string strSQL = "";
             if (MainForm.myDBManager.databaseType == DatabaseType.SQL)
             {
@@ -807,7 +821,7 @@ namespace WindowsFormsApplication1
 
                 ReportsCommand = this.DocumentDBConnection.CreateCommand(strSQL);
 
-                DBDataReader myReader = ReportsCommand.ExecuteReader();
+                myReader = ReportsCommand.ExecuteReader();
                 if (myReader != null)
                 {
                     if (myReader.Read())
@@ -856,6 +870,13 @@ namespace WindowsFormsApplication1
             catch (Exception e)
             {
                 MessageBox.Show("DocumenmtTask::PopulateEvent::" + e.Message);
+            }
+            finally
+            {
+                if (myReader != null)
+                {
+                    myReader.Close();
+                }
             }
             return true;
         }
@@ -2710,6 +2731,7 @@ namespace WindowsFormsApplication1
                     cms.Show(myControl, new Point(myControl.Size.Width, myControl.Size.Height), ToolStripDropDownDirection.BelowRight);
                 }
             }
+            myReader.Close();
         }
         /// <summary>
         /// Adds the relay commands for one reader under RelayMenu, or at the top of cms when
@@ -2855,6 +2877,7 @@ namespace WindowsFormsApplication1
         {
             string safeCameraID = (cameraUniqueID ?? "").Replace("'", "''");
             string strSQL;
+            DBDataReader myReader = null;
             if (MainForm.myDBManager.databaseType == DatabaseType.SQL)
             {
                 strSQL = " SELECT     Join_Input.IGRP, IGRP.Name , cast(Controller.Active as int) as active1 " +
@@ -2887,7 +2910,7 @@ namespace WindowsFormsApplication1
             {
                 DBCommand ReportsCommand = this.DocumentDBConnection.CreateCommand(strSQL);
 
-                DBDataReader myReader = ReportsCommand.ExecuteReader();
+                myReader = ReportsCommand.ExecuteReader();
                 if (myReader != null)
                 {
                     if (myReader.Read())
@@ -2957,11 +2980,12 @@ namespace WindowsFormsApplication1
                                 }
                             } while (IGObjectAvailable == true);
                             Control myControl = null;
-                            // Only ArmConstantly and DisarmConstantly map to a dashboard button
-                            // that anchors the menu.
+                            // ArmConstantly maps to the arm button, and both disarm requests map
+                            // to the disarm button that anchors the menu.
                             switch (myArmCommand)
                             {
                                 case DocumentTask.ArmCommands.DisarmConstantly:
+                                case DocumentTask.ArmCommands.DisarmNormal:
                                     myControl = dashboard1.GetDisArmButton();
                                     break;
                                 case DocumentTask.ArmCommands.ArmConstantly:
@@ -2990,6 +3014,13 @@ namespace WindowsFormsApplication1
             catch (Exception e)
             {
                 log.Error("DocumentTask::AddIG:: " + e.Message);
+            }
+            finally
+            {
+                if (myReader != null)
+                {
+                    myReader.Close();
+                }
             }
         }
 
