@@ -54,6 +54,7 @@ namespace WindowsFormsApplication1
         {
             string query = "";
             ReadersInfo.Clear();
+            ControllerToDoor.Clear();
             try
             {
                 if (MainForm.myDBManager.databaseType == DatabaseType.SQL)
@@ -114,7 +115,7 @@ namespace WindowsFormsApplication1
                                     // reader's state unset.
                                     if (childNode != null)
                                     {
-                                        string ioString = childNode.Attributes["io"].Value;
+                                        string ioString = childNode.GetAttribute("io");
                                         if (ioString != "")
                                         {
                                             SetReaderState(readerID, ioString);
