@@ -624,12 +624,13 @@ namespace WindowsFormsApplication1
                 _myRadGridView.Update();
                 System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DocumentTask));
 
+                Database.DBDataReader myReader = null;
                 try
                 {
                     log.Debug("logicalGrid::PopulateAlarmGrid::SQL:" + selectSql);
 
                     Database.DBCommand mySqlCommand = myDB.CreateCommand(selectSql);
-                    Database.DBDataReader myReader = mySqlCommand.ExecuteReader();
+                    myReader = mySqlCommand.ExecuteReader();
 
                     Image alarmActive = (Image)resources.GetObject("Alarm active");
                     Image alarmAcknowledged = (Image)resources.GetObject("Alarm acknoledged");
@@ -703,6 +704,7 @@ namespace WindowsFormsApplication1
                             }
                         }
                         myReader.Close();
+                        myReader = null;
                     }
 
                     // Runs after all rows are added. The first match wins; if nothing matches, the
@@ -711,6 +713,8 @@ namespace WindowsFormsApplication1
                 }
                 catch (Exception e1)
                 {
+                    if (myReader != null)
+                        myReader.Close();
                     log.Error(e1.Message);
                 }
                 // Placed after the catch so a failed read still lets row-change notifications
@@ -749,10 +753,10 @@ namespace WindowsFormsApplication1
             }
 
 
+            Database.DBDataReader myReader = null;
             try
             {
                 Database.DBCommand mySqlCommand;
-                Database.DBDataReader myReader;
 
                 string select = "";
 
@@ -832,6 +836,7 @@ namespace WindowsFormsApplication1
                                     // A 40x45 thumbnail sized for the 25-pixel column and the
                                     // 50-pixel rows.
                                     thumbnailImage = cardholderImage.GetThumbnailImage(40, 45, myCallback, IntPtr.Zero);
+                                    cardholderImage.Dispose();
                                 }
                                 else
                                 {
@@ -916,6 +921,8 @@ namespace WindowsFormsApplication1
             }
             catch (Exception ex)
             {
+                if (myReader != null)
+                    myReader.Close();
                 log.Error("PopulateMonitoringGrid:" + ex.Message);
             }
         }
