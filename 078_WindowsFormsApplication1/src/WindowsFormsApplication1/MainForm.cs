@@ -291,6 +291,9 @@ namespace WindowsFormsApplication1
             catch (Exception e)
             {
                 log.Error("MainForm::MainForm::" + e.Message);
+                FailedConstructor = true;
+                System.Windows.Forms.Application.Exit();
+                return;
             }
             string strCurrentProg = System.Reflection.Assembly.GetEntryAssembly().Location;
             string strProgName = Path.GetFileNameWithoutExtension(strCurrentProg);
@@ -515,7 +518,7 @@ namespace WindowsFormsApplication1
                     string commandText = "select param2, param3, param4 , [domain] ,  name , soc  from matrix ";
                     if (myDBManager.databaseType == DatabaseType.Access)
                     {
-                        commandText += " where  active = 1  and  [name] like '" + companyName + "' or param5='" + companyName + "' or [param1] like '" + companyName + "' ";
+                        commandText += " where  active = 1  and  ([name] like '" + companyName + "' or param5='" + companyName + "' or [param1] like '" + companyName + "') and soc in (" + getUserSoc() + ")";
                     }
                     else
                     {
@@ -901,17 +904,23 @@ namespace WindowsFormsApplication1
                         AmCommand = AmCommand.Substring(index + 1);
                         bool ignoreCommand = false;
 
-                        foreach (CommandToExecute ctxe in waitingCommands)
+                        lock (waitingCommands)
                         {
-                            if (ctxe.m_commandType == commandID)
+                            foreach (CommandToExecute ctxe in waitingCommands)
                             {
-                                ignoreCommand = true;
-                                break;
+                                if (ctxe.m_commandType == commandID)
+                                {
+                                    ignoreCommand = true;
+                                    break;
+                                }
+                            }
+                            if (!ignoreCommand)
+                            {
+                                waitingCommands.Enqueue(new CommandToExecute(commandID, AmCommand));
                             }
                         }
                         if (!ignoreCommand)
                         {
-                            waitingCommands.Enqueue(new CommandToExecute(commandID, AmCommand));
                             if (timeDBReader.Enabled)
                             {
                                 CommandReaderSemaphore.Set();
@@ -1193,6 +1202,7 @@ namespace WindowsFormsApplication1
         {
             string camUniqueID = "";
             bool allowed = false;
+            DB newDB = null;
             try
             {
                 DBCommand tempCommand = null;
@@ -1200,7 +1210,7 @@ namespace WindowsFormsApplication1
                 camUniqueID = rootNode.Attributes["CameraID"].Value.ToString();
                 string nvrName = this.camerasNVR[camUniqueID];
                 string commandText = "select * from Matrix where name='" + SqlEscape(nvrName) + "' and soc in (" + getUserSoc() + ")";
-                DB newDB = myDBManager.DBGetNewConnection();
+                newDB = myDBManager.DBGetNewConnection();
                 newDB.Init("checkMatrix");
                 newDB.Connect();
 
@@ -1208,13 +1218,21 @@ namespace WindowsFormsApplication1
                 DBDataReader tmpDBReader = tempCommand.ExecuteReader();
                 if (tmpDBReader != null)
                 {
-                    allowed = true;
+                    allowed = tmpDBReader.HasRows();
                     tmpDBReader.Close();
                 }
             }
             catch (Exception e)
             {
                 log.Error("MainForm::AllowedToSeeCamera:: " + e.Message);
+            }
+            finally
+            {
+                if (newDB != null)
+                {
+                    newDB.Close();
+                    newDB.Dispose();
+                }
             }
             return allowed;
         }
@@ -1985,7 +2003,11 @@ namespace WindowsFormsApplication1
                     count = waitingCommands.Count;
                     while (curRow < count && curRow < 5)
                     {
-                        CommandToExecute ctxe = waitingCommands.Dequeue();
+                        CommandToExecute ctxe;
+                        lock (waitingCommands)
+                        {
+                            ctxe = waitingCommands.Dequeue();
+                        }
                         
                         AmId = (int)ctxe.m_commandType;
                         string command = ctxe.command;
