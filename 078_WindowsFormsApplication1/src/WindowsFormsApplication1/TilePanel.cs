@@ -523,10 +523,10 @@ namespace WindowsFormsApplication1
                 }
                 DateTime time = DateTime.Now;
                 Trace.WriteLine(time.ToString() + "::TilePanel::DisplayEvent Entered");
-                this.EventQueue.Enqueue(myEventField);
 
                 lock (thisLock)
                 {
+                    this.EventQueue.Enqueue(myEventField);
                     if (myTimer == null)
                     {
                         // The due time is 1 ms, so the first queued event is picked up almost at
@@ -556,20 +556,23 @@ namespace WindowsFormsApplication1
             log.Debug(DateTime.Now.ToString() + "::TilePanel::TimerCallback Entered");
             try
             {
-                if (this.EventQueue.Count == 0)
+                lock (thisLock)
                 {
-                    Trace.WriteLine(DateTime.Now.ToString() + "::Queue  empty, disposing timer");
-                    if (myTimer != null)
+                    if (this.EventQueue.Count == 0)
                     {
-                        myTimer.Dispose();
+                        Trace.WriteLine(DateTime.Now.ToString() + "::Queue  empty, disposing timer");
+                        if (myTimer != null)
+                        {
+                            myTimer.Dispose();
+                        }
+                        myTimer = null;
                     }
-                    myTimer = null;
-                }
-                else
-                {
-                    myTimer.Change(Timeout.Infinite, Timeout.Infinite);
-                    EventFields tempEventField = (EventFields)this.EventQueue.Dequeue();
-                    DisplayEventImmediate(tempEventField);
+                    else
+                    {
+                        myTimer.Change(Timeout.Infinite, Timeout.Infinite);
+                        EventFields tempEventField = (EventFields)this.EventQueue.Dequeue();
+                        DisplayEventImmediate(tempEventField);
+                    }
                 }
                 log.Debug(DateTime.Now.ToString() + "::TilePanel::TimerCallback Exited");
             }
@@ -605,7 +608,8 @@ namespace WindowsFormsApplication1
                         switch (DisplayPhotoMode)
                         {
                             // Both modes load the photo, but only SideBySide assigns it here.
-                            // PhotoOnly gets its image from OverlayOnPicture in DisplayOverlays.
+                            // PhotoOnly releases it and gets its image from OverlayOnPicture in
+                            // DisplayOverlays.
                             case VideoCanvas.DisplayPhotoModeType.SideBySide:
                             case VideoCanvas.DisplayPhotoModeType.PhotoOnly:
                                 {
@@ -613,6 +617,10 @@ namespace WindowsFormsApplication1
                                     if (DisplayPhotoMode == VideoCanvas.DisplayPhotoModeType.SideBySide)
                                     {
                                         pictPhoto.Image = myPhoto;
+                                    }
+                                    else if (myPhoto != null)
+                                    {
+                                        myPhoto.Dispose();
                                     }
                                     pictPhoto.Visible = true;
                                     pictPhoto.BorderStyle = BorderStyle.FixedSingle;
@@ -712,12 +720,21 @@ namespace WindowsFormsApplication1
                             }
                         }
                     }
-                    // hide after pauseBetweenEvents.
-                    myTimer.Change(pauseBetweenEvents, pauseBetweenEvents);
                 }
                 catch (Exception ex)
                 {
                     log.Error("TilePanel::DisplayEventImmediate::" + ex.Message);
+                }
+                finally
+                {
+                    lock (thisLock)
+                    {
+                        if (myTimer != null)
+                        {
+                            // hide after pauseBetweenEvents.
+                            myTimer.Change(pauseBetweenEvents, pauseBetweenEvents);
+                        }
+                    }
                 }
 
             }
@@ -1170,32 +1187,44 @@ namespace WindowsFormsApplication1
             {
                 Bitmap originalCardholderPhoto = GetCardholderPhoto(_CurrentEventFields);
                 Bitmap CardholderPhoto = ResizeImage(originalCardholderPhoto, pictPhoto.Size);
+                if (originalCardholderPhoto != null)
+                {
+                    originalCardholderPhoto.Dispose();
+                }
+                Image oldImage = pictPhoto.Image;
                 pictPhoto.Image = CardholderPhoto;
-                Graphics graph = Graphics.FromImage(pictPhoto.Image);
-
-                Brush overlayBrush = new SolidBrush(colorOverlay);
-
-                SizeF textSize = graph.MeasureString(EventText, new Font("Tahoma", 9, FontStyle.Regular));
-
-                float yLocation;
-                if (overlayDocking == DockStyle.Top)
+                if (oldImage != null)
                 {
-                    yLocation = 0;
+                    oldImage.Dispose();
                 }
-                else
+                using (Graphics graph = Graphics.FromImage(pictPhoto.Image))
+                using (Brush overlayBrush = new SolidBrush(colorOverlay))
+                using (Font textFont = new Font("Tahoma", 9, FontStyle.Regular))
                 {
-                    yLocation = pictPhoto.Size.Height - textSize.Height;
+                    SizeF textSize = graph.MeasureString(EventText, textFont);
+
+                    float yLocation;
+                    if (overlayDocking == DockStyle.Top)
+                    {
+                        yLocation = 0;
+                    }
+                    else
+                    {
+                        yLocation = pictPhoto.Size.Height - textSize.Height;
+                    }
+
+                    graph.FillRectangle(overlayBrush, new RectangleF(0, yLocation, pictPhoto.Width, textSize.Height));
+
+                    RectangleF rectf = new RectangleF(5, yLocation, this.Size.Width / 2, textSize.Height);
+
+                    DrawTextWithAlign(graph, EventText, StringAlignment.Near, rectf);
+                    using (var tileNumberImage = PreparePictureOverlay(null, Resources.numberHolder, (id + 1).ToString(), TextImageRelation.Overlay))
+                    {
+                        graph.DrawImage(tileNumberImage, new Point(0, 0));
+                    }
+
+                    graph.Flush();
                 }
-
-                graph.FillRectangle(overlayBrush, new RectangleF(0, yLocation, pictPhoto.Width, textSize.Height));
-
-                RectangleF rectf = new RectangleF(5, yLocation, this.Size.Width / 2, textSize.Height);
-
-                DrawTextWithAlign(graph, EventText, StringAlignment.Near, rectf);
-                var tileNumberImage = PreparePictureOverlay(null, Resources.numberHolder, (id + 1).ToString(), TextImageRelation.Overlay);
-                graph.DrawImage(tileNumberImage, new Point(0, 0));
-
-                graph.Flush();
             }
             catch (Exception ex)
             {
@@ -1885,6 +1914,7 @@ namespace WindowsFormsApplication1
                                         subMenuItem.Click += miCamera_Click;
                                         EventFields tempEventField = new EventFields(myEvent);
                                         tempEventField.EventSource = EventSourceType.TileRightClick;
+                                        tempEventField.SelectedCamera = camID;
                                         subMenuItem.Tag = tempEventField;
                                     }
                                 }
@@ -1955,7 +1985,6 @@ namespace WindowsFormsApplication1
                 // DisplayEvent. With no subscriber the call fails and is logged.
                 MenuItem mi = (MenuItem)sender;
                 EventFields eventField = (EventFields)mi.Tag;
-                eventField.SelectedCamera = eventField.CameraUniqueID[mi.Index];
                 this.DisplayEventEvent(eventField);
             }
             catch (Exception ex)
@@ -1980,7 +2009,11 @@ namespace WindowsFormsApplication1
             {
                 // get a snapshot of the video
                 TileMode = TileModeType.Snapshot;
-                GenerateVideoPanel(myEventInfo.SelectedCamera);
+                String CameraName = (myEventInfo.SelectedCamera != "" && myEventInfo.SelectedCamera != null) ? myEventInfo.SelectedCamera : myEventInfo.CameraUniqueID[0];
+                if (!GenerateVideoPanel(CameraName))
+                {
+                    return;
+                }
                 videoPL.RemoveOverlays();
                 // A still is shown as paused. With GeneratePanelOnly true, the panel is built but
                 // no still is requested.
