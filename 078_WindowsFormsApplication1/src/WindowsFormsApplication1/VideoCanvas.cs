@@ -309,6 +309,7 @@ namespace WindowsFormsApplication1
                 {
                     DrawTile(NewLayout, t, t);
                     TilePanel tp = (TilePanel)this.Controls[t];
+                    tp.Show();
                     tp.Refresh();
 
                 }
@@ -442,6 +443,7 @@ namespace WindowsFormsApplication1
                 // null keeps no tile, so every tile is closed and removed. SwitchLayout with the
                 // same id then recreates a full set, because the tile counts are equal.
                 this.RemoveAllVideos(null);
+                selectedTile = null;
                 this.SwitchLayout(this.CurrentView, this.CurrentView);
                 if (selectedTile != null)
                 {
