@@ -95,7 +95,7 @@ namespace SolneDor.ClientUI
             // has been called from a different thread? -> call the method one more time in the mainthread and exit
             if (!DelegateUtils.CheckAccess())
             {
-                DelegateUtils.Invoke(new Action<MethodResult<Guid>, bool>(MenuCommands.ChangeInstallationCallback), new object[] { result, offlineMode });
+                DelegateUtils.Invoke(new Action<MethodResult<Guid>, bool>(OnLoginFinished), new object[] { result, offlineMode });
                 return;
             }
             if (result.Result != Error.OK)
@@ -220,6 +220,7 @@ namespace SolneDor.ClientUI
                             Log.Warn("CheckInactivityTimeout", " Timeout " + (minInactivityTimeout / 60000) + "min, last activity at " + ActivityTracker.LastActivity + ", user is logged off from " + InstallationManager.GetLongInstallationName(logoffInstallation));
                             InstallationManager.GetInstance().Disconnect(logoffInstallation);
                             DisconnectInstallation = false;
+                            CheckInactivityTimeout();
                         }
                         else // user is logged in to just one installation
                         {
