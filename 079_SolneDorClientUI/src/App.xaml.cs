@@ -238,14 +238,14 @@ namespace SolneDor.ClientUI
             else
             {
                 _isMultiInstallationLogin = true;
-                // Every entry is copied here, flagged or not. NextMultiInstallationLogin filters
+                // Only flagged entries are copied here. NextMultiInstallationLogin filters
                 // this list again before indexing.
-                foreach (var item in _loginWindowViewModel.Entries)
+                foreach (var item in multiInstallationEntries)
                 {
                     _multiInstallationEntries.Add(item);
                 }
-                // Start is seeded from entry 0 of the full list, not the first flagged entry.
-                // Later steps index the flagged subset instead.
+                // Start is seeded from entry 0, the first flagged entry, matching the flagged
+                // subset that later steps index.
                 _loginWindowViewModel.SelectedEntry = _multiInstallationEntries[0];
                 _currentMultiInstallationLoginIndex = 0;
                 _loginWindowViewModel.NumberOfMultiInstallationLoginInstallations = multiInstallationEntries.Count;
@@ -389,11 +389,23 @@ namespace SolneDor.ClientUI
 
             if (filteredProcesses.Count > 0)
             {
-                // Reading StartTime can throw for processes that cannot be accessed.
-                result = filteredProcesses.OrderBy((Process p) => p.StartTime).First();
+                // Processes whose StartTime cannot be read are sorted last.
+                result = filteredProcesses.OrderBy((Process p) => GetStartTimeOrMax(p)).First();
             }
 
             return result;
+        }
+
+        private static DateTime GetStartTimeOrMax(Process p)
+        {
+            try
+            {
+                return p.StartTime;
+            }
+            catch (Exception)
+            {
+                return DateTime.MaxValue;
+            }
         }
 
         private void CheckMultipleClientsRunning()
@@ -938,7 +950,7 @@ namespace SolneDor.ClientUI
             {
                 if (Application.Current != null)
                 {
-                    Application.Current.Shutdown();
+                    Application.Current.Dispatcher.Invoke(new Action(() => Application.Current.Shutdown()));
                 }
             }
             catch
