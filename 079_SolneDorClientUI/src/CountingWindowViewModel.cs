@@ -122,6 +122,8 @@ namespace SolneDor.ClientUI
 							}
 						}
 
+						dt = new DateTime(dateTime.Ticks);
+
 						// The loop ends exactly at three hours: dt moves in whole minutes, so it
 						// reaches dateTime + 3h with no overshoot.
 						while (dt.CompareTo(dateTime.AddHours(3)) != 0)
