@@ -110,9 +110,10 @@ namespace SolneDor.ClientUI
         /// <returns>successful printed?</returns>
         public bool PrintReport()
         {
-            // Printing always restarts from the first camera. The firstpage flag is never reset,
-            // so a second PrintReport on the same instance prints no first-page block.
+            // Printing always restarts from the first camera and the first-page block, so a
+            // second PrintReport on the same instance prints the whole report again.
             this.index = 0;
+            this.firstpage = true;
             try
             {
                 PrintDialog pd = new PrintDialog();
@@ -165,9 +166,9 @@ namespace SolneDor.ClientUI
             }
 
             float currentHeight = 0;
-            // The check uses the previous camera's height as an estimate for the next one. A
-            // camera can still overflow the page bottom if it is taller than the one before, and
-            // the first camera on a page always starts because currentHeight is 0.
+            // The loop check uses the previous camera's height as an estimate for the next one.
+            // Each camera is then measured before drawing and moved to the next page if it does
+            // not fit, unless nothing has been drawn on the page yet.
             for (; e.Graphics.VisibleClipBounds.Height - currentY > currentHeight && index < listOfCameraObjects.Count; index++)
             {
                 currentHeight = 0;
@@ -179,6 +180,8 @@ namespace SolneDor.ClientUI
                 // When only objected cameras are wanted, anything not rejected is skipped.
                 if (!currentCamPosReportObject.Rejected && ShowObjectedCamsOnly)
                     continue;
+                if (currentY > 0 && e.Graphics.VisibleClipBounds.Height - currentY < GetCameraHeight(currentCamPosReportObject, width))
+                    break;
 
                 //heading
                 currentHeight += PADDING_REPORT;
@@ -326,6 +329,20 @@ namespace SolneDor.ClientUI
             PrintHorizontalLine(e, LINE_DISTANCE_TO_BORDER, posY + currentHeight, width - 2 * LINE_DISTANCE_TO_BORDER);
 
             return currentHeight;
+        }
+
+        private float GetCameraHeight(CameraPositionReportObject currentCamPosReportObject, float width)
+        {
+            float pageWidthFactor = ShowDiffImages ? 0.333f : 0.5f;
+            float heightFactor = 0;
+            if (currentCamPosReportObject.ReferenceView != null)
+                heightFactor = ((float)currentCamPosReportObject.ReferenceView.Height) / ((float)currentCamPosReportObject.ReferenceView.Width);
+            if (currentCamPosReportObject.ActualView != null)
+                heightFactor = Math.Max(heightFactor, ((float)currentCamPosReportObject.ActualView.Height) / ((float)currentCamPosReportObject.ActualView.Width));
+            float height = 4 * PADDING_REPORT + width * pageWidthFactor * heightFactor;
+            if (ShowDifferenceAsPercent && currentCamPosReportObject.DifferentialView != null)
+                height += 15f / 2 + 16;
+            return height;
         }
 
         private void PrintHorizontalLine(PrintPageEventArgs e, float posX, float posY, float width)
