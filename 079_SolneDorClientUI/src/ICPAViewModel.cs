@@ -2114,6 +2114,8 @@ namespace SolneDor.ClientUI
                 if (result.Result != Error.OK)
                 {
                     Log.Info("ICPAViewModel", "Cannot get reference image: " + result.Result);
+                    this.AllCameraObjects[this.SelectedCameraIndex].CameraPositionReportObject.ReferenceView = null;
+                    return null;
                 }
 
                 var reference = result.ReturnValue;
@@ -2125,6 +2127,7 @@ namespace SolneDor.ClientUI
                 return reference;
             }
 
+            this.AllCameraObjects[this.SelectedCameraIndex].CameraPositionReportObject.ReferenceView = null;
             return null;
         }
 
