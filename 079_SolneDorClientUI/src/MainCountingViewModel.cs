@@ -319,25 +319,27 @@ namespace SolneDor.ClientUI
             NewScenarioViewModel.PeriodTypes type;
             int number;
             double divWeek;
+            int dayDiff = (end.Date - start.Date).Days;
+            int monthDiff = ((end.Year - start.Year) * 12) + end.Month - start.Month;
 
             // Calculate the week difference
-            if (end.DayOfYear >= start.DayOfYear)
+            if (dayDiff >= 0)
             {
-                divWeek = ((end.DayOfYear - start.DayOfYear) / 7d);
+                divWeek = (dayDiff / 7d);
             }
             else
             {
-                divWeek = ((start.DayOfYear - end.DayOfYear) / 7d);
+                divWeek = (-dayDiff / 7d);
             }
             // This is the day difference modulo 7. For example, 8 days gives 1.
             divWeek = Math.Round((divWeek - (int)divWeek) * 7);
             int divDayOfWeek = (int)divWeek;
 
             // Set type and number for range object
-            if (end.Month - start.Month != 0)
+            if (monthDiff != 0)
             {
                 type = NewScenarioViewModel.PeriodTypes.Month;
-                if (endTime.Days / 30 == ((end.Month - start.Month) + 1))
+                if (endTime.Days / 30 == (monthDiff + 1))
                 {
                     number = (endTime.Days / 30) - 1;
                 }
@@ -350,7 +352,7 @@ namespace SolneDor.ClientUI
                     number = (endTime.Days / 30);
                 }
             }
-            else if (((end.DayOfYear - start.DayOfYear) / 7) >= 1 && ((end.DayOfYear - start.DayOfYear) / 7) <= 4 && (divDayOfWeek == 0 || divDayOfWeek == 1 || divDayOfWeek == 6))
+            else if ((dayDiff / 7) >= 1 && (dayDiff / 7) <= 4 && (divDayOfWeek == 0 || divDayOfWeek == 1 || divDayOfWeek == 6))
             {
                 type = NewScenarioViewModel.PeriodTypes.Week;
                 number = (endTime.Days / 7) - 1;
