@@ -140,6 +140,7 @@ namespace SolneDor.ClientUI.ManualReferenceComparison
 			// Restarting at the first camera lets the same instance print the report more than
 			// once.
 			this.index = 0;
+			this.firstpage = true;
 
 			try
 			{
@@ -188,6 +189,7 @@ namespace SolneDor.ClientUI.ManualReferenceComparison
 
 			// Print any marked camera (and all reference images)
 		    float height;
+		    float pageTop = page;
 
             // Stops when every camera has been visited, or when the height of the block just
             // printed is not less than the space left below page.
@@ -210,6 +212,12 @@ namespace SolneDor.ClientUI.ManualReferenceComparison
                 if (!currentCamPosReportObject.Rejected && this.ShowObjectedCamsOnly)
                 {
                     continue;
+                }
+
+                // A block that does not fit goes to the next page, unless it is the first on this page.
+                if (page > pageTop && page + this.MeasureCameraBlock(currentCamPosReportObject, width) > clipRectangle.Height)
+                {
+                    break;
                 }
 
                 height += PADDING_REPORT;
@@ -303,6 +311,28 @@ namespace SolneDor.ClientUI.ManualReferenceComparison
 				return referenceImage.Height;
 			}
 
+		}
+
+		private float MeasureCameraBlock(CameraPositionReportObject reportObject, float width)
+		{
+			float ratio = this.ShowDiffImages ? 0.333f : 0.5f;
+			float aspect = 0;
+			if (reportObject.ReferenceView != null)
+			{
+				aspect = (float)reportObject.ReferenceView.Height / (float)reportObject.ReferenceView.Width;
+			}
+			if (reportObject.ActualView != null)
+			{
+				aspect = Math.Max(aspect, (float)reportObject.ActualView.Height / (float)reportObject.ActualView.Width);
+			}
+			float block = (reportObject.ReferenceView == null && reportObject.ActualView == null) ? 300 : width * ratio * aspect;
+			// Padding, title, timestamp line and padding before the separator line.
+			block += PADDING_REPORT + 15 + 15 + PADDING_REPORT;
+			if (this.ShowDifferenceAsPercent && reportObject.DifferentialView != null)
+			{
+				block += SPACING_REPORT * 1.5f + 16;
+			}
+			return block;
 		}
 
 		private float PrintCameraImages(CameraPositionReportObject currentCamPosReportObject, PrintPageEventArgs e, float posY, float width, float spacing)
