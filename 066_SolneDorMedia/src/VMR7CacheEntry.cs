@@ -163,9 +163,8 @@ namespace SolneDor.Media
                     hr = DSHelper.CheckForError(hr, "GetNativeWindowSizes, Error GetNativeVideoSize");
                     return new Size(-1, -1);
                 }
-                // The native pixel width and height are read but discarded. Only the aspect-ratio
-                // pair is returned.
-                return new Size(arWidth, arHeight);
+                // The native pixel width and height are returned. The aspect-ratio pair is not used.
+                return new Size(width, height);
             }
             catch (Exception ex)
             {
@@ -427,6 +426,7 @@ namespace SolneDor.Media
                     // Freezing makes the result usable from the UI thread even though it was
                     // created on the MTA worker thread.
                     result.Freeze();
+                    System.Runtime.InteropServices.Marshal.FreeCoTaskMem(pointerBitmapData);
                     return result;
                     /// once again: Without freezing the source don't use image 
                     /// without copy image is unsafe, because in memory order could be changed
