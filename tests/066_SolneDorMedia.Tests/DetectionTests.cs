@@ -100,6 +100,18 @@ namespace SolneDor.Media.Tests
             Assert.AreEqual(tampering.CountPixelRefImage, lost, "every edge of the scene is gone");
         }
 
+        [Test]
+        public void AFrameLikeTheGivenReferenceImageIsNoChange()
+        {
+            var comparison = new ReferenceImageComparison { ThresholdMilliPercent = 1000 };
+            comparison.Init(new FilterImage(Checkerboard(), Width, Height, 3));
+
+            byte[] same = Checkerboard();
+            Assert.IsFalse(comparison.AnalyzeEqual(new MediaFrame(same, 1000, FrameType.MediaFoundationWmvVideo, Width, Height) { DataArray = same }));
+            byte[] covered = new byte[Width * Height * 3];
+            Assert.IsTrue(comparison.AnalyzeEqual(new MediaFrame(covered, 1040, FrameType.MediaFoundationWmvVideo, Width, Height) { DataArray = covered }), "a covered camera differs");
+        }
+
         /// <summary>A dark grey picture (one byte a pixel), with a bright 16x16 square when moved.</summary>
         private static byte[] Grey(bool withSquare)
         {
