@@ -70,6 +70,18 @@ namespace SolneDor.Media.Adapter.Tests
             Assert.That(() => endings, Is.EqualTo(new[] { ErrorCode.UserInputDataAbortedByUser, ErrorCode.MediaExportErrorAviFileWrite }).After(5000, 20));
         }
 
+        /// <summary>An export whose task fails without a status update carrying the error ends as a failed AVI write.</summary>
+        [Test]
+        public void ExportWhoseTaskFailsEndsAsFailedAviWrite()
+        {
+            var ended = new TaskCompletionSource<ErrorCode>();
+            var handler = new Mock<IExportHandler>();
+            handler.Setup(h => h.StartAsync()).Returns(Task.FromException(new IOException("disk full")));
+            new AviExportAdapter(handler.Object, null, ended.SetResult).Start();
+            Assert.IsTrue(ended.Task.Wait(5000));
+            Assert.AreEqual(ErrorCode.MediaExportErrorAviFileWrite, ended.Task.Result);
+        }
+
         /// <summary>
         /// The export file as the user's profile allows it: under an enforced export folder a relative name stays a path
         /// inside it and any other is cut to its file name there (which the exporter goes on with); an enforced folder
