@@ -94,6 +94,7 @@ namespace SolneDor.Media
                 normalImage.Height);
 
             _greyReferenceImage = normalImage;
+            _currentBlobId = -1;
         }
 
         #region IDisposable
@@ -221,8 +222,8 @@ namespace SolneDor.Media
         /// <returns>true, if a reference image exists</returns>
         internal virtual bool HasReferenceImage()
         {
-            // BlobId is -1 when there is no camera, so such an instance never has a reference.
-            return BlobId > -1;
+            // Without a camera, BlobId is -1 and only a reference given by Init counts.
+            return (_cameraLightweightEntity == null && _greyReferenceImage != null) || BlobId > -1;
         }
 
         internal virtual bool ReferenceImageChanged(FilterImage referenceImage, MediaFrame mediaFrame)
