@@ -147,6 +147,7 @@ namespace SolneDor.Media.DirectShowRenderer
 
                 // Give the filter a kick start on some properties
                 _vmr7.Enable();
+                _vmr7.SetKeepAspectRatio(_keepAspectRatioProperty);
 
                 Rectangle rectangle = new Rectangle(0, 0, width, height);
                 if (!UpdateVideoWindow(_dsVideoWindow.GetHandle(), rectangle))
