@@ -142,6 +142,7 @@ namespace SolneDor.Media.DirectShowRenderer
 
         // The filter is enabled only after it is in the graph and bound to the window handle.
         _evr.Enable();
+        _evr.SetKeepAspectRatio(_keepAspectRatioProperty);
 
         Rectangle dest = new Rectangle(0, 0, width, height);
 
