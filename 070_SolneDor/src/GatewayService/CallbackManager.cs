@@ -350,7 +350,11 @@ namespace SolneDor.GatewayService
 
                             _log.Info("SendLPRRecognitionEvent", string.Format(" Sending LPR recognition events to session {0}", entry.UserSessionID));
 
-                            client.ExecuteAsync(request).ContinueWith(t => SendRecognitonEventResponse(t, options.UserAgent));
+                            client.ExecuteAsync(request).ContinueWith(t =>
+                            {
+                                SendRecognitonEventResponse(t, options.UserAgent);
+                                client.Dispose();
+                            });
                         }
                     }
                 }
