@@ -260,6 +260,23 @@ namespace SolneDor.VersatileApplicationBase.Tests
         }
 
         [Test]
+        public void ADisabledWebPageIsReportedAsNotExisting()
+        {
+            using (var core = new CoreServer())
+            {
+                var logic = new Mock<IGatewayServiceLogic>();
+                logic.SetupGet(l => l.InstallationID).Returns(LogIn(core, new WebPage(502, "Old plan") { URL = "http://old", Enabled = false }));
+                logic.Setup(l => l.CheckUserRights(It.IsAny<SessionContext>(), 502, RightType.Read)).Returns(true);
+                var context = new SessionContext("s", new User { ID = 20 }, new Profile { ID = 30 }, "ip", 1000, "en", null, null);
+
+                var page = new WebPageHandling(logic.Object).Request_WebPage_Info(context, 502);
+
+                Assert.AreEqual((int)ErrorCode.WebPage_NotExisting, page.ErrorCode);
+                Assert.IsNull(page.URL);
+            }
+        }
+
+        [Test]
         public void TheCountOfARuleSumsItsCountsEndingInTheRangeForAUserWhoMayViewTheChannelsResults()
         {
             using (var core = new CoreServer())
