@@ -277,6 +277,29 @@ namespace SolneDor.VersatileApplicationBase.Tests
         }
 
         [Test]
+        public void TheFastArchiveRequestRefusesATimeBeyondTheUsersArchiveAccessLimit()
+        {
+            var camera = new LightweightEntity(Guid.Empty, 601, "Gate", EntityType.VideoInput);
+            var entityAgent = new Mock<IEntityAgent>();
+            entityAgent.Setup(a => a.GetLightweightEntity(601)).Returns(camera);
+            var installation = new Mock<IInstallationFacade>();
+            installation.SetupGet(i => i.EntityAgent).Returns(entityAgent.Object);
+            var logic = new Mock<IGatewayServiceLogic>();
+            logic.SetupGet(l => l.AlarmEvents).Returns(new Dictionary<long, AlarmObject>());
+            logic.Setup(l => l.CheckUserRights(It.IsAny<SessionContext>(), 601, RightType.PlayArchiveMedia)).Returns(true);
+            var now = new DateTime(2026, 3, 2, 12, 0, 0);
+            var restrictions = new Mock<SolneDor.Media.GridObjects.IRestrictionProvider>();
+            restrictions.Setup(r => r.GetArchiveAccessLimit(It.IsAny<SolneDor.BusinessLogic.JwtToken.IToken>())).Returns(60000); // the last minute only
+            var context = new SessionContext("s", new User { ID = 20 }, new Profile { ID = 30 }, "ip", 1000, "en", null, null);
+            var video = new VideoHandling(logic.Object, installation.Object, Mock.Of<ITimeService>(t => t.Now == now), restrictions.Object);
+
+            var hourAgo = TimeConversion.DateTimeToLong(now.AddHours(-1));
+            var refused = video.Request_Fast_Archive_RTSP(context, 601, -1, hourAgo, hourAgo + 1000, "h264", 640, 480);
+
+            Assert.AreEqual((int)ErrorCode.ClientInsufficientRights, refused.ErrorCode);
+        }
+
+        [Test]
         public void TheCountOfARuleSumsItsCountsEndingInTheRangeForAUserWhoMayViewTheChannelsResults()
         {
             using (var core = new CoreServer())
