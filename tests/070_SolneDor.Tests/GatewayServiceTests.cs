@@ -300,6 +300,24 @@ namespace SolneDor.VersatileApplicationBase.Tests
         }
 
         [Test]
+        public void AnArchiveImageAtATimeWithoutRecordingIsReportedAsNoArchiveImage()
+        {
+            BusinessLogic.Tests.WpfUnderMono.Resolve();
+            using (var core = new CoreServer())
+            {
+                var logic = new Mock<IGatewayServiceLogic>();
+                logic.SetupGet(l => l.InstallationID).Returns(LogIn(core, new VideoSourceEntity { ID = 601, Name = "Gate", Type = EntityType.VideoInput, Enabled = true }));
+                logic.Setup(l => l.CheckUserRights(It.IsAny<SessionContext>(), 601, RightType.VIDEOREPLAY)).Returns(true);
+                var context = new SessionContext("s", new User { ID = 20 }, new Profile { ID = 30 }, "ip", 1000, "en", null, null);
+
+                var image = new JpegHandling(logic.Object, null).Request_Archive_JPEG_Stepwise(context, 601, 320, TimeConversion.DateTimeToLong(DateTime.Now), StepDirection.NONE);
+
+                Assert.AreEqual((int)ErrorCode.Gateway_NoArchiveImageAvailable, image.ErrorCode);
+                Assert.AreEqual(-1, image.Camera.EntityID);
+            }
+        }
+
+        [Test]
         public void TheCountOfARuleSumsItsCountsEndingInTheRangeForAUserWhoMayViewTheChannelsResults()
         {
             using (var core = new CoreServer())
