@@ -195,7 +195,8 @@ namespace SolneDor.VersatileApplicationBase.Transcoding
 				TranscodingGatewayChannel.AllocatorID = -1;
 				EntityAgent.SetEntity(TranscodingGatewayChannel);
 			}
-			ClearCameraGridObject();
+			ClearTranscodingStreamAndCameraGridObject();
+			DisposeTranscodingRenderFacade();
 			_myResetTimer2?.Dispose();
 			_myResetTimer2 = null;
 			_tokenAgent.DeregisterForTokenRefresh(_token, this);
