@@ -96,5 +96,20 @@ namespace SolneDor.VersatileApplicationBase.Tests
             Assert.AreEqual(500, rsp.ID);
             Assert.AreEqual(EntityType.RuntimeTranscondingGateway, rsp.EntityType);
         }
+
+        [Test]
+        public void FailedDeviceStartsDoNotHoldUpLaterStarts()
+        {
+            // No installation is connected, so every start fails while its device is created.
+            var starts = System.Threading.Tasks.Task.Run(() =>
+            {
+                for (long id = 31; id <= 43; id++)
+                {
+                    _runtime.SrpcCallBack(new StartDeviceReq { EntityID = id }.ToGObject(), 1);
+                }
+            });
+
+            Assert.IsTrue(starts.Wait(10000), "a start waits for registrations that failed before");
+        }
     }
 }
