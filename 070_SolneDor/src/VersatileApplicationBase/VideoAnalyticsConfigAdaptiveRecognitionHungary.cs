@@ -37,8 +37,12 @@ namespace SolneDor.VersatileApplicationBase
         public override void GetAll(ref object[] ob, ref string[] str)
         {
             // The table name is refreshed from the subclass override before export, so a
-            // subclass's GetTableName decides which table is named.
-            this.Tablename = this.GetTableName();
+            // subclass's GetTableName decides which table is named; the base's empty one keeps the current name.
+            var tableName = this.GetTableName();
+            if (!string.IsNullOrEmpty(tableName))
+            {
+                this.Tablename = tableName;
+            }
             ob = new object[]
             {
                 this.ConfigID,
