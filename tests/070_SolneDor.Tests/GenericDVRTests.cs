@@ -1,9 +1,11 @@
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using Moq;
 using NUnit.Framework;
 using SolneDor.Base;
 using SolneDor.DataAccess;
+using SolneDor.DVRPluginAPI;
 using SolneDor.VersatileApplicationBase.GenericDVR;
 
 namespace SolneDor.VersatileApplicationBase.Tests
@@ -51,6 +53,20 @@ namespace SolneDor.VersatileApplicationBase.Tests
             }
 
             Assert.IsTrue(closed.Wait(10000));
+        }
+
+        /// <summary>
+        /// The device definition of a plug-in other than "Stretch" names the recorder groups besides the general ones.
+        /// </summary>
+        [Test]
+        public void TheDeviceDefinitionOfAPluginKeepsItsRecorderGroupsBesideTheGeneralOnes()
+        {
+            var plugin = new Mock<DVRPlugin>();
+            plugin.SetupGet(p => p.PluginName).Returns("Recorder");
+
+            new DefinitionGenerator().GetDeviceDefinition(plugin.Object, out DeviceDefinition definition);
+
+            CollectionAssert.IsSubsetOf(new[] { DeviceGroups.AXSYS, DeviceGroups.General, DeviceGroups.Appearance }, definition.DeviceGroupMemberships);
         }
     }
 }
