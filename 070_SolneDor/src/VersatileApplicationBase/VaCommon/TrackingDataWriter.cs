@@ -78,11 +78,10 @@ namespace SolneDor.VersatileApplicationBase.VaCommon
                                   SendBufferSize = 64, 
                                   NoDelay = true
                               };
-            // connect to cameradevicemanager
-            _socketToCm.Connect(cameraDeviceManagerHost);
-            // send videosource header
+            // connect to cameradevicemanager and send videosource header
             try
             {
+                _socketToCm.Connect(cameraDeviceManagerHost);
                 _socketToCm.Send(_magicHeader);
                 _socketToCm.Send(messageblock1);
                 _socketToCm.Send(new byte[] { 0x03 });
@@ -128,8 +127,8 @@ namespace SolneDor.VersatileApplicationBase.VaCommon
 
         public void SendTrackingData(TrackingDataInformation trackingDataInformation)
         {
-            // Connect is also attempted lazily here. A Connect exception from InitConnection
-            // propagates, because it happens outside the try below.
+            // Connect is also attempted lazily here. A failed Connect is logged in InitConnection
+            // and leaves the writer not connected, so the next call tries again.
             if (!_connected)
             {
                 _logIdentifier = trackingDataInformation.MyName;
