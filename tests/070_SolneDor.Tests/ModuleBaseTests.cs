@@ -45,5 +45,33 @@ namespace SolneDor.VersatileApplicationBase.Tests
 
             CollectionAssert.AreEquivalent(new[] { 9, 10 }, modules.Select(m => m.ConfigID));
         }
+
+        [Test]
+        public void APluginSignedInAnotherOrderThanTheFolderListsItsFilesVerifies()
+        {
+            File.WriteAllText(Path.Combine(_folder, "first.dll"), "first");
+            File.WriteAllText(Path.Combine(_folder, "second.dll"), "second");
+            var files = Directory.GetFiles(_folder).Select(f => new FileInfo(f)).Reverse().ToList();
+            var signing = new VcaApiSigning();
+            signing.SignFiles("Maker", "Plugin", "x64", files, false, true);
+            var signature = Path.Combine(_folder, "plugin.xml");
+            signing.WriteXml(signature);
+
+            var check = new VcaApiSigning();
+            Assert.IsTrue(check.ReadXml(signature));
+            Assert.IsTrue(check.VerifyHash());
+        }
+
+        [Test]
+        public void TrackingDataForAnUnreachableDeviceManagerIsDroppedWithoutAnError()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var closed = (IPEndPoint)listener.LocalEndpoint;
+            listener.Stop();
+            var writer = new VaCommon.TrackingDataWriter(new DeviceLogger());
+
+            Assert.DoesNotThrow(() => writer.SendTrackingData(new TrackingDataInformation("Device", 1, 2, closed, new byte[] { 1, 2, 3 }, 1000)));
+        }
     }
 }
