@@ -500,9 +500,11 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
                         }
 
                         // Each worker gets its own engine instance, created and initialised with
-                        // the selected engine before its thread starts.
-                        _myArh[i] = new SolneDorArh(i);
-                        _myArh[i].InitLPR(_selectedEngine);
+                        // the selected engine before its thread starts, unless the slot already
+                        // holds one, which keeps its engine and expert settings.
+                        _myArh[i] = _myArh[i] ?? new SolneDorArh(i);
+                        if (!_myArh[i].LprIsInit)
+                            _myArh[i].InitLPR(_selectedEngine);
                         _myArh[i].SetGapToSpace(_gapToSpace, _gapToSpaceNumber);
 
                         _queueWorker[i] = new Thread(QueueWorkerRun)
@@ -584,7 +586,11 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
                         // Polls the output queue and sleeps 10 ms when it is empty.
                         if (_lpoJobQueue.Count > 0)
                         {
-                            var job = _lpoJobQueue.Dequeue();
+                            Job job;
+                            lock (_lpoJobQueue)
+                            {
+                                job = _lpoJobQueue.Dequeue();
+                            }
 
                             if (job == null)
                             {
@@ -823,7 +829,10 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
                     LPObject lpo = PrepareRecon(job.SingleShot, instance);
                     // The single result is wrapped in a new job for the output queue. LpoWorkerRun
                     // sends only the first plate for such jobs.
-                    _lpoJobQueue.Enqueue(new Job(job.DeviceByNumber, lpo));
+                    lock (_lpoJobQueue)
+                    {
+                        _lpoJobQueue.Enqueue(new Job(job.DeviceByNumber, lpo));
+                    }
                 }
                 else
                 {
@@ -876,7 +885,10 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
                                 job.FoundPlates.Add(PrepareRecon(imgCollection[j], instance));
                                 if (j == job.Buffer.Count - 1)
                                 {
-                                    _lpoJobQueue.Enqueue(job);
+                                    lock (_lpoJobQueue)
+                                    {
+                                        _lpoJobQueue.Enqueue(job);
+                                    }
                                 }
                             }
                             else
@@ -1005,15 +1017,17 @@ namespace SolneDor.VersatileApplicationBase.LicensePlateAndContainerRecognition
 
                 for (int i = 0; i < noCpuLic; i++)
                 {
-
-                    if (!_myArh[i].LprIsInit)
+                    lock (_myArh[i])
                     {
-                        _myArh[i].InitLPR(_selectedEngine);
-                    }
+                        if (!_myArh[i].LprIsInit)
+                        {
+                            _myArh[i].InitLPR(_selectedEngine);
+                        }
 
-                    _myArh[i].SetGapToSpace(re.GapToSpace, re.GapToSpaceNumber);
-                    // Expert settings are reapplied to every instance on each entity change.
-                    _myArh[i].SetKeyValue(settings);
+                        _myArh[i].SetGapToSpace(re.GapToSpace, re.GapToSpaceNumber);
+                        // Expert settings are reapplied to every instance on each entity change.
+                        _myArh[i].SetKeyValue(settings);
+                    }
                 }
             }
             base.EntityChanged();
