@@ -194,6 +194,17 @@ namespace VAPIXDriver.Tests
         }
 
         [Test]
+        public void Connect_ReportsAnUnreachableCamera()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var closed = (IPEndPoint)probe.LocalEndpoint;
+            probe.Stop();
+            var cam = new VapixCamera(closed.ToString(), "admin", "secret");
+            Assert.IsFalse(Wait<bool>(cam.Connect));
+        }
+
+        [Test]
         public void ClipLibrary_FindsFirstAndLastRecording()
         {
             Record(0, 10);
