@@ -1,6 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using NUnit.Framework;
 using Ocularis;
 
@@ -55,6 +58,23 @@ namespace SynopsisAdapter.Tests
             _server.Dispose();
             Assert.IsFalse(_adapter.Detect(Host, TimeSpan.FromSeconds(10)));
             Assert.IsNotEmpty(_adapter.GetErrorString());
+        }
+
+        [Test]
+        public void DetectGivesUpOnASilentServerAfterItsTimeout()
+        {
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            try
+            {
+                var watch = Stopwatch.StartNew();
+                Assert.IsFalse(_adapter.Detect("127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port, TimeSpan.FromSeconds(1)));
+                Assert.Less(watch.Elapsed, TimeSpan.FromSeconds(10));
+            }
+            finally
+            {
+                silent.Stop();
+            }
         }
     }
 }
