@@ -199,6 +199,27 @@ namespace WindowsFormsApplication1.Tests
         }
 
         [Test]
+        public void TheServerShowsNoCameraWhoseRecorderTheUserHasNoRightsFor()
+        {
+            ProgramRun.Run(StartTests.Login, GetType(), "CameraRights");
+        }
+
+        static IEnumerable<Func<bool>> CameraRights(ProgramRun run)
+        {
+            foreach (var step in Started()) yield return step;
+            // A camera on a recorder that has no matrix row among the user's SOCs.
+            ProgramRun.MainForm.camerasNVR["7f6c1d10-0000-4000-8000-000000000009"] = "NVR9";
+            Func<string, bool> allowed = camera =>
+            {
+                var command = new System.Xml.XmlDocument();
+                command.LoadXml("<DisplayCamera CameraID=\"" + camera + "\" StartTime=\"\"/>");
+                return (bool)ProgramRun.Call(ProgramRun.MainForm, "AllowedToSeeCamera", command);
+            };
+            Assert.That(allowed(Entrance), Is.True);
+            Assert.That(allowed("7f6c1d10-0000-4000-8000-000000000009"), Is.False);
+        }
+
+        [Test]
         public void AMonitoringLayoutIsSavedAndLoadedBack()
         {
             string file = Path.Combine(Environment.CurrentDirectory, "layout-test.xml");
