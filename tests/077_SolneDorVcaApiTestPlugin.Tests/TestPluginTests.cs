@@ -49,5 +49,20 @@ namespace SolneDor.VcaApiTestPlugin.Tests
             Assert.That(events.Count(e => e == "metadata"), Is.EqualTo(100));
             Assert.That(events.Where(e => e != "metadata"), Is.EqualTo(new[] { "changed", "error" }));
         }
+
+        [Test]
+        public void AChannelWithoutRulesKeepsAnalysingFramesPastTheAlertRange()
+        {
+            ApiDevice device = new VcaPlugin();
+            var channel = device.CreateNewChannel("Gate", 7, "localhost", 0);
+            channel.Rules.Clear();
+            Assert.That(channel.InitActiveChannel(320, 240, 3), Is.EqualTo(0));
+
+            var frame = new byte[320 * 240 * 3];
+            for (var i = 0; i < 260; i++)
+            {
+                Assert.That(channel.ProcessFrame(frame, 0), Is.Not.Null);
+            }
+        }
     }
 }
