@@ -359,15 +359,17 @@ namespace SolneDor.ClientUI.ViewModels
         private Tuple<NewScenarioViewModel.PeriodTypes, int> GetTimeRange(DateTime start, DateTime end)
         {
             TimeSpan range = end - start;
+            int dayDiff = (end.Date - start.Date).Days;
+            int monthDiff = ((end.Year - start.Year) * 12) + end.Month - start.Month;
             // calc day diff
             double WeekDif;
-            if (end.DayOfYear >= start.DayOfYear)
+            if (dayDiff >= 0)
             {
-                WeekDif = ((end.DayOfYear - start.DayOfYear) / 7.0);
+                WeekDif = (dayDiff / 7.0);
             }
             else
             {
-                WeekDif = ((start.DayOfYear - end.DayOfYear) / 7.0);
+                WeekDif = (-dayDiff / 7.0);
             }
             // Keeps only the leftover days past whole weeks, 0 to 6; leftovers of 0, 1 or 6 still
             // count as whole weeks.
@@ -377,19 +379,19 @@ namespace SolneDor.ClientUI.ViewModels
             int start_value;
             // calc rest of month
 
-            if ((end.Month - start.Month) != 0)
+            if (monthDiff != 0)
             {
                 selected = NewScenarioViewModel.PeriodTypes.MONTHS;
                 // Example: 1 Jan to 31 Mar is 89 days; 89/30 = 2, which differs from the 3 of the
                 // month difference + 1, and the end day 31 is above 15, so the count is 2.
-                if (range.Days / 30 == (end.Month - start.Month) + 1)
+                if (range.Days / 30 == monthDiff + 1)
                     start_value = (range.Days / 30) - 1;
                 else if (end.Day <= 15)
                     start_value = (range.Days / 30) - 1;
                 else
                     start_value = range.Days / 30;
             }
-            else if ((end.DayOfYear - start.DayOfYear) / 7 >= 1 && (end.DayOfYear - start.DayOfYear) / 7 <= 4 && (WeekDifInt == 0 || WeekDifInt == 1 || WeekDifInt == 6))
+            else if (dayDiff / 7 >= 1 && dayDiff / 7 <= 4 && (WeekDifInt == 0 || WeekDifInt == 1 || WeekDifInt == 6))
             {
                 selected = NewScenarioViewModel.PeriodTypes.WEEKS;
                 start_value = range.Days / 7 - 1;
