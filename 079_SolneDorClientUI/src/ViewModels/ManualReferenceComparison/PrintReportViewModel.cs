@@ -158,8 +158,10 @@ namespace SolneDor.ClientUI.ViewModels.ManualReferenceComparison
                 posY += PrintFirstPage(e, SPACING_REPORT, SPACING_REPORT, width);
             }
             spacing = 0;
+            float pageTop = posY;
             // Keeps adding cameras while the remaining height exceeds the height of the last block
-            // printed, so a block may still run past the bottom edge.
+            // printed; a block that does not fit goes to the next page, unless it is the first on
+            // this page.
             while (e.Graphics.VisibleClipBounds.Height - posY > spacing && _index < _markedCameras.Count)
             {
                 spacing = 0;
@@ -170,6 +172,10 @@ namespace SolneDor.ClientUI.ViewModels.ManualReferenceComparison
                 {
                     if (curCamPosReportObject.Rejected || !ShowObjectedCamsOnly)
                     {
+                        if (posY > pageTop && posY + MeasureCameraBlock(curCamPosReportObject, width) > e.Graphics.VisibleClipBounds.Height)
+                        {
+                            break;
+                        }
                         spacing += PADDING_REPORT;
                         spacing += PrintTitle(curCamPosReportObject, e, SPACING_REPORT, posY + spacing, width);
                         if (ShowDifferenceAsPercent && curCamPosReportObject.DifferentialView != null)
@@ -251,6 +257,23 @@ namespace SolneDor.ClientUI.ViewModels.ManualReferenceComparison
             {
                 return referenceImage.Height;
             }
+        }
+
+        private float MeasureCameraBlock(CameraPositionReportObject reportObject, float width)
+        {
+            float width1 = ShowDiffImages ? 0.333f : 0.5f;
+            float ratio = (float)reportObject.ActualView.Height / reportObject.ActualView.Width;
+            if (reportObject.ReferenceView != null)
+            {
+                ratio = Math.Max(ratio, (float)reportObject.ReferenceView.Height / reportObject.ReferenceView.Width);
+            }
+            // Padding and title, the image row, then its timestamp line and padding.
+            float height = PADDING_REPORT + PADDING_REPORT + width * width1 * ratio + PADDING_REPORT + PADDING_REPORT;
+            if (ShowDifferenceAsPercent && reportObject.DifferentialView != null)
+            {
+                height += 7.5f + 16;
+            }
+            return height;
         }
 
         private float PrintCameraImages(CameraPositionReportObject currentCamPosReportObject, PrintPageEventArgs e, float posY, float width, float spacing)
