@@ -52,18 +52,20 @@ namespace SolneDor.Media.Tests
             return CryptUtils.CreateMD5(ha1 + ":" + nonce + ":" + ha2);
         }
 
-        [Test]
-        public void PlayerReceivesJpegFrameAsRtpAfterDigestLogin()
+        /// <summary>
+        /// A gateway for one RTSP channel of the given codec, listening on a free port of this machine.
+        /// </summary>
+        private static GatewayUnderTest StartGateway(MediaCodec codec, out int port)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             var channel = new TransCodingGatewayChannelSolneDorEntity
             {
                 TranscodingStreamSourceIP = "127.0.0.1",
                 TranscodingStreamSourcePort = port,
-                StreamingCodec = MediaCodec.MJPEG,
+                StreamingCodec = codec,
                 TranscodingStreamType = (int)TranscodingStreamType.RTSP,
                 CameraName = Camera,
                 ExternalRTSPIP = "127.0.0.1",
@@ -71,6 +73,13 @@ namespace SolneDor.Media.Tests
             };
             var gateway = new GatewayUnderTest(channel) { AudiCodec = MediaCodec.Undefined };
             gateway.StartListen();
+            return gateway;
+        }
+
+        [Test]
+        public void PlayerReceivesJpegFrameAsRtpAfterDigestLogin()
+        {
+            var gateway = StartGateway(MediaCodec.MJPEG, out int port);
             try
             {
                 using (var client = new TcpClient("127.0.0.1", port))
@@ -149,22 +158,7 @@ namespace SolneDor.Media.Tests
         [Test]
         public void PlayerReceivesH264SampleFromTheSampleGrabberAsRtp()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            var channel = new TransCodingGatewayChannelSolneDorEntity
-            {
-                TranscodingStreamSourceIP = "127.0.0.1",
-                TranscodingStreamSourcePort = port,
-                StreamingCodec = MediaCodec.H264,
-                TranscodingStreamType = (int)TranscodingStreamType.RTSP,
-                CameraName = Camera,
-                ExternalRTSPIP = "127.0.0.1",
-                ExternalRTSPPort = port
-            };
-            var gateway = new GatewayUnderTest(channel) { AudiCodec = MediaCodec.Undefined };
-            gateway.StartListen();
+            var gateway = StartGateway(MediaCodec.H264, out int port);
             IntPtr sample = IntPtr.Zero;
             try
             {
