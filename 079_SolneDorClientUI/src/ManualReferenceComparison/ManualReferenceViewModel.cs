@@ -284,6 +284,8 @@ namespace SolneDor.ClientUI.ManualReferenceComparison
                     this.enumerator = this.Tree.MarkedCameras.Where(camera => !camera.IsRejected && !camera.IsAccepted).GetEnumerator();
                     this.AcceptCamera = new RelayCommand(this.OnSemiAutomaticAccept);
                     this.RejectCamera = new RelayCommand(this.OnSemiAutomaticReject);
+                    this.OnPropertyChanged("AcceptCamera");
+                    this.OnPropertyChanged("RejectCamera");
                     this.StartSemiAutomaticProcess();
                 }
                 else
@@ -305,6 +307,8 @@ namespace SolneDor.ClientUI.ManualReferenceComparison
                 this.FinishReport();
                 this.AcceptCamera = new RelayCommand(this.OnManualCameraAccepted);
                 this.RejectCamera = new RelayCommand(this.OnManualCameraRejected);
+                this.OnPropertyChanged("AcceptCamera");
+                this.OnPropertyChanged("RejectCamera");
             }
         }
 
@@ -561,7 +565,10 @@ namespace SolneDor.ClientUI.ManualReferenceComparison
         private void OnCameraDeselected(object obj)
         {
             // Only clears the node's flag. The stored selection itself stays unchanged.
-            this.selectedCameraProperty.IsSelected = false;
+            if (this.selectedCameraProperty != null)
+            {
+                this.selectedCameraProperty.IsSelected = false;
+            }
         }
 
         /// <summary>
