@@ -1191,9 +1191,8 @@ namespace SolneDor.ClientUI
             {
                 //by now only support for 1 installation!
                 AccessControlMasterDataEditor masterDataEditor = new AccessControlMasterDataEditor();
-                // The first connected installation is used, not the chosen one; the choice above
-                // only decides whether the editor opens at all.
-                AccessControlMasterDataEditorViewModel viewModel = new AccessControlMasterDataEditorViewModel(InstallationManager.GetInstance().GetInstallationIDs()[0]);
+                // The editor opens for the installation chosen above.
+                AccessControlMasterDataEditorViewModel viewModel = new AccessControlMasterDataEditorViewModel(installationID);
 
                 masterDataEditor.DataContext = viewModel;
 
