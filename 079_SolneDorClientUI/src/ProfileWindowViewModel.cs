@@ -25,9 +25,8 @@ namespace SolneDor.ClientUI
         public ProfileWindowEntryViewModel(Profile p)
         {
             Profile = p;
-            // string.Format treats the name as a format string, so a profile name containing
-            // braces can throw FormatException. A null name throws ArgumentNullException.
-            DisplayText = string.Format(p.Name);
+            // The name is shown as is, so braces in a profile name are displayed literally.
+            DisplayText = p.Name;
         }
     }
 
