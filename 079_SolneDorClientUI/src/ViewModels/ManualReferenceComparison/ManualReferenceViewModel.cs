@@ -263,6 +263,11 @@ namespace SolneDor.ClientUI.ViewModels.ManualReferenceComparison {
         private void OnCleanUp() {
             // Settings are saved before the comparison is disposed because they are read from it.
             SaveArchiveOptionsToClientConfig();
+            if (_comparer != null) {
+                _comparer.CameraInitialized -= CompareAfterCameraInitialized;
+                _comparer.Dispose();
+                _comparer = null;
+            }
             Tree.Save();
             Tree.Dispose();
             EntityAgent.Dispose();
@@ -364,10 +369,11 @@ namespace SolneDor.ClientUI.ViewModels.ManualReferenceComparison {
 
                     _enumerator = Tree.MarkedCameras.Where(camera => !camera.IsRejected && !camera.IsAccepted).GetEnumerator();
                     // Accept and Reject are swapped to the semiautomatic handlers until no camera
-                    // is waiting; the bound buttons only follow if the view rereads these
-                    // properties, which raise no change notification.
+                    // is waiting; change notifications let the bound buttons follow.
                     AcceptCamera = new RelayCommand(OnSemiAutomaticAccept);
                     RejectCamera = new RelayCommand(OnSemiAutomaticReject);
+                    OnPropertyChanged(nameof(AcceptCamera));
+                    OnPropertyChanged(nameof(RejectCamera));
                     StartSemiAutomaticProcess();
                 } else
                     FinishReport();
@@ -392,6 +398,8 @@ namespace SolneDor.ClientUI.ViewModels.ManualReferenceComparison {
                 FinishReport();
                 AcceptCamera = new RelayCommand(OnManualCameraAccepted);
                 RejectCamera = new RelayCommand(OnManualCameraRejected);
+                OnPropertyChanged(nameof(AcceptCamera));
+                OnPropertyChanged(nameof(RejectCamera));
             }
         }
 
@@ -545,7 +553,10 @@ namespace SolneDor.ClientUI.ViewModels.ManualReferenceComparison {
         /// </summary>
         /// <param name="obj">Not needed.</param>
         private void OnManualCameraRejected(object obj) {
-            PrepareSlectedCameraForManuallComparison(RejectCameraNode, ReferenceComparison);
+            PrepareSlectedCameraForManuallComparison((cameraNode, comparison) => {
+                RejectCameraNodeWithoutThreshold(cameraNode, comparison, CreateCameraPositionReportObject(comparison));
+                cameraNode.IsRejected = true;
+            }, ReferenceComparison);
 
             GoToNextCameraManually(_treeProperty.MarkedCameras);
         }
