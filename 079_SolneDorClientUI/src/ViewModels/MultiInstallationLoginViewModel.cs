@@ -96,11 +96,12 @@ namespace SolneDor.ClientUI.ViewModels
         public static void OnAutoConnectChanged(DependencyObject source, DependencyPropertyChangedEventArgs args)
         {
             // AutoConnect changes are written to the settings right away, including changes made
-            // by UpdateAll and by the toggle command. SaveChanges copies every field, not only
-            // AutoConnect.
+            // by UpdateAll and by the toggle command. Only AutoConnect is copied; other pending
+            // edits stay unsaved.
             if (source is MultiInstallationLoginViewModel)
             {
-                (source as MultiInstallationLoginViewModel).SaveChanges();
+                MultiInstallationLoginViewModel vm = source as MultiInstallationLoginViewModel;
+                vm.InstallationSettings.AutoConnectOnMIL = vm.AutoConnect;
             }
         }
 
@@ -430,8 +431,7 @@ namespace SolneDor.ClientUI.ViewModels
             UpdatePort();
             UpdateUseNatMapping();
             UpdateConnected();
-            // Set last, and its change handler calls SaveChanges, which writes the refreshed
-            // fields back to the settings and calls UpdateAll again.
+            // Set last, and its change handler writes AutoConnect back to the settings.
             this.AutoConnect = this.InstallationSettings.AutoConnectOnMIL;
         }
 
