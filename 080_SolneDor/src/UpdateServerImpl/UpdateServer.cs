@@ -38,6 +38,7 @@ namespace SolneDor.UpdateServerImpl
             if (!CtrlServer.LoadConfiguration())
             {
                 Stop();
+                return;
             }
 
             long port = CtrlServer.Port;
