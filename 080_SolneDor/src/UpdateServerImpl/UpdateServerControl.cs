@@ -231,6 +231,8 @@ namespace SolneDor.UpdateServerImpl
                 else
                 {
                     loadConfigurationOk = LoadConfiguration();
+                    if (ServerConfiguration == null)
+                        ServerConfiguration = new ServerConfiguration();
                 }
 
                 bool directoriesAvailable = true;
@@ -1198,14 +1200,22 @@ namespace SolneDor.UpdateServerImpl
             _log.Info("CheckAndDownloadTimer_Elapsed", " CheckAndDownloadTimer triggered, looking for patches and updates.");
             CheckAndDownloadTimer.Stop();
             CheckAndDownloadTimer.Interval = 24 * 60 * 60 * 1000;
-            if (!_patchDownloadInProgress && !CheckAndDownloadPatches())
+            try
             {
-                return;
-            }
+                if (!_patchDownloadInProgress && !CheckAndDownloadPatches())
+                {
+                    return;
+                }
 
-            if (!_updateDownloadInProgress && !CheckAndDownloadUpdates())
+                if (!_updateDownloadInProgress && !CheckAndDownloadUpdates())
+                {
+                    return;
+                }
+            }
+            catch (Exception ex)
             {
-                return;
+                // A failed check is tried again the next day.
+                _log.Error("CheckAndDownloadTimer_Elapsed", " Exception occured: " + ex.Message);
             }
 
             CheckAndDownloadTimer.Start();
@@ -1255,7 +1265,7 @@ namespace SolneDor.UpdateServerImpl
                     if (item.Contains(_product.GetUpdateFileName()) ||
                         (_product == Oem.CAYUGA && item.Contains(Oem.LANRATRA_VMS.GetUpdateFileName())))
                     {
-                        if (item.Contains("x86"))
+                        if (_fileSystem.Path.GetFileName(item).Contains("x86"))
                         {
                             ExtractPackageZipFile(item, ref _updateInformation, _updateDirectory, _configFile);
                         }
