@@ -459,7 +459,7 @@ System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
             // DoEvents lets the UI message loop run between the jump and the play command.
             Application.DoEvents();
 
-            VideoOS.Platform.EnvironmentManager.Instance.SendMessage(new VideoOS.Platform.Messaging.Message(VideoOS.Platform.Messaging.MessageId.SmartClient.PlaybackCommand, new VideoOS.Platform.Messaging.PlaybackCommandData { Command = "PlayForward", Speed = 1.0 }), _playbackControllerFQID);
+            VideoOS.Platform.EnvironmentManager.Instance.SendMessage(new VideoOS.Platform.Messaging.Message(VideoOS.Platform.Messaging.MessageId.SmartClient.PlaybackCommand, new VideoOS.Platform.Messaging.PlaybackCommandData { Command = "PlayForward", Speed = speed }), _playbackControllerFQID);
             Application.DoEvents();
 
 
