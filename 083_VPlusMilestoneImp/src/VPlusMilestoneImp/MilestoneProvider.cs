@@ -330,22 +330,25 @@ namespace VPlusMilestoneImp
 
 
        /// <summary>
-       /// Closes the shared Central link and clears camera status and presets for every connection,
-       /// not just this one. An unknown connectionID throws at the lookup below, and the method
-       /// returns false after the link is already closed.
+       /// Closes the shared Central link and clears camera status once no other connection is logged in,
+       /// and clears presets for every connection. An unknown connectionID throws at the URI lookup
+       /// below, and the method returns false.
        /// </summary>
        public  bool  Logout(string connectionID)
        {
            try
            {
-               if (_central != null)
+               bool lastConnection = NVRUniqueID.Values.All(v => v == connectionID);
+               if (_central != null && lastConnection)
                {
                    _central.Close();
                    _central = null;
 
                }
 
-               camerasStatus.Clear();
+               if (lastConnection)
+                   camerasStatus.Clear();
+               if (ConnectionCameraNames.ContainsKey(connectionID))
                foreach (KeyValuePair<string, string> kvp in ConnectionCameraNames[connectionID])
                {
                    allCameras.Remove(kvp.Key);
@@ -473,10 +476,13 @@ namespace VPlusMilestoneImp
                    log.Debug("For recoder " + recorder.Name + 
                        " found children count : " + devices.Count);
 
-                    connectionCameras = new Dictionary<string, string>();
+                   if (connectionCameras == null)
+                   {
+                       connectionCameras = new Dictionary<string, string>();
+                       ConnectionCameraNames.Add(connectionID, connectionCameras);
+                   }
                    
                    this.FindAllCameras(connectionCameras, devices, (Guid)recorder.FQID.ServerId.Id , connectionID );
-                   ConnectionCameraNames.Add(connectionID, connectionCameras);
                    log.Debug("----------------------------------------\n");
 
                    // ServerName ends up holding the last matching recorder's name.
