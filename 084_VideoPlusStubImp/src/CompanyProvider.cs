@@ -120,10 +120,10 @@ namespace VideoPlusStubImp
             if (idx > 0)
             {
                 c_param.m_IPAddress= IPAddress.Substring(0,idx);
-                // Convert.ToInt16 throws FormatException for non-numeric text and
-                // OverflowException above 32767. RegisterServer runs before the try in Login, so
+                // Convert.ToUInt16 throws FormatException for non-numeric text and
+                // OverflowException above 65535. RegisterServer runs before the try in Login, so
                 // these reach the caller.
-                c_param.m_port = Convert.ToInt16(IPAddress.Substring(idx+1, IPAddress.Length-idx-1));
+                c_param.m_port = Convert.ToUInt16(IPAddress.Substring(idx+1, IPAddress.Length-idx-1));
             }
             else
             {
@@ -460,9 +460,9 @@ namespace VideoPlusStubImp
                 // create the cached status for this camera
                 string ConnectionID ="";
                 if(cameraConnection.ContainsKey(cameraID)) ConnectionID = cameraConnection[cameraID];
-                // A new entry starts linked, with the connection date set to this event's time. If
+                // A new entry takes this event's link state, with the connection date set to this event's time. If
                 // the camera was never fetched, its connection ID is empty.
-                camStat = new CameraStatus(cameraID, ConnectionID,0, 0, connectionStatus, new DateTime(0));
+                camStat = new CameraStatus(cameraID, ConnectionID,0, connectionState ? (byte)0 : (byte)1, connectionStatus, new DateTime(0));
                 camerasStatus.Add(cameraID, camStat);
 
             }
@@ -473,6 +473,7 @@ namespace VideoPlusStubImp
             {
                 // mark the event as linked for this camera
                 camStat.linked = connectionState;
+                camStat.connectionStatusDate = connectionStatus;
                 camerasStatus[cameraID] = camStat;
             }
                        

@@ -1,4 +1,4 @@
-// Stands in for the Ocularis base server, which can't be had here: listens on a free port (below 32768)
+// Stands in for the Ocularis base server, which can't be had here: listens on a free port
 // of 127.0.0.1 with the OcularisNet channel and answers OCAdapter's messages from the site it holds.
 // A log-in with the site's user and password gets the site; a recorder asked to connect reports
 // CONNECTING, then CONNECTED, or FAILED_PERM when it is not in the site; camera commands are kept
@@ -31,7 +31,7 @@ namespace OcularisBase
 
         public OcularisBaseStandIn(int port = 0)
         {
-            // Unless a port is given, a free one below 32768: the Video+ provider reads the port as an Int16.
+            // Unless a port is given, a free one from 20000 up.
             for (Port = port > 0 ? port : 20000 + new Random().Next(10000); port == 0; Port++)
             {
                 TcpListener probe = new TcpListener(IPAddress.Loopback, Port);

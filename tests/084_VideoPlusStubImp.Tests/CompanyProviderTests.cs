@@ -37,10 +37,21 @@ namespace VideoPlusStubImp.Tests
             _base.Dispose();
         }
 
+        static bool IsFree(int port)
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, port);
+            try { probe.Start(); probe.Stop(); return true; }
+            catch (System.Net.Sockets.SocketException) { return false; }
+        }
+
         [Test]
         public void AWrongPasswordIsRefusedAndTheRightOneListsTheCamerasPresetsAndRecords()
         {
-            Assert.Throws<OverflowException>(() => _provider.Login("NVR1", "127.0.0.1:40000", "admin", "admin", "", "Windows"));
+            int port = 40000;
+            while (!IsFree(port))
+                port++;
+            using (var high = new OcularisBaseStandIn(port))
+                Assert.That(_provider.Login("NVR1", high.Host, "admin", "admin", "", "Windows"), Is.True);
             Assert.That(_provider.Login("NVR1", _base.Host, "admin", "wrong", "", "Windows"), Is.False);
             Assert.That(_provider.Login("NVR1", _base.Host, "admin", "admin", "", "Windows"), Is.True);
 
