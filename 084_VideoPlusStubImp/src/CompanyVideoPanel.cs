@@ -414,13 +414,14 @@ namespace VideoPlusStubImp
         private Bitmap GetBitmapRGB(Byte[] arr, Int32 Width, Int32 Height)
         {
             {
-                int height = (int)(Width * 0.75);
+                int height = Height;
                 Bitmap returnValue = new Bitmap(Width, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 
                 System.Drawing.Imaging.BitmapData bmpData = returnValue.LockBits(new Rectangle(0, 0, Width, height),
                                             System.Drawing.Imaging.ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 
-                Marshal.Copy(arr, 0, bmpData.Scan0, arr.Length);
+                for (int row = 0; row < height; row++)
+                    Marshal.Copy(arr, row * Width * 3, new IntPtr(bmpData.Scan0.ToInt64() + (long)row * bmpData.Stride), Width * 3);
                 returnValue.UnlockBits(bmpData);
 
                 return returnValue;
@@ -920,10 +921,13 @@ namespace VideoPlusStubImp
                     {
                         log.Debug("Creting new overlay for id: " + tempOverlayID);
                         overlayInfo = new OverlayInfo();
-                        overlayInfo.realID = tempOverlayID;
+                        int newID;
+                        for (newID = tempOverlayID; newID < 1000 && usedOverlay[newID]; newID++) ;
+                        overlayInfo.realID = newID;
                         overlayInfo.verticalDock = VerticalDock;
                         overlayInfo.horizonalDock = horizonalDock;
                         id = tempOverlayID;
+                        tempOverlayID = newID;
                         
                     }
                     else
@@ -1013,7 +1017,7 @@ namespace VideoPlusStubImp
             {
                 foreach (KeyValuePair<int, OverlayInfo> info in overlayExists)
                 {
-                    axAuga1.SetElementPixelPos(info.Key, axAuga1.Width, -axAuga1.Height);                        
+                    axAuga1.SetElementPixelPos(info.Value.realID, axAuga1.Width, -axAuga1.Height);
                 }
             }
         }
@@ -1109,7 +1113,7 @@ namespace VideoPlusStubImp
             int.TryParse(id, out iid);
             
             if (overlayExists.ContainsKey(iid))
-                    axAuga1.SetElementPixelPos(iid,0, -axAuga1.Width);
+                    axAuga1.SetElementPixelPos(overlayExists[iid].realID,0, -axAuga1.Width);
         }
     }
 }
