@@ -200,6 +200,12 @@ namespace SolneDor.ClientUI.ManualReferenceComparison
         private void OnCleanUp()
         {
             this.SaveArchiveOptionsToClientConfig();
+            if (this.comparer != null)
+            {
+                this.comparer.CameraInitialized -= this.CompareAfterCameraInitialized;
+                this.comparer.Dispose();
+                this.comparer = null;
+            }
             this.Tree.Save();
             this.Tree.Dispose();
             this.EntityAgent.Dispose();
@@ -453,7 +459,11 @@ namespace SolneDor.ClientUI.ManualReferenceComparison
 
         private void OnManualCameraRejected(object obj)
         {
-            this.PrepareSlectedCameraForManuallComparison(this.RejectCameraNode, this.ReferenceComparison);
+            this.PrepareSlectedCameraForManuallComparison((cameraNode, comparison) =>
+            {
+                this.RejectCameraNodeWithoutThreshold(cameraNode, comparison, this.CreateCameraPositionReportObject(comparison));
+                cameraNode.IsRejected = true;
+            }, this.ReferenceComparison);
 
             this.GoToNextCameraManually(treeProperty.MarkedCameras);
         }
