@@ -223,7 +223,11 @@ namespace SolneDor.ClientUI
 
             if (queryResult != VmsDialogResult.Cancel)
             {
-                SelectedTabIndex = 0;
+                // A multiple-query template stays on the query tab that shows it.
+                if (!data.IsMultipleQueryTemplate)
+                {
+                    SelectedTabIndex = 0;
+                }
                 // SaveScenario re-runs the whole method with the same template. This repeats for
                 // as long as the dialog keeps returning SaveScenario.
                 if (queryResult == VmsDialogResult.SaveScenario)

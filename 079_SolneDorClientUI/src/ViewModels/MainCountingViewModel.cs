@@ -254,7 +254,7 @@ namespace SolneDor.ClientUI.ViewModels
             {
                 this.CountingWindow.NewQueryVm.SetTemplateParameters(data);
             }
-            // Multiple-query templates skip NewQuery, so Ok only sends the view back to tab 0 and
+            // Multiple-query templates skip NewQuery, so Ok keeps them on tab 2 and
             // the method never recurses for them.
             var result = SolneDor.Base.VmsDialogResult.Ok;
             // Avoid that loop is always executed
@@ -264,7 +264,8 @@ namespace SolneDor.ClientUI.ViewModels
             }
             if (result != SolneDor.Base.VmsDialogResult.Unknown)
             {
-                SelectedTabIndex = 0;
+                if (!data.IsMultipleQueryTemplate)
+                    SelectedTabIndex = 0;
                 if (result == SolneDor.Base.VmsDialogResult.No)
                 {
                     this.CreateQueryFromTemplate(data);
