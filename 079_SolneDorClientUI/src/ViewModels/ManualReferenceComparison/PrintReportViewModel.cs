@@ -166,26 +166,21 @@ namespace SolneDor.ClientUI.ViewModels.ManualReferenceComparison
             {
                 spacing = 0;
                 CameraPositionReportObject curCamPosReportObject = _markedCameras[_index];
-                // Cameras without a live image are skipped and take no space, but still advance
-                // the index.
-                if (curCamPosReportObject.ActualView != null)
+                if (curCamPosReportObject.Rejected || !ShowObjectedCamsOnly)
                 {
-                    if (curCamPosReportObject.Rejected || !ShowObjectedCamsOnly)
+                    if (posY > pageTop && posY + MeasureCameraBlock(curCamPosReportObject, width) > e.Graphics.VisibleClipBounds.Height)
                     {
-                        if (posY > pageTop && posY + MeasureCameraBlock(curCamPosReportObject, width) > e.Graphics.VisibleClipBounds.Height)
-                        {
-                            break;
-                        }
-                        spacing += PADDING_REPORT;
-                        spacing += PrintTitle(curCamPosReportObject, e, SPACING_REPORT, posY + spacing, width);
-                        if (ShowDifferenceAsPercent && curCamPosReportObject.DifferentialView != null)
-                        {
-                            spacing += 7.5f;
-                            spacing += PrintDifferenceAsPercent(curCamPosReportObject, e, SPACING_REPORT, posY + spacing,
-                                width);
-                        }
-                        spacing += PrintCameraImages(curCamPosReportObject, e, posY + spacing, width, SPACING_REPORT);
+                        break;
                     }
+                    spacing += PADDING_REPORT;
+                    spacing += PrintTitle(curCamPosReportObject, e, SPACING_REPORT, posY + spacing, width);
+                    if (ShowDifferenceAsPercent && curCamPosReportObject.DifferentialView != null)
+                    {
+                        spacing += 7.5f;
+                        spacing += PrintDifferenceAsPercent(curCamPosReportObject, e, SPACING_REPORT, posY + spacing,
+                            width);
+                    }
+                    spacing += PrintCameraImages(curCamPosReportObject, e, posY + spacing, width, SPACING_REPORT);
                 }
                 posY += spacing;
                 _index++;
@@ -262,13 +257,19 @@ namespace SolneDor.ClientUI.ViewModels.ManualReferenceComparison
         private float MeasureCameraBlock(CameraPositionReportObject reportObject, float width)
         {
             float width1 = ShowDiffImages ? 0.333f : 0.5f;
-            float ratio = (float)reportObject.ActualView.Height / reportObject.ActualView.Width;
+            float ratio = 0;
+            if (reportObject.ActualView != null)
+            {
+                ratio = (float)reportObject.ActualView.Height / reportObject.ActualView.Width;
+            }
             if (reportObject.ReferenceView != null)
             {
                 ratio = Math.Max(ratio, (float)reportObject.ReferenceView.Height / reportObject.ReferenceView.Width);
             }
-            // Padding and title, the image row, then its timestamp line and padding.
-            float height = PADDING_REPORT + PADDING_REPORT + width * width1 * ratio + PADDING_REPORT + PADDING_REPORT;
+            // Padding and title, the image row (300 high without either image), then its timestamp
+            // line and padding.
+            float row = reportObject.ActualView == null && reportObject.ReferenceView == null ? 300 : width * width1 * ratio;
+            float height = PADDING_REPORT + PADDING_REPORT + row + PADDING_REPORT + PADDING_REPORT;
             if (ShowDifferenceAsPercent && reportObject.DifferentialView != null)
             {
                 height += 7.5f + 16;
