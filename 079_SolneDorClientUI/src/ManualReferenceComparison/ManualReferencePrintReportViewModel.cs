@@ -202,12 +202,6 @@ namespace SolneDor.ClientUI.ManualReferenceComparison
 
 				CameraPositionReportObject currentCamPosReportObject = this.markedCameras[this.index];
 
-				// Skip empty cameras 
-				if(currentCamPosReportObject.ActualView == null)
-				{
-					continue;
-				}
-
 				// Skip accepted cameras if not all cameras are shown
                 if (!currentCamPosReportObject.Rejected && this.ShowObjectedCamsOnly)
                 {
