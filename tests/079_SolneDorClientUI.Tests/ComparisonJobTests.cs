@@ -1,11 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Printing;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using NUnit.Framework;
 using SolneDor.Base;
 using SolneDor.Base.Configuration;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.ClientUI.TreeHelper;
+using SolneDor.ClientUI.ViewModels.ManualReferenceComparison;
 using SolneDor.DataAccess;
 using CoreServerStandIn;
 
@@ -13,7 +19,7 @@ namespace SolneDor.ClientUI.Tests
 {
     /// <summary>
     /// The manual reference image comparison (the menu's ICPA command): the tree of the cameras the user may compare,
-    /// with the marks and open folders of the last comparison.
+    /// with the marks and open folders of the last comparison, and the printed report of the cameras decided.
     /// </summary>
     public class ComparisonJobTests
     {
@@ -92,6 +98,47 @@ namespace SolneDor.ClientUI.Tests
                 Assert.AreEqual(2, tree.NumberOfMarkedCameras);
                 tree.Save();
                 CollectionAssert.AreEquivalent(new long[] { 41, 43 }, ConfigurationManager.Conf.ManualReferenceImageComparisonLastCheckedCameras);
+            }
+        }
+
+        private static Bitmap Filled(Color color)
+        {
+            var image = new Bitmap(160, 120);
+            using (var graphics = Graphics.FromImage(image))
+            {
+                graphics.Clear(color);
+            }
+            return image;
+        }
+
+        /// <summary>
+        /// A camera rejected while its live image was missing keeps its place in the printed report, below an accepted
+        /// one: its block shows the reference image (red here) beside the empty live column. The print dialog can't be
+        /// shown here, so the page is printed onto a bitmap through the report's page handler.
+        /// </summary>
+        [Test]
+        public void TheReportPrintsARejectedCameraWithoutLiveImage()
+        {
+            var accepted = new CameraPositionReportObject(new VideoSourceEntity { ID = 43, Name = "Yard", Type = EntityType.VideoInput, Enabled = true });
+            accepted.ReferenceView = Filled(Color.Blue);
+            accepted.ActualView = Filled(Color.Blue);
+            accepted.Accept(DateTime.Now, DateTime.MinValue);
+            var rejected = new CameraPositionReportObject(new VideoSourceEntity { ID = 41, Name = "Entrance", Type = EntityType.VideoInput, Enabled = true });
+            rejected.ReferenceView = Filled(Color.Red);
+            rejected.Reject(false, DateTime.Now, DateTime.MinValue);
+
+            using (var report = new PrintReportViewModel(new List<CameraPositionReportObject> { accepted, rejected }))
+            using (var page = new Bitmap(600, 800))
+            using (var graphics = Graphics.FromImage(page))
+            {
+                graphics.Clear(Color.White);
+                var printPage = new PrintPageEventArgs(graphics, new Rectangle(0, 0, 600, 800), new Rectangle(0, 0, 600, 800), null);
+                typeof(PrintReportViewModel).GetMethod("PrintDocumentReportPrintPage", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(report, new object[] { null, printPage });
+
+                Assert.IsFalse(printPage.HasMorePages);
+                var red = Enumerable.Range(0, page.Height).Count(y => Enumerable.Range(0, page.Width).Any(x => page.GetPixel(x, y).ToArgb() == Color.Red.ToArgb()));
+                Assert.That(red, Is.GreaterThan(50), "rows showing the rejected camera's reference image");
             }
         }
     }
