@@ -56,8 +56,9 @@ namespace SolneDor.ClientUI
 
         public static void OnAutoConnectChanged(DependencyObject source, DependencyPropertyChangedEventArgs args)
         {
+            // Only AutoConnect is written; other pending edits stay unsaved.
             if (source is MultiInstallationLoginViewModel)
-                (source as MultiInstallationLoginViewModel).SaveChanges();
+                (source as MultiInstallationLoginViewModel).InstallationSettings.AutoConnectOnMIL = (bool)args.NewValue;
         }
         #endregion
         #region Properties
@@ -384,9 +385,6 @@ namespace SolneDor.ClientUI
             this.InstallationSettings.EntityMgr.Host = Host;
             this.InstallationSettings.EntityMgr.Port = Port;
             this.InstallationSettings.UseNatMapping = UseNatMapping;
-            // UpdateAll runs after the settings are written and sets AutoConnect again, which
-            // calls SaveChanges once more through the callback. The value is equal by then, so the
-            // chain stops.
             this.InstallationSettings.AutoConnectOnMIL = AutoConnect;
             UpdateAll();
         }
