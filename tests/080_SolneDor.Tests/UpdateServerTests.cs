@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Abstractions;
 using System.Linq;
@@ -9,7 +10,9 @@ using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.ServiceModel.Web;
+using System.Text;
 using System.Xml.Serialization;
+using ICSharpCode.SharpZipLib.Zip;
 using Moq;
 using NUnit.Framework;
 using SolneDor.Base;
@@ -116,6 +119,21 @@ namespace SolneDor.UpdateServerImpl.Tests
                 service.End();
             }
             Assert.That(Read<Groups>("clientsAndGroups.xml").GroupList.Single().ClientInformations.Single().IPAdress, Is.EqualTo("10.1.1.5"));
+        }
+
+        [Test]
+        public void AFreshInstallationWithoutServerConfigurationStopsWithoutPublishingTheServer()
+        {
+            foreach (string file in Directory.GetFiles(ConfDir))
+                File.Delete(file);
+            int channels = ChannelServices.RegisteredChannels.Length;
+            var service = new StartedUpdateServer();
+
+            service.Start();
+            service.End();
+
+            Assert.That(ChannelServices.RegisteredChannels.Length, Is.EqualTo(channels), "no remoting channel without a configured port");
+            Assert.That(File.Exists(Path.Combine(ConfDir, "updateserver.conf.xml")), Is.False, "no configuration is made up and stored");
         }
     }
 
@@ -240,6 +258,70 @@ namespace SolneDor.UpdateServerImpl.Tests
             Assert.That(FileInformationHandler.GetVersionsForPatches(clients), Is.EqualTo(new[] { "7.4.3", "7.3.1" }));
             Assert.That(FileInformationHandler.GetVersionString(clients, "7.4.3"), Is.EqualTo("7.5.0"));
             Assert.That(FileInformationHandler.GetVersionString(clients, "8.0.0"), Is.EqualTo("8.0.0"));
+        }
+    }
+
+    public class UpdatePackageTests : InstallationTest
+    {
+        private class TimedControl : UpdateServerControl
+        {
+            public TimedControl(IDownloadManagerFactory factory) : base(Oem.CAYUGA, factory, null, new FileSystem()) { }
+            public void TimerElapses() => CheckAndDownloadTimer_Elapsed(CheckAndDownloadTimer, null);
+            public bool TimerRuns => CheckAndDownloadTimer.Enabled;
+        }
+
+        private static void Package(string zip, string content)
+        {
+            using (var stream = new ZipOutputStream(File.Create(zip)))
+            {
+                stream.PutNextEntry(new ZipEntry("ISSetupPrerequisites/setup.ini"));
+                stream.PutNextEntry(new ZipEntry("SolneDor_Cayuga.msi"));
+                byte[] bytes = Encoding.ASCII.GetBytes(content);
+                stream.Write(bytes, 0, bytes.Length);
+            }
+        }
+
+        [Test]
+        public void DownloadedPackagesAreExtractedByTheirNameUnderAnX86InstallationFolder()
+        {
+            string x86Install = Install + " (x86)";
+            Directory.Move(Install, x86Install);
+            Install = x86Install;
+            Environment.SetEnvironmentVariable(Constants.ENVIRONMENT_INSTALL_DIR, Install);
+            string downloads = FileUtils.CombinePath(Install, @"Tools\Update\UpdateService\Updates\");
+            Directory.CreateDirectory(downloads);
+            Package(Path.Combine(downloads, "SolneDor_V7.5.0_x86.zip"), "x86 package");
+            Package(Path.Combine(downloads, "SolneDor_V7.5.0_x64.zip"), "x64 package");
+            Write("updateserver.conf.xml", new ServerConfiguration { DownloadFromInternet = DownloadOption.Disabled, OnlineUpdatesAvailable = true, RemoteLocation = "", RemoteUser = "", RemotePasswordPlain = "" });
+            UpdateServerControl control = CreateControl();
+
+            Assert.That(control.StartDistributingPatchesAndUpdate(), Is.True);
+
+            Assert.That(File.ReadAllText(Path.Combine(UpdateDir, "SolneDor_Cayuga.msi")), Is.EqualTo("x86 package"));
+            Assert.That(File.ReadAllText(Path.Combine(Update64Dir, "SolneDor_Cayuga.msi")), Is.EqualTo("x64 package"));
+            Assert.That(control.GetUpdateInformation64().Md5sum, Does.Contain(FileInformationHandler.ComputeMd5Sum(Path.Combine(Update64Dir, "SolneDor_Cayuga.msi"), new FileSystem()) + ";SolneDor_Cayuga.msi"));
+        }
+
+        [Test]
+        public void TheDailyCheckKeepsRunningWhenAClientsLicenceVersionHasTwoParts()
+        {
+            string offered = Path.Combine(Install, "offered");
+            Directory.CreateDirectory(Path.Combine(offered, "Patches", "7.4.3"));
+            File.WriteAllText(Path.Combine(offered, "Patches", "7.4.3", "index.txt"), "");
+            var factory = new Mock<IDownloadManagerFactory>();
+            factory.Setup(f => f.CreateDownloadManager(It.IsAny<string>())).Returns((string dir) => new DownloadManager(Oem.CAYUGA, dir, new Uri(offered + "/"), null, false));
+            var control = new TimedControl(factory.Object);
+            Write("updateserver.conf.xml", new ServerConfiguration { DownloadFromInternet = DownloadOption.WebDownload, RemoteLocation = "", RemoteUser = "", RemotePasswordPlain = "" });
+            Assert.That(control.LoadConfiguration(), Is.True);
+            // The server's own major and minor version, so the comparison reaches the missing third part.
+            string[] own = FileVersionInfo.GetVersionInfo(typeof(UpdateServerControl).Assembly.Location).FileVersion.Split('.');
+            ClientInformation client = Client("10.1.1.6");
+            client.SolneDorVersionInLicense = own[0] + "." + own[1];
+            control.SendInformation(client);
+
+            control.TimerElapses();
+
+            Assert.That(control.TimerRuns, Is.True, "the next check is still due");
         }
     }
 
