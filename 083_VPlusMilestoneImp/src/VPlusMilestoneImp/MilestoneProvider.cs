@@ -330,9 +330,9 @@ namespace VPlusMilestoneImp
 
 
        /// <summary>
-       /// Closes the shared Central link and clears camera status once no other connection is logged in,
-       /// and clears presets for every connection. An unknown connectionID throws at the URI lookup
-       /// below, and the method returns false.
+       /// Closes the shared Central link and clears camera status once no other connection is
+       /// logged in, and removes this connection's cameras and their presets. An unknown
+       /// connectionID throws at the URI lookup below, and the method returns false.
        /// </summary>
        public  bool  Logout(string connectionID)
        {
@@ -352,9 +352,8 @@ namespace VPlusMilestoneImp
                foreach (KeyValuePair<string, string> kvp in ConnectionCameraNames[connectionID])
                {
                    allCameras.Remove(kvp.Key);
+                   CameraPresets.Remove(kvp.Key);
                }
-               if (CameraPresets != null)
-                   CameraPresets.Clear();
                //remove the IVideopanels
                List<IVideoPanel> l = new List<IVideoPanel>();
                foreach (KeyValuePair<IVideoPanel, string> kvp in mPanelList) 
