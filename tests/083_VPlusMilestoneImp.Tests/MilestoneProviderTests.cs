@@ -41,5 +41,31 @@ namespace VPlusMilestoneImp.Tests
             Assert.That(provider.Login("NVR2", "127.0.0.1", "admin", "admin", "", "Basic"), Is.False);
             Assert.That(provider.FetchCamerasFromServer("NVR1"), Is.Null);
         }
+
+        [Test]
+        public void AConnectionWhoseCamerasWereNotFetchedLogsOutAndLeavesTheOtherAsItWas()
+        {
+            var provider = new MilestoneProvider();
+            provider.Initialize();
+            Assert.That(provider.Login("NVR1", "127.0.0.1", "admin", "admin", "", "Basic"), Is.True);
+            Assert.That(provider.Logout("NVR1"), Is.True);
+            // Logged out and released, so the same host logs in again.
+            Assert.That(provider.Login("NVR1", "127.0.0.1", "admin", "admin", "", "Basic"), Is.True);
+            try
+            {
+                provider.FetchCamerasFromServer("NVR1");
+                // No recording server stands at 127.0.0.2.
+                Assert.That(provider.Login("NVR2", "127.0.0.2", "admin", "admin", "", "Basic"), Is.False);
+                Assert.That(provider.Logout("NVR2"), Is.True);
+                bool recording = false, linked = false;
+                provider.GetCameraStatus(Entrance, ref recording, ref linked);
+                Assert.That(linked, Is.True);
+                Assert.That(provider.GetCameraPresets(Entrance).Values, Is.EquivalentTo(new[] { "Door", "Hall" }));
+            }
+            finally
+            {
+                Assert.That(provider.Logout("NVR1"), Is.True);
+            }
+        }
     }
 }
