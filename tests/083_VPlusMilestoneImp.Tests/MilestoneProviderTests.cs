@@ -1,10 +1,14 @@
+using System;
 using System.Linq;
+using System.Windows.Forms;
 using NUnit.Framework;
+using VideoOS.Platform.Client;
+using VideoPlusInterface;
 using VPlusMilestoneImp;
 
 namespace VPlusMilestoneImp.Tests
 {
-    /// <summary>Login rules of the provider, against the recording server stand-in's 127.0.0.1.</summary>
+    /// <summary>Login, logout and video panel of the provider, against the recording server stand-in's 127.0.0.1.</summary>
     [TestFixture, NonParallelizable]
     public class MilestoneProviderTests
     {
@@ -61,6 +65,29 @@ namespace VPlusMilestoneImp.Tests
                 provider.GetCameraStatus(Entrance, ref recording, ref linked);
                 Assert.That(linked, Is.True);
                 Assert.That(provider.GetCameraPresets(Entrance).Values, Is.EquivalentTo(new[] { "Door", "Hall" }));
+            }
+            finally
+            {
+                Assert.That(provider.Logout("NVR1"), Is.True);
+            }
+        }
+
+        [Test]
+        public void PlaybackFromATimeRunsAtTheRequestedSpeed()
+        {
+            var provider = new MilestoneProvider();
+            provider.Initialize();
+            Assert.That(provider.Login("NVR1", "127.0.0.1", "admin", "admin", "", "Basic"), Is.True);
+            try
+            {
+                provider.FetchCamerasFromServer("NVR1");
+                IVideoPanel panel = provider.GenerateVideoPanel(Entrance);
+                var container = new UserControl { Width = 400, Height = 300 };
+                panel.AssignUserControlContainer(container);
+                panel.AssignCamera(Entrance);
+                panel.Playback(new DateTime(2024, 1, 1, 10, 0, 0), 2.0);
+                Assert.That(container.Controls.OfType<ImageViewerControl>().Single().DisplayedText, Is.EqualTo("Entrance PLAYBACK 2024-01-01 10:00:00 x2"));
+                panel.Close();
             }
             finally
             {
