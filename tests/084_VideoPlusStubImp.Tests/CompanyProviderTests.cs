@@ -99,5 +99,31 @@ namespace VideoPlusStubImp.Tests
             _provider.GetCameraStatus(Gate, ref recording, ref linked);
             Assert.That(new[] { recording, linked }, Is.EqualTo(new[] { false, false }));
         }
+
+        [Test]
+        public void AFirstSignalLossAndALaterOlderReportLeaveTheCameraUnlinked()
+        {
+            Assert.That(_provider.Login("NVR1", _base.Host, "admin", "admin", "", "Windows"), Is.True);
+            _provider.FetchCamerasFromServer("NVR1");
+            int forwarded = 0;
+            _provider.CameraEvent += (sender, time, cameraID, mode) => Interlocked.Increment(ref forwarded);
+
+            DateTime now = DateTime.Now;
+            _base.Send(new MessageTypes.StatusEvent(Lobby, MessageTypes.StatusType.Offline, MessageTypes.SystemType.Camera) { LastUpdate = now });
+            _base.Send(new MessageTypes.StatusEvent(Gate, MessageTypes.StatusType.Online, MessageTypes.SystemType.Camera) { LastUpdate = now });
+            _base.Send(new MessageTypes.StatusEvent(Gate, MessageTypes.StatusType.Offline, MessageTypes.SystemType.Camera) { LastUpdate = now.AddSeconds(2) });
+            // delayed: older than the loss above, newer than the first report
+            _base.Send(new MessageTypes.StatusEvent(Gate, MessageTypes.StatusType.Online, MessageTypes.SystemType.Camera) { LastUpdate = now.AddSeconds(1) });
+            for (int i = 0; i < 50 && forwarded < 4; i++)
+                Thread.Sleep(100);
+            Assert.That(forwarded, Is.EqualTo(4));
+
+            bool recording = false, linked = true;
+            _provider.GetCameraStatus(Lobby, ref recording, ref linked);
+            Assert.That(linked, Is.False);
+            linked = true;
+            _provider.GetCameraStatus(Gate, ref recording, ref linked);
+            Assert.That(linked, Is.False);
+        }
     }
 }
