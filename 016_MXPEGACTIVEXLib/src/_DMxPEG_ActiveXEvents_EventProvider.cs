@@ -118,21 +118,21 @@ namespace MXPEG_ACTIVEXLib
                 // helper being removed. With 3 helpers, one removal leaves 2 and the connection
                 // point stays. With 1 helper, the list is emptied and everything is released.
                 int count = m_aEventSinkHelpers.Count;
-                int num = 0;
+                int index = 0;
                 if (0 >= count)
                 {
                     return;
                 }
                 while (true)
                 {
-                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[num];
+                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[index];
                     // Delegate.Equals compares target and method. A new delegate made from the
                     // same method on the same instance therefore finds the helper added earlier.
                     if (cOEventSinkHelper.m_ResChangedDelegate != null && cOEventSinkHelper.m_ResChangedDelegate.Equals(handler))
                     {
                         // The helper leaves the list before Unadvise runs. If Unadvise throws, the
                         // helper is already gone and the finally block still releases the lock.
-                        m_aEventSinkHelpers.RemoveAt(num);
+                        m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(cOEventSinkHelper.m_dwCookie);
                         // The last subscription of any event kind is gone. The connection point is
                         // released and both fields are cleared, so the next add_ runs Init again.
@@ -146,9 +146,9 @@ namespace MXPEG_ACTIVEXLib
                         // once.
                         break;
                     }
-                    // The loop checks each index below count once. num is always below count when
+                    // The loop checks each index below count once. index is always below count when
                     // the list is read, so the index stays in range.
-                    if (++num >= count)
+                    if (++index >= count)
                     {
                         break;
                     }
@@ -202,17 +202,17 @@ namespace MXPEG_ACTIVEXLib
                     return;
                 }
                 int count = m_aEventSinkHelpers.Count;
-                int num = 0;
+                int index = 0;
                 if (0 >= count)
                 {
                     return;
                 }
                 while (true)
                 {
-                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[num];
+                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[index];
                     if (cOEventSinkHelper.m_FinishedFrameDelegate != null && cOEventSinkHelper.m_FinishedFrameDelegate.Equals(handler))
                     {
-                        m_aEventSinkHelpers.RemoveAt(num);
+                        m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(cOEventSinkHelper.m_dwCookie);
                         if (count <= 1)
                         {
@@ -222,7 +222,7 @@ namespace MXPEG_ACTIVEXLib
                         }
                         break;
                     }
-                    if (++num >= count)
+                    if (++index >= count)
                     {
                         break;
                     }
@@ -274,17 +274,17 @@ namespace MXPEG_ACTIVEXLib
                     return;
                 }
                 int count = m_aEventSinkHelpers.Count;
-                int num = 0;
+                int index = 0;
                 if (0 >= count)
                 {
                     return;
                 }
                 while (true)
                 {
-                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[num];
+                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[index];
                     if (cOEventSinkHelper.m_ConnectedDelegate != null && cOEventSinkHelper.m_ConnectedDelegate.Equals(handler))
                     {
-                        m_aEventSinkHelpers.RemoveAt(num);
+                        m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(cOEventSinkHelper.m_dwCookie);
                         if (count <= 1)
                         {
@@ -294,7 +294,7 @@ namespace MXPEG_ACTIVEXLib
                         }
                         break;
                     }
-                    if (++num >= count)
+                    if (++index >= count)
                     {
                         break;
                     }
@@ -345,17 +345,17 @@ namespace MXPEG_ACTIVEXLib
                     return;
                 }
                 int count = m_aEventSinkHelpers.Count;
-                int num = 0;
+                int index = 0;
                 if (0 >= count)
                 {
                     return;
                 }
                 while (true)
                 {
-                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[num];
+                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[index];
                     if (cOEventSinkHelper.m_ConnectionLostDelegate != null && cOEventSinkHelper.m_ConnectionLostDelegate.Equals(handler))
                     {
-                        m_aEventSinkHelpers.RemoveAt(num);
+                        m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(cOEventSinkHelper.m_dwCookie);
                         if (count <= 1)
                         {
@@ -365,7 +365,7 @@ namespace MXPEG_ACTIVEXLib
                         }
                         break;
                     }
-                    if (++num >= count)
+                    if (++index >= count)
                     {
                         break;
                     }
@@ -416,17 +416,17 @@ namespace MXPEG_ACTIVEXLib
                     return;
                 }
                 int count = m_aEventSinkHelpers.Count;
-                int num = 0;
+                int index = 0;
                 if (0 >= count)
                 {
                     return;
                 }
                 while (true)
                 {
-                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[num];
+                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[index];
                     if (cOEventSinkHelper.m_CliploadedDelegate != null && cOEventSinkHelper.m_CliploadedDelegate.Equals(handler))
                     {
-                        m_aEventSinkHelpers.RemoveAt(num);
+                        m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(cOEventSinkHelper.m_dwCookie);
                         if (count <= 1)
                         {
@@ -436,7 +436,7 @@ namespace MXPEG_ACTIVEXLib
                         }
                         break;
                     }
-                    if (++num >= count)
+                    if (++index >= count)
                     {
                         break;
                     }
@@ -487,17 +487,17 @@ namespace MXPEG_ACTIVEXLib
                     return;
                 }
                 int count = m_aEventSinkHelpers.Count;
-                int num = 0;
+                int index = 0;
                 if (0 >= count)
                 {
                     return;
                 }
                 while (true)
                 {
-                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[num];
+                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[index];
                     if (cOEventSinkHelper.m_ClipBorderReachedDelegate != null && cOEventSinkHelper.m_ClipBorderReachedDelegate.Equals(handler))
                     {
-                        m_aEventSinkHelpers.RemoveAt(num);
+                        m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(cOEventSinkHelper.m_dwCookie);
                         if (count <= 1)
                         {
@@ -507,7 +507,7 @@ namespace MXPEG_ACTIVEXLib
                         }
                         break;
                     }
-                    if (++num >= count)
+                    if (++index >= count)
                     {
                         break;
                     }
@@ -558,17 +558,17 @@ namespace MXPEG_ACTIVEXLib
                     return;
                 }
                 int count = m_aEventSinkHelpers.Count;
-                int num = 0;
+                int index = 0;
                 if (0 >= count)
                 {
                     return;
                 }
                 while (true)
                 {
-                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[num];
+                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[index];
                     if (cOEventSinkHelper.m_FocusLostDelegate != null && cOEventSinkHelper.m_FocusLostDelegate.Equals(handler))
                     {
-                        m_aEventSinkHelpers.RemoveAt(num);
+                        m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(cOEventSinkHelper.m_dwCookie);
                         if (count <= 1)
                         {
@@ -578,7 +578,7 @@ namespace MXPEG_ACTIVEXLib
                         }
                         break;
                     }
-                    if (++num >= count)
+                    if (++index >= count)
                     {
                         break;
                     }
@@ -629,17 +629,17 @@ namespace MXPEG_ACTIVEXLib
                     return;
                 }
                 int count = m_aEventSinkHelpers.Count;
-                int num = 0;
+                int index = 0;
                 if (0 >= count)
                 {
                     return;
                 }
                 while (true)
                 {
-                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[num];
+                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[index];
                     if (cOEventSinkHelper.m_AudioStatusChangedDelegate != null && cOEventSinkHelper.m_AudioStatusChangedDelegate.Equals(handler))
                     {
-                        m_aEventSinkHelpers.RemoveAt(num);
+                        m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(cOEventSinkHelper.m_dwCookie);
                         if (count <= 1)
                         {
@@ -649,7 +649,7 @@ namespace MXPEG_ACTIVEXLib
                         }
                         break;
                     }
-                    if (++num >= count)
+                    if (++index >= count)
                     {
                         break;
                     }
@@ -700,17 +700,17 @@ namespace MXPEG_ACTIVEXLib
                     return;
                 }
                 int count = m_aEventSinkHelpers.Count;
-                int num = 0;
+                int index = 0;
                 if (0 >= count)
                 {
                     return;
                 }
                 while (true)
                 {
-                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[num];
+                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[index];
                     if (cOEventSinkHelper.m_AudioStatusContextChangedDelegate != null && cOEventSinkHelper.m_AudioStatusContextChangedDelegate.Equals(handler))
                     {
-                        m_aEventSinkHelpers.RemoveAt(num);
+                        m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(cOEventSinkHelper.m_dwCookie);
                         if (count <= 1)
                         {
@@ -720,7 +720,7 @@ namespace MXPEG_ACTIVEXLib
                         }
                         break;
                     }
-                    if (++num >= count)
+                    if (++index >= count)
                     {
                         break;
                     }
@@ -771,17 +771,17 @@ namespace MXPEG_ACTIVEXLib
                     return;
                 }
                 int count = m_aEventSinkHelpers.Count;
-                int num = 0;
+                int index = 0;
                 if (0 >= count)
                 {
                     return;
                 }
                 while (true)
                 {
-                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[num];
+                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[index];
                     if (cOEventSinkHelper.m_MouseBtnLDownDelegate != null && cOEventSinkHelper.m_MouseBtnLDownDelegate.Equals(handler))
                     {
-                        m_aEventSinkHelpers.RemoveAt(num);
+                        m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(cOEventSinkHelper.m_dwCookie);
                         if (count <= 1)
                         {
@@ -791,7 +791,7 @@ namespace MXPEG_ACTIVEXLib
                         }
                         break;
                     }
-                    if (++num >= count)
+                    if (++index >= count)
                     {
                         break;
                     }
@@ -841,17 +841,17 @@ namespace MXPEG_ACTIVEXLib
                     return;
                 }
                 int count = m_aEventSinkHelpers.Count;
-                int num = 0;
+                int index = 0;
                 if (0 >= count)
                 {
                     return;
                 }
                 while (true)
                 {
-                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[num];
+                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[index];
                     if (cOEventSinkHelper.m_MouseBtnRDownDelegate != null && cOEventSinkHelper.m_MouseBtnRDownDelegate.Equals(handler))
                     {
-                        m_aEventSinkHelpers.RemoveAt(num);
+                        m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(cOEventSinkHelper.m_dwCookie);
                         if (count <= 1)
                         {
@@ -861,7 +861,7 @@ namespace MXPEG_ACTIVEXLib
                         }
                         break;
                     }
-                    if (++num >= count)
+                    if (++index >= count)
                     {
                         break;
                     }
@@ -911,17 +911,17 @@ namespace MXPEG_ACTIVEXLib
                     return;
                 }
                 int count = m_aEventSinkHelpers.Count;
-                int num = 0;
+                int index = 0;
                 if (0 >= count)
                 {
                     return;
                 }
                 while (true)
                 {
-                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[num];
+                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[index];
                     if (cOEventSinkHelper.m_MouseBtnMDownDelegate != null && cOEventSinkHelper.m_MouseBtnMDownDelegate.Equals(handler))
                     {
-                        m_aEventSinkHelpers.RemoveAt(num);
+                        m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(cOEventSinkHelper.m_dwCookie);
                         if (count <= 1)
                         {
@@ -931,7 +931,7 @@ namespace MXPEG_ACTIVEXLib
                         }
                         break;
                     }
-                    if (++num >= count)
+                    if (++index >= count)
                     {
                         break;
                     }
@@ -982,17 +982,17 @@ namespace MXPEG_ACTIVEXLib
                     return;
                 }
                 int count = m_aEventSinkHelpers.Count;
-                int num = 0;
+                int index = 0;
                 if (0 >= count)
                 {
                     return;
                 }
                 while (true)
                 {
-                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[num];
+                    _DMxPEG_ActiveXEvents_SinkHelper cOEventSinkHelper = (_DMxPEG_ActiveXEvents_SinkHelper)m_aEventSinkHelpers[index];
                     if (cOEventSinkHelper.m_CameraEventDelegate != null && cOEventSinkHelper.m_CameraEventDelegate.Equals(handler))
                     {
-                        m_aEventSinkHelpers.RemoveAt(num);
+                        m_aEventSinkHelpers.RemoveAt(index);
                         m_ConnectionPoint.Unadvise(cOEventSinkHelper.m_dwCookie);
                         if (count <= 1)
                         {
@@ -1002,7 +1002,7 @@ namespace MXPEG_ACTIVEXLib
                         }
                         break;
                     }
-                    if (++num >= count)
+                    if (++index >= count)
                     {
                         break;
                     }
