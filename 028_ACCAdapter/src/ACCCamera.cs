@@ -777,7 +777,7 @@ namespace ACCAdapter
                     Trace.WriteLine("found video clip");
                     // The cast yields null if the clip is not an ACCClip, and the next line would
                     // then fail.
-                    ACCDynamicPlaybackURL url = GetLiveURLFromClip((object)_cl as ACCClip);
+                    ACCDynamicPlaybackURL url = GetLiveURLFromClip(_cl as ACCClip);
                     url._clip._parentSegment = tls;
                     return url;
                 }
