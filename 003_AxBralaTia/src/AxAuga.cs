@@ -1040,8 +1040,7 @@ namespace AxBralaTia
 		    }
 		    // The returned string comes straight from the control with no check; a null result is
 		    // returned as is.
-		    string result = ocx.GetMapLocation(mapID);
-		    return result;
+		    return ocx.GetMapLocation(mapID);
         }
 
 	    public virtual void SetMapDefinition(string mapID, string mapDefinition)
@@ -1083,8 +1082,7 @@ namespace AxBralaTia
 		    }
 		    // The returned uint is the stream id to pass to StopStreamingToProcessor. The 32-bit
 		    // and 64-bit variants should be paired with their matching stop and hook methods.
-		    uint result = ocx.StartStreamingToProcessorCallback(callBackAddress, videoUrl, callbackHandle, maxWidth, maxHeight, pixelFormat);
-		    return result;
+		    return ocx.StartStreamingToProcessorCallback(callBackAddress, videoUrl, callbackHandle, maxWidth, maxHeight, pixelFormat);
         }
 
 	    public virtual uint StartStreamingToProcessor(string filename, string videoUrl, uint callbackHandle)
@@ -1093,8 +1091,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("StartStreamingToProcessor", AxHost.ActiveXInvokeKind.MethodInvoke);
 		    }
-		    uint result = ocx.StartStreamingToProcessor(filename, videoUrl, callbackHandle);
-		    return result;
+		    return ocx.StartStreamingToProcessor(filename, videoUrl, callbackHandle);
         }
 
 	    /// <summary>
@@ -1117,8 +1114,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("GetMapDefinition", AxHost.ActiveXInvokeKind.MethodInvoke);
 		    }
-		    string result = ocx.GetMapDefinition(mapID);
-		    return result;
+		    return ocx.GetMapDefinition(mapID);
         }
 
 	    public virtual void DeleteMapDefinition(string mapID)
@@ -1247,9 +1243,8 @@ namespace AxBralaTia
             }
             // The argument order must match the COM signature exactly. Start and stop fields of
             // the same type could be swapped without any compile error.
-            uint result = ocx.DoDBExport(cameraURL, metaDataURL, outputPath, startYearUTC, startMonthUTC, startDayUTC, startHourUTC, startMinuteUTC, startSecondUTC,
+            return ocx.DoDBExport(cameraURL, metaDataURL, outputPath, startYearUTC, startMonthUTC, startDayUTC, startHourUTC, startMinuteUTC, startSecondUTC,
                 startMilisecondUTC , stopYearUTC, stopMonthUTC, stopDayUTC, stopHourUTC, stopMinuteUTC, stopSecondUTC, stopMilisecondUTC, password, encryptData);
-		    return result;
         }
 
 	    /// <summary>
@@ -1296,8 +1291,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("ProbeFrameTime", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string result = ocx.ProbeFrameTime(URL, year, month, day, hour, minute, second, millisecond, timeoutMS);
-		    return result;
+            return ocx.ProbeFrameTime(URL, year, month, day, hour, minute, second, millisecond, timeoutMS);
         }
 
 	    public virtual void StartBookmarkEntry(string bsEntry)
@@ -1373,8 +1367,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("GetViewportPlayState", AxHost.ActiveXInvokeKind.MethodInvoke);
 		    }
-		    int result = ocx.GetViewportPlayState(viewportID);
-		    return result;
+		    return ocx.GetViewportPlayState(viewportID);
         }
 
 	    /// <summary>
@@ -1561,9 +1554,8 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("DoAudioExport", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            uint result = ocx.DoAudioExport(audioURL, metaDataURL, outputPath, startYearUTC, startMonthUTC, startDayUTC, startHourUTC, startMinuteUTC, startSecondUTC, 
+            return ocx.DoAudioExport(audioURL, metaDataURL, outputPath, startYearUTC, startMonthUTC, startDayUTC, startHourUTC, startMinuteUTC, startSecondUTC, 
                 startMilisecondUTC, stopYearUTC, stopMonthUTC, stopDayUTC, stopHourUTC, stopMinuteUTC, stopSecondUTC, stopMilisecondUTC, password, encryptData);
-		    return result;
         }
 
 	    /// <summary>
@@ -1602,8 +1594,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("GetMaskDefinition", AxHost.ActiveXInvokeKind.MethodInvoke);
 		    }
-		    string result = ocx.GetMaskDefinition();
-		    return result;
+		    return ocx.GetMaskDefinition();
         }
 
 	    public virtual void DrawMaskPolygon(string strTess)
@@ -1648,8 +1639,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("GetSelectedViewport", AxHost.ActiveXInvokeKind.MethodInvoke);
 		    }
-		    int result = ocx.GetSelectedViewport();
-		    return result;
+		    return ocx.GetSelectedViewport();
         }
 
 	    public virtual void SetOSBitSize(string oSBitSize)
@@ -1727,8 +1717,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("GetTimelineSegmentsAsJSON", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string result = ocx.GetTimelineSegmentsAsJSON(streamID, startTimeInSeconds, endTimeInSeconds);
-		    return result;
+            return ocx.GetTimelineSegmentsAsJSON(streamID, startTimeInSeconds, endTimeInSeconds);
         }
 
 	    public virtual uint StartStreamingToProcessorObject(string videoUrl, object callbackObject, int maxWidth, int maxHeight, int pixelFormat)
@@ -1737,8 +1726,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("StartStreamingToProcessorObject", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            uint result = ocx.StartStreamingToProcessorObject(videoUrl, callbackObject, maxWidth, maxHeight, pixelFormat);
-		    return result;
+            return ocx.StartStreamingToProcessorObject(videoUrl, callbackObject, maxWidth, maxHeight, pixelFormat);
         }
 
 	    /// <summary>
@@ -1760,8 +1748,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("GetViewportPinState", AxHost.ActiveXInvokeKind.MethodInvoke);
 		    }
-		    int result = ocx.GetViewportPinState(viewportID);
-		    return result;
+		    return ocx.GetViewportPinState(viewportID);
         }
 
 	    public virtual string GetAudioExportStartTime()
@@ -1770,8 +1757,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("GetAudioExportStartTime", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string result = ocx.GetAudioExportStartTime();
-		    return result;
+            return ocx.GetAudioExportStartTime();
         }
 
         /// <summary>
@@ -1786,8 +1772,7 @@ namespace AxBralaTia
 		    }
 		    // The ulong result is the id to pass to StopStreamingToProcessor2 and to the other *2
 		    // hook methods.
-		    ulong result = ocx.StartStreamingToProcessorCallback2(callBackAddress, videoUrl, callbackHandle, maxWidth, maxHeight, pixelFormat);
-		    return result;
+		    return ocx.StartStreamingToProcessorCallback2(callBackAddress, videoUrl, callbackHandle, maxWidth, maxHeight, pixelFormat);
         }
 
 	    public virtual void StopStreamingToProcessor2(ulong streamID)
@@ -1841,8 +1826,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("GetTimelineSegmentsAsJSON2", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string result = ocx.GetTimelineSegmentsAsJSON2(streamID, startTimeInSeconds, endTimeInSeconds);
-		    return result;
+            return ocx.GetTimelineSegmentsAsJSON2(streamID, startTimeInSeconds, endTimeInSeconds);
         }
 
 	    /// <summary>
@@ -2049,8 +2033,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("AVI_GetCodecName", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string result = ocx.AVI_GetCodecName(codecNo);
-		    return result;
+            return ocx.AVI_GetCodecName(codecNo);
         }
 
 	    public virtual int AVI_GetCodecFourCC(int codecNo)
@@ -2059,8 +2042,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("AVI_GetCodecFourCC", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            int result = ocx.AVI_GetCodecFourCC(codecNo);
-		    return result;
+            return ocx.AVI_GetCodecFourCC(codecNo);
         }
 
 	    public virtual void AVI_Cancel()
@@ -2127,8 +2109,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("GetCurrentFrame", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            byte[] result = ocx.GetCurrentFrame(lPortID, out width, out height);
-		    return result;
+            return ocx.GetCurrentFrame(lPortID, out width, out height);
         }
 
 	    public virtual void AddAudioSource(string audioLabel, string audioURL)
@@ -2149,8 +2130,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("GetCurrentFrameFromSource", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            byte[] result = ocx.GetCurrentFrameFromSource(ID, out width, out height);
-		    return result;
+            return ocx.GetCurrentFrameFromSource(ID, out width, out height);
         }
 
 	    public virtual void ShowMenu()
@@ -2279,8 +2259,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("AddLayoutItem", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            long result = ocx.AddLayoutItem(parentID, menuLabel, commandString);
-		    return result;
+            return ocx.AddLayoutItem(parentID, menuLabel, commandString);
         }
 
 	    /// <summary>
@@ -2338,8 +2317,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("GetSnapShot", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            byte[] result = ocx.GetSnapShot(cameraURL, out width, out height, maxTimeout);
-		    return result;
+            return ocx.GetSnapShot(cameraURL, out width, out height, maxTimeout);
         }
 
 	    public virtual void SetAdminMode(int adminMode)
@@ -2445,8 +2423,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("GetPluginName", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string result = ocx.GetPluginName(ID);
-		    return result;
+            return ocx.GetPluginName(ID);
         }
 
 	    public virtual string GetPluginID(int no)
@@ -2455,8 +2432,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("GetPluginID", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string result = ocx.GetPluginID(no);
-		    return result;
+            return ocx.GetPluginID(no);
         }
 
 	    public virtual string GetViewportTime(int viewportID)
@@ -2465,8 +2441,7 @@ namespace AxBralaTia
             {
 			    throw new AxHost.InvalidActiveXStateException("GetViewportTime", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string result = ocx.GetViewportTime(viewportID);
-		    return result;
+            return ocx.GetViewportTime(viewportID);
         }
 
 	    public virtual void EnterBrowseMode()
