@@ -1666,7 +1666,7 @@ namespace CayugaAdapter
             if (obj.Type == (SolneDor.Base.EventType)EventTypes.PasswordChanged || obj.Type == (SolneDor.Base.EventType)EventTypes.EntityDropped)
             {
                 LightweightEntity en = Install.EntityAgent.GetLightweightEntity(obj.SourceID);
-                if (null != en && en.Type == (SolneDor.Base.EntityType)SolneDor.Base.EntityType.IPVideoSource)
+                if (null != en && en.Type == SolneDor.Base.EntityType.IPVideoSource)
                 {
                     RefreshCache();
                 }

@@ -619,7 +619,7 @@ namespace CayugaAdapter
       _adapter.ActivePTZCamera = this;
 
       //going from 0 to 1000 and we need to convert it to somthing like 1 to 28
-      float scale = (float)zoom / (float)(1000.0f);
+      float scale = (float)zoom / 1000.0f;
       float scaleSpan = _vsEntity.Features.MaxAbsoluteZoom - _vsEntity.Features.MinAbsoluteZoom;
       float actualZoom = (scale * scaleSpan) + _vsEntity.Features.MinAbsoluteZoom;
 

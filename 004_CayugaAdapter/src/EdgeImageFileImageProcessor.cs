@@ -269,8 +269,8 @@ namespace CayugaAdapter
                         using (var imgGraphics = Graphics.FromImage(img))
                         {
                             // The image keeps its aspect ratio; only its placed size is scaled.
-                            var ratio = GetScalingRatio(videoWidth, videoHeight, (int)_image.Width, (int)_image.Height);
-                            imgGraphics.DrawImage(_image, DetermineRectangle(videoWidth, videoHeight, (int)_image.Width, (int)_image.Height, ratio));
+                            var ratio = GetScalingRatio(videoWidth, videoHeight, _image.Width, _image.Height);
+                            imgGraphics.DrawImage(_image, DetermineRectangle(videoWidth, videoHeight, _image.Width, _image.Height, ratio));
                         }
                         if (buffer == null || buffer.Length != (videoHeight * videoStride))
                         {

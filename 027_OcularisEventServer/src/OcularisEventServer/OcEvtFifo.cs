@@ -249,7 +249,7 @@ public class OcEvtFifo : ocul2sym.IOcEventFifo, LANRINIX.Technology.Util.ILog
         evt.eventName = camEvent.GetName();
         // OLE Automation date: days since 30 Dec 1899, with the time of day as the fraction, so
         // noon adds 0.5.
-        evt.eventTime = (double)camEvent.OccurredTime.ToOADate();
+        evt.eventTime = camEvent.OccurredTime.ToOADate();
 
 	    InfoForm.getInstance().showStatus(String.Format("Queueing event: alertId={1} eventName={2} deviceName={3} deviceId={0}", 
                            evt.deviceId, evt.eventCode, evt.eventName, evt.deviceName));
