@@ -903,7 +903,7 @@ namespace CayugaAdapter
     /// </summary>
     internal void GetPTZPresets()
     {
-      IEnumerable<CayugaPTZPreset> presets = _lwVideoEntity.GetLogicalChildren( ).Where( x => (long)x.Type == 9931 ).
+      IEnumerable<CayugaPTZPreset> presets = _lwVideoEntity.GetLogicalChildren( ).Where( x => x.Type == EntityType.Preset ).
                                              Select( x => new CayugaPTZPreset( x, this ) );
       _ptzPresets = new List<CayugaPTZPreset>( );
       _ptzPresets.AddRange( presets );
@@ -1021,7 +1021,7 @@ namespace CayugaAdapter
     /// </summary>
     bool LoadChildren( String indent, LightweightEntity en )
     {
-      if ( (long)en.Type == 9911 ) //relay
+      if ( en.Type == EntityType.DigitalOutputHigh ) //relay
         LoadRelay( en );
 
       SetRecordingObjects( en );
@@ -1051,9 +1051,9 @@ namespace CayugaAdapter
       // count; the last one found wins.
       if ( en.PhysicalParentID == _lwVideoEntity.ID )
       {
-        if ( (long)en.Type == 9903 )
+        if ( en.Type == EntityType.AlertRecordingStart )
           _startRecording = en;
-        if ( (long)en.Type == 9904 )
+        if ( en.Type == EntityType.AlertRecordingStop )
           _stopRecording = en;
       }
     }
@@ -1072,7 +1072,7 @@ namespace CayugaAdapter
           relay._adapter = _adapter;
           relay._high = en;
           MethodResult<LightweightEntity> res = EntityHelper.GetCorrespondingEntity( en );
-          if ( res.Result == Error.OK && (long)res.ReturnValue.Type == 9912 )
+          if ( res.Result == Error.OK && res.ReturnValue.Type == EntityType.DigitalOutputLow )
             relay._low = res.ReturnValue;
 
           _relays.Add( en.ID, relay );
