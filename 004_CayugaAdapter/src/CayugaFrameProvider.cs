@@ -891,7 +891,7 @@ namespace CayugaAdapter
                 }
 
                 // MJepg or no video available in the duration
-                if ((int)obj.Result.Code == -33047 && obj.FrameType != FrameType.IEX8FrameEx)
+                if (obj.Result.Code == ErrorCode.NoImage && obj.FrameType != FrameType.IEX8FrameEx)
                 {
                     // An agent result of -33047 means no video in the range or MJPEG, as noted
                     // above. On the last frame a placeholder with start and end 0 is queued, and

@@ -70,7 +70,7 @@ namespace CayugaAdapter
         {
             // Frames with type 0x104 end a transaction alongside the TFrameV500 data frames; other
             // frame types are ignored.
-            if (obj.FrameType == SolneDor.Base.FrameType.TFrameV500 || (int)obj.FrameType == 0x104)
+            if (obj.FrameType == SolneDor.Base.FrameType.TFrameV500 || obj.FrameType == SolneDor.Base.FrameType.LAST_FRAME_PSEUDO_FRAME)
             {
                 lock (_taskToKey)
                 {
@@ -79,7 +79,7 @@ namespace CayugaAdapter
                     if (_taskToKey.ContainsKey(obj.TransactionID))
                     {
                         Int64 key = _taskToKey[obj.TransactionID];
-                        if ((int)obj.FrameType == 0x104 || obj.LastFrame)
+                        if (obj.FrameType == SolneDor.Base.FrameType.LAST_FRAME_PSEUDO_FRAME || obj.LastFrame)
                         {
                             _requestInFlight = false;
                             // Creates an empty sequence if no frames arrived, so the minute is
