@@ -189,12 +189,12 @@ namespace AxBralaTia
 				    // Builds a new combined delegate; the old chain is never modified. Combine
 				    // with a null comparand simply yields value, so the first subscriber needs no
 				    // special case.
-				    _IAugaEvents_ElementClickedEventHandler handler2 = (_IAugaEvents_ElementClickedEventHandler)System.Delegate.Combine(comparand, value);
-				    // CompareExchange stores handler2 only if the field still equals comparand,
+				    _IAugaEvents_ElementClickedEventHandler updated = (_IAugaEvents_ElementClickedEventHandler)System.Delegate.Combine(comparand, value);
+				    // CompareExchange stores updated only if the field still equals comparand,
 				    // and it always returns the value that was in the field. If another add or
 				    // remove got in first, the returned value differs from comparand and the loop
 				    // runs again with the fresh chain.
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_ElementClickedEvent_event, handler2, comparand);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_ElementClickedEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -209,10 +209,10 @@ namespace AxBralaTia
 				    // Delegate.Remove takes out the last occurrence of value. If value is not
 				    // subscribed, the chain comes back unchanged. Removing the only handler gives
 				    // null, and the Raise method then does nothing.
-				    _IAugaEvents_ElementClickedEventHandler handler2 = (_IAugaEvents_ElementClickedEventHandler)System.Delegate.Remove(comparand, value);
+				    _IAugaEvents_ElementClickedEventHandler updated = (_IAugaEvents_ElementClickedEventHandler)System.Delegate.Remove(comparand, value);
 				    // The exchange only succeeds if the chain still equals the snapshot. A
 				    // concurrent add is therefore never lost by this remove.
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_ElementClickedEvent_event, handler2, comparand);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_ElementClickedEvent_event, updated, comparand);
             }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -231,8 +231,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_HotspotSelectedEventHandler handler2 = (_IAugaEvents_HotspotSelectedEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_HotspotSelectedEvent_event, handler2, comparand);
+				    _IAugaEvents_HotspotSelectedEventHandler updated = (_IAugaEvents_HotspotSelectedEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_HotspotSelectedEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -243,8 +243,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_HotspotSelectedEventHandler handler2 = (_IAugaEvents_HotspotSelectedEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_HotspotSelectedEvent_event, handler2, comparand);
+				    _IAugaEvents_HotspotSelectedEventHandler updated = (_IAugaEvents_HotspotSelectedEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_HotspotSelectedEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -262,8 +262,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_CameraClickedEventHandler handler2 = (_IAugaEvents_CameraClickedEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_CameraClickedEvent_event, handler2, comparand);
+				    _IAugaEvents_CameraClickedEventHandler updated = (_IAugaEvents_CameraClickedEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_CameraClickedEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -274,8 +274,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_CameraClickedEventHandler handler2 = (_IAugaEvents_CameraClickedEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_CameraClickedEvent_event, handler2, comparand);
+				    _IAugaEvents_CameraClickedEventHandler updated = (_IAugaEvents_CameraClickedEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_CameraClickedEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -293,8 +293,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_ZoomRectangleEventHandler handler2 = (_IAugaEvents_ZoomRectangleEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_ZoomRectangleEvent_event, handler2, comparand);
+				    _IAugaEvents_ZoomRectangleEventHandler updated = (_IAugaEvents_ZoomRectangleEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_ZoomRectangleEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -305,8 +305,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_ZoomRectangleEventHandler handler2 = (_IAugaEvents_ZoomRectangleEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_ZoomRectangleEvent_event, handler2, comparand);
+				    _IAugaEvents_ZoomRectangleEventHandler updated = (_IAugaEvents_ZoomRectangleEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_ZoomRectangleEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -324,8 +324,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_TriggerSelectedEventHandler handler2 = (_IAugaEvents_TriggerSelectedEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_TriggerSelectedEvent_event, handler2, comparand);
+				    _IAugaEvents_TriggerSelectedEventHandler updated = (_IAugaEvents_TriggerSelectedEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_TriggerSelectedEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -336,8 +336,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_TriggerSelectedEventHandler handler2 = (_IAugaEvents_TriggerSelectedEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_TriggerSelectedEvent_event, handler2, comparand);
+				    _IAugaEvents_TriggerSelectedEventHandler updated = (_IAugaEvents_TriggerSelectedEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_TriggerSelectedEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -355,8 +355,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_NewLayoutEventHandler handler2 = (_IAugaEvents_NewLayoutEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_NewLayoutEvent_event, handler2, comparand);
+				    _IAugaEvents_NewLayoutEventHandler updated = (_IAugaEvents_NewLayoutEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_NewLayoutEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -367,8 +367,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_NewLayoutEventHandler handler2 = (_IAugaEvents_NewLayoutEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_NewLayoutEvent_event, handler2, comparand);
+				    _IAugaEvents_NewLayoutEventHandler updated = (_IAugaEvents_NewLayoutEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_NewLayoutEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -386,8 +386,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_PrepareExportEventHandler handler2 = (_IAugaEvents_PrepareExportEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_PrepareExportEvent_event, handler2, comparand);
+				    _IAugaEvents_PrepareExportEventHandler updated = (_IAugaEvents_PrepareExportEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_PrepareExportEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -398,8 +398,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_PrepareExportEventHandler handler2 = (_IAugaEvents_PrepareExportEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_PrepareExportEvent_event, handler2, comparand);
+				    _IAugaEvents_PrepareExportEventHandler updated = (_IAugaEvents_PrepareExportEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_PrepareExportEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -417,8 +417,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_SoftButtonPushedEventHandler handler2 = (_IAugaEvents_SoftButtonPushedEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_SoftButtonPushedEvent_event, handler2, comparand);
+				    _IAugaEvents_SoftButtonPushedEventHandler updated = (_IAugaEvents_SoftButtonPushedEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_SoftButtonPushedEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -429,8 +429,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_SoftButtonPushedEventHandler handler2 = (_IAugaEvents_SoftButtonPushedEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_SoftButtonPushedEvent_event, handler2, comparand);
+				    _IAugaEvents_SoftButtonPushedEventHandler updated = (_IAugaEvents_SoftButtonPushedEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_SoftButtonPushedEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -449,8 +449,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_SetMasterStreamEventHandler handler2 = (_IAugaEvents_RMon_SetMasterStreamEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_SetMasterStreamEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_SetMasterStreamEventHandler updated = (_IAugaEvents_RMon_SetMasterStreamEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_SetMasterStreamEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -461,8 +461,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_SetMasterStreamEventHandler handler2 = (_IAugaEvents_RMon_SetMasterStreamEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_SetMasterStreamEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_SetMasterStreamEventHandler updated = (_IAugaEvents_RMon_SetMasterStreamEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_SetMasterStreamEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -480,8 +480,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_LockPanelEventHandler handler2 = (_IAugaEvents_RMon_LockPanelEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_LockPanelEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_LockPanelEventHandler updated = (_IAugaEvents_RMon_LockPanelEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_LockPanelEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -492,8 +492,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_LockPanelEventHandler handler2 = (_IAugaEvents_RMon_LockPanelEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_LockPanelEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_LockPanelEventHandler updated = (_IAugaEvents_RMon_LockPanelEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_LockPanelEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -511,8 +511,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_UnlockPanelEventHandler handler2 = (_IAugaEvents_RMon_UnlockPanelEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_UnlockPanelEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_UnlockPanelEventHandler updated = (_IAugaEvents_RMon_UnlockPanelEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_UnlockPanelEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -523,8 +523,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_UnlockPanelEventHandler handler2 = (_IAugaEvents_RMon_UnlockPanelEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_UnlockPanelEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_UnlockPanelEventHandler updated = (_IAugaEvents_RMon_UnlockPanelEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_UnlockPanelEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -542,8 +542,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_SetSourceEventHandler handler2 = (_IAugaEvents_RMon_SetSourceEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_SetSourceEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_SetSourceEventHandler updated = (_IAugaEvents_RMon_SetSourceEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_SetSourceEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -554,8 +554,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_SetSourceEventHandler handler2 = (_IAugaEvents_RMon_SetSourceEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_SetSourceEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_SetSourceEventHandler updated = (_IAugaEvents_RMon_SetSourceEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_SetSourceEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -573,8 +573,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_SetZoomEventHandler handler2 = (_IAugaEvents_RMon_SetZoomEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_SetZoomEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_SetZoomEventHandler updated = (_IAugaEvents_RMon_SetZoomEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_SetZoomEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -585,8 +585,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_SetZoomEventHandler handler2 = (_IAugaEvents_RMon_SetZoomEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_SetZoomEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_SetZoomEventHandler updated = (_IAugaEvents_RMon_SetZoomEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_SetZoomEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -604,8 +604,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_LiveEventHandler handler2 = (_IAugaEvents_RMon_LiveEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_LiveEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_LiveEventHandler updated = (_IAugaEvents_RMon_LiveEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_LiveEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -616,8 +616,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_LiveEventHandler handler2 = (_IAugaEvents_RMon_LiveEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_LiveEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_LiveEventHandler updated = (_IAugaEvents_RMon_LiveEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_LiveEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -635,8 +635,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_PauseEventHandler handler2 = (_IAugaEvents_RMon_PauseEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_PauseEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_PauseEventHandler updated = (_IAugaEvents_RMon_PauseEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_PauseEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -647,8 +647,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_PauseEventHandler handler2 = (_IAugaEvents_RMon_PauseEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_PauseEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_PauseEventHandler updated = (_IAugaEvents_RMon_PauseEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_PauseEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -666,8 +666,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_PrevEventHandler handler2 = (_IAugaEvents_RMon_PrevEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_PrevEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_PrevEventHandler updated = (_IAugaEvents_RMon_PrevEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_PrevEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -678,8 +678,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_PrevEventHandler handler2 = (_IAugaEvents_RMon_PrevEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_PrevEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_PrevEventHandler updated = (_IAugaEvents_RMon_PrevEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_PrevEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -697,8 +697,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_NextEventHandler handler2 = (_IAugaEvents_RMon_NextEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_NextEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_NextEventHandler updated = (_IAugaEvents_RMon_NextEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_NextEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -709,8 +709,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_NextEventHandler handler2 = (_IAugaEvents_RMon_NextEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_NextEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_NextEventHandler updated = (_IAugaEvents_RMon_NextEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_NextEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -728,8 +728,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_PlaybackEventHandler handler2 = (_IAugaEvents_RMon_PlaybackEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_PlaybackEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_PlaybackEventHandler updated = (_IAugaEvents_RMon_PlaybackEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_PlaybackEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -740,8 +740,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_PlaybackEventHandler handler2 = (_IAugaEvents_RMon_PlaybackEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_PlaybackEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_PlaybackEventHandler updated = (_IAugaEvents_RMon_PlaybackEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_PlaybackEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -759,8 +759,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_SetLayoutEventHandler handler2 = (_IAugaEvents_RMon_SetLayoutEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_SetLayoutEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_SetLayoutEventHandler updated = (_IAugaEvents_RMon_SetLayoutEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_SetLayoutEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -771,8 +771,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_SetLayoutEventHandler handler2 = (_IAugaEvents_RMon_SetLayoutEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_SetLayoutEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_SetLayoutEventHandler updated = (_IAugaEvents_RMon_SetLayoutEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_SetLayoutEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -790,8 +790,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_NextSeqEventHandler handler2 = (_IAugaEvents_RMon_NextSeqEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_NextSeqEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_NextSeqEventHandler updated = (_IAugaEvents_RMon_NextSeqEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_NextSeqEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -802,8 +802,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_NextSeqEventHandler handler2 = (_IAugaEvents_RMon_NextSeqEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_NextSeqEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_NextSeqEventHandler updated = (_IAugaEvents_RMon_NextSeqEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_NextSeqEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -821,8 +821,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_PrevSeqEventHandler handler2 = (_IAugaEvents_RMon_PrevSeqEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_PrevSeqEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_PrevSeqEventHandler updated = (_IAugaEvents_RMon_PrevSeqEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_PrevSeqEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -833,8 +833,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_RMon_PrevSeqEventHandler handler2 = (_IAugaEvents_RMon_PrevSeqEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_PrevSeqEvent_event, handler2, comparand);
+				    _IAugaEvents_RMon_PrevSeqEventHandler updated = (_IAugaEvents_RMon_PrevSeqEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_RMon_PrevSeqEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -852,8 +852,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_NeedAlertListEventHandler handler2 = (_IAugaEvents_NeedAlertListEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_NeedAlertListEvent_event, handler2, comparand);
+				    _IAugaEvents_NeedAlertListEventHandler updated = (_IAugaEvents_NeedAlertListEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_NeedAlertListEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -864,8 +864,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_NeedAlertListEventHandler handler2 = (_IAugaEvents_NeedAlertListEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_NeedAlertListEvent_event, handler2, comparand);
+				    _IAugaEvents_NeedAlertListEventHandler updated = (_IAugaEvents_NeedAlertListEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_NeedAlertListEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -883,8 +883,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_PolygonCreatedEventHandler handler2 = (_IAugaEvents_PolygonCreatedEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_PolygonCreatedEvent_event, handler2, comparand);
+				    _IAugaEvents_PolygonCreatedEventHandler updated = (_IAugaEvents_PolygonCreatedEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_PolygonCreatedEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -895,8 +895,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_PolygonCreatedEventHandler handler2 = (_IAugaEvents_PolygonCreatedEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_PolygonCreatedEvent_event, handler2, comparand);
+				    _IAugaEvents_PolygonCreatedEventHandler updated = (_IAugaEvents_PolygonCreatedEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_PolygonCreatedEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -914,8 +914,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_ShowPolygonConfigEventHandler handler2 = (_IAugaEvents_ShowPolygonConfigEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_ShowPolygonConfigEvent_event, handler2, comparand);
+				    _IAugaEvents_ShowPolygonConfigEventHandler updated = (_IAugaEvents_ShowPolygonConfigEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_ShowPolygonConfigEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -926,8 +926,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_ShowPolygonConfigEventHandler handler2 = (_IAugaEvents_ShowPolygonConfigEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_ShowPolygonConfigEvent_event, handler2, comparand);
+				    _IAugaEvents_ShowPolygonConfigEventHandler updated = (_IAugaEvents_ShowPolygonConfigEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_ShowPolygonConfigEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -945,8 +945,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_BookmarkBrowserReadyEventHandler handler2 = (_IAugaEvents_BookmarkBrowserReadyEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_BookmarkBrowserReadyEvent_event, handler2, comparand);
+				    _IAugaEvents_BookmarkBrowserReadyEventHandler updated = (_IAugaEvents_BookmarkBrowserReadyEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_BookmarkBrowserReadyEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -957,8 +957,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_BookmarkBrowserReadyEventHandler handler2 = (_IAugaEvents_BookmarkBrowserReadyEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_BookmarkBrowserReadyEvent_event, handler2, comparand);
+				    _IAugaEvents_BookmarkBrowserReadyEventHandler updated = (_IAugaEvents_BookmarkBrowserReadyEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_BookmarkBrowserReadyEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -976,8 +976,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_BrowseModeEnteredEventHandler handler2 = (_IAugaEvents_BrowseModeEnteredEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_BrowseModeEnteredEvent_event, handler2, comparand);
+				    _IAugaEvents_BrowseModeEnteredEventHandler updated = (_IAugaEvents_BrowseModeEnteredEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_BrowseModeEnteredEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -988,8 +988,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_BrowseModeEnteredEventHandler handler2 = (_IAugaEvents_BrowseModeEnteredEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_BrowseModeEnteredEvent_event, handler2, comparand);
+				    _IAugaEvents_BrowseModeEnteredEventHandler updated = (_IAugaEvents_BrowseModeEnteredEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_BrowseModeEnteredEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
 		    }
@@ -1008,8 +1008,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_MouseClickedEventHandler handler2 = (_IAugaEvents_MouseClickedEventHandler)System.Delegate.Combine(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_MouseClickedEvent_event, handler2, comparand);
+				    _IAugaEvents_MouseClickedEventHandler updated = (_IAugaEvents_MouseClickedEventHandler)System.Delegate.Combine(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_MouseClickedEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
@@ -1020,8 +1020,8 @@ namespace AxBralaTia
 			    do
                 {
 				    comparand = handler;
-				    _IAugaEvents_MouseClickedEventHandler handler2 = (_IAugaEvents_MouseClickedEventHandler)System.Delegate.Remove(comparand, value);
-				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_MouseClickedEvent_event, handler2, comparand);
+				    _IAugaEvents_MouseClickedEventHandler updated = (_IAugaEvents_MouseClickedEventHandler)System.Delegate.Remove(comparand, value);
+				    handler = System.Threading.Interlocked.CompareExchange(ref _IAugaEvents_MouseClickedEvent_event, updated, comparand);
                 }
 			    while (!ReferenceEquals(handler, comparand));
             }
