@@ -404,8 +404,8 @@ namespace ConfigView
                         // type makes the cast throw. FindNodes must return at least one match, or
                         // list[0] throws.
                         DataRowView nodeHelper = (System.Data.DataRowView)node.DataBoundItem;
-                        System.Data.DataRow nodeHelper2 = nodeHelper.Row;
-                        if ((int)nodeHelper2.ItemArray[0] != id)
+                        System.Data.DataRow row = nodeHelper.Row;
+                        if ((int)row.ItemArray[0] != id)
                         {
                             return false;
                         }
@@ -709,7 +709,7 @@ namespace ConfigView
         try
         {
             DataRowView drv = (System.Data.DataRowView)e.Node.DataBoundItem;
-            System.Data.DataRow nodeHelper2 = drv.Row;
+            System.Data.DataRow row = drv.Row;
 
             // Iterates backward so removing an item does not shift the indices still to be
             // visited.
@@ -730,10 +730,10 @@ namespace ConfigView
                     { ((e.Menu.Items[ind])).Text = myTranslator.GetString(this, "Expand"); }
                 }
             }
-            if (!Convert.IsDBNull(nodeHelper2["id"]))
+            if (!Convert.IsDBNull(row["id"]))
             {
-                short nodeId = Convert.ToInt16(nodeHelper2["id"]);
-                short entityType = Convert.ToInt16(nodeHelper2["EntityType"]);
+                short nodeId = Convert.ToInt16(row["id"]);
+                short entityType = Convert.ToInt16(row["EntityType"]);
                 // EntityType 0 gets no delete entry in the menu.
                 if (entityType != 0)
                 {
