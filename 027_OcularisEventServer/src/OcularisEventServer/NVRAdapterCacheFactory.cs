@@ -39,7 +39,7 @@ namespace OcularisEventServer
         {
           // We always use the same COM object, so grab it and return the interface to it, getInstance gives us interface to the Singleton
           InfoForm.getInstance().showStatus("NVRAdapterCacheFactory::CreateInstance - GETTING instance of NVRAdapterCache singleton...");
-          NVRAdapterCache nVRAdapterCacheObject = (NVRAdapterCache)NVRAdapterCache.getInstance();
+          NVRAdapterCache nVRAdapterCacheObject = NVRAdapterCache.getInstance();
 
           if (m_SingletonObject != nVRAdapterCacheObject)
           {
