@@ -76,7 +76,7 @@ namespace OcularisEventServer
         InfoForm.getInstance().showStatus("NVRAdapterCacheFactory::CreateInstance - throwing exception - no interface");
         Marshal.ThrowExceptionForHR(Constants.E_NOINTERFACE);
       }
-      return 0;
+      return Constants.S_OK;
     }
 
     /// <summary>
@@ -84,7 +84,7 @@ namespace OcularisEventServer
     /// </summary>
     public int LockServer(bool fLock)
     {
-        return 0;
+        return Constants.S_OK;
     }
   }
 }

@@ -436,15 +436,15 @@ public int CreateInstance(System.IntPtr pUnkOuter, ref System.Guid riid, out Sys
   else
     Marshal.ThrowExceptionForHR(Constants.E_NOINTERFACE);
     
-  // 0 is S_OK; failures leave as exceptions raised from HRESULTs.
-  return 0;
+  // Failures leave as exceptions raised from HRESULTs.
+  return Constants.S_OK;
 }
 
 /// <summary>
 /// Lock requests are ignored and always report S_OK.
 /// </summary>
 public int LockServer(bool fLock) {
-  return 0;
+  return Constants.S_OK;
 }
 }
 
