@@ -75,9 +75,6 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 // Every attached handler gets its own sink helper and its own advise cookie, even
                 // for the same event. Two handlers therefore mean two separate connections on the
@@ -86,7 +83,7 @@ namespace BralaTia
                 int cookie;
                 // Advise runs before the helper is stored. If it throws, the helper never enters
                 // the list, so a later remove never finds a helper that has no valid cookie.
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 // Kept on the helper so the matching remove can hand the same cookie to Unadvise.
                 helper.m_dwCookie = cookie;
                 helper.m_ElementClickedDelegate = handler;
@@ -168,13 +165,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_HotspotSelectedDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -235,13 +229,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_CameraClickedDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -302,13 +293,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_ZoomRectangleDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -369,13 +357,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_TriggerSelectedDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -434,13 +419,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_NewLayoutDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -500,13 +482,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_PrepareExportDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -566,13 +545,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_SoftButtonPushedDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -632,13 +608,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_RMon_SetMasterStreamDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -699,13 +672,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_RMon_LockPanelDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -765,13 +735,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_RMon_UnlockPanelDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -832,13 +799,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_RMon_SetSourceDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -898,13 +862,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_RMon_SetZoomDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -963,13 +924,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_RMon_LiveDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -1028,13 +986,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_RMon_PauseDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -1092,13 +1047,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_RMon_PrevDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -1158,13 +1110,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_RMon_NextDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -1224,13 +1173,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_RMon_PlaybackDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -1290,13 +1236,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_RMon_SetLayoutDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -1356,13 +1299,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_RMon_NextSeqDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -1422,13 +1362,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_RMon_PrevSeqDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -1487,13 +1424,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_NeedAlertListDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -1553,13 +1487,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_PolygonCreatedDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -1619,13 +1550,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_ShowPolygonConfigDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -1685,13 +1613,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_BookmarkBrowserReadyDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -1751,13 +1676,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_BrowseModeEnteredDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
@@ -1817,13 +1739,10 @@ namespace BralaTia
                 {
                     Init();
                 }
-                System.Runtime.InteropServices.ComTypes.IConnectionPoint cp =
-                    (System.Runtime.InteropServices.ComTypes.IConnectionPoint)
-                    m_ConnectionPoint;
 
                 _IAugaEvents_SinkHelper helper = new _IAugaEvents_SinkHelper();
                 int cookie;
-                cp.Advise(helper, out cookie);
+                m_ConnectionPoint.Advise(helper, out cookie);
                 helper.m_dwCookie = cookie;
                 helper.m_MouseClickedDelegate = handler;
                 m_aEventSinkHelpers.Add(helper);
