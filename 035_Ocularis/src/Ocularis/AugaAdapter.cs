@@ -166,7 +166,7 @@ namespace Ocularis
                         _auga.SetSourcePrivilegeValue(c.GetLiveUrl(), "live", 1);
                             
                         string liveurl = c.GetLiveUrl();
-                        _auga.SetSourcePrivilegeValue(liveurl, "browselimit", (int)c.PlaybackLimit());
+                        _auga.SetSourcePrivilegeValue(liveurl, "browselimit", c.PlaybackLimit());
 
                         // MoveNext only tests whether the camera has any alerts, without walking
                         // the whole sequence; the "events" key is set only when at least one
