@@ -162,15 +162,15 @@ namespace OcularisSharedTools
                     Initialize(false);
                 }
                 string strReturn = strInputWord;
-                int num = -1;
+                int index = -1;
                 SanitizeString(ref strInputWord);
 
                 if (Dictionary != null)
                 {
-                    num = Dictionary.IndexOf(strInputWord);
-                    if (num != -1)
+                    index = Dictionary.IndexOf(strInputWord);
+                    if (index != -1)
                     {
-                        strReturn = (string)(Translation[num]);
+                        strReturn = (string)(Translation[index]);
                         strReturn = strReturn.Trim();
                         if (strReturn.Length == 0)
                             strReturn = strInputWord;
