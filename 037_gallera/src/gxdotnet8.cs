@@ -133,8 +133,7 @@ namespace gallera
                 result = 0;
             else
                 result = 1;
-            bool ok = result == 1;
-            return ok;
+            return result == 1;
         }
 
         public static int GetErrorCode()
@@ -208,8 +207,7 @@ namespace gallera
                 result = 0;
             else
                 result = 1;
-            bool isSet = result == 1;
-            return isSet;
+            return result == 1;
         }
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose(bool h)
@@ -263,8 +261,7 @@ namespace gallera
         // Methods
         public unsafe IntPtr _get_variant()
         {
-            System.IntPtr result = new System.IntPtr((void*)this._variant);
-            return result;
+            return new System.IntPtr((void*)this._variant);
         }
         public unsafe void _set_variant(IntPtr ptr)
         {
@@ -331,8 +328,7 @@ namespace gallera
         private unsafe _gxIMAGE* _image;
         public unsafe IntPtr _get_image()
         {
-            System.IntPtr result = new System.IntPtr((void*)this._image);
-            return result;
+            return new System.IntPtr((void*)this._image);
         }
         public unsafe void _set_image(IntPtr ptr)
         {
@@ -377,8 +373,7 @@ namespace gallera
 
         public unsafe IntPtr _get_image()
         {
-            System.IntPtr result = new System.IntPtr((void*)this._image);
-            return result;
+            return new System.IntPtr((void*)this._image);
         }
         private unsafe void _set_image(_gxIMAGE* ptr)
         {
@@ -487,8 +482,7 @@ namespace gallera
         private unsafe _gxTRAFO* _trafo;
         public unsafe IntPtr _get_trafo()
         {
-            System.IntPtr result = new System.IntPtr((void*)this._trafo);
-            return result;
+            return new System.IntPtr((void*)this._trafo);
         }
 
         public unsafe void _set_trafo(IntPtr ptr)
@@ -515,8 +509,7 @@ namespace gallera
         // Methods
         public unsafe IntPtr _get_trafo()
         {
-            System.IntPtr result = new System.IntPtr((void*)this._trafo);
-            return result;
+            return new System.IntPtr((void*)this._trafo);
         }
         private unsafe void _set_trafo(_gxTRAFO* ptr)
         {
@@ -690,8 +683,7 @@ namespace gallera
                     result = 0;
                 else
                     result = 1;
-                bool isSet = result == 1;
-                valid = isSet;
+                valid = result == 1;
             }
             return valid;
         }
@@ -715,8 +707,7 @@ namespace gallera
                     result = 0;
                 else
                     result = 1;
-                bool isSet = result == 1;
-                valid = isSet;
+                valid = result == 1;
             }
             return valid;
         }
