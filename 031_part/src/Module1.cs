@@ -1232,10 +1232,9 @@ internal partial class Module1 {
             abz(j);
         }
         uint buffer = (uint)(*(int*)((nint)j + 18108));
-        uint bits = (uint)(buffer);
         *(int*)((nint)j + 18108) = (int)buffer << 1;
         *(int*)((nint)j + 18112) = *(int*)((nint)j + 18112) + -1;
-        return (int)bits & int.MinValue;
+        return (int)buffer & int.MinValue;
     }
 
     /// <summary>
