@@ -2214,7 +2214,7 @@ internal partial class Module1 {
         if (initialized != 0 && System.Threading.Interlocked.Exchange(ref uninitialized, 1) == 0) {
             // ahh runs only for the reference that brings ut to zero; app exit callbacks run
             // either way.
-            bool lastReference = (byte)(System.Threading.Interlocked.Decrement(ref ut) == 0 ? 1 : 0) != 0;
+            bool lastReference = System.Threading.Interlocked.Decrement(ref ut) == 0;
             RunAppExitCallbacks();
             if (lastReference) {
                 ahh();
@@ -2231,7 +2231,7 @@ internal partial class Module1 {
     [System.Runtime.ConstrainedExecution.ReliabilityContract(System.Runtime.ConstrainedExecution.Consistency.WillNotCorruptState, System.Runtime.ConstrainedExecution.Cer.Success)]
     internal unsafe static void Cleanup(e.LanguageSupport* self, System.Exception innerException) {
         try {
-            bool lastReference = (byte)(System.Threading.Interlocked.Decrement(ref ut) == 0 ? 1 : 0) != 0;
+            bool lastReference = System.Threading.Interlocked.Decrement(ref ut) == 0;
             RunAppExitCallbacks();
             if (lastReference) {
                 ahh();
