@@ -267,9 +267,9 @@ namespace SolneDor.LenelOnGuard.Connector
             return this.webEventBridgeProxy;
         }
 
-        private void Connection_StateChanged(StateChange obj)
+        private void Connection_StateChanged(StateChange stateChange)
         {
-            Logging.Logger.Info($"Hub Connection state was changed from {obj.OldState} to {obj.NewState}");
+            Logging.Logger.Info($"Hub Connection state was changed from {stateChange.OldState} to {stateChange.NewState}");
         }
 
         /// <summary>
