@@ -357,17 +357,17 @@ namespace OcuEventMonitor
         /// Handle spontaneous updates from Ocularis
         /// Both events, e.g., motion, and status updates, e.g., camera went offline.
         /// </summary>
-        /// <param name="obj"></param>
-        private void OnUpdateReceived(object obj)
+        /// <param name="update"></param>
+        private void OnUpdateReceived(object update)
 		{
             try
             {
                 Log("OnOcularisUpdate received");
 
                 // Runs on the adapter's callback thread, not the host's polling thread.
-                if (obj is OCCameraEvent)
+                if (update is OCCameraEvent)
 				{
-					OCCameraEvent cameraEvent = obj as OCCameraEvent;
+					OCCameraEvent cameraEvent = update as OCCameraEvent;
 
 					ICamera cam = _adapter.GetCameraById(cameraEvent.CameraID);
 					if (cam == null)
@@ -409,9 +409,9 @@ namespace OcuEventMonitor
                         concurrentQueue.Enqueue(ocuEvent);
                     }
 				}
-				else if (obj is OCSystemStatus)
+				else if (update is OCSystemStatus)
 				{
-					OCSystemStatus status = obj as OCSystemStatus;
+					OCSystemStatus status = update as OCSystemStatus;
 
 					SystemState systemState = status.GetStatus();
 
