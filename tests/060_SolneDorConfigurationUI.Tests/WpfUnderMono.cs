@@ -68,7 +68,7 @@ namespace System.Windows.Controls
     }
 }
 
-/// <summary>The first commit's tests of 060 run before any fixture registers the stand-ins.</summary>
+/// <summary>Registers the WPF stand-ins before any test fixture of 060 runs.</summary>
 [NUnit.Framework.SetUpFixture]
 public class WpfUnderMonoSetUp
 {
