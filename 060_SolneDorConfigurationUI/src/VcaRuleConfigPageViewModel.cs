@@ -2150,10 +2150,10 @@ namespace SolneDor.ConfigurationUI
             this.AoiViewTypesBinding.Add(new Tuple<VcaViewType, string>(VcaViewType.Wholeframe, Resource1.Vca_Config_AoiViewType_WholeFrame));
             // The default view type is set with modification tracking off, so it does not mark the
             // page as changed. The earlier IgnoreModified value is restored afterwards.
-            bool flag = IgnoreModified;
+            bool bCache = IgnoreModified;
             IgnoreModified = true;
             this.SelectedAoiViewType = sectionViewType;
-            IgnoreModified = flag;
+            IgnoreModified = bCache;
         }
 
         private void InitOccupancyModeAndTimeBindings()
