@@ -19,13 +19,13 @@ public class EMailAddressWrapper : DependencyObject
     "Name",
     typeof(string),
     typeof(EMailAddressWrapper),
-    new UIPropertyMetadata((object)String.Empty, OnChange));
+    new UIPropertyMetadata(String.Empty, OnChange));
 
   public static readonly DependencyProperty DeleteProperty = DependencyProperty.Register(
     "Delete",
     typeof(bool),
     typeof(EMailAddressWrapper),
-    new UIPropertyMetadata((object)false, OnChange));
+    new UIPropertyMetadata(false, OnChange));
 
   /// <summary>
   /// Set this to true for a new address,

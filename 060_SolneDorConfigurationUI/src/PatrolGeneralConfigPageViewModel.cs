@@ -53,7 +53,7 @@ namespace SolneDor.ConfigurationUI
 
 		public object SelectedEntry
 		{
-			get { return (object)GetValue(SelectedEntryProperty); }
+			get { return GetValue(SelectedEntryProperty); }
 			set { SetValue(SelectedEntryProperty, value); }
 		}
 

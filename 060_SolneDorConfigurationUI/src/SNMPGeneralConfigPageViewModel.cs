@@ -523,103 +523,103 @@ public class SNMPGeneralConfigPageViewModel : ConfigPageViewModel
     "IsActivated",
     typeof(bool),
     typeof(SNMPGeneralConfigPageViewModel),
-    new UIPropertyMetadata((object)true, OnChange));
+    new UIPropertyMetadata(true, OnChange));
 
   public static readonly DependencyProperty ManagementHostProperty = DependencyProperty.Register(
     "ManagementHost",
     typeof(string),
     typeof(SNMPGeneralConfigPageViewModel),
-    new UIPropertyMetadata((object)String.Empty, OnChange));
+    new UIPropertyMetadata(String.Empty, OnChange));
 
   public static readonly DependencyProperty ManagementHostTrapListenPortProperty = DependencyProperty.Register(
     "ManagementHostTrapListenPort",
     typeof(int),
     typeof(SNMPGeneralConfigPageViewModel),
-    new UIPropertyMetadata((object)0, OnChange));
+    new UIPropertyMetadata(0, OnChange));
 
   public static readonly DependencyProperty AdditionalManagementHostProperty = DependencyProperty.Register(
     "AdditionalManagementHost",
     typeof(string),
     typeof(SNMPGeneralConfigPageViewModel),
-    new UIPropertyMetadata((object)String.Empty, OnChange));
+    new UIPropertyMetadata(String.Empty, OnChange));
 
   public static readonly DependencyProperty AdditionalManagementHostTrapListenPortProperty = DependencyProperty.Register(
     "AdditionalManagementHostTrapListenPort",
     typeof(int),
     typeof(SNMPGeneralConfigPageViewModel),
-    new UIPropertyMetadata((object)0, OnChange));
+    new UIPropertyMetadata(0, OnChange));
 
   public static readonly DependencyProperty LocalTrapSendPortProperty = DependencyProperty.Register(
     "LocalTrapSendPort",
     typeof(int),
     typeof(SNMPGeneralConfigPageViewModel),
-    new UIPropertyMetadata((object)0, OnChange));
+    new UIPropertyMetadata(0, OnChange));
 
   public static readonly DependencyProperty EnterpriseOIDProperty = DependencyProperty.Register(
     "EnterpriseOID",
     typeof(string),
     typeof(SNMPGeneralConfigPageViewModel),
-    new UIPropertyMetadata((object)String.Empty, OnChange));
+    new UIPropertyMetadata(String.Empty, OnChange));
 
   public static readonly DependencyProperty ApplicationTrapOIDProperty = DependencyProperty.Register(
     "ApplicationTrapOID",
     typeof(string),
     typeof(SNMPGeneralConfigPageViewModel),
-    new UIPropertyMetadata((object)String.Empty, OnChange));
+    new UIPropertyMetadata(String.Empty, OnChange));
 
   public static readonly DependencyProperty SendSNMPv1Property = DependencyProperty.Register(
     "SendSNMPv1",
     typeof(bool),
     typeof(SNMPGeneralConfigPageViewModel),
-    new UIPropertyMetadata((object)false, OnChange));
+    new UIPropertyMetadata(false, OnChange));
 
   public static readonly DependencyProperty SendSNMPv2Property = DependencyProperty.Register(
     "SendSNMPv2",
     typeof(bool),
     typeof(SNMPGeneralConfigPageViewModel),
-    new UIPropertyMetadata((object)false, OnChange));
+    new UIPropertyMetadata(false, OnChange));
 
   public static readonly DependencyProperty CommunityStringProperty = DependencyProperty.Register(
     "CommunityString",
     typeof(string),
     typeof(SNMPGeneralConfigPageViewModel),
-    new UIPropertyMetadata((object)String.Empty, OnChange));
+    new UIPropertyMetadata(String.Empty, OnChange));
 
   public static readonly DependencyProperty SendSNMPv3Property = DependencyProperty.Register(
     "SendSNMPv3",
     typeof(bool),
     typeof(SNMPGeneralConfigPageViewModel),
-    new UIPropertyMetadata((object)false, OnChange));
+    new UIPropertyMetadata(false, OnChange));
 
   public static readonly DependencyProperty UsernameProperty = DependencyProperty.Register(
     "Username",
     typeof(string),
     typeof(SNMPGeneralConfigPageViewModel),
-    new UIPropertyMetadata((object)String.Empty, OnChange));
+    new UIPropertyMetadata(String.Empty, OnChange));
 
   public static readonly DependencyProperty AuthenticationTypeProperty = DependencyProperty.Register(
     "AuthenticationType",
     typeof(int),
     typeof(SNMPGeneralConfigPageViewModel),
-    new UIPropertyMetadata((object)0, OnChange));
+    new UIPropertyMetadata(0, OnChange));
 
   public static readonly DependencyProperty AuthenticationPasswordProperty = DependencyProperty.Register(
     "AuthenticationPassword",
     typeof(string),
     typeof(SNMPGeneralConfigPageViewModel),
-    new UIPropertyMetadata((object)String.Empty, OnChange));
+    new UIPropertyMetadata(String.Empty, OnChange));
 
   public static readonly DependencyProperty EncryptionTypeProperty = DependencyProperty.Register(
     "EncryptionType",
     typeof(int),
     typeof(SNMPGeneralConfigPageViewModel),
-    new UIPropertyMetadata((object)0, OnChange));
+    new UIPropertyMetadata(0, OnChange));
 
   public static readonly DependencyProperty EncryptionPasswordProperty = DependencyProperty.Register(
     "EncryptionPassword",
     typeof(string),
     typeof(SNMPGeneralConfigPageViewModel),
-    new UIPropertyMetadata((object)String.Empty, OnChange));
+    new UIPropertyMetadata(String.Empty, OnChange));
   #endregion
 }
 }

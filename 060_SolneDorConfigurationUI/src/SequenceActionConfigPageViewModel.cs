@@ -20,7 +20,7 @@ namespace SolneDor.ConfigurationUI
     {
         public object SelectedEntry
         {
-            get { return (object)GetValue(SelectedEntryProperty); }
+            get { return GetValue(SelectedEntryProperty); }
             set { SetValue(SelectedEntryProperty, value); }
         }
         private static void OnSelectedEntryChanged(DependencyObject source, DependencyPropertyChangedEventArgs e)

@@ -127,7 +127,7 @@ namespace SolneDor.ConfigurationUI
 		{
 			if (!DelegateUtils.CheckAccess())
 			{
-				DelegateUtils.Invoke((Action<Task<IEnumerable<Error>>>) DeleteRulesCallback, (object) task);
+				DelegateUtils.Invoke((Action<Task<IEnumerable<Error>>>) DeleteRulesCallback, task);
 				return;
 			}
 
