@@ -162,8 +162,7 @@ namespace SolneDor.ConfigurationUI
       AddHardwareHelper checker = new AddHardwareHelper();
       string analyzerResult;
       string analyzerSuggestion;
-      bool result = checker.IsNameUnique(name, out analyzerResult, out analyzerSuggestion);
-      return result;
+      return checker.IsNameUnique(name, out analyzerResult, out analyzerSuggestion);
     }
 
     #region Public Method(s)

@@ -114,8 +114,7 @@ namespace SolneDor.ConfigurationUI
         /// </summary>
         protected override EntityTreeNodeViewModel CreateEntityTreeNodeViewModel()
         {
-            var entityTreeNodeViewModel = new SequenceTreeNodeViewModel();
-            return entityTreeNodeViewModel;
+            return new SequenceTreeNodeViewModel();
         }
     }
 }
