@@ -253,7 +253,7 @@ namespace SolneDor.ConfigurationUI
                 if (runtimeGenericDVR.Result != Error.OK || runtimeGenericDVR.ReturnValue == null)
                 {
                     Log.Info("CreateVideoServer", "GetHeavyweightEntityByID failed. Error code was: " + runtimeGenericDVR.Result);
-                    return new Error((ErrorCode)(-1));
+                    return new Error(ErrorCode.Unknown);
                 }
 
                 if (!runtimeGenericDVR.ReturnValue.IncreaseUsedDevices())

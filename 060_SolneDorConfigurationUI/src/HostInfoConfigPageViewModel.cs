@@ -49,7 +49,7 @@ namespace SolneDor.ConfigurationUI
       ShouldLocate = true;
       // Starts at -1 rather than 0 so that Delete is enabled before the first locate result
       // arrives.
-      LocalizeErrorCode = (ErrorCode)(-1);
+      LocalizeErrorCode = ErrorCode.Unknown;
 
       DeleteCommand = new RelayCommand(ExecuteDelete, CanExecuteDelete);
 

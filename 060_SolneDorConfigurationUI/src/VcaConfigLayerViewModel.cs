@@ -177,7 +177,7 @@ namespace SolneDor.ConfigurationUI
                 // A heavyweight entity that is not a VideoAnalysis cannot have its triggers
                 // synced, so a generic error code is returned after the base store already
                 // succeeded.
-                error = new Error((Base.ErrorCode)(-1));
+                error = new Error(Base.ErrorCode.Unknown);
                 return error;
             }
 
