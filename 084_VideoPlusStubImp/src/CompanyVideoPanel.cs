@@ -45,9 +45,9 @@ namespace VideoPlusStubImp
                 {
                     comparand = handler;
 
-                    EventHandler value2 = (EventHandler)Delegate.Combine(comparand, value);
+                    EventHandler combined = (EventHandler)Delegate.Combine(comparand, value);
 
-                    handler = Interlocked.CompareExchange<EventHandler>(ref this.panelSelectedHandler, value2, comparand);
+                    handler = Interlocked.CompareExchange<EventHandler>(ref this.panelSelectedHandler, combined, comparand);
                 }
                 while ((handler != comparand));
             }
@@ -61,9 +61,9 @@ namespace VideoPlusStubImp
                 {
                     comparand = handler;
 
-                    EventHandler value2 = (EventHandler)Delegate.Remove(comparand, value);
+                    EventHandler remaining = (EventHandler)Delegate.Remove(comparand, value);
 
-                    handler = Interlocked.CompareExchange<EventHandler>(ref this.panelSelectedHandler, value2, comparand);
+                    handler = Interlocked.CompareExchange<EventHandler>(ref this.panelSelectedHandler, remaining, comparand);
                 }
                 while ((handler != comparand));
             }
@@ -81,9 +81,9 @@ namespace VideoPlusStubImp
                 {
                     comparand = handler;
 
-                    EventHandler value2 = (EventHandler)Delegate.Combine(comparand, value);
+                    EventHandler combined = (EventHandler)Delegate.Combine(comparand, value);
 
-                    handler = Interlocked.CompareExchange<EventHandler>(ref this.panelDoubleClickHandler, value2, comparand);
+                    handler = Interlocked.CompareExchange<EventHandler>(ref this.panelDoubleClickHandler, combined, comparand);
                 }
                 while ((handler != comparand));
             }
@@ -97,9 +97,9 @@ namespace VideoPlusStubImp
                 {
                     comparand = handler;
 
-                    EventHandler value2 = (EventHandler)Delegate.Remove(comparand, value);
+                    EventHandler remaining = (EventHandler)Delegate.Remove(comparand, value);
 
-                    handler = Interlocked.CompareExchange<EventHandler>(ref this.panelDoubleClickHandler, value2, comparand);
+                    handler = Interlocked.CompareExchange<EventHandler>(ref this.panelDoubleClickHandler, remaining, comparand);
                 }
                 while ((handler != comparand));
             }
@@ -117,9 +117,9 @@ namespace VideoPlusStubImp
                 {
                     comparand = handler;
 
-                    EventHandler value2 = (EventHandler)Delegate.Combine(comparand, value);
+                    EventHandler combined = (EventHandler)Delegate.Combine(comparand, value);
 
-                    handler = Interlocked.CompareExchange<EventHandler>(ref this.mouseOverPictureOverlayHandler, value2, comparand);
+                    handler = Interlocked.CompareExchange<EventHandler>(ref this.mouseOverPictureOverlayHandler, combined, comparand);
                 }
                 while ((handler != comparand));
             }
@@ -133,9 +133,9 @@ namespace VideoPlusStubImp
                 {
                     comparand = handler;
 
-                    EventHandler value2 = (EventHandler)Delegate.Remove(comparand, value);
+                    EventHandler remaining = (EventHandler)Delegate.Remove(comparand, value);
 
-                    handler = Interlocked.CompareExchange<EventHandler>(ref this.mouseOverPictureOverlayHandler, value2, comparand);
+                    handler = Interlocked.CompareExchange<EventHandler>(ref this.mouseOverPictureOverlayHandler, remaining, comparand);
                 }
                 while ((handler != comparand));
             }
@@ -153,9 +153,9 @@ namespace VideoPlusStubImp
                 {
                     comparand = handler;
 
-                    EventHandler value2 = (EventHandler)Delegate.Combine(comparand, value);
+                    EventHandler combined = (EventHandler)Delegate.Combine(comparand, value);
 
-                    handler = Interlocked.CompareExchange<EventHandler>(ref this.endOfRecordingHandler, value2, comparand);
+                    handler = Interlocked.CompareExchange<EventHandler>(ref this.endOfRecordingHandler, combined, comparand);
                 }
                 while ((handler != comparand));
             }
@@ -169,9 +169,9 @@ namespace VideoPlusStubImp
                 {
                     comparand = handler;
 
-                    EventHandler value2 = (EventHandler)Delegate.Remove(comparand, value);
+                    EventHandler remaining = (EventHandler)Delegate.Remove(comparand, value);
 
-                    handler = Interlocked.CompareExchange<EventHandler>(ref this.endOfRecordingHandler, value2, comparand);
+                    handler = Interlocked.CompareExchange<EventHandler>(ref this.endOfRecordingHandler, remaining, comparand);
                 }
                 while ((handler != comparand));
             }
