@@ -28,9 +28,7 @@ namespace SolneDor.UpdateServer
                 return null;
             }
 
-            object client = List[npos];
-
-            return (object) client;
+            return List[npos];
         }
 
         /// <summary>
