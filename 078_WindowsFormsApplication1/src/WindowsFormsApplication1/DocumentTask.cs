@@ -829,7 +829,7 @@ namespace WindowsFormsApplication1
                         // Columns are read by position, so both SELECT lists must keep the same
                         // order: 0 type, 1 From_Name, 6 and 7 the names, 8 the photo, 9 the
                         // caption, 10 the input.
-                        int iType = (int)myReader.GetByte(0);
+                        int iType = myReader.GetByte(0);
 
                         string readerName = myReader.GetString(1);
                         myEvent.ActionName = myReader.GetString(9);

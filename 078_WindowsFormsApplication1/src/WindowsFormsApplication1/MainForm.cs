@@ -2043,7 +2043,7 @@ namespace WindowsFormsApplication1
                             DataRow tempRow = homeDataSet.Tables["Commands"].Rows[0];
                             AmId = (int)tempRow.ItemArray.GetValue(0);
                             string AmCommand = (string)tempRow.ItemArray.GetValue(1);
-                            ExecuteCommand((CommandType)((int)AmId), AmCommand);
+                            ExecuteCommand((CommandType)AmId, AmCommand);
                             if (AmId > 0)
                             {
                                 tempRow.Delete();
