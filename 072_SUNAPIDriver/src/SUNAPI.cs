@@ -678,15 +678,13 @@ namespace SUNAPIDriver
         {      
             WebClient wc = new WebClient();
             wc.Credentials = new NetworkCredential(_user, _pass);
-            String result = wc.DownloadString(new Uri("http://" + _ServerIP.ToString() + verb));
-            return result;
+            return wc.DownloadString(new Uri("http://" + _ServerIP.ToString() + verb));
         }
         internal String DownloadURI(Uri uri)
         {
             WebClient wc = new WebClient();
             wc.Credentials = new NetworkCredential(_user, _pass);
-            String result = wc.DownloadString(uri);
-            return result;
+            return wc.DownloadString(uri);
         }
         /// <summary>
         /// This returns null without issuing any request when Login has not set _ServerIP, and in

@@ -24,8 +24,7 @@ namespace SolneDor.VcaApiPluginTest
 
         public static long DateTimeToLong(DateTime time)
         {
-            long convTime = (time.ToUniversalTime().Ticks - Timebase) / Tickfactor;
-            return convTime;
+            return (time.ToUniversalTime().Ticks - Timebase) / Tickfactor;
         }
 
         public static DateTime LongToDateTime(long time)

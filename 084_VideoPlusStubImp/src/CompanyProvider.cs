@@ -370,8 +370,7 @@ namespace VideoPlusStubImp
         public IVideoPanel GenerateVideoPanel(String cameraID)
         {
             // Throws KeyNotFoundException for a camera not listed by FetchCamerasFromServer.
-            IVideoPanel vp = new CompanyVideoPanel(this, cameraConnection[cameraID]);
-            return vp;
+            return new CompanyVideoPanel(this, cameraConnection[cameraID]);
         }
 
         /// <summary>

@@ -3306,8 +3306,7 @@ namespace WindowsFormsApplication1
             value.Value = strValue;
             el.Attributes.Append(value);
 
-            XmlNode a = myElement.AppendChild(el);
-            return a;
+            return myElement.AppendChild(el);
         }
         public void GetPanelsVisability(ref bool logicalViewPanel, ref bool girdPanel, ref bool dashboard)
         {

@@ -1494,8 +1494,7 @@ namespace WindowsFormsApplication1
                 {
                     DBCommand myCommand = new_DB.CreateCommand(commandText);
                     DBDataReader myDataReader = myCommand.ExecuteReader();
-                    bool bReturn = myDataReader.HasRows();
-                    if (bReturn)
+                    if (myDataReader.HasRows())
                     {
                         String command = "<DisplayCardholder CardholderID=\"" + CardholderID + "\"></DisplayCardholder>";
                         SendCommand(command, CommandType.DisplayCardholder, CardholderID.ToString());
@@ -2124,8 +2123,7 @@ namespace WindowsFormsApplication1
                 
                 if (window.GetType().Name == "ConfigTask")
                 {
-                    ConfigTask tmpDocument = (ConfigTask)window;
-                    return tmpDocument;
+                    return (ConfigTask)window;
                 }
             }
             return null;

@@ -350,8 +350,7 @@ System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
             try
             {
-                Bitmap bitmap1 = _imageViewerControl1.GetCurrentDisplayedImageAsBitmap();
-                return bitmap1;
+                return _imageViewerControl1.GetCurrentDisplayedImageAsBitmap();
             }
 
             catch (Exception ex)
