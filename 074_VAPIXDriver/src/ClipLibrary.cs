@@ -438,7 +438,7 @@ namespace VAPIXDriver
             }
         }
 
-        class ClipQuery2
+        class SingleClipQuery
         {
             public enum CLIPTYPE
             {
@@ -459,7 +459,7 @@ namespace VAPIXDriver
         {
             lock (this)
             {
-                ClipQuery2 q = context as ClipQuery2;
+                SingleClipQuery q = context as SingleClipQuery;
                 if (clips == null || clips.Length == 0)
                 {
                     Trace.WriteLine("No clip received while looking for : " + q._typeOfClip.ToString());
@@ -505,7 +505,7 @@ namespace VAPIXDriver
 
         public void GetFirstClip(Action<Clip> callback)
         {
-            ClipQuery2 q = new ClipQuery2() { _callback = callback, _typeOfClip = ClipQuery2.CLIPTYPE.FIRST };
+            SingleClipQuery q = new SingleClipQuery() { _callback = callback, _typeOfClip = SingleClipQuery.CLIPTYPE.FIRST };
 
             // Searches from a fixed start in 2000 up to now for a single clip; the boolean
             // argument picks the order.
@@ -518,7 +518,7 @@ namespace VAPIXDriver
 
         public void GetLastClip(Action<Clip> callback)
         {
-            ClipQuery2 q = new ClipQuery2() { _callback = callback, _typeOfClip = ClipQuery2.CLIPTYPE.LAST };
+            SingleClipQuery q = new SingleClipQuery() { _callback = callback, _typeOfClip = SingleClipQuery.CLIPTYPE.LAST };
             DateTimeOffset start = DateTimeOffset.Parse("2000-1-1T10:00:00Z");
 
             _recorder.GetClips(start, DateTimeOffset.UtcNow, this.onReceivedSingleClip, false, 1, q);
