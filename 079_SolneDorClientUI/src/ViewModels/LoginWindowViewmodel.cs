@@ -850,7 +850,7 @@ namespace SolneDor.ClientUI.ViewModels
                 backup.BackupPassword = viewModel.Password;
 
                 // A result code of 0 counts as success.
-                return entityAgent.SetEntity(backup).Code == 0;
+                return entityAgent.SetEntity(backup).Code == ErrorCode.OK;
             }
 
             return false;

@@ -453,13 +453,13 @@ namespace SolneDor.ClientUI.ViewModels
                 LicenseChangeNotification.GetInstance().GUIPause = LicenseChangeNotificationGUIPause;
                 return;
             }
-            else if ((int)result.Result.Code == -50404 || (int)result.Result.Code == -50406
-                                                          || (int)result.Result.Code == -50405)
+            else if (result.Result.Code == ErrorCode.CoreUserNotAutheticated || result.Result.Code == ErrorCode.CorePasswordWrong
+                                                          || result.Result.Code == ErrorCode.CoreUserDeactivated)
             {
                 VmsDialogs.ShowError((ApplicationViewModel.ViewModel.MainWindow as VmsWindowViewModel).Window,
                     Resource1.Auth_Wrong_Description);
             }
-            else if ((int)result.Result.Code == -33030)
+            else if (result.Result.Code == ErrorCode.Canceled)
             {
                 if (InstallationManager.GetInstance().GetInstallationIDs().Count == 0)
                 {
@@ -594,13 +594,13 @@ namespace SolneDor.ClientUI.ViewModels
                 }
                 else
                 {
-                    if ((int)result.Result.Code == -50404 || (int)result.Result.Code == -50406
-                                                        || (int)result.Result.Code == -50405)
+                    if (result.Result.Code == ErrorCode.CoreUserNotAutheticated || result.Result.Code == ErrorCode.CorePasswordWrong
+                                                        || result.Result.Code == ErrorCode.CoreUserDeactivated)
                     {
                         VmsDialogs.ShowError((ApplicationViewModel.ViewModel.MainWindow as VmsWindowViewModel).Window,
                             Resource1.Auth_Wrong_Description);
                     }
-                    else if ((int)result.Result.Code == -33030)
+                    else if (result.Result.Code == ErrorCode.Canceled)
                     {
                         if (InstallationManager.GetInstance().GetInstallationIDs().Count == 0)
                         {
@@ -746,13 +746,13 @@ namespace SolneDor.ClientUI.ViewModels
                 LicenseChangeNotification.GetInstance().GUIPause = LicenseChangeNotificationGUIPause;
                 return;
             }
-            else if ((int)result.Result.Code == -50404 || (int)result.Result.Code == -50406
-                                                          || (int)result.Result.Code == -50405)
+            else if (result.Result.Code == ErrorCode.CoreUserNotAutheticated || result.Result.Code == ErrorCode.CorePasswordWrong
+                                                          || result.Result.Code == ErrorCode.CoreUserDeactivated)
             {
                 VmsDialogs.ShowError((ApplicationViewModel.ViewModel.MainWindow as VmsWindowViewModel).Window,
                     Resource1.Auth_Wrong_Description);
             }
-            else if ((int)result.Result.Code == -33030)
+            else if (result.Result.Code == ErrorCode.Canceled)
             {
                 if (InstallationManager.GetInstance().GetInstallationIDs().Count == 0)
                 {
