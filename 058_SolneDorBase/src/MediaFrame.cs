@@ -17,39 +17,39 @@ namespace SolneDor.Base
         /// </value>
         public object FrameData;
         /// <summary>
-        /// Backing field for TimeStamp; the short name is kept as it stands.
+        /// Backing field for TimeStamp.
         /// </summary>
-        private long dq;
+        private long _timeStamp;
         /// <value>
         /// Timestamp
         /// </value>
-        public long TimeStamp { get => dq;
+        public long TimeStamp { get => _timeStamp;
             set {
                 // Explicit property version of auto-generated getter/setter to avoid 'property or indexer returns struct type by reference' warning
-                dq = value;
+                _timeStamp = value;
             } }
 
-        private bool dr;
-        public bool MediaFrameHeaderParsed { get => dr;
+        private bool _mediaFrameHeaderParsed;
+        public bool MediaFrameHeaderParsed { get => _mediaFrameHeaderParsed;
             set {
                 // Explicit property version of auto-generated getter/setter to avoid 'property or indexer returns struct type by reference' warning
-                dr = value;
+                _mediaFrameHeaderParsed = value;
             } }
 
 
-        private int ds;
-        public int Height { get => ds;
+        private int _height;
+        public int Height { get => _height;
             set {
                 // Explicit property version of auto-generated getter/setter to avoid 'property or indexer returns struct type by reference' warning
-                ds = value;
+                _height = value;
             } }
             
 
-        private int dt;
-        public int Width { get => dt;
+        private int _width;
+        public int Width { get => _width;
             set {
                 // Explicit property version of auto-generated getter/setter to avoid 'property or indexer returns struct type by reference' warning
-                dt = value;
+                _width = value;
             } }
 
         private long _duration;
@@ -131,33 +131,33 @@ namespace SolneDor.Base
         public ArraySegment<byte> MediaFrameDataArraySegment;
         public ArraySegment<byte> MediaFrameDataArraySegment2;
 
-        private Error dw;
+        private Error _result;
 
         [XmlIgnore]
         public Error Result
         {
             get
             {
-                return dw;
+                return _result;
             }
             set
             {
                 // Explicit property version of auto-generated getter/setter to avoid 'property or indexer returns struct type by reference' warning
-                dw = value;
+                _result = value;
             }
         }
-        private int dv;
-        public int AudioSampleRate { get => dv;
+        private int _audioSampleRate;
+        public int AudioSampleRate { get => _audioSampleRate;
             set {
                 // Explicit property version of auto-generated getter/setter to avoid 'property or indexer returns struct type by reference' warning
-                dv = value;
+                _audioSampleRate = value;
             } }
 
-        private short du;
-        public short AudioBitrate { get => du;
+        private short _audioBitrate;
+        public short AudioBitrate { get => _audioBitrate;
             set {
                 // Explicit property version of auto-generated getter/setter to avoid 'property or indexer returns struct type by reference' warning
-                du = value;
+                _audioBitrate = value;
                 }
         }
 
