@@ -54,10 +54,10 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 	{
 		GObject request = CreateRequest("GetFailedBackups");
 		MethodResult<GObject> methodResult = TrySend(request, realmFriendly: false, timeout);
-		MethodResult<List<AutomaticExportError>> methodResult2 = new MethodResult<List<AutomaticExportError>>(methodResult.Result);
-		if (methodResult2.Result != Error.OK)
+		MethodResult<List<AutomaticExportError>> result = new MethodResult<List<AutomaticExportError>>(methodResult.Result);
+		if (result.Result != Error.OK)
 		{
-			return methodResult2;
+			return result;
 		}
 		GObject returnValue = methodResult.ReturnValue;
 		if (returnValue.Type != GObject.TYPE.GP_STRUCT)
@@ -74,7 +74,7 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 		{
 			return new MethodResult<List<AutomaticExportError>>(new Error(returnValue.GetChildAt(0).AsInt4));
 		}
-		methodResult2.ReturnValue = new List<AutomaticExportError>();
+		result.ReturnValue = new List<AutomaticExportError>();
 		foreach (GObject child in returnValue.GetChildAt(1).GetChildren())
 		{
 			// Installation and device manager are not part of this reply, so they are filled with
@@ -93,9 +93,9 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 			automaticExportError.ExportDayDateTime = TimeConversion.LongToDateTime(child.GetChildAt(3).AsInt8);
 			Error error = new Error(child.GetChildAt(5).AsInt4);
 			automaticExportError.Details = error.ToString();
-			methodResult2.ReturnValue.Add(automaticExportError);
+			result.ReturnValue.Add(automaticExportError);
 		}
-		return methodResult2;
+		return result;
 	}
 
 	public Error RetryAutomaticExportError(AutomaticExportError automaticExportError, VmsTimeout timeout)
@@ -124,13 +124,13 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 		}
 		else
 		{
-			GObject request2 = CreateRequest("StartExport", id, standard, alarm, password, start, end, maximumSize, basePath, subPath, serverSideExportTimestamp, additionalData);
-			methodResult = TrySend(request2, realmFriendly: false, timeout);
+			GObject request = CreateRequest("StartExport", id, standard, alarm, password, start, end, maximumSize, basePath, subPath, serverSideExportTimestamp, additionalData);
+			methodResult = TrySend(request, realmFriendly: false, timeout);
 		}
-		MethodResult<Tuple<long, string>> methodResult2 = new MethodResult<Tuple<long, string>>(methodResult.Result);
-		if (methodResult2.Result != Error.OK)
+		MethodResult<Tuple<long, string>> result = new MethodResult<Tuple<long, string>>(methodResult.Result);
+		if (result.Result != Error.OK)
 		{
-			return methodResult2;
+			return result;
 		}
 		GObject returnValue = methodResult.ReturnValue;
 		if (returnValue.Type != GObject.TYPE.GP_STRUCT)
@@ -143,10 +143,10 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 		}
 		// Statuses -21800 and -21801 count as success here alongside 0 and are returned to the
 		// caller as the result.
-		int num = returnValue.GetChildAt(0).AsInt4;
-		if (!ValidateMethodResultNominal(num))
+		int status = returnValue.GetChildAt(0).AsInt4;
+		if (!ValidateMethodResultNominal(status))
 		{
-			return new MethodResult<Tuple<long, string>>(new Error(num));
+			return new MethodResult<Tuple<long, string>>(new Error(status));
 		}
 		// The numeric value is read only when at least three children exist and index 1 is not
 		// null; otherwise it is -1.
@@ -154,7 +154,7 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 		// The string is always the last child, so with two children it sits at index 1, and with
 		// one child it is empty.
 		string item2 = ((returnValue.ChildCount > 1) ? returnValue.GetChildAt(returnValue.ChildCount - 1).AsString : string.Empty);
-		return new MethodResult<Tuple<long, string>>(new Error(num), new Tuple<long, string>(item, item2));
+		return new MethodResult<Tuple<long, string>>(new Error(status), new Tuple<long, string>(item, item2));
 	}
 
 	public MethodResult<Tuple<long, string>> ManualExportStart(long id, string basePath, string subPath, byte[] additionalData, ManualExportInfo manualExportInfo, VmsTimeout timeout)
@@ -169,13 +169,13 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 		}
 		else
 		{
-			GObject request2 = CreateRequest("StartExport", id, manualExportInfo.StandardRecording, manualExportInfo.AlarmRecording, manualExportInfo.Password, manualExportInfo.Start, manualExportInfo.End, manualExportInfo.MaximumSize, basePath, manualExportInfo.IncludePrivacyMasks, subPath, manualExportInfo.ServerSideExportTimestamp, additionalData);
-			methodResult = TrySend(request2, false, timeout, true);
+			GObject request = CreateRequest("StartExport", id, manualExportInfo.StandardRecording, manualExportInfo.AlarmRecording, manualExportInfo.Password, manualExportInfo.Start, manualExportInfo.End, manualExportInfo.MaximumSize, basePath, manualExportInfo.IncludePrivacyMasks, subPath, manualExportInfo.ServerSideExportTimestamp, additionalData);
+			methodResult = TrySend(request, false, timeout, true);
 		}
-		MethodResult<Tuple<long, string>> methodResult2 = new MethodResult<Tuple<long, string>>(methodResult.Result);
-		if (methodResult2.Result != Error.OK)
+		MethodResult<Tuple<long, string>> result = new MethodResult<Tuple<long, string>>(methodResult.Result);
+		if (result.Result != Error.OK)
 		{
-			return methodResult2;
+			return result;
 		}
 		GObject returnValue = methodResult.ReturnValue;
 		if (returnValue.Type != GObject.TYPE.GP_STRUCT)
@@ -186,24 +186,24 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 		{
 			return new MethodResult<Tuple<long, string>>(new Error(ErrorCode.INVALID_ANSWER));
 		}
-		int num = returnValue.GetChildAt(0).AsInt4;
-		if (!ValidateMethodResultNominal(num))
+		int status = returnValue.GetChildAt(0).AsInt4;
+		if (!ValidateMethodResultNominal(status))
 		{
-			return new MethodResult<Tuple<long, string>>(new Error(num));
+			return new MethodResult<Tuple<long, string>>(new Error(status));
 		}
 		long item = ((returnValue.ChildCount > 2 && !returnValue.GetChildAt(1).IsNull) ? returnValue.GetChildAt(1).AsInt8 : (-1));
 		string item2 = ((returnValue.ChildCount > 1) ? returnValue.GetChildAt(returnValue.ChildCount - 1).AsString : string.Empty);
-		return new MethodResult<Tuple<long, string>>(new Error(num), new Tuple<long, string>(item, item2));
+		return new MethodResult<Tuple<long, string>>(new Error(status), new Tuple<long, string>(item, item2));
 	}
 
 	public MethodResult<Tuple<bool, long, long>> ManualExportStatus(VmsTimeout timeout)
 	{
 		GObject request = CreateRequest("GetStatusExport");
 		MethodResult<GObject> methodResult = TrySend(request, realmFriendly: false, timeout);
-		MethodResult<Tuple<bool, long, long>> methodResult2 = new MethodResult<Tuple<bool, long, long>>(methodResult.Result);
-		if (methodResult2.Result != Error.OK)
+		MethodResult<Tuple<bool, long, long>> result = new MethodResult<Tuple<bool, long, long>>(methodResult.Result);
+		if (result.Result != Error.OK)
 		{
-			return methodResult2;
+			return result;
 		}
 		GObject returnValue = methodResult.ReturnValue;
 		if (returnValue.Type != GObject.TYPE.GP_STRUCT)
@@ -215,10 +215,10 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 		{
 			return new MethodResult<Tuple<bool, long, long>>(new Error(ErrorCode.INVALID_ANSWER));
 		}
-		int num = returnValue.GetChildAt(0).AsInt4;
-		if (!ValidateMethodResultNominal(num))
+		int status = returnValue.GetChildAt(0).AsInt4;
+		if (!ValidateMethodResultNominal(status))
 		{
-			return new MethodResult<Tuple<bool, long, long>>(new Error(num));
+			return new MethodResult<Tuple<bool, long, long>>(new Error(status));
 		}
 		bool item = returnValue.GetChildAt(1).AsBoolean;
 		long item2 = returnValue.GetChildAt(2).AsInt8;
@@ -249,10 +249,10 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 			gObject = CreateRequest("StartExportDownload", sequenceID, bandwidthLimit);
 			methodResult = TrySend(gObject, realmFriendly: false, timeout);
 		}
-		MethodResult<ExportInfo> methodResult2 = new MethodResult<ExportInfo>(methodResult.Result);
-		if (methodResult2.Result != Error.OK)
+		MethodResult<ExportInfo> result = new MethodResult<ExportInfo>(methodResult.Result);
+		if (result.Result != Error.OK)
 		{
-			return methodResult2;
+			return result;
 		}
 		gObject = methodResult.ReturnValue;
 		if (gObject.Type != GObject.TYPE.GP_STRUCT)
@@ -263,10 +263,10 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 		{
 			return new MethodResult<ExportInfo>(new Error(ErrorCode.INVALID_ANSWER));
 		}
-		int num = gObject.GetChildAt(0).AsInt4;
-		if (!ValidateMethodResultNominal(num))
+		int status = gObject.GetChildAt(0).AsInt4;
+		if (!ValidateMethodResultNominal(status))
 		{
-			return new MethodResult<ExportInfo>(new Error(num));
+			return new MethodResult<ExportInfo>(new Error(status));
 		}
 		// Progress state is reset only after the server accepts the download, so a rejected
 		// request leaves the previous download's state intact.
@@ -292,18 +292,18 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 			_manualExportDownloadTotalBytes += exportFileInfo.Length;
 		}
 		_manualExportDownloadExportInfo.DownloadTotalBytes = _manualExportDownloadTotalBytes;
-		methodResult2.ReturnValue = _manualExportDownloadExportInfo;
+		result.ReturnValue = _manualExportDownloadExportInfo;
 		// IPv4 is tried first and IPv6 only if it fails; if both fail, the error field and the
 		// returned result get different codes.
-		bool num2 = TryOpenConnection(sequenceID, ipv6: false);
-		if (!num2)
+		bool connected = TryOpenConnection(sequenceID, ipv6: false);
+		if (!connected)
 		{
-			num2 = TryOpenConnection(sequenceID, ipv6: true);
+			connected = TryOpenConnection(sequenceID, ipv6: true);
 		}
-		if (num2)
+		if (connected)
 		{
-			methodResult2.Result = new Error(num);
-			return methodResult2;
+			result.Result = new Error(status);
+			return result;
 		}
 		_manualExportDownloadError = new Error(ErrorCode.FILE_COULD_NOT_BE_CREATED);
 		return new MethodResult<ExportInfo>(new Error(ErrorCode.EXPORT_DOWNLOADING_ERROR));
@@ -328,16 +328,16 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 		// The handshake is a 64-byte block: a 4-byte marker, the sequence ID, a byte 2, the
 		// sequence ID again, then zero padding.
 		AddressFamily addressFamily = ((!ipv6) ? AddressFamily.InterNetwork : AddressFamily.InterNetworkV6);
-		int num = 0;
-		byte[] array = new byte[64];
-		array.Initialize();
-		array[num++] = 218;
-		array[num++] = 218;
-		array[num++] = 186;
-		array[num++] = 186;
-		ByteArraySerializer.PutIntX(sequenceID, array, 8, ref num);
-		array[num++] = 2;
-		ByteArraySerializer.PutIntX(sequenceID, array, 8, ref num);
+		int offset = 0;
+		byte[] handshake = new byte[64];
+		handshake.Initialize();
+		handshake[offset++] = 218;
+		handshake[offset++] = 218;
+		handshake[offset++] = 186;
+		handshake[offset++] = 186;
+		ByteArraySerializer.PutIntX(sequenceID, handshake, 8, ref offset);
+		handshake[offset++] = 2;
+		ByteArraySerializer.PutIntX(sequenceID, handshake, 8, ref offset);
 		// A literal IP address is used directly; a host name is resolved to the first address of
 		// the requested family.
 		if (!IPAddress.TryParse(Host, out var address))
@@ -356,7 +356,7 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 		// Synchronous file body reads give up after 15 seconds without data.
 		socket.ReceiveTimeout = 15000;
 		socket.Connect(remoteEndPoint);
-		socket.Send(array);
+		socket.Send(handshake);
 		StartReading(socket);
 	}
 
@@ -386,11 +386,11 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 		try
 		{
 			HeaderState headerState = (HeaderState)iar.AsyncState;
-			int num = _manualExportDownloadNetworkStream.EndRead(iar);
+			int bytesRead = _manualExportDownloadNetworkStream.EndRead(iar);
 			// The server closed the connection. If files are still missing, the partial download
 			// is removed and an error is recorded; otherwise the download is cancelled on the
 			// server.
-			if (num == 0)
+			if (bytesRead == 0)
 			{
 				_manualExportDownloadNetworkStream.Close();
 				if (!_manualExportDownloadExportInfo.AllFilesProcessed)
@@ -404,7 +404,7 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 				}
 				return;
 			}
-			headerState.BytesRead += num;
+			headerState.BytesRead += bytesRead;
 			if (headerState.BytesRead < headerState.Data.Length)
 			{
 				BeginReceiveHeader(headerState);
@@ -412,10 +412,10 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 			}
 			// The header carries a 32-byte ASCII file name at offset 4 followed by an 8-byte value
 			// that is read but not used.
-			string @string = Encoding.ASCII.GetString(headerState.Data, 4, 32);
+			string fileName = Encoding.ASCII.GetString(headerState.Data, 4, 32);
 			int pos = 36;
 			ByteArraySerializer.ReadIntX(headerState.Data, 8, ref pos);
-			ExportFileInfo exportFileInfo = _manualExportDownloadExportInfo.Get(@string);
+			ExportFileInfo exportFileInfo = _manualExportDownloadExportInfo.Get(fileName);
 			// Unknown names and paths that resolve outside the download folder abort the whole
 			// download and delete what was written.
 			if (exportFileInfo == null || GetLocalFilePath(_manualExportDownloadExportInfo.LocalFullPath, exportFileInfo.FullName) == null)
@@ -475,31 +475,31 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 			fileInfo.Delete();
 		}
 		BufferedStream bufferedStream = new BufferedStream(fileInfo.Create());
-		byte[] array = new byte[65536];
-		long num = 0L;
+		byte[] buffer = new byte[65536];
+		long fileBytesRead = 0L;
 		// Each read asks for at most 64 KiB and never more than the bytes left in this file, so
 		// the next file's header is not consumed.
-		int count = (int)Math.Min(array.Length, exportFileInfo.Length);
+		int count = (int)Math.Min(buffer.Length, exportFileInfo.Length);
 		try
 		{
-			int num2;
-			while ((num2 = _manualExportDownloadNetworkStream.Read(array, 0, count)) > 0)
+			int bytesRead;
+			while ((bytesRead = _manualExportDownloadNetworkStream.Read(buffer, 0, count)) > 0)
 			{
-				_manualExportDownloadBytesRead += num2;
-				bufferedStream.Write(array, 0, num2);
-				num += num2;
+				_manualExportDownloadBytesRead += bytesRead;
+				bufferedStream.Write(buffer, 0, bytesRead);
+				fileBytesRead += bytesRead;
 				// Once 64 KiB or less remains, the read size shrinks to exactly the rest; reaching
 				// 0 ends the loop.
-				if (exportFileInfo.Length - num <= 65536)
+				if (exportFileInfo.Length - fileBytesRead <= 65536)
 				{
-					count = (int)(exportFileInfo.Length - num);
+					count = (int)(exportFileInfo.Length - fileBytesRead);
 				}
 				if (count == 0)
 				{
 					break;
 				}
 			}
-			if (num < exportFileInfo.Length)
+			if (fileBytesRead < exportFileInfo.Length)
 			{
 				throw new IOException("Stream ended before the whole file was received: " + fileInfo.FullName);
 			}
@@ -557,29 +557,29 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 		}
 		// Trailing backslashes are trimmed so the comparison in DeleteEmptyDirectories matches the
 		// base folder.
-		string text = new DirectoryInfo(info.LocalBasePath).FullName.TrimEnd('\\');
-		if (!Directory.Exists(text))
+		string baseDirPath = new DirectoryInfo(info.LocalBasePath).FullName.TrimEnd('\\');
+		if (!Directory.Exists(baseDirPath))
 		{
 			return;
 		}
 		// Only files that resolve inside the download folder are deleted.
-		IEnumerable<FileInfo> enumerable = from exportFileInfo in info.ExportFileInfos
+		IEnumerable<FileInfo> files = from exportFileInfo in info.ExportFileInfos
 			let localFilePath = GetLocalFilePath(info.LocalFullPath, exportFileInfo.FullName)
 			where localFilePath != null
 			select new FileInfo(localFilePath);
-		foreach (FileInfo item in enumerable)
+		foreach (FileInfo file in files)
 		{
-			if (item.Exists)
+			if (file.Exists)
 			{
-				item.Delete();
+				file.Delete();
 			}
-			if (item.Directory == null)
+			if (file.Directory == null)
 			{
-				Log.Warn("CleanUp", Host, "Directory of file is null, continue. " + item.FullName);
+				Log.Warn("CleanUp", Host, "Directory of file is null, continue. " + file.FullName);
 			}
 			else
 			{
-				DeleteEmptyDirectories(item.Directory, text);
+				DeleteEmptyDirectories(file.Directory, baseDirPath);
 			}
 		}
 	}
@@ -643,12 +643,12 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 		{
 			return new Error(ErrorCode.INVALID_ANSWER);
 		}
-		int num = returnValue.GetChildAt(0).AsInt4;
-		if (num == 0)
+		int status = returnValue.GetChildAt(0).AsInt4;
+		if (status == 0)
 		{
 			return result;
 		}
-		return new Error(num);
+		return new Error(status);
 	}
 
 	public Error ManualExportDownloadCancel(long sequence, VmsTimeout timeout)
@@ -676,10 +676,10 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 	{
 		GObject request = CreateRequest("CheckTemporaryDirectory", path);
 		MethodResult<GObject> methodResult = TrySend(request, realmFriendly: false, timeout);
-		MethodResult<long> methodResult2 = new MethodResult<long>(methodResult.Result);
-		if (methodResult2.Result != Error.OK)
+		MethodResult<long> result = new MethodResult<long>(methodResult.Result);
+		if (result.Result != Error.OK)
 		{
-			return methodResult2;
+			return result;
 		}
 		GObject returnValue = methodResult.ReturnValue;
 		if (returnValue.Type != GObject.TYPE.GP_STRUCT)
