@@ -29,8 +29,8 @@ namespace SolneDor.Media.Adapter.Export
     {
       // Global processors first, then those of the first sequence; only the first sequence's
       // processors drive the overlay and rotation flags below.
-      List<IImageProcessor> list = new List<IImageProcessor>(exportSettings.ImageProcessors);
-      list.AddRange(exportSettings.ExportSequences[0].ImageProcessors);
+      List<IImageProcessor> imageProcessors = new List<IImageProcessor>(exportSettings.ImageProcessors);
+      imageProcessors.AddRange(exportSettings.ExportSequences[0].ImageProcessors);
       VideoSourceEntity videoSourceEntity = EntityHelper.GetVideoSourceEntity(exportSettings.ExportSequences[0].Camera.CameraId, exportSettings.ExportSequences[0].Camera.InstallationId);
       DeviceDefinition videoServerDeviceDefinition = this._deviceDefinitionHelper.GetVideoServerDeviceDefinition(videoSourceEntity);
       ExportVideoSetupData exportVideoSetupData = this.CreateExportVideoSetupData(exportSettings, videoSourceEntity, videoServerDeviceDefinition);
@@ -39,12 +39,12 @@ namespace SolneDor.Media.Adapter.Export
       RenderFacadeImpl renderFacadeImpl = new RenderFacadeImpl(exportVideoSetupData.VideoGraphSetupData.PrivacyMask, this.OnRenderFacadeStatusChanged, null, new ResourceCheckerFactory().Create());
       renderFacadeImpl.Init(videoSourceEntity, videoServerDeviceDefinition, StreamMode.Live, exportVideoSetupData);
       renderFacadeImpl.Selected = true;
-      List<TrackingDataImageProcessor> list1 = Enumerable.ToList<TrackingDataImageProcessor>(Enumerable.OfType<TrackingDataImageProcessor>((IEnumerable) list));
+      List<TrackingDataImageProcessor> trackingProcessors = Enumerable.ToList<TrackingDataImageProcessor>(Enumerable.OfType<TrackingDataImageProcessor>((IEnumerable) imageProcessors));
       // Without a tracking processor all overlays are turned off explicitly instead of keeping the
       // facade defaults.
-      if (Enumerable.Any<TrackingDataImageProcessor>((IEnumerable<TrackingDataImageProcessor>) list1))
+      if (Enumerable.Any<TrackingDataImageProcessor>((IEnumerable<TrackingDataImageProcessor>) trackingProcessors))
       {
-        TrackingDataImageProcessor dataImageProcessor = Enumerable.First<TrackingDataImageProcessor>((IEnumerable<TrackingDataImageProcessor>) list1);
+        TrackingDataImageProcessor dataImageProcessor = Enumerable.First<TrackingDataImageProcessor>((IEnumerable<TrackingDataImageProcessor>) trackingProcessors);
         renderFacadeImpl.ShowTrackingData = dataImageProcessor.ShowTrackingData;
         renderFacadeImpl.ShowRules = dataImageProcessor.ShowTrackingRules;
         renderFacadeImpl.ShowClassification = dataImageProcessor.ShowTrackingClassification;
@@ -57,11 +57,11 @@ namespace SolneDor.Media.Adapter.Export
         renderFacadeImpl.ShowClassification = false;
         renderFacadeImpl.ShowPath = false;
       }
-      List<ImageRotationImageProcessor> list2 = Enumerable.ToList<ImageRotationImageProcessor>(Enumerable.OfType<ImageRotationImageProcessor>((IEnumerable) list));
+      List<ImageRotationImageProcessor> rotationProcessors = Enumerable.ToList<ImageRotationImageProcessor>(Enumerable.OfType<ImageRotationImageProcessor>((IEnumerable) imageProcessors));
       // Without a rotation processor ManualRotate180 keeps whatever the facade already holds; any
       // angle other than 180 clears it.
-      if (Enumerable.Any<ImageRotationImageProcessor>((IEnumerable<ImageRotationImageProcessor>) list2))
-        renderFacadeImpl.ManualRotate180 = (int) Enumerable.First<ImageRotationImageProcessor>((IEnumerable<ImageRotationImageProcessor>) list2).ImageRotation == 180;
+      if (Enumerable.Any<ImageRotationImageProcessor>((IEnumerable<ImageRotationImageProcessor>) rotationProcessors))
+        renderFacadeImpl.ManualRotate180 = (int) Enumerable.First<ImageRotationImageProcessor>((IEnumerable<ImageRotationImageProcessor>) rotationProcessors).ImageRotation == 180;
       return new ExportRenderFacade(renderFacadeImpl);
     }
 
@@ -120,10 +120,10 @@ namespace SolneDor.Media.Adapter.Export
       // Runs after the filename and rotation are set but needs only the first sequence; later
       // sequences get their masks in the loop below.
       this.SetPrivacyMask(Enumerable.First<IExportSequence>((IEnumerable<IExportSequence>) exportSettings.ExportSequences), videoSourceEntity, exportVideoSetupData.VideoGraphSetupData);
-      List<DewarpingImageProcessor> list = Enumerable.ToList<DewarpingImageProcessor>(Enumerable.OfType<DewarpingImageProcessor>((IEnumerable) exportSettings.ExportSequences[0].ImageProcessors));
+      List<DewarpingImageProcessor> dewarpingProcessors = Enumerable.ToList<DewarpingImageProcessor>(Enumerable.OfType<DewarpingImageProcessor>((IEnumerable) exportSettings.ExportSequences[0].ImageProcessors));
       // With no dewarping processor on the first sequence, an explicit "no dewarping" option is
       // set so the graph never sees a null value.
-      exportVideoSetupData.VideoGraphSetupData.DewarpingOptions = Enumerable.FirstOrDefault<DewarpingImageProcessor>((IEnumerable<DewarpingImageProcessor>) list)?.DewarpingOptions ?? new VsDewarping(false, DewarpingType.None, DewarpingOrientation.None);
+      exportVideoSetupData.VideoGraphSetupData.DewarpingOptions = Enumerable.FirstOrDefault<DewarpingImageProcessor>((IEnumerable<DewarpingImageProcessor>) dewarpingProcessors)?.DewarpingOptions ?? new VsDewarping(false, DewarpingType.None, DewarpingOrientation.None);
       Log.Info((object) "##################################################");
       Log.Info((object) string.Format("ExportFormat:  {0}", (object) exportVideoSetupData.ExportFormat));
       Log.Info((object) string.Format("Encoder:       {0}({1})", (object) exportVideoSetupData.Encoder, (object) exportVideoSetupData.Encoder.ToDescription()));
@@ -140,18 +140,18 @@ namespace SolneDor.Media.Adapter.Export
       long offset = exportSettings.ExportSequences[0].Duration;
       foreach (IExportSequence exportSequence in Enumerable.Skip<IExportSequence>((IEnumerable<IExportSequence>) exportSettings.ExportSequences, 1))
       {
-        VideoSourceEntity videoSourceEntity1 = EntityHelper.GetVideoSourceEntity(exportSequence.Camera.CameraId, exportSequence.Camera.InstallationId);
-        DeviceDefinition videoServerDeviceDefinition = this._deviceDefinitionHelper.GetVideoServerDeviceDefinition(videoSourceEntity1);
+        VideoSourceEntity sequenceVideoSourceEntity = EntityHelper.GetVideoSourceEntity(exportSequence.Camera.CameraId, exportSequence.Camera.InstallationId);
+        DeviceDefinition videoServerDeviceDefinition = this._deviceDefinitionHelper.GetVideoServerDeviceDefinition(sequenceVideoSourceEntity);
         Codec videoCodec = exportSequence.VideoDefinition.VideoCodec;
         // The first sequence starts the output at zero, so each later sequence is shifted to land
         // right after the ones before it. Example: first StartTime 1000, Duration 500; second
         // StartTime 5000 gives 500 + 1000 - 5000 = -3500, so its 5000 maps to 1500 in the first
         // sequence's timeline.
-        long num = offset + exportSettings.ExportSequences[0].StartTime - exportSequence.StartTime;
-        VideoGraphSetupData videoSetupData = exportVideoSetupData.VideoGraphSetupData.CreateAdditionalVideoGraphSetupData(exportSequence, videoSourceEntity1, videoServerDeviceDefinition, MediaCodec.Parse(videoCodec), this.GetPrivacyMask(videoSourceEntity1, exportSequence), num);
+        long timeOffset = offset + exportSettings.ExportSequences[0].StartTime - exportSequence.StartTime;
+        VideoGraphSetupData videoSetupData = exportVideoSetupData.VideoGraphSetupData.CreateAdditionalVideoGraphSetupData(exportSequence, sequenceVideoSourceEntity, videoServerDeviceDefinition, MediaCodec.Parse(videoCodec), this.GetPrivacyMask(sequenceVideoSourceEntity, exportSequence), timeOffset);
         videoSetupData.ImageProcessors.AddRange(exportSettings.ImageProcessors);
         videoSetupData.ImageProcessors.AddRange(exportSequence.ImageProcessors);
-        this.SetPrivacyMask(exportSequence, videoSourceEntity1, videoSetupData);
+        this.SetPrivacyMask(exportSequence, sequenceVideoSourceEntity, videoSetupData);
         // Appends by building a new array, so earlier entries keep their order and the sequence
         // order of the export is preserved.
         exportVideoSetupData.VideoGraphSetupData.AdditionalVideoGraphSetupData = Enumerable.ToArray<VideoGraphSetupData>(Enumerable.Concat<VideoGraphSetupData>((IEnumerable<VideoGraphSetupData>) exportVideoSetupData.VideoGraphSetupData.AdditionalVideoGraphSetupData, (IEnumerable<VideoGraphSetupData>) new VideoGraphSetupData[1]
@@ -165,13 +165,13 @@ namespace SolneDor.Media.Adapter.Export
 
     private void SetPrivacyMask(IExportSequence exportSequence, VideoSourceEntity videoSourceEntity, VideoGraphSetupData videoGraphSetupData)
     {
-      List<PrivacyMaskImageProcessor> list = Enumerable.ToList<PrivacyMaskImageProcessor>(Enumerable.OfType<PrivacyMaskImageProcessor>((IEnumerable) exportSequence.ImageProcessors));
+      List<PrivacyMaskImageProcessor> privacyMaskProcessors = Enumerable.ToList<PrivacyMaskImageProcessor>(Enumerable.OfType<PrivacyMaskImageProcessor>((IEnumerable) exportSequence.ImageProcessors));
       // A privacy mask processor on the sequence takes precedence over the camera's own mask; only
       // the first one found is used.
-      if (Enumerable.Any<PrivacyMaskImageProcessor>((IEnumerable<PrivacyMaskImageProcessor>) list))
+      if (Enumerable.Any<PrivacyMaskImageProcessor>((IEnumerable<PrivacyMaskImageProcessor>) privacyMaskProcessors))
       {
-        videoGraphSetupData.PrivacyMask = Enumerable.First<PrivacyMaskImageProcessor>((IEnumerable<PrivacyMaskImageProcessor>) list).PrivacyMask;
-        videoGraphSetupData.PrivacyApplicator = Enumerable.First<PrivacyMaskImageProcessor>((IEnumerable<PrivacyMaskImageProcessor>) list).PrivacyApplicator;
+        videoGraphSetupData.PrivacyMask = Enumerable.First<PrivacyMaskImageProcessor>((IEnumerable<PrivacyMaskImageProcessor>) privacyMaskProcessors).PrivacyMask;
+        videoGraphSetupData.PrivacyApplicator = Enumerable.First<PrivacyMaskImageProcessor>((IEnumerable<PrivacyMaskImageProcessor>) privacyMaskProcessors).PrivacyApplicator;
       }
       else
         videoGraphSetupData.PrivacyMask = this.GetPrivacyMask(videoSourceEntity, exportSequence);
