@@ -39,12 +39,12 @@ namespace SolneDor.Media.Adapter.Export
       RenderFacadeImpl renderFacadeImpl = new RenderFacadeImpl(exportVideoSetupData.VideoGraphSetupData.PrivacyMask, this.OnRenderFacadeStatusChanged, null, new ResourceCheckerFactory().Create());
       renderFacadeImpl.Init(videoSourceEntity, videoServerDeviceDefinition, StreamMode.Live, exportVideoSetupData);
       renderFacadeImpl.Selected = true;
-      List<TrackingDataImageProcessor> trackingProcessors = Enumerable.ToList<TrackingDataImageProcessor>(Enumerable.OfType<TrackingDataImageProcessor>((IEnumerable) imageProcessors));
+      List<TrackingDataImageProcessor> trackingProcessors = Enumerable.ToList<TrackingDataImageProcessor>(Enumerable.OfType<TrackingDataImageProcessor>(imageProcessors));
       // Without a tracking processor all overlays are turned off explicitly instead of keeping the
       // facade defaults.
-      if (Enumerable.Any<TrackingDataImageProcessor>((IEnumerable<TrackingDataImageProcessor>) trackingProcessors))
+      if (Enumerable.Any<TrackingDataImageProcessor>(trackingProcessors))
       {
-        TrackingDataImageProcessor dataImageProcessor = Enumerable.First<TrackingDataImageProcessor>((IEnumerable<TrackingDataImageProcessor>) trackingProcessors);
+        TrackingDataImageProcessor dataImageProcessor = Enumerable.First<TrackingDataImageProcessor>(trackingProcessors);
         renderFacadeImpl.ShowTrackingData = dataImageProcessor.ShowTrackingData;
         renderFacadeImpl.ShowRules = dataImageProcessor.ShowTrackingRules;
         renderFacadeImpl.ShowClassification = dataImageProcessor.ShowTrackingClassification;
@@ -57,11 +57,11 @@ namespace SolneDor.Media.Adapter.Export
         renderFacadeImpl.ShowClassification = false;
         renderFacadeImpl.ShowPath = false;
       }
-      List<ImageRotationImageProcessor> rotationProcessors = Enumerable.ToList<ImageRotationImageProcessor>(Enumerable.OfType<ImageRotationImageProcessor>((IEnumerable) imageProcessors));
+      List<ImageRotationImageProcessor> rotationProcessors = Enumerable.ToList<ImageRotationImageProcessor>(Enumerable.OfType<ImageRotationImageProcessor>(imageProcessors));
       // Without a rotation processor ManualRotate180 keeps whatever the facade already holds; any
       // angle other than 180 clears it.
-      if (Enumerable.Any<ImageRotationImageProcessor>((IEnumerable<ImageRotationImageProcessor>) rotationProcessors))
-        renderFacadeImpl.ManualRotate180 = (int) Enumerable.First<ImageRotationImageProcessor>((IEnumerable<ImageRotationImageProcessor>) rotationProcessors).ImageRotation == 180;
+      if (Enumerable.Any<ImageRotationImageProcessor>(rotationProcessors))
+        renderFacadeImpl.ManualRotate180 = (int) Enumerable.First<ImageRotationImageProcessor>(rotationProcessors).ImageRotation == 180;
       return new ExportRenderFacade(renderFacadeImpl);
     }
 
@@ -94,8 +94,8 @@ namespace SolneDor.Media.Adapter.Export
           CameraEntity = videoSourceEntity,
           DeviceDefinition = deviceDefinition,
           IsArchiveVideo = true,
-          SampleHeight = (int) exportSettings.ExportSequences[0].VideoDefinition.SampleHeight,
-          SampleWidth = (int) exportSettings.ExportSequences[0].VideoDefinition.SampleWidth,
+          SampleHeight = exportSettings.ExportSequences[0].VideoDefinition.SampleHeight,
+          SampleWidth = exportSettings.ExportSequences[0].VideoDefinition.SampleWidth,
           VideoCodec = MediaCodec.Parse(exportSettings.ExportSequences[0].VideoDefinition.VideoCodec),
           Padding = exportSettings.ExportSequences[0].VideoDefinition.Padding
         },
@@ -119,26 +119,26 @@ namespace SolneDor.Media.Adapter.Export
       exportVideoSetupData.ExportFilename = path;
       // Runs after the filename and rotation are set but needs only the first sequence; later
       // sequences get their masks in the loop below.
-      this.SetPrivacyMask(Enumerable.First<IExportSequence>((IEnumerable<IExportSequence>) exportSettings.ExportSequences), videoSourceEntity, exportVideoSetupData.VideoGraphSetupData);
-      List<DewarpingImageProcessor> dewarpingProcessors = Enumerable.ToList<DewarpingImageProcessor>(Enumerable.OfType<DewarpingImageProcessor>((IEnumerable) exportSettings.ExportSequences[0].ImageProcessors));
+      this.SetPrivacyMask(Enumerable.First<IExportSequence>(exportSettings.ExportSequences), videoSourceEntity, exportVideoSetupData.VideoGraphSetupData);
+      List<DewarpingImageProcessor> dewarpingProcessors = Enumerable.ToList<DewarpingImageProcessor>(Enumerable.OfType<DewarpingImageProcessor>(exportSettings.ExportSequences[0].ImageProcessors));
       // With no dewarping processor on the first sequence, an explicit "no dewarping" option is
       // set so the graph never sees a null value.
-      exportVideoSetupData.VideoGraphSetupData.DewarpingOptions = Enumerable.FirstOrDefault<DewarpingImageProcessor>((IEnumerable<DewarpingImageProcessor>) dewarpingProcessors)?.DewarpingOptions ?? new VsDewarping(false, DewarpingType.None, DewarpingOrientation.None);
-      Log.Info((object) "##################################################");
-      Log.Info((object) string.Format("ExportFormat:  {0}", (object) exportVideoSetupData.ExportFormat));
-      Log.Info((object) string.Format("Encoder:       {0}({1})", (object) exportVideoSetupData.Encoder, (object) exportVideoSetupData.Encoder.ToDescription()));
-      Log.Info((object) string.Format("Draw TimeCode: {0}", (object) Enumerable.ToList<DrawTimeCodeImageProcessor>(Enumerable.OfType<DrawTimeCodeImageProcessor>((IEnumerable) exportSettings.ImageProcessors)).Any<DrawTimeCodeImageProcessor>()));
-      Log.Info((object) string.Format("FPS:           {0}", (object) exportVideoSetupData.ExportFps));
-      Log.Info((object) string.Format("Only I-Frames: {0}", (object) exportVideoSetupData.OnlyIFrames));
-      Log.Info((object) string.Format("Scale Export:  {0}", (object) exportVideoSetupData.ScaleExport));
-      Log.Info((object) string.Format("Scale to:      {0}x{1}", (object) exportVideoSetupData.NewWidth, (object) exportVideoSetupData.NewHeight));
-      Log.Info((object) string.Format("Include Audio: {0}", (object) exportVideoSetupData.WithAudio));
-      Log.Info((object) ("Filename:      " + exportVideoSetupData.ExportFilename));
-      Log.Info((object) "##################################################");
+      exportVideoSetupData.VideoGraphSetupData.DewarpingOptions = Enumerable.FirstOrDefault<DewarpingImageProcessor>(dewarpingProcessors)?.DewarpingOptions ?? new VsDewarping(false, DewarpingType.None, DewarpingOrientation.None);
+      Log.Info("##################################################");
+      Log.Info(string.Format("ExportFormat:  {0}", exportVideoSetupData.ExportFormat));
+      Log.Info(string.Format("Encoder:       {0}({1})", exportVideoSetupData.Encoder, exportVideoSetupData.Encoder.ToDescription()));
+      Log.Info(string.Format("Draw TimeCode: {0}", Enumerable.ToList<DrawTimeCodeImageProcessor>(Enumerable.OfType<DrawTimeCodeImageProcessor>(exportSettings.ImageProcessors)).Any<DrawTimeCodeImageProcessor>()));
+      Log.Info(string.Format("FPS:           {0}", exportVideoSetupData.ExportFps));
+      Log.Info(string.Format("Only I-Frames: {0}", exportVideoSetupData.OnlyIFrames));
+      Log.Info(string.Format("Scale Export:  {0}", exportVideoSetupData.ScaleExport));
+      Log.Info(string.Format("Scale to:      {0}x{1}", exportVideoSetupData.NewWidth, exportVideoSetupData.NewHeight));
+      Log.Info(string.Format("Include Audio: {0}", exportVideoSetupData.WithAudio));
+      Log.Info("Filename:      " + exportVideoSetupData.ExportFilename);
+      Log.Info("##################################################");
       // Running end position of the chained output, measured from the first sequence's start; it
       // grows by each sequence's Duration.
       long offset = exportSettings.ExportSequences[0].Duration;
-      foreach (IExportSequence exportSequence in Enumerable.Skip<IExportSequence>((IEnumerable<IExportSequence>) exportSettings.ExportSequences, 1))
+      foreach (IExportSequence exportSequence in Enumerable.Skip<IExportSequence>(exportSettings.ExportSequences, 1))
       {
         VideoSourceEntity sequenceVideoSourceEntity = EntityHelper.GetVideoSourceEntity(exportSequence.Camera.CameraId, exportSequence.Camera.InstallationId);
         DeviceDefinition videoServerDeviceDefinition = this._deviceDefinitionHelper.GetVideoServerDeviceDefinition(sequenceVideoSourceEntity);
@@ -154,7 +154,7 @@ namespace SolneDor.Media.Adapter.Export
         this.SetPrivacyMask(exportSequence, sequenceVideoSourceEntity, videoSetupData);
         // Appends by building a new array, so earlier entries keep their order and the sequence
         // order of the export is preserved.
-        exportVideoSetupData.VideoGraphSetupData.AdditionalVideoGraphSetupData = Enumerable.ToArray<VideoGraphSetupData>(Enumerable.Concat<VideoGraphSetupData>((IEnumerable<VideoGraphSetupData>) exportVideoSetupData.VideoGraphSetupData.AdditionalVideoGraphSetupData, (IEnumerable<VideoGraphSetupData>) new VideoGraphSetupData[1]
+        exportVideoSetupData.VideoGraphSetupData.AdditionalVideoGraphSetupData = Enumerable.ToArray<VideoGraphSetupData>(Enumerable.Concat<VideoGraphSetupData>(exportVideoSetupData.VideoGraphSetupData.AdditionalVideoGraphSetupData, new VideoGraphSetupData[1]
         {
           videoSetupData
         }));
@@ -165,13 +165,13 @@ namespace SolneDor.Media.Adapter.Export
 
     private void SetPrivacyMask(IExportSequence exportSequence, VideoSourceEntity videoSourceEntity, VideoGraphSetupData videoGraphSetupData)
     {
-      List<PrivacyMaskImageProcessor> privacyMaskProcessors = Enumerable.ToList<PrivacyMaskImageProcessor>(Enumerable.OfType<PrivacyMaskImageProcessor>((IEnumerable) exportSequence.ImageProcessors));
+      List<PrivacyMaskImageProcessor> privacyMaskProcessors = Enumerable.ToList<PrivacyMaskImageProcessor>(Enumerable.OfType<PrivacyMaskImageProcessor>(exportSequence.ImageProcessors));
       // A privacy mask processor on the sequence takes precedence over the camera's own mask; only
       // the first one found is used.
-      if (Enumerable.Any<PrivacyMaskImageProcessor>((IEnumerable<PrivacyMaskImageProcessor>) privacyMaskProcessors))
+      if (Enumerable.Any<PrivacyMaskImageProcessor>(privacyMaskProcessors))
       {
-        videoGraphSetupData.PrivacyMask = Enumerable.First<PrivacyMaskImageProcessor>((IEnumerable<PrivacyMaskImageProcessor>) privacyMaskProcessors).PrivacyMask;
-        videoGraphSetupData.PrivacyApplicator = Enumerable.First<PrivacyMaskImageProcessor>((IEnumerable<PrivacyMaskImageProcessor>) privacyMaskProcessors).PrivacyApplicator;
+        videoGraphSetupData.PrivacyMask = Enumerable.First<PrivacyMaskImageProcessor>(privacyMaskProcessors).PrivacyMask;
+        videoGraphSetupData.PrivacyApplicator = Enumerable.First<PrivacyMaskImageProcessor>(privacyMaskProcessors).PrivacyApplicator;
       }
       else
         videoGraphSetupData.PrivacyMask = this.GetPrivacyMask(videoSourceEntity, exportSequence);
