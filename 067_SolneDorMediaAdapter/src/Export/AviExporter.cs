@@ -74,7 +74,7 @@ namespace SolneDor.Media.Adapter.Export
                 }
             }
 
-            var entityResult = installationFacade.EntityAgent.GetHeavyweightEntitiesAsTree(aviExportSettings.ID, new List<int> { 9932 }, 1, VmsTimeout.Default);
+            var entityResult = installationFacade.EntityAgent.GetHeavyweightEntitiesAsTree(aviExportSettings.ID, new List<int> { (int)EntityType.DigitalPreset }, 1, VmsTimeout.Default);
             if (entityResult.Result != Error.OK)
             {
                 aviExportSettings.OnExportEnded?.Invoke(entityResult.Result.Code);
