@@ -4,7 +4,6 @@ using System.Linq;
 using SolneDor.Base;
 using SolneDor.Base.Helpers;
 using SolneDor.BusinessLogic;
-using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using Lanratra.Export;
 using Lanratra.Export.Avi;
