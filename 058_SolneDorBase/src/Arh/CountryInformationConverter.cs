@@ -31,10 +31,10 @@ public class CountryInformationConverter
         return country?.CountryCode ?? (CountryCode)(-1);
     }
 
-    public CountryCode GetCountryCodeFromArh(int newArhCode)
+    public CountryCode GetCountryCodeFromArh(int arhCode)
     {
         // The last two digits are dropped, for example 4912 -> 49.
-        var countryCode = newArhCode / 100;
+        var countryCode = arhCode / 100;
         var country = _countryInformation.FirstOrDefault(c => c.ArhCode == countryCode);
         return country?.CountryCode ?? (CountryCode)(-1);
     }
