@@ -220,10 +220,10 @@ public class ImportExportProxyImpl : Proxy, IImportExportProxy
 		{
 			return new MethodResult<Tuple<bool, long, long>>(new Error(status));
 		}
-		bool item = returnValue.GetChildAt(1).AsBoolean;
-		long item2 = returnValue.GetChildAt(2).AsInt8;
-		long item3 = returnValue.GetChildAt(3).AsInt8;
-		return new MethodResult<Tuple<bool, long, long>>(Error.OK, new Tuple<bool, long, long>(item, item2, item3));
+		bool inProgress = returnValue.GetChildAt(1).AsBoolean;
+		long processedTimeStamp = returnValue.GetChildAt(2).AsInt8;
+		long bytesProcessed = returnValue.GetChildAt(3).AsInt8;
+		return new MethodResult<Tuple<bool, long, long>>(Error.OK, new Tuple<bool, long, long>(inProgress, processedTimeStamp, bytesProcessed));
 	}
 
 	private static bool ValidateMethodResultNominal(int errorCode)
