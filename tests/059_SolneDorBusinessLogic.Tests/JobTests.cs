@@ -182,7 +182,7 @@ namespace SolneDor.BusinessLogic.Tests
                 {
                     server.AddFrame(41, 1000 + number * 40, FrameType.CONTENTV7_JPEG, new[] { (byte)number, (byte)number });
                 }
-                // The device definitions are data, as in the first commit's tests (nothing loads them
+                // The device definitions are data, as in the part's tests under src (nothing loads them
                 // at login), and the client is set to stream over TCP.
                 Definitions.InitDefinitions(new Dictionary<EntityType, DeviceDefinition> { [EntityType.VideoServer] = new DeviceDefinition { Type = EntityType.VideoServer } },
                                             new Dictionary<EntityType, VideoCameraDefinition>());

@@ -7,7 +7,7 @@ namespace SolneDor.BusinessLogic.Camera
     /// <summary>
     /// Frames kept in timestamp order; GetNextFrame hands out the first frame after a timestamp
     /// and can take it out. A miss is reported as a frame whose result carries code -33513, the
-    /// value the first commit's test checks.
+    /// value MediaFrameCacheTests checks.
     /// </summary>
     public class MediaFrameCache
     {
