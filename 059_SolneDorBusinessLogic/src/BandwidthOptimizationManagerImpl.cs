@@ -47,7 +47,7 @@ public class BandwidthOptimizationManagerImpl : IBandwidthOptimizationManager
 	{
 		// Entity 112 holds the video classifications; a change there or to the licence reloads the
 		// list.
-		if (heavyweightEvent.Type == EventType.HWEntityChanged && (long)heavyweightEvent.SourceID == 112L)
+		if (heavyweightEvent.Type == EventType.HWEntityChanged && heavyweightEvent.SourceID == (long)EntityID.VideoClassifications)
 		{
 			AddArchiveBandwidthOptimizations();
 		}
@@ -101,11 +101,11 @@ public class BandwidthOptimizationManagerImpl : IBandwidthOptimizationManager
 			DeactivateOptimization();
 			return;
 		}
-		Guid[] array = _connectedInstallationIds.ToArray();
-		foreach (Guid installationId in array)
+		Guid[] connectedIds = _connectedInstallationIds.ToArray();
+		foreach (Guid installationId in connectedIds)
 		{
 			InstallationFacade installation = instance.GetInstallation(installationId);
-			var ret = installation?.EntityAgent?.GetHeavyweightEntityByID<HeavyweightEntities.VideoClassifications>(112L);
+			var ret = installation?.EntityAgent?.GetHeavyweightEntityByID<HeavyweightEntities.VideoClassifications>((long)EntityID.VideoClassifications);
 			// Any failing installation deactivates optimization, but the loop goes on and the
 			// event still fires afterwards.
 			if (!ret.IsOK())
@@ -228,17 +228,17 @@ public class BandwidthOptimizationManagerImpl : IBandwidthOptimizationManager
 		if (guid != Guid.Empty)
 		{
 			InstallationSettings installationSettings = ConfigurationManager.Conf.GetInstallationSettings(guid);
-			long? num;
+			long? lastOptimizationId;
 			if (opt == null)
 			{
-				num = null;
+				lastOptimizationId = null;
 			}
 			else
 			{
-				num = opt.ID;
+				lastOptimizationId = opt.ID;
 			}
 
-			installationSettings.LastArchiveBandwidthOptimization = num;
+			installationSettings.LastArchiveBandwidthOptimization = lastOptimizationId;
 		}
 	}
 
