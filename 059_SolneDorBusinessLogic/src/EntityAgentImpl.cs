@@ -221,7 +221,7 @@ namespace SolneDor.BusinessLogic
         public EntityType GetType(long id)
         {
             var entity = GetLightweightEntity(id);
-            return entity != null ? entity.Type : (EntityType)(-1L);
+            return entity != null ? entity.Type : EntityType.Unknown;
         }
 
         public EntityType GetEntityTypeOfEventSource(long eventSourceID)

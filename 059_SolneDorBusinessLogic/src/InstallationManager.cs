@@ -810,8 +810,8 @@ namespace SolneDor.BusinessLogic
 
         public static EntityType GetEntityTypeOfEventSource(HeavyweightEvent evt)
         {
-            // -1 is returned when the installation or the source entity is unknown.
-            var res = (EntityType)(-1L);
+            // Unknown is returned when the installation or the source entity is unknown.
+            var res = EntityType.Unknown;
             var installation = GetInstance().GetInstallation(evt.InstallationID);
             if (installation == null)
                 return res;

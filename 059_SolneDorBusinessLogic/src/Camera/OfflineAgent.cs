@@ -160,7 +160,7 @@ namespace SolneDor.BusinessLogic.Camera
         public Error Init(StreamMode streamType)
         {
             if (streamType == StreamMode.Substream)
-                return new Error((ErrorCode)(-33017));
+                return new Error(ErrorCode.NotSupported);
 
             return Error.OK;
         }
@@ -859,12 +859,12 @@ namespace SolneDor.BusinessLogic.Camera
 
         public Base.Error TriggerRecordOnMotion()
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Base.Error TriggerRecordOnMotionEnd()
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         /// <summary>
@@ -881,7 +881,7 @@ namespace SolneDor.BusinessLogic.Camera
         /// <returns>not supporterd</returns>
         public MediaRequestResult Start()
         {
-            return new MediaRequestResult(new Error((ErrorCode)(-33017)), 1);
+            return new MediaRequestResult(new Error(ErrorCode.NotSupported), 1);
         }
 
         /// <summary>
@@ -907,12 +907,12 @@ namespace SolneDor.BusinessLogic.Camera
 
         public Error StopAllControlCommands(Action<Error> camStopControlCallback)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error StopAllControlCommandsBlocking(Action<Error> camStopControlCallback)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         /// <summary>
@@ -920,87 +920,87 @@ namespace SolneDor.BusinessLogic.Camera
         /// </summary>
         public Error SetCenterPTZ(int centerX, int centerY)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error SetAbsolutePanTilt(float pan, float tilt)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error SetAbsoluteZoom(float zoom)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error SetRelativePanTilt(float pan, float tilt)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error SetRelativeZoom(float zoom)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error SetAbsoluteIris(float step)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error SetRelativeIris(float step)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error SetContinuousIris(float speed)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error SetAutoIris(bool active)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error SetAbsoluteFocus(float step)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error SetRelativeFocus(float step)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error SetContinuousFocus(float speed)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error SetAutoFocus(bool active)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error SetZeroLux(bool active)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error SetAutoZeroLux(bool active)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error SetAlarmMode(bool alarm)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error SetSelectedMode(bool selected)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         /// <summary>
@@ -1010,12 +1010,12 @@ namespace SolneDor.BusinessLogic.Camera
         /// <returns></returns>
         public Error GetJpegSnapshot(Action<JpegSnapshot> camCallback)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error GetJpegSnapshot(Action<JpegSnapshot> camCallback, int width, int height)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         /// <summary>
@@ -1025,7 +1025,7 @@ namespace SolneDor.BusinessLogic.Camera
         /// <param name="entityToExclude">The entity which is used for edit - the entity will be ignored.</param>
         public Error IsPresetNameValid(string presetName, LightweightEntity entityToExclude = null)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public List<CameraPreset> GetExistingPresetsFromCamera()
@@ -1046,42 +1046,42 @@ namespace SolneDor.BusinessLogic.Camera
 
         public Error AddPresetPositionAndEntity(string presetName, bool isUserDefined)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error RemovePresetPosition(LightweightEntity presetEntity)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error ChangePresetPositionAndEntity(long entityID, string newName, bool isUserDefined)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error AddHomePosition(Action<Error, byte[]> camCallback)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error SetHomePosition()
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error SetPresetPosition(string presetName)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error StartMotionDetectionConfiguration(Action<Error> camCallback, byte[] configData)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         public Error StopMotionDetectionConfiguration(Action<Error> camCallback)
         {
-            return new Error((ErrorCode)(-33017));
+            return new Error(ErrorCode.NotSupported);
         }
 
         #region PTZLock

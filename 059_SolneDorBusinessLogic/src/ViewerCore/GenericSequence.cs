@@ -17,7 +17,7 @@ namespace SolneDor.BusinessLogic.ViewerCore
     /// </summary>
     public class GenericSequence : ISequence
     {
-        private const ErrorCode NOT_SUPPORTED_CODE = unchecked((ErrorCode)(-33017));
+        private const ErrorCode NOT_SUPPORTED_CODE = ErrorCode.NotSupported;
 
         private readonly ImportWrapper _wrapper;
         private VideoSourceEntity _exportedEntity;

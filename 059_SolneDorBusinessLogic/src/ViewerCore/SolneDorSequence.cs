@@ -35,7 +35,7 @@ namespace SolneDor.BusinessLogic.ViewerCore
         private const long MOBOTIX_TYPE_START = 200200;
         private const long MOBOTIX_TYPE_END = 200300;
         private const long RANGE_TOLERANCE = 2000;
-        private const ErrorCode NOT_SUPPORTED_CODE = unchecked((ErrorCode)(-33017));
+        private const ErrorCode NOT_SUPPORTED_CODE = ErrorCode.NotSupported;
 
         private Tile[] _tiles;
         private readonly object _openTileSync = new object();
