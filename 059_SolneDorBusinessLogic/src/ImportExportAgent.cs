@@ -193,10 +193,10 @@ namespace SolneDor.BusinessLogic
                 return new MethodResult<List<AutomaticExportError>>(new Error(ErrorCode.FailedToCreateProxy), new List<AutomaticExportError>());
             }
 
-            var entities = Proxy.GetAutomaticExportErrors(timeout);
-            if (entities.Result == Error.OK)
+            var exportErrors = Proxy.GetAutomaticExportErrors(timeout);
+            if (exportErrors.Result == Error.OK)
             {
-                foreach (AutomaticExportError automaticExportError in entities.ReturnValue)
+                foreach (AutomaticExportError automaticExportError in exportErrors.ReturnValue)
                 {
                     automaticExportError.InstallationID = _installationID;
                     // Stamps each error with its origin so callers can later route retry or
@@ -204,7 +204,7 @@ namespace SolneDor.BusinessLogic
                     automaticExportError.DeviceManagerID = _recorderId;
                 }
             }
-            return entities;
+            return exportErrors;
         }
 
         public Error RetryAutomaticExportError(AutomaticExportError automaticExportError, VmsTimeout timeout)
@@ -214,8 +214,7 @@ namespace SolneDor.BusinessLogic
                 return new Error(ErrorCode.FailedToCreateProxy);
             }
 
-            var entities = Proxy.RetryAutomaticExportError(automaticExportError, timeout);
-            return entities;
+            return Proxy.RetryAutomaticExportError(automaticExportError, timeout);
         }
 
         public Error DiscardAutomaticExportError(AutomaticExportError automaticExportError, VmsTimeout timeout)
@@ -225,8 +224,7 @@ namespace SolneDor.BusinessLogic
                 return new Error(ErrorCode.FailedToCreateProxy);
             }
 
-            var entities = Proxy.DiscardAutomaticExportError(automaticExportError, timeout);
-            return entities;
+            return Proxy.DiscardAutomaticExportError(automaticExportError, timeout);
         }
 
         /// <summary>
@@ -316,8 +314,7 @@ namespace SolneDor.BusinessLogic
                 return new Error(ErrorCode.FailedToCreateProxy);
             }
 
-            var entities = Proxy.ManualExportPreparationCancel(timeout);
-            return entities;
+            return Proxy.ManualExportPreparationCancel(timeout);
         }
 
         public Error ManualExportDownloadCancel(long sequence, VmsTimeout timeout)
@@ -327,8 +324,7 @@ namespace SolneDor.BusinessLogic
                 return new Error(ErrorCode.FailedToCreateProxy);
             }
 
-            var entities = Proxy.ManualExportDownloadCancel(sequence, timeout);
-            return entities;
+            return Proxy.ManualExportDownloadCancel(sequence, timeout);
         }
 
         public MethodResult<List<ArchiveVideoSourceInfo>> GetImportInfo(string path, string pass, VmsTimeout timeout)

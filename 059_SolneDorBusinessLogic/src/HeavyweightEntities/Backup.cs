@@ -83,8 +83,7 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
                     XmlText[] xmlTexts = FrequencyProperty as XmlText[];
                     if (xmlTexts != null && xmlTexts.Length == 1)
                     {
-                        int v2 = int.Parse(xmlTexts[0].Value.Trim());
-                        return v2;
+                        return int.Parse(xmlTexts[0].Value.Trim());
                     }
                 }
                 catch (Exception e)
