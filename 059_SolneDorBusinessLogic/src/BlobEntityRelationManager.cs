@@ -245,7 +245,7 @@ namespace SolneDor.BusinessLogic
 				return null;
 			}
 			// The relation is fetched as the heavyweight entity with the fixed ID 1059.
-			var getResult = entityAgent.GetHeavyweightEntityByID<BlobEntityRelation>(1059L);
+			var getResult = entityAgent.GetHeavyweightEntityByID<BlobEntityRelation>((long)EntityID.BlobEntityRelation);
 			if (getResult.Result != Error.OK)
 			{
 				return null;

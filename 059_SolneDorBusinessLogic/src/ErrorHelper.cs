@@ -33,7 +33,7 @@ namespace SolneDor.BusinessLogic
             IInstallationFacade installation = InstallationManager.GetInstance().GetInstallation(installationId);
             // Entity 4 is read as the event manager; a non-OK result or a blank prefix keeps the
             // default source name.
-            MethodResult<EventManager> eventManager = ((IEntityRepository)installation.EntityAgent).GetHeavyweightEntityByID<EventManager>(4);
+            MethodResult<EventManager> eventManager = ((IEntityRepository)installation.EntityAgent).GetHeavyweightEntityByID<EventManager>((long)EntityID.EventMgr);
             if (eventManager.Result == Error.OK && !string.IsNullOrWhiteSpace(eventManager.ReturnValue.NotificationPrefix))
             {
                 prefix = eventManager.ReturnValue.NotificationPrefix;
@@ -77,7 +77,7 @@ namespace SolneDor.BusinessLogic
             {
                 var prefix = "Cayuga";
 
-                MethodResult<EventManager> eventManager = ((IEntityRepository)installation.EntityAgent).GetHeavyweightEntityByID<EventManager>(4);
+                MethodResult<EventManager> eventManager = ((IEntityRepository)installation.EntityAgent).GetHeavyweightEntityByID<EventManager>((long)EntityID.EventMgr);
                 if (eventManager.Result == Error.OK && !string.IsNullOrWhiteSpace(eventManager.ReturnValue.NotificationPrefix))
                 {
                     prefix = eventManager.ReturnValue.NotificationPrefix;

@@ -835,7 +835,7 @@ namespace SolneDor.BusinessLogic
             }
 
             //Some older installations might not have this entity
-            MethodResult<CustomMediaInfo> methodResult = installationFacade.EntityAgent.GetHeavyweightEntityByID<CustomMediaInfo>(1067);
+            MethodResult<CustomMediaInfo> methodResult = installationFacade.EntityAgent.GetHeavyweightEntityByID<CustomMediaInfo>((long)EntityID.CustomMediaInfo);
             // If the custom media entity cannot be read, or it has no image list, every custom ID
             // is treated as invalid and replaced by the default.
             if (methodResult.Result != Error.OK)

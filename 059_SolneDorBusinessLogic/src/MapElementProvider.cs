@@ -73,7 +73,7 @@ namespace SolneDor.BusinessLogic
         {
             // This ID must match the one checked in EventAgentOnHeavyweightEventReceived, or
             // changes made elsewhere never trigger a reload.
-            _advancedMapElementList = _entityRepository.GetHeavyweightEntityByID<AdvancedMapElementList>(1069L)
+            _advancedMapElementList = _entityRepository.GetHeavyweightEntityByID<AdvancedMapElementList>((long)EntityID.AdvancedMapElementList)
                 .ReturnValue;
 
             // Pruning changes only the in-memory list. The stored list keeps the dropped entries
@@ -116,10 +116,10 @@ namespace SolneDor.BusinessLogic
         /// <summary>
         /// Handles the HeavyweightEventReceived event of the _eventAgent control.
         /// </summary>
-        /// <param name="obj">The obj.</param>
-        private void EventAgentOnHeavyweightEventReceived(HeavyweightEvent obj)
+        /// <param name="heavyweightEvent">The received event.</param>
+        private void EventAgentOnHeavyweightEventReceived(HeavyweightEvent heavyweightEvent)
         {
-            if (obj.SourceID == 1069L)
+            if (heavyweightEvent.SourceID == (long)EntityID.AdvancedMapElementList)
             {
                 // Reload before raising Changed so listeners already read the new list.
                 LoadEntity();

@@ -239,7 +239,7 @@ namespace SolneDor.BusinessLogic
                 return searchEntity;
 
             // Fall back to unclassified Core
-            return this._installation.EntityAgent.GetLightweightEntity(2L);
+            return this._installation.EntityAgent.GetLightweightEntity((long)EntityID.CoreService);
         }
 
         /// <summary>

@@ -49,9 +49,9 @@ namespace SolneDor.BusinessLogic
             _eventAgent.HeavyweightEventReceived += OnHeavyweightEventReceived;
         }
 
-        private void OnHeavyweightEventReceived(HeavyweightEvent obj)
+        private void OnHeavyweightEventReceived(HeavyweightEvent heavyweightEvent)
         {
-            if (obj is HeavyweightEvents.EntityRestrictingChanged)
+            if (heavyweightEvent is HeavyweightEvents.EntityRestrictingChanged)
             {
                 EntityRestrictingChanged?.Invoke();
             }

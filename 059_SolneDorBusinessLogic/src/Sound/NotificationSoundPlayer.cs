@@ -117,7 +117,7 @@ namespace SolneDor.BusinessLogic.Sound
             IInstallationFacade innerInstallationFacade = installationFacade;
             if (innerInstallationFacade == null) throw new ArgumentException("installationFacade must not be null");
 
-            MethodResult<CustomMediaInfo> customMediaInfoResult = innerInstallationFacade.EntityAgent.GetHeavyweightEntityByID<CustomMediaInfo>(1067);
+            MethodResult<CustomMediaInfo> customMediaInfoResult = innerInstallationFacade.EntityAgent.GetHeavyweightEntityByID<CustomMediaInfo>((long)EntityID.CustomMediaInfo);
 
             if (customMediaInfoResult.Result != Error.OK || customMediaInfoResult.ReturnValue == null ||
                 customMediaInfoResult.ReturnValue.Sounds.Find(item => item.BlobID == blobId) == null)
