@@ -70,7 +70,7 @@ namespace SolneDor.BusinessLogic
       }
 
       Log.Warn("CreateEvent", " Unknown type : " + type);
-      return new HeavyweightEvent(default(EventType)) { InstallationID = alarm.InstallationID };
+      return new HeavyweightEvent(EventType.Unknown) { InstallationID = alarm.InstallationID };
     }
 
     private long GetUserID(Guid installationID)

@@ -14,12 +14,12 @@ namespace SolneDor.BusinessLogic.HeavyweightEvents
     {
       get
       {
-        // Unknown values read back as the enum default instead of an undefined enum value.
+        // Unknown values read back as EventType.Unknown instead of an undefined enum value.
         if (Enum.IsDefined(typeof(Base.EventType), DeletedEventTypeAsLong))
         {
           return (Base.EventType)DeletedEventTypeAsLong;
         }
-        return default(EventType);
+        return EventType.Unknown;
       }
       set { DeletedEventTypeAsLong = (long)value; }
     }
