@@ -189,7 +189,7 @@ namespace SolneDor.BusinessLogic.VideoWall
         {
             // Stays -1 when the layer or the screen module is null, so that path returns -1 after
             // logging a warning.
-            ErrorCode myErrorCode = (ErrorCode)(-1);
+            ErrorCode myErrorCode = ErrorCode.Unknown;
             if (layerEntity != null && _myVideowallScreenModule != null)
             {
                 try
@@ -218,7 +218,7 @@ namespace SolneDor.BusinessLogic.VideoWall
                 catch (Exception ex)
                 {
                     Log.Error(nameof(SendLayerToVideowall), " Exception occured: " + ex.Message);
-                    return (ErrorCode)(-1);
+                    return ErrorCode.Unknown;
                 }
             }
             else
