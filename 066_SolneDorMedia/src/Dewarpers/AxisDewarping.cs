@@ -180,11 +180,11 @@ namespace SolneDor.Media.Dewarpers
                 int* pOutheight = &outheightLocal;
                 int* pOutpitch = &outpitchLocal;
 
-                var result2 = _onSSIDewarping.DewarpFrame(_inputPtr.ToPointer(), 4,
+                var dewarpResult = _onSSIDewarping.DewarpFrame(_inputPtr.ToPointer(), 4,
                             _warpedSample.Width, _warpedSample.Height, inputpitchLocal, _outputPtr.ToPointer(),
                             pOutwidth, pOutheight, pOutpitch);
 
-                if (result2 >= 0)
+                if (dewarpResult >= 0)
                 {
                     // The RGB output frame is only reallocated when the plugin reports a new size,
                     // e.g. 640x480 needs 921,600 bytes.
@@ -210,7 +210,7 @@ namespace SolneDor.Media.Dewarpers
                 else
                 {
                     Log.Error("DoDewarping",
-                              " Error Dewarping Frame for " + this + " result: " + result2);
+                              " Error Dewarping Frame for " + this + " result: " + dewarpResult);
                     _dewarpedSample.Result = new Error(ErrorCode.DewarpingSsiPluginDewarpFailed);
                     // The error is set on the old sample and then replaced by a copy of the input,
                     // so the caller gets the unwarped frame.
