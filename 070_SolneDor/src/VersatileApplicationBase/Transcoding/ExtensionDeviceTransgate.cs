@@ -459,8 +459,7 @@ namespace SolneDor.VersatileApplicationBase.Transcoding
 						var mediaFrame = new MediaFrame(frame.FrameData, frame.StartTimestamp, (FrameType)frame.MediaType, Error.OK) { Continue = true };
 						if (mediaFrame.IsVideoFrame)
 						{
-							var result2 = SolneDor.Media.MediaFrameParser.ParseMediaFrameHeader(ref mediaFrame, "");
-							if (result2)
+							if (SolneDor.Media.MediaFrameParser.ParseMediaFrameHeader(ref mediaFrame, ""))
 							{
 								lastFrameTimestamp = mediaFrame.TimeStamp;
 								_transcodingRenderFacade.OnNewMediaFrame(mediaFrame);
