@@ -1019,8 +1019,7 @@ namespace SolneDor.Media
 
         private Int64 NptTimeToArchiveTime(float nptTimestamp)
         {
-            Int64 timeStamp = ((Int64)(nptTimestamp * 1000)) + _archiveStartTimestamp;
-            return timeStamp;
+            return ((Int64)(nptTimestamp * 1000)) + _archiveStartTimestamp;
         }
 
         int ISampleGrabberCB.BufferCB(double sampleTime, IntPtr buffer, int bufferLen)

@@ -28,8 +28,7 @@ namespace SolneDor.Media.ImageProcessor
         public Padding GetPaddingForFrame(IUniqueSequence currentExportSequence, int width, int height, DateTime frameTime)
         {
             // No padding is added for any frame.
-            Padding regionPadding = new Padding();
-            return regionPadding;
+            return new Padding();
         }
         
         public void ProcessImage(IUniqueSequence currentExportSequence, ref byte[] tempSample, int length, int width, int height, int videoStride, DateTime frameTime)
