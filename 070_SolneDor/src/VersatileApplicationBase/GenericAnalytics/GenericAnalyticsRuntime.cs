@@ -96,8 +96,7 @@ namespace SolneDor.VersatileApplicationBase.GenericAnalytics
         #region Overrides
         protected override HeavyweightEntity CreateEntity()
         {
-            RuntimeVcaApi runtime = new RuntimeVcaApi {PluginPath = PluginPath};
-            return runtime;
+            return new RuntimeVcaApi {PluginPath = PluginPath};
         }
 
         /// <summary>

@@ -145,8 +145,7 @@ public class HttpContextHandler : IHttpContextHandler
         response.ContentLength64 = buffer.Length;
         response.OutputStream.Write(buffer, 0, buffer.Length);
         
-        var statusMessageIsNullOrEmpty = statusMessage.IsNullOrEmpty();
-        if (statusMessageIsNullOrEmpty)
+        if (statusMessage.IsNullOrEmpty())
         {
             statusMessage = $"Unknown request from body worn controller with status code: {statusCode}";
         }

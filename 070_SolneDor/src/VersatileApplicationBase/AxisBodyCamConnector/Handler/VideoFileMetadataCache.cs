@@ -59,8 +59,7 @@ namespace SolneDor.VersatileApplicationBase.AxisBodyCamConnector.Handler
     internal Metadata.VideoFileMetadata GetValueOrDefaultAndRemove(string key)
     {
       Metadata.VideoFileMetadata result;
-      var found = _metadataCache.TryGetValue(key, out result);
-      if (found)
+      if (_metadataCache.TryGetValue(key, out result))
       {
         _metadataCache.Remove(key);
       }
