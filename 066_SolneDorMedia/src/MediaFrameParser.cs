@@ -222,7 +222,7 @@ namespace SolneDor.Media
 			}
 
 			Byte[] byteArray = newMediaFrame.FrameData as Byte[];
-			int imageArrayLength = (int)byteArray.Length;
+			int imageArrayLength = byteArray.Length;
 
 			int arrayOffset = 0;
 			int offset = 0;
@@ -414,7 +414,7 @@ namespace SolneDor.Media
 			// A frame without the stream header is taken to be a raw JPEG. Width and height
 			// default to 640x480 but are reset to 0 inside GetSizeFromJPEG.
 			Byte[] imageArray = newMediaFrame.FrameData as Byte[];
-			int imageArrayLength = (int)imageArray.Length;
+			int imageArrayLength = imageArray.Length;
 
 			newMediaFrame.MediaCodec = MediaCodec.MJPEG;
 			Int16 width = 640;
