@@ -362,7 +362,7 @@ namespace SolneDor.GatewayService
         {
             try
             {
-                var camsResult = _entityAgent.GetHeavyweightEntitiesByType<VideoSourceEntity>((EntityType)219500L); //We want the (dummy) entity VideoSourceEntity for user given streams. Not the actual type "3" VideoSource.
+                var camsResult = _entityAgent.GetHeavyweightEntitiesByType<VideoSourceEntity>(EntityType.VideoSource_Mobile_Cam); //We want the (dummy) entity VideoSourceEntity for user given streams. Not the actual type "3" VideoSource.
                 VideoSourceEntity providedVideoCam = null;
                 if (camsResult != null && camsResult.Result == Error.OK && camsResult.ReturnValue.Count > 0)
                 {

@@ -1113,7 +1113,7 @@ namespace SolneDor.VersatileApplicationBase.DigitalBarriers
                                 $"Rule with name {internalRule.RuleName} added to channel with name {AnalyticsServer3DDevice.Name} and ID {AnalyticsServer3DDevice.ID}.");
 
                             var trigger = new TriggerEntity(internalRule.TriggerID, internalRule.RuleName,
-                                (EntityType) 9861,
+                                EntityType.TriggerVAAlert,
                                 3004);
 
                             Error triggerSaveResult = EntityAgent.AddEntityWithoutPhysicalParent(trigger, AnalyticsServer3DDevice.ID, -1);
