@@ -38,10 +38,10 @@ namespace SolneDor.VersatileApplicationBase.AVExport
                 {
                     data = FileUtils.ReadFile(filename);
                 }
-                catch (Exception e2)
+                catch (Exception retryError)
                 {
                     Log.Error("Load", "Still cannot read file " + filename + ", giving up");
-                    Log.Error("Load", e2.GetType().Name + ": " + e2.Message);
+                    Log.Error("Load", retryError.GetType().Name + ": " + retryError.Message);
                     return null;
                 }
             }
