@@ -231,7 +231,7 @@ namespace SolneDor.GatewayService
                 }
 
 
-                //BUG 16324: Do not allow tanscoding of an archive if no archive exists.
+                //Do not allow tanscoding of an archive if no archive exists.
                 //Needed to prevent "sclice lost" messages causing server traffic on the NVR.
                 if (!GatewayServiceLogic.CheckIfArchiveExists(videoCamera, timestamp, context.Token))
                 {
@@ -323,7 +323,7 @@ namespace SolneDor.GatewayService
                     return new RTSPObject((ErrorCode)MessageTable.RIGHTS_NOT_ALLOWED.Number, context.Culture);
                 }
 
-                //BUG 16324: Do not allow tanscoding of an archive if no archive exists.
+                //Do not allow tanscoding of an archive if no archive exists.
                 //Needed to prevent "sclice lost" messages causing server traffic on the NVR.
                 if (!GatewayServiceLogic.CheckIfArchiveExists(videoCamera, timestamp, context.Token))
                 {
