@@ -104,19 +104,17 @@ namespace SolneDor.Controls
         private Point CheckCanvasBorder(Point p, Image element)
         {
             Point result;
-            if (p.X + element.Width < (double)_canvas1.ActualWidth && p.Y + element.Width < (double)_canvas1.ActualHeight)
+            if (p.X + element.Width < _canvas1.ActualWidth && p.Y + element.Width < _canvas1.ActualHeight)
             {
                 result = p;
             }
             else
             {
-                double num = 0.0;
-                double num2 = 0.0;
                 // Example: canvas width 500, element width 60, X 470 gives 470 - (530 - 500) =
                 // 440.
-                num = ((!(p.X + element.Width > (double)_canvas1.ActualWidth - element.Width)) ? p.X : (p.X - (p.X + element.Width - (double)_canvas1.ActualWidth)));
-                num2 = ((!(p.Y + element.Width > (double)_canvas1.ActualHeight - element.Width)) ? p.Y : (p.Y - (p.Y + element.Width - (double)_canvas1.ActualHeight)));
-                result = new Point(num, num2);
+                double x = ((!(p.X + element.Width > _canvas1.ActualWidth - element.Width)) ? p.X : (p.X - (p.X + element.Width - _canvas1.ActualWidth)));
+                double y = ((!(p.Y + element.Width > _canvas1.ActualHeight - element.Width)) ? p.Y : (p.Y - (p.Y + element.Width - _canvas1.ActualHeight)));
+                result = new Point(x, y);
             }
             return result;
         }
@@ -188,12 +186,12 @@ namespace SolneDor.Controls
                 // Keeps the view model's canvas reference pointing at the canvas being edited.
                 complexScenarioDropViewModel.CanvasCopy = _canvas1;
             }
-            List<Image> list = new List<Image>();
+            List<Image> canvasImages = new List<Image>();
             foreach (object child in _canvas1.Children)
             {
                 if (child.GetType() == typeof(Image))
                 {
-                    list.Add(child as Image);
+                    canvasImages.Add(child as Image);
                 }
             }
             Point p = e.GetPosition(_canvas1);
@@ -205,44 +203,44 @@ namespace SolneDor.Controls
             }
             // Set when the dragged image is already on the canvas, which separates a move from a
             // new element dragged in from a palette.
-            bool flag = false;
-            foreach (Image item in list)
+            bool isOnCanvas = false;
+            foreach (Image item in canvasImages)
             {
                 double left = Canvas.GetLeft(item);
                 double top = Canvas.GetTop(item);
                 double bottom = Canvas.GetBottom(item);
-                bool flag2 = p.X >= left;
-                bool flag3 = p.X <= left + item.ActualWidth;
+                bool rightOfLeftEdge = p.X >= left;
+                bool leftOfRightEdge = p.X <= left + item.ActualWidth;
                 // Images positioned by Bottom rather than Top have NaN Top, so their vertical
                 // bounds are measured from the canvas bottom.
                 if (!double.IsNaN(top))
                 {
-                    bool flag4 = p.Y >= top;
-                    bool flag5 = p.Y <= top + item.ActualHeight;
-                    if (flag2 && flag3 && flag4 && flag5)
+                    bool belowTopEdge = p.Y >= top;
+                    bool aboveBottomEdge = p.Y <= top + item.ActualHeight;
+                    if (rightOfLeftEdge && leftOfRightEdge && belowTopEdge && aboveBottomEdge)
                     {
                         image = item;
                     }
                 }
                 else
                 {
-                    bool flag6 = p.Y <= _canvas1.ActualHeight - bottom;
-                    bool flag7 = p.Y >= _canvas1.ActualHeight - (bottom + item.ActualHeight);
-                    if (flag2 && flag3 && flag6 && flag7)
+                    bool aboveBottomEdge = p.Y <= _canvas1.ActualHeight - bottom;
+                    bool belowTopEdge = p.Y >= _canvas1.ActualHeight - (bottom + item.ActualHeight);
+                    if (rightOfLeftEdge && leftOfRightEdge && aboveBottomEdge && belowTopEdge)
                     {
                         image = item;
                     }
                 }
                 if (dragedElement == item)
                 {
-                    flag = true;
+                    isOnCanvas = true;
                 }
             }
             DragScenarioViewModel dragData = dragedElement.DataContext as DragScenarioViewModel;
             // Dropping onto one's own direct child counts as dropping on empty space.
-            foreach (Tuple<Image, Line> child2 in dragData.Children)
+            foreach (Tuple<Image, Line> child in dragData.Children)
             {
-                if (child2.Item1 == image)
+                if (child.Item1 == image)
                 {
                     image = null;
                 }
@@ -256,18 +254,18 @@ namespace SolneDor.Controls
             {
                 // Elements coming from a palette are not on the canvas, so there is nothing to
                 // delete.
-                if (flag)
+                if (isOnCanvas)
                 {
                     DeleteChildren(dragData);
                     _canvas1.Children.Remove(dragedElement);
                     if (dragData.Parent != null)
                     {
-                        DragScenarioViewModel dragScenarioViewModel = dragData.Parent.DataContext as DragScenarioViewModel;
+                        DragScenarioViewModel parentData = dragData.Parent.DataContext as DragScenarioViewModel;
                         // The parent shrinks and re-lays out its remaining children before the
                         // link is cleared.
-                        dragScenarioViewModel.ReduceHeight(dragedElement);
-                        dragScenarioViewModel.Children.Remove(new Tuple<Image, Line>(dragedElement, dragData.ParentLine));
-                        dragScenarioViewModel.SetNewPosition(dragData.Parent);
+                        parentData.ReduceHeight(dragedElement);
+                        parentData.Children.Remove(new Tuple<Image, Line>(dragedElement, dragData.ParentLine));
+                        parentData.SetNewPosition(dragData.Parent);
                         dragData.Parent = null;
                         _canvas1.Children.Remove(dragData.ParentLine);
                         dragData.ParentLine = null;
@@ -283,26 +281,26 @@ namespace SolneDor.Controls
                 // Dropped on empty space: place the element within the canvas and center its label
                 // on it.
                 Point point = CheckCanvasBorder(e.GetPosition(_canvas1), dragedElement);
-                DragScenarioViewModel dragScenarioViewModel2 = dragedElement.DataContext as DragScenarioViewModel;
-                if (dragScenarioViewModel2.Label != null)
+                DragScenarioViewModel droppedData = dragedElement.DataContext as DragScenarioViewModel;
+                if (droppedData.Label != null)
                 {
-                    double value = (dragedElement.Width - dragScenarioViewModel2.Label.Width) / 2.0;
-                    double value2 = (dragedElement.Height - dragScenarioViewModel2.Label.Height) / 2.0;
-                    Canvas.SetTop(dragScenarioViewModel2.Label, point.Y + value2);
-                    Canvas.SetLeft(dragScenarioViewModel2.Label, point.X + value);
+                    double labelOffsetX = (dragedElement.Width - droppedData.Label.Width) / 2.0;
+                    double labelOffsetY = (dragedElement.Height - droppedData.Label.Height) / 2.0;
+                    Canvas.SetTop(droppedData.Label, point.Y + labelOffsetY);
+                    Canvas.SetLeft(droppedData.Label, point.X + labelOffsetX);
                 }
                 Canvas.SetTop(dragedElement, point.Y);
                 Canvas.SetLeft(dragedElement, point.X);
-                if (!flag)
+                if (!isOnCanvas)
                 {
                     // Adding an element that already has a visual parent throws; that exception is
                     // swallowed.
                     try
                     {
                         _canvas1.Children.Add(dragedElement);
-                        if (dragScenarioViewModel2.Label != null)
+                        if (droppedData.Label != null)
                         {
-                            _canvas1.Children.Add(dragScenarioViewModel2.Label);
+                            _canvas1.Children.Add(droppedData.Label);
                         }
                     }
                     catch (Exception)
@@ -311,77 +309,77 @@ namespace SolneDor.Controls
                 }
                 // Both branches clear the parent link and remove the line returned by
                 // CheckParents; operators (no Channel) also re-lay out their subtree first.
-                if (dragScenarioViewModel2.Channel == null)
+                if (droppedData.Channel == null)
                 {
-                    dragScenarioViewModel2.SetNewPosition(dragedElement);
-                    dragScenarioViewModel2.HasParent = false;
-                    Line line3 = dragScenarioViewModel2.CheckParents(dragedElement);
-                    if (line3 != null)
+                    droppedData.SetNewPosition(dragedElement);
+                    droppedData.HasParent = false;
+                    Line parentLine = droppedData.CheckParents(dragedElement);
+                    if (parentLine != null)
                     {
-                        _canvas1.Children.Remove(line3);
+                        _canvas1.Children.Remove(parentLine);
                     }
                 }
-                else if (dragScenarioViewModel2.Channel != null)
+                else if (droppedData.Channel != null)
                 {
-                    dragScenarioViewModel2.HasParent = false;
-                    Line line4 = dragScenarioViewModel2.CheckParents(dragedElement);
-                    if (line4 != null)
+                    droppedData.HasParent = false;
+                    Line parentLine = droppedData.CheckParents(dragedElement);
+                    if (parentLine != null)
                     {
-                        _canvas1.Children.Remove(line4);
+                        _canvas1.Children.Remove(parentLine);
                     }
                 }
                 UpdateLayout();
             }
             else if (image.Name.Contains("MathOp") && !IsChildren(image, dragedElement))
             {
-                bool flag8 = p.X >= Canvas.GetLeft(image);
-                bool flag9 = p.X <= Canvas.GetLeft(image) + image.ActualWidth;
-                bool flag10 = p.Y >= Canvas.GetTop(image);
-                bool flag11 = p.Y <= Canvas.GetTop(image) + image.ActualHeight;
-                if (flag8 && flag9 && flag10 && flag11)
+                bool rightOfLeftEdge = p.X >= Canvas.GetLeft(image);
+                bool leftOfRightEdge = p.X <= Canvas.GetLeft(image) + image.ActualWidth;
+                bool belowTopEdge = p.Y >= Canvas.GetTop(image);
+                bool aboveBottomEdge = p.Y <= Canvas.GetTop(image) + image.ActualHeight;
+                if (rightOfLeftEdge && leftOfRightEdge && belowTopEdge && aboveBottomEdge)
                 {
-                    DragScenarioViewModel dragScenarioViewModel3 = image.DataContext as DragScenarioViewModel;
+                    DragScenarioViewModel targetData = image.DataContext as DragScenarioViewModel;
                     Line line = new Line();
-                    dragScenarioViewModel3.Children.Add(new Tuple<Image, Line>(dragedElement, line));
-                    dragScenarioViewModel3.HasChildren = true;
-                    DragScenarioViewModel dragScenarioViewModel4 = dragedElement.DataContext as DragScenarioViewModel;
+                    targetData.Children.Add(new Tuple<Image, Line>(dragedElement, line));
+                    targetData.HasChildren = true;
+                    DragScenarioViewModel droppedData = dragedElement.DataContext as DragScenarioViewModel;
                     // A reattached element first leaves its previous parent, so it is never listed
                     // under two operators.
-                    if (dragScenarioViewModel4.HasParent)
+                    if (droppedData.HasParent)
                     {
-                        _canvas1.Children.Remove(dragScenarioViewModel4.ParentLine);
-                        (dragScenarioViewModel4.Parent.DataContext as DragScenarioViewModel).Children.Remove(new Tuple<Image, Line>(dragedElement, dragScenarioViewModel4.ParentLine));
+                        _canvas1.Children.Remove(droppedData.ParentLine);
+                        (droppedData.Parent.DataContext as DragScenarioViewModel).Children.Remove(new Tuple<Image, Line>(dragedElement, droppedData.ParentLine));
                     }
-                    if (dragScenarioViewModel3.Channel != null)
+                    if (targetData.Channel != null)
                     {
-                        dragScenarioViewModel4.ParentLine = line;
-                        dragScenarioViewModel4.Parent = image;
-                        dragScenarioViewModel4.HasParent = true;
+                        droppedData.ParentLine = line;
+                        droppedData.Parent = image;
+                        droppedData.HasParent = true;
                     }
                     else
                     {
-                        dragScenarioViewModel4.Parent = image;
-                        dragScenarioViewModel4.ParentLine = line;
-                        dragScenarioViewModel4.HasParent = true;
+                        droppedData.Parent = image;
+                        droppedData.ParentLine = line;
+                        droppedData.HasParent = true;
                     }
 
                     // Restyles every connector of the target operator, with each line starting 20
                     // units to its left.
-                    for (int i = 0; i < dragScenarioViewModel3.Children.Count; i++)
+                    for (int i = 0; i < targetData.Children.Count; i++)
                     {
-                        dragScenarioViewModel3.Children[i].Item2.StrokeThickness = 2.0;
-                        dragScenarioViewModel3.Children[i].Item2.Stroke = Brushes.Black;
-                        dragScenarioViewModel3.Children[i].Item2.X1 = Canvas.GetLeft(image) - 20.0;
-                        dragScenarioViewModel3.Children[i].Item2.X2 = Canvas.GetLeft(image);
+                        targetData.Children[i].Item2.StrokeThickness = 2.0;
+                        targetData.Children[i].Item2.Stroke = Brushes.Black;
+                        targetData.Children[i].Item2.X1 = Canvas.GetLeft(image) - 20.0;
+                        targetData.Children[i].Item2.X2 = Canvas.GetLeft(image);
                     }
                     _canvas1.Children.Add(line);
-                    if (!flag)
+                    if (!isOnCanvas)
                     {
                         _canvas1.Children.Add(dragedElement);
                     }
                     else
                     {
-                        _canvas1.Children.Remove(dragScenarioViewModel4.Label);
+                        _canvas1.Children.Remove(droppedData.Label);
                     }
                     // Layout must be current before the root recomputes positions from the
                     // rendered sizes.
@@ -394,13 +392,13 @@ namespace SolneDor.Controls
                     }
                     // The label is re-added after the element so it draws on top, centered on the
                     // element.
-                    if (dragScenarioViewModel4.Label != null)
+                    if (droppedData.Label != null)
                     {
-                        double value3 = (dragedElement.Width - dragScenarioViewModel4.Label.Width) / 2.0;
-                        double value4 = (dragedElement.Height - dragScenarioViewModel4.Label.Height) / 2.0;
-                        _canvas1.Children.Add(dragScenarioViewModel4.Label);
-                        Canvas.SetLeft(dragScenarioViewModel4.Label, Canvas.GetLeft(dragedElement) + value3);
-                        Canvas.SetTop(dragScenarioViewModel4.Label, Canvas.GetTop(dragedElement) + value4);
+                        double labelOffsetX = (dragedElement.Width - droppedData.Label.Width) / 2.0;
+                        double labelOffsetY = (dragedElement.Height - droppedData.Label.Height) / 2.0;
+                        _canvas1.Children.Add(droppedData.Label);
+                        Canvas.SetLeft(droppedData.Label, Canvas.GetLeft(dragedElement) + labelOffsetX);
+                        Canvas.SetTop(droppedData.Label, Canvas.GetTop(dragedElement) + labelOffsetY);
                     }
                 }
             }
@@ -456,11 +454,11 @@ namespace SolneDor.Controls
 
         private void ScrollViewer_ScrollChanged(object sender, ScrollChangedEventArgs e)
         {
-            ScrollViewer sender2 = sender as ScrollViewer;
+            ScrollViewer scrollViewer = sender as ScrollViewer;
             // Lets the view model keep the delete area placed as the view scrolls.
-            if (DataContext is ComplexScenarioDropViewModel dataContext && sender2 != null)
+            if (DataContext is ComplexScenarioDropViewModel dataContext && scrollViewer != null)
             {
-                dataContext.SetDeletePosition(sender2, e);
+                dataContext.SetDeletePosition(scrollViewer, e);
             }
         }
 
