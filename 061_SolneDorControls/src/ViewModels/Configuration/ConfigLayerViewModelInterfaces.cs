@@ -12,8 +12,6 @@ using JetBrains.Annotations;
 using SolneDor.Controls.ViewModels.EntityTree;
 using SolneDor.Controls.ViewModels.Layers;
 using SolneDor.Controls.ViewModels.TreeViews;
-using System.Collections.Generic;
-using SolneDor.Controls.ViewModels.Layers;
 
 using Binding = System.Windows.Data.Binding;
 using Orientation = System.Windows.Controls.Orientation;
