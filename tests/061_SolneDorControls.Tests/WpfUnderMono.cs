@@ -128,7 +128,7 @@ namespace System.Windows.Controls
     }
 }
 
-/// <summary>The first commit's tests of 061 run before any fixture registers the stand-ins.</summary>
+/// <summary>The part's own tests (LoginTimeoutViewModelTests, RecordingStatusToTextConverterTests) run before any fixture registers the stand-ins.</summary>
 [NUnit.Framework.SetUpFixture]
 public class WpfUnderMonoSetUp
 {
