@@ -140,12 +140,12 @@ namespace SolneDor.Controls
             // clears them.
             if (entities != null)
             {
-                List<LightweightEntity> list = entities.FindAll((LightweightEntity p) => p.CurrentUserHasRight(RightType.Execute));
-                if (list.Count > 0)
+                List<LightweightEntity> executableEntities = entities.FindAll((LightweightEntity p) => p.CurrentUserHasRight(RightType.Execute));
+                if (executableEntities.Count > 0)
                 {
                     // Heavyweight entities are loaded on a background task so the UI thread is not
                     // blocked by repository calls.
-                    Task<List<Button>> task = new Task<List<Button>>(() => this.GetHeavyweightEntitiesWithTasks(list));
+                    Task<List<Button>> task = new Task<List<Button>>(() => this.GetHeavyweightEntitiesWithTasks(executableEntities));
                     task.ContinueWith(new Action<Task<List<Button>>>(this.GetHeavyweightEntitiesWithTasksCallback));
                     task.Start();
                     return;
@@ -214,14 +214,14 @@ namespace SolneDor.Controls
                     }
                 }
 
-                List<Button> list = new List<Button>();
-                list.AddRange(this._globalButtons);
+                List<Button> globalButtons = new List<Button>();
+                globalButtons.AddRange(this._globalButtons);
 
                 // Only global buttons are sorted; camera-bound ones are appended later in list
                 // order.
-                list.Sort(new ButtonComparer());
+                globalButtons.Sort(new ButtonComparer());
 
-                foreach (Button button in list)
+                foreach (Button button in globalButtons)
                 {
                     // A view model is created for the global button only, its lightweight entity
                     // read from its installation.
@@ -239,15 +239,15 @@ namespace SolneDor.Controls
                 }
                 else
                 {
-                    List<ButtonViewModel> list2 = new List<ButtonViewModel>();
-                    foreach (ButtonViewModel buttonViewModel2 in Elements)
+                    List<ButtonViewModel> buttonsToRemove = new List<ButtonViewModel>();
+                    foreach (ButtonViewModel buttonViewModel in Elements)
                     {
-                        if (!this._globalButtons.Contains(buttonViewModel2.ButtonEntity))
+                        if (!this._globalButtons.Contains(buttonViewModel.ButtonEntity))
                         {
-                            list2.Add(buttonViewModel2);
+                            buttonsToRemove.Add(buttonViewModel);
                         }
                     }
-                    foreach (ButtonViewModel element in list2)
+                    foreach (ButtonViewModel element in buttonsToRemove)
                     {
                         Elements.Remove(element);
                     }
@@ -261,28 +261,28 @@ namespace SolneDor.Controls
 
         private List<Button> GetHeavyweightEntitiesWithTasks(List<LightweightEntity> entities)
         {
-            List<Guid> list = new List<Guid>();
+            List<Guid> installationIDs = new List<Guid>();
             foreach (LightweightEntity lightweightEntity in entities)
             {
                 // Distinct installations, so each repository gets one batched request.
-                if (!list.Contains(lightweightEntity.InstallationID))
+                if (!installationIDs.Contains(lightweightEntity.InstallationID))
                 {
-                    list.Add(lightweightEntity.InstallationID);
+                    installationIDs.Add(lightweightEntity.InstallationID);
                 }
             }
-            List<Task> list2 = new List<Task>();
-            foreach (Guid installationID in list)
+            List<Task> tasks = new List<Task>();
+            foreach (Guid installationID in installationIDs)
             {
 
                 if (InstallationManager.GetInstance().GetInstallation(installationID) != null)
                 {
-                    IEntityAgent agent2 = InstallationManager.GetInstance().GetInstallation(installationID).EntityAgent;
+                    IEntityAgent agent = InstallationManager.GetInstance().GetInstallation(installationID).EntityAgent;
                     List<long> idList = entities.FindAll((LightweightEntity ent) => ent.InstallationID == installationID).ConvertAll((LightweightEntity ent) => ent.ID);
                     // The installation ID is passed as task state so a failed result can be logged
                     // with it.
-                    Task<MethodResult<List<HeavyweightEntity>>> task = new Task<MethodResult<List<HeavyweightEntity>>>((object obj) => ((IEntityRepository)agent2).GetHeavyweightEntitiesByID(idList), installationID);
+                    Task<MethodResult<List<HeavyweightEntity>>> task = new Task<MethodResult<List<HeavyweightEntity>>>((object obj) => ((IEntityRepository)agent).GetHeavyweightEntitiesByID(idList), installationID);
                     task.Start();
-                    list2.Add(task);
+                    tasks.Add(task);
                 }
                 else
                 {
@@ -291,26 +291,26 @@ namespace SolneDor.Controls
             }
             // Blocks this worker until every installation answers; a task fault rethrows here and
             // fails the outer task.
-            Task.WaitAll(list2.ToArray());
-            List<Button> list3 = new List<Button>();
-            foreach (Task<MethodResult<List<HeavyweightEntity>>> task2 in list2)
+            Task.WaitAll(tasks.ToArray());
+            List<Button> buttons = new List<Button>();
+            foreach (Task<MethodResult<List<HeavyweightEntity>>> finishedTask in tasks)
             {
-                MethodResult<List<HeavyweightEntity>> result = task2.Result;
+                MethodResult<List<HeavyweightEntity>> result = finishedTask.Result;
                 if (result.Result != Error.OK)
                 {
-                    ButtonListViewModel.Log.Info("GetHeavyweightEntitiesWithTasks", string.Format("Task for {0} returned: {1}", task2.AsyncState, result.Result));
+                    ButtonListViewModel.Log.Info("GetHeavyweightEntitiesWithTasks", string.Format("Task for {0} returned: {1}", finishedTask.AsyncState, result.Result));
                 }
                 else
                 {
                     // Assumes every returned entity is a Button, since only button IDs were
                     // requested.
-                    list3.AddRange(result.ReturnValue.ConvertAll(delegate (HeavyweightEntity e)
+                    buttons.AddRange(result.ReturnValue.ConvertAll(delegate (HeavyweightEntity e)
                     {
                         return (Button)e;
                     }));
                 }
             }
-            return list3;
+            return buttons;
         }
 
         /// <summary>
@@ -361,15 +361,15 @@ namespace SolneDor.Controls
 
             // Remove all local non global buttons when the gridobject changes.
             // When it is deselected, we do not need to add any buttons so the list should stay empty.
-            List<ButtonViewModel> list = new List<ButtonViewModel>();
+            List<ButtonViewModel> buttonsToRemove = new List<ButtonViewModel>();
             foreach (ButtonViewModel buttonViewModel in Elements)
             {
                 if (!this._globalButtons.Contains(buttonViewModel.ButtonEntity))
                 {
-                    list.Add(buttonViewModel);
+                    buttonsToRemove.Add(buttonViewModel);
                 }
             }
-            foreach (ButtonViewModel element in list)
+            foreach (ButtonViewModel element in buttonsToRemove)
             {
                 Elements.Remove(element);
             }
@@ -381,10 +381,10 @@ namespace SolneDor.Controls
                 {
                     if (button.InstallationID.Equals(installationID) && button.AssignedCam == id)
                     {
-                        ButtonViewModel buttonViewModel2 = new ButtonViewModel(InstallationManager.GetLightweightEntity(button.InstallationID, button.ID), ButtonHelper.GetInstance());
-                        buttonViewModel2.ButtonEntity = button;
-                        buttonViewModel2.Name = button.Name;
-                        Elements.Add(buttonViewModel2);
+                        ButtonViewModel buttonViewModel = new ButtonViewModel(InstallationManager.GetLightweightEntity(button.InstallationID, button.ID), ButtonHelper.GetInstance());
+                        buttonViewModel.ButtonEntity = button;
+                        buttonViewModel.Name = button.Name;
+                        Elements.Add(buttonViewModel);
                     }
                 }
             }

@@ -122,14 +122,14 @@ namespace SolneDor.Controls.ViewModels
         /// </summary>
         private Task<MethodResult<List<WriteProtection>>>[] GetTaskSequence(List<Tuple<string, Task<MethodResult<List<WriteProtection>>>>> tasks, int numberOfTasks, ref int currentIndex)
         {
-            var num = numberOfTasks;
-            if (num > tasks.Count - currentIndex)
+            var batchSize = numberOfTasks;
+            if (batchSize > tasks.Count - currentIndex)
             {
-                num = tasks.Count - currentIndex;
+                batchSize = tasks.Count - currentIndex;
             }
 
-            var result = new Task<MethodResult<List<WriteProtection>>>[num];
-            for (var i = 0; i < num; i++)
+            var result = new Task<MethodResult<List<WriteProtection>>>[batchSize];
+            for (var i = 0; i < batchSize; i++)
             {
                 result[i] = tasks[currentIndex].Item2;
                 currentIndex++;
