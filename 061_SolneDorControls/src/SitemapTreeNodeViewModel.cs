@@ -82,25 +82,25 @@ namespace SolneDor.Controls
         return false;
       if (id == 1059L)
         return false;
-      if (entity.IsEqualOrSubtypeOf((EntityType) 2707L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.VideoAnalysisSolneDorMotionDetection))
         return false;
-      if (entity.IsEqualOrSubtypeOf((EntityType) 3005L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.PathSystems))
         return false;
-      if (entity.IsEqualOrSubtypeOf((EntityType) 52L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.ConfigurationLock))
         return false;
-      if (entity.IsEqualOrSubtypeOf((EntityType) 99L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.Action))
         return false;
-      if (entity.IsEqualOrSubtypeOf((EntityType) 98L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.Trigger))
         return false;
-      if (entity.IsEqualOrSubtypeOf((EntityType) 51L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.ThirdParty))
         return false;
-      if (entity.IsEqualOrSubtypeOf((EntityType) 112L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.LogisticModule))
         return false;
-      if (entity.IsEqualOrSubtypeOf((EntityType) 233L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.AVExportService))
         return false;
-      if (entity.IsEqualOrSubtypeOf((EntityType) 104L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.RuntimeMDB))
         return false;
-      if (entity.IsEqualOrSubtypeOf((EntityType) 270500L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.TransCodingGatewayChannelSolneDor))
         return false;
       // These types are hidden only in regular view. Full view shows them, but the checks above
       // apply in both modes.
@@ -108,31 +108,31 @@ namespace SolneDor.Controls
       {
         if (id == 2L)
           return false;
-        if (entity.IsEqualOrSubtypeOf((EntityType) 206L))
+        if (entity.IsEqualOrSubtypeOf(EntityType.CoreServiceSub))
           return false;
-        if (entity.IsEqualOrSubtypeOf((EntityType) 208L))
+        if (entity.IsEqualOrSubtypeOf(EntityType.CoreServiceSubNewlyAdded))
           return false;
-        if (entity.IsEqualOrSubtypeOf((EntityType) 3006L))
+        if (entity.IsEqualOrSubtypeOf(EntityType.PathUsers))
           return false;
-        if (entity.IsEqualOrSubtypeOf((EntityType) 3007L))
+        if (entity.IsEqualOrSubtypeOf(EntityType.PathGroups))
           return false;
-        if (entity.IsEqualOrSubtypeOf((EntityType) 3003L))
+        if (entity.IsEqualOrSubtypeOf(EntityType.PathProfiles))
           return false;
-        if (entity.IsEqualOrSubtypeOf((EntityType) 3002L))
+        if (entity.IsEqualOrSubtypeOf(EntityType.PathPatrols))
           return false;
-        if (entity.IsEqualOrSubtypeOf((EntityType) 3005L))
+        if (entity.IsEqualOrSubtypeOf(EntityType.PathSystems))
           return false;
-        if (entity.IsEqualOrSubtypeOf((EntityType) 3004L))
+        if (entity.IsEqualOrSubtypeOf(EntityType.PathSequences))
           return false;
-        if (entity.IsEqualOrSubtypeOf((EntityType) 3008L))
+        if (entity.IsEqualOrSubtypeOf(EntityType.PathREs))
           return false;
-        if (entity.IsEqualOrSubtypeOf((EntityType) 3001L))
+        if (entity.IsEqualOrSubtypeOf(EntityType.PathTimeManagement))
           return false;
-        if (entity.IsEqualOrSubtypeOf((EntityType) 3011L))
+        if (entity.IsEqualOrSubtypeOf(EntityType.PathAlarms))
           return false;
-        if (entity.IsEqualOrSubtypeOf((EntityType) 27L))
+        if (entity.IsEqualOrSubtypeOf(EntityType.Button))
           return false;
-        if (entity.IsEqualOrSubtypeOf((EntityType) 3010L))
+        if (entity.IsEqualOrSubtypeOf(EntityType.PathDevices))
           return false;
       }
       return base.CheckVisibility(requester, entity);
@@ -140,12 +140,12 @@ namespace SolneDor.Controls
 
     protected override void UpdateCheckable()
     {
-      // Types 30, 200 and 210 are checkable, except that 200 is excluded when the entity is also
-      // 209900 and 210 is excluded when it is also 219800.
-      bool flag1 = this.EntityModel.IsEqualOrSubtypeOf((EntityType) 30L);
-      bool flag2 = this.EntityModel.IsEqualOrSubtypeOf((EntityType) 200L) && !this.EntityModel.IsEqualOrSubtypeOf((EntityType) 209900L);
-      bool flag3 = this.EntityModel.IsEqualOrSubtypeOf((EntityType) 210L) && !this.EntityModel.IsEqualOrSubtypeOf((EntityType) 219800L);
-      this.IsCheckable = flag1 | flag2 | flag3;
+      // Paths, video servers and video sources are checkable, except archive video servers
+      // (VideoServer_ARCHIVE) and archive video sources (VideoSource_ARCHIVE).
+      bool isPath = this.EntityModel.IsEqualOrSubtypeOf(EntityType.Path);
+      bool isVideoServer = this.EntityModel.IsEqualOrSubtypeOf(EntityType.VideoServer) && !this.EntityModel.IsEqualOrSubtypeOf(EntityType.VideoServer_ARCHIVE);
+      bool isVideoSource = this.EntityModel.IsEqualOrSubtypeOf(EntityType.VideoSource) && !this.EntityModel.IsEqualOrSubtypeOf(EntityType.VideoSource_ARCHIVE);
+      this.IsCheckable = isPath | isVideoServer | isVideoSource;
     }
 
     protected override void OnCheckedChanged()

@@ -172,7 +172,7 @@ namespace SolneDor.Controls
     }
 
     /// <summary>
-    /// The command is enabled only when at least one checked node is of type 200 or 210. It is
+    /// The command is enabled only when at least one checked node is a VideoServer or VideoSource. It is
     /// re-queried through OnCheckedChanged.
     /// </summary>
     private bool MultiConfigCanExecute()
@@ -181,14 +181,14 @@ namespace SolneDor.Controls
     }
 
     /// <summary>
-    /// Checked nodes of type 200 or 210, including their subtypes.
+    /// Checked nodes of type VideoServer or VideoSource, including their subtypes.
     /// </summary>
     private List<EntityTreeNodeViewModel> FindCheckedVideo()
     {
       return this.FindCheckedNodes().FindAll((Predicate<EntityTreeNodeViewModel>) (e =>
       {
-        if (!e.EntityModel.IsEqualOrSubtypeOf((EntityType) 200L))
-          return e.EntityModel.IsEqualOrSubtypeOf((EntityType) 210L);
+        if (!e.EntityModel.IsEqualOrSubtypeOf(EntityType.VideoServer))
+          return e.EntityModel.IsEqualOrSubtypeOf(EntityType.VideoSource);
         return true;
       }));
     }

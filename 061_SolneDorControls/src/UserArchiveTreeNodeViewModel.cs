@@ -29,25 +29,25 @@ namespace SolneDor.Controls
     {
       if (entity == null)
         return false;
-      if (entity.Type == (EntityType) 91L)
+      if (entity.Type == EntityType.TraceRecording)
         return false;
-      // Types 30 and 3012 are tested before the enabled check, so they are shown even when
+      // Path and type 3012 are tested before the enabled check, so they are shown even when
       // disabled, provided the user holds any one of the three archive rights.
-      if (entity.Type == (EntityType) 30L || (long) entity.Type == 3012L)
+      if (entity.Type == EntityType.Path || (long) entity.Type == 3012L)
         return entity.CurrentUserHasRight(RightType.RT_SetTemporaryDiscardHour) || entity.CurrentUserHasRight(RightType.RT_SetVideoFilter) || entity.CurrentUserHasRight(RightType.RT_DisplayPublicSequences);
       if (!entity.InheritedEnabled)
         return false;
-      // Type 751 is tested before 65, 75, 210 and 250, so a 751 subtype stays hidden even when it
-      // also matches one of those.
-      if (entity.IsEqualOrSubtypeOf((EntityType) 751L))
+      // VideowallLayout is tested before GridLayer, Layout, VideoSource and AudioSource, so a
+      // VideowallLayout subtype stays hidden even when it also matches one of those.
+      if (entity.IsEqualOrSubtypeOf(EntityType.VideowallLayout))
         return false;
-      if (entity.IsEqualOrSubtypeOf((EntityType) 65L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.GridLayer))
         return entity.CurrentUserHasRight(RightType.RT_SetTemporaryDiscardHour);
-      if (entity.IsEqualOrSubtypeOf((EntityType) 75L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.Layout))
         return entity.CurrentUserHasRight(RightType.RT_SetVideoFilter);
-      if (entity.IsEqualOrSubtypeOf((EntityType) 210L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.VideoSource))
         return entity.CurrentUserHasRight(RightType.RT_DisplayPublicSequences);
-      if (entity.IsEqualOrSubtypeOf((EntityType) 250L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.AudioSource))
         return entity.CurrentUserHasRight(RightType.RT_DisplayPublicSequences);
       return false;
     }

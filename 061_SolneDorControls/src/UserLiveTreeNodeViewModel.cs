@@ -17,27 +17,27 @@ namespace SolneDor.Controls
     }
 
     /// <summary>
-    /// Live tree filter, which hides null and unlisted types. Order matters: a 219800 subtype is
-    /// hidden even when it also matches 210.
+    /// Live tree filter, which hides null and unlisted types. Order matters: a VideoSource_ARCHIVE
+    /// subtype is hidden even when it also matches VideoSource.
     /// </summary>
     protected override bool CheckVisibility(EntityTreeNodeViewModel requester, LightweightEntity entity)
     {
       if (entity == null)
         return false;
-      // Types 30 and 3012 bypass the enabled check and need any one of the three live rights.
-      if (entity.Type == (EntityType) 30L || (long) entity.Type == 3012L)
+      // Path and type 3012 bypass the enabled check and need any one of the three live rights.
+      if (entity.Type == EntityType.Path || (long) entity.Type == 3012L)
         return entity.CurrentUserHasRight(RightType.RT_SetTemporaryDiscardHour) || entity.CurrentUserHasRight(RightType.RT_SetVideoFilter) || entity.CurrentUserHasRight(RightType.RT_DisplayLiveVideo);
       if (!entity.InheritedEnabled)
         return false;
-      if (entity.IsEqualOrSubtypeOf((EntityType) 65L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.GridLayer))
         return entity.CurrentUserHasRight(RightType.RT_SetTemporaryDiscardHour);
-      if (entity.IsEqualOrSubtypeOf((EntityType) 75L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.Layout))
         return entity.CurrentUserHasRight(RightType.RT_SetVideoFilter);
-      if (entity.IsEqualOrSubtypeOf((EntityType) 74L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.WebPage))
         return entity.CurrentUserHasRight(RightType.RT_DisplayLiveVideo);
-      if (entity.IsEqualOrSubtypeOf((EntityType) 219800L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.VideoSource_ARCHIVE))
         return false;
-      if (entity.IsEqualOrSubtypeOf((EntityType) 210L))
+      if (entity.IsEqualOrSubtypeOf(EntityType.VideoSource))
         return entity.CurrentUserHasRight(RightType.RT_DisplayLiveVideo);
       return false;
     }
