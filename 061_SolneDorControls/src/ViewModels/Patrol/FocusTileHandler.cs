@@ -51,21 +51,21 @@ namespace SolneDor.Controls.ViewModels.Patrol
 			IEnumerable<Tuple<IGridLayerViewModel, GridElement>> visibleFocusTiles = _focusTileRepository.GetVisibleFocusTiles();
 			foreach (Tuple<IGridLayerViewModel, GridElement> visibleFocusTile in visibleFocusTiles)
 			{
-				IGridLayerViewModel item = visibleFocusTile.Item1;
-				GridElement item2 = visibleFocusTile.Item2;
+				IGridLayerViewModel gridLayer = visibleFocusTile.Item1;
+				GridElement gridElement = visibleFocusTile.Item2;
 				// An ID of zero or less marks a free tile. Only the first free tile gets the
 				// entity, and the break stops the loop there.
-				if (item2.ID <= 0)
+				if (gridElement.ID <= 0)
 				{
-					int index = item.GridLayerEntity.GridElements.FindIndex((GridElement ge) => ge.ColumIndex == item2.ColumIndex && ge.RowIndex == item2.RowIndex);
-					item.ReplaceGridObject(installationId, entityId, null, index);
+					int index = gridLayer.GridLayerEntity.GridElements.FindIndex((GridElement ge) => ge.ColumIndex == gridElement.ColumIndex && ge.RowIndex == gridElement.RowIndex);
+					gridLayer.ReplaceGridObject(installationId, entityId, null, index);
 					// The index is looked up again after the replacement so the preset lands on
 					// the element as it now stands.
-					index = item.GridLayerEntity.GridElements.FindIndex((GridElement ge) => ge.ColumIndex == item2.ColumIndex && ge.RowIndex == item2.RowIndex);
+					index = gridLayer.GridLayerEntity.GridElements.FindIndex((GridElement ge) => ge.ColumIndex == gridElement.ColumIndex && ge.RowIndex == gridElement.RowIndex);
 					// A preset ID of -1 means no preset. Zero still counts as a preset.
 					if (digitalPresetId >= 0)
 					{
-						GetCameraGridObjectViewModel(item, index).ApplyDigitalCameraPosition(digitalPresetId);
+						GetCameraGridObjectViewModel(gridLayer, index).ApplyDigitalCameraPosition(digitalPresetId);
 					}
 					break;
 				}
@@ -110,11 +110,11 @@ namespace SolneDor.Controls.ViewModels.Patrol
 			IEnumerable<Tuple<IGridLayerViewModel, GridElement>> visibleFocusTiles = _focusTileRepository.GetVisibleFocusTiles();
 			foreach (Tuple<IGridLayerViewModel, GridElement> visibleFocusTile in visibleFocusTiles)
 			{
-				IGridLayerViewModel item = visibleFocusTile.Item1;
-				GridElement item2 = visibleFocusTile.Item2;
-				int index = item.GridLayerEntity.GridElements.FindIndex((GridElement ge) => ge.ColumIndex == item2.ColumIndex && ge.RowIndex == item2.RowIndex);
+				IGridLayerViewModel gridLayer = visibleFocusTile.Item1;
+				GridElement gridElement = visibleFocusTile.Item2;
+				int index = gridLayer.GridLayerEntity.GridElements.FindIndex((GridElement ge) => ge.ColumIndex == gridElement.ColumIndex && ge.RowIndex == gridElement.RowIndex);
 				// An entity ID of -1 empties the tile.
-				item.ReplaceGridObject(installationId, -1L, null, index);
+				gridLayer.ReplaceGridObject(installationId, -1L, null, index);
 			}
 		}
 

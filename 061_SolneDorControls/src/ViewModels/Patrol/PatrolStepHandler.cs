@@ -118,69 +118,69 @@ namespace SolneDor.Controls.ViewModels.Patrol
 				Log.Info("ExecuteShowEntity", "GetLightweightEntity returned null");
 				return;
 			}
-			LightweightEntity item = result.Item1;
-			int item2 = result.Item2;
-			bool item3 = result.Item3;
-			Profile myProfile = _installationRepository.GetInstallationFacade(item.InstallationID).EventAgent.GetCurrentUserProfile();
-			long displayModuleId = GetDisplayModuleId(myProfile, item2);
+			LightweightEntity entity = result.Item1;
+			int window = result.Item2;
+			bool showInFocusTile = result.Item3;
+			Profile myProfile = _installationRepository.GetInstallationFacade(entity.InstallationID).EventAgent.GetCurrentUserProfile();
+			long displayModuleId = GetDisplayModuleId(myProfile, window);
 			// Focus-tile steps are never recorded in _patrolActionsOpened, so PatrolStopped does
 			// not close them.
-			if (item3)
+			if (showInFocusTile)
 			{
 				if (IsFirstFocusTileActionAfterPause)
 				{
 					IsFirstFocusTileActionAfterPause = false;
-					_displayHandler.CloseAllFocusTiles(item.InstallationID);
+					_displayHandler.CloseAllFocusTiles(entity.InstallationID);
 				}
-				if (item.Type == EntityType.DigitalPreset)
+				if (entity.Type == EntityType.DigitalPreset)
 				{
 					// For a digital preset, the camera is its logical parent and the preset is its
 					// own ID.
-					_displayHandler.ShowEntityInFocusTile(item.InstallationID, item.LogicalParentID, item.ID);
+					_displayHandler.ShowEntityInFocusTile(entity.InstallationID, entity.LogicalParentID, entity.ID);
 				}
 				else
 				{
-					_displayHandler.ShowEntityInFocusTile(item.InstallationID, item.ID, -1L);
+					_displayHandler.ShowEntityInFocusTile(entity.InstallationID, entity.ID, -1L);
 				}
 				return;
 			}
 			// The entity the patrol previously opened in this window is closed before the new one
 			// is shown.
-			if (_patrolActionsOpened.ContainsKey(item2))
+			if (_patrolActionsOpened.ContainsKey(window))
 			{
-				_displayHandler.RemoveAndDisposeGridLayer(item.InstallationID, _patrolActionsOpened[item2]);
-				_patrolActionsOpened.Remove(item2);
+				_displayHandler.RemoveAndDisposeGridLayer(entity.InstallationID, _patrolActionsOpened[window]);
+				_patrolActionsOpened.Remove(window);
 			}
 			// An entity that is already open is not recorded, so stopping the patrol leaves it
 			// open.
-			if (!IsEntityAlreadyOpened(item))
+			if (!IsEntityAlreadyOpened(entity))
 			{
-				if (_patrolActionsOpened.ContainsKey(item2))
+				if (_patrolActionsOpened.ContainsKey(window))
 				{
-					_patrolActionsOpened[item2] = item.ID;
+					_patrolActionsOpened[window] = entity.ID;
 				}
 				else
 				{
-					_patrolActionsOpened.Add(item2, item.ID);
+					_patrolActionsOpened.Add(window, entity.ID);
 				}
 			}
 			// The video wall is used only when a display module is mapped for this window or a
 			// default exists. Otherwise the entity is shown locally.
 			if (_displayHandler.IsVideowallDispatcherMode && displayModuleId != -1)
 			{
-				GridLayerEntity gridLayerEntity = GetGridLayerEntity(item);
+				GridLayerEntity gridLayerEntity = GetGridLayerEntity(entity);
 				if (gridLayerEntity != null && displayModuleId != -1)
 				{
 					_displayHandler.SendLayerToVideoWall(gridLayerEntity, gridLayerEntity.InstallationID, -1L, displayModuleId);
 				}
 			}
-			else if (item.Type == EntityType.DigitalPreset)
+			else if (entity.Type == EntityType.DigitalPreset)
 			{
-				_displayHandler.ShowDigitalPreset(item.InstallationID, item.LogicalParentID, item.ID, item2);
+				_displayHandler.ShowDigitalPreset(entity.InstallationID, entity.LogicalParentID, entity.ID, window);
 			}
 			else
 			{
-				_displayHandler.ShowGridLayer(item.InstallationID, item.ID, item2);
+				_displayHandler.ShowGridLayer(entity.InstallationID, entity.ID, window);
 			}
 		}
 
