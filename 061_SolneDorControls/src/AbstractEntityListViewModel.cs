@@ -57,15 +57,15 @@ namespace SolneDor.Controls
         /// </summary>
         protected virtual void RemoveInstallation(Guid installationID)
         {
-            List<T> list = new List<T>();
+            List<T> elementsToRemove = new List<T>();
             foreach (T t in Elements)
             {
                 if (t.InstallationID.Equals(installationID))
                 {
-                    list.Add(t);
+                    elementsToRemove.Add(t);
                 }
             }
-            foreach (T elem in list)
+            foreach (T elem in elementsToRemove)
             {
                 Elements.Remove(elem);
             }

@@ -107,12 +107,12 @@ namespace SolneDor.Controls
         }
         public bool ContainsConfigLayer(long id)
         {
-            bool flag = false;
+            bool contains = false;
             var find = ConfigLayerViewModels.Find(p => p.ID == id);
             if (find != null) {
-                flag = true;
+                contains = true;
             }
-            return flag;
+            return contains;
         }
         public void BringToFront(ConfigLayerViewModel configLayerViewModel)
         {

@@ -979,7 +979,7 @@ namespace SolneDor.Controls
                         if (SelectedRules.Count > 1)
                         {
 
-                            List<CountingEventData> list = new List<CountingEventData>();
+                            List<CountingEventData> bucketedEvents = new List<CountingEventData>();
                             // For example, with an earliest start at 14:37:00, nextDayMin becomes
                             // the following midnight and nextHourMin becomes 15:00.
                             long startTimeMin = res.ReturnValue.Min(ev => ev.StartTime);
@@ -1031,13 +1031,13 @@ namespace SolneDor.Controls
                                         e.EndTime = TimeConversion.DateTimeToLong(dateMin.AddHours(1));
                                     }
                                 }
-                                list.Add(e);
+                                bucketedEvents.Add(e);
                             }
 
                             // Channel, end and rule are taken from the first row of each group.
                             // For example, two rules with rows at 14:00 holding deltas 3 and 5
                             // become one row with delta 8.
-                            tmpEvents = list.GroupBy(item => item.StartTime)
+                            tmpEvents = bucketedEvents.GroupBy(item => item.StartTime)
                                 .Select(item => new CountingEventData { StartTime = item.Key, Delta = item.Sum(x => x.Delta), ChannelId = item.Select(ev => ev.ChannelId).First(), EndTime = item.Select(ev => ev.EndTime).First(), RuleId = item.Select(ev => ev.RuleId).First() })
                                 .ToList();
                         }

@@ -117,13 +117,13 @@ namespace SolneDor.Controls.ViewModels.LPR
             // The generic field titles become header columns in the order they are returned. Each
             // row writes its GenericFields in the same order, so both must agree in count. If
             // loading fails, the header line is written empty.
-            MethodResult<List<GenericDataFieldHeader>> result2 = RecognitionAgent.LoadGenericFieldTitles(10); // get names for the generic data
-            if (result2.Result != Error.OK)
+            MethodResult<List<GenericDataFieldHeader>> fieldTitles = RecognitionAgent.LoadGenericFieldTitles(10); // get names for the generic data
+            if (fieldTitles.Result != Error.OK)
             {
                 return string.Empty;
             }
 
-            foreach (GenericDataFieldHeader fieldTitle in result2.ReturnValue)
+            foreach (GenericDataFieldHeader fieldTitle in fieldTitles.ReturnValue)
             {
                 generic = fieldTitle.Title;
                 result += generic;

@@ -82,8 +82,8 @@ namespace SolneDor.Controls.ViewModels.Layers
                 // Init has succeeded.
                 if (HeavyweightEntityProperty == null)
                 {
-                    string text = "[" + GetName() + ".Entity.get]";
-                    Log.Warn("Entity", text + " entity is null");
+                    string logPrefix = "[" + GetName() + ".Entity.get]";
+                    Log.Warn("Entity", logPrefix + " entity is null");
                 }
                 return HeavyweightEntityProperty;
             }
@@ -152,14 +152,14 @@ namespace SolneDor.Controls.ViewModels.Layers
 
         public virtual Error Init(HeavyweightEntity entity, bool suppressPlay)
         {
-            string text = "[" + GetName() + ".Init]";
+            string logPrefix = "[" + GetName() + ".Init]";
             // This logs the entity held before the assignment, not the argument. On the first call
             // it is null, and the getter also logs a warning.
-            Log.Debug("Init", text + " entity = " + ((Entity == null) ? "null" : Entity.ToString()));
+            Log.Debug("Init", logPrefix + " entity = " + ((Entity == null) ? "null" : Entity.ToString()));
             // A null entity is rejected with E33008 and leaves any previously set entity in place.
             if (entity == null)
             {
-                Log.Warn("Init", text + " Entity is null");
+                Log.Warn("Init", logPrefix + " Entity is null");
                 return new Error(ErrorCode.E33008);
             }
             HeavyweightEntityProperty = entity;
@@ -168,15 +168,15 @@ namespace SolneDor.Controls.ViewModels.Layers
 
         public virtual void LayerHide()
         {
-            string text = "[" + GetName() + ".LayerHide]";
+            string logPrefix = "[" + GetName() + ".LayerHide]";
             // This dereferences Entity, so it throws if called before a successful Init.
-            Log.Debug("LayerHide", text + " Entity = " + Entity.ID + " / " + Entity.Name);
+            Log.Debug("LayerHide", logPrefix + " Entity = " + Entity.ID + " / " + Entity.Name);
         }
 
         public virtual void LayerShow()
         {
-            string str = "[" + GetName() + ".LayerShow]";
-            Log.Debug("LayerShow", str + " Entity = " + Entity.ID + " / " + Entity.Name);
+            string logPrefix = "[" + GetName() + ".LayerShow]";
+            Log.Debug("LayerShow", logPrefix + " Entity = " + Entity.ID + " / " + Entity.Name);
         }
 
         //Suppress the call, if it is not a VideoSource layer

@@ -20,12 +20,12 @@ namespace SolneDor.Controls.ViewModels.Patrol
 		/// </summary>
 		public IEnumerable<Tuple<IGridLayerViewModel, GridElement>> GetVisibleFocusTiles()
 		{
-			var list = new List<Tuple<IGridLayerViewModel, GridElement>>();
-			foreach (VmsWindowViewModel allWindow in _windowViewModelRepository.AllWindows)
+			var focusTiles = new List<Tuple<IGridLayerViewModel, GridElement>>();
+			foreach (VmsWindowViewModel window in _windowViewModelRepository.AllWindows)
 			{
-				list.AddRange(allWindow.GetGridElementsWithFocusTiles());
+				focusTiles.AddRange(window.GetGridElementsWithFocusTiles());
 			}
-			return list;
+			return focusTiles;
 		}
 	}
 }
