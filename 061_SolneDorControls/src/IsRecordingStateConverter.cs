@@ -27,12 +27,12 @@ namespace SolneDor.Controls
             if (parameter == null)
                 return false;
 
-            // Besides RecordingState.Alarm, the raw value 255 also counts as Alarm.
-            if (((string)parameter).Equals("Alarm") && (((RecordingState)value) == RecordingState.Alarm || ((int)((RecordingState)value)) == 255))
+            // Besides RecordingState.Alarm, RecordingState.PreAlarm also counts as Alarm.
+            if (((string)parameter).Equals("Alarm") && (((RecordingState)value) == RecordingState.Alarm || ((RecordingState)value) == RecordingState.PreAlarm))
                 return true;
 
-            // "None" is matched only by the raw value -1.
-            if (((string)parameter).Equals("None") && ((int)((RecordingState)value)) == -1)
+            // "None" is matched only by RecordingState.None.
+            if (((string)parameter).Equals("None") && ((RecordingState)value) == RecordingState.None)
                 return true;
 
             if (((string)parameter).Equals("Normal") && (((RecordingState)value) == RecordingState.Normal))
