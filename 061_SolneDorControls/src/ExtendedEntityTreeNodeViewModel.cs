@@ -265,7 +265,7 @@ namespace SolneDor.Controls
             if (EntityModel.IsEqualOrSubtypeOf(EntityType.RecordingSource))
             {
                 //Video group removal
-                if (EntityModel.GetPhysicalChildren().FindAll(c => c.IsEqualOrSubtypeOf(EntityType.MediaChannel)).Count == 1 && (long)Parent.EntityModel.Type != 3010 && !(Parent.EntityModel.LogicalChildrenIDs.Contains(id)))
+                if (EntityModel.GetPhysicalChildren().FindAll(c => c.IsEqualOrSubtypeOf(EntityType.MediaChannel)).Count == 1 && Parent.EntityModel.Type != EntityType.PathDevices && !(Parent.EntityModel.LogicalChildrenIDs.Contains(id)))
                 {
                     //Check there were any children left
                     var logicalChildren = Parent.EntityModel.GetLogicalChildren().FindAll(c => c.PhysicalParentID == EntityModel.ID);

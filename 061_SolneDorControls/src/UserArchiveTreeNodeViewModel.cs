@@ -31,9 +31,9 @@ namespace SolneDor.Controls
         return false;
       if (entity.Type == EntityType.TraceRecording)
         return false;
-      // Path and type 3012 are tested before the enabled check, so they are shown even when
+      // Path and PathBranch are tested before the enabled check, so they are shown even when
       // disabled, provided the user holds any one of the three archive rights.
-      if (entity.Type == EntityType.Path || (long) entity.Type == 3012L)
+      if (entity.Type == EntityType.Path || entity.Type == EntityType.PathBranch)
         return entity.CurrentUserHasRight(RightType.RT_SetTemporaryDiscardHour) || entity.CurrentUserHasRight(RightType.RT_SetVideoFilter) || entity.CurrentUserHasRight(RightType.RT_DisplayPublicSequences);
       if (!entity.InheritedEnabled)
         return false;

@@ -24,8 +24,8 @@ namespace SolneDor.Controls
     {
       if (entity == null)
         return false;
-      // Path and type 3012 bypass the enabled check and need any one of the three live rights.
-      if (entity.Type == EntityType.Path || (long) entity.Type == 3012L)
+      // Path and PathBranch bypass the enabled check and need any one of the three live rights.
+      if (entity.Type == EntityType.Path || entity.Type == EntityType.PathBranch)
         return entity.CurrentUserHasRight(RightType.RT_SetTemporaryDiscardHour) || entity.CurrentUserHasRight(RightType.RT_SetVideoFilter) || entity.CurrentUserHasRight(RightType.RT_DisplayLiveVideo);
       if (!entity.InheritedEnabled)
         return false;

@@ -366,9 +366,9 @@ namespace SolneDor.Controls.ViewModels.EntityTree
             // id.
             if (Entity.ID == 0)
                 imageId = 1;
-            else if ((long) Entity.Type == 3012) // DIC: folder_camera_16.png
+            else if (Entity.Type == EntityType.PathBranch) // DIC: folder_camera_16.png
                 imageId = 1;
-            else if ((long) Entity.Type == 30)
+            else if (Entity.Type == EntityType.Path)
                 imageId = 2;
             else
                 imageId = Entity.MediaID;

@@ -131,8 +131,8 @@ namespace SolneDor.Controls.ViewModels.Map
             {
                 UpdateImageForSiPass();
             }
-            else if ((long) _originalEntity.Type == 2382 ||
-                     (long) _originalEntity.Type == 2383)
+            else if (_originalEntity.Type == EntityType.EventInterfaceItemOther ||
+                     _originalEntity.Type == EntityType.EventInterfaceItemAccessControl)
             {
                 UpdateEventInterfaceStatus(isConfigMode);
             }
