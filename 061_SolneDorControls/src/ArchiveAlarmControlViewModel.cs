@@ -227,7 +227,7 @@ namespace SolneDor.Controls
 				}
 				AlarmsBinding.Sort(Comparer.Compare);
 			}
-			else if((int)task.Result.Result.Code == -50403)
+			else if(task.Result.Result.Code == ErrorCode.CoreLimitExceed)
 			{
 				string message = Resource1.ArchiveAlarmControl_ErrorTooManyAlarms_Msg;
 				string description = string.Format(Resource1.ArchiveAlarmControl_ErrorTooManyAlarms_Dsc, ConfigurationManager.Conf.MaxAlarmsInArchive);
