@@ -1,6 +1,6 @@
 // Stand-in for the Installer interface of the Windows Installer automation (ProgID
 // "WindowsInstaller.Installer"), the one type that the embedded interop copy in
-// 080_SolneDor/src/WindowsInstaller lacks: only the members that the update server calls. The COM
+// SolneDor.UpdateServerImpl/src/WindowsInstaller lacks: only the members that the update server calls. The COM
 // server itself can't be had here; creating it fails (on Mono: "Unmanaged activation is not
 // supported"), and the update server then finds no installed products.
 using System.Runtime.InteropServices;

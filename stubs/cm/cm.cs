@@ -1,4 +1,4 @@
-// Stand-in for the managed API of the plate-reading engine (006_cm, decompiled C++/CLI over a native engine that
+// Stand-in for the managed API of the plate-reading engine (cm, decompiled C++/CLI over a native engine that
 // can't be had): the calls 070's LPR module makes. No engine is licensed (there is no dongle), and the engine finds no
 // plate in any image.
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the managed API of the plate-reader image SDK (037_gallera, decompiled C++/CLI over a native library
+// Stand-in for the managed API of the plate-reader image SDK (gallera, decompiled C++/CLI over a native library
 // that can't be had): the calls 070's LPR module makes. No GX device (dongle or PCIe card) is attached, and no engine
 // is installed in the property tree, so the licence checks built on it find none.
 using System;

@@ -1,4 +1,0 @@
-using System.Runtime.CompilerServices;
-
-// The tests set the fields that a module runtime gives its devices (ports, plug-ins, channel maps).
-[assembly: InternalsVisibleTo("070_SolneDor.Tests")]
