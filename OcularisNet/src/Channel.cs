@@ -179,7 +179,7 @@ namespace OcularisNet
 
 		public void AllocateNewBufferSize(long lSize)
 		{
-			if (lSize > _readBuffer.Length)
+			if (lSize > _readBuffer.Length && lSize + 6 <= ReceiveMaximumMessageSize)
 			{
 				Array.Resize(ref _readBuffer, ((int)lSize) + 6);	// HACK: prevent lock up when 'large messages are transmitted'
 			}
