@@ -178,17 +178,17 @@ namespace OcularisNet
                 channel.Closed += new EventHandler<Channel.ClosedEventArgs>(channel_Closed);
                 channel.OpenAsync(socket);
 
+                lock (_lock)
+                {
+                    _clients.Add(channel);
+                }
+
                 if (Connected != null)
                 {
                     Connected(this, new ConnectedEventArgs(channel));
                 }
 
                 channel.ReadyToSend();
-
-                lock (_lock)
-                {
-                    _clients.Add(channel);
-                }
             }
             catch (Exception ex)
             {
