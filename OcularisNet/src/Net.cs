@@ -288,8 +288,8 @@ namespace OcularisNet
 
     void Server_Connected(object sender, Server.ConnectedEventArgs e)
     {
-      _serverConnected.Set();
       _server_ConnectedEventArgs = e;
+      _serverConnected.Set();
     }
 
     void ClientChannel_Closed(object sender, Channel.ClosedEventArgs e)
