@@ -94,6 +94,50 @@ namespace OcularisNet.Tests
         }
 
         [Test]
+        public void AConnectedChannelIsAmongTheServersClientsWhenConnectedIsRaised()
+        {
+            int port = FreePort();
+            bool listed = false;
+            var connected = new ManualResetEvent(false);
+            using (Server server = Server.Start(port))
+            {
+                server.Connected += (s, e) => { listed = server.Clients.Contains(e.ConnectedChannel); connected.Set(); };
+                using (var client = new Client())
+                {
+                    Assert.IsTrue(client.Connect("127.0.0.1", port));
+                    Assert.IsTrue(connected.WaitOne(5000), "server saw no connection");
+                    Assert.IsTrue(listed);
+                }
+            }
+        }
+
+        [Test]
+        public void AGrowRequestAboveTheMaximumMessageSizeDoesNotLiftTheMaximum()
+        {
+            int port = FreePort();
+            int size = 2 * Channel.ReceiveMaximumMessageSizeDefault;
+            var received = new ManualResetEvent(false);
+            var closed = new ManualResetEvent(false);
+            using (Server server = Server.Start(port))
+            {
+                server.Connected += (s, e) => { e.ConnectedChannel.GotMessage += (c, m) => received.Set(); e.ConnectedChannel.Closed += (c, a) => closed.Set(); };
+                using (var client = new Client())
+                {
+                    Assert.IsTrue(client.Connect(new IPEndPoint(IPAddress.Loopback, port)));
+                    byte[] grow = new byte[5];
+                    grow[0] = (byte)Channel.TransmissionTypes.GrowSize;
+                    BitConverter.GetBytes(size).CopyTo(grow, 1);
+                    client.Channel.Send(grow, Channel.ContentTypes.BufferSize);
+                    Thread.Sleep(500);
+                    client.Channel.Send(new byte[size]);
+
+                    WaitHandle.WaitAny(new WaitHandle[] { received, closed }, 10000);
+                    Assert.IsFalse(received.WaitOne(0), "a message above ReceiveMaximumMessageSize was taken in");
+                }
+            }
+        }
+
+        [Test]
         public void AClientDoesNotConnectToAHostNameThatDoesNotResolve()
         {
             using (var client = new Client())
