@@ -51,6 +51,7 @@ namespace SolneDor.Export.Avi
         private CancellationTokenSource _cancellationTokenSource;
         private IRenderFacade _renderFacade;
         private FileStream _fileStream;
+        private string _mxgFilename;
         private int _framesForAnalyzerReceived;
         private int _framesForEncodingReceived;
         private long _timeStampCurrentStart;
@@ -105,6 +106,7 @@ namespace SolneDor.Export.Avi
                 // The ending is checked without regard to case.
                 if (exportVideoSetupData.ExportFilename.EndsWith("mxg", true, CultureInfo.InvariantCulture))
                 {
+                    _mxgFilename = exportVideoSetupData.ExportFilename;
                     if (!await EncodeMxgExportFrames().ConfigureAwait(false))
                     {
                         // A false result means cancellation or failure, and that status has
@@ -680,9 +682,9 @@ namespace SolneDor.Export.Avi
         {
             if (_fileStream == null)
             {
-                // Created on the first frame and reused across ranges. It uses the unchanged
-                // settings filename, not the mxg-renamed one.
-                _fileStream = new FileStream(_settings.Filename, FileMode.Create);
+                // Created on the first frame and reused across ranges, under the mxg-renamed
+                // filename.
+                _fileStream = new FileStream(_mxgFilename, FileMode.Create);
             }
 
             if (null != frame.MediaFrameDataArraySegment.Array)
