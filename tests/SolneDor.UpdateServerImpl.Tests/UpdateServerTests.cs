@@ -9,6 +9,7 @@ using System.Net.Sockets;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
+using System.Runtime.Remoting.Messaging;
 using System.ServiceModel.Web;
 using System.Text;
 using System.Xml.Serialization;
@@ -96,28 +97,45 @@ namespace SolneDor.UpdateServerImpl.Tests
             public void End() => OnStop();
         }
 
+        private const string TestContextSlot = "NUnit.Framework.TestExecutionContext";
+
+        /// <summary>
+        /// NUnit keeps its test context, a remoting object, in the logical call context that each remote call
+        /// carries (the server, logging to NUnit's console in this process, hands one back); the server takes
+        /// no such object, and a client of the update server, in a process of its own, sends none.
+        /// </summary>
+        private static T Remote<T>(Func<T> call)
+        {
+            CallContext.FreeNamedDataSlot(TestContextSlot);
+            return call();
+        }
+
         [Test]
         public void TheStartedServiceAnswersAClientOverItsRemotingPortAndKeepsItInTheDefaultGroup()
         {
             int port = Read<ServerConfiguration>("updateserver.conf.xml").Port;
             var service = new StartedUpdateServer();
             service.Start();
+            object testContext = CallContext.GetData(TestContextSlot);
+            UpdateInformation first, second;
+            string[] clients;
             try
             {
                 ChannelServices.RegisterChannel(new TcpClientChannel("updateClient", null), false);
                 var server = (SolneDorUpdateServer)Activator.GetObject(typeof(SolneDorUpdateServer), "tcp://127.0.0.1:" + port + "/server");
 
-                UpdateInformation first = server.UpdatesAvailable(Client("10.1.1.5"));
-                UpdateInformation second = server.UpdatesAvailable(Client("10.1.1.5"));
-
-                Assert.That(first.Md5sum, Is.Empty, "a client of no group yet gets nothing");
-                Assert.That(second.Path, Is.EqualTo(UpdateDir), "known, it gets the update of its group");
-                Assert.That(((ISolneDorUpdateServerGui)server).GetAllClients().Select(c => c.IPAdress), Is.EqualTo(new[] { "10.1.1.5" }));
+                first = Remote(() => server.UpdatesAvailable(Client("10.1.1.5")));
+                second = Remote(() => server.UpdatesAvailable(Client("10.1.1.5")));
+                clients = Remote(() => ((ISolneDorUpdateServerGui)server).GetAllClients().Select(c => c.IPAdress).ToArray());
             }
             finally
             {
+                CallContext.SetData(TestContextSlot, testContext);
                 service.End();
             }
+            Assert.That(first.Md5sum, Is.Empty, "a client of no group yet gets nothing");
+            Assert.That(second.Path, Is.EqualTo(UpdateDir), "known, it gets the update of its group");
+            Assert.That(clients, Is.EqualTo(new[] { "10.1.1.5" }));
             Assert.That(Read<Groups>("clientsAndGroups.xml").GroupList.Single().ClientInformations.Single().IPAdress, Is.EqualTo("10.1.1.5"));
         }
 
