@@ -45,7 +45,7 @@ namespace SolneDor.UpdateServerImpl
 
 
             BinaryServerFormatterSinkProvider binProv = new BinaryServerFormatterSinkProvider();
-            binProv.TypeFilterLevel = TypeFilterLevel.Full;
+            binProv.TypeFilterLevel = TypeFilterLevel.Low;
 
             IDictionary TcpPort = new Hashtable();
             TcpPort["port"] = port;
