@@ -406,7 +406,7 @@ namespace CayugaAdapter
 
             if (_bIsAlarmExport)
             {
-                if(DateTime.Compare(_exportStartMarker, _AlarmTimespans.First()._dtStartTime) < 0)
+                if(DateTime.Compare(_exportStartMarker, _AlarmTimespans.First()._dtStartTime) > 0)
                 {
                     _lActualStartTime = TimeConversion.DateTimeToLong(_exportStartMarker, TimeZoneInfo.Utc);
                 }
