@@ -154,9 +154,10 @@ namespace ACCAdapter
             lock (this)
             {
                 _recordTimeout--;
-                // The stop only fires on an exact match with zero. A starting value of zero or
-                // less keeps decrementing past zero and never triggers the stop here.
-                if (_recordTimeout == 0)
+                // The stop fires once the countdown reaches zero. A starting value of zero or
+                // less stops at the first tick; a tick that comes after the timer's disposal does
+                // nothing.
+                if (_recordTimeout <= 0 && _recordingTimer != null)
                 {
                     _cam.Recordings.StopRecording();
                     _recordingTimer.Dispose();
@@ -191,10 +192,10 @@ namespace ACCAdapter
                 _recordTimeout = seconds;
                 if (_recordingTimer == null)
                 {
-                    // Due time 0 means the first tick arrives immediately. A request for N seconds
-                    // therefore stops at roughly N-1 seconds after start.
+                    // The first tick arrives after one second, so a request for N seconds stops
+                    // N seconds after start.
                     _recordingTimer = new Timer(
-                        new TimerCallback(OnRecordTick), this, 0, 1000);
+                        new TimerCallback(OnRecordTick), this, 1000, 1000);
                 }
                 _cam.Recordings.StartRecording();
             }
