@@ -145,6 +145,19 @@ namespace ACCAdapter.Tests
         }
 
         [Test]
+        public void TimedRecordingStopsAfterItsSecondsAndAnUnderOneSecondOneStopsToo()
+        {
+            ICamera camera = LoggedInCamera();
+            camera.StartRecording(TimeSpan.FromSeconds(2));
+            VapixStandIn.Recording two = Until(() => _device.Recordings.FirstOrDefault(r => r.Id == "R3" && r.Status == "completed"));
+            Assert.GreaterOrEqual((two.Stop.Value - two.Start).TotalSeconds, 1.5);
+
+            Thread.Sleep(500);
+            camera.StartRecording(TimeSpan.FromMilliseconds(500));
+            Until(() => _device.Recordings.FirstOrDefault(r => r.Id == "R4" && r.Status == "completed"));
+        }
+
+        [Test]
         public void ClipListAndTimelineComeFromTheSdCard()
         {
             ICamera camera = LoggedInCamera();
