@@ -151,13 +151,20 @@ namespace COMClientAPILib
 
     /// <summary>
     /// Because dispatch is by vtable slot, where GetDoorSets sits depends on how the IGenericObj
-    /// members are laid out ahead of it.
+    /// members are laid out ahead of it; COM interop does not take them from the base, so they are
+    /// declared again here first, in their order.
     /// </summary>
     [System.Runtime.InteropServices.GuidAttribute("6BBB9103-518E-40A6-9BEE-1865D9F083D3")]
     [System.Runtime.InteropServices.InterfaceTypeAttribute(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIUnknown)]
     [System.Runtime.InteropServices.ComImport()]
     public interface IDevice : IGenericObj
     {
+        new int ID { [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; }
+        
+        new string Name { [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] get; }
+        
+        new EObjType Type { [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] get; }
+        
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         System.Array GetDoorSets();
     }
