@@ -2510,7 +2510,7 @@ internal partial class Module1 {
                             newBlock = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(new System.IntPtr((void*)begin), new System.IntPtr(*(int*)__pexit_list_size * 4 + 8));
                             end = (delegate*<void>*)((nint)newBlock.ToPointer() - (nint)begin + (nint)end);
                             begin = (delegate*<void>*)newBlock.ToPointer();
-                            *(int*)__pexit_list_size = *(int*)__pexit_list_size + 4;
+                            *(int*)__pexit_list_size = *(int*)__pexit_list_size + 2;
                         }
                     }
                     *(int*)end = (int)(void*)func;
