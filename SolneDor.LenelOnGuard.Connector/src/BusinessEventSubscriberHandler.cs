@@ -39,7 +39,7 @@ namespace SolneDor.LenelOnGuard.Connector
 
         public void OnBusinessEventReceived(IDictionary<string, object> eventProperties)
         {
-            // HardwareEvent's members carry no DataMember, so they are filled by their names.
+            // HardwareEvent's members are filled by their names, which are the event keys.
             var properties = JObject.FromObject(eventProperties);
             var hardwareEvent = new HardwareEvent();
             foreach (var field in typeof(HardwareEvent).GetFields())
