@@ -170,7 +170,7 @@ namespace SolneDor.Base
         DSAudioVolumeError = -33743,        // Client
         DSAudioCodecNotSupported = -33744,  // Client
         NoVideoOnlyAudio = -33745,          // Client
-        ImageHandlerNotSet = -33745,        // ImageHandler is not set. UDimage cannot be set
+        ImageHandlerNotSet = -33746,        // ImageHandler is not set. UDimage cannot be set
         DSUnknownAudioError = -33750,       // Client
 
         // ImageSearch
