@@ -147,5 +147,17 @@ namespace SolneDor.LenelOnGuard.Connector.Tests
                 silentServer.Stop();
             }
         }
+
+        [Test]
+        public void AHardwareEventIsReadByTheDataContractConverter()
+        {
+            var hardwareEvent = OnGuardJsonConverter.ReadToObject<HardwareEvent>(
+                "{\"event_type\":4,\"event_subtype\":1,\"controller_id\":1,\"device_id\":2,\"event_source_name\":\"Front door\"}");
+
+            Assert.AreEqual("4_1", BusinessEventSubscriberHandler.GetEventTypeThirdPartyId(hardwareEvent));
+            Assert.AreEqual(2, hardwareEvent.device_id);
+            Assert.AreEqual("Front door", hardwareEvent.event_source_name);
+        }
+
     }
 }
