@@ -159,5 +159,11 @@ namespace SolneDor.LenelOnGuard.Connector.Tests
             Assert.AreEqual("Front door", hardwareEvent.event_source_name);
         }
 
+        [Test]
+        public void IntrusionOutputsAreASupportedItemTypeWithTheirDisplayName()
+        {
+            Assert.Contains(OnGuardItemTypeNames.ITEM_TYPE_TID_LNL_INTRUSIONOUTPUT, OnGuardItemTypeNames.SupportedItemTypes);
+            Assert.AreEqual("Intrusion Output", OnGuardItemTypeNames.DisplayName[OnGuardItemTypeNames.ITEM_TYPE_TID_LNL_INTRUSIONOUTPUT]);
+        }
     }
 }
