@@ -138,4 +138,20 @@ namespace SolneDor.Base.Tests
             Assert.IsFalse(ConfigurationManager.TryLoad(file, out loaded));
         }
     }
+
+    /// <summary>
+    /// Error codes as a receiver reads them back from their numbers.
+    /// </summary>
+    public class ErrorCodeNumberTests
+    {
+        [Test]
+        public void EachErrorCodeNumberNamesOneError()
+        {
+            var sent = new Error(ErrorCode.ImageHandlerNotSet);
+            var received = new Error(sent.Number);
+
+            Assert.AreNotEqual(new Error(ErrorCode.NoVideoOnlyAudio), received);
+            Assert.AreEqual(nameof(ErrorCode.ImageHandlerNotSet), received.Code.ToString());
+        }
+    }
 }
