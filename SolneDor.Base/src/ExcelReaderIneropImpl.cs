@@ -111,10 +111,10 @@ namespace SolneDor.Base
                 }
                 else
                 {
-                    // The filter removes dots as well, so any extension in the given name is
-                    // dropped. For example, "data 2020.xls" becomes "data2020xls" and then
-                    // "data2020xls.xls".
-                    inputFileName = FilterExcelFileName(inputFileName);
+                    // The file is read as named, so no characters are removed; only a folder part
+                    // is dropped, keeping the file in the input folder. For example, "data 2020.xls"
+                    // stays "data 2020.xls".
+                    inputFileName = Path.GetFileName(inputFileName);
                 }
 
                 if(string.IsNullOrWhiteSpace(fileExtension))
