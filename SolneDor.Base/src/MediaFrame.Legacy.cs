@@ -152,16 +152,21 @@ public struct MediaFrame
     /// <summary>
     /// Gets duration if VideoFrame is valid.
     /// </summary>
-    public long Duration { get { return DurationProperty; } }
+    public long Duration { get { return DurationProperty; } set { DurationProperty = value; } }
 
     public FrameType FrameType
     {
         get { return FrameTypeProperty; }
         set { FrameTypeProperty = value; }
     }
-    public int Attributes { get { return AttributesProperty; } }
+    public int Attributes { get { return AttributesProperty; } set { AttributesProperty = value; } }
     [XmlIgnore]
     public Error Result { get { return FrameError; } set { FrameError = value; } }
+    /// <summary>
+    /// The number of Result, written by the XML serializer in its place, since an Error has no
+    /// setter for its code. A frame without a result writes 0 (OK).
+    /// </summary>
+    public int ResultNumber { get { return FrameError != null ? FrameError.Number : 0; } set { FrameError = new Error(value); } }
 
     public static MediaFrame LoadOptimizedMediaFrame(string fileName)
     {
