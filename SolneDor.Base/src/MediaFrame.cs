@@ -146,6 +146,12 @@ namespace SolneDor.Base
                 _result = value;
             }
         }
+
+        /// <summary>
+        /// The number of <see cref="Result"/>, written by the XML serializer of SafeOptimizedMediaFrame
+        /// in its place, since an Error has no setter for its code. A frame without a result writes 0 (OK).
+        /// </summary>
+        public int ResultNumber { get => Result != null ? Result.Number : 0; set => Result = new Error(value); }
         private int _audioSampleRate;
         public int AudioSampleRate { get => _audioSampleRate;
             set {
@@ -162,14 +168,18 @@ namespace SolneDor.Base
         }
 
         /// <summary>
-        /// This is -1 unless the constructor that takes a duration was used, or the value was
-        /// copied in GetCopy.
+        /// This is -1 unless the constructor that takes a duration was used, the value was
+        /// copied in GetCopy, or it was set, as LoadOptimizedMediaFrame does from the XML.
         /// </summary>
         public long Duration
         {
             get
             {
                 return _duration;
+            }
+            set
+            {
+                _duration = value;
             }
         }
 
@@ -197,6 +207,10 @@ namespace SolneDor.Base
             get
             {
                 return _attributes;
+            }
+            set
+            {
+                _attributes = value;
             }
         }
 
