@@ -163,11 +163,9 @@ namespace SolneDor.Base
 
                         // yes these are letters
                         int cResult = c1.CompareTo(c2);
-                        if (cResult != 0)
-                            resultTemp = cResult;
-
                         // handle the fact that we might be going backwards
-                        resultTemp = resultTemp * sign;
+                        if (cResult != 0)
+                            resultTemp = cResult * sign;
 
                         // count 0s for future comparison
                         if (c1 == '0')
