@@ -42,6 +42,14 @@ namespace SolneDor.Base
                     {
                         return new VcaRuleBaseTakenAway();
                     }
+                case VcaTriggerType.OCCUPANCY:
+                    {
+                        return new VcaRuleBaseOccupies();
+                    }
+                case VcaTriggerType.DWELLTIME:
+                    {
+                        return new VcaRuleBaseDwells();
+                    }
             }
 
             return new VcaRuleBase();
