@@ -17,5 +17,12 @@ namespace SolneDor.Base.Tests
 
             CollectionAssert.AreEqual(new[] { "-100", "-40 cam", "-20", "-13", "-12", "-10", "-5 cam", "-2" }, names);
         }
+
+        [Test]
+        public void VcaRuleBaseFactoryCreatesTheOccupancyAndDwellRules()
+        {
+            Assert.IsInstanceOf<VcaRuleBaseOccupies>(VcaRuleBaseFactory.CreateRuleBase(VcaTriggerType.OCCUPANCY));
+            Assert.IsInstanceOf<VcaRuleBaseDwells>(VcaRuleBaseFactory.CreateRuleBase(VcaTriggerType.DWELLTIME));
+        }
     }
 }
