@@ -122,18 +122,15 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
         }
 
         /// <summary>
-        /// Built from a broader field set than Equals uses, and includes DigitalPresetPosition and
-        /// IsV5, which Equals does not compare.
+        /// Built only from fields that Equals compares exactly; the preset, which a tile without
+        /// one (-1) matches, and IsV5, which Equals does not compare, stay out.
         /// </summary>
         public override int GetHashCode()
         {
             var hashCode = ColumIndex;
             hashCode = (hashCode * 397) ^ ColumSpan;
-            hashCode = (hashCode * 397) ^ DigitalPresetID.GetHashCode();
-            hashCode = (hashCode * 397) ^ (DigitalPresetPosition != null ? DigitalPresetPosition.GetHashCode() : 0);
             hashCode = (hashCode * 397) ^ ID.GetHashCode();
             hashCode = (hashCode * 397) ^ InstallationID.GetHashCode();
-            hashCode = (hashCode * 397) ^ IsV5.GetHashCode();
             hashCode = (hashCode * 397) ^ RowIndex;
             hashCode = (hashCode * 397) ^ RowSpan;
             hashCode = (hashCode * 397) ^ IsMuted.GetHashCode();
