@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Threading;
 using Moq;
 using NUnit.Framework;
@@ -43,6 +44,24 @@ namespace SolneDor.BusinessLogic.Tests
                     PassDone.Wait();
                     return Proxy;
                 }
+            }
+        }
+
+        [Test]
+        public void AContinuousMoveOfAnOfflineViewKeepsMovingItUntilItIsStopped()
+        {
+            var moves = new BlockingCollection<int>();
+            using (var agent = new OfflineAgent(new Mock<ViewerCore.ISequence>().Object))
+            {
+                agent.DewarpingPositionChanged = state => moves.Add(state.PanSpeed);
+                Assert.AreEqual(Error.OK, agent.SetContinuousPanTilt(0.5f, 0));
+                for (var i = 0; i < 3; i++)
+                {
+                    Assert.IsTrue(moves.TryTake(out var speed, TimeSpan.FromSeconds(10)));
+                    Assert.AreEqual(500, speed);
+                }
+                Assert.AreEqual(Error.OK, agent.SetContinuousPanTilt(0, 0));
+                Assert.IsTrue(SpinWait.SpinUntil(() => moves.TryTake(out var speed) && speed == 0, TimeSpan.FromSeconds(10)));
             }
         }
 
