@@ -51,6 +51,19 @@ namespace SolneDor.BusinessLogic.Tests
             return segment;
         }
 
+        /// <summary>
+        /// A piece of a segment's frame, as the sender cuts a frame larger than one datagram: the
+        /// same header with the piece's offset at bytes 22 to 25.
+        /// </summary>
+        private static byte[] Piece(byte[] segment, int offset, int count)
+        {
+            var piece = new byte[26 + count];
+            Buffer.BlockCopy(segment, 0, piece, 0, 26);
+            PutBigEndian(piece, 22, offset, 4);
+            Buffer.BlockCopy(segment, 26 + offset, piece, 26, count);
+            return piece;
+        }
+
         private static UDPMediaStream Open(Action<MediaFrameList> viewer)
         {
             var installations = new Mock<IInstallationRepository>();
@@ -91,6 +104,22 @@ namespace SolneDor.BusinessLogic.Tests
                     stream.EnqueueFrame(Segment(number, 2000 + number));
                 }
                 CollectionAssert.AreEqual(new long[] { 2021, 2022, 2023, 2024, 2025 }, Receive(frames, 2025));
+            }
+        }
+
+        [Test]
+        public void AFrameWhoseFirstPieceArrivesTwiceIsStillShown()
+        {
+            var frames = new BlockingCollection<MediaFrame>();
+            using (var stream = Open(list => list.MediaFrames.ForEach(frames.Add)))
+            {
+                // The network repeats the first of frame 1's two pieces.
+                var first = Segment(1, 1001);
+                stream.EnqueueFrame(Piece(first, 0, 16));
+                stream.EnqueueFrame(Piece(first, 0, 16));
+                stream.EnqueueFrame(Piece(first, 16, 5));
+                stream.EnqueueFrame(Segment(2, 1002));
+                CollectionAssert.AreEqual(new long[] { 1001, 1002 }, Receive(frames, 1002));
             }
         }
 
