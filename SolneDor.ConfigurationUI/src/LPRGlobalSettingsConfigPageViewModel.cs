@@ -368,8 +368,10 @@ namespace SolneDor.ConfigurationUI
             }
 
 
-            // Only colours equal to a named Colors property are matched; a stored custom colour
-            // leaves the default, white text on black.
+            // A stored colour that equals no named Colors property is kept as it is, not replaced
+            // by the default.
+            selectedTextcolor = backgroundColor;
+            selectedBackgroundColor = fontColor;
             foreach (var prop in typeof(Colors).GetProperties(BindingFlags.Public | BindingFlags.Static))
             {
                 Color color = (Color)prop.GetValue(null, null);
@@ -406,12 +408,19 @@ namespace SolneDor.ConfigurationUI
             //OK, we're on the dispatcher and no one wishes informtions about content changes
             IgnoreModified = true;
 
-            // If no entry matches, Find yields the default pair, a null key and a transparent zero
-            // colour.
-            this.SelectedTextColor = this.MyColors.Find(c => c.Value == resultColors.Result.Item1);
-            this.SelectedBackgroundColor = this.MyColors.Find(c => c.Value == resultColors.Result.Item2);
+            this.SelectedTextColor = this.NamedColor(resultColors.Result.Item1);
+            this.SelectedBackgroundColor = this.NamedColor(resultColors.Result.Item2);
 
             IgnoreModified = false;
+        }
+
+        /// <summary>
+        /// The MyColors entry of the colour; a colour that no entry has is keyed by its ARGB text.
+        /// </summary>
+        private KeyValuePair<string, Color> NamedColor(Color color)
+        {
+            var named = this.MyColors.Find(c => c.Value == color);
+            return named.Key != null ? named : new KeyValuePair<string, Color>(color.ToString(), color);
         }
 
         /// <summary>
