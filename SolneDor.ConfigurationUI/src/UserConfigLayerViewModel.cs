@@ -166,12 +166,6 @@ namespace SolneDor.ConfigurationUI
                                                                 out parentLockname,
                                                                 out parentLockNameStr,
                                                                 out parentMessage);
-            //If the current user was changed then we also have to change the lock of the branch
-            if (name.Equals(parentLockname) && !name.Equals(curUserName))
-            {
-                ApplicationViewModel.ViewModel.MainWindow.DisplayUserName = curUserName;
-                installation.EntityAgent.SetBranchLockName(LightweightEntity.GetBranchID(), curUserName);
-            }
             // The password is set before the base save, so a refused check or a failed password
             // change stops the save before any entity data is written.
             if (_passwordConfigPage.ChangePassword)
@@ -212,6 +206,13 @@ namespace SolneDor.ConfigurationUI
             if (res != Error.OK)
             {
                 return res;
+            }
+
+            //If the current user was changed then we also have to change the lock of the branch, once the new name is saved
+            if (name.Equals(parentLockname) && !name.Equals(curUserName))
+            {
+                ApplicationViewModel.ViewModel.MainWindow.DisplayUserName = curUserName;
+                installation.EntityAgent.SetBranchLockName(LightweightEntity.GetBranchID(), curUserName);
             }
 
             //Change the name of the entity that is represented in the OOI
