@@ -167,7 +167,7 @@ namespace SolneDor.ConfigurationUI
                 if (!VideoServer.DeviceDefinitions[serverIndex].IsMemberOfDeviceGroup(DeviceGroups.eCore)
                     || VideoServer.VideoServers[serverIndex].DeviceDefinition != null)
                 {
-                    if (lowEntityCount > noOfInputs)
+                    if (highEntityCount > noOfInputs)
                     {
                         Error err = DeleteHighEntities(serverIndex, noOfInputs + 1);
                         if (err != Error.OK)
@@ -179,7 +179,7 @@ namespace SolneDor.ConfigurationUI
                         }
                     }
 
-                    if (highEntityCount > noOfInputs)
+                    if (lowEntityCount > noOfInputs)
                     {
                         Error err = DeleteLowEntities(serverIndex, noOfInputs + 1);
                         if (err != Error.OK)
@@ -310,7 +310,7 @@ namespace SolneDor.ConfigurationUI
 
 
                 // now compare those values with device definition
-                if (currentNoOfInputs > lowEntityCount)
+                if (currentNoOfInputs > highEntityCount)
                 {
                     // create not existing digital input high entities now
                     Error err = CreateInputHighEntities(serverIndex, highEntityCount + 1, currentNoOfInputs);
@@ -323,7 +323,7 @@ namespace SolneDor.ConfigurationUI
                     }
                 }
 
-                if (currentNoOfInputs > highEntityCount)
+                if (currentNoOfInputs > lowEntityCount)
                 {
                     // create not existing digital input low entities now
                     Error err = CreateInputLowEntities(serverIndex, lowEntityCount + 1, currentNoOfInputs);
