@@ -264,7 +264,7 @@ namespace SolneDor.ConfigurationUI {
                continue;
             }
 
-            if (numberOfLowOutputs > deviceOutputCount) {
+            if (numberOfHighOutputs > deviceOutputCount) {
                // Output numbers count from 1. Deleting from count + 1 keeps outputs 1 to count.
                // For example, a count of 4 removes outputs 5 and up.
                Error deleteHighResult = DeleteHighEntities(outputOffset, (int)(deviceOutputCount + 1));
@@ -273,7 +273,7 @@ namespace SolneDor.ConfigurationUI {
                   return;
                }
             }
-            if (numberOfHighOutputs > deviceOutputCount) {
+            if (numberOfLowOutputs > deviceOutputCount) {
                Error deleteLowResult = DeleteLowEntities(outputOffset, (int)(deviceOutputCount + 1));
                if (deleteLowResult != Error.OK) {
                   Log.Warn("DeleteRedundantOutputs", "DeleteLowEntities failed. " + deleteLowResult);
@@ -376,7 +376,7 @@ namespace SolneDor.ConfigurationUI {
 
             int deviceOutputCount = VideoServer.DeviceDefinitions[outputOffset].NoOfOutputs;
 
-            if (deviceOutputCount > numberOfLowOutputs) {
+            if (deviceOutputCount > numberOfHighOutputs) {
                // The first number created is the existing count + 1. This assumes the existing
                // entities are numbered 1 to n with no gaps.
                Error actionHigh = CreateOutputHighEntities(outputOffset, (int)(numberOfHighOutputs + 1), deviceOutputCount);
@@ -385,7 +385,7 @@ namespace SolneDor.ConfigurationUI {
                   return;
                }
             }
-            if (deviceOutputCount > numberOfHighOutputs) {
+            if (deviceOutputCount > numberOfLowOutputs) {
                Error actionLow = CreateOutputLowEntities(outputOffset, (int)(numberOfLowOutputs + 1), deviceOutputCount);
                if (actionLow != Error.OK) {
                   Log.Warn("GenerateMissingOutputs", "CreateLowEntities failed. " + actionLow);
