@@ -2032,8 +2032,9 @@ namespace SolneDor.ConfigurationUI.ViewModels.Hardware
         /// <returns></returns>
         internal bool IsNameUnique(string name, out string message, out string description)
         {
-            // Uniqueness is checked only against entities of type 20.
-            bool valid = ConfigModeEntityAgent.CheckNameIsUniqueForEntityType(name, (EntityType)20L, -1);
+            // Uniqueness is checked only against devices: entities of type 20 or a kind of it (the
+            // agent's name check compares the exact type, which no device has).
+            bool valid = !ConfigModeEntityAgent.GetAllLightweightEntities().Any(entity => entity.Name == name && ConfigModeEntityAgent.IsEqualOrSubtypeOf((EntityType)20L, entity.Type));
 
             if (!valid)
             {
