@@ -116,7 +116,7 @@ namespace SolneDor.ConfigurationUI
         {
             // Uniqueness is checked against the entity type given here, not against the type of
             // the device being created. On success both out strings are empty.
-            if (ConfigModeEntityAgent.CheckNameIsUniqueForEntityType(name, Definitions.USER, -1))
+            if (ConfigModeEntityAgent.CheckNameIsUniqueForEntityType(name, Definitions.DEVICE, -1))
             {
                 message = string.Empty;
                 description = string.Empty;
