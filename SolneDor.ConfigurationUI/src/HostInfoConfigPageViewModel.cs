@@ -98,9 +98,9 @@ namespace SolneDor.ConfigurationUI
       // Suppresses the modified flag so filling in HostInfo does not mark the page as edited.
       IgnoreModified = true;
 
-      // This reads task.Result before the Exception check, so a faulted task throws here rather
-      // than skipping the block below.
-      LocalizeErrorCode = task.Result.Result.Code;
+      // A faulted task (the locate call threw) counts as a failed locate, like a thrown delete
+      // below, so Delete is enabled.
+      LocalizeErrorCode = task.Exception == null ? task.Result.Result.Code : ErrorCode.InvalidOperation;
 
       if (task.Exception == null) { 
         // On any non-OK result HostInfo keeps its previous text, initially the "unknown" resource.
