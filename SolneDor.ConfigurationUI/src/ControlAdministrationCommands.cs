@@ -347,6 +347,9 @@ namespace SolneDor.ConfigurationUI
       TimerangesVisible = Check(installationID, branchID, RightType.CreateTimeRange, RightType.EditTimeRange, RightType.ViewTimeRange);
       ButtonsVisible = Check(installationID, branchID, RightType.CreateButton, RightType.EditButton, RightType.ViewButton);
       UsersVisible = Check(installationID, branchID, RightType.CreateUser, RightType.EditUser, RightType.ViewUser);
+      // Groups have no rights of their own; on every version they are gated by the same user
+      // rights as the Users area.
+      GroupsVisible = Check(installationID, branchID, RightType.CreateUser, RightType.EditUser, RightType.ViewUser);
       // On the SSI version these areas stay hidden whatever rights the user holds.
       if (OemResources.IsOnSSIVersion)
       {
@@ -364,9 +367,8 @@ namespace SolneDor.ConfigurationUI
         // Maps also need the EnableMaps licence flag. Because && short-circuits, the rights are
         // not queried at all when maps are unlicensed.
         MapsVisible = Check(installationID, (l)=>l.EnableMaps) && Check(installationID, branchID, RightType.CreateMap, RightType.EditMap, RightType.ViewMap);
-        // Groups and profiles have no rights of their own; they are gated by the same user rights
-        // as the Users area.
-        GroupsVisible = Check(installationID, branchID, RightType.CreateUser, RightType.EditUser, RightType.ViewUser);
+        // Profiles have no rights of their own either; they are gated by the same user rights as
+        // the Users area.
         ProfilesVisible = Check(installationID, branchID, RightType.CreateUser, RightType.EditUser, RightType.ViewUser);
         PatrolsVisible = Check(installationID, branchID, RightType.CreatePatrol, RightType.EditPatrol, RightType.ViewPatrol);
         VideowallsVisible = Check(installationID, branchID, RightType.CreateVideoWall, RightType.EditVideoWall, RightType.ViewVideoWall);
