@@ -17,7 +17,7 @@ namespace SolneDor.ConfigurationUI.Tests
     using User = SolneDor.BusinessLogic.HeavyweightEntities.User;
 
     /// <summary>The add-hardware name check and the host page's service location.</summary>
-    public class ConfigFinds38To41Tests : CoreStandInJobTests
+    public class HardwareNameAndHostLocateJobTests : CoreStandInJobTests
     {
         private const EntityType Encoder = (EntityType)200901L;
 

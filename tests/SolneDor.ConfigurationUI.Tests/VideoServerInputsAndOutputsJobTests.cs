@@ -12,7 +12,7 @@ namespace SolneDor.ConfigurationUI.Tests
     /// The video server's digital input and output pages bring the device's inputs and outputs in line with its
     /// definition when they load, as the camera layer opens them, against the core server stand-in.
     /// </summary>
-    public class ConfigFinds42To45Tests : CoreStandInJobTests
+    public class VideoServerInputsAndOutputsJobTests : CoreStandInJobTests
     {
         /// <summary>A site with the video server 50 holding the given children.</summary>
         private static CoreServer SiteWithServer(params HeavyweightEntity[] children)
