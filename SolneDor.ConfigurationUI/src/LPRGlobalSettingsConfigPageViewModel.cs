@@ -408,19 +408,11 @@ namespace SolneDor.ConfigurationUI
             //OK, we're on the dispatcher and no one wishes informtions about content changes
             IgnoreModified = true;
 
-            this.SelectedTextColor = this.NamedColor(resultColors.Result.Item1);
-            this.SelectedBackgroundColor = this.NamedColor(resultColors.Result.Item2);
+            // A colour that no MyColors entry has is keyed by its ARGB text, as on the group page.
+            this.SelectedTextColor = LPRGroupConfigPageViewModel.NamedColor(this.MyColors, resultColors.Result.Item1);
+            this.SelectedBackgroundColor = LPRGroupConfigPageViewModel.NamedColor(this.MyColors, resultColors.Result.Item2);
 
             IgnoreModified = false;
-        }
-
-        /// <summary>
-        /// The MyColors entry of the colour; a colour that no entry has is keyed by its ARGB text.
-        /// </summary>
-        private KeyValuePair<string, Color> NamedColor(Color color)
-        {
-            var named = this.MyColors.Find(c => c.Value == color);
-            return named.Key != null ? named : new KeyValuePair<string, Color>(color.ToString(), color);
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace SolneDor.ConfigurationUI
         {
             // The MyColors entry of the colour, which the colour list shows as selected; a colour
             // that no entry has is keyed by its ARGB text.
-            get { return NamedColor(_selectedTextColor); }
+            get { return NamedColor(MyColors, _selectedTextColor); }
             set
             {
                 // Only the colour value is compared and kept; a pair with another key but the same
@@ -46,7 +46,7 @@ namespace SolneDor.ConfigurationUI
 
         public KeyValuePair<string, Color> SelectedBackgroundColor
         {
-            get { return NamedColor(_selectedBackgroundColor); }
+            get { return NamedColor(MyColors, _selectedBackgroundColor); }
             set
             {
                 if (value.Value != this._selectedBackgroundColor)
@@ -58,9 +58,9 @@ namespace SolneDor.ConfigurationUI
             }
         }
 
-        private KeyValuePair<string, Color> NamedColor(Color color)
+        internal static KeyValuePair<string, Color> NamedColor(IEnumerable<KeyValuePair<string, Color>> colors, Color color)
         {
-            var named = MyColors.FirstOrDefault(c => c.Value == color);
+            var named = colors.FirstOrDefault(c => c.Value == color);
             return named.Key != null ? named : new KeyValuePair<string, Color>(color.ToString(), color);
         }
 

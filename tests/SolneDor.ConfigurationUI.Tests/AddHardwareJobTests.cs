@@ -48,6 +48,37 @@ namespace SolneDor.ConfigurationUI.Tests
             return server;
         }
 
+        /// <summary>
+        /// The name the add-hardware window and the device finder check before a device is added: a name that
+        /// another device (an encoder, a kind of video server and so of device) holds is refused, one that only a
+        /// user holds is not.
+        /// </summary>
+        [Test]
+        public void ANewDeviceMayNotTakeAnotherDevicesNameButMayTakeAUsersName()
+        {
+            EntityTypeHierarchy.Instance.Clear(); // the device types below are this core's
+            try
+            {
+                using (var server = NewSite())
+                {
+                    server.SetParentType(Encoder, EntityType.VideoServer);
+                    server.SetParentType(EntityType.VideoServer, EntityType.Device);
+                    server.AddEntity(Below(new HeavyweightEntity(40, "Gate", Encoder, -1) { Enabled = true }, 0, (long)EntityID.PhysicalRoot));
+                    server.AddUser(Below(new SolneDor.BusinessLogic.HeavyweightEntities.User { ID = 21, Name = "Hall", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
+                    server.Start(0);
+                    var helper = new ConfigModeHelper(LogIn(server));
+
+                    Assert.IsFalse(helper.IsNameUnique("Gate", out _, out _));
+                    Assert.IsTrue(helper.IsNameUnique("Hall", out _, out _));
+                    Assert.IsTrue(helper.IsNameUnique("Yard", out _, out _));
+                }
+            }
+            finally
+            {
+                EntityTypeHierarchy.Instance.Clear();
+            }
+        }
+
         /// <summary>A one-camera encoder with a digital input and output that detects tampering and video loss.</summary>
         private static void EncoderDefinitions()
         {

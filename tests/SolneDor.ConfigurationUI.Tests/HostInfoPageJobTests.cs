@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using CoreServerStandIn;
 using Moq;
 using Moq.Protected;
 using NUnit.Framework;
@@ -9,61 +8,14 @@ using SolneDor.Base;
 using SolneDor.BusinessLogic;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.Controls.ViewModels.Configuration;
-using SolneDor.ConfigurationUI.ViewModels.Hardware;
 using SolneDor.DataAccess;
 
 namespace SolneDor.ConfigurationUI.Tests
 {
-    using User = SolneDor.BusinessLogic.HeavyweightEntities.User;
-
-    /// <summary>The add-hardware name check and the host page's service location.</summary>
-    public class HardwareNameAndHostLocateJobTests : CoreStandInJobTests
+    /// <summary>The host page's service location.</summary>
+    public class HostInfoPageJobTests : CoreStandInJobTests
     {
         private const EntityType Encoder = (EntityType)200901L;
-
-        /// <summary>The add-hardware helper on the logged-in installation (see AddHardwareJobTests).</summary>
-        private class ConfigModeHelper : AddHardwareHelper
-        {
-            private readonly IInstallationFacade _installation;
-
-            public ConfigModeHelper(IInstallationFacade installation)
-            {
-                _installation = installation;
-            }
-
-            protected override IEntityAgent ConfigModeEntityAgent => _installation.EntityAgent;
-        }
-
-        /// <summary>
-        /// The name the add-hardware window and the device finder check before a device is added: a name that
-        /// another device (an encoder, a kind of video server and so of device) holds is refused, one that only a
-        /// user holds is not.
-        /// </summary>
-        [Test]
-        public void ANewDeviceMayNotTakeAnotherDevicesNameButMayTakeAUsersName()
-        {
-            EntityTypeHierarchy.Instance.Clear(); // the device types below are this core's
-            try
-            {
-                using (var server = NewSite())
-                {
-                    server.SetParentType(Encoder, EntityType.VideoServer);
-                    server.SetParentType(EntityType.VideoServer, EntityType.Device);
-                    server.AddEntity(Below(new HeavyweightEntity(40, "Gate", Encoder, -1) { Enabled = true }, 0, (long)EntityID.PhysicalRoot));
-                    server.AddUser(Below(new User { ID = 21, Name = "Hall", Type = EntityType.User, Enabled = true, ProfileID = 30 }, 0), "secret");
-                    server.Start(0);
-                    var helper = new ConfigModeHelper(LogIn(server));
-
-                    Assert.IsFalse(helper.IsNameUnique("Gate", out _, out _));
-                    Assert.IsTrue(helper.IsNameUnique("Hall", out _, out _));
-                    Assert.IsTrue(helper.IsNameUnique("Yard", out _, out _));
-                }
-            }
-            finally
-            {
-                EntityTypeHierarchy.Instance.Clear();
-            }
-        }
 
         /// <summary>Runs what is posted to it at once, on the thread that posts it.</summary>
         private class InlineContext : SynchronizationContext
