@@ -100,13 +100,14 @@ namespace SolneDor.Controls.ViewModels.Click2Track
 
         /// <summary>
         /// The camera ID and name are overwritten together, then the colour is recomputed because a
-        /// positive camera ID can turn a crimson region petrol.
+        /// positive camera ID can turn a crimson region petrol, and the edit is reported.
         /// </summary>
         private void Drop(LightweightEntity entity, Click2TrackRegionViewModel regionViewModel)
         {
             regionViewModel.Click2TrackRegion.CameraID = entity.ID;
             regionViewModel.Click2TrackRegion.Name = entity.Name;
             regionViewModel.DetermineRegionColor();
+            regionViewModel.Click2TrackPolygonViewModel.Modified?.Invoke();
         }
 
         /// <summary>
