@@ -10,7 +10,7 @@ namespace SolneDor.DataAccess
         {
             return new GenericDVRGetInputStatesRsp
             {
-                IOStates = obj.AsInt4Array
+                IOStates = obj.GetChildAt(0).AsInt4Array
             };
         }
 
