@@ -17,7 +17,7 @@ namespace SolneDor.DataAccess
         {
             return new GenericDVRGetRecordingInfosRsp
             {
-                Ranges = obj.AsByteArray
+                Ranges = obj.GetChildAt(0).AsByteArray
             };
         }
 
