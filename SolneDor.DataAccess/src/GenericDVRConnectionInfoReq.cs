@@ -15,12 +15,11 @@ namespace SolneDor.DataAccess
         }
 
         /// <summary>
-        /// Reads the value from the message object itself rather than from child 0, while ToGObject
-        /// writes it as a child.
+        /// Reads the value from child 0, where ToGObject writes it.
         /// </summary>
         public static GenericDVRConnectionInfoReq FromGObject(GObject obj)
         {
-            var child = obj.AsInt8;
+            var child = obj.GetChildAt(0).AsInt8;
 
             return new GenericDVRConnectionInfoReq
             {
