@@ -15,11 +15,11 @@ namespace SolneDor.DataAccess
         }
 
         /// <summary>
-        /// Reads the id from the object itself, not from child 0, unlike ToGObject.
+        /// Reads the id from child 0, where ToGObject writes it.
         /// </summary>
         public static GenericDVRGetDeviceDefinitionReq FromGObject(GObject obj)
         {
-            var child = obj.AsInt8;
+            var child = obj.GetChildAt(0).AsInt8;
 
             return new GenericDVRGetDeviceDefinitionReq()
             {
