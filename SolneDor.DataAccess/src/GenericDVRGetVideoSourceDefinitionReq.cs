@@ -15,11 +15,11 @@ namespace SolneDor.DataAccess
         }
 
         /// <summary>
-        /// The id is read from the object itself, not from child 0.
+        /// The id is read from child 0, where ToGObject writes it.
         /// </summary>
         public static GenericDVRGetVideoSourceDefinitionReq FromGObject(GObject obj)
         {
-            var child = obj.AsInt8;
+            var child = obj.GetChildAt(0).AsInt8;
 
             return new GenericDVRGetVideoSourceDefinitionReq()
             {
