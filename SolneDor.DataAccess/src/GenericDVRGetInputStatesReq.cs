@@ -15,13 +15,13 @@ namespace SolneDor.DataAccess
         }
 
         /// <summary>
-        /// The id is read from the object itself rather than from a child.
+        /// The id is read from child 0, where ToGObject writes it.
         /// </summary>
         public static GenericDVRGetInputStatesReq FromGObject(GObject obj)
         {
             return new GenericDVRGetInputStatesReq
             {
-                VideoServerEntityID = obj.AsInt8
+                VideoServerEntityID = obj.GetChildAt(0).AsInt8
             };
         }
 
