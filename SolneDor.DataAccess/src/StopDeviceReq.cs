@@ -17,11 +17,10 @@ namespace SolneDor.DataAccess
 
         public static StopDeviceReq FromGObject(GObject obj)
         {
-            // Reads the value from the object itself rather than from a child, unlike the other
-            // requests.
+            // Reads the value from child 0, where ToGObject writes it.
             return new StopDeviceReq()
             {
-                EntityID = obj.AsInt8,
+                EntityID = obj.GetChildAt(0).AsInt8,
             };
         }
 
