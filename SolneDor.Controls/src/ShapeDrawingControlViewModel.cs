@@ -219,8 +219,8 @@ namespace SolneDor.Controls
 
     /// <summary>
     /// Rectangle and Ellipse keep a positive width and height when dragged up or left from the
-    /// start point, by moving CanvasLeft and CanvasTop to the pointer. Every update ends by
-    /// refreshing the relative coordinates.
+    /// start point, by moving CanvasLeft and CanvasTop to the pointer, and back to the start point
+    /// when dragged down or right of it. Every update ends by refreshing the relative coordinates.
     /// </summary>
     private void UpdateCurrentShape(Point p)
     {
@@ -238,17 +238,21 @@ namespace SolneDor.Controls
           else if (p.X < this._initialPositionX)
           {
             this._currentShapeViewModel.CanvasLeft = p.X;
+            this._currentShapeViewModel.CanvasTop = this._initialPositionY;
             this._currentShapeViewModel.Width = this._initialPositionX - p.X;
             this._currentShapeViewModel.Height = p.Y - this._currentShapeViewModel.CanvasTop;
           }
           else if (p.Y < this._initialPositionY)
           {
+            this._currentShapeViewModel.CanvasLeft = this._initialPositionX;
             this._currentShapeViewModel.CanvasTop = p.Y;
             this._currentShapeViewModel.Width = p.X - this._currentShapeViewModel.CanvasLeft;
             this._currentShapeViewModel.Height = this._initialPositionY - p.Y;
           }
           else
           {
+            this._currentShapeViewModel.CanvasLeft = this._initialPositionX;
+            this._currentShapeViewModel.CanvasTop = this._initialPositionY;
             this._currentShapeViewModel.Width = p.X - this._currentShapeViewModel.CanvasLeft;
             this._currentShapeViewModel.Height =
               p.Y - this._currentShapeViewModel.CanvasTop;
