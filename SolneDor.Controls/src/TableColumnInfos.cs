@@ -4,7 +4,7 @@ namespace SolneDor.Controls
 
     /// <summary>
     /// Width and Visible drive each other. A width of zero or less hides the column. Hiding sets
-    /// the width to 0, and showing sets it to 300.
+    /// the width to 0, and showing a column of no width sets it to 300.
     /// </summary>
     public class TableColumnInfos : INotifyPropertyChanged
     {
@@ -34,8 +34,8 @@ namespace SolneDor.Controls
 
         public TableColumnInfos(string header, int width, int orderIndex, bool visible)
         {
-            this.Visible = visible;
             this.Width = width;
+            this.Visible = visible;
             this.Header = header;
             this.OrderIndex = orderIndex;
         }
@@ -97,7 +97,7 @@ namespace SolneDor.Controls
                         // This is stored before Width is set, so the Width setter's call back into
                         // Visible sees no change.
                         _visible = value;
-                        this.Width = !_visible ? TableColumnInfos.HIDE_COLUMN_WIDTH : TableColumnInfos.DEFAULT_COLUMN_WIDTH;
+                        this.Width = !_visible ? TableColumnInfos.HIDE_COLUMN_WIDTH : _width > 0 ? _width : TableColumnInfos.DEFAULT_COLUMN_WIDTH;
                     }
                     else
                     {
