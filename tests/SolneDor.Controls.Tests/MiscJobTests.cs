@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -115,6 +116,40 @@ namespace SolneDor.Controls.Tests
                 Assert.AreEqual("tenth", first.GenericFields[9]);
                 Assert.AreEqual("desk@site.example", first.EmailAction);
                 Assert.AreEqual(new DateTime(2030, 1, 1), first.ValidTill);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Test]
+        public void AnEmailAddressWithAPlusTagIsReadBackFromTheCsvFileAsItWasWritten()
+        {
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv");
+            try
+            {
+                var plate = Plate("AB-123", "Smith", "");
+                plate.EmailAction = "desk+night@site.example";
+                var agent = new Mock<IRecognitionAgent>();
+                agent.Setup(a => a.LoadGenericFieldTitles()).Returns(new MethodResult<List<GenericDataFieldHeader>>(
+                    Enumerable.Range(1, 10).Select(i => new GenericDataFieldHeader(i - 1, "Field" + i, false, false)).ToList()));
+                agent.Setup(a => a.GetAllLprMasterData()).Returns(new MethodResult<List<LprMasterData>>(new List<LprMasterData> { plate }));
+
+                var writer = Handler(agent.Object);
+                writer.Init(path);
+                Assert.AreEqual(Error.OK, writer.Export());
+                WaitForFile(path, 2);
+
+                var stored = new BlockingCollection<LprMasterData>();
+                agent.Setup(a => a.GetLprMasterData(null, It.IsAny<string>(), It.IsAny<int>())).Returns(new MethodResult<LprMasterData>((LprMasterData)null));
+                agent.Setup(a => a.AddOrEditLprMasterData(null, It.IsAny<LprMasterData>())).Callback<IToken, LprMasterData>((token, data) => stored.Add(data)).Returns(Error.OK);
+
+                var reader = Handler(agent.Object);
+                reader.Init(path);
+                Assert.AreEqual(Error.OK, reader.Import());
+                Assert.IsTrue(stored.TryTake(out var read, 10000), "The plate was not stored.");
+                Assert.AreEqual("desk+night@site.example", read.EmailAction);
             }
             finally
             {
@@ -257,5 +292,6 @@ namespace SolneDor.Controls.Tests
             dialog.DisagreeCommand.Execute(null);
             Assert.AreEqual(VmsDialogResult.NO, dialog.Result);
         }
+
     }
 }

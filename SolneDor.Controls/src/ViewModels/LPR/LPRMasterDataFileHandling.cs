@@ -307,11 +307,16 @@ namespace SolneDor.Controls.ViewModels.LPR
             {
                 return null;
             }
-            for (int i = 0; i <= Escapecharacters.Length / 3 - 1; i++)
+            // The string is split at each escaped "+" first, so the "+" it stands for is not read again as the start of another escape.
+            string[] parts = s.Split(new[] { Escapecharacters[0, 2] }, StringSplitOptions.None);
+            for (int p = 0; p < parts.Length; p++)
             {
-                s = s.Replace(Escapecharacters[i, 2], Escapecharacters[i, 0]);
+                for (int i = 1; i <= Escapecharacters.Length / 3 - 1; i++)
+                {
+                    parts[p] = parts[p].Replace(Escapecharacters[i, 2], Escapecharacters[i, 0]);
+                }
             }
-            return s;
+            return string.Join(Escapecharacters[0, 0], parts);
         }
 
         /// <summary>
