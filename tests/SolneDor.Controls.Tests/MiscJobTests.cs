@@ -293,5 +293,21 @@ namespace SolneDor.Controls.Tests
             Assert.AreEqual(VmsDialogResult.NO, dialog.Result);
         }
 
+        /// <summary>
+        /// A table column hidden by its stored width of 0 and then given a width of 150 is shown 150 wide, and that is the
+        /// width stored back.
+        /// </summary>
+        [Test]
+        public void AHiddenTableColumnGivenAWidthIsShownAndStoredThatWide()
+        {
+            var columns = new ColumnInfosViewModel();
+            columns.InitColumnWidth(2, new[] { 0, 120 }, new[] { 100, 100 });
+            Assert.IsFalse(columns.ColumnInfo01.Visible);
+
+            columns.ColumnInfo01.Width = 150;
+
+            Assert.IsTrue(columns.ColumnInfo01.Visible);
+            CollectionAssert.AreEqual(new[] { 150, 120 }, columns.GetWidths());
+        }
     }
 }
