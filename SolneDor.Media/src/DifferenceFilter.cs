@@ -98,10 +98,21 @@ namespace SolneDor.Media
                 Init(filterImage.Width, filterImage.Height, 1);
             }
 
-            byte[] imageData = filterImage.ImageData;
-            // The diff gets BackgroundImage's channel count, not the frame's, so both images must
-            // share one layout and length.
+            // The diff is taken in place on a copy, so the frame keeps its pixels. It gets
+            // BackgroundImage's channel count, not the frame's, so both images must share one layout
+            // and length. Each pixel of ResultImage gets the largest difference of its channels.
+            byte[] imageData = (byte[])filterImage.ImageData.Clone();
             ImageProcessing.DiffImageFast(BackgroundImage.ImageData, imageData, BackgroundImage.NumberOfChannels);
+            int channels = BackgroundImage.NumberOfChannels;
+            for (int i = 0; i < ResultImage.ImageData.Length; i++)
+            {
+                byte difference = 0;
+                for (int c = 0; c < channels; c++)
+                {
+                    difference = Math.Max(difference, imageData[i * channels + c]);
+                }
+                ResultImage.ImageData[i] = difference;
+            }
 
             // Wraps the ResultImage buffer without copying, so the returned image shares its bytes
             // with this filter and later calls overwrite them.

@@ -448,8 +448,8 @@ namespace SolneDor.Media.ServerBasedMotionDetection
                     {
                         this.InitFilterPipeline();
                     }
-                    // The pipeline changes the image in place, and the background update below
-                    // then sees the processed frame.
+                    // The pipeline filters a copy of the frame, so the background update below
+                    // sees the unprocessed frame.
                     filterData = this._filterPipeline.Apply(image);
                     this._motionResults = this.BatchAnalyze(filterData);
                 }

@@ -57,11 +57,21 @@ namespace SolneDor.Media.ServerBasedMotionDetection.VcaFilters
                 this.Init(filterImage.Width, filterImage.Height, 1);
             }
 
-            var imgOriginalData = filterImage.ImageData;
-            // The library call receives the background and input buffers, not ResultImage. The
-            // method returns ResultImage's buffer wrapped in a new FilterImage with the input's
-            // size.
+            // The library call takes the difference in place, so it works on a copy and the frame
+            // keeps its pixels. Each pixel of ResultImage gets the largest difference of its
+            // channels.
+            var imgOriginalData = (byte[])filterImage.ImageData.Clone();
             ImageProcessing.DiffImageFast(this.BackgroundImage.ImageData, imgOriginalData,  this.BackgroundImage.NumberOfChannels);
+            int channels = this.BackgroundImage.NumberOfChannels;
+            for (int i = 0; i < this.ResultImage.ImageData.Length; i++)
+            {
+                byte difference = 0;
+                for (int c = 0; c < channels; c++)
+                {
+                    difference = Math.Max(difference, imgOriginalData[i * channels + c]);
+                }
+                this.ResultImage.ImageData[i] = difference;
+            }
             // The returned image shares ResultImage's buffer, so the next Apply overwrites it.
             return new FilterImage(this.ResultImage.ImageData, filterImage.Width, filterImage.Height, 1);
         }
