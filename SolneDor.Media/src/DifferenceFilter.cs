@@ -156,10 +156,9 @@ namespace SolneDor.Media
                 Init(filterImage.Width, filterImage.Height, 1);
             }
 
-            // Called with ImageType.ColorImage although the scratch buffer holds one byte per
-            // pixel.
+            // Called with ImageType.Grayscale, as the scratch buffer holds one byte per pixel.
             ImageProcessing.Dilate3x3(filterImage.ImageData, _resultImage.ImageData, filterImage.Width,
-                filterImage.Height, ImageType.ColorImage);
+                filterImage.Height, ImageType.Grayscale);
 
             // CopyDataTo iterates over the source length, so the input must hold at least
             // width*height bytes.
@@ -205,7 +204,7 @@ namespace SolneDor.Media
                 Init(filterImage.Width, filterImage.Height, 1);
             }
 
-            ImageProcessing.Erode3x3(filterImage.ImageData, _resultImage.ImageData, filterImage.Width, filterImage.Height);
+            ImageProcessing.Erode3x3(filterImage.ImageData, _resultImage.ImageData, filterImage.Width, filterImage.Height, ImageType.Grayscale);
 
             // The result replaces the input data in place; the returned object is the argument
             // itself.

@@ -46,7 +46,7 @@ namespace SolneDor.Media.ServerBasedMotionDetection.VcaFilters
             }
 
             // Dilation writes into the scratch buffer and never reads and writes the same buffer.
-            ImageProcessing.Dilate3x3(filterImage.ImageData, this._resultImage.ImageData, filterImage.Width, filterImage.Height, ImageType.RGB);
+            ImageProcessing.Dilate3x3(filterImage.ImageData, this._resultImage.ImageData, filterImage.Width, filterImage.Height, ImageType.Grayscale);
 			
             // The result is copied back, so the input image is changed in place and returned.
             this._resultImage.CopyDataTo(filterImage);

@@ -1,3 +1,5 @@
+using SolneDor.Base;
+
 namespace SolneDor.Media.ServerBasedMotionDetection.VcaFilters
 {
 
@@ -42,7 +44,7 @@ namespace SolneDor.Media.ServerBasedMotionDetection.VcaFilters
 
 			// Erosion reads the input and writes the scratch buffer, then the result is copied
 			// back over the input.
-			ImageProcessing.Erode3x3(filterImage.ImageData, this._resultImage.ImageData, filterImage.Width, filterImage.Height);
+			ImageProcessing.Erode3x3(filterImage.ImageData, this._resultImage.ImageData, filterImage.Width, filterImage.Height, ImageType.Grayscale);
 			this._resultImage.CopyDataTo(filterImage);
 
 			return filterImage;
