@@ -17,8 +17,7 @@ namespace SolneDor.Media
         }
 
         /// <summary>
-        /// The edge image is written back into filterImage.ImageData, not into ResultImage, so the
-        /// returned ResultImage does not carry these edges.
+        /// The edge image is written back into filterImage.ImageData, and filterImage is returned.
         /// </summary>
         public FilterImage Apply(FilterImage filterImage)
         {
@@ -28,7 +27,7 @@ namespace SolneDor.Media
             filterImage.ImageData = ImageProcessing.ConvertBitmapToBgrByteArray(edges);
             edges.Dispose();
             bmp.Dispose();
-            return ResultImage;
+            return filterImage;
         }
 
         public void Apply(FilterImage source, FilterImage destination)
