@@ -5,7 +5,7 @@ using SolneDor.Media.ServerBasedMotionDetection;
 namespace SolneDor.Media.Tests
 {
     /// <summary>
-    /// Motion detection (fast mode, a region over the whole picture) and tampering detection on pictures the tests draw.
+    /// Motion detection (fast and quality mode, a region over the whole picture) and tampering detection on pictures the tests draw.
     /// </summary>
     [TestFixture]
     public class DetectionTests
@@ -36,6 +36,25 @@ namespace SolneDor.Media.Tests
             var movedInColour = colour.Apply(new FilterImage(ThreeChannels(Grey(true)), Width, Height, 3), 1000, false);
             Assert.AreEqual(255, movedInColour[0].Item2[20 * Width + 20], "a three-channel picture is read pixel by pixel");
             Assert.AreEqual(0, movedInColour[0].Item2[6 * Width + 49]);
+        }
+
+        [Test]
+        public void QualityModeReportsMotionOnlyWhereSomethingMoves()
+        {
+            var detection = new MotionDetection(Width, Height, false);
+            detection.AddRegion(new VideoAnalysisMotionDetectionRegion(true) { Name = "all" });
+            detection.Init(new FilterImage(ThreeChannels(Grey(false)), Width, Height, 3), false);
+
+            var frame = ThreeChannels(Grey(false));
+            detection.Apply(new FilterImage(frame, Width, Height, 3), 1000, false);
+            Assert.AreEqual(ThreeChannels(Grey(false)), frame, "the frame keeps its pixels");
+            var still = detection.Apply(new FilterImage(ThreeChannels(Grey(false)), Width, Height, 3), 1040, false);
+            Assert.IsFalse(still[0].Item1.OverThreshold, "no motion in the same picture");
+
+            var moved = detection.Apply(new FilterImage(ThreeChannels(Grey(true)), Width, Height, 3), 1080, false);
+            Assert.IsTrue(moved[0].Item1.OverThreshold, "a bright square appeared");
+            Assert.AreEqual(255, moved[0].Item2[20 * Width + 20], "moved pixel marked");
+            Assert.AreEqual(0, moved[0].Item2[2 * Width + 2], "still pixel not marked");
         }
 
         [Test]
