@@ -247,9 +247,6 @@ namespace SolneDor.Media
             }
             finally
             {
-                // Releasing the sample here drops one more reference. PrepareDummyMediaSample and
-                // PrepareStopMediaSample also release it, so on those paths ReleaseComObject runs
-                // twice.
                 Marshal.ReleaseComObject(mediaSample);
                 FramesDeliveredProperty++;
             }
@@ -803,7 +800,6 @@ namespace SolneDor.Media
             CheckForError(mediaSample.SetSyncPoint(false), "ImageHandler PrepareDummyMediaSample.SetSyncPoint");
             CheckForError(mediaSample.SetActualDataLength(0), "ImageHandler PrepareDummyMediaSample.SetActualDataLength");
 
-            Marshal.ReleaseComObject(mediaSample);
             return 0;
         }
 
