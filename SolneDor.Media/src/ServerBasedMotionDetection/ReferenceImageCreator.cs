@@ -104,7 +104,7 @@ namespace SolneDor.Media.ServerBasedMotionDetection
       {
         _timeOut = _timeoutLive;
       }
-      _cameraGridObject.RegisterForFrames(SingleFrameCallback, new MediaFrameTargetFormat(FrameType.MediaFoundationWmvVideo, TARGET_WIDTH, 75000));
+      _cameraGridObject.RegisterForFrames(SingleFrameCallback, new MediaFrameTargetFormat(FrameType.Bitmap, TARGET_WIDTH, 75000));
       _mediaTime = _cameraGridObject.FrameTime;
       ProgressBarCreateRefImageVisible = true;
       ProgressBarCreateRefImageValue = 0;
