@@ -635,7 +635,7 @@ namespace SolneDor.Base {
         IFRAME_H265 = 1723,
         IFrameEx = 1724,
         Image = 1725,
-        IP = 1726,
+        IP = RGB_BYTE_ARRAY,
         Jpeg = JPEG,
         JPEG_RE = 1727,
         Key = 1728,
