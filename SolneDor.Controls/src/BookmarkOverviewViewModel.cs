@@ -253,8 +253,10 @@ namespace SolneDor.Controls
                     SearchResults.Add(model);
                 }
 
-                SelectedSearchResult = model;
+                // Cleared before the selection, whose handler points _editCopy at the saved bookmark,
+                // so a following remove deletes it.
                 _editCopy = null;
+                SelectedSearchResult = model;
 
                 // Stored bookmarks changed, so the archive's time ranges are refreshed.
                 _archiveController.UpdateTimeranges();

@@ -221,8 +221,10 @@ namespace SolneDor.Controls.ViewModels.ArchiveMode
                     SearchResults.Add(newBookmarkViewModel);
                 }
 
-                SelectedSearchResult = newBookmarkViewModel;
+                // Cleared before the selection, whose handler points _editCopy at the saved bookmark,
+                // so a following remove deletes it.
                 _editCopy = null;
+                SelectedSearchResult = newBookmarkViewModel;
 
                 // Refreshes the archive timeline so it shows the changed bookmark.
                 _archiveController.UpdateTimeranges();
