@@ -119,8 +119,8 @@ namespace SolneDor.Controls
         }
 
         /// <summary>
-        /// Announces a new user comment built from the edited values; with no selected source
-        /// entity nothing is sent and the call returns silently.
+        /// Announces a new user comment built from the edited values, which Bookmark then holds;
+        /// with no selected source entity nothing is sent and the call returns silently.
         /// </summary>
         public void AddToDatabase()
         {
@@ -140,6 +140,7 @@ namespace SolneDor.Controls
                 userComment.ActiveDirectoryUser = installation.AuthAgent.CurrentUserActiveDirectoryName;
 
                 installation.Announce(userComment);
+                this.Bookmark = new CommentBookmark(userComment, this.SelectedSource.Entity);
             }
         }
 

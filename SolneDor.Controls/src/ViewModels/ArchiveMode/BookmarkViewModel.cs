@@ -79,8 +79,8 @@ namespace SolneDor.Controls.ViewModels.ArchiveMode
         }
 
         /// <summary>
-        /// Creates a new event with a fresh ID from the source's installation; with no source
-        /// selected nothing is announced.
+        /// Creates a new event with a fresh ID from the source's installation, which Bookmark then
+        /// holds; with no source selected nothing is announced.
         /// </summary>
         public void AddToDatabase()
         {
@@ -99,6 +99,7 @@ namespace SolneDor.Controls.ViewModels.ArchiveMode
                 bookmark.ActiveDirectoryUser = _installation.AuthAgent.CurrentUserActiveDirectoryName;
 
                 _installation.Announce(bookmark);
+                Bookmark = new CommentBookmark(bookmark, SelectedSource);
             }
         }
 
