@@ -135,13 +135,13 @@ namespace SolneDor.Controls
                                         data.IsReportingOrCounting = 0;
                                         RecAgent.AddTemplateData(data);
                                     }
+                                    // The change is announced once the rows are added, so
+                                    // listeners that reload the templates find the new scenario.
+                                    TemplateDataChanged se = new TemplateDataChanged(InstallationManager.GetInstance().GetInstallation(base.InstallationId).EntityAgent.NextId);
+                                    InstallationManager.GetInstance().GetInstallation(base.InstallationId).Announce(se);
                                 }));
                             });
                             task.Start();
-                            // This is announced right after task.Start and does not wait for the
-                            // rows to be added.
-                            TemplateDataChanged se = new TemplateDataChanged(InstallationManager.GetInstance().GetInstallation(base.InstallationId).EntityAgent.NextId);
-                            InstallationManager.GetInstance().GetInstallation(base.InstallationId).Announce(se);
                         }
                     }
                     else
