@@ -2132,7 +2132,7 @@ namespace SolneDor.Controls
                 {
                     SolneDor.BusinessLogic.HeavyweightEntity rootHE = methodResult.ReturnValue;
                     // Only generic DVR servers hold a plugin slot that has to be released. Other
-                    // server types skip straight to unlinking PTZ cameras.
+                    // server types skip straight to the delete and the unlinking of PTZ cameras.
                     if (rootHE.Type == EntityType.HW_DVR_GENERIC)
                     {
 
@@ -2177,8 +2177,14 @@ namespace SolneDor.Controls
                             return false;
                         }
                     }
+                }
 
-                    foreach (SolneDor.BusinessLogic.HeavyweightEntity rootChildHE in rootHE.Children)
+                // The PTZ links are cleared only once the delete is confirmed, so a declined delete
+                // leaves them.
+                bool deleted = base.DeleteEntity(entity);
+                if (deleted && methodResult.Result == Error.OK && methodResult.ReturnValue != null)
+                {
+                    foreach (SolneDor.BusinessLogic.HeavyweightEntity rootChildHE in methodResult.ReturnValue.Children)
                     {
                         if (CurrentEntityAgent.IsEqualOrSubtypeOf(EntityType.HW_VIDEOSOURCE, rootChildHE.Type))
                         {
@@ -2219,7 +2225,7 @@ namespace SolneDor.Controls
 
                 // The audit event is sent as soon as the base delete has been queued, not when it
                 // completes.
-                if (base.DeleteEntity(entity))
+                if (deleted)
                 {
                     // Camera server chosen, send event
                     var installation = InstallationManager.GetInstance().GetInstallation(CurrentInstallationID);

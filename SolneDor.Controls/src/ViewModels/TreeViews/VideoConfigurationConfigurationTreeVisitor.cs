@@ -28,9 +28,11 @@ namespace SolneDor.Controls.ViewModels.TreeViews
         public override bool DeleteEntity(LightweightEntity entity)
         {
             // The tree is loaded two levels deep so the cameras under the server are included as
-            // children.
+            // children. It is loaded before the delete, but the PTZ links are cleared only once the
+            // delete is confirmed, so a declined delete leaves them.
             var methodResult = CurrentEntityAgent.GetHeavyweightEntitiesAsTree(entity.ID, new List<int>(), 2);
-            if (methodResult.Result == Error.OK && methodResult.ReturnValue != null)
+            var res = base.DeleteEntity(entity);
+            if (res && methodResult.Result == Error.OK && methodResult.ReturnValue != null)
             {
                 foreach (var child in methodResult.ReturnValue.Children)
                 {
@@ -70,9 +72,6 @@ namespace SolneDor.Controls.ViewModels.TreeViews
                 }
             }
 
-            // The PTZ links are already cleared before this call, even if the delete is then
-            // cancelled or fails.
-            var res = base.DeleteEntity(entity);
             if (res)
             {
                 var installation = InstallationManager.GetInstance().GetInstallation(CurrentInstallationID);
