@@ -82,12 +82,12 @@ namespace SolneDor.Controls
                 for (int j = 0; j < shapeResolution; j++)
                 {
                     triangleIndices.Add(i * shapeResolution + j);
-                    triangleIndices.Add(i * shapeResolution + j + shapeResolution);
                     triangleIndices.Add(i * shapeResolution + (j + 1) % shapeResolution + shapeResolution);
+                    triangleIndices.Add(i * shapeResolution + j + shapeResolution);
 
                     triangleIndices.Add(i * shapeResolution + (j + 1) % shapeResolution + shapeResolution);
-                    triangleIndices.Add(i * shapeResolution + (j + 1) % shapeResolution);
                     triangleIndices.Add(i * shapeResolution + j);
+                    triangleIndices.Add(i * shapeResolution + (j + 1) % shapeResolution);
                 }
             }
             // After the loop, i = 2n points at the topmost ring, which is joined to the top pole.
@@ -100,8 +100,8 @@ namespace SolneDor.Controls
             // Ring 0 is the bottommost ring and is joined to the bottom pole.
             for (int j = 0; j < shapeResolution; j++)
             {
-                triangleIndices.Add(j);
                 triangleIndices.Add((j+1)%shapeResolution);
+                triangleIndices.Add(j);
                 triangleIndices.Add(shapeResolution * (2 * n + 1)+1);
             }
         }
