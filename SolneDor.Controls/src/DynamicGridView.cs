@@ -85,10 +85,10 @@ namespace SolneDor.Controls
             // back to MoveColumn as a move.
             UnregisterEvents();
 
-            // An unknown id leaves the grid unchanged and skips RegisterEvents, so both events
-            // stay detached from then on.
+            // An unknown id leaves the grid unchanged; the events are attached again.
             if (!ColumnsCollection.TryGetColumnInfo(id, out GridViewColumnInfo col))
             {
+                RegisterEvents();
                 return;
             }
 
