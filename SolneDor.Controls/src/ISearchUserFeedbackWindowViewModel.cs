@@ -65,12 +65,12 @@ namespace SolneDor.Controls
 
             SearchLaterCommand = new RelayCommand((param) =>
             {
-                SetUserFeedback(ISearchUserFeedbackResult.SearchBackwards);
+                SetUserFeedback(ISearchUserFeedbackResult.SearchForwards);
             });
 
             SearchEarlierCommand = new RelayCommand((param) =>
             {
-                SetUserFeedback(ISearchUserFeedbackResult.SearchForwards);
+                SetUserFeedback(ISearchUserFeedbackResult.SearchBackwards);
             });
         }
 
