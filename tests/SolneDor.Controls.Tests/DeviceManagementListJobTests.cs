@@ -1,40 +1,5 @@
-using System.Collections.ObjectModel;
-using System.Windows;
 using Moq;
 using NUnit.Framework;
-
-// The grid view the device information list's columns (DynamicGridView) build on and the types a column's description
-// (GridViewColumnInfo) names, standing in for PresentationFramework's as WpfUnderMono.cs explains; the columns only keep
-// what is added and moved.
-namespace System.Windows.Controls
-{
-    public class GridView : DependencyObject
-    {
-        public GridViewColumnCollection Columns { get; } = new GridViewColumnCollection();
-    }
-
-    public class GridViewColumnCollection : ObservableCollection<GridViewColumn>
-    {
-    }
-
-    public class GridViewColumn : DependencyObject
-    {
-    }
-}
-
-namespace System.Windows
-{
-    public class DataTemplate
-    {
-    }
-}
-
-namespace System.Windows.Data
-{
-    public class Binding
-    {
-    }
-}
 
 namespace SolneDor.Controls.Tests
 {

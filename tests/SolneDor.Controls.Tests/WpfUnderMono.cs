@@ -3,8 +3,8 @@ using System;
 // Mono has no PresentationCore or PresentationFramework. Where the business layer only names a WPF type on the way of a
 // job (the product colour of the text resources, which the entities' shown names read; the recognition agent's plate
 // colour; the application whose exit a demux follows, of which a test has none; the blank image a media stream shows
-// for a frame it can't read; the progress window of the LPR master data files), the test assembly is taken for those
-// assemblies and these stand in for the types.
+// for a frame it can't read; the progress window of the LPR master data files; the sphere mesh of a 3D view; the device
+// list's statistic columns), the test assembly is taken for those assemblies and these stand in for the types.
 namespace System.Windows.Media
 {
     public struct Color
@@ -15,6 +15,49 @@ namespace System.Windows.Media
     /// <summary>The colour a recorded range is drawn in (058's Range keeps one).</summary>
     public abstract class Brush
     {
+    }
+
+    /// <summary>The triangle indices of a 3D mesh (061's DataRepresentation), keeping what is added.</summary>
+    public class Int32Collection
+    {
+        private readonly System.Collections.Generic.List<int> _values = new System.Collections.Generic.List<int>();
+
+        public int Count => _values.Count;
+
+        public int this[int index] => _values[index];
+
+        public void Add(int value) => _values.Add(value);
+    }
+}
+
+namespace System.Windows.Media.Media3D
+{
+    public struct Point3D
+    {
+        public Point3D(double x, double y, double z)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+        }
+
+        public double X { get; }
+
+        public double Y { get; }
+
+        public double Z { get; }
+    }
+
+    /// <summary>The points of a 3D mesh (061's DataRepresentation), keeping what is added.</summary>
+    public class Point3DCollection
+    {
+        private readonly System.Collections.Generic.List<Point3D> _points = new System.Collections.Generic.List<Point3D>();
+
+        public int Count => _points.Count;
+
+        public Point3D this[int index] => _points[index];
+
+        public void Add(Point3D value) => _points.Add(value);
     }
 }
 
@@ -88,6 +131,11 @@ namespace System.Windows
         {
         }
     }
+
+    /// <summary>The cell template a grid column's description (061's GridViewColumnInfo) names.</summary>
+    public class DataTemplate
+    {
+    }
 }
 
 namespace System.Windows.Data
@@ -105,6 +153,11 @@ namespace System.Windows.Data
         public ValueConversionAttribute(Type sourceType, Type targetType)
         {
         }
+    }
+
+    /// <summary>The binding a grid column's description (061's GridViewColumnInfo) names.</summary>
+    public class Binding
+    {
     }
 }
 
@@ -125,6 +178,20 @@ namespace System.Windows.Controls
         Auto,
         Hidden,
         Visible
+    }
+
+    /// <summary>The grid view the device list's statistic columns (061's DynamicGridView) build on, keeping its columns.</summary>
+    public class GridView : DependencyObject
+    {
+        public GridViewColumnCollection Columns { get; } = new GridViewColumnCollection();
+    }
+
+    public class GridViewColumnCollection : System.Collections.ObjectModel.ObservableCollection<GridViewColumn>
+    {
+    }
+
+    public class GridViewColumn : DependencyObject
+    {
     }
 }
 
