@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -87,8 +86,10 @@ namespace SolneDor.Controls.Tests
                 var agent = new Mock<IRecognitionAgent>();
                 agent.Setup(a => a.LoadGenericFieldTitles()).Returns(new MethodResult<List<GenericDataFieldHeader>>(
                     Enumerable.Range(1, 10).Select(i => new GenericDataFieldHeader(i - 1, "Field" + i, false, false)).ToList()));
+                var smith = Plate("AB-123", "Smith; Ltd", "tenth");
+                smith.GenericFields[4] = "Gate+north";
                 agent.Setup(a => a.GetAllLprMasterData()).Returns(new MethodResult<List<LprMasterData>>(new List<LprMasterData>
-                    { Plate("AB-123", "Smith; Ltd", "tenth"), Plate("XY 9", "Jones", "") }));
+                    { smith, Plate("XY 9", "Jones", "") }));
 
                 var writer = Handler(agent.Object);
                 writer.Init(path);
@@ -114,42 +115,9 @@ namespace SolneDor.Controls.Tests
                 var first = stored.Single(data => data.LicensePlateText == "AB-123");
                 Assert.AreEqual("Smith; Ltd", first.GenericFields[0]);
                 Assert.AreEqual("tenth", first.GenericFields[9]);
+                Assert.AreEqual("Gate+north", first.GenericFields[4]);
                 Assert.AreEqual("desk@site.example", first.EmailAction);
                 Assert.AreEqual(new DateTime(2030, 1, 1), first.ValidTill);
-            }
-            finally
-            {
-                File.Delete(path);
-            }
-        }
-
-        [Test]
-        public void AnEmailAddressWithAPlusTagIsReadBackFromTheCsvFileAsItWasWritten()
-        {
-            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv");
-            try
-            {
-                var plate = Plate("AB-123", "Smith", "");
-                plate.EmailAction = "desk+night@site.example";
-                var agent = new Mock<IRecognitionAgent>();
-                agent.Setup(a => a.LoadGenericFieldTitles()).Returns(new MethodResult<List<GenericDataFieldHeader>>(
-                    Enumerable.Range(1, 10).Select(i => new GenericDataFieldHeader(i - 1, "Field" + i, false, false)).ToList()));
-                agent.Setup(a => a.GetAllLprMasterData()).Returns(new MethodResult<List<LprMasterData>>(new List<LprMasterData> { plate }));
-
-                var writer = Handler(agent.Object);
-                writer.Init(path);
-                Assert.AreEqual(Error.OK, writer.Export());
-                WaitForFile(path, 2);
-
-                var stored = new BlockingCollection<LprMasterData>();
-                agent.Setup(a => a.GetLprMasterData(null, It.IsAny<string>(), It.IsAny<int>())).Returns(new MethodResult<LprMasterData>((LprMasterData)null));
-                agent.Setup(a => a.AddOrEditLprMasterData(null, It.IsAny<LprMasterData>())).Callback<IToken, LprMasterData>((token, data) => stored.Add(data)).Returns(Error.OK);
-
-                var reader = Handler(agent.Object);
-                reader.Init(path);
-                Assert.AreEqual(Error.OK, reader.Import());
-                Assert.IsTrue(stored.TryTake(out var read, 10000), "The plate was not stored.");
-                Assert.AreEqual("desk+night@site.example", read.EmailAction);
             }
             finally
             {
