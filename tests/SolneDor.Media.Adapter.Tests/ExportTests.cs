@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using CoreServerStandIn;
 using Lanratra.Export.Contract.Interfaces;
 using Lanratra.Media.Contract.DataClasses;
+using Lanratra.Media.Contract.Enums;
 using Lanratra.Media.Contract.Exception;
 using Lanratra.Media.Contract.Interfaces;
 using Moq;
@@ -125,6 +126,21 @@ namespace SolneDor.Media.Adapter.Tests
 
             Assert.That(new MediaFrameParserWrapper().ParseMediaFrameHeader(ref frame), Is.True);
             Assert.That(frame.MediaFrameDataArraySegment.Count, Is.EqualTo(1));
+        }
+
+        /// <summary>
+        /// The archive frames of an export reach the exporter with their kind: a key frame as a key frame, the frames that
+        /// depend on it as such, audio as audio.
+        /// </summary>
+        [Test]
+        public void ExportFramesKeepTheirKind()
+        {
+            ExportFrameType Kind(FrameType type) => new ExportMediaFrame(new MediaFrame(new byte[] { 1 }, 1000, type)).FrameType;
+
+            Assert.That(Kind(FrameType.VideoIFrame), Is.EqualTo(ExportFrameType.VideoIFrame));
+            Assert.That(Kind(FrameType.VideoGopIFrame), Is.EqualTo(ExportFrameType.VideoIFrame));
+            Assert.That(Kind(FrameType.VideoPFrame), Is.EqualTo(ExportFrameType.VideoPFrame));
+            Assert.That(Kind(FrameType.AudioFrame), Is.EqualTo(ExportFrameType.Audio));
         }
 
         /// <summary>

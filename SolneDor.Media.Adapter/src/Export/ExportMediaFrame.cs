@@ -58,7 +58,10 @@ namespace SolneDor.Media.Adapter.Export
         public ExportFrameType FrameType =>
             MediaFrame.FrameType == global::SolneDor.Base.FrameType.AudioFrame
                 ? ExportFrameType.Audio
-                : ExportFrameType.VideoPFrame;
+                : MediaFrame.FrameType == global::SolneDor.Base.FrameType.VideoIFrame
+                  || MediaFrame.FrameType == global::SolneDor.Base.FrameType.VideoGopIFrame
+                    ? ExportFrameType.VideoIFrame
+                    : ExportFrameType.VideoPFrame;
 
         public bool IsVideoFrame => _mediaFrame.IsVideoFrame;
 
