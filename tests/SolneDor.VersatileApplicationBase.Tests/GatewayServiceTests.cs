@@ -458,5 +458,18 @@ namespace SolneDor.VersatileApplicationBase.Tests
                 listener.Stop();
             }
         }
+
+        [Test]
+        public void AJpegStreamWhoseSourceRefusesTheConnectionShutsDownInsteadOfThrowing()
+        {
+            var stream = new LiveJPEGObject
+            {
+                Socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp),
+                ChannelEntity = new TransCodingGatewayChannelSolneDorEntity { TranscodingState = 2, TranscodingStreamSourceIP = "127.0.0.1", TranscodingStreamSourcePort = FreePort() }
+            };
+
+            Assert.DoesNotThrow(stream.Run);
+            Assert.IsTrue(stream.Shutdown);
+        }
     }
 }

@@ -123,17 +123,26 @@ namespace SolneDor.GatewayService
 				// yet.
 				if (!ChannelEntity.TranscodingStreamSourceIP.Equals("-1") && ChannelEntity.TranscodingStreamSourcePort != -1)
 				{
-					Socket.Connect(ChannelEntity.TranscodingStreamSourceIP, (int)ChannelEntity.TranscodingStreamSourcePort);
-					if (Socket.Connected)
+					try
 					{
-						Socket.Send(System.Text.Encoding.ASCII.GetBytes("PLAY RDV"));
+						Socket.Connect(ChannelEntity.TranscodingStreamSourceIP, (int)ChannelEntity.TranscodingStreamSourcePort);
+						if (Socket.Connected)
+						{
+							Socket.Send(System.Text.Encoding.ASCII.GetBytes("PLAY RDV"));
+						}
+						_imageDemuxThread = new ImageDemuxThread(Socket, ImageCallback);
+						_demuxThread = new Thread(_imageDemuxThread.ReadStreamingDataInternal);
+						_demuxThread.Priority = ThreadPriority.Normal;
+						_demuxThread.Name = "CameraImageHandler " + UniqueID;
+						_demuxThread.IsBackground = true;
+						_demuxThread.Start();
 					}
-					_imageDemuxThread = new ImageDemuxThread(Socket, ImageCallback);
-					_demuxThread = new Thread(_imageDemuxThread.ReadStreamingDataInternal);
-					_demuxThread.Priority = ThreadPriority.Normal;
-					_demuxThread.Name = "CameraImageHandler " + UniqueID;
-					_demuxThread.IsBackground = true;
-					_demuxThread.Start();
+					catch (Exception)
+					{
+						// An unreachable or refusing stream source ends the connection like a
+						// missing one, so the socket is closed and the event released below.
+						Shutdown = true;
+					}
 				}
 				else
 					Shutdown = true;
