@@ -43,14 +43,17 @@ namespace SolneDor.VersatileApplicationBase
         /// </summary>
         public Int64 GetCachedDeltaForID(Int64 ruleID)
         {
-            for (int i = 0; i < this._myCache.Count; i++)
+            lock (this._myCache)
             {
-                if (this._myCache[i].RuleId == ruleID)
+                for (int i = 0; i < this._myCache.Count; i++)
                 {
-                    return this._myCache[i].Delta;
+                    if (this._myCache[i].RuleId == ruleID)
+                    {
+                        return this._myCache[i].Delta;
+                    }
                 }
+                return 0;
             }
-            return 0;
         }
 
         /// <summary>
@@ -59,56 +62,63 @@ namespace SolneDor.VersatileApplicationBase
         /// </summary>
         public void Write(long timestamp, long delta, long ruleId, long channelId, System.Guid installationId)
         {
-            if (this._channelID < 0)
+            lock (this._myCache)
             {
-                this.Init(installationId, channelId);
-            }
-
-            for (int i = 0; i < this._myCache.Count; i++)
-            {
-                // An entry only absorbs deltas while the current time is before its EndTime, so a
-                // closed minute is never changed after the fact.
-                if (this._myCache[i].RuleId == ruleId && this._myCache[i].EndTime > TimeConversion.NowAsLong)
+                if (this._channelID < 0)
                 {
-                    this._myCache[i].Delta += delta;
-                    return;
+                    this.Init(installationId, channelId);
                 }
+
+                for (int i = 0; i < this._myCache.Count; i++)
+                {
+                    // An entry only absorbs deltas while the current time is before its EndTime, so a
+                    // closed minute is never changed after the fact.
+                    if (this._myCache[i].RuleId == ruleId && this._myCache[i].EndTime > TimeConversion.NowAsLong)
+                    {
+                        this._myCache[i].Delta += delta;
+                        return;
+                    }
+                }
+                CountingEventData newEntry= new CountingEventData();
+                // Rounds down to a whole minute, e.g. 125000 gives a StartTime of 120000 and an
+                // EndTime of 180000. The float cast loses precision on large epoch-millisecond values.
+                newEntry.StartTime = (long)(Math.Floor((float)timestamp / (float)60000));
+                newEntry.StartTime *= 60000;
+                newEntry.EndTime = newEntry.StartTime + 60000;
+                newEntry.Delta = delta;
+                newEntry.RuleId = ruleId;
+                // Uses the channel bound at Init, not the channelId passed to this call.
+                newEntry.ChannelId = this._channelID;
+                this._myCache.Add(newEntry);
             }
-            CountingEventData newEntry= new CountingEventData();
-            // Rounds down to a whole minute, e.g. 125000 gives a StartTime of 120000 and an
-            // EndTime of 180000. The float cast loses precision on large epoch-millisecond values.
-            newEntry.StartTime = (long)(Math.Floor((float)timestamp / (float)60000));
-            newEntry.StartTime *= 60000;
-            newEntry.EndTime = newEntry.StartTime + 60000;
-            newEntry.Delta = delta;
-            newEntry.RuleId = ruleId;
-            // Uses the channel bound at Init, not the channelId passed to this call.
-            newEntry.ChannelId = this._channelID;
-            this._myCache.Add(newEntry);
         }
 
         /// <summary>
-        /// Runs on a thread-pool thread, so it can overlap with Write on the same list.
+        /// Runs on a thread-pool thread, so it takes the list's lock as Write and
+        /// GetCachedDeltaForID do.
         /// </summary>
         protected void TimerElapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            for (int i = 0; i < this._myCache.Count; i++)
+            lock (this._myCache)
             {
-                try
+                for (int i = 0; i < this._myCache.Count; i++)
                 {
-                    // Only buckets whose minute has fully passed are sent.
-                    if (this._myCache[i].EndTime < TimeConversion.NowAsLong)
+                    try
                     {
-                        InstallationManager.GetInstance().GetInstallation(_installationID).RecognitionAgent.AddCountEventData(this._myCache[i]);
+                        // Only buckets whose minute has fully passed are sent.
+                        if (this._myCache[i].EndTime < TimeConversion.NowAsLong)
+                        {
+                            InstallationManager.GetInstance().GetInstallation(_installationID).RecognitionAgent.AddCountEventData(this._myCache[i]);
 
-                        // The index is stepped back after removal so the entry that shifts into
-                        // slot i is not skipped.
-                        this._myCache.RemoveAt(i);
-                        i--;
+                            // The index is stepped back after removal so the entry that shifts into
+                            // slot i is not skipped.
+                            this._myCache.RemoveAt(i);
+                            i--;
+                        }
                     }
-                }
-                catch
-                {
+                    catch
+                    {
+                    }
                 }
             }
         }
