@@ -96,7 +96,7 @@ namespace SolneDor.VersatileApplicationBase
                 _definition.AvailableIOs.Add(InputOutputCapabilities.DigitalOutput);
             }
 
-            _definition.DeviceGroupMemberships = new List<DeviceGroups>();
+            _definition.DeviceGroupMemberships = _definition.DeviceGroupMemberships ?? new List<DeviceGroups>();
             _definition.DeviceGroupMemberships.Add(DeviceGroups.MediaServer);
 
             _definition.DeviceGroupMemberships.Add(DeviceGroups.GenericDVR);
