@@ -1,5 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using Moq;
 using NUnit.Framework;
@@ -67,6 +68,29 @@ namespace SolneDor.VersatileApplicationBase.Tests
             new DefinitionGenerator().GetDeviceDefinition(plugin.Object, out DeviceDefinition definition);
 
             CollectionAssert.IsSubsetOf(new[] { DeviceGroups.AXSYS, DeviceGroups.General, DeviceGroups.Appearance }, definition.DeviceGroupMemberships);
+        }
+
+        /// <summary>
+        /// A JPEG frame that the plug-in delivers goes on to the DVR server labelled as Motion JPEG.
+        /// </summary>
+        [Test]
+        public void AJpegLiveFrameOfThePluginGoesToTheDvrServerLabelledAsMotionJpeg()
+        {
+            GObject sent = null;
+            var protocol = new Mock<ICommunicationProtocol>();
+            protocol.Setup(p => p.SendREQ(It.IsAny<GObject>(), true, It.IsAny<VmsTimeout>()))
+                .Callback<GObject, bool, VmsTimeout>((request, fireAndForget, timeout) => sent = request)
+                .Returns(new MethodResult<GObject>(Error.OK));
+            var host = new GenericDVRActivePlugin { VideoServerEntityID = 33 };
+            host.Srpcd.Protocol = protocol.Object;
+            host.VideoSourceChannelMap[1] = 601;
+
+            typeof(GenericDVRActivePlugin).GetMethod("OnLiveFrame", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(host, new object[] { 1, DVRCodec.JPEG, DVRFrameType.I, 640, 480, new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 }, 1000L });
+
+            var frame = GenericDVROnNewFrameReq.FromGObject(sent);
+            Assert.AreEqual(601, frame.VideoSourceID);
+            Assert.AreEqual((int)VideoCodec.MJPEG, frame.Codec);
         }
     }
 }

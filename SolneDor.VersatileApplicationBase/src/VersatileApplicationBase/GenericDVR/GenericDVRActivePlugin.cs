@@ -85,10 +85,10 @@ namespace SolneDor.VersatileApplicationBase.GenericDVR
                     return VideoCodec.H264;
 
                 case DVRCodec.MxPEG:
-                    return VideoCodec.Mpeg4Part2_Advanced_Simple_Profile;
+                    return VideoCodec.MxPEG;
 
                 case DVRCodec.JPEG:
-                    return VideoCodec.Mpeg4Part2_Advanced_Simple_Profile;
+                    return VideoCodec.MJPEG;
 
                 case DVRCodec.RAW_YUV420P:
                     return VideoCodec.RawYuv420p;
