@@ -26,14 +26,19 @@ namespace SolneDor.Base
             {
                 lock (_syncRoot)
                 {
-                    if (_state != ContainerState.CAN_READ)
+                    var deadline = new VmsTimeout(_timeout.Duration);
+                    while (_state != ContainerState.CAN_READ)
                     {
+                        if (deadline.IsElapsed)
+                        {
+                            return default(T);
+                        }
                         try
                         {
-                            // A read waits at most the timeout. If it times out, the stored
-                            // content is returned anyway, possibly stale or default, and the slot
-                            // is marked writable.
-                            Monitor.Wait(_syncRoot, _timeout.Duration);
+                            // A read waits at most the timeout. The wait is repeated until a value
+                            // is present, so a wake-up meant for another thread does not return the
+                            // old content; if it times out, the default is returned.
+                            Monitor.Wait(_syncRoot, deadline.RemainingMilliseconds);
                         }
                         catch (Exception)
                         {

@@ -6,6 +6,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 using NUnit.Framework;
 using Org.BouncyCastle.Crypto.Engines;
 using Org.BouncyCastle.Crypto.Modes;
@@ -208,6 +209,25 @@ namespace SolneDor.Base.Tests
             byte[] wave = File.ReadAllBytes(second);
             Assert.AreEqual(wave.Length - 8, BitConverter.ToInt32(wave, 4));
             Assert.AreEqual(4, BitConverter.ToInt32(wave, 52));
+        }
+
+        [Test]
+        public void ABlockingContainerHandsItsValueToOnlyOneOfTwoWaitingReaders()
+        {
+            var container = new BlockingContainer<string>(new VmsTimeout(1000));
+            var results = new string[2];
+            var readers = new[]
+            {
+                new Thread(() => results[0] = container.GetValueWhenAvailable()),
+                new Thread(() => results[1] = container.GetValueWhenAvailable())
+            };
+            foreach (var reader in readers) reader.Start();
+            while (readers.Any(r => r.ThreadState != ThreadState.WaitSleepJoin)) Thread.Sleep(10);
+
+            container.Content = "result";
+            foreach (var reader in readers) reader.Join();
+
+            CollectionAssert.AreEquivalent(new[] { "result", null }, results);
         }
 
         private string CreateZip(params (string Name, string Text)[] entries)
