@@ -48,7 +48,7 @@ namespace SolneDor.BusinessLogic.Interop.Handles
       // and freed with it.
       if (Hid.HidD_GetPreparsedData(handle, &data) != 0)
       {
-        var result = new SafeHidPreparsedData(data, true);
+        var result = new SafeHidPreparsedData(data, neverReleaseHandle: false);
         return result;
       }
 
