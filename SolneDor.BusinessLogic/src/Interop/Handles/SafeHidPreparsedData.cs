@@ -85,7 +85,7 @@ namespace SolneDor.BusinessLogic.Interop.Handles
         public unsafe bool TryGetScaledUsageValue(HIDP_REPORT_TYPE reportType,
                              USAGE usagePage,
                              ushort usage,
-                             uint* pUsageValue,
+                             int* pUsageValue,
                              byte* pData,
                              uint dataLength)
             => Hid.HidP_GetScaledUsageValue(reportType, usagePage, linkCollection: 0, usage, pUsageValue, handle, pData, dataLength) == HIDP_STATUS.SUCCESS;

@@ -107,7 +107,7 @@ namespace SolneDor.BusinessLogic.Interop.Win32
         /// </summary>
         [DllImport(DllName)]
         public static extern unsafe HIDP_STATUS HidP_GetScaledUsageValue(HIDP_REPORT_TYPE ReportType, USAGE UsagePage,
-            ushort linkCollection, ushort Usage, uint* UsageValue,
+            ushort linkCollection, ushort Usage, int* UsageValue,
             IntPtr PreparsedData, byte* Report, uint ReportLength);
 
         [DllImport(DllName)]
