@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using CoreServerStandIn;
+using Moq;
 using NUnit.Framework;
 using SolneDor.Base;
+using SolneDor.BusinessLogic.Camera;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 using SolneDor.DataAccess;
 
@@ -86,6 +88,17 @@ namespace SolneDor.BusinessLogic.Tests
         {
             var agent = new DeviceManagementAgentImpl(Guid.NewGuid(), 60);
             Assert.AreEqual(ErrorCode.DM_AGENT_NO_PROXY, agent.GetCameraRecordingStatistic(60000, VmsTimeout.FromSeconds(1)).Result.Code);
+        }
+
+        /// <summary>
+        /// An offline view disposed a second time stays disposed without an error.
+        /// </summary>
+        [Test]
+        public void AnOfflineAgentDisposedTwiceIsDisposedQuietly()
+        {
+            var agent = new OfflineAgent(new Mock<ViewerCore.ISequence>().Object);
+            agent.Dispose();
+            Assert.DoesNotThrow(agent.Dispose);
         }
 
         [Test]

@@ -168,7 +168,7 @@ namespace SolneDor.BusinessLogic.Camera
         public Error Stop()
         {
             RequiredState.BufferedArchiveStreaming = false;
-            FrameRequester.Stop();
+            FrameRequester?.Stop();
             return Error.OK;
         }
 
@@ -794,7 +794,7 @@ namespace SolneDor.BusinessLogic.Camera
         public void Dispose()
         {
             // Stop runs even when the agent is already disposed. After the first Dispose,
-            // FrameRequester is null and this call throws.
+            // FrameRequester is null and Stop only clears the streaming flag.
             Stop();
 
             if (IsDisposed)
