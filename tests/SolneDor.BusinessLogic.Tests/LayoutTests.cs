@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Windows;
 using NUnit.Framework;
 using SolneDor.BusinessLogic.HeavyweightEntities;
 
@@ -10,6 +11,43 @@ namespace SolneDor.BusinessLogic.Tests
     /// </summary>
     public class LayoutTests
     {
+        [OneTimeSetUp]
+        public void WithoutWpf()
+        {
+            WpfUnderMono.Resolve();
+        }
+
+        /// <summary>
+        /// A layout copied in the two steps of an entity copy: a blank layout from CreateCopy, filled in by DoCopy.
+        /// </summary>
+        private class CopiedLayout : LayoutEntity
+        {
+            public LayoutEntity Copy()
+            {
+                var copy = CreateCopy();
+                DoCopy(ref copy);
+                return (LayoutEntity)copy;
+            }
+        }
+
+        [Test]
+        public void ACopiedLayoutKeepsItsAreasAndItsMirroredAndLabelledIcons()
+        {
+            var outline = new List<Point> { new Point(1, 2), new Point(30, 2), new Point(30, 40) };
+            var layout = new CopiedLayout();
+            layout.LayoutElements.Add(new LayoutElement { ID = 41, PolygonPoints = outline, TransparencyLevel = 60 });
+            layout.LayoutElements.Add(new LayoutElement(42, 10, 20, 5, 0, 0, 90, true, false) { Mirrored = true, ShowLabelAlways = true });
+
+            var copy = layout.Copy();
+            var area = (LayoutElement)copy.LayoutElements[0];
+            Assert.IsTrue(area.IsArea);
+            CollectionAssert.AreEqual(outline, area.PolygonPoints);
+            Assert.AreEqual(60, area.TransparencyLevel);
+            var icon = (LayoutElement)copy.LayoutElements[1];
+            Assert.IsTrue(icon.Mirrored);
+            Assert.IsTrue(icon.ShowLabelAlways);
+        }
+
         [Test]
         public void TilesThatCompareEqualAreOneTileInAHashedCollection()
         {

@@ -46,3 +46,12 @@ namespace SolneDor.BusinessLogic.Tests
         }
     }
 }
+
+// The default colour of a map layout's area element.
+namespace System.Windows.Media
+{
+    public static class Colors
+    {
+        public static Color Green => new Color();
+    }
+}

@@ -2,6 +2,7 @@ using System;
 using System.Web;
 using SolneDor.Base;
 using System.Collections;
+using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
@@ -184,7 +185,8 @@ namespace SolneDor.BusinessLogic.HeavyweightEntities
                 // objects with this layout.
                 foreach (LayoutElement elem in this.LayoutElements)
                 {
-                    c.LayoutElements.Add(new LayoutElement(elem.ID, elem.X, elem.Y, elem.Size, elem.RotationAngle, elem.CustomIconRotationAngle, elem.FieldOfView, elem.ShowFieldOfView, elem.ShowCustomIcons));
+                    c.LayoutElements.Add(new LayoutElement(elem.ID, elem.X, elem.Y, elem.Size, elem.RotationAngle, elem.CustomIconRotationAngle, elem.FieldOfView, elem.ShowFieldOfView, elem.ShowCustomIcons)
+                        { Mirrored = elem.Mirrored, ShowLabelAlways = elem.ShowLabelAlways, PolygonPoints = elem.PolygonPoints?.ToList(), TransparencyLevel = elem.TransparencyLevel, PolygonColor = elem.PolygonColor });
                 }
             }
 
