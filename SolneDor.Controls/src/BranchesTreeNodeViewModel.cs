@@ -8,6 +8,8 @@ namespace SolneDor.Controls
     /// </summary>
     public class BranchesTreeNodeViewModel : EntityTreeNodeViewModel
     {
+        private LightweightEntity _lockEntity;
+
         public BranchesTreeNodeViewModel()
         {
         }
@@ -21,12 +23,12 @@ namespace SolneDor.Controls
         {
             base.SetModel(userEntity, parent, loadingLogic, visibilityLogic);
 
-            LightweightEntity lockEntity = FindLockEntity();
-            if (lockEntity != null)
+            _lockEntity = FindLockEntity();
+            if (_lockEntity != null)
             {
-                // The handler is added on every SetModel and on every matching child add, with no
-                // matching removal here.
-                lockEntity.PropertyChanged += OnLockEntityNotifyPropertyChanged;
+                // The handler is added on every SetModel and on every matching child add, and
+                // removed when the node is disposed.
+                _lockEntity.PropertyChanged += OnLockEntityNotifyPropertyChanged;
             }
 
             UpdateName();
@@ -53,10 +55,22 @@ namespace SolneDor.Controls
             LightweightEntity lockEntity = FindLockEntity();
             if (lockEntity != null && lockEntity.ID == id)
             {
+                _lockEntity = lockEntity;
                 lockEntity.PropertyChanged += OnLockEntityNotifyPropertyChanged;
             }
 
             UpdateName();
+        }
+
+        public override void Dispose()
+        {
+            // The lock entity outlives the node, so its handler is removed with the node.
+            if (_lockEntity != null)
+            {
+                _lockEntity.PropertyChanged -= OnLockEntityNotifyPropertyChanged;
+            }
+
+            base.Dispose();
         }
 
         protected virtual LightweightEntity FindLockEntity()

@@ -13,6 +13,8 @@ namespace SolneDor.Controls.ViewModels.TreeViews
     /// </summary>
     public class BranchesTreeNodeViewModel : EntityTreeNodeViewModel
     {
+        private LightweightEntity _lockEntity;
+
         /// <summary>
         /// Create a sub node.
         /// </summary>
@@ -35,10 +37,10 @@ namespace SolneDor.Controls.ViewModels.TreeViews
             base.SetModel(userEntity, parent, loadingLogic, visibilityLogic);
             // Subscribes to the lock entity, so the name is refreshed whenever a user takes or
             // releases the lock.
-            var lockEntity = FindLockEntity();
-            if (lockEntity != null)
+            _lockEntity = FindLockEntity();
+            if (_lockEntity != null)
             {
-                lockEntity.PropertyChanged += OnLockEntityNotifyPropertyChanged;
+                _lockEntity.PropertyChanged += OnLockEntityNotifyPropertyChanged;
             }
 
             // Calling the name update at this point means a lock that already exists shows right
@@ -83,10 +85,24 @@ namespace SolneDor.Controls.ViewModels.TreeViews
             // just added.
             if (lockEntity != null && lockEntity.ID == id)
             {
+                _lockEntity = lockEntity;
                 lockEntity.PropertyChanged += OnLockEntityNotifyPropertyChanged;
             }
 
             UpdateName();
+        }
+
+        /// <summary>
+        /// Releases the node; the lock entity outlives it, so its handler is removed here.
+        /// </summary>
+        public override void Dispose()
+        {
+            if (_lockEntity != null)
+            {
+                _lockEntity.PropertyChanged -= OnLockEntityNotifyPropertyChanged;
+            }
+
+            base.Dispose();
         }
 
         /// <summary>
