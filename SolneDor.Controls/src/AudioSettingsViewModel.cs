@@ -283,10 +283,10 @@ namespace SolneDor.Controls
                 if (CurrentMicrophoneFocusCameraGridObject?.MediaAgent != null)
                 {
                     CurrentMicrophoneFocusCameraGridObject.MediaAgent.StopTalking(null);
-                    // Clearing the focus camera before the recheck lets the active camera change
-                    // handler run its check again.
-                    CurrentMicrophoneFocusCameraGridObject = null;
                 }
+                // Clearing the focus camera before the recheck lets the active camera change
+                // handler run its check again.
+                CurrentMicrophoneFocusCameraGridObject = null;
                 AudioSettingsViewModel_ActiveCameraChanged();
                 //open SIP panel
                 SipPanelSelected = _sipPanelSelectedCachedState;

@@ -277,5 +277,37 @@ namespace SolneDor.Controls.Tests
             Assert.IsTrue(columns.ColumnInfo01.Visible);
             CollectionAssert.AreEqual(new[] { 150, 120 }, columns.GetWidths());
         }
+
+        /// <summary>
+        /// Push-to-talk turned off while its tile had no stream lets the tile go, so the next camera made active, one with
+        /// an audio output, enables the push-to-talk button.
+        /// </summary>
+        [Test]
+        public void PushToTalkTurnedOffOnATileWithoutAStreamFollowsTheNextActiveCamera()
+        {
+            var audio = new AudioSettingsViewModel();
+            var tile = new SolneDor.Media.GridObjects.CameraGridObjectImpl(new HeavyweightEntity(42, "Gate", EntityType.VideoInput, -1));
+            var speaker = new VideoSourceEntity { ID = 43, Name = "Hall", AudioOutEnabled = true };
+            var hall = new Mock<IMediaAgent>();
+            hall.Setup(agent => agent.Ent).Returns(speaker);
+            hall.Setup(agent => agent.VideoSourceEntity).Returns(speaker);
+            try
+            {
+                // The microphone stand-in finds no device, so the test hands push-to-talk the tile it talks to.
+                audio.MicrophoneEnabled = true;
+                audio.CurrentMicrophoneFocusCameraGridObject = tile;
+                audio.MicrophoneEnabled = false;
+
+                SolneDor.BusinessLogic.PTZ.PTZManagerFactory.GetInstance().RegisterActiveCamera(hall.Object);
+
+                Assert.IsTrue(audio.PushToTalkButtonIsEnabled);
+            }
+            finally
+            {
+                // The tile stays undisposed: its Dispose reaches its WPF render view, which Mono lacks.
+                SolneDor.BusinessLogic.PTZ.PTZManagerFactory.GetInstance().DeregisterActiveCamera();
+                audio.Dispose();
+            }
+        }
     }
 }
