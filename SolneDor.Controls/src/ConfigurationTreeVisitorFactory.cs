@@ -2125,6 +2125,8 @@ namespace SolneDor.Controls
 
             public override bool DeleteEntity(LightweightEntity entity)
             {
+                MethodResult<RuntimeGenericDVR> returnValue = null;
+                GenericDVRPluginInfo plugin = null;
                 // The tree is loaded two levels deep, the server and its direct children. That is
                 // enough to reach the video sources whose PTZ links are cleared below.
                 MethodResult<SolneDor.BusinessLogic.HeavyweightEntity> methodResult = CurrentEntityAgent.GetHeavyweightEntitiesAsTree(entity.ID, new List<int>(), 2);
@@ -2147,7 +2149,7 @@ namespace SolneDor.Controls
                             return false;
                         }
 
-                        MethodResult<RuntimeGenericDVR> returnValue = CurrentEntityAgent.GetHeavyweightEntityByID<RuntimeGenericDVR>(videoServerEntity.AdditionalREID);
+                        returnValue = CurrentEntityAgent.GetHeavyweightEntityByID<RuntimeGenericDVR>(videoServerEntity.AdditionalREID);
 
                         if (returnValue.Result != Error.OK || returnValue.ReturnValue == null)
                         {
@@ -2155,33 +2157,33 @@ namespace SolneDor.Controls
                             return false;
                         }
 
-                        var plugin = returnValue.ReturnValue.AvailablePlugins.Find(x => x.PluginUUID == returnValue.ReturnValue.SelectedPlugin);
+                        plugin = returnValue.ReturnValue.AvailablePlugins.Find(x => x.PluginUUID == returnValue.ReturnValue.SelectedPlugin);
 
                         if (plugin == null)
                         {
                             ConfigurationTreeVisitorFactory.Log.Info("CreateVideoServer", "Can't find the selected plugin. Configuration error. Check if all plugins are in the right plugin folder");
                             return false;
                         }
-                        // The usage counter is never decremented below zero.
-                        if (plugin.NumUsedDevices > 0)
-                        {
-                            plugin.NumUsedDevices--;
-                        }
-
-                        // The plugin counter is saved before the user confirms the delete. If the
-                        // user then declines, the decrement remains stored.
-                        Error error = CurrentEntityAgent.SetEntity(returnValue.ReturnValue);
-                        if (error != Error.OK)
-                        {
-                            ConfigurationTreeVisitorFactory.Log.Info("SetEntity", "Set Module Conf Entity failed: " + error);
-                            return false;
-                        }
                     }
                 }
 
-                // The PTZ links are cleared only once the delete is confirmed, so a declined delete
-                // leaves them.
+                // The plugin counter and the PTZ links are changed only once the delete is
+                // confirmed, so a declined delete leaves them.
                 bool deleted = base.DeleteEntity(entity);
+                if (deleted && plugin != null)
+                {
+                    // The usage counter is never decremented below zero.
+                    if (plugin.NumUsedDevices > 0)
+                    {
+                        plugin.NumUsedDevices--;
+                    }
+
+                    Error error = CurrentEntityAgent.SetEntity(returnValue.ReturnValue);
+                    if (error != Error.OK)
+                    {
+                        ConfigurationTreeVisitorFactory.Log.Info("SetEntity", "Set Module Conf Entity failed: " + error);
+                    }
+                }
                 if (deleted && methodResult.Result == Error.OK && methodResult.ReturnValue != null)
                 {
                     foreach (SolneDor.BusinessLogic.HeavyweightEntity rootChildHE in methodResult.ReturnValue.Children)
