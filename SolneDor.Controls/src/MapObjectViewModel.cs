@@ -576,9 +576,11 @@ namespace SolneDor.Controls {
                     var hasSpcRight = MapObject.LightweightEntity.CurrentUserHasRight(RightType.RIGHT_MANUAL_CONTROL);
 
                     var isAccessControlledDoor = MapObject.Entity.Type == EntityType.ACCESS_CONTROLLED_DOOR;
-                    var hasAccessRight = MapObject.LightweightEntity.CurrentUserHasRight(RightType.RIGHT_ACCESS);
+                    var hasAccessRight = MapObject.LightweightEntity.CurrentUserHasRight(RightType.RIGHT_ACCESS) ||
+                                InstallationManager.GetInstance().GetInstallation(MapObject.Entity.InstallationID).AuthAgent.CurrentUserIsAdmin;
                     // SPC areas and rules need the manual control right, and doors need the access
-                    // right. Any other entity type never opens the menu here.
+                    // right or an administrator, as the constructor builds their menu. Any other
+                    // entity type never opens the menu here.
                     if ((isSpcEntity && hasSpcRight) || (isAccessControlledDoor && hasAccessRight)) {
                         ContextMenuVM.Visible = !oldStatus;
                         // NaN lets a bound WPF Height size to its content.
