@@ -7,7 +7,7 @@ using SolneDor.TextResources;
 namespace SolneDor.ConfigurationUI
 {
    /// <summary>
-   /// Maps variant of the entity numbers page; it also adds entries for other entity types but
+   /// Maps variant of the entity numbers page; it lists the entities as the base page does but
    /// skips drawings.
    /// </summary>
    public class EntityNumbersMapsConfigPageViewModel : EntityNumbersConfigPageViewModel
@@ -33,6 +33,8 @@ namespace SolneDor.ConfigurationUI
       public override void UpdateViewModel(IEntityAgent entityAgent, bool ignoreModified)
       {
          base.UpdateViewModel(entityAgent, ignoreModified);
+         // The base call has listed every entity, drawings included; the list below replaces them.
+         EntityNumbers.Entries.Clear();
 
          var excludeEntityTypes = new List<EntityType> { EntityType.sssDrawing };
          // Runs after base loading so that the list from GetEntityNumbersList already exists when

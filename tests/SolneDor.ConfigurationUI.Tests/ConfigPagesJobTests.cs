@@ -88,5 +88,40 @@ namespace SolneDor.ConfigurationUI.Tests
                 CollectionAssert.AreEquivalent(new[] { 4, 5 }, new[] { savedNumbers[42], savedNumbers[43] });
             }
         }
+
+        /// <summary>
+        /// The maps numbers page lists each map of the branch Headquarters once, the map 62 with its number, and no drawing.
+        /// </summary>
+        [Test]
+        public void TheMapsNumbersPageListsEachMapOnceAndNoDrawing()
+        {
+            EntityTypeHierarchy.Instance.Clear(); // the map types below are this core's
+            try
+            {
+                using (var server = NewSite())
+                {
+                    server.SetParentType(EntityType.Map, EntityType.sssEntityNumbersMaps);
+                    server.SetParentType(EntityType.sssDrawing, EntityType.sssEntityNumbersMaps);
+                    server.AddEntity(Below(new HeavyweightEntity(10, "Headquarters", EntityType.Branch, -1) { Enabled = true }, 0));
+                    server.AddEntity(Below(new HeavyweightEntity(61, "Ground floor", EntityType.Map, -1) { Enabled = true }, 10));
+                    server.AddEntity(Below(new HeavyweightEntity(62, "First floor", EntityType.Map, -1) { Enabled = true }, 10));
+                    server.AddEntity(Below(new HeavyweightEntity(63, "Sketch", EntityType.sssDrawing, -1) { Enabled = true }, 10));
+                    var stored = new EntityNumbers { ID = 95, Name = "Numbers", Type = EntityType.EntityNumbers, Enabled = true };
+                    stored.MapNumbers.Add(new EntityNumberEntry(62, 7));
+                    server.AddEntity(Below(stored, 10));
+                    server.Start(0);
+                    var installation = LogIn(server);
+                    var numbers = installation.EntityAgent.GetHeavyweightEntityByID<EntityNumbers>(95).ReturnValue;
+                    var page = new EntityNumbersMapsConfigPageViewModel { ConfigLayerViewModel = LayerOf(installation, numbers) };
+                    page.UpdateViewModel(installation.EntityAgent, true);
+
+                    CollectionAssert.AreEquivalent(new[] { "Ground floor:-1", "First floor:7" }, page.EntityNumbers.Entries.Select(e => e.Name + ":" + e.Number));
+                }
+            }
+            finally
+            {
+                EntityTypeHierarchy.Instance.Clear();
+            }
+        }
     }
 }
