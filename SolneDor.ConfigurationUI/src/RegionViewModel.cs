@@ -112,7 +112,7 @@ namespace SolneDor.ConfigurationUI
         }
 
         /// <summary>
-        /// Points are filled with the full-frame square whatever isFullFrame is.
+        /// Points are filled with the full-frame square only when isFullFrame is true.
         /// </summary>
         public RegionViewModel(string name, SolneDor.Base.ShapeType type, long triggerID,
                                     double threshold, double absoluteThreshold, long deadTime,
@@ -126,7 +126,10 @@ namespace SolneDor.ConfigurationUI
             Sensitivity = sensitivity;
             AbsoluteThreshold = absoluteThreshold;
             IsFullFrame = isFullFrame;
-            SetPoints2FullFrame();
+            if (isFullFrame)
+            {
+                SetPoints2FullFrame();
+            }
             this.IsModified = false;
         }
 

@@ -97,7 +97,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
 
         /// <summary>
         /// Points are not passed to the constructors, so callers fill them after construction
-        /// unless the full frame constructor is used.
+        /// unless the full frame constructor is used with isFullFrame true.
         /// </summary>
         public ObservableCollection<Point> Points = new ObservableCollection<Point>();
 
@@ -126,9 +126,11 @@ namespace SolneDor.ConfigurationUI.ViewModels.Analytics
             Sensitivity = sensitivity;
             AbsoluteThreshold = absoluteThreshold;
             IsFullFrame = isFullFrame;
-            // Points are added whether or not isFullFrame is true, so this constructor always
-            // yields the unit square outline.
-            SetPoints2FullFrame();
+            // Only a full frame region starts with the unit square outline.
+            if (isFullFrame)
+            {
+                SetPoints2FullFrame();
+            }
             IsModified = false;
         }
 
