@@ -466,8 +466,9 @@ namespace SolneDor.ConfigurationUI
                 {
                     if (!descchannel.VARefImageCompareProperties.WeekDayList.IsEqual(edList.Value))
                     {
-                        // Clearing the days here writes through to the first channel's
-                        // WeekDayList, since it is the same object as edList.Value.
+                        // A separate day set is cleared here, so the first channel's stored days
+                        // stay as they are when channels differ.
+                        edList.Value = new VaWeekDays();
                         edList.Value.SetAllValues(false);
                         edList.IsUndefined = true;
                         return edList;
