@@ -383,7 +383,7 @@ namespace SolneDor.ConfigurationUI
         void InitFailover()
         {
             long branchID = this.LayerLightweightEntity.GetBranchID();
-            var reEntities = this.EntityAgent.GetLightweightEntitiesByTypeInBranch(EntityType.EntityTypeVideoOnDemandWebServer, branchID);
+            var reEntities = this.EntityAgent.GetLightweightEntitiesByTypeInBranch(EntityType.TranscodingEngine, branchID);
             reEntities.Insert(0, new LightweightEntity(this.LayerLightweightEntity.InstallationID, -1, Resource1.Configuration_DeviceManagement_NoFailoverServer, EntityType.EntityTypeCMS, -1, true, 0));
             reEntities.RemoveAll(entity => entity.ID == this.LayerLightweightEntity.ID);
             AvailableFailoverREs.Elements.ClearAndAddRange(reEntities);

@@ -364,7 +364,7 @@ namespace SolneDor.ConfigurationUI.ViewModels.Server
 
             var replicationEngines =
                 this.EntityAgent.GetLightweightEntitiesByTypeInBranch(
-                    EntityType.CS_RUNTIME_LPR_REPLICATION_ENGINE,
+                    EntityType.TranscodingEngine,
                     branchId);
 
             // A placeholder with ID -1 is inserted at the top and stands for "no failover server".
