@@ -60,7 +60,7 @@ namespace SolneDor.ConfigurationUI
 
     /// <summary>
     /// The user's own rights are loaded first with value 0, then each group's with that group's ID.
-    /// A right held both directly and through a group therefore ends up with the last group's ID.
+    /// A right held both directly and through a group keeps the user's 0.
     /// With no user, groups must hold at least one entry and only the first group is used, as
     /// direct rights.
     /// </summary>
@@ -192,15 +192,16 @@ namespace SolneDor.ConfigurationUI
           // null-checked.
           AdminRightsTreeNodeViewModel NodeToSet = (AdminRightsTreeNodeViewModel)branchNode.FindDirectChildNode(n => isNodeFunction(n as AdminRightsTreeNodeViewModel, branchIDOrBranchGroupID, right.Type.GetCorrespontingAdminRightsType()), true);
           // One right type may match several of these checks, so each is tested separately.
-          if (right.Type.IsCreateAdminRight())
+          // A group's ID does not replace a right the user holds directly (0), which saving keeps.
+          if (right.Type.IsCreateAdminRight() && NodeToSet.CreateDelete != 0)
           {
             NodeToSet.CreateDelete = initialValue;
           }
-          if (right.Type.IsConfigurationAdminRight())
+          if (right.Type.IsConfigurationAdminRight() && NodeToSet.Edit != 0)
           {
             NodeToSet.Edit = initialValue;
           }
-          if (right.Type.IsViewingAdminRight())
+          if (right.Type.IsViewingAdminRight() && NodeToSet.View != 0)
           {
             NodeToSet.View = initialValue;
           }

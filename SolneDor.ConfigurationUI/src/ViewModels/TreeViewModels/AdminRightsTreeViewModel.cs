@@ -83,8 +83,9 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
 
                 foreach (Group group in groups)
                 {
-                    // Groups are loaded after the user, so where a user right and a group right
-                    // share a node, the group ID from the last matching group is what remains.
+                    // Groups are loaded after the user; where a user right and a group right
+                    // share a node the user's 0 remains, and where only groups grant it the ID
+                    // of the last matching group remains.
                     LoadRightAttributes(group.Rights, group.ID);
                 }
             }
@@ -175,17 +176,19 @@ namespace SolneDor.ConfigurationUI.ViewModels.TreeViewModels
                     // fail on the assignments below.
                     AdminRightsTreeNodeViewModel node = branch.FindDirectChildNode(n => isNodeFunction((n as AdminRightsTreeNodeViewModel), branchIDOrBranchGroupID, r.Type.GetCorrespontingAdminRightsType()), true) as AdminRightsTreeNodeViewModel;
 
-                    if (r.Type.IsCreateAdminRight())
+                    // A group's ID does not replace a right the user holds directly (0), which
+                    // is the value that saving keeps.
+                    if (r.Type.IsCreateAdminRight() && node.CreateDelete != 0)
                     {
                         node.CreateDelete = initialValue;
                     }
 
-                    if (r.Type.IsConfigurationAdminRight())
+                    if (r.Type.IsConfigurationAdminRight() && node.Edit != 0)
                     {
                         node.Edit = initialValue;
                     }
 
-                    if (r.Type.IsViewingAdminRight())
+                    if (r.Type.IsViewingAdminRight() && node.View != 0)
                     {
                         node.View = initialValue;
                     }
