@@ -1,3 +1,4 @@
+using System.Linq;
 using CoreServerStandIn;
 using NUnit.Framework;
 using SolneDor.Base;
@@ -74,6 +75,32 @@ namespace SolneDor.ConfigurationUI.Tests
                 Assert.AreEqual(Error.OK, installation.EntityAgent.SetEntity(user));
                 LogOut();
                 Assert.IsTrue(LogIn(server).EntityAgent.GetHeavyweightEntityByID<User>(1001).ReturnValue.CanManuallyRecord);
+            }
+        }
+
+        /// <summary>
+        /// A transcoding engine's page offers the branch's other transcoding engines as failover, after the choice of
+        /// none, and neither itself nor another kind of engine; the engine's stored failover is selected among them.
+        /// </summary>
+        [Test]
+        public void ATranscodingEnginesFailoverChoicesAreTheBranchsOtherTranscodingEngines()
+        {
+            using (var server = NewSite())
+            {
+                server.AddEntity(Below(new HeavyweightEntity(10, "Headquarters", EntityType.Branch, -1) { Enabled = true }, 0));
+                server.AddEntity(Below(new RuntimeTranscondingGateway { ID = 50, Name = "Transcoder A", Type = EntityType.TranscodingEngine, Enabled = true, FailoverID = 51 }, 10));
+                server.AddEntity(Below(new RuntimeTranscondingGateway { ID = 51, Name = "Transcoder B", Type = EntityType.TranscodingEngine, Enabled = true }, 10));
+                server.AddEntity(Below(new HeavyweightEntity(52, "Replicator", EntityType.CS_RUNTIME_LPR_REPLICATION_ENGINE, -1) { Enabled = true }, 10));
+                server.Start(0);
+                var installation = LogIn(server);
+                var engine = installation.EntityAgent.GetHeavyweightEntityByID<RuntimeTranscondingGateway>(50).ReturnValue;
+                var page = new ViewModels.Server.TranscodingEngineConfigPageViewModel { ConfigLayerViewModel = LayerOf(installation, engine) };
+                page.Init(installation.EntityAgent, out var error);
+                Assert.AreEqual(Error.OK, error);
+
+                CollectionAssert.AreEqual(new[] { -1L, 51L }, page.AvailableFailoverREs.Elements.Select(e => e.ID));
+                page.UpdateViewModel(installation.EntityAgent, true);
+                Assert.AreEqual("Transcoder B", page.AvailableFailoverREs.SelectedItem?.Name);
             }
         }
     }
