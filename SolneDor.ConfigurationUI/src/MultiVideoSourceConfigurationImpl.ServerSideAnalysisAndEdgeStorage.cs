@@ -495,9 +495,9 @@ namespace SolneDor.ConfigurationUI
                     int i = 0;
                     foreach (VideoAnalysisMotionDetectionChannel channel in InternalServerBasedMotionDetectionChannels)
                     {
-                        // Restoring assigns the original's list object itself, so the channel and
-                        // its original then share one WeekDayList instance.
-                        channel.VARefImageCompareProperties.WeekDayList = InternalOriginalServerBasedMotionDetectionChannels[i].VARefImageCompareProperties.WeekDayList;
+                        // Restoring copies the original's days into the channel's own list, so
+                        // later edits to it do not change the stored original.
+                        channel.VARefImageCompareProperties.WeekDayList.CopyValuesFrom(InternalOriginalServerBasedMotionDetectionChannels[i].VARefImageCompareProperties.WeekDayList);
                         i++;
                     }
                 }
